@@ -1,0 +1,11 @@
+using I2.Loc;
+using Newtonsoft.Json;
+
+/// <summary>
+/// Which reward doober plays when an adventure celebration runs.
+/// </summary>
+public enum AdventureCelebrationType
+{
+	StandardChipDoober,
+	StandardTicketDoober
+}

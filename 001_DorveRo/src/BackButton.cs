@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+//Backbutton
+public class BackButton : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base class for the cheat menu.
+/// </summary>
+public abstract class CheatMenuBase : MonoBehaviour
+{
+}

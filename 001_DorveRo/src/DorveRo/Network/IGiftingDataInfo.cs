@@ -1,0 +1,9 @@
+namespace DorveRo.Network
+{
+	public interface IGiftingDataInfo
+	{
+		string GiftingToken { get; }
+
+		decimal CreditsValue { get; }
+	}
+}

@@ -1,0 +1,5 @@
+namespace DorveRo.Network {
+    public interface IMegaLuckyMachineState {
+        int PremiumCostPerSpin { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GameEngine2.ModelStrategies
+{
+  public class ChiliFireFadeAwayModelStrategy : AModelStrategy
+  {
+    public ChiliFireFadeAwayStage[] FadeAwayStages { get; set; }
+  }
+}

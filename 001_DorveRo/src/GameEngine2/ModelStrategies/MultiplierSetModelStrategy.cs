@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace GameEngine2.ModelStrategies
+{
+	public class MultiplierSetModelStrategy:AModelStrategy
+	{
+		public List<int> processedMultiplierSet = new List<int>();
+
+        public MultiplierSetModelStrategy() {
+        }
+
+        public List<int> MultiplierSet { get; set; }
+
+		/// <summary>
+		/// processedMultiplierSet is replaced with an empty list on every call.
+		/// </summary>
+		public override void processData ()
+		{
+			processedMultiplierSet = new List<int>();
+			
+			List<int> multData = new List<int>();
+			
+			if(MultiplierSet != null)
+			{
+				multData = MultiplierSet;
+			}
+			
+			
+		}
+	}
+}

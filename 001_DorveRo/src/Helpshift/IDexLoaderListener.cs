@@ -1,0 +1,11 @@
+namespace Helpshift
+{
+    /// <summary>
+    /// Callback invoked once the dex loader finishes.
+    /// </summary>
+    public interface IDexLoaderListener
+    {
+
+        void onDexLoaded();
+    }
+}

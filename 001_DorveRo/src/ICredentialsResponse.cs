@@ -1,0 +1,7 @@
+public interface ICredentialsResponse
+{
+	/// <summary>
+	/// Credits granted by a credentials response.
+	/// </summary>
+	decimal CreditsAwarded { get; }
+}

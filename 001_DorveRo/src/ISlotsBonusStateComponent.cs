@@ -1,0 +1,7 @@
+public interface ISlotsBonusStateComponent : ISlotsModelComponent
+{
+	/// <summary>
+	/// A bonus component that reports whether it was triggered.
+	/// </summary>
+	bool HasTriggered();
+}

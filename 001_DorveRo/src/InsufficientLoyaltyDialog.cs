@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections;//used for text control logic
+using Com.QuaroVo.Purchase;
+using DorveRo.Analytics;
+using DorveRo.Promo;
+
+/// <summary>
+/// Notice that loyalty points are too low; it marks the store source so a later store view is
+/// attributed to it.
+/// </summary>
+public class InsufficientLoyaltyDialog : Dialog
+{
+    #region protected
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_LOYALTY_SHOWN));
+
+        AnalyticsConfig.LastStoreViewSource = StoreType.Low_Loyalty_Dialog.ToString();
+    }
+
+    public override void OnOk()
+    {
+        // Clears every open dialog before the base OK handling runs.
+        DialogManager.GetInstance().DismissAllDialogs();
+        base.OnOk();
+    }
+
+    #endregion
+}

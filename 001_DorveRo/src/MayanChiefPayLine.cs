@@ -1,0 +1,7 @@
+/// <summary>
+/// Uses ChinaMysteryPayLine behaviour unchanged.
+/// </summary>
+public class MayanChiefPayLine : ChinaMysteryPayLine
+{
+	
+}

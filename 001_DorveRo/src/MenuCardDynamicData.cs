@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuCardDynamicData : MenuCardData
+{
+	//	No state
+}

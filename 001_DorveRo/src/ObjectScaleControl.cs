@@ -1,0 +1,136 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Scales objectToMove through five timed steps, each step starting from the scale the previous one
+/// left.
+/// </summary>
+public class ObjectScaleControl : MonoBehaviour {
+	
+	public GameObject objectToMove;
+	public float startDelay;
+	public Vector3 targetScale1;
+	public float scalingDuration1 = 1;
+	public Vector3 targetScale2;
+	public float scalingDuration2 = 1;
+	public Vector3 targetScale3;
+	public float scalingDuration3 = 1;
+	public Vector3 targetScale4;
+	public float scalingDuration4 = 1;
+	public Vector3 targetScale5;
+	public float scalingDuration5 = 1;
+	public bool resetScaleOnDisable = true;
+	public float timeBetweenScaling1;
+	public float timeBetweenScaling2;
+	public float timeBetweenScaling3;
+	public float timeBetweenScaling4;
+	public bool loop;
+	public float timeBetweenLoops;
+	public bool ignorePause;
+	
+	private Vector3 startScale1;
+	private Vector3 startScale2;
+	private Vector3 startScale3;
+	private Vector3 startScale4;
+	private Vector3 startScale5;
+	private float accumilatedTime;
+	private float deltaTime;
+	private float timeRatio;
+	private float timeIncrement;
+	private bool disabled = true;
+	private GameObject obj;
+	
+	/// <summary>
+	/// Only the first enable after a disable starts the sequence, so enabling twice in a row does
+	/// not double it.
+	/// </summary>
+	void OnEnable()
+	{
+		obj = objectToMove.gameObject;
+		if(obj != null)
+			startScale1 = obj.transform.localScale;
+		else
+			startScale1 = new Vector3(1,1,1);
+		if(disabled)
+			StartCoroutine(spawnTimer());
+		disabled = false;
+	}
+	
+	void OnDisable()
+	{
+		disabled = true;
+		accumilatedTime = 0;
+		deltaTime = 0;
+		timeRatio = 0;
+		timeIncrement = 0;
+		if(resetScaleOnDisable)
+			obj.transform.localScale = startScale1;
+	}
+	
+	/// <summary>
+	/// The start delay counts TimeManager's delta, and time past the delay carries over in
+	/// timeIncrement.
+	/// </summary>
+	IEnumerator spawnTimer()
+	{
+		
+		while(true)
+		{
+			timeIncrement += TimeManager.GetInstance().DeltaTime;
+			if (timeIncrement >= startDelay)
+			{
+				timeIncrement -= startDelay; //this approach retains any extra time from the last frame calculation
+				break;
+			}
+			
+			yield return null;
+		}
+		
+		// With loop on, each pass restarts from the scale that step five reached.
+		do
+		{
+			yield return StartCoroutine(scaleObj(scalingDuration1, obj, startScale1, targetScale1));
+			startScale2 = obj.transform.localScale;
+			// WaitForSeconds follows scaled game time regardless of ignorePause.
+			yield return new WaitForSeconds(timeBetweenScaling1);
+			yield return StartCoroutine(scaleObj(scalingDuration2, obj, startScale2, targetScale2));
+			startScale3 = obj.transform.localScale;
+			yield return new WaitForSeconds(timeBetweenScaling2);
+			yield return StartCoroutine(scaleObj(scalingDuration3, obj, startScale3, targetScale3));
+			startScale4 = obj.transform.localScale;
+			yield return new WaitForSeconds(timeBetweenScaling3);
+			yield return StartCoroutine(scaleObj(scalingDuration4, obj, startScale4, targetScale4));
+			startScale5 = obj.transform.localScale;
+			yield return new WaitForSeconds(timeBetweenScaling4);
+			yield return StartCoroutine(scaleObj(scalingDuration5, obj, startScale5, targetScale5));
+			startScale1 = obj.transform.localScale;
+			yield return new WaitForSeconds(timeBetweenLoops);
+		}
+		while(loop);
+	}
+
+	/// <summary>
+	/// One delta is sampled at the start and added every frame; e.g. duration 1 and delta 0.5 give
+	/// ratios 0, 0.5 and 1.
+	/// </summary>
+	private IEnumerator scaleObj(float scalingDuration, GameObject obj, Vector3 startScale, Vector3 targetScale)
+	{
+		timeIncrement = 0;
+		if(ignorePause)
+			deltaTime = TimeManager.GetInstance().DeltaTime;
+		else
+			deltaTime = Time.deltaTime;
+		accumilatedTime = 0;
+		
+		
+		do
+		{
+			timeRatio = accumilatedTime/scalingDuration;
+			obj.transform.localScale = Vector3.Lerp(startScale, targetScale, timeRatio);
+			accumilatedTime += deltaTime;
+			yield return null;
+		}
+		while(accumilatedTime <= scalingDuration);
+	}
+	
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Reachability
+{
+    public Reachability() { }
+
+	/// <summary>
+	/// Reports whether the device may reach the internet, based on Unity's reachability status.
+	/// </summary>
+	public static bool CanReachInternet()
+	{
+		bool ability = true;
+
+		if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork || Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork)
+		{
+			ability = true;
+		}
+
+		return ability;
+	}
+}

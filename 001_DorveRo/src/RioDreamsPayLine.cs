@@ -1,0 +1,6 @@
+/// <summary>
+/// Draws paylines exactly as ChinaMysteryPayLine does.
+/// </summary>
+public class RioDreamsPayLine : ChinaMysteryPayLine
+{
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DorveRo.NativeBridge
+{
+    public class WebPlayerNativeBridge : NativeBridgeManager
+    {
+        
+    }
+}
