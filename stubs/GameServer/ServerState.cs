@@ -1,0 +1,197 @@
+// Stands in for the game's backend: what the stand-in server keeps across requests (players by
+// their ids and tokens, coupon codes, processed store receipts, progressive jackpots, the reward
+// catalogue and the store bundles), plus each slot game's reels.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+    public sealed class ServerState
+    {
+        /// <summary>The games the index names under "Games" (the client's GetGamesPath ids), each served at games/&lt;lower-case id&gt;.</summary>
+        public static readonly string[] GameNames =
+        {
+            "ChinaMystery", "ChinaShores", "LionFestival", "LionFestivalProgressive", "MaskedBallNights",
+            "DragonPhoenix", "BullMystery", "MayanChief", "RioDreams", "MagnifyingMagic", "SolsticeCelebration",
+            "RichesDaikoku", "RichesWithDaikoku", "RichesDaikokuProgressive", "WildAztec", "FlyingFortune",
+            "OpulentPhoenix", "AdornedPeacock", "SparklingNightlife",
+        };
+
+        /// <summary>Games whose answers carry the Balance of Fortune bonus.</summary>
+        public static readonly HashSet<string> BalanceOfFortuneGames = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "chinamystery", "chinashores", "lionfestival", "lionfestivalprogressive", "mayanchief", "adornedpeacock", "sparklingnightlife", "bullmystery",
+        };
+
+        /// <summary>Games with a progressive jackpot (Common.Jackpots.GameJackpots).</summary>
+        public static readonly string[] ProgressiveGames = { "LionFestivalProgressive", "RichesDaikokuProgressive" };
+
+        public static readonly long[] LineBets = { 1, 2, 5, 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000 };
+
+        public readonly List<Player> Players = new List<Player>();
+        public readonly Random Random = new Random();
+
+        /// <summary>Coupon code -> credits it gives. Tests may add their own.</summary>
+        public readonly Dictionary<string, long> Coupons = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "WELCOME", 25000 },
+            { "FREECHIPS", 100000 },
+        };
+
+        /// <summary>Coupon codes past their end.</summary>
+        public readonly HashSet<string> ExpiredCoupons = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "OLDCHIPS" };
+
+        /// <summary>Store receipts already turned into chips (a receipt pays once).</summary>
+        public readonly HashSet<string> ProcessedReceipts = new HashSet<string>();
+
+        public readonly Dictionary<string, decimal> JackpotBalances = new Dictionary<string, decimal>(StringComparer.OrdinalIgnoreCase);
+
+        private readonly Dictionary<string, int[][]> reels = new Dictionary<string, int[][]>(StringComparer.OrdinalIgnoreCase);
+
+        public ServerState()
+        {
+            foreach (var game in ProgressiveGames)
+            {
+                JackpotBalances[game] = 1000000m;
+            }
+        }
+
+        public Player NewPlayer()
+        {
+            var player = new Player
+            {
+                AccountId = (100000 + Players.Count + 1).ToString(),
+                AccessToken = NewToken(),
+                SessionId = Guid.NewGuid().ToString("N"),
+                NextHourlyBonusAt = DateTime.UtcNow,
+                NextDailyBonusAt = DateTime.UtcNow,
+                NextVideoBonusAt = DateTime.UtcNow,
+            };
+            Players.Add(player);
+            return player;
+        }
+
+        public string NewToken()
+        {
+            return Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N");
+        }
+
+        public Player ByToken(string token)
+        {
+            return string.IsNullOrEmpty(token) ? null : Players.FirstOrDefault(p => p.AccessToken == token);
+        }
+
+        public Player ByCredential(string id)
+        {
+            return string.IsNullOrEmpty(id) ? null : Players.FirstOrDefault(p => p.CredentialId == id || p.DeviceId == id);
+        }
+
+        public Player ByFacebook(string token)
+        {
+            return string.IsNullOrEmpty(token) ? null : Players.FirstOrDefault(p => p.FacebookToken == token);
+        }
+
+        public object Jackpots()
+        {
+            return new
+            {
+                BoundHighPercent = 1.05m,
+                BoundLowPercent = 0.95m,
+                ClientChangeRate = 0.01m,
+                Disabled = false,
+                GameJackpots = JackpotBalances.Select(pair => new
+                {
+                    GameId = pair.Key,
+                    Balance = pair.Value,
+                    Disabled = false,
+                    MinLineBet = 1m,
+                    WinEvents = new List<object>(),
+                }).ToList(),
+            };
+        }
+
+        /// <summary>
+        /// A game's reel strips as symbol indices: five reels of 32 to 40 stops over the game's
+        /// symbols, drawn once per game (seeded by its name, so they stay the same for the run).
+        /// </summary>
+        public int[][] Reels(string game)
+        {
+            int[][] strips;
+            if (!reels.TryGetValue(game, out strips))
+            {
+                var seeded = new Random(StableHash(game));
+                strips = new int[5][];
+                for (int reel = 0; reel < strips.Length; reel++)
+                {
+                    strips[reel] = new int[32 + seeded.Next(9)];
+                    for (int stop = 0; stop < strips[reel].Length; stop++)
+                    {
+                        strips[reel][stop] = seeded.Next(SymbolNames.Length);
+                    }
+                }
+                reels[game] = strips;
+            }
+            return strips;
+        }
+
+        /// <summary>SymbolsAtIndexPosition: the name of each symbol index used on the reels.</summary>
+        public static readonly string[] SymbolNames = { "9", "10", "J", "Q", "K", "A", "M4", "M3", "M2", "M1", "WILD", "BONUS" };
+
+        private static int StableHash(string text)
+        {
+            unchecked
+            {
+                int hash = 17;
+                foreach (char c in text.ToLowerInvariant())
+                {
+                    hash = hash * 31 + c;
+                }
+                return hash;
+            }
+        }
+
+        // Reward catalogue the Rewards routes offer (partner 1 limits its purchases).
+        public static readonly RewardItem[] RewardCatalogue =
+        {
+            new RewardItem { Id = 101, TypeId = 1, PropertyId = 1, PartnerId = 1, Name = "Buffet for Two", Value = 150, Quantity = 40 },
+            new RewardItem { Id = 102, TypeId = 2, PropertyId = 1, PartnerId = 1, Name = "Show Tickets", Value = 400, Quantity = 8 },
+            new RewardItem { Id = 103, TypeId = 3, PropertyId = 2, PartnerId = 2, Name = "Hotel Night", Value = 900, Quantity = null },
+            new RewardItem { Id = 104, TypeId = 7, PropertyId = 2, PartnerId = 2, Name = "Spa Day", Value = 2500, Quantity = 0 },
+        };
+
+        // Store bundles (PurchaseBundle): id, base credits, bonus percent, USD price.
+        public static readonly BundleItem[] Bundles =
+        {
+            new BundleItem { Id = 1, BaseCredits = 100000, BonusPercent = 0, Usd = 1.99m, Loyalty = 2 },
+            new BundleItem { Id = 2, BaseCredits = 300000, BonusPercent = 10, Usd = 4.99m, Loyalty = 5 },
+            new BundleItem { Id = 3, BaseCredits = 700000, BonusPercent = 20, Usd = 9.99m, Loyalty = 10 },
+            new BundleItem { Id = 4, BaseCredits = 1600000, BonusPercent = 30, Usd = 19.99m, Loyalty = 20 },
+            new BundleItem { Id = 5, BaseCredits = 4500000, BonusPercent = 50, Usd = 49.99m, Loyalty = 50 },
+            new BundleItem { Id = 9, BaseCredits = 1000000, BonusPercent = 100, Usd = 4.99m, Loyalty = 5, Offer = true },
+        };
+    }
+
+    public sealed class RewardItem
+    {
+        public int Id;
+        public int TypeId;
+        public int PropertyId;
+        public int PartnerId;
+        public string Name;
+        public decimal Value;
+        public int? Quantity;
+    }
+
+    public sealed class BundleItem
+    {
+        public short Id;
+        public long BaseCredits;
+        public short BonusPercent;
+        public decimal Usd;
+        public int Loyalty;
+        public bool Offer;
+
+        public long CreditsTotal { get { return BaseCredits + BaseCredits * BonusPercent / 100; } }
+    }
+}

@@ -1,0 +1,405 @@
+// Stands in for the game's backend: the slot games of the stand-in server. Each game answers its
+// state (the metadata the client loads: reels, symbols, valid wagers, free-spin and bonus state)
+// and spins: the wager leaves the balance, reel stops are drawn at random on that game's reels,
+// some spins carry a line win that is paid, some trigger free spins, and the end of a free-spin
+// batch can offer the Balance of Fortune bonus. No game maths is rebuilt.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    internal sealed class Slots
+    {
+        private const int Rows = 3;
+        private const int FreeSpinsAwarded = 10;
+
+        /// <summary>Games whose spin answers cannot carry a free-spin trigger event.</summary>
+        private static readonly HashSet<string> NoFreeSpinTrigger = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "dragonphoenix", "flyingfortune" };
+
+        private readonly Router router;
+
+        public Slots(Router router)
+        {
+            this.router = router;
+        }
+
+        private ServerState State { get { return router.State; } }
+
+        private string GameName(string id)
+        {
+            return ServerState.GameNames.Concat(new[] { "MegaLuckySlots", "MegaLuckySlots2", "MegaLuckySlots3" }).Concat(router.Server.ExtraGames)
+                .FirstOrDefault(name => name.Equals(id, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// games/&lt;game&gt;/state (GET), /spin (POST SpinRequest {SO, CLP, FSRT[, SW]}; SO [2] is a
+        /// free spin), /SetInBScreen, /ClearInBScreen, /CreateBalanceOfFortune,
+        /// /BalanceOfFortuneCashOutAndClear, /ChooseFreeSpins, /ChooseSuperSpins (POST). Unknown game
+        /// or action: 404.
+        /// </summary>
+        public Response Handle(Request request)
+        {
+            if (request.Segments.Length < 3 || GameName(request.Segments[1]) == null)
+            {
+                return Router.NotFound(request);
+            }
+            string game = request.Segments[1];
+            string name = GameName(game);
+            return router.Authenticated(request, player =>
+            {
+                var progress = player.Game(game);
+                switch (request.Segments[2])
+                {
+                    case "state":
+                        return Response.Ok(StateAnswer(player, game, name));
+                    case "spin":
+                        return Spin(request, player, game);
+                    case "setinbscreen":
+                        progress.InBonusScreen = true;
+                        return Response.Ok(new { Common = player.Common(State) });
+                    case "clearinbscreen":
+                        progress.InBonusScreen = false;
+                        return Response.Ok(new { Common = player.Common(State) });
+                    case "createbalanceoffortune":
+                        return CreateBalanceOfFortune(player, progress);
+                    case "balanceoffortunecashoutandclear":
+                        return CashOut(player, progress);
+                    case "choosefreespins":
+                        return Choose(player, progress, false);
+                    case "choosesuperspins":
+                        return Choose(player, progress, true);
+                    case "pickclaimoffpaid":
+                    case "pickclaimfreespins":
+                    case "pickclaimsymbolaswild":
+                        return Response.Ok(StateAnswer(player, game, name));
+                    default:
+                        return Router.NotFound(request);
+                }
+            });
+        }
+
+        // ---- state ----
+
+        private object StateAnswer(Player player, string game, string name)
+        {
+            var progress = player.Game(game);
+            var reels = State.Reels(game);
+            var stops = progress.LastReelIndex ?? reels.Select(r => 0).ToArray();
+            return new
+            {
+                Common = player.Common(State),
+                GameToLaunch = name,
+                SymbolsAtIndexPosition = ServerState.SymbolNames,
+                ReelsBySymbolIndex = reels,
+                FinalReelsBySymbolIndex = Window(reels, stops),
+                ValidPaylineWagers = ServerState.LineBets.Where(b => b <= player.MaxLineBet).ToArray(),
+                WinCelebrationThresholds = new
+                {
+                    Entries = new object[]
+                    {
+                        new { Max = 2L, Level = "SMALL" },
+                        new { Max = 5L, Level = "MEDIUM" },
+                        new { Max = 15L, Level = "HUGE" },
+                        new { Max = long.MaxValue / 4, Level = "EPIC" },
+                    },
+                },
+                FreeSpinState = FreeSpinState(progress, game),
+                SuperSpinState = SuperSpinState(progress),
+                BalanceOfFortuneState = progress.BonusActive
+                    ? new object[] { new { BasisFreeSpinCount = progress.BonusBasisFreeSpins, MoneyLeft = progress.BonusMoneyLeft } }
+                    : new object[0],
+                ReelIndex = stops,
+            };
+        }
+
+        private object[] FreeSpinState(GameProgress progress, string game)
+        {
+            if (progress.FreeSpinsRemaining <= 0)
+            {
+                return new object[0];
+            }
+            return new object[]
+            {
+                new
+                {
+                    OriginalTotalFreeSpins = new[] { progress.FreeSpinsTotal },
+                    NumRemainingFreeSpins = progress.FreeSpinsRemaining,
+                    RequiredWager = progress.FreeSpinRequiredWager,
+                    SampleCompliantFreeSpinWagers = new int[0],
+                    AmountWonInBatchSoFar = progress.AmountWonInBatch,
+                    BalanceOfFortuneAvailable = BonusOffer(progress, game),
+                },
+            };
+        }
+
+        private static object[] SuperSpinState(GameProgress progress)
+        {
+            if (progress.SuperSpinsRemaining <= 0)
+            {
+                return new object[0];
+            }
+            return new object[]
+            {
+                new
+                {
+                    OriginalTotalFreeSpins = new[] { progress.FreeSpinsTotal },
+                    NumRemainingSuperSpins = progress.SuperSpinsRemaining,
+                    NumRemainingFreeSpins = progress.FreeSpinsRemaining,
+                    RequiredWager = progress.FreeSpinRequiredWager,
+                    SampleCompliantFreeSpinWagers = new int[0],
+                    AmountWonInBatchSoFar = progress.AmountWonInBatch,
+                },
+            };
+        }
+
+        /// <summary>BalanceOfFortuneAvailable entries while a bonus is offered (BullMystery's carry its free/super spins choice).</summary>
+        private static object[] BonusOffer(GameProgress progress, string game)
+        {
+            if (!progress.BonusOffered)
+            {
+                return new object[0];
+            }
+            if (game == "bullmystery")
+            {
+                return new object[] { new { BScreen = true, SuperSpins = 5, FreeSpinsRemainder = 0, FreeSpins = FreeSpinsAwarded } };
+            }
+            return new object[] { new { BScreen = true, MinChips = progress.BonusMinChips, MaxChips = progress.BonusMaxChips } };
+        }
+
+        // ---- spin ----
+
+        private Response Spin(Request request, Player player, string game)
+        {
+            var progress = player.Game(game);
+            var so = Numbers(request.Field("SO"));
+            var clp = Numbers(request.Field("CLP"));
+            bool free = so.Contains(2);
+            long total;
+            long perLine;
+            if (free)
+            {
+                if (progress.FreeSpinsRemaining <= 0 && progress.SuperSpinsRemaining <= 0)
+                {
+                    return Response.Error(403, "No free spins left");
+                }
+                total = progress.FreeSpinRequiredWager;
+                perLine = clp.Length >= 3 ? clp[2] : Math.Max(1, total / 30);
+                if (progress.SuperSpinsRemaining > 0)
+                {
+                    progress.SuperSpinsRemaining--;
+                }
+                else
+                {
+                    progress.FreeSpinsRemaining--;
+                }
+            }
+            else
+            {
+                if (clp.Length >= 3)
+                {
+                    total = clp[0];
+                    perLine = clp[2];
+                    if (perLine <= 0 || clp[1] <= 0 || total != clp[1] * perLine)
+                    {
+                        return Response.Error(400, "Wager does not match lines times line bet");
+                    }
+                }
+                else if (clp.Length == 1 && clp[0] > 0)
+                {
+                    total = clp[0];
+                    perLine = Math.Max(1, total / 30);
+                }
+                else
+                {
+                    return Response.Error(400, "No wager");
+                }
+                if (player.Credits < total)
+                {
+                    return Response.Error(403, "Insufficient credits");
+                }
+                player.Add("Credits", -total, "ReelSpin");
+                player.Add("Experience", total, "ReelSpin");
+                player.FillLoyaltyMeter(total);
+                if (ServerState.ProgressiveGames.Any(g => g.Equals(game, StringComparison.OrdinalIgnoreCase)))
+                {
+                    string key = State.JackpotBalances.Keys.First(k => k.Equals(game, StringComparison.OrdinalIgnoreCase));
+                    State.JackpotBalances[key] += total / 100m;
+                }
+            }
+
+            var reels = State.Reels(game);
+            var stops = reels.Select(r => State.Random.Next(r.Length)).ToArray();
+            var plw = new List<long>();
+            long win = 0;
+            // About one spin in three carries a line win: the stops of the first reels are moved to
+            // real positions of those reels that show reel 0's symbol on payline 0 (middle row) or
+            // payline 1 (top row).
+            if (State.Random.Next(3) == 0)
+            {
+                int line = State.Random.Next(2);
+                int row = line == 0 ? 1 : 0;
+                int symbol = reels[0][(stops[0] + row) % reels[0].Length];
+                int count = 3 + (State.Random.Next(10) < 7 ? 0 : State.Random.Next(10) < 7 ? 1 : 2);
+                int matched = 1;
+                for (int reel = 1; reel < count; reel++)
+                {
+                    var positions = Enumerable.Range(0, reels[reel].Length).Where(i => reels[reel][i] == symbol).ToList();
+                    if (positions.Count == 0)
+                    {
+                        break;
+                    }
+                    int position = positions[State.Random.Next(positions.Count)];
+                    stops[reel] = (position - row + reels[reel].Length) % reels[reel].Length;
+                    matched++;
+                }
+                if (matched >= 3)
+                {
+                    long pays = (matched == 3 ? 5 : matched == 4 ? 25 : 100) * (1 + symbol / 3);
+                    win = perLine * pays;
+                    plw.AddRange(new long[] { line, win, matched });
+                }
+            }
+            progress.LastReelIndex = stops;
+            if (win > 0)
+            {
+                player.Add("Credits", win, "ReelSpin");
+            }
+
+            var reelSpinEvents = new List<object>();
+            object bonusOffer = null;
+            if (free)
+            {
+                progress.AmountWonInBatch += win;
+                if (progress.FreeSpinsRemaining == 0 && progress.SuperSpinsRemaining == 0 && ServerState.BalanceOfFortuneGames.Contains(game) && progress.AmountWonInBatch > 0)
+                {
+                    progress.BonusOffered = true;
+                    progress.BonusMinChips = progress.AmountWonInBatch / 2;
+                    progress.BonusMaxChips = progress.AmountWonInBatch * 2;
+                    bonusOffer = BonusOffer(progress, game);
+                }
+            }
+            else
+            {
+                router.Meta.OnSpin(player);
+                router.Meta.OnSpin(player, perLine, win);
+                if (progress.FreeSpinsRemaining == 0 && !NoFreeSpinTrigger.Contains(game) && State.Random.Next(20) == 0)
+                {
+                    progress.FreeSpinsRemaining = FreeSpinsAwarded;
+                    progress.FreeSpinsTotal = FreeSpinsAwarded;
+                    progress.FreeSpinRequiredWager = total;
+                    progress.AmountWonInBatch = 0;
+                    reelSpinEvents.Add(new
+                    {
+                        FreeSpinsTriggeredInstant = new object[]
+                        {
+                            new { FreeSpins = FreeSpinsAwarded, RequiredWager = total, SampleCompliantFreeSpinWagers = new int[0] },
+                        },
+                    });
+                }
+            }
+
+            var window = Window(reels, stops);
+            var answer = new JObject
+            {
+                ["Common"] = JToken.FromObject(player.Common(State)),
+                ["ReelIndex"] = JToken.FromObject(stops),
+                ["ReelsBySymbolIndex"] = JToken.FromObject(window),
+                ["FinalReelsBySymbolIndex"] = JToken.FromObject(window),
+                ["ReelsBySymbolAuxInfo"] = JToken.FromObject(window.Select(column => column.Select(s => 0).ToArray()).ToArray()),
+                ["PLW"] = JToken.FromObject(plw),
+                ["WinMultiple"] = 1,
+                ["TransformSymbolIndexRemaps"] = new JArray(),
+                ["TransformSymbolTargetIndex"] = 0,
+                ["TotalPayout"] = win,
+            };
+            if (reelSpinEvents.Count > 0)
+            {
+                answer["ReelSpinEvents"] = JToken.FromObject(reelSpinEvents);
+            }
+            if (bonusOffer != null)
+            {
+                answer["BalanceOfFortuneAvailable"] = JToken.FromObject(bonusOffer);
+            }
+            return Response.Ok(answer);
+        }
+
+        /// <summary>The visible symbols (3 rows) of each reel from its stop.</summary>
+        private static int[][] Window(int[][] reels, int[] stops)
+        {
+            return reels.Select((strip, reel) => Enumerable.Range(0, Rows).Select(row => strip[(stops[reel] + row) % strip.Length]).ToArray()).ToArray();
+        }
+
+        private static long[] Numbers(JToken token)
+        {
+            var array = token as JArray;
+            return array == null ? new long[0] : array.Select(t => t.Value<long>()).ToArray();
+        }
+
+        // ---- Balance of Fortune ----
+
+        /// <summary>
+        /// CreateBalanceOfFortune: takes up the offered bonus: its money is drawn between the offer's
+        /// bounds and comes with free spins to play it; answers BalanceClaimResult {Common, MoneyLeft}.
+        /// </summary>
+        private Response CreateBalanceOfFortune(Player player, GameProgress progress)
+        {
+            if (!progress.BonusOffered && !progress.BonusActive)
+            {
+                return Response.Error(403, "No Balance of Fortune offered");
+            }
+            if (!progress.BonusActive)
+            {
+                progress.BonusActive = true;
+                progress.BonusOffered = false;
+                long span = Math.Max(0, progress.BonusMaxChips - progress.BonusMinChips);
+                progress.BonusMoneyLeft = progress.BonusMinChips + (long)(State.Random.NextDouble() * span);
+                progress.BonusBasisFreeSpins = 5;
+            }
+            return Response.Ok(new { Common = player.Common(State), MoneyLeft = progress.BonusMoneyLeft });
+        }
+
+        /// <summary>BalanceOfFortuneCashOutAndClear: pays the bonus money into credits and ends the bonus; answers BalanceClaimResult.</summary>
+        private Response CashOut(Player player, GameProgress progress)
+        {
+            decimal money = progress.BonusActive ? progress.BonusMoneyLeft : 0m;
+            if (!progress.BonusActive && progress.BonusOffered)
+            {
+                money = progress.BonusMinChips;
+            }
+            player.Add("Credits", (long)money, "BonusGame");
+            progress.BonusActive = false;
+            progress.BonusOffered = false;
+            progress.InBonusScreen = false;
+            progress.BonusMoneyLeft = 0;
+            return Response.Ok(new { Common = player.Common(State), MoneyLeft = money });
+        }
+
+        /// <summary>BullMystery's bonus choice: ChooseFreeSpins gives the offered free spins, ChooseSuperSpins the super spins.</summary>
+        private Response Choose(Player player, GameProgress progress, bool super)
+        {
+            if (!progress.BonusOffered)
+            {
+                return Response.Error(403, "No bonus choice offered");
+            }
+            progress.BonusOffered = false;
+            progress.AmountWonInBatch = 0;
+            if (progress.FreeSpinRequiredWager <= 0)
+            {
+                progress.FreeSpinRequiredWager = 30;
+            }
+            if (super)
+            {
+                progress.SuperSpinsRemaining = 5;
+                progress.FreeSpinsTotal = 5;
+            }
+            else
+            {
+                progress.FreeSpinsRemaining = FreeSpinsAwarded;
+                progress.FreeSpinsTotal = FreeSpinsAwarded;
+            }
+            return Response.Ok(new { Common = player.Common(State) });
+        }
+    }
+}
