@@ -20,6 +20,8 @@ namespace GameServer
         public string CredentialPassword;
         /// <summary>The startup's AccessToken; later requests authenticate with it.</summary>
         public string AccessToken;
+        /// <summary>Access tokens replaced by a later startup: a request still carrying one was made by a session that has been taken over.</summary>
+        public readonly List<string> RetiredTokens = new List<string>();
         public string FacebookToken;
         public string SessionId;
 

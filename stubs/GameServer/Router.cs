@@ -66,6 +66,10 @@ namespace GameServer
 
         public Response Handle(Request request)
         {
+            if (server.MinimumClientVersion != null && OlderThan(request.Header("X-Client-Version"), server.MinimumClientVersion))
+            {
+                return Response.Json(403, new { Message = "Upgrade required", SessionAcquiredElsewhere = false, UpgradeRequired = true });
+            }
             Func<Request, Response> route;
             if (request.Segments.Length == 0 || !routes.TryGetValue(request.Segments[0], out route))
             {
@@ -81,6 +85,13 @@ namespace GameServer
             }
         }
 
+        private static bool OlderThan(string version, string minimum)
+        {
+            Version have;
+            Version need;
+            return Version.TryParse(version ?? string.Empty, out have) && Version.TryParse(minimum, out need) && have < need;
+        }
+
         public static Response NotFound(Request request)
         {
             return Response.Error(404, "No such path: " + request.Path);
@@ -92,6 +103,12 @@ namespace GameServer
             var player = FindPlayer(request);
             if (player == null)
             {
+                string auth = request.Header("Authorization") ?? string.Empty;
+                if (state.Players.Any(p => p.RetiredTokens.Any(t => auth.EndsWith(" " + t, StringComparison.Ordinal))))
+                {
+                    // The token was replaced by a later startup of the same account elsewhere.
+                    return Response.Json(409, new { Message = "Session acquired elsewhere", SessionAcquiredElsewhere = true, UpgradeRequired = false });
+                }
                 return Response.Error(401, "Unknown or missing credentials");
             }
             player.BeginRequest();
@@ -174,7 +191,7 @@ namespace GameServer
         private Response Index(Request request)
         {
             var games = new JObject();
-            foreach (var name in ServerState.GameNames.Concat(new[] { "MegaLuckySlots", "MegaLuckySlots2", "MegaLuckySlots3" }).Concat(server.ExtraGames))
+            foreach (var name in ServerState.GameNames.Concat(server.ExtraGames))
             {
                 games[name] = "games/" + name.ToLowerInvariant();
             }
@@ -253,17 +270,14 @@ namespace GameServer
             {
                 return auth.Substring("Facebook ".Length).Trim();
             }
-            if (request.Segments.Length > 1 && request.Segments[1] != "facebook" && request.Segments[1] != "preview" && request.Segments[0] == "credentials")
-            {
-                return request.Segments[request.Segments.Length - 1];
-            }
             return null;
         }
 
         /// <summary>
-        /// Facebook linking (CredentialsController). GET (preview) answers CredentialsPreview:
+        /// Facebook linking (CredentialsController, body CredentialsRequest {FacebookAccessToken,
+        /// MigrationStrategy}). credentials/preview (POST, or GET) answers CredentialsPreview:
         /// whether the Facebook token already belongs to another account, and both progresses.
-        /// POST links the token to the device player and answers CredentialsResponse with the
+        /// POST credentials links the token to the device player and answers CredentialsResponse with the
         /// chips and loyalty awarded for the first link.
         /// </summary>
         private Response Credentials(Request request)
@@ -276,7 +290,8 @@ namespace GameServer
                     return Response.Error(400, "No Facebook access token");
                 }
                 var other = state.ByFacebook(facebook);
-                if (request.Method == "GET")
+                bool preview = request.Method == "GET" || (request.Segments.Length > 1 && request.Segments[1] == "preview");
+                if (preview)
                 {
                     bool associated = other != null && other != player;
                     return Response.Ok(new
@@ -338,6 +353,10 @@ namespace GameServer
                 }
             }
             player.BeginRequest();
+            if (player.AccessToken != null)
+            {
+                player.RetiredTokens.Add(player.AccessToken);
+            }
             player.AccessToken = state.NewToken();
             player.SessionId = Guid.NewGuid().ToString("N");
             metaGames.EnsureBingoCard(player);

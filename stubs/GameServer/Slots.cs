@@ -29,7 +29,7 @@ namespace GameServer
 
         private string GameName(string id)
         {
-            return ServerState.GameNames.Concat(new[] { "MegaLuckySlots", "MegaLuckySlots2", "MegaLuckySlots3" }).Concat(router.Server.ExtraGames)
+            return ServerState.GameNames.Concat(router.Server.ExtraGames)
                 .FirstOrDefault(name => name.Equals(id, StringComparison.OrdinalIgnoreCase));
         }
 
@@ -102,7 +102,7 @@ namespace GameServer
                         new { Max = 2L, Level = "SMALL" },
                         new { Max = 5L, Level = "MEDIUM" },
                         new { Max = 15L, Level = "HUGE" },
-                        new { Max = long.MaxValue / 4, Level = "EPIC" },
+                        new { Max = 1000000000L, Level = "EPIC" },
                     },
                 },
                 FreeSpinState = FreeSpinState(progress, game),

@@ -55,6 +55,12 @@ namespace GameServer
 
         internal readonly List<string> ExtraGames = new List<string>();
 
+        /// <summary>
+        /// When set (e.g. "2.0"), a request whose X-Client-Version is older answers 403 with
+        /// UpgradeRequired, the client's forced-upgrade path.
+        /// </summary>
+        public string MinimumClientVersion { get; set; }
+
         /// <summary>Folder served under <c>assets/</c> (the startup's AssetRootUrl); null serves nothing.</summary>
         public string AssetFolder { get; private set; }
 
