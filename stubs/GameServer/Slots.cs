@@ -34,8 +34,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// games/&lt;game&gt;/state (GET), /spin (POST SpinRequest {SO, CLP, FSRT[, SW]}; SO [2] is a
-        /// free spin), /SetInBScreen, /ClearInBScreen, /CreateBalanceOfFortune,
+        /// games/&lt;game&gt;/state or /metadata (GET), /spin or /freespin (POST SpinRequest {SO, CLP,
+        /// FSRT[, SW]}; SO [2] is a free spin), /SetInBScreen, /ClearInBScreen, /CreateBalanceOfFortune,
         /// /BalanceOfFortuneCashOutAndClear, /ChooseFreeSpins, /ChooseSuperSpins (POST). Unknown game
         /// or action: 404.
         /// </summary>
@@ -53,8 +53,10 @@ namespace GameServer
                 switch (request.Segments[2])
                 {
                     case "state":
+                    case "metadata":
                         return Response.Ok(StateAnswer(player, game, name));
                     case "spin":
+                    case "freespin":
                         return Spin(request, player, game);
                     case "setinbscreen":
                         progress.InBonusScreen = true;
@@ -272,7 +274,7 @@ namespace GameServer
             if (free)
             {
                 progress.AmountWonInBatch += win;
-                if (progress.FreeSpinsRemaining == 0 && progress.SuperSpinsRemaining == 0 && ServerState.BalanceOfFortuneGames.Contains(game) && progress.AmountWonInBatch > 0)
+                if (progress.FreeSpinsRemaining == 0 && progress.SuperSpinsRemaining == 0 && !progress.BonusActive && ServerState.BalanceOfFortuneGames.Contains(game) && progress.AmountWonInBatch > 0)
                 {
                     progress.BonusOffered = true;
                     progress.BonusMinChips = progress.AmountWonInBatch / 2;
@@ -341,7 +343,8 @@ namespace GameServer
 
         /// <summary>
         /// CreateBalanceOfFortune: takes up the offered bonus: its money is drawn between the offer's
-        /// bounds and comes with free spins to play it; answers BalanceClaimResult {Common, MoneyLeft}.
+        /// bounds and comes with BasisFreeSpinCount free spins to play; answers BalanceClaimResult
+        /// {Common, MoneyLeft}.
         /// </summary>
         private Response CreateBalanceOfFortune(Player player, GameProgress progress)
         {
@@ -356,6 +359,9 @@ namespace GameServer
                 long span = Math.Max(0, progress.BonusMaxChips - progress.BonusMinChips);
                 progress.BonusMoneyLeft = progress.BonusMinChips + (long)(State.Random.NextDouble() * span);
                 progress.BonusBasisFreeSpins = 5;
+                progress.FreeSpinsRemaining = progress.BonusBasisFreeSpins;
+                progress.FreeSpinsTotal = progress.BonusBasisFreeSpins;
+                progress.AmountWonInBatch = 0;
             }
             return Response.Ok(new { Common = player.Common(State), MoneyLeft = progress.BonusMoneyLeft });
         }
