@@ -224,11 +224,6 @@ namespace GameServer
                 player.Add("Credits", -total, "ReelSpin");
                 player.Add("Experience", total, "ReelSpin");
                 player.FillLoyaltyMeter(total);
-                if (ServerState.ProgressiveGames.Any(g => g.Equals(game, StringComparison.OrdinalIgnoreCase)))
-                {
-                    string key = State.JackpotBalances.Keys.First(k => k.Equals(game, StringComparison.OrdinalIgnoreCase));
-                    State.JackpotBalances[key] += total / 100m;
-                }
             }
 
             var reels = State.Reels(game);
@@ -268,6 +263,8 @@ namespace GameServer
             {
                 player.Add("Credits", win, "ReelSpin");
             }
+
+            object progressive = free ? null : Progressive(player, game, total, reels.Length);
 
             var reelSpinEvents = new List<object>();
             object bonusOffer = null;
@@ -320,11 +317,43 @@ namespace GameServer
             {
                 answer["ReelSpinEvents"] = JToken.FromObject(reelSpinEvents);
             }
+            if (progressive != null)
+            {
+                answer["Progressive"] = JToken.FromObject(progressive);
+            }
             if (bonusOffer != null)
             {
                 answer["BalanceOfFortuneAvailable"] = JToken.FromObject(bonusOffer);
             }
             return Response.Ok(answer);
+        }
+
+        /// <summary>
+        /// Progressive games: a paid spin adds 1% of its wager to the game's jackpot and may show the
+        /// jackpot symbol on each reel (one in five); on all five reels the jackpot is won, paid and
+        /// reset. Answered as the spin's "Progressive" [{Active: [{PerReelRowNumbersContainingSymbols,
+        /// OnWin: [{JackpotWinAmount}]}]}].
+        /// </summary>
+        private object[] Progressive(Player player, string game, long total, int reelCount)
+        {
+            string key = State.JackpotBalances.Keys.FirstOrDefault(k => k.Equals(game, StringComparison.OrdinalIgnoreCase));
+            if (key == null)
+            {
+                return null;
+            }
+            State.JackpotBalances[key] += total / 100m;
+            var rows = Enumerable.Range(0, reelCount)
+                .Select(reel => State.Random.Next(5) == 0 ? new[] { State.Random.Next(Rows) } : new int[0])
+                .ToArray();
+            var onWin = new List<object>();
+            if (rows.All(r => r.Length > 0))
+            {
+                decimal jackpot = State.JackpotBalances[key];
+                player.Add("Credits", (long)jackpot, "ProgressiveJackpot");
+                State.JackpotBalances[key] = 1000000m;
+                onWin.Add(new { JackpotWinAmount = jackpot });
+            }
+            return new object[] { new { Active = new object[] { new { PerReelRowNumbersContainingSymbols = rows, OnWin = onWin } } } };
         }
 
         /// <summary>The visible symbols (3 rows) of each reel from its stop.</summary>
