@@ -144,7 +144,7 @@ namespace GameServer
                 string machine = request.Segments[0];
                 int cost = machine.EndsWith("3") ? 3 : machine.EndsWith("2") ? 2 : 1;
                 string action = request.Segments.Length > 1 ? request.Segments[1] : string.Empty;
-                if (action == "getstate")
+                if (action == "getstate" || action == "state")
                 {
                     return Response.Ok(new { PremiumCostPerSpin = cost });
                 }

@@ -363,7 +363,6 @@ namespace GameServer
             string assetRoot = server.BaseUrl + "assets/";
             string manifest = server.AssetFolder != null && File.Exists(Path.Combine(server.AssetFolder, "manifest.json")) ? assetRoot + "manifest.json" : null;
             int level = player.Level;
-            var levels = Enumerable.Range(1, ServerState.GameNames.Length).ToList();
             return Response.Ok(new
             {
                 AccessToken = player.AccessToken,
@@ -396,7 +395,7 @@ namespace GameServer
                 SessionId = player.SessionId,
                 Unlockables = new
                 {
-                    Games = new { LevelsUnlocked = levels.Select(l => 1).ToList(), Values = ServerState.GameNames.ToList() },
+                    Games = new { LevelsUnlocked = ServerState.GameNames.Select(name => 1).ToList(), Values = ServerState.GameNames.ToList() },
                     Autospins = new { LevelsUnlocked = new List<int> { 1, 2, 3, 4 }, Values = new List<int> { 10, 25, 50, 100 } },
                     LineBets = new { LevelsUnlocked = ServerState.LineBets.Select(b => (int)Math.Max(1, b / 500)).ToList(), Values = ServerState.LineBets.ToList() },
                     SuperLuckyMachineLevelUnlocked = 5,

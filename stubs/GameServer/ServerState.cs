@@ -84,12 +84,12 @@ namespace GameServer
 
         public Player ByCredential(string id)
         {
-            return string.IsNullOrEmpty(id) ? null : Players.FirstOrDefault(p => p.CredentialId == id || p.DeviceId == id);
+            return string.IsNullOrEmpty(id) ? null : Players.LastOrDefault(p => p.CredentialId == id);
         }
 
         public Player ByFacebook(string token)
         {
-            return string.IsNullOrEmpty(token) ? null : Players.FirstOrDefault(p => p.FacebookToken == token);
+            return string.IsNullOrEmpty(token) ? null : Players.LastOrDefault(p => p.FacebookToken == token);
         }
 
         public object Jackpots()

@@ -217,13 +217,16 @@ namespace GameServer
                 {
                     return Response.Error(400, "No wager");
                 }
-                if (player.Credits < total)
+                // A side wager (SW) is staked on top of the line wager.
+                var sideToken = request.Field("SW");
+                long side = sideToken != null && sideToken.Type == JTokenType.Integer ? Math.Max(0, sideToken.Value<long>()) : 0;
+                if (player.Credits < total + side)
                 {
                     return Response.Error(403, "Insufficient credits");
                 }
-                player.Add("Credits", -total, "ReelSpin");
-                player.Add("Experience", total, "ReelSpin");
-                player.FillLoyaltyMeter(total);
+                player.Add("Credits", -(total + side), "ReelSpin");
+                player.Add("Experience", total + side, "ReelSpin");
+                player.FillLoyaltyMeter(total + side);
             }
 
             var reels = State.Reels(game);
