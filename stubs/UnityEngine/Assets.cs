@@ -1,0 +1,176 @@
+// Stand-in for Unity's engine (Resources, TextAsset, AssetBundle, JsonUtility): part of the stand-in, not
+// Unity's code. Resources.Load reads files under PlayerLoop.ResourcesPath: text/data files give a TextAsset,
+// .png/.jpg give a (blank) Texture2D of the image's size; anything else (prefabs, art) is missing: null, as
+// Unity answers for a path it doesn't hold.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+
+        public TextAsset() : this(string.Empty) { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty); }
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+
+        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
+
+        public string text
+        {
+            get
+            {
+                string t = Encoding.UTF8.GetString(m_Bytes);
+                return t.Length > 0 && t[0] == '\uFEFF' ? t.Substring(1) : t;
+            }
+        }
+
+        public override string ToString() { return text; }
+    }
+
+    public sealed class Resources
+    {
+        static readonly string[] s_TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+        static readonly string[] s_ImageExtensions = { ".png", ".jpg", ".jpeg" };
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            string basePath = Path.Combine(PlayerLoop.ResourcesPath, path.Replace('\\', '/'));
+            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+                foreach (string ext in s_TextExtensions)
+                    if (File.Exists(basePath + ext))
+                        return new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
+            if (systemTypeInstance.IsAssignableFrom(typeof(Texture2D)))
+                foreach (string ext in s_ImageExtensions)
+                    if (File.Exists(basePath + ext))
+                    {
+                        Texture2D tex = new Texture2D(2, 2) { name = Path.GetFileName(path) };
+                        tex.LoadImage(File.ReadAllBytes(basePath + ext));
+                        return tex;
+                    }
+            return null;
+        }
+
+        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            List<Object> list = new List<Object>();
+            string dir = Path.Combine(PlayerLoop.ResourcesPath, path ?? string.Empty);
+            if (Directory.Exists(dir))
+                foreach (string file in Directory.GetFiles(dir))
+                {
+                    string rel = Path.Combine(path ?? string.Empty, Path.GetFileNameWithoutExtension(file));
+                    Object o = Load(rel, systemTypeInstance);
+                    if (o != null) list.Add(o);
+                }
+            return list.ToArray();
+        }
+
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+
+        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(Load(path, type)); }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            GC.Collect();
+            return new AsyncOperation();
+        }
+    }
+
+    public sealed class ResourceRequest : AsyncOperation
+    {
+        readonly Object m_Asset;
+        internal ResourceRequest(Object asset) { m_Asset = asset; }
+        public Object asset { get { return m_Asset; } }
+    }
+
+    /// <summary>No asset bundles exist here: a bundle holds nothing.</summary>
+    public sealed class AssetBundle : Object
+    {
+        public bool Contains(string name) { return false; }
+        public Object LoadAsset(string name) { return null; }
+        public Object LoadAsset(string name, Type type) { return null; }
+        public T LoadAsset<T>(string name) where T : Object { return null; }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(); }
+        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(); }
+        public string[] GetAllAssetNames() { return new string[0]; }
+        public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
+        public static AssetBundle LoadFromFile(string path) { return null; }
+        public static AssetBundle LoadFromMemory(byte[] binary) { return null; }
+    }
+
+    public sealed class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get { return null; } }
+        public Object[] allAssets { get { return new Object[0]; } }
+    }
+
+    /// <summary>JSON of the public fields and [SerializeField] fields (no properties), as Unity's serializer.</summary>
+    public static class JsonUtility
+    {
+        sealed class FieldsResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                List<MemberInfo> members = new List<MemberInfo>();
+                for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.IsInitOnly || f.IsNotSerialized) continue;
+                        if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) members.Add(f);
+                    }
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty p = base.CreateProperty(member, memberSerialization);
+                p.Readable = true;
+                p.Writable = true;
+                return p;
+            }
+        }
+
+        static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings
+        {
+            ContractResolver = new FieldsResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+        };
+
+        public static string ToJson(object obj) { return ToJson(obj, false); }
+
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return string.Empty;
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
+        }
+
+        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
+
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return null;
+            return JsonConvert.DeserializeObject(json, type, s_Settings);
+        }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
+        }
+    }
+}

@@ -1,0 +1,98 @@
+// Stand-in for Unity's engine (Input, Touch, KeyCode, LocationService, TouchScreenKeyboard): part of the
+// stand-in, not Unity's code. There is no input device: no touches, no buttons, no keys.
+using System;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
+
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, F1 = 282, F11 = 292, F12 = 293, Mouse0 = 323, Mouse1 = 324 }
+
+    public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }
+
+    public enum TouchScreenKeyboardType { Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4, PhonePad = 5, NamePhonePad = 6, EmailAddress = 7 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    public struct LocationInfo
+    {
+        public float latitude { get { return 0f; } }
+        public float longitude { get { return 0f; } }
+        public float altitude { get { return 0f; } }
+        public float horizontalAccuracy { get { return 0f; } }
+        public float verticalAccuracy { get { return 0f; } }
+        public double timestamp { get { return 0d; } }
+    }
+
+    public sealed class LocationService
+    {
+        public bool isEnabledByUser { get { return false; } }
+        public LocationServiceStatus status { get; private set; }
+        public LocationInfo lastData { get { return new LocationInfo(); } }
+        public void Start() { Start(10f, 10f); }
+        public void Start(float desiredAccuracyInMeters) { Start(desiredAccuracyInMeters, 10f); }
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { status = LocationServiceStatus.Failed; }
+        public void Stop() { status = LocationServiceStatus.Stopped; }
+    }
+
+    public sealed class Input
+    {
+        static readonly LocationService s_Location = new LocationService();
+
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static int touchCount { get { return 0; } }
+        public static Touch[] touches { get { return new Touch[0]; } }
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool touchSupported { get { return false; } }
+        public static bool mousePresent { get { return false; } }
+        public static bool anyKey { get { return false; } }
+        public static bool anyKeyDown { get { return false; } }
+        public static string inputString { get { return string.Empty; } }
+        public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
+        public static LocationService location { get { return s_Location; } }
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+
+        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKey(string name) { return false; }
+        public static bool GetKeyDown(string name) { return false; }
+        public static bool GetKeyUp(string name) { return false; }
+        public static bool GetButton(string buttonName) { return false; }
+        public static bool GetButtonDown(string buttonName) { return false; }
+        public static bool GetButtonUp(string buttonName) { return false; }
+        public static float GetAxis(string axisName) { return 0f; }
+        public static float GetAxisRaw(string axisName) { return 0f; }
+    }
+
+    public sealed class TouchScreenKeyboard
+    {
+        TouchScreenKeyboard(string text) { this.text = text; active = true; }
+
+        public string text { get; set; }
+        public bool active { get; set; }
+        public bool done { get; private set; }
+        public bool wasCanceled { get; private set; }
+        public static bool isSupported { get { return false; } }
+        public static bool hideInput { get; set; }
+
+        public static TouchScreenKeyboard Open(string text) { return new TouchScreenKeyboard(text); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return new TouchScreenKeyboard(text); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) { return new TouchScreenKeyboard(text); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline) { return new TouchScreenKeyboard(text); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure) { return new TouchScreenKeyboard(text); }
+    }
+}
