@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine (WWW): part of the stand-in, not Unity's code.
 // Real HTTP through HttpClient, run in the background; isDone flips when the response is in.
 // As Unity's WWW: no post data -> GET, post data -> POST; responseHeaders has upper-case names plus
-// "STATUS" (the status line, e.g. "HTTP/1.1 404 Not Found"); error is null on a 2xx/3xx answer, else
+// "STATUS" (the status line, e.g. "HTTP/1.1 404 Not Found", unless the server sends a Status header); error is null on a 2xx/3xx answer, else
 // "<code> <reason>", or the failure's message when no answer came.
 using System;
 using System.Collections.Generic;
@@ -65,11 +65,13 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await WebRequests.Client.SendAsync(request, m_Cancel.Token).ConfigureAwait(false))
                 {
                     byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    // The status line first, then the headers in order (a "Status" header sent by the
+                    // server replaces the status line, as in Unity's table).
+                    int code = (int)response.StatusCode;
                     Dictionary<string, string> headers = new Dictionary<string, string>();
+                    headers["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + code + " " + response.ReasonPhrase;
                     foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
                         headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    int code = (int)response.StatusCode;
-                    headers["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + code + " " + response.ReasonPhrase;
                     m_Bytes = body;
                     m_ResponseHeaders = headers;
                     if (code >= 400) m_Error = code + " " + response.ReasonPhrase;
