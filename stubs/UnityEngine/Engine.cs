@@ -285,9 +285,13 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the scene (for tests and a fresh start).</summary>
         internal static void Clear()
         {
-            foreach (GameObject root in s_Roots.ToArray()) DestroyNow(root);
-            foreach (GameObject go in s_All.ToArray()) DestroyNow(go);
-            foreach (ScriptableObject so in s_Assets.ToArray()) DestroyNow(so);
+            // OnDisable/OnDestroy may make new objects (a singleton asked for again): a few passes.
+            for (int pass = 0; pass < 5 && (s_All.Count > 0 || s_Assets.Count > 0); pass++)
+            {
+                foreach (GameObject root in s_Roots.ToArray()) DestroyNow(root);
+                foreach (GameObject go in s_All.ToArray()) DestroyNow(go);
+                foreach (ScriptableObject so in s_Assets.ToArray()) DestroyNow(so);
+            }
             s_All.Clear();
             s_Roots.Clear();
             s_Behaviours.Clear();
