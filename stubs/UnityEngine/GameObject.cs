@@ -294,6 +294,10 @@ namespace UnityEngine
             MeshFilter filter = go.AddComponent<MeshFilter>();
             filter.mesh = new Mesh();
             filter.mesh.name = type.ToString();
+            // Only the extent of the shape (for bounds): a unit quad in x/y, else a unit box.
+            filter.mesh.vertices = type == PrimitiveType.Quad
+                ? new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) }
+                : new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) };
             go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
             switch (type)
             {

@@ -203,7 +203,8 @@ namespace UnityEngine
         public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
     }
 
-    /// <summary>Layers: Unity's built-in names; more can be named through <see cref="SetLayerName"/> (the project settings' part).</summary>
+    /// <summary>Layers: Unity's built-in names, then the project's own. The project's layer table (its settings
+    /// file) isn't here, so a name first asked for gets the next free user layer (8..31) and keeps it.</summary>
     public struct LayerMask
     {
         static readonly string[] s_Names = new string[32];
@@ -220,12 +221,15 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
-        /// <summary>Stand-in only: names a user layer, as the project's tag manager would.</summary>
-        public static void SetLayerName(int layer, string name) { s_Names[layer] = name; }
-
         public static int NameToLayer(string layerName)
         {
-            for (int i = 0; i < s_Names.Length; i++) if (s_Names[i] == layerName) return i;
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            lock (s_Names)
+            {
+                for (int i = 0; i < s_Names.Length; i++) if (s_Names[i] == layerName) return i;
+                for (int i = 8; i < s_Names.Length; i++)
+                    if (s_Names[i] == null) { s_Names[i] = layerName; return i; }
+            }
             return -1;
         }
 

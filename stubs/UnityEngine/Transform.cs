@@ -93,7 +93,7 @@ namespace UnityEngine
         {
             Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-            else rotation = rotation * (Quaternion.Inverse(rotation) * q * rotation);
+            else rotation = q * rotation;
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
