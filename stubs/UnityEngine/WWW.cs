@@ -1,10 +1,11 @@
 // Stand-in for Unity's engine (WWW): part of the stand-in, not Unity's code.
-// Real HTTP through HttpClient, run in the background; isDone flips when the response is in.
+// Real HTTP through HttpClient (file:// URLs read the file), run in the background; isDone flips when the response is in.
 // As Unity's WWW: no post data -> GET, post data -> POST; responseHeaders has upper-case names plus
 // "STATUS" (the status line, e.g. "HTTP/1.1 404 Not Found", unless the server sends a Status header); error is null on a 2xx/3xx answer, else
 // "<code> <reason>", or the failure's message when no answer came.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -31,6 +32,12 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_Url = url;
+            Uri fileUri;
+            if (Uri.TryCreate(url, UriKind.Absolute, out fileUri) && fileUri.IsFile)
+            {
+                WebRequests.Track(Task.Run(() => ReadFile(fileUri.LocalPath)));
+                return;
+            }
             HttpRequestMessage request;
             try
             {
@@ -90,6 +97,23 @@ namespace UnityEngine
             finally
             {
                 request.Dispose();
+                m_IsDone = true;
+            }
+        }
+
+        /// <summary>A file:// URL reads the local file, as Unity's WWW does.</summary>
+        void ReadFile(string path)
+        {
+            try
+            {
+                m_Bytes = File.ReadAllBytes(path);
+            }
+            catch (Exception e)
+            {
+                m_Error = "Couldn't open file " + path + " (" + e.Message + ")";
+            }
+            finally
+            {
                 m_IsDone = true;
             }
         }
