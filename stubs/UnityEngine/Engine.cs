@@ -348,7 +348,6 @@ namespace UnityEngine
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) list.Add(m);
-                if (list.Count > 0) break;
             }
             return byName[name] = list.ToArray();
         }
