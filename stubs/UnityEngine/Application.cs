@@ -63,12 +63,10 @@ namespace UnityEngine
             set { s_TargetFrameRate = value; }
         }
 
-        /// <summary>The URLs asked to open, in order (there is no browser here).</summary>
-        public static readonly List<string> OpenedURLs = new List<string>();
-
+        /// <summary>There is no browser here: the URL is logged and listed in PlayerLoop.OpenedURLs.</summary>
         public static void OpenURL(string url)
         {
-            OpenedURLs.Add(url);
+            PlayerLoop.OpenedURLs.Add(url);
             Debug.Log("Application.OpenURL: " + url);
         }
 

@@ -28,7 +28,9 @@
 //   DeviceId             SystemInfo.deviceUniqueIdentifier: env DORVERO_DEVICE_ID, else an id kept in
 //                        PersistentDataPath/device-id (a fresh data folder is a fresh device)
 //   HasQuit              true once Application.Quit has ended the loop
+//   OpenedURLs           the URLs given to Application.OpenURL, in order (cleared by Reset)
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -54,6 +56,7 @@ namespace UnityEngine
         public static int ScreenWidth { get; set; } = 1920;
         public static int ScreenHeight { get; set; } = 1080;
         public static bool HasQuit { get; private set; }
+        public static readonly List<string> OpenedURLs = new List<string>();
 
         public static string PersistentDataPath
         {
@@ -189,6 +192,7 @@ namespace UnityEngine
             s_QuitRequested = false;
             HasQuit = false;
             PlayerPrefs.Unload();
+            OpenedURLs.Clear();
         }
 
         static void AdvanceTime()
