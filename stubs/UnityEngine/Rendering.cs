@@ -203,7 +203,12 @@ namespace UnityEngine
     {
         Material m_SharedMaterial;
         Material[] m_Materials;
-        bool m_Instanced;
+        // The material is this renderer's own copy when m_InstancedFor is its token (a clone made by
+        // Instantiate has another token, so it makes its own copy in turn, as Unity does).
+        readonly object m_Token = new object();
+        object m_InstancedFor;
+
+        bool Instanced { get { return ReferenceEquals(m_InstancedFor, m_Token); } set { m_InstancedFor = value ? m_Token : null; } }
 
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return false; } }
@@ -218,26 +223,26 @@ namespace UnityEngine
             get
             {
                 if (m_SharedMaterial == null) return null;
-                if (!m_Instanced)
+                if (!Instanced)
                 {
                     m_SharedMaterial = new Material(m_SharedMaterial) { name = m_SharedMaterial.name + " (Instance)" };
-                    m_Instanced = true;
+                    Instanced = true;
                 }
                 return m_SharedMaterial;
             }
-            set { m_SharedMaterial = value; m_Instanced = true; }
+            set { m_SharedMaterial = value; Instanced = true; }
         }
 
         public Material sharedMaterial
         {
             get { return m_SharedMaterial; }
-            set { m_SharedMaterial = value; m_Instanced = false; }
+            set { m_SharedMaterial = value; Instanced = false; }
         }
 
         public Material[] materials
         {
             get { return m_Materials ?? (m_SharedMaterial == null ? new Material[0] : new[] { material }); }
-            set { m_Materials = value; if (value != null && value.Length > 0) { m_SharedMaterial = value[0]; m_Instanced = true; } }
+            set { m_Materials = value; if (value != null && value.Length > 0) { m_SharedMaterial = value[0]; Instanced = true; } }
         }
 
         public Material[] sharedMaterials
