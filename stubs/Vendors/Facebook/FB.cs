@@ -1,0 +1,286 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): FB. The sign-in service is not rebuilt:
+// - Init completes on the next frame (callback called) and leaves the SDK object "UnityFacebookSDKPlugin";
+// - a login signs in a local user: a numeric user id made once per device (kept in PlayerPrefs) and a newly
+//   generated token, with the permissions asked for; LogOut clears it;
+// - Graph API calls answer on the next frame from the local user: "me" (id, name), "me/permissions",
+//   batch requests (one {"code":200,"body":...} per entry), list edges with an empty "data" list, anything
+//   else an empty object; without a session they answer an OAuth error;
+// - AppRequest answers a new request id and the recipients (cancelled when no recipient is given, as the
+//   friend picker would be closed);
+// - Canvas.Pay never charges: the payment dialog answers cancelled;
+// - app events and purchases are logged as records (Vendors.VendorLog, "Facebook").
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Vendors;
+
+namespace Facebook.Unity
+{
+    public sealed class FB
+    {
+        private const string UserIdKey = "FacebookStandIn.UserId";
+        private const string PluginObjectName = "UnityFacebookSDKPlugin";
+        private static int nextRequest = 1;
+
+        private FB() { }
+
+        public static bool IsInitialized { get; private set; }
+
+        public static bool IsLoggedIn
+        {
+            get { return AccessToken.CurrentAccessToken != null && AccessToken.CurrentAccessToken.ExpirationTime > DateTime.UtcNow; }
+        }
+
+        public static string AppId { get; private set; }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        {
+            VendorLog.Write("Facebook", "Init");
+            VendorDispatcher.Post(() =>
+            {
+                if (GameObject.Find(PluginObjectName) == null)
+                {
+                    var go = new GameObject(PluginObjectName);
+                    UnityEngine.Object.DontDestroyOnLoad(go);
+                    go.AddComponent<StandInFacebookGameObject>();
+                }
+                IsInitialized = true;
+                AppId = "0";
+                if (!string.IsNullOrEmpty(authResponse))
+                    AccessToken.CurrentAccessToken = AccessToken.FromDictionary(MiniJSON.Json.Deserialize(authResponse) as IDictionary<string, object>);
+                if (onInitComplete != null)
+                    onInitComplete();
+            });
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            List<string> granted = permissions != null ? permissions.Where(p => p != null).ToList() : new List<string>();
+            if (!granted.Contains("public_profile"))
+                granted.Insert(0, "public_profile");
+            VendorLog.Write("Facebook", "LogInWithReadPermissions " + string.Join(",", granted.ToArray()));
+            if (!IsInitialized)
+                throw new InvalidOperationException("Facebook object is not yet loaded.  Did you call FB.Init()?");
+            VendorDispatcher.Post(() =>
+            {
+                var token = new AccessToken("EAA" + Guid.NewGuid().ToString("N"), LocalUserId(), DateTime.UtcNow.AddDays(60), granted, DateTime.UtcNow);
+                AccessToken.CurrentAccessToken = token;
+                var answer = MiniJSON.Json.Deserialize(token.ToJson()) as Dictionary<string, object>;
+                answer["granted_permissions"] = granted.Cast<object>().ToList();
+                answer["declined_permissions"] = new List<object>();
+                answer["callback_id"] = "1";
+                if (callback != null)
+                    callback(new LoginResult(new ResultContainer(MiniJSON.Json.Serialize(answer))));
+            });
+        }
+
+        public static void LogOut()
+        {
+            VendorLog.Write("Facebook", "LogOut");
+            AccessToken.CurrentAccessToken = null;
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        {
+            VendorLog.Write("Facebook", "API " + method + " " + query);
+            string answer = GraphAnswer(query, method, formData);
+            VendorDispatcher.Post(() =>
+            {
+                if (callback != null)
+                    callback(new GraphResult(new ResultContainer(answer)));
+            });
+        }
+
+        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+        {
+            List<string> recipients = to != null ? to.Where(id => !string.IsNullOrEmpty(id)).ToList() : new List<string>();
+            if (maxRecipients.HasValue && recipients.Count > maxRecipients.Value)
+                recipients = recipients.Take(maxRecipients.Value).ToList();
+            var answer = new Dictionary<string, object>();
+            if (recipients.Count == 0)
+            {
+                answer["cancelled"] = true;
+            }
+            else
+            {
+                answer["request"] = (nextRequest++).ToString(CultureInfo.InvariantCulture) + DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture).Substring(10);
+                answer["to"] = recipients.Cast<object>().ToList();
+            }
+            VendorLog.Record("Facebook", "AppRequest title=" + title + " message=" + message + " data=" + data + " to=" + string.Join(",", recipients.ToArray()));
+            string raw = MiniJSON.Json.Serialize(answer);
+            VendorDispatcher.Post(() =>
+            {
+                if (callback != null)
+                    callback(new AppRequestResult(new ResultContainer(raw)));
+            });
+        }
+
+        /// <summary>The app link the app was opened with: none here.</summary>
+        public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
+        {
+            VendorDispatcher.Post(() =>
+            {
+                if (callback != null)
+                    callback(new AppLinkResult(new ResultContainer("{\"did_complete\":true}")));
+            });
+        }
+
+        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        {
+            VendorLog.Record("Facebook", "AppEvent " + logEvent
+                + (valueToSum.HasValue ? " value=" + valueToSum.Value.ToString(CultureInfo.InvariantCulture) : "")
+                + (parameters != null ? " " + MiniJSON.Json.Serialize(parameters) : ""));
+        }
+
+        public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
+        {
+            VendorLog.Record("Facebook", "Purchase " + logPurchase.ToString(CultureInfo.InvariantCulture) + " " + (currency ?? "USD")
+                + (parameters != null ? " " + MiniJSON.Json.Serialize(parameters) : ""));
+        }
+
+        public sealed class Canvas
+        {
+            private Canvas() { }
+
+            /// <summary>The payment dialog: nothing is ever charged here, it answers cancelled.</summary>
+            public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null, string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
+            {
+                VendorLog.Write("Facebook", "Canvas.Pay " + product + " x" + quantity + ": no payment service, answered cancelled");
+                VendorDispatcher.Post(() =>
+                {
+                    if (callback != null)
+                        callback(new PayResult(new ResultContainer("{\"cancelled\":true,\"error_code\":1383010,\"error_message\":\"User canceled the order.\"}")));
+                });
+            }
+        }
+
+        /// <summary>The local user's numeric id, made once per device.</summary>
+        private static string LocalUserId()
+        {
+            string id = PlayerPrefs.GetString(UserIdKey, "");
+            if (string.IsNullOrEmpty(id))
+            {
+                var rng = new System.Random();
+                id = "10" + rng.Next(100000000, 999999999).ToString(CultureInfo.InvariantCulture) + rng.Next(1000, 9999).ToString(CultureInfo.InvariantCulture);
+                PlayerPrefs.SetString(UserIdKey, id);
+                PlayerPrefs.Save();
+            }
+            return id;
+        }
+
+        internal static void SetSessionFromJson(string accessTokenJson)
+        {
+            AccessToken token = AccessToken.FromDictionary(MiniJSON.Json.Deserialize(accessTokenJson) as IDictionary<string, object>);
+            if (token != null)
+                AccessToken.CurrentAccessToken = token;
+        }
+
+        private static string GraphAnswer(string query, HttpMethod method, IDictionary<string, string> formData)
+        {
+            string path = (query ?? "").Trim();
+            var parameters = new Dictionary<string, string>();
+            int q = path.IndexOf('?');
+            if (q >= 0)
+            {
+                foreach (string pair in path.Substring(q + 1).Split('&'))
+                {
+                    int eq = pair.IndexOf('=');
+                    if (eq > 0)
+                        parameters[Uri.UnescapeDataString(pair.Substring(0, eq))] = Uri.UnescapeDataString(pair.Substring(eq + 1));
+                }
+                path = path.Substring(0, q);
+            }
+            if (formData != null)
+            {
+                foreach (KeyValuePair<string, string> kv in formData)
+                    parameters[kv.Key] = kv.Value;
+            }
+            path = path.Trim('/');
+
+            AccessToken session = AccessToken.CurrentAccessToken;
+            string token;
+            parameters.TryGetValue("access_token", out token);
+            bool authorised = session != null && (string.IsNullOrEmpty(token) || token == session.TokenString);
+            if (!authorised)
+                return "{\"error\":{\"message\":\"An active access token must be used to query information about the current user.\",\"type\":\"OAuthException\",\"code\":2500}}";
+
+            string batch;
+            if (parameters.TryGetValue("batch", out batch) && method == HttpMethod.POST)
+                return BatchAnswer(batch, session);
+            return NodeAnswer(path, method, session);
+        }
+
+        private static string NodeAnswer(string path, HttpMethod method, AccessToken session)
+        {
+            if (method == HttpMethod.DELETE)
+                return "{\"success\":true}";
+            if (path == "me" || path == session.UserId)
+            {
+                var me = new Dictionary<string, object>();
+                me["id"] = session.UserId;
+                me["name"] = "Player " + session.UserId;
+                me["installed"] = true;
+                return MiniJSON.Json.Serialize(me);
+            }
+            if (path == "me/permissions")
+            {
+                var data = session.Permissions.Select(p => (object)new Dictionary<string, object> { { "permission", p }, { "status", "granted" } }).ToList();
+                return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "data", data } });
+            }
+            if (method == HttpMethod.POST)
+                return "{\"success\":true}";
+            if (path.Contains("/"))
+                return "{\"data\":[]}"; // an edge of a node: nothing is there
+            if (path.Length > 0 && path.All(char.IsDigit))
+                return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "id", path } });
+            return "{}";
+        }
+
+        private static string BatchAnswer(string batch, AccessToken session)
+        {
+            var answers = new List<object>();
+            var entries = MiniJSON.Json.Deserialize(batch) as List<object>;
+            if (entries == null)
+                return "{\"error\":{\"message\":\"Invalid batch parameter\",\"type\":\"GraphBatchException\",\"code\":190}}";
+            foreach (object entry in entries)
+            {
+                var e = entry as Dictionary<string, object>;
+                string relative = e != null && e.ContainsKey("relative_url") ? Convert.ToString(e["relative_url"], CultureInfo.InvariantCulture) : "";
+                string verb = e != null && e.ContainsKey("method") ? Convert.ToString(e["method"], CultureInfo.InvariantCulture) : "GET";
+                HttpMethod m = string.Equals(verb, "DELETE", StringComparison.OrdinalIgnoreCase) ? HttpMethod.DELETE
+                    : string.Equals(verb, "POST", StringComparison.OrdinalIgnoreCase) ? HttpMethod.POST : HttpMethod.GET;
+                string p = relative;
+                int q = p.IndexOf('?');
+                if (q >= 0) p = p.Substring(0, q);
+                string body = m == HttpMethod.DELETE ? "true" : NodeAnswer(p.Trim('/'), m, session);
+                answers.Add(new Dictionary<string, object> { { "code", 200L }, { "headers", new List<object>() }, { "body", body } });
+            }
+            return MiniJSON.Json.Serialize(answers);
+        }
+    }
+
+    public static class Constants
+    {
+        /// <summary>Whether the game runs in the Unity editor (as the engine says).</summary>
+        public static bool IsEditor
+        {
+            get { return Application.isEditor; }
+        }
+    }
+
+    /// <summary>The SDK's own GameObject component; native logins report back through it.</summary>
+    public abstract class FacebookGameObject : MonoBehaviour
+    {
+        /// <summary>A finished login, given as the access token's JSON: it becomes the current session.</summary>
+        public void OnLoginComplete(string message)
+        {
+            FB.SetSessionFromJson(message);
+        }
+    }
+
+    internal sealed class StandInFacebookGameObject : FacebookGameObject
+    {
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for the Kontagent analytics plugin (KontagentBinding): sessions, device information and custom
+// events are logged as records (Vendors.VendorLog, "Kontagent").
+using System;
+using System.Collections.Generic;
+using Vendors;
+
+public static class KontagentBinding
+{
+    private static string senderId;
+
+    public static void startSession(string apiKey, bool testMode)
+    {
+        VendorLog.Record("Kontagent", "startSession key=" + apiKey + (testMode ? " (test)" : ""));
+    }
+
+    public static void sendDeviceInformation(Dictionary<string, string> parameters)
+    {
+        VendorLog.Record("Kontagent", "deviceInformation " + MiniJSON.Json.Serialize(parameters));
+    }
+
+    public static void customEvent(string name, Dictionary<string, string> parameters)
+    {
+        VendorLog.Record("Kontagent", "event " + name + (parameters != null ? " " + MiniJSON.Json.Serialize(parameters) : ""));
+    }
+
+    /// <summary>The id Kontagent knows this install by (made once per run).</summary>
+    public static string getSenderID(string apiKey)
+    {
+        if (senderId == null)
+            senderId = ((ulong)Guid.NewGuid().GetHashCode() & 0xFFFFFFFFUL).ToString() + ((ulong)Guid.NewGuid().GetHashCode() & 0xFFFFFFFFUL).ToString();
+        return senderId;
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for MiniJSON (namespace MiniJSON, static class Json): Deserialize/Serialize in MiniJSON's shapes,
+// done by Newtonsoft.Json (see MiniJsonCore).
+namespace MiniJSON
+{
+    public static class Json
+    {
+        /// <summary>Dictionary&lt;string, object&gt;, List&lt;object&gt;, long, double, string, bool or null; null for invalid text.</summary>
+        public static object Deserialize(string json)
+        {
+            return Vendors.MiniJson.MiniJsonCore.Deserialize(json);
+        }
+
+        public static string Serialize(object obj)
+        {
+            return Vendors.MiniJson.MiniJsonCore.Serialize(obj);
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for 2D Toolkit (tk2d): tk2dAnimatedSprite (legacy animated sprite) and tk2dSpriteAnimator. No
+// clips are loaded here: they keep whether they are playing and from which frame.
+using UnityEngine;
+
+public class tk2dAnimatedSprite : tk2dSprite
+{
+    public int clipId;
+    public bool Playing { get; private set; }
+
+    public void Play()
+    {
+        Playing = true;
+    }
+
+    public void Stop()
+    {
+        Playing = false;
+    }
+}
+
+public class tk2dSpriteAnimator : MonoBehaviour
+{
+    public bool Playing { get; private set; }
+    public int CurrentFrame { get; private set; }
+
+    public void PlayFromFrame(int frame)
+    {
+        CurrentFrame = frame;
+        Playing = true;
+    }
+
+    public void Stop()
+    {
+        Playing = false;
+    }
+}
