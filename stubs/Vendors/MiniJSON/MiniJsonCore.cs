@@ -73,7 +73,9 @@ namespace Vendors.MiniJson
                 }
                 case JsonToken.Integer:
                     if (reader.Value is long) return reader.Value;
-                    // beyond the range of long (BigInteger): MiniJSON falls back to double
+                    // beyond the range of long: MiniJSON falls back to double
+                    if (reader.Value is System.Numerics.BigInteger)
+                        return (double)(System.Numerics.BigInteger)reader.Value;
                     return Convert.ToDouble(reader.Value, CultureInfo.InvariantCulture);
                 case JsonToken.Float:
                     return Convert.ToDouble(reader.Value, CultureInfo.InvariantCulture);
@@ -126,7 +128,12 @@ namespace Vendors.MiniJson
                 writer.WriteEndArray();
                 return;
             }
-            if (value is float || value is double || value is decimal)
+            if (value is float)
+            {
+                writer.WriteRawValue(((float)value).ToString("R", CultureInfo.InvariantCulture));
+                return;
+            }
+            if (value is double || value is decimal)
             {
                 writer.WriteRawValue(Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture));
                 return;
