@@ -58,6 +58,29 @@ public class tk2dTextMesh : MonoBehaviour
         dirty = false;
     }
 
+    /// <summary>Takes the text and every display setting of source (this game's tk2d copy has it).</summary>
+    public void Clone(tk2dTextMesh source)
+    {
+        if (source == null)
+            return;
+        _text = source._text;
+        _color = source._color;
+        _color2 = source._color2;
+        _useGradient = source._useGradient;
+        _scale = source._scale;
+        _font = source._font;
+        _anchor = source._anchor;
+        _maxChars = source._maxChars;
+        _wordWrapWidth = source._wordWrapWidth;
+        _formatting = source._formatting;
+        _inlineStyling = source._inlineStyling;
+        _kerning = source._kerning;
+        _lineSpacing = source._lineSpacing;
+        _sortingOrder = source._sortingOrder;
+        spacing = source.spacing;
+        dirty = true;
+    }
+
     /// <summary>Estimated local bounds of str drawn with the current font, scale and anchor.</summary>
     public Bounds GetEstimatedMeshBoundsForString(string str)
     {
