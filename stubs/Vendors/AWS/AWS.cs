@@ -1,6 +1,6 @@
 // Stand-in for the AWS Mobile SDK for Unity (Amazon, Amazon.Runtime, Amazon.CognitoIdentity,
 // Amazon.KinesisFirehose): no AWS account is reached. PutRecordAsync appends the record's data to a local
-// file, <Vendors.VendorLog.RecordFolder>/firehose-<delivery stream>.log, and answers success with a new
+// file, <VendorStandIns.VendorLog.RecordFolder>/firehose-<delivery stream>.log, and answers success with a new
 // record id on the next frame (an exception result when the request is incomplete).
 using System;
 using System.IO;
@@ -8,7 +8,7 @@ using System.Text;
 using Amazon.Runtime;
 using Amazon.KinesisFirehose.Model;
 using UnityEngine;
-using Vendors;
+using VendorStandIns;
 
 namespace Amazon
 {

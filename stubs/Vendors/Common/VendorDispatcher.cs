@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Vendors
+namespace VendorStandIns
 {
     internal sealed class VendorDispatcher : MonoBehaviour
     {

@@ -5,7 +5,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-namespace Vendors
+namespace VendorStandIns
 {
     public static class VendorLog
     {

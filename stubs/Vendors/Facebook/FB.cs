@@ -8,13 +8,13 @@
 // - AppRequest answers a new request id and the recipients (cancelled when no recipient is given, as the
 //   friend picker would be closed);
 // - Canvas.Pay never charges: the payment dialog answers cancelled;
-// - app events and purchases are logged as records (Vendors.VendorLog, "Facebook").
+// - app events and purchases are logged as records (VendorStandIns.VendorLog, "Facebook").
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using Vendors;
+using VendorStandIns;
 
 namespace Facebook.Unity
 {

@@ -44,8 +44,12 @@ public class GoTween : AbstractGoTween
 
         foreach (AbstractTweenProperty prop in config.tweenProperties)
         {
+            // like GoKit, a property that does not fit the target is left out with a warning
             if (!prop.validateTarget(target))
-                throw new ArgumentException("GoTween: the property " + prop.GetType().Name + " cannot tween a " + target.GetType().Name);
+            {
+                UnityEngine.Debug.LogWarning("GoKit: " + prop.GetType().Name + " cannot tween a " + target.GetType().Name + "; the property is skipped");
+                continue;
+            }
             if (prop.isInitialized)
                 throw new InvalidOperationException("GoTween: a tween property can be used by one tween only");
             prop.init(this);

@@ -1,7 +1,7 @@
 // Stand-in for the Helpshift support SDK (Helpshift.HelpshiftSdk): takes the calls and logs them; there is
 // no support desk to show, so showFAQs only logs what would have been opened.
 using System.Collections.Generic;
-using Vendors;
+using VendorStandIns;
 
 namespace Helpshift
 {

@@ -1,8 +1,8 @@
 // Stand-in for the Kontagent analytics plugin (KontagentBinding): sessions, device information and custom
-// events are logged as records (Vendors.VendorLog, "Kontagent").
+// events are logged as records (VendorStandIns.VendorLog, "Kontagent").
 using System;
 using System.Collections.Generic;
-using Vendors;
+using VendorStandIns;
 
 public static class KontagentBinding
 {

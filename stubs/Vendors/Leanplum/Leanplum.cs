@@ -1,10 +1,10 @@
 // Stand-in for the Leanplum SDK (LeanplumSDK): takes the calls and logs them, tracked events and user
-// attributes as records (Vendors.VendorLog, "Leanplum"). Start answers on the next frame: Started(true), then
+// attributes as records (VendorStandIns.VendorLog, "Leanplum"). Start answers on the next frame: Started(true), then
 // VariablesChanged; variables keep their defaults (no server sends other values).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Vendors;
+using VendorStandIns;
 
 namespace LeanplumSDK
 {

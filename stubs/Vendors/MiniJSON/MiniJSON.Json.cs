@@ -7,12 +7,12 @@ namespace MiniJSON
         /// <summary>Dictionary&lt;string, object&gt;, List&lt;object&gt;, long, double, string, bool or null; null for invalid text.</summary>
         public static object Deserialize(string json)
         {
-            return Vendors.MiniJson.MiniJsonCore.Deserialize(json);
+            return VendorStandIns.MiniJson.MiniJsonCore.Deserialize(json);
         }
 
         public static string Serialize(object obj)
         {
-            return Vendors.MiniJson.MiniJsonCore.Serialize(obj);
+            return VendorStandIns.MiniJson.MiniJsonCore.Serialize(obj);
         }
     }
 }

@@ -8,7 +8,7 @@ using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
 
-namespace Vendors.MiniJson
+namespace VendorStandIns.MiniJson
 {
     internal static class MiniJsonCore
     {

@@ -4,7 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Vendors;
+using VendorStandIns;
 
 /// <summary>The GCM push receiver plugin: its events carry messages and the registration id.</summary>
 public class GCMReceiver : MonoBehaviour

@@ -1,6 +1,6 @@
 // Stand-in for the OtherLevels push-messaging plugin (OtherLevelsSDK): device registration, tracking id and
-// events are logged as records (Vendors.VendorLog, "OtherLevels").
-using Vendors;
+// events are logged as records (VendorStandIns.VendorLog, "OtherLevels").
+using VendorStandIns;
 
 public static class OtherLevelsSDK
 {

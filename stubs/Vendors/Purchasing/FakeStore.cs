@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using UnityEngine.Purchasing.Extension;
-using Vendors;
+using VendorStandIns;
 
 namespace UnityEngine.Purchasing
 {

@@ -3,7 +3,7 @@
 // (opened, started, ended, rewarded with the default placement, closed) and the next one is available again.
 // The SDK's callbacks reach the game through SupersonicEvents' static events, as the native side's would.
 using System;
-using Vendors;
+using VendorStandIns;
 
 public class Supersonic
 {
