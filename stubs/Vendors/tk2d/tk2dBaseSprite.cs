@@ -133,11 +133,12 @@ public abstract class tk2dBaseSprite : MonoBehaviour
         return CurrentSprite;
     }
 
-    /// <summary>Id of the named sprite in this sprite's collection, or -1.</summary>
+    /// <summary>Id of the named sprite in this sprite's collection (a sprite without one takes the placeholder collection).</summary>
     public int GetSpriteIdByName(string name)
     {
-        tk2dSpriteCollectionData c = Collection;
-        return c == null ? -1 : c.GetSpriteIdByName(name);
+        if (Collection == null)
+            Collection = tk2dSpriteCollectionData.Placeholder;
+        return Collection.GetSpriteIdByName(name);
     }
 
     public bool SetSprite(int newSpriteId)

@@ -17,10 +17,13 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 
     public int Count { get { return spriteDefinitions.Length; } }
 
-    /// <summary>Id of the sprite with that name, or -1.</summary>
+    /// <summary>
+    /// Id of the sprite with that name. The stand-in's collections carry no art, so a name the collection
+    /// lacks is learned as a placeholder (-1 only for an empty name).
+    /// </summary>
     public int GetSpriteIdByName(string name)
     {
-        return GetSpriteIdByName(name, -1);
+        return string.IsNullOrEmpty(name) ? -1 : AddPlaceholder(name);
     }
 
     public int GetSpriteIdByName(string name, int defaultValue)
@@ -36,16 +39,10 @@ public class tk2dSpriteCollectionData : MonoBehaviour
         return defaultValue;
     }
 
-    public tk2dSpriteDefinition GetSpriteDefinition(string name)
-    {
-        int id = GetSpriteIdByName(name);
-        return id >= 0 ? spriteDefinitions[id] : null;
-    }
-
     /// <summary>Adds a definition with that name (art is missing in the stand-in) and returns its id.</summary>
     public int AddPlaceholder(string name)
     {
-        int id = GetSpriteIdByName(name);
+        int id = GetSpriteIdByName(name, -1);
         if (id >= 0)
             return id;
         var list = new List<tk2dSpriteDefinition>(spriteDefinitions);
