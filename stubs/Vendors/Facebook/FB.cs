@@ -33,8 +33,6 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null && AccessToken.CurrentAccessToken.ExpirationTime > DateTime.UtcNow; }
         }
 
-        public static string AppId { get; private set; }
-
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
             VendorLog.Write("Facebook", "Init");
@@ -47,7 +45,6 @@ namespace Facebook.Unity
                     go.AddComponent<StandInFacebookGameObject>();
                 }
                 IsInitialized = true;
-                AppId = "0";
                 if (!string.IsNullOrEmpty(authResponse))
                     AccessToken.CurrentAccessToken = AccessToken.FromDictionary(MiniJSON.Json.Deserialize(authResponse) as IDictionary<string, object>);
                 if (onInitComplete != null)

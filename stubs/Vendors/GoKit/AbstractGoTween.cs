@@ -14,7 +14,6 @@ public abstract class AbstractGoTween
     public GoLoopType loopType { get; protected set; }
     public int iterations { get; protected set; }
     public bool autoRemoveOnComplete { get; set; }
-    public bool isReversed { get; protected set; }
 
     public float totalElapsedTime { get; protected set; }
     public float elapsedTime { get; protected set; }
@@ -35,8 +34,6 @@ public abstract class AbstractGoTween
         state = GoTweenState.Running;
     }
 
-    public bool isTimeScaleIndependent { get { return updateType == GoUpdateType.TimeScaleIndependentUpdate; } }
-
     public void setOnCompleteHandler(Action<AbstractGoTween> onComplete) { _onComplete = onComplete; }
 
     protected void computeTotalDuration()
@@ -45,7 +42,7 @@ public abstract class AbstractGoTween
     }
 
     /// <summary>
-    /// Advances the tween by deltaTime (times timeScale; backwards when reversed). Returns true when the
+    /// Advances the tween by deltaTime (times timeScale). Returns true when the
     /// tween has completed and should be removed from Go.
     /// </summary>
     public virtual bool update(float deltaTime)
@@ -55,7 +52,7 @@ public abstract class AbstractGoTween
         if (state == GoTweenState.Complete)
             return autoRemoveOnComplete;
         float step = deltaTime * timeScale;
-        return advanceTo(isReversed ? totalElapsedTime - step : totalElapsedTime + step);
+        return advanceTo(totalElapsedTime + step);
     }
 
     /// <summary>Moves the tween to time t (from its start), applying the properties there.</summary>
@@ -109,7 +106,7 @@ public abstract class AbstractGoTween
         if (state == GoTweenState.Destroyed)
             return true;
 
-        bool finished = isReversed ? totalElapsedTime <= 0 : (iterations >= 0 && totalElapsedTime >= totalDuration);
+        bool finished = iterations >= 0 && totalElapsedTime >= totalDuration;
         if (finished)
         {
             state = GoTweenState.Complete;
@@ -144,14 +141,6 @@ public abstract class AbstractGoTween
             state = GoTweenState.Paused;
     }
 
-    /// <summary>Plays the tween in the other direction from where it is.</summary>
-    public void reverse()
-    {
-        isReversed = !isReversed;
-        if (state == GoTweenState.Complete)
-            state = GoTweenState.Running;
-    }
-
     /// <summary>Back to the start, paused.</summary>
     public virtual void rewind()
     {
@@ -159,7 +148,7 @@ public abstract class AbstractGoTween
             return;
         state = GoTweenState.Paused;
         if (_didBegin)
-            advanceTo(isReversed ? totalDuration : 0);
+            advanceTo(0);
         completedIterations = 0;
     }
 
@@ -169,14 +158,6 @@ public abstract class AbstractGoTween
         rewind();
         if (state != GoTweenState.Destroyed)
             state = GoTweenState.Running;
-    }
-
-    /// <summary>Jumps to the end (not for endless tweens).</summary>
-    public virtual void complete()
-    {
-        if (iterations < 0 || state == GoTweenState.Destroyed)
-            return;
-        advanceTo(isReversed ? 0 : totalDuration);
     }
 
     /// <summary>Stops the tween for good and takes it out of Go.</summary>

@@ -49,19 +49,6 @@ public class Go : MonoBehaviour
         return _tweens.Remove(tween);
     }
 
-    /// <summary>The tweens Go drives whose target is the given object.</summary>
-    public static List<GoTween> tweensWithTarget(object target)
-    {
-        var list = new List<GoTween>();
-        foreach (AbstractGoTween t in _tweens)
-        {
-            var single = t as GoTween;
-            if (single != null && ReferenceEquals(single.target, target))
-                list.Add(single);
-        }
-        return list;
-    }
-
     private static void step(bool late)
     {
         if (_tweens.Count == 0)

@@ -151,9 +151,6 @@ public class GoSpline
             _solver = GameSolver("GoSplineCatmullRomSolver", nodes);
     }
 
-    public List<Vector3> nodes { get { return _solver.nodes; } }
-    public float pathLength { get { return _solver.pathLength; } }
-
     /// <summary>Measures the path; needed once before getPointOnPath (done on first use otherwise).</summary>
     public void buildPath()
     {
@@ -167,17 +164,6 @@ public class GoSpline
     {
         buildPath();
         return _solver.getPointOnPath(t);
-    }
-
-    public void closePath()
-    {
-        _solver.closePath();
-        _isBuilt = false;
-    }
-
-    public void drawGizmos()
-    {
-        _solver.drawGizmos();
     }
 
     private static readonly Dictionary<string, ConstructorInfo> solverCtors = new Dictionary<string, ConstructorInfo>();

@@ -72,7 +72,7 @@ public class GoTween : AbstractGoTween
             return true;
         if (state == GoTweenState.Complete)
             return autoRemoveOnComplete;
-        if (!isReversed && _elapsedDelay < delay)
+        if (_elapsedDelay < delay)
         {
             _elapsedDelay += deltaTime * timeScale;
             if (_elapsedDelay < delay)

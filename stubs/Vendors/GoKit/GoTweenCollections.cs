@@ -141,15 +141,6 @@ public class GoTweenChain : AbstractGoTweenCollection
         return this;
     }
 
-    /// <summary>Adds a pause after everything added so far.</summary>
-    public GoTweenChain appendDelay(float delay)
-    {
-        var item = new TweenFlowItem { startTime = duration, duration = delay };
-        _tweenFlows.Add(item);
-        recomputeDuration();
-        return this;
-    }
-
     /// <summary>Adds a pause before everything added so far.</summary>
     public GoTweenChain prependDelay(float delay)
     {

@@ -44,9 +44,6 @@ public class tk2dTextMesh : MonoBehaviour
     public float LineSpacing { get { return _lineSpacing; } set { _lineSpacing = value; dirty = true; } }
     public int SortingOrder { get { return _sortingOrder; } set { _sortingOrder = value; } }
 
-    /// <summary>Whether something was set since the last Commit.</summary>
-    public bool IsDirty { get { return dirty; } }
-
     /// <summary>Applies the settings (tk2d rebuilds the mesh here; there is none in the stand-in).</summary>
     public void Commit()
     {
