@@ -3,8 +3,9 @@
 // - a login signs in a local user: a numeric user id made once per device (kept in PlayerPrefs) and a newly
 //   generated token, with the permissions asked for; LogOut clears it;
 // - Graph API calls answer on the next frame from the local user: "me" (id, name), "me/permissions",
-//   batch requests (one {"code":200,"body":...} per entry), list edges with an empty "data" list, anything
-//   else an empty object; without a session they answer an OAuth error;
+//   "me/friends" (the friends named by the environment variable DORVERO_FB_FRIENDS, "id:Name,id:Name";
+//   none when unset), a user id (id, name), batch requests (one {"code":200,"body":...} per entry), other
+//   list edges an empty "data" list, anything else an empty object; without a session an OAuth error;
 // - AppRequest answers a new request id and the recipients (cancelled when no recipient is given, as the
 //   friend picker would be closed);
 // - Canvas.Pay never charges: the payment dialog answers cancelled;
@@ -221,6 +222,15 @@ namespace Facebook.Unity
                 me["installed"] = true;
                 return MiniJSON.Json.Serialize(me);
             }
+            if (path == "me/friends")
+            {
+                var data = Friends().Select(f => (object)new Dictionary<string, object> { { "id", f.Key }, { "name", f.Value }, { "installed", true } }).ToList();
+                return MiniJSON.Json.Serialize(new Dictionary<string, object>
+                {
+                    { "data", data },
+                    { "summary", new Dictionary<string, object> { { "total_count", (long)data.Count } } },
+                });
+            }
             if (path == "me/permissions")
             {
                 var data = session.Permissions.Select(p => (object)new Dictionary<string, object> { { "permission", p }, { "status", "granted" } }).ToList();
@@ -231,8 +241,35 @@ namespace Facebook.Unity
             if (path.Contains("/"))
                 return "{\"data\":[]}"; // an edge of a node: nothing is there
             if (path.Length > 0 && path.All(char.IsDigit))
-                return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "id", path } });
+            {
+                var node = new Dictionary<string, object> { { "id", path } };
+                string name;
+                if (Friends().TryGetValue(path, out name))
+                    node["name"] = name;
+                return MiniJSON.Json.Serialize(node);
+            }
             return "{}";
+        }
+
+        /// <summary>The local user's friends: DORVERO_FB_FRIENDS = "id:Name,id:Name" (id to name).</summary>
+        private static Dictionary<string, string> Friends()
+        {
+            var friends = new Dictionary<string, string>();
+            string setting = Environment.GetEnvironmentVariable("DORVERO_FB_FRIENDS");
+            if (string.IsNullOrEmpty(setting))
+                return friends;
+            foreach (string entry in setting.Split(','))
+            {
+                string e = entry.Trim();
+                if (e.Length == 0)
+                    continue;
+                int colon = e.IndexOf(':');
+                string id = colon >= 0 ? e.Substring(0, colon).Trim() : e;
+                string name = colon >= 0 ? e.Substring(colon + 1).Trim() : "Friend " + id;
+                if (id.Length > 0)
+                    friends[id] = name;
+            }
+            return friends;
         }
 
         private static string BatchAnswer(string batch, AccessToken session)
