@@ -369,7 +369,7 @@ public class Bootstrap : MonoBehaviour {
                 {
                     Trace.Write("end", "perf/Network/PromoManager");
                     
-                    if (AuthenticationUtils.ClientPlatform != PlatformType.Facebook_10x)
+                    if (AuthenticationUtils.ClientPlatform != PlatformType.FacebookDesktop)
                     {
                         RatingManager.GetInstance().InitWithConfig(datamodel);
                     }
@@ -407,7 +407,7 @@ public class Bootstrap : MonoBehaviour {
             PromoManager.GetInstance().Init(datamodel, delegate() {
                 Trace.Write("end", "perf/Network/PromoManager");
                 
-                if (AuthenticationUtils.ClientPlatform != PlatformType.Facebook_10x)
+                if (AuthenticationUtils.ClientPlatform != PlatformType.FacebookDesktop)
                 {
                     RatingManager.GetInstance().InitWithConfig(datamodel);
                 }
@@ -992,7 +992,7 @@ public class Bootstrap : MonoBehaviour {
 
     private void OnFacebookLogin() {
         DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.AssociateFacebookAccount<CredentialsPreview>(DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.AccessToken, 
-            CredentialsRequest.MigrationStrategy_.AssociateOrCreate, () =>
+            CredentialsRequest.MigrationStrategy_.MigrateAll, () =>
          {
             bool isCredentalPreviewAvailable = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsPreview != null && DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsPreview.AnyAccountsAssociated;
 

@@ -142,7 +142,7 @@ public class CardSliderView : SubViewController
 	protected void ShowSliderButtons()
 	{
 		// Arrows are shown only on iOS and Android.
-		if (AuthenticationUtils.ClientPlatform != PlatformType.iOS
+		if (AuthenticationUtils.ClientPlatform != PlatformType.Ios
 		    && AuthenticationUtils.ClientPlatform != PlatformType.Android)
 		{
 			return;

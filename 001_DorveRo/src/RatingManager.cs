@@ -452,7 +452,7 @@ public class RatingManager : Manager
                 break;
             }
 
-            if(AuthenticationUtils.ClientPlatform == PlatformType.WINPHONE || AuthenticationUtils.ClientPlatform == PlatformType.OSXDESKTOP)
+            if(AuthenticationUtils.ClientPlatform == PlatformType.WindowsPhone || AuthenticationUtils.ClientPlatform == PlatformType.OSXDESKTOP)
             {
                 bShowing = false;
             }

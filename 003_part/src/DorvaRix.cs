@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// <summary>
 /// pslogger log a message
 /// </summary>
-public static class DorvaRix
+public static class PSLog
 {
     enum LogType
     {

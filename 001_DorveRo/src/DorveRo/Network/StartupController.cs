@@ -12,13 +12,14 @@ namespace DorveRo.Network
         /// Major way for client to get startup information 
         /// whether or not it is signed in.
         /// </summary>
-        public Transaction<Models.StartupInfoBase> GetStartupInfo(PlatformType platformType)
+        public Transaction<TStartupInfo> GetStartupInfo<TStartupInfo>(PlatformType platformType)
+        where TStartupInfo : StartupInfoBase, new()
         {
             // The request goes to the controller's own path with no sub-path appended.
             RequestBuilder request = RequestBuilder.Get(GetPath());
             // This Transaction is created without the StartUp argument that the purchase and
             // reward calls pass.
-            return new Transaction<StartupInfoBase>(request);
+            return new Transaction<TStartupInfo>(request);
         }
     }
 }

@@ -94,7 +94,7 @@ namespace DorveRo.Social
         public IUserRegistrationProvider CreateRegistrationProvider()
         {
             // Registration is offered only on Android and desktop; every other platform gets null.
-            if (AuthenticationUtils.ClientPlatform != PlatformType.Android && AuthenticationUtils.ClientPlatform != PlatformType.Desktop)
+            if (AuthenticationUtils.ClientPlatform != PlatformType.Android && AuthenticationUtils.ClientPlatform != PlatformType.FacebookDesktop)
             {
                 return null;
             }

@@ -79,8 +79,8 @@ namespace DorveRo.Network
                                                                                                 // The heartbeat is not essential to gameplay and can be ignored if it errors in an unexpected way
                                                                                                 return true;
                                                                                             },
-                                                                                            necessary: true,
-                                                                                            expectedHttpMethodIsIdempotent: true));
+                                                                                            emitsFatalFailure: true,
+                                                                                            allowRecovery: true));
             }
             else
             {

@@ -51,10 +51,10 @@ namespace DorveRo.Network
         void OnNetworkDelaySeen();
 
         /// <summary>
-        /// Coroutine. The transaction is built through a callback, and failureCallback returns true
+        /// Coroutine. The transaction is built through a callback, and failureHandler returns true
         /// when the failure is handled.
         /// </summary>
-        IEnumerator PerformRequest(Func<Transaction> getTransactionCallback, Action<Transaction> successCallback, Func<Transaction, bool> failureCallback,
+        IEnumerator PerformRequest(Func<Transaction> requestHandler, Action<Transaction> responseHandler, Func<Transaction, bool> failureHandler,
             bool allowRecovery = true, bool emitsFatalFailure = true);
 
         void Reset();

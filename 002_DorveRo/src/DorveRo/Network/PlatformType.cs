@@ -15,6 +15,10 @@ namespace DorveRo.Network
         WindowsPhone,
         WebGL,
         WebPlayer,
-        FacebookDesktop
+        FacebookDesktop,
+        Amazon,
+        NovaDevice,
+        NovaCashier,
+        OSXDESKTOP
     }
 }
