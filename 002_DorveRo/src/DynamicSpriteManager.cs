@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.tk2d;
 
 /// <summary>
 /// Loads textures from asset bundles through the handler given to Init, and builds tk2d sprites

@@ -1,6 +1,5 @@
 using System;
 
-using DorveRo.Network.Extensions;
 
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 
 using DorveRo.Network;
-using DorveRo.Network.Extensions;
 using DorveRo.Network.Models;
 
 namespace DorveRo.Network

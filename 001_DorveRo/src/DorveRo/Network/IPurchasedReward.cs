@@ -1,6 +1,5 @@
 using System;
 
-using DorveRo.Network.Extensions;
 using DorveRo.Network.Models;
 
 namespace DorveRo.Network

@@ -1,7 +1,5 @@
 using DorveRo.Network;
-using DorveRo.Network.Controllers;
 using DorveRo.Network.Models;
-using DorveRo.Network.Utilities;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ namespace DorveRo.Network
 {
     using System.Collections;
 
-    using DorveRo.MyVegas.Mobile.CoroutineManager;
 
     using UnityEngine;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using DorveRo.Network.Models;
+using Index = DorveRo.Network.Models.Index;
 using UnityEngine;
 
 namespace DorveRo.Network

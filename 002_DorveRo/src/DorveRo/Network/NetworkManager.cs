@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.Network.Models;
+using Index = DorveRo.Network.Models.Index;
 using DorveRo.Network.Models.Error;
 using Trace = System.Diagnostics.Trace;
 

@@ -1,4 +1,3 @@
-using DorveRo.UI.Models;
 
 namespace DorveRo.Network.Models
 {

@@ -1,4 +1,3 @@
-using DorveRo.Network.Extensions;
 
 namespace DorveRo.Network.Models
 {

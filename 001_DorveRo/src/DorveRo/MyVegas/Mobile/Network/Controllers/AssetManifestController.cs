@@ -1,6 +1,4 @@
 using DorveRo.Network;
-using DorveRo.Network.Controllers;
-using DorveRo.Network.Utilities;
 using System;
 
 namespace DorveRo.MyVegas.Mobile.Network.Controllers

@@ -1,6 +1,5 @@
 using DorveRo.Network.Models;
 using DorveRo.Network;
-using DorveRo.Network.Utilities;
 
 namespace DorveRo.MyVegas.Mobile.Network.Controllers
 {

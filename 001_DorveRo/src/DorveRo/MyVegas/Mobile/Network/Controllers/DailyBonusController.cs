@@ -1,7 +1,5 @@
 using DorveRo.Network;
-using DorveRo.Network.Controllers;
 using DorveRo.MyVegas.Mobile.Network.Models;
-using DorveRo.Network.Utilities;
 using Network = DorveRo.Network;
 
 namespace DorveRo.MyVegas.Mobile.Network.Controllers

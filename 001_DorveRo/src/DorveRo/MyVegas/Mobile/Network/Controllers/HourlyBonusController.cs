@@ -1,8 +1,6 @@
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.Network.Models.Responses;
 using DorveRo.Network;
-using DorveRo.Network.Controllers;
-using DorveRo.Network.Utilities;
 
 namespace DorveRo.MyVegas.Mobile.Network.Controllers
 {

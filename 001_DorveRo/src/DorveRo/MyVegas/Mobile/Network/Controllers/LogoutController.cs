@@ -1,6 +1,4 @@
 using DorveRo.Network;
-using DorveRo.Network.Utilities;
-using DorveRo.Network.Controllers;
 
 namespace DorveRo.MyVegas.Mobile.Network.Controllers
 {

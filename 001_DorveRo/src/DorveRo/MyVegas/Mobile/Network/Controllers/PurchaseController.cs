@@ -2,6 +2,7 @@ using System;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Purchases;
 using DorveRo.Network;
+using IapProduct = DorveRo.Network.IapProduct;
 
 namespace DorveRo.MyVegas.Mobile.Network.Controllers
 {

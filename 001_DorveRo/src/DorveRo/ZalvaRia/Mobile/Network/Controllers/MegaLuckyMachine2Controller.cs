@@ -1,5 +1,4 @@
 using DorveRo.Network;
-using DorveRo.Utils;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers {

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using DorveRo.Network;
-using DorveRo.Utils;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models {
     /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Meta;
 using DorveRo.MyVegas.Mobile.Meta.Events;
-using DorveRo.MyVegas.Mobile.Meta.Analytics;
-using DorveRo.MyVegas.Mobile.Common;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using DorveRo.Network;
 using DorveRo.Social;

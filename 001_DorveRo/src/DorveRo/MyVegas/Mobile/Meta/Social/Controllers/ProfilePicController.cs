@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using DorveRo.MyVegas.Mobile.Common;
 using DorveRo.Social;
 using DorveRo.MyVegas.Mobile.Meta.Extensions;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Meta.Views;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 {

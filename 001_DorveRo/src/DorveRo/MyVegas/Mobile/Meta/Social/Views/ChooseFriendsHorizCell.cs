@@ -1,7 +1,6 @@
 using System;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
-using DorveRo.MyVegas.Mobile.Meta.Views;
 using DorveRo.MyVegas.Mobile.Meta;
 using DorveRo.Social;
 using UnityEngine;

@@ -1,7 +1,4 @@
-using DorveRo.MyVegas.Mobile.Meta.Controller;
 using DorveRo.MyVegas.Mobile.Meta.Events;
-using DorveRo.MyVegas.Mobile.Meta.Services;
-using DorveRo.MyVegas.Mobile.Meta.Shop.Views;
 using DorveRo.Network;
 using DorveRo.Social;
 using UnityEngine;

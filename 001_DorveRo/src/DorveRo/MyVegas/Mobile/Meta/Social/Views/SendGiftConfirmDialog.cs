@@ -1,12 +1,9 @@
 using System;
 using UnityEngine;
 using DorveRo.Social;
-using DorveRo.Security;
 using DorveRo.MyVegas.Mobile.Meta;
 using DorveRo.MyVegas.Mobile.Meta.Extensions;
-using DorveRo.MyVegas.Mobile.Meta.Social.Models;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
-using DorveRo.MyVegas.Mobile.Common;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 {

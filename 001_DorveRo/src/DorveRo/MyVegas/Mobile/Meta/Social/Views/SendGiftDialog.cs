@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.MyVegas.Common;
-using DorveRo.MyVegas.Mobile.Common;
 using DorveRo.MyVegas.Mobile.Meta.Events;
-using DorveRo.MyVegas.Mobile.Meta.Services;
 using DorveRo.Network;
 using DorveRo.Social;
 using UnityEngine;
@@ -62,7 +59,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 
             // Scale zero hides this dialog without closing it; Start checks the same login state
             // again and shows the connect prompt.
-            if (!Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
+            if (!DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
             {
                 this.shouldAnimateIn = false;
                 this.shouldAnimateOut = false;
@@ -85,7 +82,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 
         protected override void Start()
         {
-            if (!Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
+            if (!DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
             {
                 this.shouldAnimateIn = false;
                 this.shouldAnimateOut = false;

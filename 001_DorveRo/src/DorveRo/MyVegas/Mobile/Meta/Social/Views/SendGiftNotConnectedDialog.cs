@@ -1,10 +1,7 @@
 using UnityEngine;
 using DorveRo.Social;
 using DorveRo.MyVegas.Mobile.Meta.Events;
-using DorveRo.MyVegas.Mobile.Presentation.Transitions;
-using DorveRo.Mobile.Service.Systems;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
-using DorveRo.MyVegas.Mobile.Logic.Social;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.ZalvaRia.Mobile.Meta.Progressive;
+using DorveRo.MyVegas.Mobile.Meta.Progressive;
 
 namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 	/// <summary>

@@ -5,7 +5,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockBonusModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Results;
 
 namespace DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra
 {

@@ -1,5 +1,5 @@
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
 
 using DorveRo.Network;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.Core;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeBonusModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeSlotsModels;

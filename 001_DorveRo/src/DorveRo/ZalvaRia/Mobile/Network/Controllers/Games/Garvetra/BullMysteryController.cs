@@ -1,6 +1,6 @@
 using DorveRo.Network;
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels;
 using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult;
 

@@ -1,8 +1,7 @@
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {
     using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.FlyingFortuneGameModels;
-    using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.FlyingFortuneSlotsModels;
-    using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Garvetra;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneSlotsModels;
     using DorveRo.Network;
 
     /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationGameModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {

@@ -1,4 +1,3 @@
-using DorveRo.MyVegas.Mobile.Network.Converters.Games.BonusModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.BonusModels;
 using System.Collections.Generic;
 

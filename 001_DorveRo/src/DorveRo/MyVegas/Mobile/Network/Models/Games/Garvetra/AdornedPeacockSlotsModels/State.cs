@@ -1,5 +1,4 @@
 using DorveRo.Network;
-using DorveRo.MyVegas.Mobile.Network.Converters.Games.BonusModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresSlotsModels;
 using DorveRo.Network.Models;
+using State = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresSlotsModels.State;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresGameModels
 {

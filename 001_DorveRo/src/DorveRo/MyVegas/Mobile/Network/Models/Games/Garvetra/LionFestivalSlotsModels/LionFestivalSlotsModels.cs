@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.CommonModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.CommonModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.BonusComponentModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Network;
 using Newtonsoft.Json;

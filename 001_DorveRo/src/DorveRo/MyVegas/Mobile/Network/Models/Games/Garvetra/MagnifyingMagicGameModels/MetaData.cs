@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.PickBonusModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicGameModels

@@ -4,12 +4,9 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefBonusModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Pachinko;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.BoardGameModel.ResultModel;
-using DorveRo.MyVegas.Mobile.Garvetra;
 using static UnityEngine.Object;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefGameModels

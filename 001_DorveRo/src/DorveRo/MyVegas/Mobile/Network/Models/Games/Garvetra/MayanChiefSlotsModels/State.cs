@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Network;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.BoardGameModel.ResultModel;
 
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using ConfigManager;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.CollectingBonus.CBRSE;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using DorveRo.MyVegas.Mobile.AppLifecycle;
 using UnityEngine;
 using Facebook.Unity;
+using State = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels.State;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuGameModels
 {

@@ -1,7 +1,6 @@
 using System;using System.Collections.Generic;using System.Linq;using Newtonsoft.Json;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.CollectingBonus.CBRSE;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels

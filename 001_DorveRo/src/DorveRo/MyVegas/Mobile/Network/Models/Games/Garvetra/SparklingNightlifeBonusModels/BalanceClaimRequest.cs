@@ -1,5 +1,4 @@
 using DorveRo.Network;
-using DorveRo.Core;
 using System.Collections.Generic;
 using DorveRo.Network.Models;
 

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using DorveRo.Network;
-using DorveRo.Core;
-using DorveRo.Core.Json;
 using DorveRo.Network.Models;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeBonusModels

@@ -2,11 +2,10 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.Core;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Bonus;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
+using State = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeSlotsModels.State;
 
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeGameModels

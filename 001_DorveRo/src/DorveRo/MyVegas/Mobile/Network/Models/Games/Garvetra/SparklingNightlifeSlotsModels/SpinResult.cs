@@ -1,4 +1,3 @@
-using DorveRo.Core;
 using DorveRo.Network;
 using System.Collections.Generic;
 using System.Linq;

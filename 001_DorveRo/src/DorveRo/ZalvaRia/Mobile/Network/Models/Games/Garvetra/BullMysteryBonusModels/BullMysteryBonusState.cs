@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.BonusModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.BonusModels;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using UnityEngine;

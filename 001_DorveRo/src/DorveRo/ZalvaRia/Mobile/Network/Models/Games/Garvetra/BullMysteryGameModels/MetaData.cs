@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using Newtonsoft.Json;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.Components;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using UnityEngine;
 

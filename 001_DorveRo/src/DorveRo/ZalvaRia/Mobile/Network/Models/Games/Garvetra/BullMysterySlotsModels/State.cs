@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Network;
 using UnityEngine;
 

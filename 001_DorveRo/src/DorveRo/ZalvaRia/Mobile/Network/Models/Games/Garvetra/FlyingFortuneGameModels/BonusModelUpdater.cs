@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.FlyingFortuneGameModels
 {

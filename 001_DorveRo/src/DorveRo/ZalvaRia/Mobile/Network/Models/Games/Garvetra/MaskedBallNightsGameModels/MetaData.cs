@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using DorveRo.Network.Models;
+using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.State;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels
 {

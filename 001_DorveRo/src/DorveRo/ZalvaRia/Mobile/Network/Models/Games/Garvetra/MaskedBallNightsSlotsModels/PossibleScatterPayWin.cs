@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel.LockAndSpinRetriggerModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {

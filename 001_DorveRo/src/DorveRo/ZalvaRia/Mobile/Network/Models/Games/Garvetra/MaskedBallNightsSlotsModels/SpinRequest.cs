@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using DorveRo.Network;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {

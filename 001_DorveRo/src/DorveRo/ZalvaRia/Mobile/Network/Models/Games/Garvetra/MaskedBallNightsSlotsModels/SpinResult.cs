@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using DorveRo.Network;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.MultiBonusJackpotModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.RevealJackpotModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.RevealJackpotModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.MultiBonusJackpotModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {

@@ -1,11 +1,11 @@
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels
 {
-    using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Abstraction.MeterService;
-    using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
     using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
     using DorveRo.Network;
     using DorveRo.Network.Models;
     using System.Collections.Generic;
+using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels.State;
 
     public class MetaData : DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels.MetaData
     {

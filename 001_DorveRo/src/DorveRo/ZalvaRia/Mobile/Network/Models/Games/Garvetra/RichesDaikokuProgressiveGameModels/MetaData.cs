@@ -1,5 +1,5 @@
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using System;
 using System.Collections.Generic;

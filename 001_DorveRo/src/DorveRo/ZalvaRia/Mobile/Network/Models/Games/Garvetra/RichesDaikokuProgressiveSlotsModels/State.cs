@@ -1,5 +1,5 @@
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using System;
 using System.Collections.Generic;
 using Object = System.Object;

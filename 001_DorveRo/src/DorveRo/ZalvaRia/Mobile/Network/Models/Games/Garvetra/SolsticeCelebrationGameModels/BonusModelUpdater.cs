@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Commands;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Common.DTO;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Controller;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
 using System.Collections;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationGameModels;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.BonusModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.BonusModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecBonusModels
 {

@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels;
+using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.State;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels
 {
