@@ -78,7 +78,7 @@ public class Bootstrap : MonoBehaviour {
             ConfigManager.Config.ADJUST_ENABLED ? AdjustAppToken : null,
             ConfigManager.Config.AdjustTokens,
             delegate(System.Object obj) {
-                return JSONWrapper.Serialize(obj, JSONWrapper.JSONLibrary.JSONNet);
+                return JSONWrapper.Serialize(obj, JSONWrapper.JSONLibrary.MiniJSON);
             });
         universalAnalyticsManager.Kontagent_SetParam("session_count", PlayerPrefs.GetInt("SessionCount").ToString());
 

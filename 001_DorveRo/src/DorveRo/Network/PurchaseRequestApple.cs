@@ -27,7 +27,7 @@ namespace DorveRo.Network
 
         public string ToJson()
         {
-            return JSONWrapper.Serialize(BuildJsonDict(), JSONWrapper.JSONLibrary.NEWTONSOFT);
+            return JSONWrapper.Serialize(BuildJsonDict(), JSONWrapper.JSONLibrary.MiniJSON);
         }
 
         protected virtual Dictionary<string, object> BuildJsonDict()

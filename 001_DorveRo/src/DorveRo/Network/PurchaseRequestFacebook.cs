@@ -26,7 +26,7 @@ namespace DorveRo.Network
                 requestDict.Add("KontagentInfo", this.KontagentInfo.ToObjectDictionary());
             }
 
-            return JSONWrapper.Serialize(requestDict, JSONWrapper.JSONLibrary.NEWTONSOFT);
+            return JSONWrapper.Serialize(requestDict, JSONWrapper.JSONLibrary.MiniJSON);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace DorveRo.Network
 
         public string ToJson()
         {
-            return JSONWrapper.Serialize(BuildJsonDict(), JSONWrapper.JSONLibrary.NEWTONSOFT);
+            return JSONWrapper.Serialize(BuildJsonDict(), JSONWrapper.JSONLibrary.MiniJSON);
         }
 
         /// <summary>

@@ -287,7 +287,7 @@ namespace DorveRo.Social
 			}
 
 			string jsonResponse = result.RawResult;
-			Dictionary<string, object> responseData = JSONWrapper.Deserialize(jsonResponse, JSONWrapper.JSONLibrary.MiniJson) as Dictionary<string,object>;
+			Dictionary<string, object> responseData = JSONWrapper.Deserialize(jsonResponse, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string,object>;
 			if (responseData != null)
 			{
 				// A response with both or neither key is ignored when no "error" key is present.

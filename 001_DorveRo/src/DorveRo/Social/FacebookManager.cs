@@ -200,7 +200,7 @@ namespace DorveRo.Social
             string rawResult = result.RawResult;
             System.Diagnostics.Trace.TraceInformation("Facebook SDK: {0}", rawResult);
 
-            Dictionary<string, object> data = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.FacebookUnity) as Dictionary<string, object>;
+            Dictionary<string, object> data = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
 
             System.Diagnostics.Trace.TraceInformation("Deserialized");
 
@@ -553,13 +553,13 @@ namespace DorveRo.Social
 
                     List<Dictionary<string, string>> friendInfoList = new List<Dictionary<string, string>>();
 
-                    List<object> friendInfoSet = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.FacebookUnity) as List<object>;
+                    List<object> friendInfoSet = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.MiniJSON) as List<object>;
                     foreach (object innerResult in friendInfoSet)
                     {
                         Dictionary<string, object> innerResultDictionary = innerResult as Dictionary<string, object>;
                         // Each batch entry holds its own JSON response as a string under "body",
                         // so it is deserialized a second time.
-                        Dictionary<string, object> data = JSONWrapper.Deserialize(innerResultDictionary["body"] as string, JSONWrapper.JSONLibrary.FacebookUnity) as Dictionary<string, object>;
+                        Dictionary<string, object> data = JSONWrapper.Deserialize(innerResultDictionary["body"] as string, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
                         Dictionary<string, string> friendInfo = new Dictionary<string, string>();
                         foreach (KeyValuePair<string, object> dataKVP in data)
                         {

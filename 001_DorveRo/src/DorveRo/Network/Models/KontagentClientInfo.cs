@@ -28,7 +28,7 @@ namespace DorveRo.Network.Models
 
         public string ToJson()
         {
-            return JSONWrapper.Serialize(ToObjectDictionary(),JSONWrapper.JSONLibrary.JsonDotNet);
+            return JSONWrapper.Serialize(ToObjectDictionary(),JSONWrapper.JSONLibrary.MiniJSON);
         }
        
     };

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MiniJSON_AOTSafe;
 
 namespace DorveRo.Social.MiniJSON_AOTSafe {
     /// <summary>

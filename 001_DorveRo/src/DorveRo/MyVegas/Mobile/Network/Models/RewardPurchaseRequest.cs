@@ -43,7 +43,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models
 				{ "LastName", this.LastName },
 				{ "Email", this.Email }
 			};
-			return JSONWrapper.Serialize(requestDict, JSONWrapper.JSONLibrary.NEWTONSOFT);
+			return JSONWrapper.Serialize(requestDict, JSONWrapper.JSONLibrary.MiniJSON);
 		}
 	}
 }

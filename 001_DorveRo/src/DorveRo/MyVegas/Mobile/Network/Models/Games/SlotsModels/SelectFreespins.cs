@@ -23,7 +23,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
 	        var outcomes = new Dictionary<string, object>();
 	        outcomes.Add("Selection", Selection);
 	        // A null Selection is still added to the dictionary under its key.
-	        return JSONWrapper.Serialize(outcomes, JSONWrapper.JSONLibrary.JsonNet);
+	        return JSONWrapper.Serialize(outcomes, JSONWrapper.JSONLibrary.MiniJSON);
 	    }
 	}
 }

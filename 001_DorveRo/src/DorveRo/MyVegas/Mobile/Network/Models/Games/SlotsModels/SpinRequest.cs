@@ -31,7 +31,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
             outcomes.Add("SO", SO);
             outcomes.Add("CLP", CLP);
             outcomes.Add("FSRT", FSRT);
-            return JSONWrapper.Serialize(outcomes, JSONWrapper.JSONLibrary.JsonNet);
+            return JSONWrapper.Serialize(outcomes, JSONWrapper.JSONLibrary.MiniJSON);
         }
     }
 }

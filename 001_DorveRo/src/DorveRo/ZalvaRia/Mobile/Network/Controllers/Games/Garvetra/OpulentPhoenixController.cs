@@ -2,7 +2,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {
     using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels;
     using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
-    using SpinRequest = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinRequest;
+    using SpinRequest = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinRequest;
     using DorveRo.Network;
     using System.Collections.Generic;
 

@@ -16,7 +16,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryBonus
 
     public string ToJson()
     {
-      return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.Newtonsoft);
+      return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.MiniJSON);
     }
   }
 }

@@ -23,7 +23,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneSlot
 			dictionary.Add("FSRT", FSRT);
 			dictionary.Add("SW", SW);
 			
-			return JSONWrapper.Serialize(dictionary, JSONWrapper.JSONLibrary.fastJSON);
+			return JSONWrapper.Serialize(dictionary, JSONWrapper.JSONLibrary.MiniJSON);
 		}
 	}
 }

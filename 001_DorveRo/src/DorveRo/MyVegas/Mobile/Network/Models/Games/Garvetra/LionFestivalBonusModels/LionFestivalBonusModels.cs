@@ -30,7 +30,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalBonus
         /// </summary>
         public string ToJson()
         {
-            return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.Newtonsoft);
+            return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.MiniJSON);
         }
         #endregion
     }

@@ -106,7 +106,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalSlots
             d.Add("CLP", CLP);
             d.Add("FSRT", FSRT);
             d.Add("SW", SW);
-            return DorveRo.Network.JSONWrapper.Serialize(d, DorveRo.Network.JSONWrapper.JSONLibrary.Newtonsoft);
+            return DorveRo.Network.JSONWrapper.Serialize(d, DorveRo.Network.JSONWrapper.JSONLibrary.MiniJSON);
         }
     }
 

@@ -30,7 +30,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefBonusMo
         public string ToJson()
         {
             // Always serialises to an empty JSON object.
-            return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.BuiltIn);
+            return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.MiniJSON);
         }
     }
 

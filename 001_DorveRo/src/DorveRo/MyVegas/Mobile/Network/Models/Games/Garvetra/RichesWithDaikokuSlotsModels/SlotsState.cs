@@ -221,7 +221,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikoku
                 {"SW", SW},
             };
 
-            var json = DorveRo.Network.JSONWrapper.Serialize(root, DorveRo.Network.JSONWrapper.JSONLibrary.MINIJSON);
+            var json = DorveRo.Network.JSONWrapper.Serialize(root, DorveRo.Network.JSONWrapper.JSONLibrary.MiniJSON);
 
             return json;
         }

@@ -26,7 +26,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsMod
             values.Add( "CLP", CLP );
             values.Add( "FSRT", FSRT );
             values.Add( "SW", SW );
-            return JSONWrapper.Serialize( values, JSONWrapper.JSONLibrary.Simple );
+            return JSONWrapper.Serialize( values, JSONWrapper.JSONLibrary.MiniJSON );
         }
     }
 }

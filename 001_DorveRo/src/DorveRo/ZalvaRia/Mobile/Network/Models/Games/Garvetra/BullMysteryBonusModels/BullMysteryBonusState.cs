@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryBonusModels
 {
-	public sealed class State : DorveRo.ZalvaRia.Mobile.Network.Models.Games.BonusModels.State
+	public sealed class State : DorveRo.MyVegas.Mobile.Network.Models.Games.BonusModels.State
 	{
 		public State(string type, IDictionary<string,object> dictionary) : base(type, dictionary)
 		{
@@ -29,7 +29,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryBonus
 		public string ToJson()
 		{
 			// The request body is always an empty JSON object.
-			return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.JsonNet);
+			return JSONWrapper.Serialize(new Dictionary<string, object>(), JSONWrapper.JSONLibrary.MiniJSON);
 		}
 	}
 	

@@ -165,7 +165,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameM
         {
             // Any slots state is cast to this game's type; a slots state of another game type
             // would throw here.
-            if (newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)
+            if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
             {
                 SlotsState = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State)newState;
             }

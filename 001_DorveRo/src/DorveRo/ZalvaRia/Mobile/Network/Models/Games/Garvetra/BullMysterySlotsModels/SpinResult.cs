@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels
 {
-    public class SpinResult : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinResult
+    public class SpinResult : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult
     {
         public BalanceOfFortuneAvailable[] BOFA;
         public int[] SuperWinMultiplier;

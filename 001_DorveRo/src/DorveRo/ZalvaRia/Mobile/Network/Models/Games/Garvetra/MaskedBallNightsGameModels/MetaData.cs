@@ -7,7 +7,7 @@ using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNi
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels
 {
-    public class MetaData : Models.Games.GameModels.MetaData
+    public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
     {
         // Default values for serialization/deserialization of paylines
         private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, 30);
@@ -99,7 +99,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNights
         public override void SetState(IGameModelsState newState)
         {
             // Only slots states are accepted; any other state type is ignored silently.
-            if(newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)
+            if(newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
                 SlotsState = (State) newState;
         }
         

@@ -5,7 +5,7 @@ using DorveRo.Network.Models;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {
-    public class SpinRequest : Models.Games.SlotsModels.SpinRequest
+    public class SpinRequest : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinRequest
     {
         /// <summary>
         /// The base request receives the suppressed outcomes, CLP and FSRT; SW is kept here and
@@ -30,7 +30,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNights
 
                                               };
             // Keys are short and fixed, so they have to match what the server reads.
-            return JSONWrapper.Serialize(jobj, JSONWrapper.JSONLibrary.ServiceStack);
+            return JSONWrapper.Serialize(jobj, JSONWrapper.JSONLibrary.MiniJSON);
         }
     }
 }

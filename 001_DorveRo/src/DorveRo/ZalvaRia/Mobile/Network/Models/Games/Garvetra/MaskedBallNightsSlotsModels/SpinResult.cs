@@ -7,7 +7,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSp
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {
-    public class SpinResult : Models.Games.SlotsModels.SpinResult
+    public class SpinResult : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult
     {
         public SpinResult() {
             Init();

@@ -4,7 +4,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {
-    public class State : Models.Games.SlotsModels.State
+    public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {
         /// <summary>
         /// Both constructors call Init, so the instant free-spins state component is always

@@ -7,13 +7,13 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGa
     using System.Collections.Generic;
 using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels.State;
 
-    public class MetaData : DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels.MetaData
+    public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
     {
         /// <summary>
         /// A display layout of 3 rows by 5 reels with 30 lines, matching the 30 entries in PAYLINES
         /// below.
         /// </summary>
-        private static DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels.PaylineDisplayConfig paylinesConfig = new DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels.PaylineDisplayConfig(3, 5, 30, 30);
+        private static DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.PaylineDisplayConfig paylinesConfig = new DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.PaylineDisplayConfig(3, 5, 30, 30);
         /// <summary>
         /// Each entry gives the row index (0 to 2) for each of the 5 reels. The list index is the
         /// payline id read from the win data.
@@ -108,7 +108,7 @@ using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoen
         {
             // A base slots state that is not this game's State makes the cast throw
             // InvalidCastException.
-            if (newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)
+            if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
             {
                 this.SlotsState = (State)newState;
             }

@@ -7,7 +7,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSl
     /// <summary>
     /// Contains slot specific state information.
     /// </summary>
-    public class State : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State
+    public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {
         /// <summary>
         /// Gets the phoenix feature state in the response.

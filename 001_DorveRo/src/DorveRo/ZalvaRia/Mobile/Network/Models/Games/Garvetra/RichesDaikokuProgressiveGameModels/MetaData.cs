@@ -11,7 +11,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
 	/// Game-specific metadata: holds the shared Common model and this game's slots State, plus the
 	/// fixed payline table.
 	/// </summary>
-	public class MetaData : DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels.MetaData
+	public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
 	{
 	    private static Dictionary<String, Int32> symbolMap;
 
@@ -99,7 +99,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
 		/// </summary>
 		public override void SetState(IGameModelsState newState)
 		{
-			if (newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State) {
+			if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State) {
 				SlotsState = ((DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.State)newState);
 			}
 		}

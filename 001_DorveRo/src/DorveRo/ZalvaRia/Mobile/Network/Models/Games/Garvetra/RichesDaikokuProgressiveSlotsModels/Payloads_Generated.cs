@@ -26,7 +26,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
 	}
 
 
-	public class SpinRequest : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinRequest
+	public class SpinRequest : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinRequest
 	{
 		/// <summary>
 		/// The base constructor sets SO, CLP and FSRT; SW is the only field added here.

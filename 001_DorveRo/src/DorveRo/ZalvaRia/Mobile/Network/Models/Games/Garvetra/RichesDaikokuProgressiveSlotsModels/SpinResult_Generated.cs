@@ -19,7 +19,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
         public List<PossibleSparkleNudge> PossibleSparkleNudge;
     }
 
-	public class SpinResult : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinResult
+	public class SpinResult : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult
 	{
 		public SpinResult()
 		{

@@ -6,7 +6,7 @@ using Object = System.Object;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels
 {
-	public class State : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State
+	public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
 	{
 		public State()
 		{

@@ -100,7 +100,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameMod
 		{
 			// Any slots-model state passes this check, but the cast needs the WildAztec State, so
 			// other subtypes throw.
-			if(newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)
+			if(newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
 			{
 				SlotsState = (State)newState;
 			}
