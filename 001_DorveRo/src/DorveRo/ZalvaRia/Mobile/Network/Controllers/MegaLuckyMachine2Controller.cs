@@ -1,5 +1,6 @@
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers {
 		/// <summary>

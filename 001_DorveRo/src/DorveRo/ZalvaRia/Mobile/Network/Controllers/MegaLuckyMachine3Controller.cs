@@ -1,5 +1,6 @@
 using DorveRo.ZalvaRia.Mobile.Network.Models;
 using DorveRo.Network;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers
 {

@@ -1,6 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using DorveRo.Network;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models {
     /// <summary>

@@ -1,6 +1,7 @@
 using Facebook.MiniJSON;
 using Newtonsoft.Json;
 using DorveRo.Network;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models
 {

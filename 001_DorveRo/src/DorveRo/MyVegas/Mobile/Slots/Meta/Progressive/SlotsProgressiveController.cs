@@ -7,6 +7,7 @@ using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive.Models;
 using DorveRo.Network.Models;
 using DorveRo.Network;
 using System.Linq;
+using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 	/// <summary>
 	/// Merges server jackpot state into per-game models and marks, per reel, the row that shows the

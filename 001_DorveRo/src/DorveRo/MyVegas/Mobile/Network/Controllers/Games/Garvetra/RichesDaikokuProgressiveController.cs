@@ -6,6 +6,7 @@ using DorveRo.Network;
 
 using System.Collections.Generic;
 using System.Linq;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
 namespace DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra
 {
     /// <summary>

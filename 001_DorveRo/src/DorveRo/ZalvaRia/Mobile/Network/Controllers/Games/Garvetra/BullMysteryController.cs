@@ -2,6 +2,7 @@ using DorveRo.Network;
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels;
+using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult;
 
 

@@ -3,6 +3,8 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
     using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.FlyingFortuneGameModels;
     using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneSlotsModels;
     using DorveRo.Network;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneGameModels;
+    using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
     /// <summary>
     /// Server client for this machine's state, spin and free-spin endpoints.

@@ -3,6 +3,7 @@ using System.Linq;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels;
 using DorveRo.Network;
+using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {

@@ -2,6 +2,8 @@
 
 using DorveRo.ZalvaRia.Mobile.Network.Models;
 using DorveRo.Network;
+using DorveRo.MyVegas.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
 #endregion
 

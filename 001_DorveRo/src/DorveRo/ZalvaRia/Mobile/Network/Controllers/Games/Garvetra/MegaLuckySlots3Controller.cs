@@ -1,5 +1,7 @@
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {

@@ -5,6 +5,8 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
     using SpinRequest = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinRequest;
     using DorveRo.Network;
     using System.Collections.Generic;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
+    using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
     /// <summary>
     /// The OpulentPhoenixController makes the required server requests to play Opulent Phoenix.

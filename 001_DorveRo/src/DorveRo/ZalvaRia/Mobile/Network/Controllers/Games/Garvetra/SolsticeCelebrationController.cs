@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationGameModels;
+using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {

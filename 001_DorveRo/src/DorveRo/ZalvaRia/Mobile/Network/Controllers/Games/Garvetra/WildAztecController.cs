@@ -3,6 +3,8 @@ using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {

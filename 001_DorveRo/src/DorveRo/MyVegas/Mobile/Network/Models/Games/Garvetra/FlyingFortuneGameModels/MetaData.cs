@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.FlyingFortuneGameModels;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneSlotsModels.State;
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneGameModels
 {

@@ -4,6 +4,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSl
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using UnityEngine;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationGameModels;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels.State;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationGameModels

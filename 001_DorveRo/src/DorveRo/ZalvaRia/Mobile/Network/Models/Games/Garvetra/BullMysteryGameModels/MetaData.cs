@@ -38,7 +38,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameM
 		}
 	}
 	
-    public class MetaData : GameModels.MetaData
+    public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
 	{
         public DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State SlotsState { get; private set; }
 		public DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryBonusModels.State BalanceState { get; private set; }
@@ -61,7 +61,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameM
         /// <summary>
         /// This matches the payline table below: 3 rows, 5 reels, and 30 lines.
         /// </summary>
-        private static GameModels.PaylineDisplayConfig paylinesConfig = new GameModels.PaylineDisplayConfig(3, 5, 30, 30);
+        private static DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.PaylineDisplayConfig paylinesConfig = new DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.PaylineDisplayConfig(3, 5, 30, 30);
 
         /// <summary>
         /// Each line lists one row index from 0 to 2 for each of the 5 reels; for example, { 0, 1,

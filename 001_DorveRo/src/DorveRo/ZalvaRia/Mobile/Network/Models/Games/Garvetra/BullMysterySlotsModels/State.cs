@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels
 {
-    public class State : SlotsModels.State
+    public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {
         public BalanceOfFortuneAvailable[] BOFA;
 

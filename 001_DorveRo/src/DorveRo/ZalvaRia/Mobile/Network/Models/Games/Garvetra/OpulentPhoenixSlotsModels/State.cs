@@ -3,6 +3,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSl
     using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
     using DorveRo.Network;
     using System.Collections.Generic;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
 
     /// <summary>
     /// Contains slot specific state information.

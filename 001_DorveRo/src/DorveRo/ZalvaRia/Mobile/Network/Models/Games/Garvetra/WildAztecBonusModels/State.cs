@@ -8,7 +8,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecBonusMo
     /// <summary>
     /// Bonus state with no fields of its own. Update ignores its input.
     /// </summary>
-    public sealed class State : BonusModels.State
+    public sealed class State : DorveRo.MyVegas.Mobile.Network.Models.Games.BonusModels.State
     {
         public State(string type, IDictionary<string, object> dictionary) : base(type, dictionary)
         {             

@@ -8,7 +8,7 @@ using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecSlo
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels
 {
-	public class MetaData : GameModels.MetaData
+	public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
 	{
 		/// <summary>
 		/// Display grid of 3 rows by 5 reels, with 30-unit cells.

@@ -7,7 +7,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSp
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels
 {
-    public class State : SlotsModels.State
+    public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {
 		public State() : base()
 		{
