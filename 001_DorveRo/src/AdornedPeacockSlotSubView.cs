@@ -1222,7 +1222,7 @@ public class AdornedPeacockSlotSubView : SlotsSubView
 		spinButton.spinText.transform.localPosition = new Vector3(-8, 20f, -2f);
 
 		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ME_feature_start),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter),
             new Dictionary<string, string>
 			{
 				{ "st2", GameName() },

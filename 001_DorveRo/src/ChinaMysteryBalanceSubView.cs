@@ -132,7 +132,7 @@ public class ChinaMysteryBalanceSubView : SubViewController
 	public override IEnumerator PlayOpeningAnimation()
 	{
 		UniversalAnalyticsManager analyticsMgr = Singleton<UniversalAnalyticsManager>.Instance;
-		CommonTrackingEvent enterBonus = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_BalanceOfFortuneEnterBonus);
+		CommonTrackingEvent enterBonus = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter);
 		Dictionary<string, string> analyticsParameters = new Dictionary<string, string> {
 			{ "st2", GetGameName() },
 			{ "st3", "BalanceOfFortune" }

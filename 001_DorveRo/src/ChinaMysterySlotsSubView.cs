@@ -899,7 +899,7 @@ public class ChinaMysterySlotsSubView : SlotsSubView
 
         spinButton.spinText.transform.localPosition = new Vector3(-8, 20, -2);
         // new universal analytics event for bonus
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.AnalyticsGameBonus), new Dictionary<string, string>() { { "st2", GameName() }, { "st3", "BalanceOfFortune" } });
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Game_BonusEnter), new Dictionary<string, string>() { { "st2", GameName() }, { "st3", "BalanceOfFortune" } });
         // The transition to the bonus game starts only in the server call's callback.
         DotNetMobileServer.GetInstance().ChinaMystery_BalanceOfFortune_Set(() =>
             {

@@ -1037,7 +1037,7 @@ public class ChinaShoresSlotSubView : SlotsSubView {
 		willGoIntoBonus = true;
 		CurrentSpinController.StopAutoSpin(true);
 		spinButton.spinText.transform.localPosition = new Vector3(-8, 20, -2);
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LinkManager_Transition), new Dictionary<string, string> {
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter), new Dictionary<string, string> {
 			{"st2", GameName()},
 			{"st3", "BalanceOfFortune"}
 		});

@@ -104,7 +104,7 @@ public class LionFestivalBalanceSubView : SubViewController
   public override IEnumerator PlayOpeningAnimation()
   {
     UniversalAnalyticsManager instance = Singleton<UniversalAnalyticsManager>.Instance;
-    CommonTrackingEvent commonTrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CommTrack_ViewPresented);
+    CommonTrackingEvent commonTrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter);
     Dictionary<string, string> dictionary = new Dictionary<string, string>()
     {
       {

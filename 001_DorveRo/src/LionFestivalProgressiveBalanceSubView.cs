@@ -132,7 +132,7 @@ public class LionFestivalProgressiveBalanceSubView : SubViewController
         var universalManager = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
         CommonTrackingEvent trackingEventCommon;
 
-        trackingEventCommon = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Single_Items);
+        trackingEventCommon = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter);
         var eventParam = new Dictionary<string, string>();
         eventParam.Add("st2", GetGameName());
         eventParam.Add("st3", "BalanceOfFortune");

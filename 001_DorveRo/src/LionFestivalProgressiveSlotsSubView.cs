@@ -45,7 +45,7 @@ public class LionFestivalProgressiveSlotsSubView : LionFestivalSlotsSubView
 
 		// TRACKING START
 		UniversalAnalyticsManager.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ENTER_BONUS_LEVEL),
+			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter),
 			new Dictionary<string, string>
 			{
 				{"st2", GameName()},

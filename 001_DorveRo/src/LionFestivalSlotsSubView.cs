@@ -1160,7 +1160,7 @@ public class LionFestivalSlotsSubView : SlotsSubView
         willGoIntoBonus = true;
         CurrentSpinController.StopAutoSpin(true);
         spinButton.spinText.transform.localPosition = new Vector3(-8, 20, -2);
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Funnel_Confirm_ClickedPlay_TreasureHunt), new Dictionary<string, string>
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter), new Dictionary<string, string>
         {
             {"st2", GameName()},
             {"st3", "BalanceOfFortune" }

@@ -51,11 +51,11 @@ public class LowFundsDialog : Dialog
 	{
 		base.Start();
 
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_FUNDS_VIEWED), new Dictionary<string, string>
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_Chips), new Dictionary<string, string>
 		{
 			{TrackingParam.ST3, GameManagerBase.GetInstance().GetGameName()}
 		}, null);
-		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.INSUFFICIENT_FUNDS_VIEWED, new Dictionary<string, object>() { { "game", GameManagerBase.GetInstance().GetGameName() } });}
+		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_Chips, new Dictionary<string, object>() { { "game", GameManagerBase.GetInstance().GetGameName() } });}
 
 		FB.LogAppEvent("LowFunds");
 
@@ -269,7 +269,7 @@ public class LowFundsDialog : Dialog
 							string storeName = "Unknown Store";
 							storeName = "Google Play";
 
-							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.IAP_STORE_CONNECT_FAIL), new Dictionary<string, string>
+							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection), new Dictionary<string, string>
 								{
 									{ TrackingParam.ST3, "insufficient_funds_dialog"}
 								});
@@ -304,8 +304,8 @@ public class LowFundsDialog : Dialog
 	//Clicking on the visit store button sends the player to the store
 	protected void OnVisitStore(BaseButton button)
 	{
-		UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_FUNDS_CLICKED));
-		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.INSUFFICIENT_FUNDS_CLICK);}
+		UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_ChipsGoToStore));
+		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_ChipsGoToStore);}
 
 		// The store opens only after this dialog is dismissed, with the source set in Start.
 		SetDismissedCallback(() =>
@@ -351,7 +351,7 @@ public class LowFundsDialog : Dialog
 	/// </summary>
 	override public void OnClose(bool forceIfInputDisabled = false)
 	{
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_FUNDS_CLOSED), new Dictionary<string, string>
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_Close), new Dictionary<string, string>
 		{
 			{TrackingParam.ST3, GameManagerBase.GetInstance().GetGameName()}
 		}, null);

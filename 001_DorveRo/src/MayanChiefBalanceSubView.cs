@@ -128,7 +128,7 @@ public class MayanChiefBalanceSubView : SubViewController
 
 	public override IEnumerator PlayOpeningAnimation()
 	{		
-		((UniversalAnalyticsManager)Singleton<UniversalAnalyticsManager>.Instance).LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Areas_BalanceOfFortunes), new Dictionary<string, string>() {{ "st2", GetGameName() }, { "st3", "BalanceOfFortune" }}, null);
+		((UniversalAnalyticsManager)Singleton<UniversalAnalyticsManager>.Instance).LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter), new Dictionary<string, string>() {{ "st2", GetGameName() }, { "st3", "BalanceOfFortune" }}, null);
 		
 		if(!SkipToCreditsCollect)
 		{

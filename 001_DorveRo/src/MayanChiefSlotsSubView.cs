@@ -896,7 +896,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 			willGoIntoBonus = true;
 			CurrentSpinController.StopAutoSpin(true);
 			spinButton.spinText.transform.localPosition = new Vector3(-8f, 20f, -2f);
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.ClickBonusGameButton), new Dictionary<string, string>
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Game_BonusEnter), new Dictionary<string, string>
 			{
 				{ "st2", GameName() },
 				{ "st3", "BalanceOfFortune" }

@@ -39,7 +39,7 @@ public class MegaLuckyMachineEducationDialog : Dialog
         }
 
         UniversalAnalyticsManager.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MEGA_LUCKY_SEEN),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_InfoView),
             new Dictionary<string, string>
             {
                 {TrackingParam.ST3, ViewManager.GetInstance().GetTopViewName()}

@@ -110,7 +110,7 @@ public class MegaLuckyMenuView : GamesViewBase
 
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			LeanplumManager.Instance.Track(LeanplumEventId.ViewMLMLobby, null);
+			LeanplumManager.Instance.Track(LeanplumEventId.MegaLucky_LobbyView, null);
 		}
 
 		// Started by name so that OnViewWillDisappear can stop it with StopCoroutine by the same
@@ -447,7 +447,7 @@ public class MegaLuckyMenuView : GamesViewBase
 				if (SlotsConfig.LEANPLUM_ENABLED)
 				{
 					LeanplumManager.Instance.Track(
-						LeanplumEventId.LaunchMLMGame,
+						LeanplumEventId.MegaLucky_CardClick,
 						new Dictionary<string,object>(){{"game", gameID}});
 				}
 			}

@@ -185,7 +185,7 @@ public class MegaLuckySlot2SubView : SubViewController
 		var trackingParams = new Dictionary<string, string>();
 					trackingParams.Add("st2", GetSubviewName());
 
-		tracker.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Sal_Slot_Game_Launched), trackingParams);
+		tracker.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Game_Loaded), trackingParams);
 
 		StartCoroutine(ShowSubViewHUDItems());
 		
@@ -200,7 +200,7 @@ public class MegaLuckySlot2SubView : SubViewController
 			trackingParams2.Add("st2", GetSubviewName());
 
 			tracker.LogEventWithParameters(
-				ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Sal_Slot_MLM_Tutorial),
+				ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.MegaLucky_TutorialStep),
 				trackingParams2);
 
 			ShowPaytable();

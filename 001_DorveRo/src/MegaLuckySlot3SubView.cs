@@ -192,7 +192,7 @@ public class MegaLuckySlot3SubView : SubViewController
 		StartCoroutine(this.SpinController.PlayOpeningAnimation());		
 		yield return new WaitForSeconds(0.5f);
 		string subView = GetSubviewName();
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.SlotsSubViewStart), new Dictionary<string, string>() {{"st2", subView}}, null);
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_Loaded), new Dictionary<string, string>() {{"st2", subView}}, null);
 		StartCoroutine(ShowSubViewHUDItems());
 
 		// This is to set up the view for a brand new player, automatically show the MLM help menu once and then set a bool to never do it again 
@@ -204,7 +204,7 @@ public class MegaLuckySlot3SubView : SubViewController
 		{
 			if (PlayerPrefs.GetInt("MegaLuckyFirstVisit", 0) == 0 )
 			{				
-				UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MLMFirstTimePaytable), new Dictionary<string, string>() {{"st2", subView}}, null);
+				UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_TutorialStep), new Dictionary<string, string>() {{"st2", subView}}, null);
 				ShowPaytable();
 				// The flag is stored only after the help table is requested, so it persists across
 				// sessions and the first-visit event is logged once.

@@ -171,7 +171,7 @@ public class MegaLuckySlotSubView : SubViewController
 		StartCoroutine(SpinController.PlayOpeningAnimation());
 		yield return new WaitForSeconds(0.5f);
 
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_Impression), new Dictionary<string, string>
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_InfoView), new Dictionary<string, string>
 		{
 			{"st2", GetSubviewName()}
 		});
@@ -186,7 +186,7 @@ public class MegaLuckySlotSubView : SubViewController
 		}
 		else if(PlayerPrefs.GetInt("MegaLuckyFirstVisit", 0) == 0)
 		{
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_HelpButton), new Dictionary<string, string>
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_InfoClick), new Dictionary<string, string>
 			{
 				{"st2", GetSubviewName()}
 			});

@@ -206,7 +206,7 @@ public abstract class PickBonusSubView : SubViewController
 	protected void SendBIPickEvent()
 	{
 		var eventHandler = Singleton<UniversalAnalyticsManager>.Instance;
-		var gameEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GS_Game_Event);
+		var gameEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_PickBonusPick);
 
 		Dictionary<string,string> eventValues = new Dictionary<string, string>();
 		// st2 carries the game name and st3 the action.

@@ -466,7 +466,7 @@ public class Popsicle : PopSlideItem
 
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.slots_bet_max_1_0,
+                Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Game_BetMax,
                 new Dictionary<string, object> { { "game", GameManager.GetInstance().GetGameName() }});
             }
         }
@@ -513,7 +513,7 @@ public class Popsicle : PopSlideItem
         if (currentButton != null)
             return;
 
-        DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Common_OddsGuide),
+        DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Game_PaytableView),
             new Dictionary<string, string> { { "st2", ViewManager.GetInstance().GetTopViewName() },
                                              {  "st3", "paytable" } },
             null /* params */);
@@ -549,7 +549,7 @@ public class Popsicle : PopSlideItem
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-                            Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.slots_bet_change_1_0,
+                            Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Game_BetChanged,
                 new Dictionary<string, object> { { "amount", parentView.GetSpinCost() },
                                              {  "direction", "increase" },
                                              { "game", GameManager.GetInstance().GetGameName()} });
@@ -565,7 +565,7 @@ public class Popsicle : PopSlideItem
 
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.slots_bet_max_1_0,
+                Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Game_BetMax,
                 new Dictionary<string, object> { { "game", GameManager.GetInstance().GetGameName() }});
             }
         }
@@ -598,7 +598,7 @@ public class Popsicle : PopSlideItem
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.slots_bet_change_1_0,
+            Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Game_BetChanged,
                 new Dictionary<string, object> { { "amount", parentView.GetSpinCost() },
                                              {  "direction", "decrease" },
                                              { "game", GameManager.GetInstance().GetGameName()}});

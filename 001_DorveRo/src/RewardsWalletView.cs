@@ -61,7 +61,7 @@ public class RewardsWalletView : CardSliderView {
 		yield return StartCoroutine(Base_CardSliderView_PrepareView());
 
 		// Log analytics
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.REWARDS_WALLET_VIEW_START ), 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.Wallet_View ), 
 			new Dictionary<string, string> { {"st2", wallet.currentSection.name} }, null);
 	}
 	
@@ -205,7 +205,7 @@ public class RewardsWalletView : CardSliderView {
 		m_sortByPopsicle.ButtonSelected(button);
 
 		// Log analytics
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.REWARDS_WALLET_VIEW_START ), 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.Wallet_View ), 
 			new Dictionary<string, string> { {"st2", wallet.currentSection.name} }, null);
 	}
 
@@ -221,7 +221,7 @@ public class RewardsWalletView : CardSliderView {
             m_selectedReward = (IPurchasedReward)button.Tag;
 
 			// Log analytics
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.REWARDS_REWARD_SELECTED ),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.Wallet_ItemClick ),
 				new Dictionary<string, string> {
 					{"st2", wallet.currentSection.name}
 				},

@@ -88,13 +88,13 @@ public class SlotsAnalyticsConfig : AnalyticsConfig
 		// s and an exit at 95.2 s gives 82700. If no slots sub-view was loaded first,
 		// slotsStartTime is stale or 0, so the value spans from that point instead.
 		UniversalAnalyticsManager.Instance.LogEventWithParameters(
-			GetCommonTrackingEvent (TrackingCommon.Analytics_GameEnd),
+			GetCommonTrackingEvent (TrackingCommon.Game_Exit),
 			new Dictionary<string, string>{{"st2", gameName}, {"v", ((int)((Time.realtimeSinceStartup - slotsStartTime) * 1000)).ToString()}},
 			null);
 		 // Duration is recomputed here rather than reused, so it can be a few milliseconds longer
 		 // than the "v" value sent above.
 		 if(SlotsConfig.LEANPLUM_ENABLED) {
-			LeanplumManager.Instance.Track(LeanplumEventId.Slots_GamePlayed,
+			LeanplumManager.Instance.Track(LeanplumEventId.Game_Exit,
 				new Dictionary<string, object>{{"game", gameName}, {"duration", (int)((Time.realtimeSinceStartup - slotsStartTime) * 1000)}});
 		}
 	}

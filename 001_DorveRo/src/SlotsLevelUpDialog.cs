@@ -145,7 +145,7 @@ public class SlotsLevelUpDialog : LevelUpDialog
 
 		// Log event
 		var universalAnalyticsManager = Singleton<UniversalAnalyticsManager>.Instance;
-		var trackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.ModeUnlockPopShown);
+		var trackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_AutoSpinUnlock);
 		// The analytics parameter "v" carries the unlocked auto-spin count as a string.
 		var contextSets = new System.Collections.Generic.Dictionary<string, string> { { "v", autoSpinAmmount.ToString() } };
 		universalAnalyticsManager.LogEventWithParameters(trackingEvent, contextSets, null);
@@ -171,7 +171,7 @@ public class SlotsLevelUpDialog : LevelUpDialog
 
 		// Log event
 		var universalAnalyticsManager = Singleton<UniversalAnalyticsManager>.Instance;
-		var trackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.MoreBetUnlockPopShown);
+		var trackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_LineUnlock);
 		// The "v" parameter carries the unlocked line bet amount.
 		var contextSets = new System.Collections.Generic.Dictionary<string, string> { { "v", lineBetAmount.ToString() } };
 		universalAnalyticsManager.LogEventWithParameters(trackingEvent, contextSets, null);

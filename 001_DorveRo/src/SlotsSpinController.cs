@@ -224,7 +224,7 @@ public class SlotsSpinController : MonoBehaviour, ISpinController
                 {
                     PlayerProgressManager.GetInstance().firstSessionSpin = true;
                     if (SlotsConfig.LEANPLUM_ENABLED)
-                        LeanplumManager.Instance.Track(LeanplumEventId.GamePlayedFirstSpin,
+                        LeanplumManager.Instance.Track(LeanplumEventId.Game_FirstSessionSpin,
                             new Dictionary<string, object>() {{"game", SubView.GameID},
                             {"chips", SubView.GetSpinCost()}});
                 }

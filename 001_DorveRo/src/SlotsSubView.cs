@@ -561,7 +561,7 @@ public abstract class SlotsSubView : SubViewController
 		yield return DrainSuppressionQueue();
 
 		// Analytics log for game opens
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.AlgorithmSlotsOpen), new Dictionary<string, string>{ { "st2", GameName() } });
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_Loaded), new Dictionary<string, string>{ { "st2", GameName() } });
 		yield return StartCoroutine(base.Base_SubViewController_PlayOpeningAnimation());
 	}
 

@@ -421,16 +421,16 @@ public class SlotsTutorialManager : TutorialManager
         if (GetTutorialStepState(TutorialStep.Spin) < 2)
         {
             Facebook.Unity.FB.LogAppEvent("GameSpin");
-            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ET436), new Dictionary<string, string>
+            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Tutorial_FirstSpin), new Dictionary<string, string>
             {
                 {"v", AnalyticsConfig.GetInstallDate()} });
 
-            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ET449));
+            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Tutorial_Step));
 
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
                 //Lean Plum Analytics
-                DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.EventGES, new Dictionary<string, object> { { "timeSinceInstall", AnalyticsConfig.GetInstallDate() } });
+                DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Tutorial_FirstSpin, new Dictionary<string, object> { { "timeSinceInstall", AnalyticsConfig.GetInstallDate() } });
             }
             SetTutorialStepState(TutorialStep.Spin, 2);
         }

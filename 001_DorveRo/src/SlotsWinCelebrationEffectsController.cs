@@ -351,7 +351,7 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 		{
 			// The medium tier reports the size as "big"; huge and epic report "huge" and "epic"
 			// under the same event id.
-			LeanplumManager.Instance.Track(LeanplumEventId.BIGWIN, new Dictionary<string, object>
+			LeanplumManager.Instance.Track(LeanplumEventId.Game_Win, new Dictionary<string, object>
 			{
 				{"size", "big"},
 				{"game", gameName},
@@ -455,7 +455,7 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			LeanplumManager.Instance.Track(LeanplumEventId.BIGWIN, new Dictionary<string, object>
+			LeanplumManager.Instance.Track(LeanplumEventId.Game_Win, new Dictionary<string, object>
 			{
 				{"size", "huge"},
 				{"game", gameName},
@@ -579,7 +579,7 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			LeanplumManager.Instance.Track(LeanplumEventId.BIGWIN, new Dictionary<string, object>
+			LeanplumManager.Instance.Track(LeanplumEventId.Game_Win, new Dictionary<string, object>
 			{
 				{"size", "epic"},
 				{"game", gameName},

@@ -1362,7 +1362,7 @@ public class SparklingNightlifeSlotSubView : SlotsSubView
         spinButton.spinText.transform.localPosition = new Vector3(-8f,20f,-2f);
         
         var analyticsManager = Singleton<UniversalAnalyticsManager>.Instance;
-        var bonusEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.SlotBonusEntry);
+        var bonusEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_BonusEnter);
         var bonusProperties = new Dictionary<string, string> {
             { "st2", this.GameName() },
             { "st3", "BalanceOfFortune" }

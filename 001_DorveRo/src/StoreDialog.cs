@@ -200,7 +200,7 @@ public class StoreDialog : Dialog
 #endif
 					SetDismissedCallback(() => {
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreFailureView), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_View), 
 							new Dictionary<string, string> { { "st3", "store" } }, 
 							null
 						);
@@ -212,7 +212,7 @@ public class StoreDialog : Dialog
 						});
 
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreConnectionFailure), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection), 
 							new Dictionary<string, string> { { "st3", "Failed To Connect To Store" } }, 
 							null
 						);

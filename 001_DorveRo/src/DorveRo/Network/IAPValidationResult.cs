@@ -49,12 +49,12 @@ namespace DorveRo.Network
 		/// </summary>
 		public decimal GetCreditsPurchased()
 		{
-			return Balances.GetDeltaTotal(Models.DeltaCurrencyType.Credits, Models.DeltaReason.PURCHASED);
+			return Balances.GetDeltaTotal(Models.DeltaCurrencyType.Credits, Models.DeltaReason.Purchase);
 		}
 
 		public decimal GetLoyaltyPurchased()
 		{
-			return Balances.GetDeltaTotal(Models.DeltaCurrencyType.Loyalty, Models.DeltaReason.PURCHASED);
+			return Balances.GetDeltaTotal(Models.DeltaCurrencyType.Loyalty, Models.DeltaReason.Purchase);
 		}
 
 		public override string ToString()

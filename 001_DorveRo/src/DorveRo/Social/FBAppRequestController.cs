@@ -188,7 +188,7 @@ namespace DorveRo.Social
 				Trace.TraceInformation("DeleteUserFacebookRequests: batchString=" + batchString);
 
 				FB.API("me", 
-					HttpMethod.POST, 
+					Facebook.Unity.HttpMethod.POST, 
 					responseHandler, 
 					new Dictionary<string, string>() { { "batch", batchString.ToString() }, {"access_token", AccessToken.CurrentAccessToken.TokenString} });
 			}
@@ -274,7 +274,7 @@ namespace DorveRo.Social
 
 		internal void RetrieveFBAppRequests(string accessToken)
 		{
-			FB.API ("me/apprequests", HttpMethod.GET, FBAppRequestResponseCallback, new Dictionary<string, string>() { {"access_token", accessToken} });
+			FB.API ("me/apprequests", Facebook.Unity.HttpMethod.GET, FBAppRequestResponseCallback, new Dictionary<string, string>() { {"access_token", accessToken} });
 		}
 
 		private void FBAppRequestResponseCallback(IGraphResult result)

@@ -355,7 +355,7 @@ namespace DorveRo.Social
             bool waitForFBCall = true;
             FB.API(
                 "/me?fields=id,name,email,picture.type(large),installed",
-                HttpMethod.GET,
+                Facebook.Unity.HttpMethod.GET,
                 delegate(IGraphResult result)
                 {
                     System.Diagnostics.Trace.TraceInformation("RetrieveMyFacebookInfo RawResult: " + result.RawResult);
@@ -387,7 +387,7 @@ namespace DorveRo.Social
             System.Diagnostics.Trace.TraceInformation("/me/permissions");
             FB.API(
                 "/me/permissions",
-                HttpMethod.GET,
+                Facebook.Unity.HttpMethod.GET,
                 delegate(IGraphResult x)
                 {
                     AquireFacebookPermissionsCallback(x);
@@ -535,7 +535,7 @@ namespace DorveRo.Social
             // A single POST to the root path with a "batch" parameter sends all lookups as one
             // Graph batch request; the answer is a JSON array of per-request results in request
             // order.
-            FB.API("/", HttpMethod.POST, (result) =>
+            FB.API("/", Facebook.Unity.HttpMethod.POST, (result) =>
             {
                 if (result != null && result.Error != null)
                 {
@@ -597,7 +597,7 @@ namespace DorveRo.Social
         {
             // The stored token is passed in the query string because there is no SDK session yet
             // to supply one.
-            FB.API("/me?fields=id&access_token=" + accessToken, HttpMethod.GET, (graphResult) =>
+            FB.API("/me?fields=id&access_token=" + accessToken, Facebook.Unity.HttpMethod.GET, (graphResult) =>
             {
                 if (!string.IsNullOrEmpty(graphResult.Error))
                 {
@@ -608,7 +608,7 @@ namespace DorveRo.Social
                 string facebookID = graphResult.ResultDictionary["id"] as string;
 
                 // Now that we've fetch the ID, go and get the enabled permissions
-                FB.API("/me/permissions?access_token=" + accessToken, HttpMethod.GET, (permResult) =>
+                FB.API("/me/permissions?access_token=" + accessToken, Facebook.Unity.HttpMethod.GET, (permResult) =>
                 {
                     if (!string.IsNullOrEmpty(permResult.Error))
                     {

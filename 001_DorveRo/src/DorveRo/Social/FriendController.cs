@@ -145,7 +145,7 @@ namespace DorveRo.Social
         {
             if (FB.IsLoggedIn)
             {
-                FB.API(friendsEndPoint, HttpMethod.GET, (graphResult) =>
+                FB.API(friendsEndPoint, Facebook.Unity.HttpMethod.GET, (graphResult) =>
                        {
                            // The parse step is handed to the caller, which checks for errors first
                            // and then calls ParseFacebookFriends.

@@ -457,7 +457,7 @@ namespace GameEngine2.Strategies
 			if (SlotsConfig.LEANPLUM_ENABLED)
 			{
 				// track win parameters
-				LeanplumManager.Instance.Track(LeanplumEventId.WIN_CELEBRATION,
+				LeanplumManager.Instance.Track(LeanplumEventId.Game_Win,
 					new Dictionary<string, object>() { { "size", "big" }, { "game", GE2GameManager.GetInstance().GameName }, { "chips", totalWin } });
 			}
 		}
@@ -634,7 +634,7 @@ namespace GameEngine2.Strategies
 			if (SlotsConfig.LEANPLUM_ENABLED)
 			{
 				// track win parameters
-				LeanplumManager.Instance.Track(LeanplumEventId.WIN_CELEBRATION,
+				LeanplumManager.Instance.Track(LeanplumEventId.Game_Win,
 					new Dictionary<string, object>() { { "size", "huge" }, { "game", GE2GameManager.GetInstance().GameName }, { "chips", totalWin } });
 			}
 		}
@@ -830,7 +830,7 @@ namespace GameEngine2.Strategies
 			if (SlotsConfig.LEANPLUM_ENABLED)
 			{
 				// track win parameters
-				LeanplumManager.Instance.Track(LeanplumEventId.WIN_CELEBRATION,
+				LeanplumManager.Instance.Track(LeanplumEventId.Game_Win,
 					new Dictionary<string, object>() { { "size", "epic" }, { "game", GE2GameManager.GetInstance().GameName }, { "chips", totalWin } });
 			}
 		}

@@ -19,7 +19,7 @@ namespace DorveRo.Analytics
         public bool useAdjust { get; private set; }
         public bool useOtherLevels { get; private set; }
 
-        public CommonTrackingEvent(TrackingCommon id, string name, TrackingEventTypes type = TrackingEventTypes.none, Dictionary<string, string> parameters = null, ThirdParty flags = ThirdParty.KONTAGENT)
+        public CommonTrackingEvent(TrackingCommon id, string name, TrackingEventTypes type = TrackingEventTypes.None, Dictionary<string, string> parameters = null, ThirdParty flags = ThirdParty.KONTAGENT)
         {
             eventId = id;
             eventName = name;
@@ -31,7 +31,7 @@ namespace DorveRo.Analytics
             this.parameters = parameters != null ? parameters : new Dictionary<string, string>();
             // Tags the event with its type under "st1" unless the caller already set that key;
             // type none adds nothing.
-            if (type != TrackingEventTypes.none && !this.parameters.ContainsKey("st1"))
+            if (type != TrackingEventTypes.None && !this.parameters.ContainsKey("st1"))
             {
                 this.parameters.Add("st1", type.ToString());
             }

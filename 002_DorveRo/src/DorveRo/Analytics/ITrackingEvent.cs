@@ -214,6 +214,19 @@ namespace DorveRo.Analytics
         OtherLevels_RewardsPurchase,
         OtherLevels_RewardsView,
 
+        Game_BonusEnter,
+        Navigation_GamesInfoBarSwipe,
+        Navigation_HomeInfoBarSwipe,
+        Bingo_ResultLose,
+        DAILY_MISSION_COMPLETE,
+        LEVEL5,
+        LEVEL8,
+        LEVEL10,
+        LEVEL15,
+        LEVEL20,
+        LEVEL25,
+        LEVEL30,
+
         /// <summary>
         /// Upper bound; with _MIN it frames the valid event range, so loops over values from _MIN +
         /// 1 to below _MAX cover every event.

@@ -79,6 +79,8 @@ namespace DorveRo.Segmentation
         Tutorial_FirstSession,
         Tutorial_FirstSpin,
         Tutorial_Step,
-        VideoAdBonus_Collect
+        VideoAdBonus_Collect,
+        Navigation_GamesInfoBarSwipe,
+        Navigation_HomeInfoBarSwipe
     }
 }

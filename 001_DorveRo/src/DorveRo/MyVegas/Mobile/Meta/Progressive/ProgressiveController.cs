@@ -596,7 +596,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				getProgressiveContainer().showWinCelebration(Amount);
 				getProgressiveContainer().onWinCelebrationStart();
 
-				Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(Analytics.TrackingCommon.PROGRESSIVE_WIN_PLAYED), new Dictionary<string,string>() 
+				Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(Analytics.TrackingCommon.Progressive_Win), new Dictionary<string,string>() 
 				                                                                    {
 						{"st2",currentGameId},
 						{"st3","ProgressiveJackpot"},
@@ -606,7 +606,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 
 				if (SlotsConfig.LEANPLUM_ENABLED)
 				{
-					Segmentation.LeanplumManager.Instance.Track(Segmentation.LeanplumEventId.CHIPS_EARNED_PROGRESSIVE_WIN_SEGMENTED_EVENT, new Dictionary<string, object>()
+					Segmentation.LeanplumManager.Instance.Track(Segmentation.LeanplumEventId.Progressive_Win, new Dictionary<string, object>()
 					                                            {
 						{"game", currentGameId},
 						{"chips", Amount}

@@ -32,7 +32,7 @@ namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 
 				//Tracking Events
 				UniversalAnalyticsManager.Instance.LogEventWithParameters(
-	                ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HELPBUTTONCLICK),
+	                ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Progressive_Help),
 	                new Dictionary<string, string>()
 	                {
 	                    {"st2", "ProgressiveJackpot_Help"},
