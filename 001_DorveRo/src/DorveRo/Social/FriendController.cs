@@ -155,6 +155,26 @@ namespace DorveRo.Social
         }
 
 
+        /// <summary>
+        /// Up to howMany distinct friends picked at random, in random order; fewer when there are
+        /// not that many friends.
+        /// </summary>
+        public List<IFacebookUser> GetRandomFacebookFriendForInvite(int howMany)
+        {
+            List<IFacebookUser> candidates = new List<IFacebookUser>(facebookFriends.Values);
+            List<IFacebookUser> picked = new List<IFacebookUser>();
+            System.Random random = new System.Random();
+
+            while (picked.Count < howMany && candidates.Count > 0)
+            {
+                int index = random.Next(candidates.Count);
+                picked.Add(candidates[index]);
+                candidates.RemoveAt(index);
+            }
+
+            return picked;
+        }
+
         public IFacebookUser GetFacebookFriend(long fbUserId)
         {
             if (facebookFriends.ContainsKey(fbUserId))

@@ -1,5 +1,4 @@
 using System;
-using JsonFx.Json;
 
 namespace DorveRo.Network.Json
 {

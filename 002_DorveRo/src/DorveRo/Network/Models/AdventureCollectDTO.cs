@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using JsonFx.Json;
 using Newtonsoft.Json;
 
 namespace DorveRo.Network.Models

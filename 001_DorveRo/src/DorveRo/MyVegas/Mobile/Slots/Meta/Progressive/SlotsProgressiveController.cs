@@ -365,7 +365,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 
 				if (replaceWithRemote) {
 					queueRemoteWinEvent (element.WinEvents [0].FacebookAppScopedId, element.WinEvents [0].AmountWon.AsLong ());
-					var model = new ProgressiveWinEventModel (element.WinEvents [0].FacebookAppScopedId, element.WinEvents [0].AmountWon.AsLong ());
+					var model = new DorveRo.MyVegas.Mobile.Meta.Progressive.Models.ProgressiveWinEventModel (element.WinEvents [0].FacebookAppScopedId, element.WinEvents [0].AmountWon.AsLong ());
 					// The new win is inserted at index 0 so the next comparison is made against
 					// the newest win.
 					localElement.WinEvents.Insert (0, model);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using CommonConfig;
+using static CommonConfig;
 
 using DorveRo.Network;
 using DorveRo.Network.Models;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ConfigManager;
+using static ConfigManager;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
 using DorveRo.Network;
