@@ -8,7 +8,7 @@ namespace DorveRo.Network.Models
         public KontagentClientInfo(string senderId, bool isTablet)
         {
             // Maps to only two device types: tablet means iPad, and everything else means iPhone.
-            this.DeviceType = isTablet ? DeviceType.iPad : DeviceType.iPhone;
+            this.DeviceType = isTablet ? DeviceType.Tablet : DeviceType.Phone;
             this.SenderId = senderId;
         }
         

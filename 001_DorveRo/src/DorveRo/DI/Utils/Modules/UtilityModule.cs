@@ -1,5 +1,4 @@
 using Ninject.Modules;
-using Ninject.Parameters;
 using DorveRo.Analytics;
 using DorveRo.DI.Utils;
 

@@ -235,14 +235,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				ProgressiveLevelData level = gameCor.Value.getJackpotLevel();
 				BodySprite.transform.GetComponent<Renderer>().material.shader = Shader.Find("Custom/OverlayBlend");
 				BodySprite.transform.GetComponent<Renderer>().material.SetColor("_Color", level.BannerColor);
-				levelEndCap = level.LevelPlate.AddAndPosition(BodySprite.transform.Find("WinLevel").gameObject).GetComponent<tk2dSprite>();
+				levelEndCap = GameObjectUtils.AddAndPosition(level.LevelPlate, BodySprite.transform.Find("WinLevel").gameObject).GetComponent<tk2dSprite>();
 				levelEndCap.transform.localPosition = new Vector3(5, -1, 0);
 				levelEndCap.transform.localScale = new Vector3(1, 1, 1);
 				// Every decoration added to staticSprites is tinted together by
 				// transitionAssetsToActive and transitionAssetsToInactive.
 				staticSprites.Add(levelEndCap);
-				rightEndCap = level.EndCap.AddAndPosition(BodySprite.transform.Find("EndR").gameObject).GetComponent<tk2dSlicedSprite>();
-				leftEndCap = level.EndCap.AddAndPosition(BodySprite.transform.Find("EndL").gameObject).GetComponent<tk2dSlicedSprite>();
+				rightEndCap = GameObjectUtils.AddAndPosition(level.EndCap, BodySprite.transform.Find("EndR").gameObject).GetComponent<tk2dSlicedSprite>();
+				leftEndCap = GameObjectUtils.AddAndPosition(level.EndCap, BodySprite.transform.Find("EndL").gameObject).GetComponent<tk2dSlicedSprite>();
 				leftEndCap.dimensions = new Vector2(650, 174);
 				rightEndCap.dimensions = new Vector2(650, 174);
 				// A negative x scale mirrors the shared end-cap art, so one asset serves both the
@@ -252,7 +252,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				leftEndCap.transform.localScale = new Vector3(0.9f, 1, 1);
 				staticSprites.Add(rightEndCap);
 				staticSprites.Add(leftEndCap);
-				tk2dSprite gem = level.Gem.AddAndPosition(BodySprite.transform.Find("GemContainer").gameObject).GetComponent<tk2dSprite>();
+				tk2dSprite gem = GameObjectUtils.AddAndPosition(level.Gem, BodySprite.transform.Find("GemContainer").gameObject).GetComponent<tk2dSprite>();
 				gem.transform.localPosition = new Vector3(-24, 20, -1);
 				gem.transform.localScale = Vector3.one;
 				staticSprites.Add(gem);

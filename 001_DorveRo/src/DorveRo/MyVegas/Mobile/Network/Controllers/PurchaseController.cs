@@ -22,7 +22,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Controllers
         /// Used for showing all available bundles in the game. This is the same information that is available at 
         /// the /purchase-bundles url for the website.
         /// </summary>
-        public Transaction<StoreBundles> GetBundles(IapProduct.PurchaseBundlesType bundlesType = IapProduct.PurchaseBundlesType.Store)
+        public Transaction<StoreBundles> GetBundles(IapProduct.PurchaseBundlesType bundlesType = IapProduct.PurchaseBundlesType.Normal)
         {
             // Every bundle type requests the same "bundles/store" path, whatever bundlesType is.
             RequestBuilder request = RequestBuilder.Get(GetPath("bundles/store"));

@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using Newtonsoft.Json;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models;

@@ -192,7 +192,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 					previousGameId = gameId;
 				}
 					
-				GameObject parent = view.InstantiateAndAnchorPrefab<GameObject> (ctrl.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0,-227,-180));
+				GameObject parent = view.InstantiateAndAnchorPrefab (ctrl.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0,-227,-180));
 				yield return StartCoroutine (parent.GetComponent<SlotsProgressiveContainerController> ().initilize (gameId, false));
 				this.setProgressiveContainer(parent.GetComponent<SlotsProgressiveContainerController>());
 			}

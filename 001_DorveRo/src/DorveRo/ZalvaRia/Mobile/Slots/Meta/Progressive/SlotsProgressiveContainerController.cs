@@ -138,7 +138,7 @@ namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 			base.changeState (state, shouldShowWarningDialog);
 			
 			// While another state is queued, button effects stay as they are.
-			if(queuedGameState != ProgressiveGameState.eStateIdle){
+			if(queuedGameState != ProgressiveGameState.eNone){
 				return;
 			}
 			

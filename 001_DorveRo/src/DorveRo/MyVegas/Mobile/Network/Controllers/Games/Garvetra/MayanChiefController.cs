@@ -41,7 +41,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra
 
             // The values sent are total bet, line count and bet per line. For example, 30 lines at
             // 100 gives {3000, 30, 100}.
-            var spinRequest = new SpinRequest(specialDirections, new[] { payLines * wagerPerLine, payLines, wagerPerLine }) { };
+            var spinRequest = new SpinRequest(specialDirections, new[] { payLines * wagerPerLine, payLines, wagerPerLine }, new int[0]) { };
             var requestBuilder = RequestBuilder.Post(GetPath("spin"), spinRequest);
             return new Transaction<Models.Games.Garvetra.MayanChiefSlotsModels.SpinResult>(requestBuilder, DotNetMobileServer.GetInstance().RecoverForSlotGameAction);
         }

@@ -139,7 +139,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
 
                 if(bonusComponent != null && bonusComponent.HasTriggered())
                 {
-                    activateAndInitBonus.Invoke(component.GetName(), component.GetData());
+                    activateAndInitBonus.Invoke(component.GetName(), component.GetData() as IDictionary<string, object>);
                     break;
                 }
             }

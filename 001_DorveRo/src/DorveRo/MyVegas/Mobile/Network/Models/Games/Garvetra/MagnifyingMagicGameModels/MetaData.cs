@@ -88,7 +88,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicGa
         {
             GameToLaunch = ConfigManager.Config.GetGameName("MagnifyingMagic", CommonConfig.CommonGameTypes.Slots);
 
-            Common = Common.FromDictonary(dictionary.GetObjectDictionary("Common"));
+            Common = global::DorveRo.Network.Models.Common.FromDictonary(dictionary.GetObjectDictionary("Common"));
 
             // Rebuilds state from the full dictionary, since the state reads its own keys from it.
             SlotsState = new State(dictionary);

@@ -9,6 +9,11 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicSl
     /// </summary>
     public class State : SlotsModels.State
     {
+        /// <summary>
+        /// The name the metadata gives this state in GetState.
+        /// </summary>
+        public const string KEY = "SlotsState";
+
         public List<int> VanishingSymbolIndices;
           
         public State()

@@ -39,7 +39,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsMo
                .Select(x => x.AsObjectDictionary()).ToArray();
             if (FreespinsData != null && FreespinsData.Length > 0)
             {
-                BOFA = FreespinsData[0].GetEnumerable("BalanceOfFortuneAvailable").Select(x => new BalanceOfFortuneAvailable(x.AsObjectDictionary())).ToArray();
+                BOFA = FreespinsData[0].GetEnumerable("BalanceOfFortuneAvailable").Select(x => new BalanceOfFortuneAvailable(x.AsObjectDictionary(), false)).ToArray();
             }
             else
             {

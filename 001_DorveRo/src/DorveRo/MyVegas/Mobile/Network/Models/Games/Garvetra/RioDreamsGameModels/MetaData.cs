@@ -1,6 +1,7 @@
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RioDreamsSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.Network;
 using DorveRo.Network.Models;
 using System.Collections.Generic;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RioDreamsSlotsModels.State;

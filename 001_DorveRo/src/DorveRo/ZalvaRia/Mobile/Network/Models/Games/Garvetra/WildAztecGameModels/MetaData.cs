@@ -11,9 +11,9 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameMod
 	public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
 	{
 		/// <summary>
-		/// Display grid of 3 rows by 5 reels, with 30-unit cells.
+		/// 3 rows by 5 reels, 30 paylines per page, 30 paylines in total.
 		/// </summary>
-		private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(numXSymbols: 3, numYSymbols: 5, width: 30, height: 30);
+		private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, 30);
 		/// <summary>
 		/// Each line gives one row index (0 to 2) per reel, so every line has 5 entries.
 		/// CheckSymbolsFiveOfKind looks lines up by the numbers read from PLW.
