@@ -200,7 +200,7 @@ namespace DorveRo.Social
             string rawResult = result.RawResult;
             System.Diagnostics.Trace.TraceInformation("Facebook SDK: {0}", rawResult);
 
-            Dictionary<string, object> data = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.FacebookUnity) as Dictionary<string, object>;
+            Dictionary<string, object> data = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
 
             System.Diagnostics.Trace.TraceInformation("Deserialized");
 
@@ -355,7 +355,7 @@ namespace DorveRo.Social
             bool waitForFBCall = true;
             FB.API(
                 "/me?fields=id,name,email,picture.type(large),installed",
-                HttpMethod.GET,
+                Facebook.Unity.HttpMethod.GET,
                 delegate(IGraphResult result)
                 {
                     System.Diagnostics.Trace.TraceInformation("RetrieveMyFacebookInfo RawResult: " + result.RawResult);
@@ -387,7 +387,7 @@ namespace DorveRo.Social
             System.Diagnostics.Trace.TraceInformation("/me/permissions");
             FB.API(
                 "/me/permissions",
-                HttpMethod.GET,
+                Facebook.Unity.HttpMethod.GET,
                 delegate(IGraphResult x)
                 {
                     AquireFacebookPermissionsCallback(x);
@@ -535,7 +535,7 @@ namespace DorveRo.Social
             // A single POST to the root path with a "batch" parameter sends all lookups as one
             // Graph batch request; the answer is a JSON array of per-request results in request
             // order.
-            FB.API("/", HttpMethod.POST, (result) =>
+            FB.API("/", Facebook.Unity.HttpMethod.POST, (result) =>
             {
                 if (result != null && result.Error != null)
                 {
@@ -553,13 +553,13 @@ namespace DorveRo.Social
 
                     List<Dictionary<string, string>> friendInfoList = new List<Dictionary<string, string>>();
 
-                    List<object> friendInfoSet = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.FacebookUnity) as List<object>;
+                    List<object> friendInfoSet = JSONWrapper.Deserialize(rawResult, JSONWrapper.JSONLibrary.MiniJSON) as List<object>;
                     foreach (object innerResult in friendInfoSet)
                     {
                         Dictionary<string, object> innerResultDictionary = innerResult as Dictionary<string, object>;
                         // Each batch entry holds its own JSON response as a string under "body",
                         // so it is deserialized a second time.
-                        Dictionary<string, object> data = JSONWrapper.Deserialize(innerResultDictionary["body"] as string, JSONWrapper.JSONLibrary.FacebookUnity) as Dictionary<string, object>;
+                        Dictionary<string, object> data = JSONWrapper.Deserialize(innerResultDictionary["body"] as string, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
                         Dictionary<string, string> friendInfo = new Dictionary<string, string>();
                         foreach (KeyValuePair<string, object> dataKVP in data)
                         {
@@ -597,7 +597,7 @@ namespace DorveRo.Social
         {
             // The stored token is passed in the query string because there is no SDK session yet
             // to supply one.
-            FB.API("/me?fields=id&access_token=" + accessToken, HttpMethod.GET, (graphResult) =>
+            FB.API("/me?fields=id&access_token=" + accessToken, Facebook.Unity.HttpMethod.GET, (graphResult) =>
             {
                 if (!string.IsNullOrEmpty(graphResult.Error))
                 {
@@ -608,7 +608,7 @@ namespace DorveRo.Social
                 string facebookID = graphResult.ResultDictionary["id"] as string;
 
                 // Now that we've fetch the ID, go and get the enabled permissions
-                FB.API("/me/permissions?access_token=" + accessToken, HttpMethod.GET, (permResult) =>
+                FB.API("/me/permissions?access_token=" + accessToken, Facebook.Unity.HttpMethod.GET, (permResult) =>
                 {
                     if (!string.IsNullOrEmpty(permResult.Error))
                     {

@@ -145,7 +145,7 @@ namespace DorveRo.Social
         {
             if (FB.IsLoggedIn)
             {
-                FB.API(friendsEndPoint, HttpMethod.GET, (graphResult) =>
+                FB.API(friendsEndPoint, Facebook.Unity.HttpMethod.GET, (graphResult) =>
                        {
                            // The parse step is handed to the caller, which checks for errors first
                            // and then calls ParseFacebookFriends.
@@ -154,6 +154,26 @@ namespace DorveRo.Social
             }
         }
 
+
+        /// <summary>
+        /// Up to howMany distinct friends picked at random, in random order; fewer when there are
+        /// not that many friends.
+        /// </summary>
+        public List<IFacebookUser> GetRandomFacebookFriendForInvite(int howMany)
+        {
+            List<IFacebookUser> candidates = new List<IFacebookUser>(facebookFriends.Values);
+            List<IFacebookUser> picked = new List<IFacebookUser>();
+            System.Random random = new System.Random();
+
+            while (picked.Count < howMany && candidates.Count > 0)
+            {
+                int index = random.Next(candidates.Count);
+                picked.Add(candidates[index]);
+                candidates.RemoveAt(index);
+            }
+
+            return picked;
+        }
 
         public IFacebookUser GetFacebookFriend(long fbUserId)
         {

@@ -2,7 +2,6 @@ namespace DorveRo.Network
 {
     using System.Collections;
 
-    using DorveRo.MyVegas.Mobile.CoroutineManager;
 
     using UnityEngine;
 
@@ -79,8 +78,8 @@ namespace DorveRo.Network
                                                                                                 // The heartbeat is not essential to gameplay and can be ignored if it errors in an unexpected way
                                                                                                 return true;
                                                                                             },
-                                                                                            necessary: true,
-                                                                                            expectedHttpMethodIsIdempotent: true));
+                                                                                            emitsFatalFailure: true,
+                                                                                            allowRecovery: true));
             }
             else
             {

@@ -7,6 +7,7 @@ using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive.Models;
 using DorveRo.Network.Models;
 using DorveRo.Network;
 using System.Linq;
+using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 	/// <summary>
 	/// Merges server jackpot state into per-game models and marks, per reel, the row that shows the
@@ -191,7 +192,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 					previousGameId = gameId;
 				}
 					
-				GameObject parent = view.InstantiateAndAnchorPrefab<GameObject> (ctrl.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0,-227,-180));
+				GameObject parent = view.InstantiateAndAnchorPrefab (ctrl.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0,-227,-180));
 				yield return StartCoroutine (parent.GetComponent<SlotsProgressiveContainerController> ().initilize (gameId, false));
 				this.setProgressiveContainer(parent.GetComponent<SlotsProgressiveContainerController>());
 			}
@@ -364,7 +365,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 
 				if (replaceWithRemote) {
 					queueRemoteWinEvent (element.WinEvents [0].FacebookAppScopedId, element.WinEvents [0].AmountWon.AsLong ());
-					var model = new ProgressiveWinEventModel (element.WinEvents [0].FacebookAppScopedId, element.WinEvents [0].AmountWon.AsLong ());
+					var model = new DorveRo.MyVegas.Mobile.Meta.Progressive.Models.ProgressiveWinEventModel (element.WinEvents [0].FacebookAppScopedId, element.WinEvents [0].AmountWon.AsLong ());
 					// The new win is inserted at index 0 so the next comparison is made against
 					// the newest win.
 					localElement.WinEvents.Insert (0, model);

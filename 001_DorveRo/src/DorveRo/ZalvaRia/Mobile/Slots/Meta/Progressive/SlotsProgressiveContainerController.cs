@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.ZalvaRia.Mobile.Meta.Progressive;
+using DorveRo.MyVegas.Mobile.Meta.Progressive;
 
 namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 	/// <summary>
@@ -32,7 +32,7 @@ namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 
 				//Tracking Events
 				UniversalAnalyticsManager.Instance.LogEventWithParameters(
-	                ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HELPBUTTONCLICK),
+	                ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Progressive_Help),
 	                new Dictionary<string, string>()
 	                {
 	                    {"st2", "ProgressiveJackpot_Help"},
@@ -138,7 +138,7 @@ namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 			base.changeState (state, shouldShowWarningDialog);
 			
 			// While another state is queued, button effects stay as they are.
-			if(queuedGameState != ProgressiveGameState.eStateIdle){
+			if(queuedGameState != ProgressiveGameState.eNone){
 				return;
 			}
 			

@@ -1,11 +1,12 @@
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
 
 using DorveRo.Network;
 
 
 using System.Collections.Generic;
 using System.Linq;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
 namespace DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra
 {
     /// <summary>

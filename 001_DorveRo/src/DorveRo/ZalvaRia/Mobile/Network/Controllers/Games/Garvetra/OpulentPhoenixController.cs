@@ -2,9 +2,11 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 {
     using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels;
     using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
-    using SpinRequest = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinRequest;
+    using SpinRequest = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinRequest;
     using DorveRo.Network;
     using System.Collections.Generic;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
+    using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
 
     /// <summary>
     /// The OpulentPhoenixController makes the required server requests to play Opulent Phoenix.

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.CommonModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.CommonModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.BonusComponentModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Network;
 using Newtonsoft.Json;
@@ -109,7 +106,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalSlots
             d.Add("CLP", CLP);
             d.Add("FSRT", FSRT);
             d.Add("SW", SW);
-            return DorveRo.Network.JSONWrapper.Serialize(d, DorveRo.Network.JSONWrapper.JSONLibrary.Newtonsoft);
+            return DorveRo.Network.JSONWrapper.Serialize(d, DorveRo.Network.JSONWrapper.JSONLibrary.MiniJSON);
         }
     }
 

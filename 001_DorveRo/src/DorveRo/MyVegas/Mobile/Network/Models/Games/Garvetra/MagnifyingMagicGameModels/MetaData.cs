@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.PickBonusModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicGameModels
@@ -89,7 +88,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicGa
         {
             GameToLaunch = ConfigManager.Config.GetGameName("MagnifyingMagic", CommonConfig.CommonGameTypes.Slots);
 
-            Common = Common.FromDictonary(dictionary.GetObjectDictionary("Common"));
+            Common = global::DorveRo.Network.Models.Common.FromDictonary(dictionary.GetObjectDictionary("Common"));
 
             // Rebuilds state from the full dictionary, since the state reads its own keys from it.
             SlotsState = new State(dictionary);

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.PickBonusModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicSlotsModels
@@ -10,6 +9,11 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicSl
     /// </summary>
     public class State : SlotsModels.State
     {
+        /// <summary>
+        /// The name the metadata gives this state in GetState.
+        /// </summary>
+        public const string KEY = "SlotsState";
+
         public List<int> VanishingSymbolIndices;
           
         public State()

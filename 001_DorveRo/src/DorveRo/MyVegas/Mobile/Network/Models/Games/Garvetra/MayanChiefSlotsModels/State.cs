@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Network;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.BoardGameModel.ResultModel;
 
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels
@@ -40,7 +39,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsMo
                .Select(x => x.AsObjectDictionary()).ToArray();
             if (FreespinsData != null && FreespinsData.Length > 0)
             {
-                BOFA = FreespinsData[0].GetEnumerable("BalanceOfFortuneAvailable").Select(x => new BalanceOfFortuneAvailable(x.AsObjectDictionary())).ToArray();
+                BOFA = FreespinsData[0].GetEnumerable("BalanceOfFortuneAvailable").Select(x => new BalanceOfFortuneAvailable(x.AsObjectDictionary(), false)).ToArray();
             }
             else
             {

@@ -1,15 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.Components;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using UnityEngine;
 
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels
 {
-    public class SpinResult : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinResult
+    public class SpinResult : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult
     {
         public BalanceOfFortuneAvailable[] BOFA;
         public int[] SuperWinMultiplier;

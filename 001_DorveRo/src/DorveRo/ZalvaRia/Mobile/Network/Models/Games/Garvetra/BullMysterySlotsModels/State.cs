@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Network;
 using UnityEngine;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels
 {
-    public class State : SlotsModels.State
+    public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {
         public BalanceOfFortuneAvailable[] BOFA;
 

@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using DorveRo.Network.Models;
+using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.State;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels
 {
-    public class MetaData : Models.Games.GameModels.MetaData
+    public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
     {
         // Default values for serialization/deserialization of paylines
         private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, 30);
@@ -98,7 +99,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNights
         public override void SetState(IGameModelsState newState)
         {
             // Only slots states are accepted; any other state type is ignored silently.
-            if(newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)
+            if(newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
                 SlotsState = (State) newState;
         }
         

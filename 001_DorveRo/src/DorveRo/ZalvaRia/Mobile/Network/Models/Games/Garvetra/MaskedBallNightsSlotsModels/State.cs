@@ -1,13 +1,10 @@
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.RevealJackpotModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.MultiBonusJackpotModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels
 {
-    public class State : Models.Games.SlotsModels.State
+    public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {
         /// <summary>
         /// Both constructors call Init, so the instant free-spins state component is always

@@ -1,13 +1,14 @@
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels
 {
-    using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
     using DorveRo.Network;
     using System.Collections.Generic;
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
 
     /// <summary>
     /// Contains slot specific state information.
     /// </summary>
-    public class State : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State
+    public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {
         /// <summary>
         /// Gets the phoenix feature state in the response.

@@ -1,8 +1,9 @@
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using System;
 using System.Collections.Generic;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
 using Object = System.Object;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels
@@ -11,7 +12,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
 	/// Game-specific metadata: holds the shared Common model and this game's slots State, plus the
 	/// fixed payline table.
 	/// </summary>
-	public class MetaData : DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels.MetaData
+	public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
 	{
 	    private static Dictionary<String, Int32> symbolMap;
 
@@ -99,7 +100,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
 		/// </summary>
 		public override void SetState(IGameModelsState newState)
 		{
-			if (newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State) {
+			if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State) {
 				SlotsState = ((DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.State)newState);
 			}
 		}

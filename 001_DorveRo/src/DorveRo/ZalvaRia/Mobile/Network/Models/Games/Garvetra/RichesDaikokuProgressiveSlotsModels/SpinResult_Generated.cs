@@ -1,5 +1,5 @@
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Network;
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
         public List<PossibleSparkleNudge> PossibleSparkleNudge;
     }
 
-	public class SpinResult : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinResult
+	public class SpinResult : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult
 	{
 		public SpinResult()
 		{

@@ -1,12 +1,12 @@
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using System;
 using System.Collections.Generic;
 using Object = System.Object;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels
 {
-	public class State : DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State
+	public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
 	{
 		public State()
 		{

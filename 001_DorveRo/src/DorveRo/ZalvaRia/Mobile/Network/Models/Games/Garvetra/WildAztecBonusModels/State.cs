@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.BonusModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.BonusModels;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecBonusModels
 {
     /// <summary>
     /// Bonus state with no fields of its own. Update ignores its input.
     /// </summary>
-    public sealed class State : BonusModels.State
+    public sealed class State : DorveRo.MyVegas.Mobile.Network.Models.Games.BonusModels.State
     {
         public State(string type, IDictionary<string, object> dictionary) : base(type, dictionary)
         {             

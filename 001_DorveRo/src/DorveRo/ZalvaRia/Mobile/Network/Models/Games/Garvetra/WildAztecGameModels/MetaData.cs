@@ -2,17 +2,18 @@ using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.GameModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels;
+using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.State;
 
 namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels
 {
-	public class MetaData : GameModels.MetaData
+	public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
 	{
 		/// <summary>
-		/// Display grid of 3 rows by 5 reels, with 30-unit cells.
+		/// 3 rows by 5 reels, 30 paylines per page, 30 paylines in total.
 		/// </summary>
-		private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(numXSymbols: 3, numYSymbols: 5, width: 30, height: 30);
+		private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, 30);
 		/// <summary>
 		/// Each line gives one row index (0 to 2) per reel, so every line has 5 entries.
 		/// CheckSymbolsFiveOfKind looks lines up by the numbers read from PLW.
@@ -99,7 +100,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameMod
 		{
 			// Any slots-model state passes this check, but the cast needs the WildAztec State, so
 			// other subtypes throw.
-			if(newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)
+			if(newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
 			{
 				SlotsState = (State)newState;
 			}
