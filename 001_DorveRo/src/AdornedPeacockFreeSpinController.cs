@@ -5,6 +5,7 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using InstantFreeSpinsModel = DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 /// <summary>
 /// Drives a free-spin round: each spin is requested from the server, the remaining count is

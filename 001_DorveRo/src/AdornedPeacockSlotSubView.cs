@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
+using AdornedPeacockSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockSlotsModels;
 
 public class AdornedPeacockSlotSubView : SlotsSubView
 {

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
 
 public class BullMysteryBalanceSubView : SubViewController
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
-using DorveRo.Analytics.TrackingEvent;
 using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using BullMysterySlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
 

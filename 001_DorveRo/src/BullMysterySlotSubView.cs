@@ -7,6 +7,8 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
+using BullMysteryGameModels = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels;
+using BullMysterySlotsModels = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
 
 public class BullMysterySlotSubView : SlotsSubView
 {

@@ -1,4 +1,3 @@
-using DorveRo.Localization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.Scheduler;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
@@ -11,8 +10,9 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresSlotsModel
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Analytics;
-using com.scheduler;
 using slotState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
+using ChinaShoresGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresGameModels;
+using ChinaShoresSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresSlotsModels;
 
 public class ChinaShoresSlotSubView : SlotsSubView {
 

@@ -5,6 +5,9 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using UnityEngine;
+using DragonPhoenixGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.DragonPhoenixGameModels;
+using DragonPhoenixSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.DragonPhoenixSlotsModels;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 public class DragonPhoenixSlotSubView : SlotsSubView
 {

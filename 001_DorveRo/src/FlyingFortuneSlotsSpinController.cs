@@ -1,13 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using DorveRo.Analytics;
-using FortuneEightGame.Unity;
-using FortuneEightGame.Components;
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.FreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.Ad;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 /// <summary>
 /// Slot spin controller for this machine: sends spins to the server, runs the result choreography

@@ -1,12 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.FreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.TriggerComponentModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.WildMystery2FreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.WildMysteryFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.WheelBonusModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 
 /// <summary>

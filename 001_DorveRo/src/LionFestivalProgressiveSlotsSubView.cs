@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using DorveRo.Analytics;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra;
+using LionFestivalProgressiveGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveGameModels;
+using LionFestivalProgressiveSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveSlotsModels;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 
 public class LionFestivalProgressiveSlotsSubView : LionFestivalSlotsSubView

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using Com.Lannodor.Util;
 
 public class LionFestivalSpinCompleteHandler : ChinaMysterySpinCompleteHandler {
 

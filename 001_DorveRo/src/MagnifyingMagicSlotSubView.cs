@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
+using MagnifyingMagicGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicGameModels;
+using MagnifyingMagicSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicSlotsModels;
 
 public class MagnifyingMagicSlotSubView : SlotsSubView
 {

@@ -1,12 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.Bank.Mobile.Network.Models.Mission.ResultModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel.LockAndSpinRetriggerModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.RevealJackpotModel;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SlotsBonusModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 public class MaskedBallNightsSpinCompleteHandler : SpinCompleteHandler
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.Confighub;
-using DorveRo.MyVegas.Mobile.Network.DotNETServices;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

@@ -1,13 +1,8 @@
-using DataResources.PlayerData.Progression;
 using DorveRo.Analytics;
-using DorveRo.AssetLoading;
-using DorveRo.MyVegas.Client.Assets.EventResources;
-using DorveRo.MyVegas.Mobile.Network.Models.Bonus.Slots;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using PSLog;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.Diagnostics;
 using DorveRo.LiteConfig;
 using DorveRo.Segmentation;
 using UnityEngine;

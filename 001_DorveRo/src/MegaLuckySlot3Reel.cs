@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.GarteNex.Utils;
-using CodeTimer.Framework;
 
 public class MegaLuckySlot3Reel : MonoBehaviour
 {

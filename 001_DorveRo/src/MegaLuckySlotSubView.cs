@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.Orm;
 using DorveRo.Network;
-using DorveRo.UI;
-using DorveRo.Scripting;
 using System;
-using WsmRole;
 using DorveRo.Analytics;
 
 public class MegaLuckySlotSubView : SubViewController

@@ -1,6 +1,6 @@
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using System.Collections;
 
 public class OpulentPhoenixSpinCompleteHandler : SpinCompleteHandler

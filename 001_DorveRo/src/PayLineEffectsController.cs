@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Com.Scheduler;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using DorveRo.Localization;
 
 /// <summary>
 /// Paytable slider whose cards are built from a bundle prefab, one card per page of paylines.

@@ -1,5 +1,4 @@
 using System;
-using DorveRo.Localization;
 
 /// <summary>
 /// Bonus titles by game name; any name without "pirate" (any case) gets an empty string.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.Segmentation;
-using DorveRo.Slots.StateMachines.Signals;
 
 public class Popsicle : PopSlideItem
 {

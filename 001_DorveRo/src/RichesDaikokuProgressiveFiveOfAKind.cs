@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Com.DorveRo.RoyalRewards;
 using UnityEngine;
 
 public class RichesDaikokuProgressiveFiveOfAKind : GarvetraFiveOfAKindCelebration

@@ -1,25 +1,12 @@
 using UnityEngine;
 using System.Collections;
-using Com.DorveRo.RoyalRevolt.Audio;
-using Com.DorveRo.RoyalRevolt.Core;
-using Com.DorveRo.RoyalRevolt.Core.Sound;
-using Com.DorveRo.RoyalRevolt.Core.Utility;
-using Com.DorveRo.RoyalRevolt.Migration;
 using System.Collections.Generic;
-using Com.DorveRo.RoyalRevolt.Core.Effects;
-using Com.DorveRo.RoyalRevolt.Core.HUD;
 using System.Linq;
-using Com.DorveRo.RoyalRevolt.Core.Config;
 
-using Com.DorveRo.Dragon.MetaController;
-using Com.DorveRo.Dragon.Slots;
 
-using DorveRo.Analytics.MyVegas;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.FreeSpinsInstantModel;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
-using Slots;
 using RichesDaikokuProgressiveSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult;
 
 public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinController

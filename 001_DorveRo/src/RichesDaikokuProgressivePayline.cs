@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.DorveRo.RoyalRewards;
 using RTLTMProAssets;
 using UnityEngine;
 using AssetBundleManager = Com.DorveRo.RoyalRewards.AssetBundleManager;

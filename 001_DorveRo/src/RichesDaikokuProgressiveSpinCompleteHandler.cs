@@ -2,7 +2,6 @@ using System.Collections;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.IO;
 using UnityEngine;
 
 public class RichesDaikokuProgressiveSpinCompleteHandler : SpinCompleteHandler

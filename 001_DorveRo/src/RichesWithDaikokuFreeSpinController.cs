@@ -6,6 +6,7 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.Analytics;
+using RichesWithDaikokuSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
 
 public class RichesWithDaikokuFreeSpinController : MonoBehaviour, ISpinController
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots;
-using DorveRo.Util;
 
 public class RichesWithDaikokuPayline : ChinaMysteryPayLine, IPayLine
 {

@@ -6,6 +6,9 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using UnityEngine;
+using RichesWithDaikokuGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuGameModels;
+using RichesWithDaikokuSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 /// <summary>
 /// Themed five-reel slot view. It owns the reel build, the nudge and sparkle steps after the reels

@@ -3,16 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using DorveRo.ApplicationModel;
-using DorveRo.UI;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.BonusWinModel;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.FreeSpinModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.WheelBonusModel;
-using DorveRo.Util;
 using DaikokuSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels.SpinResult;
 
 public class RichesWithDaikokuSlotsSpinController : SlotsSpinController

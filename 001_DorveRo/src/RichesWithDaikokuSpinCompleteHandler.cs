@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.FreeSpinModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.WheelBonusModel;
 
 public class RichesWithDaikokuSpinCompleteHandler : SpinCompleteHandler
 {

@@ -1,11 +1,9 @@
-using Com.Scheduler;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using DorveRo.Analytics;
-using DorveRo.Logging.Trackers;
 
 public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 {

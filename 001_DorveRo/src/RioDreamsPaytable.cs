@@ -1,4 +1,3 @@
-using DorveRo.Localization;
 using UnityEngine;
 
 /// <summary>

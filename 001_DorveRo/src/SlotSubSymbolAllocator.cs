@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SlotResources;
 using UnityEngine;
 using GameEngine2.Strategies;
 

@@ -2,11 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Meta.Progressive.Models;
-using DorveRo.MyVegas.Mobile.Meta.Progressive.Schemas;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
-using DorveRo.MyVegas.Mobile.Slots.Meta.Free;
-using DorveRo.MyVegas.Mobile.Slots.Meta.Upsell;
-using DorveRo.MyVegas.Mobile.Slots.Meta.Promotions;
 
 /// <summary>
 /// Help dialog for the progressive jackpot: a swipeable row of recent winners plus a looping

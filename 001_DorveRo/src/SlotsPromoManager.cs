@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.LiteConfig;
-using DorveRo.Payloads;
 using UnityEngine;
 
 public class SlotsPromoManager : PromoManager

@@ -7,18 +7,10 @@ using FullInspector;
 using Ninject;
 using UnityEngine;
 using DorveRo.Analytics;
-using DorveRo.Localization;
 using DorveRo.Network.Models;
-using DorveRo.Network.Services;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.Slots.Meta;
-using DorveRo.Slots.Symbols;
-using DorveRo.Util;
 using Pathfinding.Serialization.JsonFx;
-using Util;
 using Debug = UnityEngine.Debug;
-using DorveRo.Slots.Meta.Adventure;
-using DorveRo.Slots.Meta.BingoBlitz;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 
 public abstract class SlotsSubView : SubViewController

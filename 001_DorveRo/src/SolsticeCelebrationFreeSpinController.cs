@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using UnityEngine;
+using SolsticeCelebrationSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
 
 public class SolsticeCelebrationFreeSpinController : MonoBehaviour, ISpinController
 {

@@ -1,5 +1,4 @@
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
-using DorveRo.MyVegas.SlotLogic;
 using UnityEngine;
 
 public class SolsticeCelebrationSlotReel : SlotReel

@@ -6,6 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
+using InstantFreeSpinsModel = DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using SolsticeCelebrationSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
 
 public class SolsticeCelebrationSlotSubView : SlotsSubView 
 {

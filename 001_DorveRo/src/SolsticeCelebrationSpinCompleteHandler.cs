@@ -1,8 +1,8 @@
 using System.Collections;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationGameModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 //This class does the logic for transitioning between the base game and free spins
 public class SolsticeCelebrationSpinCompleteHandler : SpinCompleteHandler

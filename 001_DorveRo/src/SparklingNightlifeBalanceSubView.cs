@@ -6,7 +6,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeSlo
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeBonusModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.General.FundsModels;
 using DorveRo.Analytics;
 using UnityEngine;
 

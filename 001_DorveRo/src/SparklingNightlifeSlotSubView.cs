@@ -7,6 +7,9 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using SparklingNightlifeGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeGameModels;
+using SparklingNightlifeSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeSlotsModels;
 
 public class SparklingNightlifeSlotSubView : SlotsSubView
 {

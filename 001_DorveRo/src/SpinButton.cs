@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using DorveRo.Localization;
 
 public class SpinButton : SpinButtonBase
 {

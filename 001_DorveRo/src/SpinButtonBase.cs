@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using DorveRo.Localization;
 
 // This class defines and implements common structure of the buttons that users interact with in the game flow, like Spin, information. These buttons all contain:
 // Type Text - the type of button being displayed, often what the button does/what the user can expect from it. Placed in a semi-consistent place on the button.

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 /// <summary>
 /// Base-game spin controller: drives the intro, spin requests, reel stops, win display and the skip
