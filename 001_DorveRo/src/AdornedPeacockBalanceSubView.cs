@@ -85,7 +85,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
 
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", prefab =>
         {
-            freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_RIGHT, new Vector3(-300, 306, 0));
+            freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(-300, 306, 0));
             ScalingButton button = freeSpinsButton.GetComponent<ScalingButton>();
             button.targetObject = gameObject;
             button.SetButtonEnabled(false);
@@ -95,7 +95,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
 
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", prefab =>
         {
-            collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_LEFT, new Vector3(300, 306, 0));
+            collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(300, 306, 0));
             ScalingButton button = collectButton.GetComponent<ScalingButton>();
             button.targetObject = gameObject;
             button.SetButtonEnabled(false);
@@ -143,7 +143,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
         yield return AssetBundleManager.GetAssetFromBundle(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", prefab =>
         {
             var go =
-                ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER);
+                ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter);
             viewObjects.Add(go);
         });
         soundToStop = "garvetra_Win_24";

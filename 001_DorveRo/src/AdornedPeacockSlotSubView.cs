@@ -334,7 +334,7 @@ public class AdornedPeacockSlotSubView : SlotsSubView
 	protected IEnumerator BuildMPF()
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/AdornedPeacockSlotsBG", (prefab) => {
-			mpf				= InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_MIDDLE, new Vector3(0.0f, 0.0f, 0.0f));
+			mpf				= InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0.0f, 0.0f, 0.0f));
 			viewObjects.Add(mpf);
 			// Payline and celebration coroutines run on this component so KillPaylineCycle and
 			// closing can stop them together without stopping the view's own coroutines.
@@ -835,7 +835,7 @@ public class AdornedPeacockSlotSubView : SlotsSubView
 		yield return AssetBundleManager.GetAssetsFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, new List<string>(){"Prefabs/Slots/MPF/CMDoober", "FX/GongEffect"}, (prefabs) => {
 			// The doober is anchored through the active subview and then parented to the gong so
 			// it flies from there.
-			doober 		= ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefabs[0], NinePointAnchor.Location.MIDDLE_MIDDLE);
+			doober 		= ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefabs[0], NinePointAnchor.Location.MiddleCenter);
 			// Only the prefab is kept here. The fly script is expected to create the gong FX from
 			// it.
 			gongFX		= prefabs[1];

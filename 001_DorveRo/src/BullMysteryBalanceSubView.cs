@@ -60,7 +60,7 @@ public class BullMysteryBalanceSubView : SubViewController
         Freespins = BOFA.FreeSpins;
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/SuperBalance", delegate(GameObject prefab)
         {
-            scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CENTER, Vector3.zero);
+            scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
             bonusCamera = scene.transform.Find("BonusCamera").GetComponent<Camera>();
             bonusCamera.GetComponent<Animation>().GetComponent<Animation>()["cameraAnim02"].speed = 1.25f;
             WinDialogue = scene.transform.Find("WinDialogue").gameObject;
@@ -71,7 +71,7 @@ public class BullMysteryBalanceSubView : SubViewController
         }, false, false, false, true);
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", delegate(GameObject prefab)
         {
-            freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LEFT_OF_CENTER, new Vector3(-300f, 306f, 0f));
+            freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(-300f, 306f, 0f));
             ScalingButton component = freeSpinsButton.GetComponent<ScalingButton>();
             component.targetObject = base.gameObject;
             component.SetButtonEnabled(false);
@@ -84,7 +84,7 @@ public class BullMysteryBalanceSubView : SubViewController
         {
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/SuperSpinButton1", delegate(GameObject prefab)
             {
-                superSpinButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.RIGHT_OF_CENTER, new Vector3(300f, 306f, 0f));
+                superSpinButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(300f, 306f, 0f));
                 ScalingButton component = superSpinButton.GetComponent<ScalingButton>();
                 component.targetObject = base.gameObject;
                 component.SetButtonEnabled(false);
@@ -97,7 +97,7 @@ public class BullMysteryBalanceSubView : SubViewController
         {
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/SuperSpinButton2", delegate(GameObject prefab)
             {
-                superSpinButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.RIGHT_OF_CENTER, new Vector3(300f, 306f, 0f));
+                superSpinButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(300f, 306f, 0f));
                 ScalingButton component = superSpinButton.GetComponent<ScalingButton>();
                 component.targetObject = base.gameObject;
                 component.SetButtonEnabled(false);

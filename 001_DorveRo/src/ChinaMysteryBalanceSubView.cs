@@ -84,7 +84,7 @@ public class ChinaMysteryBalanceSubView : SubViewController
 		// button reads bofa, so bofa must be assigned before this point.
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", prefab => 
 			{
-				scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CENTER, Vector3.zero);
+				scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 				bonusCamera = scene.transform.Find("BonusCamera").GetComponent<Camera>();
 				bonusCamera.GetComponent<Animation>().GetComponent<Animation>()["cameraAnim02"].speed = 1.25f;
 				WinDialogue = scene.transform.Find("WinDialogue").gameObject;
@@ -99,7 +99,7 @@ public class ChinaMysteryBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", prefab =>
 			{
-				freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP, new Vector3(-300, 306, 0));
+				freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(-300, 306, 0));
 
 				ScalingButton scalingButton = freeSpinsButton.GetComponent<ScalingButton>();
 				scalingButton.targetObject = gameObject;
@@ -112,7 +112,7 @@ public class ChinaMysteryBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", prefab =>
 			{
-				collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_RIGHT, new Vector3(300, 306, 0));
+				collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperRight, new Vector3(300, 306, 0));
 
 				ScalingButton scalingButton = collectButton.GetComponent<ScalingButton>();
 				scalingButton.targetObject = gameObject;

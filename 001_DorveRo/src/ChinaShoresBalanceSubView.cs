@@ -81,7 +81,7 @@ public class ChinaShoresBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", delegate(GameObject prefab)
 		{
-			scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CENTER, Vector3.zero);
+			scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 			bonusCamera = scene.transform.Find("BonusCamera").GetComponent<Camera>();
 			// The camera animation runs at 1.25x, so its timings are shorter than the clip's own
 			// lengths.
@@ -101,7 +101,7 @@ public class ChinaShoresBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", delegate(GameObject prefab)
 		{		
-			freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(-300f, 306f, 0f));
+			freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerLeft, new Vector3(-300f, 306f, 0f));
 			ScalingButton button = freeSpinsButton.GetComponent<ScalingButton>();
 			button.targetObject = gameObject;
 			button.SetButtonEnabled(false);
@@ -113,7 +113,7 @@ public class ChinaShoresBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", delegate(GameObject prefab)
 		{
-			collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_RIGHT, new Vector3(300f, 306f, 0f));
+			collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerRight, new Vector3(300f, 306f, 0f));
 			ScalingButton button = collectButton.GetComponent<ScalingButton>();
 			button.targetObject = gameObject;
 			button.SetButtonEnabled(false);
@@ -136,7 +136,7 @@ public class ChinaShoresBalanceSubView : SubViewController
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", delegate (GameObject prefab)
 		{
-			GameObject fireworksEffects = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_CENTER);
+			GameObject fireworksEffects = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter);
 			viewObjects.Add(fireworksEffects);
 		}, false, false, false, true);
 		soundToStop = "garvetra_Win_24";

@@ -349,7 +349,7 @@ public class DragonPhoenixSlotSubView : SlotsSubView
 		// them assumes the bundle load succeeded.
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(this.GameID), "prefabs/Slots/MPF/DragonPhoenixSlotsBG", delegate(GameObject prefab)
 		{
-			this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0f, 0f, -50f));
+			this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, -50f));
 			this.FireballToss = this.mpf.transform.Find("FireballToss").gameObject;
 			this.viewObjects.Add(this.mpf);
 			this.coroutainer = this.mpf.AddComponent<FxCoroutainer>();

@@ -73,7 +73,7 @@ public class FlyingFortuneFiveOfAKindCelebration : GarvetraFiveOfAKindCelebratio
 
 		if (symbolsInFiveOfAKind.Count > 0)
 		{
-			var FiveOfAKindFX = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(m_fxPrefab, NinePointAnchor.Location.Middle);
+			var FiveOfAKindFX = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(m_fxPrefab, NinePointAnchor.Location.MiddleCenter);
 			m_ObjectsToClear.Add(FiveOfAKindFX);
 
 			// Range(1, 4) with integer bounds excludes 4, so one of animation sounds 1 to 3 is

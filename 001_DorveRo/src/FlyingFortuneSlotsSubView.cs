@@ -209,7 +209,7 @@ public class FlyingFortuneSlotsSubView : SlotsSubView
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/FlyingFortuneSlotsBG", delegate (GameObject prefab)
 		{
-			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0,0,0));
+			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0,0,0));
 			viewObjects.Add(mpf);
 			coroutainer = mpf.AddComponent<FxCoroutainer>();
 		}, false, false, false, true);

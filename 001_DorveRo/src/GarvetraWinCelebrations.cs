@@ -186,7 +186,7 @@ public class GarvetraWinCelebrations : IManagedFx {
 																			   "FX/GarvetraFireworksCelebration01",
 																			   (prefab) =>
 																			   {
-																					GameObject obj = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BottomCenter);
+																					GameObject obj = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter);
 																					m_ObjectsToClear.Add(obj);
 																				}
 																			   , false, false, false, true);

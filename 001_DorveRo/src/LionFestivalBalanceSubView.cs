@@ -68,7 +68,7 @@ public class LionFestivalBalanceSubView : SubViewController
     // set; both buttons are created disabled and hidden until the opening animation ends.
     yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
-      this.scene = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Center);
+      this.scene = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter);
       this.bonusCamera = this.scene.transform.Find("BonusCamera").GetComponent<Camera>();
       this.bonusCamera.GetComponent<Animation>().GetComponent<Animation>()["cameraAnim02"].speed = 1.25f;
       this.WinDialogue = this.scene.transform.Find("WinDialogue").gameObject;
@@ -79,7 +79,7 @@ public class LionFestivalBalanceSubView : SubViewController
     }));
     yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
-      this.freeSpinsButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LeftCenter, new Vector3(-300f, 306f, 0.0f));
+      this.freeSpinsButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(-300f, 306f, 0.0f));
       ScalingButton component = this.freeSpinsButton.GetComponent<ScalingButton>();
       component.targetObject = this.gameObject;
       component.SetButtonEnabled(false);
@@ -88,7 +88,7 @@ public class LionFestivalBalanceSubView : SubViewController
     }));
     yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
-      this.collectButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.RightCenter, new Vector3(300f, 306f, 0.0f));
+      this.collectButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(300f, 306f, 0.0f));
       ScalingButton component = this.collectButton.GetComponent<ScalingButton>();
       component.targetObject = this.gameObject;
       component.SetButtonEnabled(false);
@@ -149,7 +149,7 @@ public class LionFestivalBalanceSubView : SubViewController
   {
     yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
-      GameObject pmFireworksInstance = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BottomCenter);
+      GameObject pmFireworksInstance = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter);
       this.viewObjects.Add(pmFireworksInstance);
     }));
     this.soundToStop = "garvetra_Win_24";

@@ -83,7 +83,7 @@ public class LionFestivalProgressiveBalanceSubView : SubViewController
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", 
             (GameObject prefab) =>
             {
-                this.scene = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Center, Vector3.zero);
+                this.scene = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
                 this.bonusCamera = this.scene.transform.Find("BonusCamera").GetComponent<Camera>();
                 // The choice path plays this clip at 1.25x speed. That presumably lines it up with
                 // the 6.5 second wait before the buttons appear.
@@ -103,7 +103,7 @@ public class LionFestivalProgressiveBalanceSubView : SubViewController
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton",
             (GameObject prefab) =>
             {
-                this.freeSpinsButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TopRight, new Vector3(-300,306, 0));
+                this.freeSpinsButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperRight, new Vector3(-300,306, 0));
                 var btn = this.freeSpinsButton.GetComponent<ScalingButton>();
                 btn.targetObject = this.gameObject;
                 btn.SetButtonEnabled(false);
@@ -114,7 +114,7 @@ public class LionFestivalProgressiveBalanceSubView : SubViewController
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton",
             (GameObject prefab) =>
             {
-                this.collectButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TopLeft, new Vector3(300,306, 0));
+                this.collectButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(300,306, 0));
                 var btn = this.collectButton.GetComponent<ScalingButton>();
                 btn.targetObject = this.gameObject;
                 btn.SetButtonEnabled(false);
@@ -170,7 +170,7 @@ public class LionFestivalProgressiveBalanceSubView : SubViewController
             (GameObject prefab) =>
             {
                 var fireworkObj = ViewManager.GetInstance().GetViewController().GetSubview()
-                    .InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TopCenter);
+                    .InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter);
                 viewObjects.Add(fireworkObj);
                 
             });

@@ -90,7 +90,7 @@ public class LionFestivalSlotReel : SlotReel
 		for ( int i = 0; i < (totalVisibleSymbols + 2); i++ )
 		{
 			// instantiate symbols within reel
-			GameObject symbolGO = parentSubView.InstantiateAndAnchorPrefab( symbolPrefab, NinePointAnchor.Location.ANCHOR_CENTER, Vector3.zero );
+			GameObject symbolGO = parentSubView.InstantiateAndAnchorPrefab( symbolPrefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero );
 			if ( symbolGO != null )
 			{
 				symbolGO.transform.parent = transform;

@@ -364,7 +364,7 @@ public class LionFestivalSlotsSubView : SlotsSubView
        yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/LionFestivalSlotsBG", delegate(GameObject prefab)
 		{
 			// coroutainer lives on the MPF, so its coroutines end when the MPF is destroyed.
-			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BottomCenter, new Vector3(-24, -134, -50));
+			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter, new Vector3(-24, -134, -50));
 			viewObjects.Add(mpf);
 
 			coroutainer = mpf.AddComponent<FxCoroutainer>();
@@ -908,7 +908,7 @@ public class LionFestivalSlotsSubView : SlotsSubView
                 "Prefabs/Slots/MPF/CMDoober",
                 "FX/GongEffect"
             }, delegate (List<GameObject> prefabs) {
-                doober = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefabs[0], NinePointAnchor.Location.BottomCenter);
+                doober = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefabs[0], NinePointAnchor.Location.LowerCenter);
                 gongFX = prefabs[1];
                 doober.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
                 doober.transform.parent = gong.transform;

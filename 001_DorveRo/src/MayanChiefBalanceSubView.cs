@@ -79,7 +79,7 @@ public class MayanChiefBalanceSubView : SubViewController
 							
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame ("BalanceOfFortunes"), "Bonus/Balance",(prefab) => {
 				
-				scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterCenter, Vector3.zero);
+				scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 				bonusCamera = scene.transform.Find("BonusCamera").GetComponent<Camera>();	
 				// The camera intro plays at 1.25x speed; the 6.5 second wait in
 				// PlayOpeningAnimation is timed against this.

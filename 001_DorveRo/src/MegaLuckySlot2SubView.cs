@@ -289,7 +289,7 @@ public class MegaLuckySlot2SubView : SubViewController
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/MegaLuckySlotSlotsBG",
 		   delegate (GameObject prefab)
 		   {
-			   mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(6f, -85f, -50f));
+			   mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(6f, -85f, -50f));
 			   SetInitialMPFScale(transform.Find("ViewAnchors/MiddleCenter").gameObject);
 			   viewObjects.Add(mpf);
                Celebration01 = mpf.transform.Find("Celebrate/MegaLuckyCelebration01").gameObject;
@@ -418,7 +418,7 @@ public class MegaLuckySlot2SubView : SubViewController
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundle, prefabPath,
 		   delegate (GameObject prefab)
 		   {
-			   GameObject spinButtonGameObject = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
+			   GameObject spinButtonGameObject = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
 			   viewObjects.Add(spinButtonGameObject);
 			   spinButton = spinButtonGameObject.GetComponent<MegaLuckySlotCrank>();
 			   if (spinButton == null)

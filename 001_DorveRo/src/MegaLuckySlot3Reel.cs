@@ -115,7 +115,7 @@ public class MegaLuckySlot3Reel : MonoBehaviour
 		symbolControllers = new MegaLuckySlotSymbolController[totalVisibleSymbols + 2];
 		for(int i=0; i< totalVisibleSymbols+2; i++)
 		{
-			GameObject symbolObject = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.CENTER, Vector3.zero);
+			GameObject symbolObject = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 			if(symbolObject != null)
 			{
 				symbolObject.transform.parent = transform;

@@ -262,7 +262,7 @@ public class MegaLuckySlotSubView : SubViewController
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/MegaLuckySlotSlotsBG", delegate(GameObject prefab)
 			{
-				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Middle, new Vector3(6, -85, -50));
+				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(6, -85, -50));
 				SetInitialMPFScale(transform.Find("ViewAnchors/MiddleCenter").gameObject);
 				viewObjects.Add(mpf);
 				Celebration01 = mpf.transform.Find("Celebrate/MegaLuckyCelebration01").gameObject;
@@ -372,7 +372,7 @@ public class MegaLuckySlotSubView : SubViewController
 		float SPIN_BUTTON_VISIBLE_Y = 50; 
 		float SPIN_BUTTON_VISIBLE_Z = -100;
 		yield return AssetBundleManager.GetAssetFromBundle(bundle, prefabPath, delegate (GameObject prefab) {
-			GameObject spinButtonGO = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Middle, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
+			GameObject spinButtonGO = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
 			viewObjects.Add(spinButtonGO);
 			spinButton = spinButtonGO.GetComponent<MegaLuckySlotCrank>();
 			if(spinButton == null)

@@ -22,7 +22,7 @@ public class RichesDaikokuProgressiveFiveOfAKind : GarvetraFiveOfAKindCelebratio
         CheckSymbolsFiveOfKind();
         if (symbolsInFiveOfAKind.Count > 0)
         {
-            GameObject FiveOfAKindFX = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab( m_fxPrefab, NinePointAnchor.Location.MIDDLE_CENTER);
+            GameObject FiveOfAKindFX = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab( m_fxPrefab, NinePointAnchor.Location.MiddleCenter);
             m_ObjectsToClear.Add(FiveOfAKindFX);
             // Random.Range with ints excludes the upper bound, so this picks variant 1, 2 or 3.
             m_soundToStop = "garvetra_FiveKindAnimation" + UnityEngine.Random.Range(1, 4);

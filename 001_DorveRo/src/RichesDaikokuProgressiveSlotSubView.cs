@@ -357,7 +357,7 @@ public class RichesDaikokuProgressiveSlotSubView : SlotsSubView
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID),
             "prefabs/Slots/MPF/RichesDaikokuProgressiveSlotsBG", prefab =>
             {
-                mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Center, new Vector3(0, 0, -50));
+                mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -50));
 
                 viewObjects.Add(mpf);
 

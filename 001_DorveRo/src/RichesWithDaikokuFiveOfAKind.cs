@@ -31,7 +31,7 @@ public class RichesWithDaikokuFiveOfAKind : GarvetraFiveOfAKindCelebration
 		CheckSymbolsFiveOfKind ();
 		if (symbolsInFiveOfAKind.Count > 0) {
 			
-			GameObject FiveOfAKindFX = ViewManager.GetInstance ().GetViewController ().GetSubview ().InstantiateAndAnchorPrefab (m_fxPrefab, NinePointAnchor.Location.MIDDLE_CENTER);
+			GameObject FiveOfAKindFX = ViewManager.GetInstance ().GetViewController ().GetSubview ().InstantiateAndAnchorPrefab (m_fxPrefab, NinePointAnchor.Location.MiddleCenter);
 			
 			m_ObjectsToClear.Add (FiveOfAKindFX);
 

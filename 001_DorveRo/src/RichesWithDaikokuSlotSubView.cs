@@ -375,7 +375,7 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/RichesWithDaikokuSlotsBG", delegate (GameObject prefab) {
         	// The background is placed 50 units toward the camera. It is recorded in viewObjects
         	// so it is torn down with the view.
-        	mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0f, 0f, -50f));
+        	mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, -50f));
         	viewObjects.Add(mpf);
 
 			// Every fade and effect coroutine runs on this component. Stopping it cancels all of

@@ -156,7 +156,7 @@ public class SlotReel : MonoBehaviour
 
         for (int i = 0; i < totalVisibleSymbols + 2; i++)
         {		// Iterate through all symbols, including top and bottom hidden symbols
-            GameObject symbol = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.CENTER, Vector3.zero);
+            GameObject symbol = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
             if (symbol != null)
             {
                 symbol.transform.parent = transform;

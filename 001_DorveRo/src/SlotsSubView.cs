@@ -781,7 +781,7 @@ public abstract class SlotsSubView : SubViewController
         //popsicle
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/popsicle/Popsicle", (GameObject prefab) => 
 		{ 
-			GameObject go = InstantiateAndAnchorPrefab(prefab,NinePointAnchor.Location.BOT_CTR, new Vector3(0, -130f, -300f)); 
+			GameObject go = InstantiateAndAnchorPrefab(prefab,NinePointAnchor.Location.LowerCenter, new Vector3(0, -130f, -300f)); 
 			popsicle = go.GetComponentInChildren<Popsicle>();
             popsicle.parentView = this;
 			viewObjects.Add(go);
@@ -944,7 +944,7 @@ public abstract class SlotsSubView : SubViewController
     {
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundle, prefabPath, (GameObject prefab) =>
         {
-			GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOT_RIGHT, new Vector3(160, -150, -150));
+			GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerRight, new Vector3(160, -150, -150));
 			viewObjects.Add(go);
 			spinButton = go.GetComponent<SpinButton>();
 			if (spinButton == null)

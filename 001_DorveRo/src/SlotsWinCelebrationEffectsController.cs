@@ -280,10 +280,10 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				text = go;
 			});
 
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(explosion);
 
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER);
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm,Util.formatNumber(totalWin));
@@ -324,11 +324,11 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				text = go;
 			});
 		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, 
-                                                                                   NinePointAnchor.Location.MIDDLE_CENTER, 
+                                                                                   NinePointAnchor.Location.MiddleCenter, 
 		                                                                           new Vector3(0, 0, zOffset));
 		AddObjToClearList(explosion);
 		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, 
-		                                                                            NinePointAnchor.Location.MIDDLE_CENTER, 
+		                                                                            NinePointAnchor.Location.MiddleCenter, 
 		                                                                             new Vector3(0, 0, -90f + zOffset));
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
@@ -401,9 +401,9 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				colliderObject = prefab;		
 			});
 
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(explosion);
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, -90f + zOffset));
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -90f + zOffset));
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm,Util.formatNumber(totalWin));
@@ -520,9 +520,9 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 			});
 
 
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(explosion);
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, -90f + zOffset));
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -90f + zOffset));
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm,Util.formatNumber(totalWin));
@@ -550,7 +550,7 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 			shower.transform.position = new Vector3(ScreenUtils.ScreenCenterPosition.x, ScreenUtils.ScreenCenterPosition.y, 320f);
 			coinsScript.SetEmissionRate(100f);
 
-			fireworks = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(fireworks, NinePointAnchor.Location.BOTTOM_CENTER);
+			fireworks = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(fireworks, NinePointAnchor.Location.LowerCenter);
 			// The epic text and fireworks are not destroyed at the end of this coroutine; they
 			// stay in epicWinObjects until ClearWinningFireworks runs from ClearEffects, so the
 			// epic celebration keeps its text on screen after the other effects go.
@@ -629,10 +629,10 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				colliderObject = prefab;	
 			});
 		
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		// Quest win objects are not added to the clear list, so ClearEffects does not remove them
 		// and the destroys at the end of this coroutine are what remove them.
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, -90f));
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -90f));
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		// Quest wins show the amount in the configured default chip colour instead of the colour
 		// set in the prefab.

@@ -322,7 +322,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/SolsticeCelebrationSlotsBG", delegate(GameObject prefab)
 		{
-			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER,new Vector3(0,0,-50));
+			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter,new Vector3(0,0,-50));
 			
 			// Keep track of this view object so we can safely destroy it at the end.
 			viewObjects.Add(mpf);

@@ -93,7 +93,7 @@ public class SparklingNightlifeBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", prefab =>
 		{
-			scene = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, Vector3.zero);
+			scene = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 			bonusCamera = scene.transform.Find("BonusCamera").GetComponent<Camera>();
 			// This speed must be set before the camera animation plays in PlayOpeningAnimation,
 			// where the 6.5 second wait is timed to the sped-up clip.
@@ -111,7 +111,7 @@ public class SparklingNightlifeBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", prefab =>
 		{
-			freeSpinsButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UPPER_LEFT, new Vector3(-300, 306f, 0));
+			freeSpinsButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(-300, 306f, 0));
 			ScalingButton sb = freeSpinsButton.GetComponent<ScalingButton>();
 			sb.targetObject = gameObject;
 			sb.SetButtonEnabled(false);
@@ -122,7 +122,7 @@ public class SparklingNightlifeBalanceSubView : SubViewController
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", prefab =>
 		{
-			collectButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UPPER_RIGHT, new Vector3(300f, 306f, 0));
+			collectButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperRight, new Vector3(300f, 306f, 0));
 			ScalingButton sb = collectButton.GetComponent<ScalingButton>();
 			sb.targetObject = gameObject;
 			sb.SetButtonEnabled(false);
@@ -173,7 +173,7 @@ public class SparklingNightlifeBalanceSubView : SubViewController
 	private IEnumerator ShowFireworkCelebration()
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", (prefab) => {
-			GameObject celebration = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LOWER_CENTER);
+			GameObject celebration = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter);
 			viewObjects.Add(celebration);
 		}, false, false, false, true);
 

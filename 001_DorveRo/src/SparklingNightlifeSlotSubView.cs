@@ -482,7 +482,7 @@ public class SparklingNightlifeSlotSubView : SlotsSubView
     {
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame(this.GameID), "prefabs/Slots/MPF/SparklingNightlifeSlotsBG", delegate (GameObject prefab)
         {
-            this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0f, 0f, 0f));
+            this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, 0f));
             this.viewObjects.Add(this.mpf);
             this.coroutainer = this.mpf.AddComponent<FxCoroutainer>();
         });

@@ -513,8 +513,8 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 		
 		// The loaded prefabs are replaced by anchored instances in the middle of the current
 		// subview; from here on the locals refer to those instances.
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE);
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter);
 		
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm, Util.formatNumber(totalWin));
@@ -553,8 +553,8 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 				text = go;
 			}, false, false, false);
 		
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE);
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter);
 		
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm, Util.formatNumber(totalWin));
@@ -636,10 +636,10 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 				colliderObject = prefab as GameObject;
 			}, false, false, false);
 
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(
 				text, 
-				NinePointAnchor.Location.MIDDLE, 
+				NinePointAnchor.Location.MiddleCenter, 
 				new Vector3(0f, 0f, -90f)
 				);
 		
@@ -732,10 +732,10 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 				colliderObject = prefab as GameObject;
 			}, false, false, false);
 		
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(
 				text, 
-				NinePointAnchor.Location.MIDDLE, 
+				NinePointAnchor.Location.MiddleCenter, 
 				new Vector3(0f, 0f, -90f)
 				);
 		
