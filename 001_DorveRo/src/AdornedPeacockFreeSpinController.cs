@@ -606,7 +606,7 @@ public class AdornedPeacockFreeSpinController : MonoBehaviour, ISpinController {
 
         yield return StartCoroutine(SpinResultHelper(spinResult));
 
-        SlotsEventManager.OnSpinComplete();
+        SlotsEventManager.OnSpinComplete(true);
     }
 
     public virtual IEnumerator HandleBonusResult(ISpinResult spinResult) {
@@ -643,7 +643,7 @@ public class AdornedPeacockFreeSpinController : MonoBehaviour, ISpinController {
     public bool IsAutoSpinMode() { return false; }
     public void StopAutoSpin(bool preserve = false) { }
     public void RestartAutoSpins() {
-        SlotsEventManager.OnSpinComplete();
+        SlotsEventManager.OnSpinComplete(true);
     }
     public void EndAutoSpins() { }
     public bool WillExitAutoSpinMode() { return false; }

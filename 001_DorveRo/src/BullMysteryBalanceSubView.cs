@@ -49,7 +49,7 @@ public class BullMysteryBalanceSubView : SubViewController
         {
             // The most recent spin result is preferred over stored state, and only the first entry
             // is used; an empty BOFA array throws here.
-            BOFA = ((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult)(object)meta.SlotsState.LastSpinResult).BOFA[0];
+            BOFA = ((DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult)(object)meta.SlotsState.LastSpinResult).BOFA[0];
         }
         else
         {
@@ -174,7 +174,7 @@ public class BullMysteryBalanceSubView : SubViewController
         {
             MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
             EventManager.OnTransitionToGame(ConfigManager.Config.GetGameName("BullMystery", CommonConfig.CommonGameTypes.Slots), metaData.SlotsState, ViewTransition.Type.BONUSGAME_OUT, false);
-            DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State state = (DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
+            DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State state = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
             // Clearing super spins and forcing the free-spin count runs after the transition call,
             // inside the server callback, and assumes FreeSpinState already has an entry.
             state.SuperFreeSpinState = new DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SuperFreeSpinState[1];

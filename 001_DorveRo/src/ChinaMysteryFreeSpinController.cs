@@ -422,7 +422,7 @@ public class ChinaMysteryFreeSpinController : MonoBehaviour, ISpinController
 		SubView.wasInFreeSpinMode = true;
 		SubView.freeSpinsCount = 0;
 
-		MetaData metaData = GameManager.GetInstance().GetMetaData();
+		IGameModelsMetaData metaData = GameManager.GetInstance().GetMetaData();
 		metaData.GetState("SlotsState");
 
 		yield return new WaitForSeconds(.2f);

@@ -19,7 +19,7 @@ public class ChinaMysterySlotsSpinController : SlotsSpinController
 		{
 			SubView.mostRecentResult = (SpinResult)spinResult;
 
-			MetaData metaData = GameManager.GetInstance().GetMetaData();
+			IGameModelsMetaData metaData = GameManager.GetInstance().GetMetaData();
 			State slotsState = (State)metaData.GetState("SlotsState");
 			if (slotsState != null)
 			{

@@ -823,7 +823,7 @@ public class ChinaMysterySlotsSubView : SlotsSubView
         return false;
     }
 
-    public override void HandleBonusHighlights(DorveRo.MyVegas.Mobile.Network.Models.Games.ISpinResult spinResult)
+    public override void HandleBonusHighlights(ISpinResult spinResult)
     {
         
     }
@@ -903,7 +903,7 @@ public class ChinaMysterySlotsSubView : SlotsSubView
         // The transition to the bonus game starts only in the server call's callback.
         DotNetMobileServer.GetInstance().ChinaMystery_BalanceOfFortune_Set(() =>
             {
-                EventManager.OnTransitionToBonusGame("Chinamystery_BalanceOfFortunes", metaData);
+                EventManager.OnTransitionToBonusGame("Chinamystery_BalanceOfFortunes", metaData, ViewTransition.Type.BONUSGAME_IN);
             });
 
     }

@@ -20,7 +20,7 @@ public class ChinaMysterySpinCompleteHandler : SpinCompleteHandler
   public override void Initialize(SlotsSubView subview)
   {
     this.SubView = subview;
-    SlotsSpinController currentSpinController = this.SubView.CurrentSpinController;
+    ISpinController currentSpinController = this.SubView.CurrentSpinController;
     if (!(currentSpinController is ChinaMysteryFreeSpinController))
       return;
     this.CurrentSpinState = SpinCompleteHandler.SpinState.FREESPIN;

@@ -605,7 +605,7 @@ public class LionFestivalProgressiveFreeSpinController : MonoBehaviour, ISpinCon
 			yield return lionView.coroutainer.StartCoroutine(lionView.ShowAllPaylineWin(spinResult));
 		}
 		yield return StartCoroutine(SpinResultHelper(spinResult));
-		SlotsEventManager.OnSpinComplete(isFreespin: true);
+		SlotsEventManager.OnSpinComplete(isFreeSpin: true);
 	}
 
 	/// <summary>
@@ -669,7 +669,7 @@ public class LionFestivalProgressiveFreeSpinController : MonoBehaviour, ISpinCon
 
 	public void RestartAutoSpins()
 	{
-		SlotsEventManager.OnSpinComplete(isFreespin: true);
+		SlotsEventManager.OnSpinComplete(isFreeSpin: true);
 	}
 
 	public void EndAutoSpins()

@@ -61,7 +61,7 @@ public class LionFestivalProgressiveSlotsSpinController : ChinaMysterySlotsSpinC
 			EndAutoSpins();
 			(SubView as LionFestivalProgressiveSlotsSubView).DisableSkip();
 		}
-		SlotsEventManager.OnSpinComplete(isFreespin: false);
+		SlotsEventManager.OnSpinComplete(isFreeSpin: false);
 		yield return StartCoroutine(SpinResultHelper(spinResult));
 		// The move to the free-spin screen comes after the payline display, so wins are shown
 		// first.

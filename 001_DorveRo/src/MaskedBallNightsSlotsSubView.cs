@@ -7,8 +7,8 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using MaskedBallNightsMetaData = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData;
-using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult;
+using MaskedBallNightsMetaData = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData;
+using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult;
 using SlotsSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 
 public class MaskedBallNightsSlotsSubView : SlotsSubView

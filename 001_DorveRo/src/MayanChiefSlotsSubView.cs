@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ISpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult;
 using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 
 /// <summary>

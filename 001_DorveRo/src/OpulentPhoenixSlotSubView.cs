@@ -423,7 +423,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
     {
         yield return StartCoroutine(Base_SlotsSubView_BuildGameView(subViewRenderPlaneParent, xOffset, yOffset, reelSpacing));
 
-        var slotsState = (OpulentPhoenixSlotsModels.State)metaData.GetState("SlotsState");
+        var slotsState = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels.State)metaData.GetState("SlotsState");
 
         if (slotsState.PhoenixFeature != null)
         {

@@ -7,7 +7,7 @@ using System.Linq;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
-using RichesDaikokuProgressiveSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult;
+using RichesDaikokuProgressiveSpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult;
 
 public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinController
 {

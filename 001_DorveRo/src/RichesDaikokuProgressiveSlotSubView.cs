@@ -6,10 +6,10 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
-using RichesDaikokuProgressiveGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
+using RichesDaikokuProgressiveGameModels = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels;
 using SlotModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using RichesDaikokuProgressiveSlotsModels =
-    DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
+    DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
 
 public class RichesDaikokuProgressiveSlotSubView : SlotsSubView
 {

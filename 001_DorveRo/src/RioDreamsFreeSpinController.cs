@@ -737,7 +737,7 @@ public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 		
 		yield return StartCoroutine(SpinResultHelper(spinResult));
 		
-		SlotsEventManager.OnSpinComplete(isSlamDunk: true);
+		SlotsEventManager.OnSpinComplete(isFreeSpin: true);
 	}
 
 	/// <summary>

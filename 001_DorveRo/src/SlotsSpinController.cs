@@ -732,6 +732,12 @@ public class SlotsSpinController : MonoBehaviour, ISpinController
         yield return null;
     }
 
+    // The base game has no win choreography of its own to cut short; games that play one override this.
+    public virtual IEnumerator SkipCoreography()
+    {
+        yield return null;
+    }
+
     public virtual void Enter()
     {
         if (static_RESUME_AUTOSPIN_COUNT > 0)

@@ -282,7 +282,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 		} 
 		else
 		{
-			SlotsEventManager.OnSpinComplete();
+			SlotsEventManager.OnSpinComplete(false);
 			StartCoroutine(CurrentSpinController.SkipCoreography());
 		}
 

@@ -6,7 +6,7 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
-using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels.SpinResult;
+using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels.SpinResult;
 
 //This class defines the game's main flow, implementing methods within the abstract class SpinController
 

@@ -31,7 +31,7 @@ public class WildAztecSlotsSpinController : SlotsSpinController
 			{
 				SubView.mostRecentResult = result;
 				
-				var slotsState = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
+				var slotsState = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
 				if (slotsState != null)
 				{
 					slotsState.ApplySpinResult(result);

@@ -11,7 +11,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 using WildAztecSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.SpinResult;
-using WildAztecMetaData = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData;
+using WildAztecMetaData = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData;
 using PossibleScatterPayWin = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.PossibleScatterPayWin;
 using PossibleCopyPasteFeature = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.PossibleCopyPasteFeature;
 
