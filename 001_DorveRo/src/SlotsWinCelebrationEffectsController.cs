@@ -7,6 +7,8 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 {
 	protected const float BLOCKING_PANEL_Z_OFFSET = 0.0f;
 	protected const float FIREWORKS_Z_OFFSET = -20f;
+	// The coin emission rate of the standard win celebration (the transition and large tiers use 75).
+	protected const float ORIG_WIN_CELEBRATION_TEMP_EMISSION_RATE = 75f;
 
 	protected GameObject fireworks;
 	protected GameObject explosions;
