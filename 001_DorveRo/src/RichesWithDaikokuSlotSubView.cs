@@ -1291,7 +1291,7 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
 
     public IEnumerator StartSparklePaylineCycle(ISpinResult spinResult)
     {
-        ProgressiveController progController = MetaControllers.GetInstance().ProgressiveController;
+        DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveController progController = MetaControllers.GetInstance().ProgressiveController;
         // The sparkle cycle is skipped when a progressive was won on this spin.
         if(!progController.progressiveWonOnSpin()) {
             cyclePayLines = true;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo;
 using UnityEngine;
+using LiteConfig = DorveRo.LiteConfig;
 
 /// <summary>
 /// Lobby card for one slot game. Waits for its card bundle before showing art, then builds

@@ -8,6 +8,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeBon
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
 using UnityEngine;
+using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeSlotsModels.State;
 
 
 /// <summary>

@@ -487,7 +487,7 @@ public class WildAztecSlotsSubView : SlotsSubView
         // Without a copy-paste feature, reel 4 counts as the source and there are no destination
         // reels.
         int sourceReelIndex = possibleCopyPasteFeature != null ? possibleCopyPasteFeature.SourceReelIndex : SOURCE_REEL_INDEX;
-        FxCelebration fx = new WildAztecFiveOfAKindCelebration(mostRecentResult.PLW, mostRecentResult.ReelsBySymbolIndex, m_fiveOfAKindFXPrefab, majors, symbolsAtIndexPosition, slotReels, wilds, sourceReelIndex, destinationReelIndices);
+        IManagedFx fx = new WildAztecFiveOfAKindCelebration(mostRecentResult.PLW, mostRecentResult.ReelsBySymbolIndex, m_fiveOfAKindFXPrefab, majors, symbolsAtIndexPosition, slotReels, wilds, sourceReelIndex, destinationReelIndices);
         yield return FxManager.Instance.SpawnFX(fx, "ReelsFX");
 
         // PLW is read as flat triples of payline index, payout and reel mask, so the step is 3; a
