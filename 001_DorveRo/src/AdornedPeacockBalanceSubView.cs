@@ -354,7 +354,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
     {
         // Digits settle right to left, one per step. Unsettled digits on the left show random
         // values every 0.04s. The width is taken from MaxChips, not from the amount.
-        SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalSnareRoll, 0.5f, looping: true);
+        SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalSnareRoll, 0.5f, loop: true);
         int maxChars = MaxChips.ToString().Length;
         var charValues = MaxChips.ToString().ToCharArray();
         var startTime = Time.time;

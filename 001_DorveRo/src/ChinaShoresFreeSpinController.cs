@@ -318,7 +318,7 @@ public class ChinaShoresFreeSpinController : MonoBehaviour, ISpinController
         if (SubView.GoToTheBalance)
         {
             SubView.GoToTheBalance = false;
-            SubView.PlayBonusGame();
+            SubView.PlayBonusGame(null);
             return;
         }
 

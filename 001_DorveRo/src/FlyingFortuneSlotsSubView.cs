@@ -253,7 +253,7 @@ public class FlyingFortuneSlotsSubView : SlotsSubView
 
 	public override void generatePayline(IPayLine target, int payline)
 	{
-		target.BuildPayLine(-52f, payline, getVisibleSymbolsPerReel(), x:1000, startingLabel: null, labelDepthOffset:2000f, labelXOffset: -30f);
+		target.BuildPayLine(-52f, payline, getVisibleSymbolsPerReel(), xOffset:1000, mat: null, xOverflow:2000f, zPos: -30f);
 	}
 
 	protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null, float reelXSpacing = -657f, List<float> specificReelYOffsets = null)
@@ -696,7 +696,7 @@ public class FlyingFortuneSlotsSubView : SlotsSubView
 					// keep whatever earlier step set.
 					if (!respin.LockedReels[j] && respin.PossibleReelRespinSymbols[j].Any())
 					{
-						StartCoroutine(sr.StopSpin(respin.PossibleReelRespinSymbols[j][0], SpinStopped, forceTimings:false, varyTiming:false));
+						StartCoroutine(sr.StopSpin(respin.PossibleReelRespinSymbols[j][0], SpinStopped, immediately:false, putSymbolsInFront:false));
 						SendStopAlert(j, reelsBySymbolIndex);
 						yield return new WaitForSeconds(0.3f);
 					}

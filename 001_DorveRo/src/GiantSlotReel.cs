@@ -100,7 +100,7 @@ public class GiantSlotReel: SlotReel
 						}
 						if (fixTearing > 0)
 						{
-							sc.SetSymbol(symbolQueue.Peek()-fixTearing);
+							sc.SetSymbol(symbolQueue.Peek()-fixTearing, -1, -1, true);
 							fixTearing--;
 						}
 						else
@@ -119,7 +119,7 @@ public class GiantSlotReel: SlotReel
 					else if (null != reelStrip)
 					{
 						int symbol = reelStrip.FetchNext();
-						sc.SetSymbol(symbol);
+						sc.SetSymbol(symbol, -1, -1, true);
 					}
 					else 
 					{
@@ -193,7 +193,7 @@ public class GiantSlotReel: SlotReel
 					if (null != reelStrip)
 					{
 						int symbol = reelStrip.FetchNext();
-						sc.SetSymbol(symbol);
+						sc.SetSymbol(symbol, -1, -1, true);
 					}
 					else 
 					{

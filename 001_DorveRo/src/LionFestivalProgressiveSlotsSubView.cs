@@ -198,7 +198,7 @@ public class LionFestivalProgressiveSlotsSubView : LionFestivalSlotsSubView
 		specificYOffsets.Add(0f);
 		yield return StartCoroutine(BuildGameView(mpf.transform, reelsXOffset, reelsYOffset, reelSpacing, specificYOffsets));
 
-		yield return StartCoroutine(CreateSpinButton());
+		yield return StartCoroutine(CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
 
 		// Set up Lion Festival specific spin controllers
 		InitializeSpinControllers(metaDataTyped.SlotsState);

@@ -462,7 +462,7 @@ public class MegaLuckySlot2Reel : MonoBehaviour
                     if (reelStrip != null)
                     {
                         int symbol = reelStrip.FetchNext();
-                        sc.SetSymbol(symbol);
+                        sc.SetSymbol(symbol, -1, -1, true);
                     }
                     else
                         sc.SetFakeSymbol(ref AvailableSpinningSymbols);

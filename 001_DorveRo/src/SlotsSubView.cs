@@ -588,7 +588,7 @@ public abstract class SlotsSubView : SubViewController
 	public override void DestroyView()
 	{
 		EventManager.OnShowMetaMeters();
-		SlotsMetaControllers.GetInstance().BingoCtrl.PrepareBingoControllerForLeavingSlotsGameView(destroyAccumulator: true);
+		SlotsMetaControllers.GetInstance().BingoCtrl.PrepareBingoControllerForLeavingSlotsGameView(destroyAccum: true);
 		DestroyViewObjects();
 
 		// Clearing out all effects on view leave, to preserve a clean state and then clearing audio 
@@ -1965,7 +1965,7 @@ public abstract class SlotsSubView : SubViewController
     {
 		// Auto-spin stops as resumable before the transition, so it can continue after the bonus
 		// game.
-		CurrentSpinController.StopAutoSpin(resumable: true);
+		CurrentSpinController.StopAutoSpin(preserve: true);
 		transitioningToBonusGame = true;
 		EventManager.OnTransitionToBonusGame(bonusGame.GetName(), bonusGame.GetData(), ViewTransition.Type.BONUSGAME_IN);
 	}

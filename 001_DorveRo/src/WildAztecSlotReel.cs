@@ -79,7 +79,7 @@ public class WildAztecSlotReel : SlotReel
                     if (this.reelStrip != null)
                     {
                         int symbol = this.reelStrip.FetchNext();
-                        sc.SetSymbol(symbol);
+                        sc.SetSymbol(symbol, -1, -1, true);
                     }
                     else
                     {
@@ -154,7 +154,7 @@ public class WildAztecSlotReel : SlotReel
                     else if (this.reelStrip != null)
                     {
                         int symbol = this.reelStrip.FetchNext();
-                        sc.SetSymbol(symbol);
+                        sc.SetSymbol(symbol, -1, -1, true);
                     }
                     else
                     {
