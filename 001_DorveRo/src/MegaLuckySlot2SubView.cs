@@ -320,10 +320,10 @@ public class MegaLuckySlot2SubView : SubViewController
 		yield return StartCoroutine(BuildSlotReels(numberOfReels, xOffset, yOffset, slotSymbolPrefab:"prefabs/Slots/Reels/SlotSymbol", recoveredReelsBySymbolIndex: recoveredReelsBySymbolIndex, reelXSpacing : reelXSpacing));
 
 		sidebarController = gameObject.AddComponent<GameSidebarController>();
-		sidebarController.Initialize(this, addedXOffset: -355f);
+		sidebarController.Initialize(this, StartingY: -355f);
 
 		metaSideBarController = gameObject.AddComponent<MetaSidebarController>();
-		metaSideBarController.Initialize(this, offsideXPos: -355f, visibleXPos: 275f);
+		metaSideBarController.Initialize(this, StartingY: -355f, spacing: 275f);
 
 		transform.parent = ViewManager.GetInstance().viewAnchor.transform;
 		transform.localPosition = new Vector3(154f, yOffset, 0);
@@ -455,7 +455,7 @@ public class MegaLuckySlot2SubView : SubViewController
 	{
 		// Despite the name, this spends the tickets rather than only checking them, so calling it
 		// twice charges the player twice.
-		return PlayerProgressManager.GetInstance().SpendTokens(ticketSpinRequirement, needAnalysis: true, useLifePowerUp: true, doBIEvtProgressLogging: true);
+		return PlayerProgressManager.GetInstance().SpendTokens(ticketSpinRequirement, rollupDisplay: true, playRollUpSound: true, showInsufficientFunds: true);
 	}
 
 

@@ -373,7 +373,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
                 "prefabs/Paytable/PaytableDialog",
             d => { },
             DialogManager.DialogTagEnum.None,
-            maintainOrientation: false
+            queued: false
         );
     }
 
@@ -454,9 +454,9 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
             ConfigManager.Config.GetBundleForGame(GameID),
             "prefabs/Effects/FiveOfAKindEffect",
             prefab => m_fiveOfAKindFXPrefab = prefab,
-            useAlias: false,
-            crashIfUnavailable: false,
-            mustBeCached: true
+            forceBundleLoad: false,
+            logMissingAssetError: false,
+            persistent: true
         );
     }
 
@@ -1114,7 +1114,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
                     // Replaces each symbol in a run with PHOENIX_0, PHOENIX_1 and so on in order,
                     // so the run shows consecutive phoenix segments. This needs the PHOENIX_n
                     // symbols to sit at consecutive indices in symbolsAtIndexPosition.
-                    sc.SetSymbol(phoenix0 + offset, sc.yPosition, i, playLandingAnimation: false);
+                    sc.SetSymbol(phoenix0 + offset, sc.yPosition, i, reelNotStopping: false);
                     offset++;
                 }
             }

@@ -27,7 +27,7 @@ public class SlotsAccumulatorFactory : AccumulatorFactory
             {
                 accumulatorPrefab = prefab;
             },
-            resetFlag: false, logVerbose: false);
+            forceBundleLoad: false, logMissingAssetError: false);
 
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
             "main",
@@ -36,7 +36,7 @@ public class SlotsAccumulatorFactory : AccumulatorFactory
             {
                 accIconSparkleBurstPrefab = prefab;
             },
-            resetFlag: false, logVerbose: false);
+            forceBundleLoad: false, logMissingAssetError: false);
 
         yield return AssetBundleManager.GetAssetsFromBundle<GameObject>(
 			gameName,
@@ -55,7 +55,7 @@ public class SlotsAccumulatorFactory : AccumulatorFactory
                 accIconFilledPrefab = prefabs[2];
                 accIconEmptyPrefab = prefabs[3];
             },
-			resetFlag: false, logVerbose: false);
+			forceBundleLoad: false, logMissingAssetError: false);
 
         GameObject sideItem = sidebar.AddSideItem(accumulatorPrefab, "FreeSpinAccumulator");
 

@@ -1083,9 +1083,9 @@ public abstract class SlotsSubView : SubViewController
 
         metaSideBarController.AddTopItem(ProgressiveController, "progressiveContainer", null, false, new Vector3(0f, -227f, -200f));
 
-        if (ProgressiveController.GetComponent<SlotsProgressiveContainerController>() != null)
+        if (ProgressiveController.GetComponent<DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>() != null)
         {
-            ProgressiveController.GetComponent<SlotsProgressiveContainerController>().setGameAssets(popsicle, spinButton, popsicle.plusBetButton.gameObject);
+            ProgressiveController.GetComponent<DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>().setGameAssets(popsicle, spinButton, popsicle.plusBetButton.gameObject);
         }
     }
 

@@ -671,7 +671,7 @@ public class SparklingNightlifeSlotSubView : SlotsSubView
     	// int.MinValue from AddClaim means no claim was made, so the chip display is refreshed
     	// directly instead of claiming.
     	int claimID = ChipMeter.instance.AddClaim(totalWinnings);
-        GarvetraWinCelebrations fxPrefab = new GarvetraWinCelebrations(level, totalWinnings, (this.CurrentSpinController.IsFreeSpinMode() || this.CurrentSpinController.IsAutoSpinMode()), claimID, die: true);
+        GarvetraWinCelebrations fxPrefab = new GarvetraWinCelebrations(level, totalWinnings, (this.CurrentSpinController.IsFreeSpinMode() || this.CurrentSpinController.IsAutoSpinMode()), claimID, playSFX: true);
         fxPrefab.winDialogPrefab = this.mpf.transform.Find("WinDialogue").gameObject;
 
         celebrationsPlaying = true;
@@ -1093,7 +1093,7 @@ public class SparklingNightlifeSlotSubView : SlotsSubView
             {
                 yield return null;
             }
-            StartCoroutine((slotReels[SOURCE_REEL_INDEX] as SparklingNightlifeSlotReel).StopSpin(reelsBySymbolIndex[SOURCE_REEL_INDEX], OnSpinStopped, isKronosGame : false, isLandscapeOrientation: true));
+            StartCoroutine((slotReels[SOURCE_REEL_INDEX] as SparklingNightlifeSlotReel).StopSpin(reelsBySymbolIndex[SOURCE_REEL_INDEX], OnSpinStopped, immediately: false, putSymbolsInFront: true, nonVisibleSymbolsShouldUseAdjacentSymbol: false));
 
             // The paste must not begin until the source reel has fully landed, because
             // destinations are filled with the source's symbols.
@@ -1104,7 +1104,7 @@ public class SparklingNightlifeSlotSubView : SlotsSubView
 
             // The copy reel stops on the same symbols as the source reel, so it shows an identical
             // strip when it slides over the destinations.
-            yield return StartCoroutine(copyPasteReel.StopSpin(reelsBySymbolIndex[SOURCE_REEL_INDEX], (int index, List<int> visibleSymbolIndices, float delayTime) => {}, isKronosGame : true, isLandscapeOrientation: true));
+            yield return StartCoroutine(copyPasteReel.StopSpin(reelsBySymbolIndex[SOURCE_REEL_INDEX], (int index, List<int> visibleSymbolIndices, float delayTime) => {}, immediately: true, putSymbolsInFront: true, nonVisibleSymbolsShouldUseAdjacentSymbol: true));
 				
 			yield return StartCoroutine(CopyPasteReels(spinResult));
 				
@@ -1251,7 +1251,7 @@ public class SparklingNightlifeSlotSubView : SlotsSubView
 		        yield return null;
 		    }
 		    //paste reel symbols to destination reel
-			yield return StartCoroutine(reel.StopSpin(result.ReelsBySymbolIndex[SOURCE_REEL_INDEX], (int x, List<int> y, float z)=>{}, isCopyPaste :true, isLandscapeOrientation: true));
+			yield return StartCoroutine(reel.StopSpin(result.ReelsBySymbolIndex[SOURCE_REEL_INDEX], (int x, List<int> y, float z)=>{}, immediately: true, putSymbolsInFront: true, nonVisibleSymbolsShouldUseAdjacentSymbol: true));
 
 			// copyPasteCount-1 equals reelIndex only while the destinations so far form the run
 			// 1,2,3,... with no gap. The bonus hit sounds only for those contiguous reels.

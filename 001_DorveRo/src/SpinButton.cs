@@ -160,7 +160,7 @@ public class SpinButton : SpinButtonBase
     {
         if (amountText)
         {
-            tk2dTextMeshUtils.SetText(amountText, amount.simpleFormatNumber());
+            tk2dTextMeshUtils.SetText(amountText, ConcatNumbers.simpleFormatNumber(amount));
         }
     }
 

@@ -314,7 +314,7 @@ public class WildAztecSlotsSubView : SlotsSubView
             // FX coroutines run on the background object, so StopAllCoroutines here does not
             // affect coroutines started on this view.
             coroutainer = mpf.AddComponent<FxCoroutainer>();
-        }, loadSynchronously: true);
+        }, bypassLoadQueue: true);
     }
     #endregion MPF
 

@@ -92,7 +92,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 		// If claimId is unset, update display only.
 		if (claimId == int.MinValue)
 		{
-			EventManager.OnUpdateChipDisplay(updateSlotResults: true, updateDataOnly: true);
+			EventManager.OnUpdateChipDisplay(rollup: true, playSound: true);
 		}
 		// Otherwise, claim.
 		else
@@ -176,7 +176,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 				{
 					chips.transform.parent = ScreenUtils.GetSubview();
 				}
-			}, otherBundle : false);
+			}, forceBundleLoad: false);
 	}
 
 	protected IEnumerator coSpawnCelebrationCoins(float rate, long chipWin, bool forTransition = false, float yOffset = 0, string title = "", int claimID = int.MinValue)
@@ -475,7 +475,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 				{
 					chips.transform.parent = ScreenUtils.GetSubview();
 				}
-			}, otherBundle : false);
+			}, forceBundleLoad: false);
 	}
 
 	public void SpawnBonusCelebrationCoins(long chipWin, string winTitle, string winUnit, string npTitle = "")
