@@ -573,7 +573,7 @@ public class AdornedPeacockFreeSpinController : MonoBehaviour, ISpinController {
 
 	protected virtual IEnumerator DisplaySpinResults(ISpinResult spinResult) {
         if (!SubView.SpinCompleteHandler.blockingBonusInProgress) {
-            if (spinResult.TotalPayout == 0ul) {
+            if (spinResult.TotalPayout == 0) {
                 // If not in Auto-Spin or Free-Spin mode, loop the idle messages.
                 if (!IsAutoSpinMode() && !IsFreeSpinMode()) {
                     SubView.LoopIdleMessages();

@@ -40,7 +40,7 @@ public class AdornedPeacockSlotsSpinController : ChinaMysterySlotsSpinController
             if (!SubView.SpinCompleteHandler.willEnterBonusGame) {
                 EventManager.OnUnlockView();
             }
-            if (spinResult.TotalPayout == 0ul) {
+            if (spinResult.TotalPayout == 0) {
                 // If not in Auto-Spin mode, loop the idle messages.
                 if (!IsAutoSpinMode()) {
                     SubView.LoopIdleMessages();                    

@@ -199,7 +199,7 @@ public class MaskedBallNightsSlotsSpinController : SlotsSpinController
 		{
 			if (component is InstantFreeSpinsSpinResult)
 			{
-				if (component.HasTriggered())
+				if (((SlotsBonusComponent)component).HasTriggered())
 				{
 					InstantFreeSpinsSpinResult fsComponent = component as InstantFreeSpinsSpinResult;
 

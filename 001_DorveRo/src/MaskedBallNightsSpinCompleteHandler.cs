@@ -67,7 +67,7 @@ public class MaskedBallNightsSpinCompleteHandler : SpinCompleteHandler
 		{
 			if (component is InstantFreeSpinsSpinResult)
 			{
-				if (component.HasTriggered())
+				if (((SlotsBonusComponent)component).HasTriggered())
 				{
 					// Set before the transition, so the spin controller sees a bonus entry and
 					// does not restart autospin.

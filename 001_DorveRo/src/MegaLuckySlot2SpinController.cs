@@ -7,6 +7,7 @@ using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Controllers;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
+using MegaLuckyMachineSpinResult = DorveRo.MyVegas.Mobile.Network.Models.MegaLuckyMachineSpinResult;
 
 public class MegaLuckySlot2SpinController : MonoBehaviour
 {

@@ -5,6 +5,7 @@ using DorveRo.Analytics;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
 using Facebook.Unity;
 using UnityEngine;
+using MegaLuckyMachineSpinResult = DorveRo.MyVegas.Mobile.Network.Models.MegaLuckyMachineSpinResult;
 
 /* This class controls the start/stop spin, scrolling, and animation of the Mega Lucky 7 reels,
  * as well as the repeating display of winning combinations after a spin.

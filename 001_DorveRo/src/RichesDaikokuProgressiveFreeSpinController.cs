@@ -93,7 +93,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 		StartCoroutine(WaitBeforeRestartingFreeSpins());
 	}
 
-	public virtual void Initialize(SlotsSubView subview, State slotsState)
+	public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 	{
 		SubView = (RichesDaikokuProgressiveSlotSubView)subview;
 

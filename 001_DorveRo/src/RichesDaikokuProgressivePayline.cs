@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using RTLTMProAssets;
 using UnityEngine;
-using AssetBundleManager = Com.DorveRo.RoyalRewards.AssetBundleManager;
 
 /// <summary>
 /// A single payline
