@@ -31,7 +31,7 @@ public class MagnifyingMagicSlotsSpinController : SlotsSpinController
 				SubView.mostRecentResult = spinResult;
 				// The state is looked up by key and may be absent, so the spin result is applied
 				// to it only when present.
-				State state = (State)GameManager.GetInstance().GetMetaData().GetState(State.KEY);
+				State state = (State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
 				if (state != null)
 				{
 					state.ApplySpinResult(spinResult);

@@ -118,7 +118,7 @@ public class MegaLuckySlot2SubView : SubViewController
         int next = rnd.Next(0, 4);
         // Picks one of four large-win clips by offsetting from the first enum member, so the four
         // celebration entries in SoundList must stay consecutive and in order.
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM2_CelebLrg_1 + next, 0.5f);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Large01 + next, 0.5f);
         Debug.Log(next);
     }
 
@@ -129,8 +129,8 @@ public class MegaLuckySlot2SubView : SubViewController
         System.Random rnd = new System.Random();
         int next = rnd.Next(0, 4);
         // Same offset scheme as the large win: rnd.Next(0, 4) yields 0 to 3, so the four small-win
-        // clips must be consecutive in SoundList starting at CelebSmall_1.
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM2_CelebSmall_1 + next, 0.5f);
+        // clips must be consecutive in SoundList starting at Garvetra_MLM_Award_Small01.
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Small01 + next, 0.5f);
         Debug.Log(next);
     }
 

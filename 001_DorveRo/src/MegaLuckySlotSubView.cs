@@ -108,7 +108,7 @@ public class MegaLuckySlotSubView : SubViewController
 		// must be consecutive entries in SoundList.
 		int k = r.Next(0, 4);
 
-		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_BB_Voice_BBBSmallWin1 + k, 0.5f, 0, false, true);
+		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Large01 + k, 0.5f, 0, false, true);
 		Debug.Log(k);
 	}
 
@@ -120,7 +120,7 @@ public class MegaLuckySlotSubView : SubViewController
 		// in SoundList.
 		int k = r.Next(0, 4);
 
-		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_SB_Voices_SBM_SBCheckpointPay1 + k, 0.5f, 0, false, true);
+		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Small01 + k, 0.5f, 0, false, true);
 		Debug.Log(k);
 	}
 

@@ -55,7 +55,7 @@ public class SlotsAccumulatorFactory : AccumulatorFactory
                 accIconFilledPrefab = prefabs[2];
                 accIconEmptyPrefab = prefabs[3];
             },
-			forceBundleLoad: false, logMissingAssetError: false);
+			forceBundleLoad: false, persistent: false);
 
         GameObject sideItem = sidebar.AddSideItem(accumulatorPrefab, "FreeSpinAccumulator");
 

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 //implementation of ITrackingEvent
 public class SlotsTrackingEvent : ITrackingEvent
 {
-	public SlotsTrackingEvent(TrackingSlots id, string name, TrackingEventTypes type = TrackingEventTypes.kUnspecified,
-					Dictionary<string, string> parameters = null, ThirdParty flags = ThirdParty.Kontagent)
+	public SlotsTrackingEvent(TrackingSlots id, string name, TrackingEventTypes type = TrackingEventTypes.None,
+					Dictionary<string, string> parameters = null, ThirdParty flags = ThirdParty.KONTAGENT)
 	{
 		eventId = id;
 		eventName = name;
@@ -15,7 +15,7 @@ public class SlotsTrackingEvent : ITrackingEvent
 		this.parameters = parameters == null ? new Dictionary<string, string>() : parameters;
 		// The type goes into "st1" only when the caller did not supply its own "st1", so a
 		// caller's value always wins.
-		if (type != TrackingEventTypes.kUnspecified && !this.parameters.ContainsKey("st1"))
+		if (type != TrackingEventTypes.None && !this.parameters.ContainsKey("st1"))
 		{
 			this.parameters.Add("st1", type.ToString());
 		}
@@ -23,11 +23,11 @@ public class SlotsTrackingEvent : ITrackingEvent
 		thirdPartyFlags = flags;
 		// These booleans are fixed at construction from the flags, so trackers read them instead
 		// of masking thirdPartyFlags themselves.
-		useAdjust = ((flags & ThirdParty.Adjust) == ThirdParty.Adjust);
-		useKontagent = ((flags & ThirdParty.Kontagent) == ThirdParty.Kontagent);
-		// All bits of KontagentAndBeyond must be set here; a flag value holding only some of them
+		useAdjust = ((flags & ThirdParty.ADJUST) == ThirdParty.ADJUST);
+		useKontagent = ((flags & ThirdParty.KONTAGENT) == ThirdParty.KONTAGENT);
+		// All bits of OTHERLEVELS must be set here; a flag value holding only some of them
 		// leaves this false.
-		useOtherLevels = ((flags & ThirdParty.KontagentAndBeyond) == ThirdParty.KontagentAndBeyond);
+		useOtherLevels = ((flags & ThirdParty.OTHERLEVELS) == ThirdParty.OTHERLEVELS);
 	}
 
 	/// <summary>

@@ -787,7 +787,7 @@ public class WildAztecSlotsSubView : SlotsSubView
 	{
 		// The free-spin or base strips are assigned again each spin because the copy-paste feature
 		// sets reel 4's strip on destination reels.
-		AssignReelStrips(CurrentSpinController.IsFreeSpinMode() ? ReelStripType.FREESPIN : ReelStripType.BASE);
+		AssignReelStrips(CurrentSpinController.IsFreeSpinMode() ? ReelStripType.FREESPIN_REELS : ReelStripType.MPF_REELS);
 		for (int i = 0; i < slotReels.Length; i++)
 		{
 			WildAztecSlotReel reel = slotReels[i] as WildAztecSlotReel;
