@@ -306,7 +306,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
         {
             TriggerCommonDtoEvents.TriggerAllEvents(response.Common);
             var meta = ((MetaData)GameManager.GetInstance().GetMetaData());
-            var state = ((State)meta.GetState("SlotsState"));
+            var state = ((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockSlotsModels.State)meta.GetState("SlotsState"));
             state.ClearFreeSpinState();
             StartCoroutine(ExitBonusGame());
         }, () =>

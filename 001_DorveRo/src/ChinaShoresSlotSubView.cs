@@ -13,6 +13,7 @@ using DorveRo.Analytics;
 using slotState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using ChinaShoresGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresGameModels;
 using ChinaShoresSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresSlotsModels;
+using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 
 public class ChinaShoresSlotSubView : SlotsSubView {
 

@@ -10,6 +10,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSp
 using MaskedBallNightsMetaData = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData;
 using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult;
 using SlotsSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
+using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 
 public class MaskedBallNightsSlotsSubView : SlotsSubView
 {

@@ -167,7 +167,7 @@ public class MegaLuckySlotSubView : SubViewController
 		StartCoroutine(SpinController.PlayOpeningAnimation());
 		yield return new WaitForSeconds(0.5f);
 
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_Impression), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_InfoView), new Dictionary<string, string>
 		{
 			{"st2", GetSubviewName()}
 		});
@@ -182,7 +182,7 @@ public class MegaLuckySlotSubView : SubViewController
 		}
 		else if(PlayerPrefs.GetInt("MegaLuckyFirstVisit", 0) == 0)
 		{
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_HelpButton), new Dictionary<string, string>
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_InfoClick), new Dictionary<string, string>
 			{
 				{"st2", GetSubviewName()}
 			});
@@ -439,7 +439,7 @@ public class MegaLuckySlotSubView : SubViewController
 		// Every other spin logs the same event with only the view name.
 		if(totalWinnings > 0 && type != "None")
 		{
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
 				ConfigManager.GetAnalytics<SlotsAnalyticsConfig>()
 				.GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), new Dictionary<string, string>
 				{
@@ -450,7 +450,7 @@ public class MegaLuckySlotSubView : SubViewController
 		}
 		else
 		{
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
 				ConfigManager.GetAnalytics<SlotsAnalyticsConfig>()
 				.GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), new Dictionary<string, string>
 				{

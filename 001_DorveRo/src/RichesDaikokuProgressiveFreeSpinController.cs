@@ -331,7 +331,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 
 			SubView.mostRecentResult = spinResult;
 			//update the state with the most recent spin result
-			var state = (SubView.metaData.GetState("SlotsState") as State);
+			var state = (SubView.metaData.GetState("SlotsState") as DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State);
 			if(state != null)
 			{
 				state.ApplySpinResult(spinResult);

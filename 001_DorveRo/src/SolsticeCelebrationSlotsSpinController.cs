@@ -68,7 +68,7 @@ public class SolsticeCelebrationSlotsSpinController : SlotsSpinController
 
 				// The lookup may return null; the spin result is still handled, only the shared
 				// slots state is left without it.
-				State state = (State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
+				DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State state = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
 				if(state != null)
 				{
 					state.ApplySpinResult(spinResult);
