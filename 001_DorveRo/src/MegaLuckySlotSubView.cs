@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.Network;
+using IMegaLuckyMachineSpinResult = DorveRo.Network.IMegaLuckyMachineSpinResult;
+using IMegaLuckyMachineState = DorveRo.Network.IMegaLuckyMachineState;
 using System;
 using DorveRo.Analytics;
 
@@ -167,7 +168,7 @@ public class MegaLuckySlotSubView : SubViewController
 		StartCoroutine(SpinController.PlayOpeningAnimation());
 		yield return new WaitForSeconds(0.5f);
 
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_InfoView), new Dictionary<string, string>
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_Impression), new Dictionary<string, string>
 		{
 			{"st2", GetSubviewName()}
 		});
@@ -182,7 +183,7 @@ public class MegaLuckySlotSubView : SubViewController
 		}
 		else if(PlayerPrefs.GetInt("MegaLuckyFirstVisit", 0) == 0)
 		{
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MegaLucky_InfoClick), new Dictionary<string, string>
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_HelpButton), new Dictionary<string, string>
 			{
 				{"st2", GetSubviewName()}
 			});
@@ -439,7 +440,7 @@ public class MegaLuckySlotSubView : SubViewController
 		// Every other spin logs the same event with only the view name.
 		if(totalWinnings > 0 && type != "None")
 		{
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
 				ConfigManager.GetAnalytics<SlotsAnalyticsConfig>()
 				.GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), new Dictionary<string, string>
 				{
@@ -450,7 +451,7 @@ public class MegaLuckySlotSubView : SubViewController
 		}
 		else
 		{
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
 				ConfigManager.GetAnalytics<SlotsAnalyticsConfig>()
 				.GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), new Dictionary<string, string>
 				{
