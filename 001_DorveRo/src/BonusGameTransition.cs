@@ -274,7 +274,7 @@ public class BonusGameTransition : ViewTransition
     if (shouldShowShareButton)
     {
       TimeManager.GetInstance().PauseGameTime(paused: true);
-      GuiWidgetManager.GetInstance().EnableInput(enabled: true);
+      GuiWidgetManager.GetInstance().EnableInput(enable: true);
       ShareButton.GetComponent<ScalingButton>().ColorButtonDeactivated(buttonActive: false);
       // The buttons call these method names, which must match Share and CancelShare.
       ShareButton.GetComponent<ScalingButton>().messageName = "Share";

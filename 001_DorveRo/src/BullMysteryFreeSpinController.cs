@@ -5,7 +5,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSp
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
 using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using BullMysterySlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
+using BullMysterySlotsModels = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
 
 public class BullMysteryFreeSpinController : MonoBehaviour, ISpinController
 {
