@@ -339,6 +339,12 @@ public class SlotReel : MonoBehaviour
         return ret;
     }
 
+    // The SlotSymbol component on this reel's symbol object at the given controller position.
+    public SlotSymbol GetSym(int symIdx)
+    {
+        return symbolControllers[symIdx].GetComponent<SlotSymbol>();
+    }
+
     public List<GameObject> getVisibleSymbols()
     {
         List<GameObject> ret = new List<GameObject>();
