@@ -71,9 +71,9 @@ public class AdornedPeacockBalanceSubView : SubViewController
         else
             bofa = meta.SlotsState.BOFA[0];
 
-        yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", prefab =>
         {
-            scene = InstantiateAndAnchorPrefab(prefab);
+            scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter);
             bonusCamera = scene.transform.Find("BonusCamera").GetComponent<Camera>();
             bonusCamera.GetComponent<Animation>().GetComponent<Animation>()["cameraAnim02"].speed = 1.25f;
             WinDialogue = scene.transform.Find("WinDialogue").gameObject;
@@ -83,7 +83,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
             rotateOrbsRoutine = StartCoroutine(RotateOrbsOnBase());
         });
 
-        yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", prefab =>
         {
             freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(-300, 306, 0));
             ScalingButton button = freeSpinsButton.GetComponent<ScalingButton>();
@@ -93,7 +93,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
             freeSpinsButton.SetActive(false);
         });
 
-        yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", prefab =>
         {
             collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(300, 306, 0));
             ScalingButton button = collectButton.GetComponent<ScalingButton>();
@@ -140,7 +140,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
 
     IEnumerator ShowFireworkCelebration()
     {
-        yield return AssetBundleManager.GetAssetFromBundle(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", prefab =>
         {
             var go =
                 ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter);

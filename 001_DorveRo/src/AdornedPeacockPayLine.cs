@@ -19,7 +19,7 @@ public class AdornedPeacockPayLine : ChinaMysteryPayLine
             // symbols, 0 becomes 2.
             payLineSymbolIndicies = payLineSymbolIndicies.Select(x => (totalVisibleSymbols - 1 - x)).ToList();
 
-        yield return AssetBundleManager.GetAssetFromBundle(SlotsConfig.BUNDLE_COMMON_GARVETRA, "Prefabs/Slots/Payline/Garvetra_Line", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "Prefabs/Slots/Payline/Garvetra_Line", prefab =>
         {
             linePrefab = prefab;
         });

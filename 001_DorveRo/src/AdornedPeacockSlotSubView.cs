@@ -931,11 +931,11 @@ public class AdornedPeacockSlotSubView : SlotsSubView
 		{
 			if(sym.GetComponent<tk2dSprite>() != null)
 			{
-				sym.GetComponent<tk2dSprite>().AlphaTo(1);
+				tk2dSpriteUtils.AlphaTo(sym.GetComponent<tk2dSprite>(), 1);
 			}
 			else if(sym.GetComponent<SpriteRenderer>() != null)
 			{
-				sym.GetComponent<SpriteRenderer>().AlphaTo(1);
+				UnitySpriteUtils.AlphaTo(sym.GetComponent<SpriteRenderer>(), 1);
 			}
 		}
 		symbolsFading.Clear ();

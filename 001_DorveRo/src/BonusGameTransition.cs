@@ -275,7 +275,7 @@ public class BonusGameTransition : ViewTransition
     {
       TimeManager.GetInstance().PauseGameTime(paused: true);
       GuiWidgetManager.GetInstance().EnableInput(enable: true);
-      ShareButton.GetComponent<ScalingButton>().ColorButtonDeactivated(buttonActive: false);
+      ShareButton.GetComponent<ScalingButton>().ColorButtonDeactivated(deactivate: false);
       // The buttons call these method names, which must match Share and CancelShare.
       ShareButton.GetComponent<ScalingButton>().messageName = "Share";
       CancelButton.GetComponent<ScalingButton>().messageName = "CancelShare";
@@ -394,7 +394,7 @@ public class BonusGameTransition : ViewTransition
             ShareButton = transform.Find("DialogBubble/shareRoot/ShareButton").gameObject;
             CancelButton = transform.Find("DialogBubble/shareRoot/CancelButton").gameObject;
             ShareRoot = transform.Find("DialogBubble/shareRoot").gameObject;
-            ShareButton.GetComponent<ScalingButton>().ColorButtonDeactivated(buttonActive: true);
+            ShareButton.GetComponent<ScalingButton>().ColorButtonDeactivated(deactivate: true);
             ShareRoot.SetActive(value: true);
           }
         }

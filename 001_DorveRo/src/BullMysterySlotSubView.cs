@@ -854,7 +854,7 @@ public class BullMysterySlotSubView : SlotsSubView
 		// close (0.26 s).
 		Go.to(bar.transform.Find("FrameFill").GetComponent<tk2dSlicedSprite>(), (scale == Vector3.one) ? 0.24f : 0.26f, new GoTweenConfig().vector3Prop ("scale", scale));
 		text.transform.localPositionTo(0.25f, textPos);
-		StartCoroutine(AlphaTo(text.GetComponent<tk2dTextMesh>(), textAlpha));
+		StartCoroutine(AlphaTo(text.GetComponent<tk2dTextMesh>(), textAlpha, 0.025f, 0.15f));
 		yield return new WaitForSeconds(1f);
 		// Only a target scale of exactly Vector3.one counts as open. This is read after the 1 s
 		// wait, when the tweens have finished.

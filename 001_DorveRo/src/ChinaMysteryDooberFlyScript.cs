@@ -69,7 +69,7 @@ public class ChinaMysteryDooberFlyScript : MonoBehaviour
 		transform.localPositionTo(1.0f, transform.localPosition + Vector3.down * 165.0f);
 
 		StartCoroutine(RotateFinal(1.0f));
-		StartCoroutine(GetComponent<tk2dSprite>().AlphaTweenTo(0, 1.0f));
+		StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(GetComponent<tk2dSprite>(), 0, 1.0f));
 	}
 	
 	public void CleanUp()

@@ -8,7 +8,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using System;
 using ChinaMysterySlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysterySlotsModels;
-using tk2dRuntime.TileMap;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 
 using Object = UnityEngine.Object;
@@ -731,7 +730,7 @@ public class ChinaMysterySlotsSubView : SlotsSubView
         // 0.25 s used for the other parts.
         Go.to(bar.transform.Find("FrameFill").GetComponent<tk2dSlicedSprite>(), scale == Vector3.one ? 0.24f : 0.26f, new GoTweenConfig().vector3Prop("scale", scale));
         text.transform.localPositionTo(OPENING_ANIMATION_DELAY, textPos);
-        StartCoroutine(text.GetComponent<tk2dTextMesh>().AlphaTweenTo(textAlpha, 0.025f, 0.15f));
+        StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(text.GetComponent<tk2dTextMesh>(), textAlpha, 0.025f, 0.15f));
         yield return new WaitForSeconds(1f);
         // The bar counts as open only when it was tweened to full scale.
         m_barOpen = (scale == Vector3.one);
@@ -850,11 +849,11 @@ public class ChinaMysterySlotsSubView : SlotsSubView
         {
             if (sym.GetComponent<tk2dSprite>() != null)
             {
-                sym.GetComponent<tk2dSprite>().AlphaTo(1);
+                tk2dSpriteUtils.AlphaTo(sym.GetComponent<tk2dSprite>(), 1);
             }
             else if (sym.GetComponent<SpriteRenderer>() != null)
             {
-                sym.GetComponent<SpriteRenderer>().AlphaTo(1);
+                UnitySpriteUtils.AlphaTo(sym.GetComponent<SpriteRenderer>(), 1);
             }
         }
         symbolsFading.Clear();

@@ -959,14 +959,14 @@ public class ChinaShoresSlotSubView : SlotsSubView {
 		{
 			if(sym.GetComponent<SpriteRenderer>()!=null)
 			{
-				sym.GetComponent<SpriteRenderer>().AlphaTo(1f);
+				UnitySpriteUtils.AlphaTo(sym.GetComponent<SpriteRenderer>(), 1f);
 			}
 			else
 			{
 				tk2dSprite[] tk2dSpritesCmpt = sym.GetComponentsInChildren<tk2dSprite>();
 				foreach (tk2dSprite cmpt in tk2dSpritesCmpt)
 				{
-					cmpt.AlphaTo(1f);
+					tk2dSpriteUtils.AlphaTo(cmpt, 1f);
 				}
 			}
 		}
@@ -1004,25 +1004,25 @@ public class ChinaShoresSlotSubView : SlotsSubView {
 			if ( sym.GetComponent<tk2dSprite>() != null )
 			{
 				tk2dSprite cmpt = sym.GetComponent<tk2dSprite>();
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 0f, .35f ));
+				yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 0f, .35f));
 				yield return new WaitForSeconds( .1f );
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 1f, .35f ));
+				yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 1f, .35f));
 				yield return new WaitForSeconds( .2f );
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 0f, .35f ));
+				yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 0f, .35f));
 				yield return new WaitForSeconds( .1f );
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 1f, .35f ));
+				yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 1f, .35f));
 				yield return new WaitForSeconds( .2f );
 			}
 			else
 			{
 				SpriteRenderer cmpt = sym.GetComponent<SpriteRenderer>();
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 0f, .35f ));
+				yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 0f, .35f));
 				yield return new WaitForSeconds( .1f );
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 1f, .35f ));
+				yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 1f, .35f));
 				yield return new WaitForSeconds( .2f );
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 0f, .35f ));
+				yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 0f, .35f));
 				yield return new WaitForSeconds( .1f );
-				yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo( 1f, .35f ));
+				yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 1f, .35f));
 				yield return new WaitForSeconds( .2f );
 			}
 			

@@ -27,7 +27,7 @@ public class GarvetraBonusGameTransition : BonusGameTransition
 	
 	public override IEnumerator coShowTransition()
 	{
-		yield return StartCoroutine(Shroud.GetComponent<tk2dSprite>().AlphaTweenTo(1.0f, 1.0f));
+		yield return StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(Shroud.GetComponent<tk2dSprite>(), 1.0f, 1.0f));
 	}
 	
 	public override IEnumerator coHideTransition()
@@ -40,7 +40,7 @@ public class GarvetraBonusGameTransition : BonusGameTransition
 	public override IEnumerator coEndTransition()
 	{
 		// The shroud fades out fully before the base end-of-transition runs.
-		yield return StartCoroutine(Shroud.GetComponent<tk2dSprite>().AlphaTweenTo(0.0f, 1.0f));
+		yield return StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(Shroud.GetComponent<tk2dSprite>(), 0.0f, 1.0f));
 		yield return StartCoroutine(Base_BonusGameTransition_coEndTransition());
 	}
 }

@@ -64,7 +64,7 @@ public class GarvetraGongDooberFlyScript : MonoBehaviour {
 		
 		transform.localPositionTo(1.0f, transform.localPosition + 165.0f*Vector3.down);
 		StartCoroutine( RotateFinal(1.0f) );
-		StartCoroutine( GetComponent<tk2dSprite>().AlphaTweenTo(0.0f, 1.0f) );
+		StartCoroutine( tk2dSpriteUtils.AlphaTweenTo(GetComponent<tk2dSprite>(), 0.0f, 1.0f) );
 	}
 
 	public void CleanUp()

@@ -871,7 +871,7 @@ public class LionFestivalSlotsSubView : SlotsSubView
         // closing, so it stays just ahead of or behind the bar.
         Go.to(bar.transform.Find("FrameFill").GetComponent<tk2dSlicedSprite>(), (scale == Vector3.one) ? 0.24f : 0.26f, new GoTweenConfig().vector3Prop("scale", scale));//hack, pulling from the animation attached to the bar to make it look better
         text.transform.localPositionTo(.25f, textPos);
-        StartCoroutine(AlphaTo(text.GetComponent<tk2dTextMesh>(), textAlpha));
+        StartCoroutine(AlphaTo(text.GetComponent<tk2dTextMesh>(), textAlpha, 0.025f, 0.15f));
 
         yield return new WaitForSeconds(1f);
        
@@ -1036,12 +1036,12 @@ public class LionFestivalSlotsSubView : SlotsSubView
         foreach (GameObject sym in symbolsFading)
         {
             if (sym.GetComponent<SpriteRenderer>() != null)
-                sym.GetComponent<SpriteRenderer>().AlphaTo(1);
+                UnitySpriteUtils.AlphaTo(sym.GetComponent<SpriteRenderer>(), 1);
             else
             {
                 tk2dSprite[] tk2dSpritesCmpt = sym.GetComponentsInChildren<tk2dSprite>();
                 foreach (tk2dSprite cmpt in tk2dSpritesCmpt)
-                    cmpt.AlphaTo(1);
+                    tk2dSpriteUtils.AlphaTo(cmpt, 1);
             }
         }
         symbolsFading.Clear();
@@ -1095,7 +1095,7 @@ public class LionFestivalSlotsSubView : SlotsSubView
             tk2dCmpts = sym.transform.Find("Symbol").gameObject.GetComponentsInChildren<tk2dSprite>();
             foreach (tk2dSprite cmpt in tk2dCmpts)
             {
-                coroutainer.StartCoroutine(cmpt.AlphaTweenTo(0, 0f));
+                coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 0, 0f));
             }
             yield return new WaitForSeconds(0.65f);
             yield break;
@@ -1122,25 +1122,25 @@ public class LionFestivalSlotsSubView : SlotsSubView
         if (sym.GetComponent<tk2dSprite>() != null)
         {
             tk2dSprite cmpt = sym.GetComponent<tk2dSprite>();
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(0, 0.35f));
+            yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 0, 0.35f));
             yield return new WaitForSeconds(0.1f);
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(1, 0.35f));
+            yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 1, 0.35f));
             yield return new WaitForSeconds(0.2f);
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(0, 0.35f));
+            yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 0, 0.35f));
             yield return new WaitForSeconds(0.1f);
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(1, 0.35f));
+            yield return coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(cmpt, 1, 0.35f));
             yield return new WaitForSeconds(0.2f);
         }
         else
         {
             SpriteRenderer cmpt = sym.GetComponent<SpriteRenderer>();
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(0, 0.35f));
+            yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 0, 0.35f));
             yield return new WaitForSeconds(0.1f);
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(1, 0.35f));
+            yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 1, 0.35f));
             yield return new WaitForSeconds(0.2f);
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(0, 0.35f));
+            yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 0, 0.35f));
             yield return new WaitForSeconds(0.1f);
-            yield return coroutainer.StartCoroutine(cmpt.AlphaTweenTo(1, 0.35f));
+            yield return coroutainer.StartCoroutine(UnitySpriteUtils.AlphaTweenTo(cmpt, 1, 0.35f));
             yield return new WaitForSeconds(0.2f);
         }
     }

@@ -1011,7 +1011,7 @@ public class MaskedBallNightsSlotsSubView : SlotsSubView
 		yield return new WaitForSeconds(0.1f);
 		// The plaque fades in over 1 s, holds for a total of 3 s, and then HideFSPlaque destroys
 		// the crow effect.
-		coroutainer.StartCoroutine(fsSprite.AlphaTweenTo(1,1f));
+		coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(fsSprite, 1,1f));
 		yield return new WaitForSeconds(3);
 
 		tk2dSpriteUtils.AlphaTo(fsSprite, 0f);

@@ -699,7 +699,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 		// FrameFill takes 0.26s when closing and 0.24s when opening.
 		Go.to(bar.transform.Find("FrameFill").GetComponent<tk2dSlicedSprite>(), (!(scale == Vector3.one)) ? 0.26f : 0.24f, new GoTweenConfig().vector3Prop("scale", scale));
 		text.transform.localPositionTo(0.25f, textPos);
-		StartCoroutine(text.GetComponent<tk2dTextMesh>().AlphaTweenTo(textAlpha));
+		StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(text.GetComponent<tk2dTextMesh>(), textAlpha, 0.025f, 0.15f));
 		yield return new WaitForSeconds(1f);
 		// Open means a full-scale target, and the state is recorded only after the 1s wait.
 		m_barOpen = scale == Vector3.one;
@@ -733,7 +733,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 			"FX/GongEffect"
 		}, delegate(List<GameObject> prefabs)
 		{
-			doober = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefabs[0]);
+			doober = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefabs[0], NinePointAnchor.Location.MiddleCenter);
 			gongFX = prefabs[1];
 			doober.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 			doober.transform.parent = gong.transform;
@@ -816,11 +816,11 @@ public class MayanChiefSlotsSubView : SlotsSubView
 		{
 			if (sym.GetComponent<tk2dSprite>() != null)
 			{
-				sym.GetComponent<tk2dSprite>().AlphaTo(1f);
+				tk2dSpriteUtils.AlphaTo(sym.GetComponent<tk2dSprite>(), 1f);
 			}
 			else if (sym.GetComponent<SpriteRenderer>() != null)
 			{
-				sym.GetComponent<SpriteRenderer>().AlphaTo(1f);
+				UnitySpriteUtils.AlphaTo(sym.GetComponent<SpriteRenderer>(), 1f);
 			}
 		}
 		symbolsFading.Clear();

@@ -117,7 +117,7 @@ public class MegaLuckySlot2Reel : MonoBehaviour
         for (int i = 0; i < totalVisibleSymbols + 2; ++i) //Account for additional rows
         {
             // Create Symbol
-            GameObject symbolIcon = this.parentSubView.InstantiateAndAnchorPrefab(symbolPrefab);
+            GameObject symbolIcon = this.parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.MiddleCenter);
             if (symbolIcon != null)
             {
                 // Position

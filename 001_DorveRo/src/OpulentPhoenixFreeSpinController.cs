@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using TMProExtensionMethods;
 using UnityEngine;
 
 public class OpulentPhoenixFreeSpinController : MonoBehaviour, ISpinController

@@ -446,7 +446,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
         yield return StartCoroutine(AccumulatorFactory.CreateLoyaltyAccumulator(sidebarController, delegate (GameObject accumulator) {
             loyaltyAccumulator = accumulator.GetComponent<LoyaltyBarAccumulator>();
             loyaltyAccumulator.Setup(PlayerProgressManager.GetInstance().loyaltyAccumulatorBalance, PlayerProgressManager.GetInstance().loyaltyIsAvailable);
-        }, usePopOver: true));
+        }, addToSidebar: true));
 
         payLineToUse = typeof(OpulentPhoenixPayLine);
 

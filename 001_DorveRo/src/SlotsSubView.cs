@@ -3,13 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using FullInspector;
 using Ninject;
 using UnityEngine;
 using DorveRo.Analytics;
 using DorveRo.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using Pathfinding.Serialization.JsonFx;
 using Debug = UnityEngine.Debug;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 

@@ -333,7 +333,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 
 					AddObjToClearList(coins);
 				}
-			}, otherBundle: false);
+			}, forceBundleLoad: false);
 		
 		
 		
@@ -368,7 +368,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 				EventManager.SubViewLoaded += subViewLoadedListener.OnSubViewLoaded;
 
 				AddObjToClearList(window);
-			}, otherBundle: false);	
+			}, forceBundleLoad: false);	
 	}
 
 	public void ClearDooberEffects()
