@@ -71,9 +71,9 @@ public class AdornedPeacockBalanceSubView : SubViewController
         else
             bofa = meta.SlotsState.BOFA[0];
 
-        yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", prefab =>
         {
-            scene = InstantiateAndAnchorPrefab(prefab);
+            scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter);
             bonusCamera = scene.transform.Find("BonusCamera").GetComponent<Camera>();
             bonusCamera.GetComponent<Animation>().GetComponent<Animation>()["cameraAnim02"].speed = 1.25f;
             WinDialogue = scene.transform.Find("WinDialogue").gameObject;
@@ -83,9 +83,9 @@ public class AdornedPeacockBalanceSubView : SubViewController
             rotateOrbsRoutine = StartCoroutine(RotateOrbsOnBase());
         });
 
-        yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", prefab =>
         {
-            freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_RIGHT, new Vector3(-300, 306, 0));
+            freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(-300, 306, 0));
             ScalingButton button = freeSpinsButton.GetComponent<ScalingButton>();
             button.targetObject = gameObject;
             button.SetButtonEnabled(false);
@@ -93,9 +93,9 @@ public class AdornedPeacockBalanceSubView : SubViewController
             freeSpinsButton.SetActive(false);
         });
 
-        yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", prefab =>
         {
-            collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_LEFT, new Vector3(300, 306, 0));
+            collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(300, 306, 0));
             ScalingButton button = collectButton.GetComponent<ScalingButton>();
             button.targetObject = gameObject;
             button.SetButtonEnabled(false);
@@ -140,10 +140,10 @@ public class AdornedPeacockBalanceSubView : SubViewController
 
     IEnumerator ShowFireworkCelebration()
     {
-        yield return AssetBundleManager.GetAssetFromBundle(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", prefab =>
+        yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", prefab =>
         {
             var go =
-                ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER);
+                ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter);
             viewObjects.Add(go);
         });
         soundToStop = "garvetra_Win_24";
@@ -306,7 +306,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
         {
             TriggerCommonDtoEvents.TriggerAllEvents(response.Common);
             var meta = ((MetaData)GameManager.GetInstance().GetMetaData());
-            var state = ((State)meta.GetState("SlotsState"));
+            var state = ((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockSlotsModels.State)meta.GetState("SlotsState"));
             state.ClearFreeSpinState();
             StartCoroutine(ExitBonusGame());
         }, () =>
@@ -354,7 +354,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
     {
         // Digits settle right to left, one per step. Unsettled digits on the left show random
         // values every 0.04s. The width is taken from MaxChips, not from the amount.
-        SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalSnareRoll, 0.5f, looping: true);
+        SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalSnareRoll, 0.5f, loop: true);
         int maxChars = MaxChips.ToString().Length;
         var charValues = MaxChips.ToString().ToCharArray();
         var startTime = Time.time;

@@ -5,6 +5,7 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using InstantFreeSpinsModel = DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 /// <summary>
 /// Drives a free-spin round: each spin is requested from the server, the remaining count is
@@ -572,7 +573,7 @@ public class AdornedPeacockFreeSpinController : MonoBehaviour, ISpinController {
 
 	protected virtual IEnumerator DisplaySpinResults(ISpinResult spinResult) {
         if (!SubView.SpinCompleteHandler.blockingBonusInProgress) {
-            if (spinResult.TotalPayout == 0ul) {
+            if (spinResult.TotalPayout == 0) {
                 // If not in Auto-Spin or Free-Spin mode, loop the idle messages.
                 if (!IsAutoSpinMode() && !IsFreeSpinMode()) {
                     SubView.LoopIdleMessages();
@@ -605,7 +606,7 @@ public class AdornedPeacockFreeSpinController : MonoBehaviour, ISpinController {
 
         yield return StartCoroutine(SpinResultHelper(spinResult));
 
-        SlotsEventManager.OnSpinComplete();
+        SlotsEventManager.OnSpinComplete(true);
     }
 
     public virtual IEnumerator HandleBonusResult(ISpinResult spinResult) {
@@ -642,7 +643,7 @@ public class AdornedPeacockFreeSpinController : MonoBehaviour, ISpinController {
     public bool IsAutoSpinMode() { return false; }
     public void StopAutoSpin(bool preserve = false) { }
     public void RestartAutoSpins() {
-        SlotsEventManager.OnSpinComplete();
+        SlotsEventManager.OnSpinComplete(true);
     }
     public void EndAutoSpins() { }
     public bool WillExitAutoSpinMode() { return false; }

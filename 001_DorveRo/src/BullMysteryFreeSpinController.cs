@@ -4,9 +4,8 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
-using DorveRo.Analytics.TrackingEvent;
 using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using BullMysterySlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
+using BullMysterySlotsModels = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels;
 
 public class BullMysteryFreeSpinController : MonoBehaviour, ISpinController
 {

@@ -1,4 +1,3 @@
-using DorveRo.Localization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -319,7 +318,7 @@ public class ChinaShoresFreeSpinController : MonoBehaviour, ISpinController
         if (SubView.GoToTheBalance)
         {
             SubView.GoToTheBalance = false;
-            SubView.PlayBonusGame();
+            SubView.PlayBonusGame(null);
             return;
         }
 

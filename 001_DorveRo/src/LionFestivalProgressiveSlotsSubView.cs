@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using DorveRo.Analytics;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra;
+using LionFestivalProgressiveGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveGameModels;
+using LionFestivalProgressiveSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveSlotsModels;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 
 public class LionFestivalProgressiveSlotsSubView : LionFestivalSlotsSubView
@@ -195,7 +198,7 @@ public class LionFestivalProgressiveSlotsSubView : LionFestivalSlotsSubView
 		specificYOffsets.Add(0f);
 		yield return StartCoroutine(BuildGameView(mpf.transform, reelsXOffset, reelsYOffset, reelSpacing, specificYOffsets));
 
-		yield return StartCoroutine(CreateSpinButton());
+		yield return StartCoroutine(CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
 
 		// Set up Lion Festival specific spin controllers
 		InitializeSpinControllers(metaDataTyped.SlotsState);

@@ -2,15 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.JalraTec.Mobile.IO.Common.Util;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using MaskedBallNightsMetaData = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData;
-using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult;
+using MaskedBallNightsMetaData = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData;
+using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult;
 using SlotsSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
+using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 
 public class MaskedBallNightsSlotsSubView : SlotsSubView
 {
@@ -1011,7 +1011,7 @@ public class MaskedBallNightsSlotsSubView : SlotsSubView
 		yield return new WaitForSeconds(0.1f);
 		// The plaque fades in over 1 s, holds for a total of 3 s, and then HideFSPlaque destroys
 		// the crow effect.
-		coroutainer.StartCoroutine(fsSprite.AlphaTweenTo(1,1f));
+		coroutainer.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(fsSprite, 1,1f));
 		yield return new WaitForSeconds(3);
 
 		tk2dSpriteUtils.AlphaTo(fsSprite, 0f);

@@ -118,7 +118,7 @@ public class MegaLuckySlot2SubView : SubViewController
         int next = rnd.Next(0, 4);
         // Picks one of four large-win clips by offsetting from the first enum member, so the four
         // celebration entries in SoundList must stay consecutive and in order.
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM2_CelebLrg_1 + next, 0.5f);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Large01 + next, 0.5f);
         Debug.Log(next);
     }
 
@@ -129,8 +129,8 @@ public class MegaLuckySlot2SubView : SubViewController
         System.Random rnd = new System.Random();
         int next = rnd.Next(0, 4);
         // Same offset scheme as the large win: rnd.Next(0, 4) yields 0 to 3, so the four small-win
-        // clips must be consecutive in SoundList starting at CelebSmall_1.
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM2_CelebSmall_1 + next, 0.5f);
+        // clips must be consecutive in SoundList starting at Garvetra_MLM_Award_Small01.
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Small01 + next, 0.5f);
         Debug.Log(next);
     }
 
@@ -289,7 +289,7 @@ public class MegaLuckySlot2SubView : SubViewController
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/MegaLuckySlotSlotsBG",
 		   delegate (GameObject prefab)
 		   {
-			   mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(6f, -85f, -50f));
+			   mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(6f, -85f, -50f));
 			   SetInitialMPFScale(transform.Find("ViewAnchors/MiddleCenter").gameObject);
 			   viewObjects.Add(mpf);
                Celebration01 = mpf.transform.Find("Celebrate/MegaLuckyCelebration01").gameObject;
@@ -320,10 +320,10 @@ public class MegaLuckySlot2SubView : SubViewController
 		yield return StartCoroutine(BuildSlotReels(numberOfReels, xOffset, yOffset, slotSymbolPrefab:"prefabs/Slots/Reels/SlotSymbol", recoveredReelsBySymbolIndex: recoveredReelsBySymbolIndex, reelXSpacing : reelXSpacing));
 
 		sidebarController = gameObject.AddComponent<GameSidebarController>();
-		sidebarController.Initialize(this, addedXOffset: -355f);
+		sidebarController.Initialize(this, StartingY: -355f);
 
 		metaSideBarController = gameObject.AddComponent<MetaSidebarController>();
-		metaSideBarController.Initialize(this, offsideXPos: -355f, visibleXPos: 275f);
+		metaSideBarController.Initialize(this, StartingY: -355f, spacing: 275f);
 
 		transform.parent = ViewManager.GetInstance().viewAnchor.transform;
 		transform.localPosition = new Vector3(154f, yOffset, 0);
@@ -418,7 +418,7 @@ public class MegaLuckySlot2SubView : SubViewController
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundle, prefabPath,
 		   delegate (GameObject prefab)
 		   {
-			   GameObject spinButtonGameObject = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
+			   GameObject spinButtonGameObject = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
 			   viewObjects.Add(spinButtonGameObject);
 			   spinButton = spinButtonGameObject.GetComponent<MegaLuckySlotCrank>();
 			   if (spinButton == null)
@@ -455,7 +455,7 @@ public class MegaLuckySlot2SubView : SubViewController
 	{
 		// Despite the name, this spends the tickets rather than only checking them, so calling it
 		// twice charges the player twice.
-		return PlayerProgressManager.GetInstance().SpendTokens(ticketSpinRequirement, needAnalysis: true, useLifePowerUp: true, doBIEvtProgressLogging: true);
+		return PlayerProgressManager.GetInstance().SpendTokens(ticketSpinRequirement, rollupDisplay: true, playRollUpSound: true, showInsufficientFunds: true);
 	}
 
 

@@ -1,12 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.Orm;
-using DorveRo.Network;
-using DorveRo.UI;
-using DorveRo.Scripting;
+using IMegaLuckyMachineSpinResult = DorveRo.Network.IMegaLuckyMachineSpinResult;
+using IMegaLuckyMachineState = DorveRo.Network.IMegaLuckyMachineState;
 using System;
-using WsmRole;
 using DorveRo.Analytics;
 
 public class MegaLuckySlotSubView : SubViewController
@@ -112,7 +109,7 @@ public class MegaLuckySlotSubView : SubViewController
 		// must be consecutive entries in SoundList.
 		int k = r.Next(0, 4);
 
-		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_BB_Voice_BBBSmallWin1 + k, 0.5f, 0, false, true);
+		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Large01 + k, 0.5f, 0, false, true);
 		Debug.Log(k);
 	}
 
@@ -124,7 +121,7 @@ public class MegaLuckySlotSubView : SubViewController
 		// in SoundList.
 		int k = r.Next(0, 4);
 
-		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_SB_Voices_SBM_SBCheckpointPay1 + k, 0.5f, 0, false, true);
+		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Small01 + k, 0.5f, 0, false, true);
 		Debug.Log(k);
 	}
 
@@ -266,7 +263,7 @@ public class MegaLuckySlotSubView : SubViewController
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/MegaLuckySlotSlotsBG", delegate(GameObject prefab)
 			{
-				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Middle, new Vector3(6, -85, -50));
+				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(6, -85, -50));
 				SetInitialMPFScale(transform.Find("ViewAnchors/MiddleCenter").gameObject);
 				viewObjects.Add(mpf);
 				Celebration01 = mpf.transform.Find("Celebrate/MegaLuckyCelebration01").gameObject;
@@ -376,7 +373,7 @@ public class MegaLuckySlotSubView : SubViewController
 		float SPIN_BUTTON_VISIBLE_Y = 50; 
 		float SPIN_BUTTON_VISIBLE_Z = -100;
 		yield return AssetBundleManager.GetAssetFromBundle(bundle, prefabPath, delegate (GameObject prefab) {
-			GameObject spinButtonGO = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Middle, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
+			GameObject spinButtonGO = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(SPIN_BUTTON_VISIBLE_X, SPIN_BUTTON_VISIBLE_Y, SPIN_BUTTON_VISIBLE_Z));
 			viewObjects.Add(spinButtonGO);
 			spinButton = spinButtonGO.GetComponent<MegaLuckySlotCrank>();
 			if(spinButton == null)

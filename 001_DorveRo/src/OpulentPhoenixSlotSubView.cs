@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DorveRo.Configs;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.FreeSpinsModel;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
@@ -375,7 +373,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
                 "prefabs/Paytable/PaytableDialog",
             d => { },
             DialogManager.DialogTagEnum.None,
-            maintainOrientation: false
+            queued: false
         );
     }
 
@@ -425,7 +423,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
     {
         yield return StartCoroutine(Base_SlotsSubView_BuildGameView(subViewRenderPlaneParent, xOffset, yOffset, reelSpacing));
 
-        var slotsState = (OpulentPhoenixSlotsModels.State)metaData.GetState("SlotsState");
+        var slotsState = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixSlotsModels.State)metaData.GetState("SlotsState");
 
         if (slotsState.PhoenixFeature != null)
         {
@@ -448,7 +446,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
         yield return StartCoroutine(AccumulatorFactory.CreateLoyaltyAccumulator(sidebarController, delegate (GameObject accumulator) {
             loyaltyAccumulator = accumulator.GetComponent<LoyaltyBarAccumulator>();
             loyaltyAccumulator.Setup(PlayerProgressManager.GetInstance().loyaltyAccumulatorBalance, PlayerProgressManager.GetInstance().loyaltyIsAvailable);
-        }, usePopOver: true));
+        }, addToSidebar: true));
 
         payLineToUse = typeof(OpulentPhoenixPayLine);
 
@@ -456,9 +454,9 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
             ConfigManager.Config.GetBundleForGame(GameID),
             "prefabs/Effects/FiveOfAKindEffect",
             prefab => m_fiveOfAKindFXPrefab = prefab,
-            useAlias: false,
-            crashIfUnavailable: false,
-            mustBeCached: true
+            forceBundleLoad: false,
+            logMissingAssetError: false,
+            persistent: true
         );
     }
 
@@ -1116,7 +1114,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
                     // Replaces each symbol in a run with PHOENIX_0, PHOENIX_1 and so on in order,
                     // so the run shows consecutive phoenix segments. This needs the PHOENIX_n
                     // symbols to sit at consecutive indices in symbolsAtIndexPosition.
-                    sc.SetSymbol(phoenix0 + offset, sc.yPosition, i, playLandingAnimation: false);
+                    sc.SetSymbol(phoenix0 + offset, sc.yPosition, i, reelNotStopping: false);
                     offset++;
                 }
             }

@@ -1,26 +1,13 @@
 using UnityEngine;
 using System.Collections;
-using Com.DorveRo.RoyalRevolt.Audio;
-using Com.DorveRo.RoyalRevolt.Core;
-using Com.DorveRo.RoyalRevolt.Core.Sound;
-using Com.DorveRo.RoyalRevolt.Core.Utility;
-using Com.DorveRo.RoyalRevolt.Migration;
 using System.Collections.Generic;
-using Com.DorveRo.RoyalRevolt.Core.Effects;
-using Com.DorveRo.RoyalRevolt.Core.HUD;
 using System.Linq;
-using Com.DorveRo.RoyalRevolt.Core.Config;
 
-using Com.DorveRo.Dragon.MetaController;
-using Com.DorveRo.Dragon.Slots;
 
-using DorveRo.Analytics.MyVegas;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.FreeSpinsInstantModel;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
-using Slots;
-using RichesDaikokuProgressiveSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult;
+using RichesDaikokuProgressiveSpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult;
 
 public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinController
 {
@@ -106,7 +93,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 		StartCoroutine(WaitBeforeRestartingFreeSpins());
 	}
 
-	public virtual void Initialize(SlotsSubView subview, State slotsState)
+	public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 	{
 		SubView = (RichesDaikokuProgressiveSlotSubView)subview;
 
@@ -344,7 +331,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 
 			SubView.mostRecentResult = spinResult;
 			//update the state with the most recent spin result
-			var state = (SubView.metaData.GetState("SlotsState") as State);
+			var state = (SubView.metaData.GetState("SlotsState") as DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State);
 			if(state != null)
 			{
 				state.ApplySpinResult(spinResult);

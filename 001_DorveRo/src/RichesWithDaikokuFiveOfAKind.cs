@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.Util;
 
 public class RichesWithDaikokuFiveOfAKind : GarvetraFiveOfAKindCelebration
 {
@@ -32,7 +31,7 @@ public class RichesWithDaikokuFiveOfAKind : GarvetraFiveOfAKindCelebration
 		CheckSymbolsFiveOfKind ();
 		if (symbolsInFiveOfAKind.Count > 0) {
 			
-			GameObject FiveOfAKindFX = ViewManager.GetInstance ().GetViewController ().GetSubview ().InstantiateAndAnchorPrefab (m_fxPrefab, NinePointAnchor.Location.MIDDLE_CENTER);
+			GameObject FiveOfAKindFX = ViewManager.GetInstance ().GetViewController ().GetSubview ().InstantiateAndAnchorPrefab (m_fxPrefab, NinePointAnchor.Location.MiddleCenter);
 			
 			m_ObjectsToClear.Add (FiveOfAKindFX);
 

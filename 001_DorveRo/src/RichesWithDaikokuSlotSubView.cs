@@ -6,6 +6,9 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using UnityEngine;
+using RichesWithDaikokuGameModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuGameModels;
+using RichesWithDaikokuSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 /// <summary>
 /// Themed five-reel slot view. It owns the reel build, the nudge and sparkle steps after the reels
@@ -372,7 +375,7 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/RichesWithDaikokuSlotsBG", delegate (GameObject prefab) {
         	// The background is placed 50 units toward the camera. It is recorded in viewObjects
         	// so it is torn down with the view.
-        	mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0f, 0f, -50f));
+        	mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, -50f));
         	viewObjects.Add(mpf);
 
 			// Every fade and effect coroutine runs on this component. Stopping it cancels all of
@@ -1288,7 +1291,7 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
 
     public IEnumerator StartSparklePaylineCycle(ISpinResult spinResult)
     {
-        ProgressiveController progController = MetaControllers.GetInstance().ProgressiveController;
+        DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveController progController = MetaControllers.GetInstance().ProgressiveController;
         // The sparkle cycle is skipped when a progressive was won on this spin.
         if(!progController.progressiveWonOnSpin()) {
             cyclePayLines = true;

@@ -1,11 +1,9 @@
-using Com.Scheduler;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using DorveRo.Analytics;
-using DorveRo.Logging.Trackers;
 
 public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 {
@@ -739,7 +737,7 @@ public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 		
 		yield return StartCoroutine(SpinResultHelper(spinResult));
 		
-		SlotsEventManager.OnSpinComplete(isSlamDunk: true);
+		SlotsEventManager.OnSpinComplete(isFreeSpin: true);
 	}
 
 	/// <summary>

@@ -3,22 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using FullInspector;
 using Ninject;
 using UnityEngine;
 using DorveRo.Analytics;
-using DorveRo.Localization;
 using DorveRo.Network.Models;
-using DorveRo.Network.Services;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.Slots.Meta;
-using DorveRo.Slots.Symbols;
-using DorveRo.Util;
-using Pathfinding.Serialization.JsonFx;
-using Util;
 using Debug = UnityEngine.Debug;
-using DorveRo.Slots.Meta.Adventure;
-using DorveRo.Slots.Meta.BingoBlitz;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 
 public abstract class SlotsSubView : SubViewController
@@ -596,7 +586,7 @@ public abstract class SlotsSubView : SubViewController
 	public override void DestroyView()
 	{
 		EventManager.OnShowMetaMeters();
-		SlotsMetaControllers.GetInstance().BingoCtrl.PrepareBingoControllerForLeavingSlotsGameView(destroyAccumulator: true);
+		SlotsMetaControllers.GetInstance().BingoCtrl.PrepareBingoControllerForLeavingSlotsGameView(destroyAccum: true);
 		DestroyViewObjects();
 
 		// Clearing out all effects on view leave, to preserve a clean state and then clearing audio 
@@ -789,7 +779,7 @@ public abstract class SlotsSubView : SubViewController
         //popsicle
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/popsicle/Popsicle", (GameObject prefab) => 
 		{ 
-			GameObject go = InstantiateAndAnchorPrefab(prefab,NinePointAnchor.Location.BOT_CTR, new Vector3(0, -130f, -300f)); 
+			GameObject go = InstantiateAndAnchorPrefab(prefab,NinePointAnchor.Location.LowerCenter, new Vector3(0, -130f, -300f)); 
 			popsicle = go.GetComponentInChildren<Popsicle>();
             popsicle.parentView = this;
 			viewObjects.Add(go);
@@ -952,7 +942,7 @@ public abstract class SlotsSubView : SubViewController
     {
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundle, prefabPath, (GameObject prefab) =>
         {
-			GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOT_RIGHT, new Vector3(160, -150, -150));
+			GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerRight, new Vector3(160, -150, -150));
 			viewObjects.Add(go);
 			spinButton = go.GetComponent<SpinButton>();
 			if (spinButton == null)
@@ -1091,9 +1081,9 @@ public abstract class SlotsSubView : SubViewController
 
         metaSideBarController.AddTopItem(ProgressiveController, "progressiveContainer", null, false, new Vector3(0f, -227f, -200f));
 
-        if (ProgressiveController.GetComponent<SlotsProgressiveContainerController>() != null)
+        if (ProgressiveController.GetComponent<DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>() != null)
         {
-            ProgressiveController.GetComponent<SlotsProgressiveContainerController>().setGameAssets(popsicle, spinButton, popsicle.plusBetButton.gameObject);
+            ProgressiveController.GetComponent<DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>().setGameAssets(popsicle, spinButton, popsicle.plusBetButton.gameObject);
         }
     }
 
@@ -1973,7 +1963,7 @@ public abstract class SlotsSubView : SubViewController
     {
 		// Auto-spin stops as resumable before the transition, so it can continue after the bonus
 		// game.
-		CurrentSpinController.StopAutoSpin(resumable: true);
+		CurrentSpinController.StopAutoSpin(preserve: true);
 		transitioningToBonusGame = true;
 		EventManager.OnTransitionToBonusGame(bonusGame.GetName(), bonusGame.GetData(), ViewTransition.Type.BONUSGAME_IN);
 	}

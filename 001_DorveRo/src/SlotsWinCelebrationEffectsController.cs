@@ -7,6 +7,8 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 {
 	protected const float BLOCKING_PANEL_Z_OFFSET = 0.0f;
 	protected const float FIREWORKS_Z_OFFSET = -20f;
+	// The coin emission rate of the standard win celebration (the transition and large tiers use 75).
+	protected const float ORIG_WIN_CELEBRATION_TEMP_EMISSION_RATE = 75f;
 
 	protected GameObject fireworks;
 	protected GameObject explosions;
@@ -280,10 +282,10 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				text = go;
 			});
 
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(explosion);
 
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER);
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm,Util.formatNumber(totalWin));
@@ -324,11 +326,11 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				text = go;
 			});
 		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, 
-                                                                                   NinePointAnchor.Location.MIDDLE_CENTER, 
+                                                                                   NinePointAnchor.Location.MiddleCenter, 
 		                                                                           new Vector3(0, 0, zOffset));
 		AddObjToClearList(explosion);
 		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, 
-		                                                                            NinePointAnchor.Location.MIDDLE_CENTER, 
+		                                                                            NinePointAnchor.Location.MiddleCenter, 
 		                                                                             new Vector3(0, 0, -90f + zOffset));
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
@@ -401,9 +403,9 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				colliderObject = prefab;		
 			});
 
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(explosion);
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, -90f + zOffset));
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -90f + zOffset));
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm,Util.formatNumber(totalWin));
@@ -520,9 +522,9 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 			});
 
 
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		AddObjToClearList(explosion);
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, -90f + zOffset));
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -90f + zOffset));
 		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm,Util.formatNumber(totalWin));
@@ -550,7 +552,7 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 			shower.transform.position = new Vector3(ScreenUtils.ScreenCenterPosition.x, ScreenUtils.ScreenCenterPosition.y, 320f);
 			coinsScript.SetEmissionRate(100f);
 
-			fireworks = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(fireworks, NinePointAnchor.Location.BOTTOM_CENTER);
+			fireworks = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(fireworks, NinePointAnchor.Location.LowerCenter);
 			// The epic text and fireworks are not destroyed at the end of this coroutine; they
 			// stay in epicWinObjects until ClearWinningFireworks runs from ClearEffects, so the
 			// epic celebration keeps its text on screen after the other effects go.
@@ -629,10 +631,10 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 				colliderObject = prefab;	
 			});
 		
-		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE_CENTER);
+		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 		// Quest win objects are not added to the clear list, so ClearEffects does not remove them
 		// and the destroys at the end of this coroutine are what remove them.
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, -90f));
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -90f));
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		// Quest wins show the amount in the configured default chip colour instead of the colour
 		// set in the prefab.

@@ -6,6 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components;
+using InstantFreeSpinsModel = DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using SolsticeCelebrationSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
 
 public class SolsticeCelebrationSlotSubView : SlotsSubView 
 {
@@ -280,7 +282,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 		} 
 		else
 		{
-			SlotsEventManager.OnSpinComplete();
+			SlotsEventManager.OnSpinComplete(false);
 			StartCoroutine(CurrentSpinController.SkipCoreography());
 		}
 
@@ -320,7 +322,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Slots/MPF/SolsticeCelebrationSlotsBG", delegate(GameObject prefab)
 		{
-			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER,new Vector3(0,0,-50));
+			mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter,new Vector3(0,0,-50));
 			
 			// Keep track of this view object so we can safely destroy it at the end.
 			viewObjects.Add(mpf);

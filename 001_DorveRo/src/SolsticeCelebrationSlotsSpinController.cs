@@ -3,10 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DorveRo.Analytics;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
-using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels.SpinResult;
+using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels.SpinResult;
 
 //This class defines the game's main flow, implementing methods within the abstract class SpinController
 
@@ -68,7 +68,7 @@ public class SolsticeCelebrationSlotsSpinController : SlotsSpinController
 
 				// The lookup may return null; the spin result is still handled, only the shared
 				// slots state is left without it.
-				State state = (State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
+				DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State state = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
 				if(state != null)
 				{
 					state.ApplySpinResult(spinResult);

@@ -6,13 +6,12 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.DataModel;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 using WildAztecSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.SpinResult;
-using WildAztecMetaData = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData;
+using WildAztecMetaData = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData;
 using PossibleScatterPayWin = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.PossibleScatterPayWin;
 using PossibleCopyPasteFeature = DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecSlotsModels.PossibleCopyPasteFeature;
 
@@ -315,7 +314,7 @@ public class WildAztecSlotsSubView : SlotsSubView
             // FX coroutines run on the background object, so StopAllCoroutines here does not
             // affect coroutines started on this view.
             coroutainer = mpf.AddComponent<FxCoroutainer>();
-        }, loadSynchronously: true);
+        }, bypassLoadQueue: true);
     }
     #endregion MPF
 
@@ -488,7 +487,7 @@ public class WildAztecSlotsSubView : SlotsSubView
         // Without a copy-paste feature, reel 4 counts as the source and there are no destination
         // reels.
         int sourceReelIndex = possibleCopyPasteFeature != null ? possibleCopyPasteFeature.SourceReelIndex : SOURCE_REEL_INDEX;
-        FxCelebration fx = new WildAztecFiveOfAKindCelebration(mostRecentResult.PLW, mostRecentResult.ReelsBySymbolIndex, m_fiveOfAKindFXPrefab, majors, symbolsAtIndexPosition, slotReels, wilds, sourceReelIndex, destinationReelIndices);
+        IManagedFx fx = new WildAztecFiveOfAKindCelebration(mostRecentResult.PLW, mostRecentResult.ReelsBySymbolIndex, m_fiveOfAKindFXPrefab, majors, symbolsAtIndexPosition, slotReels, wilds, sourceReelIndex, destinationReelIndices);
         yield return FxManager.Instance.SpawnFX(fx, "ReelsFX");
 
         // PLW is read as flat triples of payline index, payout and reel mask, so the step is 3; a
@@ -788,7 +787,7 @@ public class WildAztecSlotsSubView : SlotsSubView
 	{
 		// The free-spin or base strips are assigned again each spin because the copy-paste feature
 		// sets reel 4's strip on destination reels.
-		AssignReelStrips(CurrentSpinController.IsFreeSpinMode() ? ReelStripType.FREESPIN : ReelStripType.BASE);
+		AssignReelStrips(CurrentSpinController.IsFreeSpinMode() ? ReelStripType.FREESPIN_REELS : ReelStripType.MPF_REELS);
 		for (int i = 0; i < slotReels.Length; i++)
 		{
 			WildAztecSlotReel reel = slotReels[i] as WildAztecSlotReel;
