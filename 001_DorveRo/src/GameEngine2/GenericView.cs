@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 using GameEngine2.Strategies;
 using System.Diagnostics;
-using GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using GameEngine2.Strategies;
-using GameEvents;
+using static GameEngine2.GameEvents;
 using UnityEngine;
 
 namespace GameEngine2 {

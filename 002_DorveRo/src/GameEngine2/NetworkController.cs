@@ -5,7 +5,6 @@ using System;
 using System.Reflection;
 using DorveRo.Network;
 using System.Diagnostics;
-using AOT; 
 
 namespace GameEngine2 {
 	/// <summary>

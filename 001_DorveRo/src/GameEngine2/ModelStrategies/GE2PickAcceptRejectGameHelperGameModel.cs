@@ -2,7 +2,6 @@ using System.Diagnostics;
 
 using GameEngine2;
 using GameEngine2.ModelStrategies;
-using CoreEngine;
 
 namespace GameEngine2.ModelStrategies
 {

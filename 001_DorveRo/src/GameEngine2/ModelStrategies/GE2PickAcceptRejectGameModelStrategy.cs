@@ -1,6 +1,5 @@
 using System.Linq;
 
-using DorveRo.Events;
 
 namespace GameEngine2.ModelStrategies
 {

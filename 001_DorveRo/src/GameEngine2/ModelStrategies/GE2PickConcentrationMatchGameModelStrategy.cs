@@ -1,4 +1,3 @@
-using DorveRo.Events;
 
 namespace GameEngine2.ModelStrategies
 {

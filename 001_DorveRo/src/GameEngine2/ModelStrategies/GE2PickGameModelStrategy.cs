@@ -1,6 +1,5 @@
 using System;
 
-using DorveRo.Events;
 
 namespace GameEngine2.ModelStrategies
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 
-using DorveRo.Events;
 
 namespace GameEngine2.ModelStrategies
 {

@@ -1,6 +1,5 @@
 using GameEngine2.ModelStrategies;
 
-using DorveRo.Events;
 using DorveRo.Network;
 
 namespace GameEngine2.NetworkStrategies

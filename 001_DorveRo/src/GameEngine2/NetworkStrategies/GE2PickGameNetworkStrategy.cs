@@ -3,7 +3,6 @@ using System.Diagnostics;
 
 using GameEngine2.ModelStrategies;
 
-using DorveRo.Events;
 using DorveRo.Network;
 
 using UnityEngine;

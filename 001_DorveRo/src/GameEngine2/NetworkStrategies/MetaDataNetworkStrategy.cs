@@ -1,5 +1,4 @@
-using GameEngine2.GameEvents;
-using DorveRo.MyVegas.Mobile.Factories;
+using static GameEngine2.GameEvents;
 using DorveRo.Network;
 using System.Collections;
 

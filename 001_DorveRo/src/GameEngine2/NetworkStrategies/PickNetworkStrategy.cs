@@ -1,7 +1,4 @@
-using DotNetMobileGameLogic;
-using GameEngine2.GameEvents;
-using DorveRo.MyVegas.Mobile.Factories;
-using DorveRo.MyVegas.Mobile.Network.Models.Extensions;
+using static GameEngine2.GameEvents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using System.Collections;

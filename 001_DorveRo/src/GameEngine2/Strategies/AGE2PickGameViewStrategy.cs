@@ -1,6 +1,3 @@
-using GameEngine2.Messaging;
-using GameEngine2.Messaging.GameCommands;
-using DorveRo.MyVegas.Mobile.Network.Models.Extensions;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using GameEngine2.Detectors;
 
 namespace GameEngine2.Strategies
 {

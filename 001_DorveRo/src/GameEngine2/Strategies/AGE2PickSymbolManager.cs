@@ -3,9 +3,7 @@ using System.Collections;
 
 using UnityEngine;
 
-using GameEngine2.Detectors;
 using GameEngine2.ModelStrategies;
-using DorveRo.Events;
 
 namespace GameEngine2.Strategies
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using DorveRo.Network;
 
 namespace GameEngine2.Strategies

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GameEngine2;
 using UnityEngine;
 using System.Collections;
-using GarvetraUtils;
 
 namespace GameEngine2.Strategies
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using GameEngine2.ConfigurationDataStrategies;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

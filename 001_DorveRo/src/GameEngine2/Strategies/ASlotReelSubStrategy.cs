@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameEngine2;
-using GameEngine2.Datalocker;
 
 namespace GameEngine2.Strategies
 {

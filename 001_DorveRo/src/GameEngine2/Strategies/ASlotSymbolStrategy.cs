@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.ModelComponents;
-using GameEngine2.GameEvents;
-using GameEngine2.Network;
+using static GameEngine2.GameEvents;
 using GameEngine2;
 
 namespace GameEngine2.Strategies

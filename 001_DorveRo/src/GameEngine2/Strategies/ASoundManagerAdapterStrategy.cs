@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies {
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameEngine2.Controllers;
 using System.Collections;
 using System.Collections.Generic;
 

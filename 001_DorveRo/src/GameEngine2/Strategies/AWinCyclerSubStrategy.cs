@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.Data;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 

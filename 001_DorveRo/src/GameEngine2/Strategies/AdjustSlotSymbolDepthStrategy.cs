@@ -1,11 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.MessageSystem;
-using GameEngine2.MessageSystem.Data;
-using GameEngine2.MessageSystem.Data.Scene;
-using GameEngine2.GameEvents;
-using GameEngine2.Helpers;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

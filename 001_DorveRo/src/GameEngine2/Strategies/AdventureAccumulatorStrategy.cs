@@ -1,7 +1,5 @@
 using GameEngine2;
-using GameEngine2.Event;
-using GameEngine2.GameEvents;
-using MissionEvents;
+using static GameEngine2.GameEvents;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

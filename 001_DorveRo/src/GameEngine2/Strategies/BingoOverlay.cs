@@ -1,4 +1,3 @@
-using GameEngine2.ControlStrategies;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections;
 using GameEngine2.ModelStrategies;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using UnityEngine;
 

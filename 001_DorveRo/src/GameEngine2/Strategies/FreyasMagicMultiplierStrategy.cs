@@ -2,12 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.Events;
-using GameEngine2.GameEvents;
-using GameEngine2.Math;
-using GameEngine2.Datafile;
+using static GameEngine2.GameEvents;
 using System.Linq;
-using Clockwork.Slots.Models;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

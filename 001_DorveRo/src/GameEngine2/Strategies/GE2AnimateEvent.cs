@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using GameEngine2.ModelStrategies;
-using PSGame;
 using UnityEngine;
-using AssetStructure;
 
 namespace GameEngine2.Strategies
 {

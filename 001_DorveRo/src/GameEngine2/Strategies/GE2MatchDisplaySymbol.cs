@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
-using AssetStructure;
 
 namespace GameEngine2.Strategies
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameEngine;
 using GameEngine2;
 using GameEngine2.ModelStrategies;
 

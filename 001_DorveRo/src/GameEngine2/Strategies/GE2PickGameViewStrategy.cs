@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Diagnostics;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

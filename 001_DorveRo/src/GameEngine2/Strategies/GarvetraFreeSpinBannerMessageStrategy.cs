@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using GameEngine2;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using System.Collections.Generic;
 
 namespace GameEngine2.Strategies

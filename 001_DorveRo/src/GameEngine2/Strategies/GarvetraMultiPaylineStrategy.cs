@@ -6,9 +6,6 @@ namespace GameEngine2.Strategies
 
 	using GameEngine2.ModelStrategies;
 
-	using Core;
-	using Strategies.SlotMachine;
-	using Slot.Reel;
 
 	using UnityEngine;
 

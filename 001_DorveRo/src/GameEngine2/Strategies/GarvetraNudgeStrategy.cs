@@ -3,7 +3,6 @@ using UnityEngine;
 using GameEngine2.ModelStrategies;
 using System.Collections.Generic;
 using System.Linq;
-using scene_state_machine;
 
 namespace GameEngine2.Strategies
 {

@@ -1,8 +1,7 @@
 using System.Collections;
 using UnityEngine;
-using GameEngine2.Utility;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

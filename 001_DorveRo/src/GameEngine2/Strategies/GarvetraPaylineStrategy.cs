@@ -6,8 +6,6 @@ namespace GameEngine2.Strategies
 
 	using GameEngine2.ModelStrategies;
 
-	using Core;
-	using Slot.Reel;
 
 	using UnityEngine;
 

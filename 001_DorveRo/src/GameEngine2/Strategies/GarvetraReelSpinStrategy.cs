@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GameEngine2.Utility;
 using GameEngine2;
 using GameEngine2.ModelStrategies;
 

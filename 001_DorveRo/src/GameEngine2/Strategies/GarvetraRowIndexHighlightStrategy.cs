@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GameEngine2;
-using GameEngine2.ModelCommands;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 

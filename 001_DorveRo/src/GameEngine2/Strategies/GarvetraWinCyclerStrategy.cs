@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameEngine2;
 using GameEngine2.ModelStrategies;
-using GameEngine2.Managers;
 using GameEngine2.Strategies;
 
 namespace GameEngine2.Strategies

@@ -6,7 +6,6 @@ namespace GameEngine2.Strategies
 
 	using GameEngine2.ModelStrategies;
 
-	using Core;
 
 	using UnityEngine;
 

@@ -2,14 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
 using UnityEngine;
-using GarvetraUtils;
-using com.garvetra.kcs.sor;
-using com.garvetra.kcs.sor.animation;
-using GameEngine2.GameEvents;
-using GameEngine2.Link;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
-using com.garvetra.kcs.loader;
-using GameEngine2.View;
 using ZLibNet;
 
 namespace GameEngine2.Strategies

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 using GameEngine2.ModelStrategies;
-using GameEngine2.Slot;
 
 
 namespace GameEngine2.Strategies {

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using GameEngine2.ModelStrategies;
-using GameEngine2.ViewStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using GameEngine2;
-using GameEngine2.Data;
 using GameEngine2.ModelStrategies;
 using GameEngine2.Strategies;
 

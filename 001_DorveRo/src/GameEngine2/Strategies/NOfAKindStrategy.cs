@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameEngine2;
-using GameEngine2.Data;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GameEngine2.MessageSystem;
-using GameEngine2.MessageSystem.Data;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
 

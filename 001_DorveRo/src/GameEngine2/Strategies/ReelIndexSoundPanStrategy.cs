@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using GarvetraUtils;
 using UnityEngine;
 
-using GameEngine2.GameEvents;
-using GE2Debug = GameEngine2.LoggerGE2;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

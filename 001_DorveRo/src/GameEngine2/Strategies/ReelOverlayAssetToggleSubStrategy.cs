@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

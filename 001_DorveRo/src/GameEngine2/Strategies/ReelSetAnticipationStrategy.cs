@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using GameEngine2;
 using UnityEngine;
 using System;
-using GarvetraUtils;
-using GameEngine2.GameEvents;
-using GARVETRA.SRC.GameEngine.Component;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
-using GameEngine2.View;
 
 namespace GameEngine2.Strategies
 {

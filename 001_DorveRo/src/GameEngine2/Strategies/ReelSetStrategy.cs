@@ -5,7 +5,7 @@ using System;
 using System.Diagnostics;
 using GameEngine2;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using UnityEngine;
 
 namespace GameEngine2.Strategies

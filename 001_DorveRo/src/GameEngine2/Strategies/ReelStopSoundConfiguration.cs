@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using GameEngine2;
 using GameEngine2.ModelStrategies;
-using GameEngine2.ControllerStrategies;
-using GameEngine2.ViewStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

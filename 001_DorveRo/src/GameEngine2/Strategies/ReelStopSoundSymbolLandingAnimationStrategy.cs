@@ -1,15 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.GameEvents;
-using GameEngine2.ModelComponents;
-using GameEngine2.Network;
-using GameEngine2.Payloads;
-using GameEngine2.Common;
-using GameEngine2.PLCExt.Network.Responses;
-using Network.Responses;
-using GameEngine2.PlayerModelComponents;
-using GameEngine2.Helpers;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GameEngine2.GameEvents;
-using GameEngine2.Helpers;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.GameEvents.EventArgs;
 
 namespace GameEngine2.Strategies

@@ -1,7 +1,6 @@
 using UnityEngine;
 
-using GameEngine2.GameEvents;
-using GameEngine2.Helpers;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameEngine2.Common;
 using UnityEngine;
 using System.Collections;
 using System.Linq;

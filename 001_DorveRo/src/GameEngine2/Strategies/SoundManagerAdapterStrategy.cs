@@ -1,5 +1,5 @@
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

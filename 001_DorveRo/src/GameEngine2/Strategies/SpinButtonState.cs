@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

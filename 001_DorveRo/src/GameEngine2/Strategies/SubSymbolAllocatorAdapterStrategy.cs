@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GameEngine2;
-using DorveRo.MyVegas.Mobile.Slots.Meta.Bingo;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 
 namespace GameEngine2.Strategies

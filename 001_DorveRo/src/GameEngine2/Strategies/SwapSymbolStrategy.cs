@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameEngine2.ModelStrategies;
-using GameEngine2.FlatBufferSchemas;
 
 namespace GameEngine2.Strategies
 {

@@ -1,4 +1,4 @@
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameEngine2.DataAccessLayer;
-using GameEngine2.Datalocker;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

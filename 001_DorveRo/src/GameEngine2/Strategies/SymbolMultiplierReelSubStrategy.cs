@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GameEngine2;
-using GameEngine2.Datalocker;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

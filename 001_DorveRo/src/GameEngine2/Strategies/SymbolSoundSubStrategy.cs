@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameEngine2.DataAccessLayer;
 using GameEngine2.ModelStrategies;
-using GameEngine2.Datalocker;
 
 namespace GameEngine2.Strategies
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameEngine2;
-using GameEngine2.Datalocker;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

@@ -5,7 +5,7 @@ namespace GameEngine2.Strategies
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using GameEngine2.GameEvents;
+    using static GameEngine2.GameEvents;
 
     /// <summary>
     /// Win-cycler sub-strategy that turns a reel fully covered by the bonus symbol into per-cell

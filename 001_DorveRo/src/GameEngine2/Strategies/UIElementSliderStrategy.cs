@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.Controllers;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using UnityEngine;
 

@@ -3,8 +3,7 @@ namespace GameEngine2.Strategies
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
-	using Common;
-	using GameEngine2.GameEvents;
+	using static GameEngine2.GameEvents;
 	using GameEngine2.ModelStrategies;
 	using DorveRo.Segmentation;
 	using UnityEngine;

@@ -1,7 +1,7 @@
 namespace GameEngine2.Strategies
 {
     using GameEngine2;
-    using GameEngine2.GameEvents;
+    using static GameEngine2.GameEvents;
     using GameEngine2.ModelStrategies;
     using System;
     using System.Collections;
