@@ -198,7 +198,7 @@ public class GenericView : SubViewController, IGenericView, IView
 
         EventManager.TopNavBackButtonPressed += BackButtonPressed;   
 
-        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ADD_ASSETS);
+        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.VIEW_READY);
 
         yield return null;
     }
@@ -241,7 +241,7 @@ public class GenericView : SubViewController, IGenericView, IView
     public override void DestroyView()
     {
         // VIEW_UNLOADING goes out before the handlers are removed, so listeners still receive it.
-        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.VIEW_UNLOADING);
+        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ON_DESTROY);
 
         if (!GE2GameManager.isApplicationQuitting)
         {
@@ -386,12 +386,12 @@ public class GenericView : SubViewController, IGenericView, IView
             Destroy(ArtAssets);
             ArtAssets = null;
         }
-        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ASSETS_UNLOADED);
+        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.UNLOAD_VIEW_ASSETS_COMPLETE);
     }
 
     public void BackButtonPressed()
     {
-        GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.TOP_NAV_BACK_BUTTON_PRESSED);
+        GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.LEAVE_GAME);
     }
 }
 }

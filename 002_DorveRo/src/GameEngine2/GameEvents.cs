@@ -34,7 +34,8 @@ namespace GameEngine2
             SYMBOL_CUSTOM = 205,
             SYMBOL_REMAPPED = 206,
             SYMBOL_DISPLAYED = 207,
-            SYMBOL_EVENTS_ENDING_MARKER = 208,
+            ApplyReelPulse = 208,
+            SYMBOL_EVENTS_ENDING_MARKER = 209,
             BEGIN_SPIN = 300,
             MID_SPIN = 301,
             END_SPIN = 302,
@@ -135,6 +136,13 @@ namespace GameEngine2
             NETWORK_REQUEST_FAILED,  // Dispatched when a request fails.
 
             TUTORIAL_STATE_BETMAX, // Dispatched when the change wagers -> max bet is used.  Important for the Entry Point (tutorial) flow.
+
+            SETUP_FOR_SPIN_AWARD,     // Dispatched with the wager type when the progressive is set up for a spin award.
+            SET_CURRENT_WAGER_TYPE,   // Dispatched with the wager type the controls now bet with (the bet slider).
+            DISABLE_FIND_USER_WAGER,  // Dispatched when the bet slider is hidden.
+            CLOSE_POPUP_MENU,         // Dispatched to close an open popup menu.
+            CANCEL_AUTOSPIN,          // Dispatched to cancel auto spin.
+            ADJUST_WAGER,             // Dispatched after a new line bet is unlocked.
 
 			/// <summary>
 			/// These names also exist in ArtEvent, but keys stay distinct because ArtEvents are

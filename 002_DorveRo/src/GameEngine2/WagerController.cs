@@ -35,7 +35,9 @@ namespace GameEngine2
             eBetIncrease,
             eBetDecrease,
             eBetMax,
-            eBetCurrentMax
+            eBetCurrentMax,
+            Slider,
+            Progressive
         };
 
         //Change the wager per line.

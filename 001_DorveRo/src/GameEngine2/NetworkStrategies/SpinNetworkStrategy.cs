@@ -162,7 +162,7 @@ namespace GameEngine2.NetworkStrategies
 
         private void OnSpinResultSuccess(object Response)
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SPIN_RESULT_RETURNED, Response);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SPIN_RESULT_RECEIVED, Response);
         }
     }
 }

@@ -305,7 +305,7 @@ namespace GameEngine2.Strategies
 				// any bet-change event fires.
 				HandleWagerChange(null);
 
-				GameEngine2.GE2GameManager.GetInstance().Events.RegisterEvent(GameEngine2.GameEvents.CoreEvents.MACHINE_TOTAL_BET_CHANGED, HandleWagerChange);
+				GameEngine2.GE2GameManager.GetInstance().Events.RegisterEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, HandleWagerChange);
 
 				// Waits one frame before checking meetsMinimumWager, which HandleWagerChange sets
 				// through ToggleColorState.
@@ -391,7 +391,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = MilestoneSoundName;
-				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND_EFFECT, eventData);
+				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			// Waits a frame, then turns the symbol object off and on again so the controller
@@ -897,7 +897,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName =AccumulationAnimationSoundName;
-				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND_EFFECT, eventData);
+				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return new WaitForSeconds(0.15f);

@@ -121,11 +121,11 @@ namespace GameEngine2.Strategies
 				// The spin count is stored as a long and cut to int for both analytics and the
 				// model.
 				EventData.Value = (int)autoSpinNumber;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.LOGANALYTICS, EventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ANALYTICS_LOG_EVENT, EventData);
 				
 				// The auto-spin count must be set before the spin request goes out.
 				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<int>("AutoSpinsRemaining", (int)autoSpinNumber);
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ON_SPIN_REQUEST_START, "OnAutoSpin");
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.DO_SPIN, "OnAutoSpin");
 			}
 		}
 		

@@ -392,7 +392,7 @@ namespace GameEngine2.Strategies {
 	            SoundEventData soundEvent = new SoundEventData();
 	            soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 	            soundEvent.SoundName = soundName;
-	            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ON_SOUND, soundEvent);
+	            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEvent);
 			}
         }
 	}

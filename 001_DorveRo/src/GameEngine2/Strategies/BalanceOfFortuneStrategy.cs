@@ -271,7 +271,7 @@ namespace GameEngine2.Strategies {
             SoundEventData eventData = new SoundEventData();
             eventData.Handler = SoundEventData.SoundEventHandler.StopAllLoopingSoundEffects;
 
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_MANAGER_EVENTS, eventData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
 
             foreach(GameObject obj in PickObjects) {
                 obj.GetComponentInChildren<ScalingButton>().SetButtonEnabled(false);
@@ -330,7 +330,7 @@ namespace GameEngine2.Strategies {
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = soundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_MANAGER_EVENTS, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
             }
         }
 

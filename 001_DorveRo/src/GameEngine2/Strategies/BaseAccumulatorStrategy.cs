@@ -533,7 +533,7 @@ namespace GameEngine2.Strategies
                 soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 soundEvent.SoundName = this.HideBarSoundName;
 
-                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PlaySound, soundEvent);
+                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEvent);
             }
 
             this.meterObject.transform.localPositionTo(meterTweenDuration, isOpen ? this.openMeterPosition : this.closedMeterPosition);

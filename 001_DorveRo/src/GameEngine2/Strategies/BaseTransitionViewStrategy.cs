@@ -19,19 +19,19 @@ namespace GameEngine2.Strategies
 
 		public IEnumerator TransitionInitComplete()
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransInitComplete, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.TRANSITION_STATE_INIT_COMPLETE, null);
             yield return null;
         }
 
         public IEnumerator TransitionEnterComplete()
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransEnterComplete, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.TRANSITION_STATE_ENTER_COMPLETE, null);
             yield return null;
         }
 
         public IEnumerator TransitionLeaveComplete()
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransLeaveComplete, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.TRANSITION_STATE_LEAVE_COMPLETE, null);
             yield return null;
         }
 
@@ -46,7 +46,7 @@ namespace GameEngine2.Strategies
             {
                 param = stringParams[0];
             }
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransStateTransition, param);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_TRANSITION_STATE, param);
             yield return null;
         }
     }

@@ -32,7 +32,7 @@ namespace GameEngine2.Strategies
 		public IEnumerator InitializationComplete()
 		{
 			Trace.TraceInformation("InitializationComplete CALLED");
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.StageInitialized, null);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.INIT_COMPLETE, null);
 			yield return null;
 		}
 
@@ -57,13 +57,13 @@ namespace GameEngine2.Strategies
 			{
 				StateTo = stringParams[0];
 			}
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnStateTransition, StateTo);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_STATE, StateTo);
 			yield return null;
 		}
 
 		public IEnumerator SendStageTransition(string[] stringParams)
 		{
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnStageTransition, stringParams);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_STAGE, stringParams);
 			yield return null;
 		}
 
@@ -90,7 +90,7 @@ namespace GameEngine2.Strategies
 				{
 					if(ChangeState_Name != null)
 					{
-						GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnStateTransition, ChangeState_Name);
+						GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_STATE, ChangeState_Name);
 					}
 					else
 					{

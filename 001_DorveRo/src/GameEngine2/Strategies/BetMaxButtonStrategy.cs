@@ -136,7 +136,7 @@ namespace GameEngine2.Strategies
 			// during the dispatch.
 			int oldWagerPerLineIndex = WagerController.getCurretnWagerPerLineIndex();
 			shouldBetMax = true;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SET_WAGER, WagerController.eWagerType.eWagerTypeMax);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetMax);
 			
 			if (oldWagerPerLineIndex != WagerController.getCurretnWagerPerLineIndex())
 			{
@@ -145,7 +145,7 @@ namespace GameEngine2.Strategies
 				
 				AnalyticsEventData EventData = new AnalyticsEventData();
 				EventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogBetMax;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.LOGANALYTICS, EventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ANALYTICS_LOG_EVENT, EventData);
 			}
 		}
 

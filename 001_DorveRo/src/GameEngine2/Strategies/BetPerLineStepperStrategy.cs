@@ -73,7 +73,7 @@ public class BetPerLineStepperStrategy : StepperStrategy
 		initUpButtonLock();
 		
 		// register events
-		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SET_CHANGE_WAGER, WagerController.eWagerType.NONE);
+		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eNone);
 		GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, Handle_CHANGE_WAGER_COMPLETE);
 		EventManager.LevelUpStart += OnLevelUpStart;
 	}
@@ -141,17 +141,17 @@ public class BetPerLineStepperStrategy : StepperStrategy
 	{
 		base.UpButtonPressed ();
 		
-		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SET_CHANGE_WAGER, WagerController.eWagerType.BET_INCREASE);
+		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetIncrease);
 		
 		AnalyticsEventData analyticsEventData = new AnalyticsEventData();
 		analyticsEventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogBetIncrease;
-		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.RESERVED_ANALYTICS_INVOKE, analyticsEventData);
+		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, analyticsEventData);
 		
 		if (WagerController.GetHighestAchievedValidIndex() == CurrentValueIndex)
 		{
 			analyticsEventData = new AnalyticsEventData();
 			analyticsEventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogBetMax;
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.RESERVED_ANALYTICS_INVOKE, analyticsEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, analyticsEventData);
 		}
 	}
 	
@@ -188,11 +188,11 @@ public class BetPerLineStepperStrategy : StepperStrategy
 		{
 			tooltip.Hide(true);
 		}
-		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SET_CHANGE_WAGER, WagerController.eWagerType.BET_DECREASE);
+		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetDecrease);
 		
 		AnalyticsEventData analyticsEventData = new AnalyticsEventData();
 		analyticsEventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogBetDecrease;
-		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.RESERVED_ANALYTICS_INVOKE, analyticsEventData);
+		GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, analyticsEventData);
 	}
 	
 	public void OnLevelUpStart(int newLevel, decimal chipAmount, decimal loyaltyAmount, decimal tokenAmount)

@@ -231,7 +231,7 @@ namespace GameEngine2.Strategies
 				slotSymbolObjects.Add(slotSymbol.SlotSymbolObject);
 				preZPos = slotSymbol.SlotSymbolObject.transform.localPosition.z;
 				adjustSymbolsDepth(slotSymbolObjects, HighlightingSymbolZ);
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.ART_ENABLE_ANIMATOR, new List<int>(){reelRow[0], reelRow[1]});
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.SYMBOL_PAYLINE_ACTIVE, new List<int>(){reelRow[0], reelRow[1]});
 		   	}
 
 			// Symbols stay highlighted for WaitTime + ResolveSpeed. Example: 2 + 0.5 gives 2.5
@@ -239,7 +239,7 @@ namespace GameEngine2.Strategies
 			yield return new WaitForSeconds(WaitTime + ResolveSpeed);
 
 			foreach(int[] reelRow in reelRowsContributing){
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.ART_DISABLE_ANIMATOR, new List<int>(){reelRow[0], reelRow[1]});
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.SYMBOL_PAYLINE_INACTIVE, new List<int>(){reelRow[0], reelRow[1]});
 			}
 
 			StopHighlightingSymbols();

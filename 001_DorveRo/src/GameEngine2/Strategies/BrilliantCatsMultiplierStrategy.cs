@@ -132,7 +132,7 @@ namespace GameEngine2.Strategies
       eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
       eventData.SoundName = soundName;
       eventData.AfterDelay = delay;
-      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, eventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
     }
 
     private void StopSoundEffect(string soundName)
@@ -140,7 +140,7 @@ namespace GameEngine2.Strategies
       var eventData = new SoundEventData();
       eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
       eventData.SoundName = soundName;
-      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, eventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
     }
 
     private void PlaySymbolAnimation(string symbolName, string animationName, bool resetMultiplierParameter = true)

@@ -300,7 +300,7 @@ namespace GameEngine2.Strategies
       eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
       eventData.SoundName = soundName;
       eventData.AfterDelay = delay;
-      GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.PlaySound, eventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
     }
 
     private void StopSoundEffect(string soundName)
@@ -308,7 +308,7 @@ namespace GameEngine2.Strategies
       var eventData = new SoundEventData();
       eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
       eventData.SoundName = soundName;
-      GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.PlaySound, eventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
     }
 
     private void PlayBonusSymbolAnimation(ASlotReelStrategy slotReelStrategy, string animationName)

@@ -180,8 +180,8 @@ namespace GameEngine2.Strategies
                 {
                     GE2GameManager.GetInstance().Events.RegisterEvent(customEventName, HandleEvent);
                 }
-                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.REEL_START
-                    && currentEvent < GameEngine2.GameEvents.ArtEvent.REEL_RANDOM_MIDDLE)
+                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.REELS_EVENTS_STARTING_MARKER
+                    && currentEvent < GameEngine2.GameEvents.ArtEvent.REELS_EVENTS_ENDING_MARKER)
                 {
                     if (currentEvent == GameEngine2.GameEvents.ArtEvent.REEL_CUSTOM)
                     {
@@ -193,8 +193,8 @@ namespace GameEngine2.Strategies
                     }
                     
                 }
-                else if ((int)currentEvent > (int)GameEngine2.GameEvents.ArtEvent.SYMBOL_POSITION
-                    && (int)currentEvent < (int)GameEngine2.GameEvents.ArtEvent.SYMBOL_REEL)
+                else if ((int)currentEvent > (int)GameEngine2.GameEvents.ArtEvent.SYMBOL_EVENTS_STARTING_MARKER
+                    && (int)currentEvent < (int)GameEngine2.GameEvents.ArtEvent.SYMBOL_EVENTS_ENDING_MARKER)
                 {
                     if (currentEvent == GameEngine2.GameEvents.ArtEvent.SYMBOL_CUSTOM)
                     {
@@ -206,12 +206,12 @@ namespace GameEngine2.Strategies
                     }
                     
                 }
-                else if ((int)currentEvent > (int)GameEngine2.GameEvents.ArtEvent.WINS_SMALL && (int)currentEvent < (int)GameEngine2.GameEvents.ArtEvent.WINS_EPIC)
+                else if ((int)currentEvent > (int)GameEngine2.GameEvents.ArtEvent.WINCELEBRATION_EVENTS_STARTING_MARKER && (int)currentEvent < (int)GameEngine2.GameEvents.ArtEvent.WINCELEBRATION_EVENTS_ENDING_MARKER)
                 {
                     GE2GameManager.GetInstance().Events.RegisterEvent(currentEvent, HandleWinCelebrationEvent);
                 }
                 // Dev Util button
-                else if (currentEvent == GameEngine2.GameEvents.ArtEvent.BUTTON)
+                else if (currentEvent == GameEngine2.GameEvents.ArtEvent.BUTTON_PRESSED)
                 {
                     // The button is subscribed directly, not through the manager, so UnRegisterAll
                     // does not remove this handler.

@@ -460,7 +460,7 @@ namespace GameEngine2.Strategies
 						Trace.TraceError("GE2PickGameViewStrategy.OnPickSymbolSelected: " + name + ":" + tag + ":" + displayPosition + ", can't disable pick symbol.");
 					}
 
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, this.stateTransitionNameOnWaitForPickComplete);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, this.stateTransitionNameOnWaitForPickComplete);
 				}
 			}
 		}
@@ -502,7 +502,7 @@ namespace GameEngine2.Strategies
 
 			// The transition is sent even when there is no evaluator, so the flow does not stall
 			// on a pick response.
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, this.stateTransitionNameOnPickResponseReceivedComplete);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, this.stateTransitionNameOnPickResponseReceivedComplete);
 		}
 
 		protected virtual void OnGameOverResponseReceived()
@@ -523,7 +523,7 @@ namespace GameEngine2.Strategies
 
 			// The transition is sent even when there is no evaluator, so the state machine still
 			// moves on after logging the error.
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, this.stateTransitionOnGameOverResponse);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, this.stateTransitionOnGameOverResponse);
 		}
 
 		public override IEnumerator RevealLastPickSymbol(string[] stringParams)
@@ -608,7 +608,7 @@ namespace GameEngine2.Strategies
 				if(this.currentEvaluator.EvaluateGamePicksComplete())
 				{
 					// Evaluate Game Picks Complete
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, stateIfNoPicksRemaining);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, stateIfNoPicksRemaining);
 				}
 				else if(this.currentEvaluator.EvaluateRoundPicksComplete())
 				{
@@ -616,16 +616,16 @@ namespace GameEngine2.Strategies
 					if(this.currentEvaluator.EvaluateRoundsComplete())
 					{
 						// Evaluate Rounds Complete
-						GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, stateIfNoPicksRemaining);
+						GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, stateIfNoPicksRemaining);
 					}
 					else
 					{
-						GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, stateIfRoundsRemaining);
+						GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, stateIfRoundsRemaining);
 					}
 				}
 				else
 				{
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, stateIfPicksRemaining);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, stateIfPicksRemaining);
 				}
 			}
 			else
@@ -703,7 +703,7 @@ namespace GameEngine2.Strategies
 			// The same transition name is sent here and from OnPickSymbolSelected, so both
 			// finishing a pick and making a new selection lead to the configured wait-complete
 			// state.
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TRANSIT_STATE, this.stateTransitionNameOnWaitForPickComplete);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, this.stateTransitionNameOnWaitForPickComplete);
 
 			yield return null;
 		}

@@ -486,7 +486,7 @@ namespace GameEngine2.Strategies
                 SoundEventData soundEvent = new SoundEventData();
                 soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 soundEvent.SoundName = soundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, soundEvent);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
             }
 
             if (this.AnimationControllerStrategy != null)
@@ -517,7 +517,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEvent = new SoundEventData();
 				soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEvent.SoundName = this.AudioNameRevealNotSelected;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, soundEvent);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
 			}
 
 			if (this.AnimationControllerStrategy != null)
@@ -575,7 +575,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEvent = new SoundEventData();
 				soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEvent.SoundName = this.AudioNameAnticipationSelected;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, soundEvent);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
 			}
 
 			// Anticipation is started without being awaited, so this method returns at once while

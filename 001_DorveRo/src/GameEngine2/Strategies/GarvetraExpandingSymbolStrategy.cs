@@ -152,7 +152,7 @@ namespace GameEngine2.Strategies
 				soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEvent.SoundName = soundName;
 
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND_IMMEDIATELY_EVENT, soundEvent);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
 			}
 		}
 

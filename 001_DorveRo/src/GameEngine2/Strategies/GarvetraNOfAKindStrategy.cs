@@ -216,7 +216,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEventData = new SoundEventData();
 				soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEventData.SoundName = soundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SoundEvent, soundEventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEventData);
 				// Only the most recent sound is remembered, so calling this twice means only the
 				// second sound is stopped by CleanUp.
 				SoundToStop = soundName;
@@ -232,7 +232,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEventData = new SoundEventData();
 				soundEventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				soundEventData.SoundName = SoundToStop;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SoundEvent, soundEventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEventData);
 			}
 		}
 
@@ -246,7 +246,7 @@ namespace GameEngine2.Strategies
 			soundEventData.Volume = volume;
 			// The configured fade duration is sent as the fade-out time of the music fade.
 			soundEventData.FadeOutDuration = this.MusicFadeDuration;
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SoundEvent, soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEventData);
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace GameEngine2.Strategies
                 SoundEventData soundEvent = new SoundEventData();
                 soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 soundEvent.SoundName = soundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SND_PLAY, soundEvent);
+                GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundEvent);
             }
         }
 

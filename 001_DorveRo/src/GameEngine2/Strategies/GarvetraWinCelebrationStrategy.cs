@@ -163,7 +163,7 @@ namespace GameEngine2.Strategies {
 			SoundEventData soundEvent = new SoundEventData();
 			soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			soundEvent.SoundName = soundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ON_SOUND, soundEvent);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEvent);
 			// The name is recorded so StopSoundEffects can stop every sound started here.
 			soundsPlaying.Add(soundName);
 		}
@@ -176,7 +176,7 @@ namespace GameEngine2.Strategies {
 				SoundEventData soundEvent = new SoundEventData();
 				soundEvent.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				soundEvent.SoundName = soundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ON_SOUND, soundEvent);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEvent);
 			}
 
 			// Stop events are sent only once per recorded name; after the clear, a second call
@@ -195,7 +195,7 @@ namespace GameEngine2.Strategies {
             soundEvent.Volume = volume;
             // The music fades over a fixed 1 second, whatever volume is asked for.
             soundEvent.FadeOutDuration = 1.0F;
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ON_SOUND, soundEvent);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEvent);
         }
 
         /// <summary>

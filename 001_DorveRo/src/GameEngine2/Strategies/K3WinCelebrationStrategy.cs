@@ -141,7 +141,7 @@ namespace GameEngine2.Strategies
 			SoundEventData _soundEventData = new SoundEventData();
 			_soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			_soundEventData.SoundName = soundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, _soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, _soundEventData);
 
 			soundsPlaying.Add(soundName);
 		}
@@ -153,7 +153,7 @@ namespace GameEngine2.Strategies
 				SoundEventData _soundEventData = new SoundEventData();
 				_soundEventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				_soundEventData.SoundName = _sound;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, _soundEventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, _soundEventData);
 			}
 
 			soundsPlaying.Clear();
@@ -171,7 +171,7 @@ namespace GameEngine2.Strategies
 			_soundEventData.Handler = SoundEventData.SoundEventHandler.FadeMusic;
 			_soundEventData.Volume = volume;
 			_soundEventData.FadeOutDuration = 1.0f;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, _soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, _soundEventData);
 		}
 
 		/// <summary>

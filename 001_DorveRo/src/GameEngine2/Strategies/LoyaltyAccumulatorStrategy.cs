@@ -238,7 +238,7 @@ namespace GameEngine2.Strategies
                     AnalyticsEventData eventData = new AnalyticsEventData();
                     eventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogGameLoyaltyAward;
                     eventData.Value = loyaltyModel.LoyaltyAwarded;
-                    GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ProcessFlurryGameLoyaltyAwarded, eventData);
+                    GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, eventData);
                 }
 
                 // Stored as a whole percentage. For example, 0.35 becomes 35.

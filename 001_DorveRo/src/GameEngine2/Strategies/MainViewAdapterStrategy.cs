@@ -151,8 +151,8 @@ namespace GameEngine2.Strategies
                       // Runs when the player picks a lower bet instead of buying chips; the wager
                       // is reduced for insufficient chips.
                       GE2GameManager.GetInstance().Events.DispatchEvent(
-                        GameEvents.CoreEvents.UPDATE_WAGER, 
-                        WagerController.eWagerType.ReduceDueToInsufficientChips
+                        GameEvents.CoreEvents.CHANGE_WAGER, 
+                        WagerController.eWagerType.eBetCurrentMax
                         );
                   },
                   false,
@@ -163,14 +163,14 @@ namespace GameEngine2.Strategies
       {
         if (ValidState != string.Empty)
         {
-          GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGESTATE, ValidState);
+          GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_STATE, ValidState);
         }
       }
       else
       {
         if (InValidState != string.Empty)
         {
-          GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGESTATE, InValidState);
+          GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_STATE, InValidState);
         }
       }
 

@@ -48,7 +48,7 @@ namespace GameEngine2.Strategies
 		{
 			// A skip sent through the state-change event ends a celebration that is already
 			// running.
-			GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.CORE_CHANGE_STATE, Handle_CHANGE_STATE);
+			GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.CHANGE_STATE, Handle_CHANGE_STATE);
 		}
 
 		public void OnDestroy()
@@ -82,7 +82,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundData = new SoundEventData();
 				soundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundData.SoundName = soundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CORE_PLAYSOUND, soundData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundData);
 				// Only the most recent sound is remembered, so only that one is stopped in
 				// CleanUp.
 				SoundToStop = soundName;
@@ -95,7 +95,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundData = new SoundEventData();
 				soundData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				soundData.SoundName = SoundToStop;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CORE_PLAYSOUND, soundData); 
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundData); 
 			}
 
 		}
@@ -106,7 +106,7 @@ namespace GameEngine2.Strategies
 			soundData.Handler = SoundEventData.SoundEventHandler.FadeMusic;
 			soundData.Volume = volume;
 			soundData.FadeOutDuration = MusicFadeDuration;
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CORE_PLAYSOUND, soundData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundData);
 		}
 
 		protected void Handle_CHANGE_STATE(object eventData)

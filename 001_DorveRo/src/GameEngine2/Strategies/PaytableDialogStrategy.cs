@@ -39,7 +39,7 @@ namespace GameEngine2.Strategies
             SoundEventData soundEventData = new SoundEventData();
 			soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
             soundEventData.SoundName = soundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND_EFFECT, soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
         }
 
 		/// <summary>

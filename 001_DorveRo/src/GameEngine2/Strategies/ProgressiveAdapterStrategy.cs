@@ -327,7 +327,7 @@ namespace GameEngine2.Strategies
 			}
 			else
 			{
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SHOW_PLAIN_UI_CONTROLS, null);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SHOW_UI_CONTROLS, null);
 			}
 		}
 		#endregion

@@ -60,7 +60,7 @@ namespace GameEngine2.Strategies
             SoundEventData soundEventData = new SoundEventData();
             soundEventData.Handler = SoundEventData.SoundEventHandler.PanStereo;
             soundEventData.PanValue = 0.0f;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.GE2_SOUND_EVENT, soundEventData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
         }
         protected void Handle_REEL_STOPPING(object eventData)
         {
@@ -80,7 +80,7 @@ namespace GameEngine2.Strategies
                 SoundEventData soundEventData = new SoundEventData();
                 soundEventData.Handler = SoundEventData.SoundEventHandler.PanStereo;
                 soundEventData.PanValue = panValue;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.GE2_SOUND_EVENT, soundEventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 
                 // The pan is reset only when this index is reached. If FinalReelIndex is not a
                 // real reel index, the pan stays where the last reel left it.

@@ -80,7 +80,7 @@ namespace GameEngine2.Strategies
 			eventData.SoundName = SoundEventNameList[index];
 			eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 
-			GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.PLAY_SOUND_EVENT,eventData);
+			GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.SOUND_EVENT,eventData);
 		}
 
 		#region Variable Getters/Setters

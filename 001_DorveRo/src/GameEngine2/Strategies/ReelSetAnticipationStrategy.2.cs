@@ -132,7 +132,7 @@ namespace GameEngine2.Strategies {
 				return;
 			}
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent( ArtEvent.BONUS_WIN_ANTICIPATION_START, slotReel.ReelIndex );
+			GE2GameManager.GetInstance().Events.DispatchEvent( ArtEvent.REEL_ANTICIPATING, slotReel.ReelIndex );
 
 			// The handle is kept so StopAnticipationEffect can cancel the routine before it
 			// finishes.

@@ -317,11 +317,11 @@ namespace GameEngine2.Strategies
             {
                 landingStrategy.Reset();
             }
-            GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.PRE_SPIN);
+            GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.BEGIN_SPIN);
             for (int i = 0; i < StartSpinReelOrder.Count; i++)
             {
                 int slotReelIndex = StartSpinReelOrder[i];
-                GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_SPIN_REEL_INDEX, slotReelIndex);
+                GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.REEL_STARTED, slotReelIndex);
                 ASlotReelStrategy slotReel = SlotReelStrategies[slotReelIndex];
                 StartCoroutine(slotReel.StartSpin());
                 // No wait after the last reel, so the coroutine ends as soon as that reel has
@@ -367,7 +367,7 @@ namespace GameEngine2.Strategies
             numReelsStopped = 0;
             // Re-armed each spin so a slam stop plays at most one fallback stop sound per spin.
             SlamStopPlayReelStopOnce = true;
-            GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.PRE_STOP_SPIN);
+            GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_SPIN);
             GameModel model = GE2GameManager.GetInstance().GameModel;
             SpinModelStrategy spinModel = model.ComponentModel.getModel<SpinModelStrategy>(SpinModelName, string.Empty, true) as SpinModelStrategy;
             if (spinModel != null)
@@ -411,8 +411,8 @@ namespace GameEngine2.Strategies
                         StartCoroutine(slotReel.StopSpin(reelBySymbolIndex, reelPaddingBefore, reelPaddingAfter, ReelStoppedCompleteCallback));
                         StartCoroutine(PlayReelStopSound(slotReel));
 
-                        GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.STOP_REEL, slotReel);
-                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SLOT_REEL_STOPPED, slotReel);
+                        GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.REEL_STOPPING, slotReel);
+                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.REEL_STOPPING, slotReel);
 
                         if (i < StopSpinReelOrder.Count - 1)
                         {
@@ -444,7 +444,7 @@ namespace GameEngine2.Strategies
                     {
                         yield return null;
                     }
-                    GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.POST_STOP_SPIN);
+                    GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_SPIN);
                     yield return null;
                 }
             }
@@ -457,8 +457,8 @@ namespace GameEngine2.Strategies
         /// </summary>
         override public void ReelStoppedCompleteCallback(ASlotReelStrategy slotReel)
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SLOT_REEL_STOPPED_COMPLETE, slotReel);
-            GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.STOP_REEL_COMPLETE, slotReel);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.REEL_STOPPED, slotReel);
+            GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.REEL_STOPPED, slotReel);
 
             ShowReelHighlight(slotReel);
             foreach (AReelLandingStrategy landingStrategy in ReelLandingStrategies)
@@ -500,7 +500,7 @@ namespace GameEngine2.Strategies
                     eventData.SoundName = soundName;
                     eventData.Volume = ReelIndexVolume;
                     eventData.Replace = false;
-                    GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND, eventData);
+                    GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                     soundPlayed = true;
                 }
             }
@@ -516,7 +516,7 @@ namespace GameEngine2.Strategies
                 // dispatched so the reels stopping together do not stack sounds.
                 if (SlamStopPlayReelStopOnce)
                 {
-                    GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND, eventData);
+                    GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                 }
                 if (SlamStopped)
                 {

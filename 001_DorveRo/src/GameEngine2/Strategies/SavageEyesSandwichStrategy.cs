@@ -40,7 +40,7 @@ namespace GameEngine2.Strategies
 			soundEventData.Volume = volume;
 			soundEventData.SoundName = soundName;
 			soundEventData.AfterDelay = delay;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 		}
 
 		private void StopSoundEffect(string soundName)
@@ -48,7 +48,7 @@ namespace GameEngine2.Strategies
 			SoundEventData soundEventData = new SoundEventData();
 			soundEventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 			soundEventData.SoundName = soundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 		}
 
 		protected IEnumerator PlaySandwichSymbolSoundEffect(string symbol)
@@ -89,7 +89,7 @@ namespace GameEngine2.Strategies
 			soundEventData.Handler = SoundEventData.SoundEventHandler.FadeMusic;
 			soundEventData.Volume = .4f;
 			soundEventData.FadeOutDuration = .2f;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 
 			GarvetraWinThresholdModelStrategy winThresholdModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<GarvetraWinThresholdModelStrategy>("RespinWinThresholdModel");
 
@@ -106,7 +106,7 @@ namespace GameEngine2.Strategies
 
 					soundEventData.Volume = savedMusicVolume;
 					soundEventData.FadeOutDuration = .2f;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundEventData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 
 					yield return soundEventData.FadeOutDuration;
 				}

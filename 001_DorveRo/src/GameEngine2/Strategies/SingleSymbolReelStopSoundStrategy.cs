@@ -102,7 +102,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = soundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.GE2_SOUND_EVENT, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
             }
         }
     }

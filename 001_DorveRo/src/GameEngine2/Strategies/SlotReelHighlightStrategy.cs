@@ -33,7 +33,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = HighlightSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SoundEvent, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			// The object is spawned at the reel centre that was computed during reel Init.

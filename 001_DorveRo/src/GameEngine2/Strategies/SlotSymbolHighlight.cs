@@ -50,7 +50,7 @@ namespace GameEngine2.Strategies
                     // Reel and row are cached so every START event later gets a matching END event
                     // with the same location.
                     cachedPaylineList.Add(new List<int>(){slotSymbol.ReelIndex,slotSymbol.RowIndex});
-                    GE2.GetInstance().Events.DispatchEvent(AE.SLOT_SYMBOL_CONTRIBUTING_TO_WIN, cachedPaylineList[cachedPaylineList.Count - 1]);
+                    GE2.GetInstance().Events.DispatchEvent(AE.SYMBOL_PAYLINE_ACTIVE, cachedPaylineList[cachedPaylineList.Count - 1]);
 					float resolveTime = ResolveSpeed / symbolIndecies.Count;
 					accumulatedResolveTime += resolveTime;
 					// Skipping zero waits lets a zero ResolveSpeed highlight all symbols in the
@@ -64,7 +64,7 @@ namespace GameEngine2.Strategies
             yield return new WaitForSeconds(WaitTime + ResolveSpeed - accumulatedResolveTime);
             foreach (List<int> gridLocation in cachedPaylineList)
             {
-                GE2.GetInstance().Events.DispatchEvent(AE.SLOT_SYMBOL_CONTRIBUTING_TO_WIN_END, gridLocation);
+                GE2.GetInstance().Events.DispatchEvent(AE.SYMBOL_PAYLINE_INACTIVE, gridLocation);
             }
             StopHighlightingSymbols();            
         }

@@ -503,7 +503,7 @@ namespace GameEngine2.Strategies
                 SetSymbolVisibility(CurrentSymbolName, true);
             }
 
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.LoadAndPreviewNextSymbol, this);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.SYMBOL_DISPLAYED, this);
 
             if (showOverlays)
             {
@@ -550,7 +550,7 @@ namespace GameEngine2.Strategies
                 SetSymbolVisibility(CurrentSymbolName, true);
             }
 
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.LoadAndPreviewNextSymbol, this);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.SYMBOL_DISPLAYED, this);
 
             if (showOverlays)
             {

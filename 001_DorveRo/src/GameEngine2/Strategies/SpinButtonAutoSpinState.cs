@@ -13,12 +13,12 @@ namespace GameEngine2.Strategies
 
 		public override void Enter()
 		{
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.ArtEvent.OnAutoSpinStart, null);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.ArtEvent.AUTOSPIN_ENTER, null);
 		}
 
 		public override void Exit()
 		{
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.ArtEvent.OnAutoSpinEnd, null);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.ArtEvent.AUTOSPIN_LEAVE, null);
 		}			
 
 		public override void Execute()
@@ -62,7 +62,7 @@ namespace GameEngine2.Strategies
         {
 			base.HandleButtonPress();
             GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<int>("AutoSpinsRemaining", 0);
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.ArtEvent.OnAutoSpinEnd, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.ArtEvent.AUTOSPIN_LEAVE, null);
             DialogManager.GetInstance().shouldAutoDismissDialogs = false;
 			SpinButtonStrategy.Disable();
         }
@@ -84,7 +84,7 @@ namespace GameEngine2.Strategies
                 DialogManager.GetInstance().shouldAutoDismissDialogs = true;
             }
 
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnStateTransition, ChangeGameStateEventData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_STATE, ChangeGameStateEventData);
         }
 	}
 }

@@ -57,7 +57,7 @@ namespace GameEngine2.Strategies
 
       for (int n = start; n <= end; n++)
       {
-        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.TriggerSoundEvent, incrementSoundData);
+        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, incrementSoundData);
         SetAmountText(n);
         yield return new WaitForSeconds(IncrementDelay);
       }

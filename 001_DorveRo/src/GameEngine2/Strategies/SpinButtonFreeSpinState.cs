@@ -182,7 +182,7 @@ namespace GameEngine2.Strategies
       else
         ChangeGameStateEventData = "OnOutcomeReceivedComplete";
 
-      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ChangeGameState, ChangeGameStateEventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, ChangeGameStateEventData);
     }
   }
 }

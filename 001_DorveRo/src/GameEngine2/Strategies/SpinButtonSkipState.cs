@@ -89,7 +89,7 @@ namespace GameEngine2.Strategies
       // The previous button state is restored before the game state changes, so listeners of the
       // change see the restored button.
       SpinButtonStrategy.RestoreSpinButtonState();
-      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ChangeGameState, ChangeGameStateEventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, ChangeGameStateEventData);
     }
 
     public void SetTriggerName(

@@ -45,7 +45,7 @@ namespace GameEngine2.Strategies
     public override void HandleButtonPress()
     {
       base.HandleButtonPress();
-      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ChangeGameState, ChangeGameStateEventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, ChangeGameStateEventData);
     }
   }
 }

@@ -50,7 +50,7 @@ namespace GameEngine2.Strategies
 
       AnalyticsEventData eventData = new AnalyticsEventData();
       eventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogStopSpin;
-      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.LogAnalyticsEvent, eventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ANALYTICS_LOG_EVENT, eventData);
     }
   }
 }

@@ -183,7 +183,7 @@ namespace GameEngine2.Strategies
             SoundEventData soundEventData = new SoundEventData();
             soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
             soundEventData.SoundName = ClickSoundName;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_PLAY, soundEventData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 
             CurrentSpinButtonState.HandleButtonPress();
         }

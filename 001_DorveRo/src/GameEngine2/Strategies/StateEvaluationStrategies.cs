@@ -30,7 +30,7 @@ namespace GameEngine2.Strategies
 			{
 				// The target state travels as the event payload; an empty StateTo is still
 				// dispatched.
-				GE2GameManager.GetInstance().Events.DispatchEvent( GameEngine2.GameEvents.CoreEvents.STATE_CHANGE_REQUEST, StateTo );
+				GE2GameManager.GetInstance().Events.DispatchEvent( GameEngine2.GameEvents.CoreEvents.CHANGE_STATE, StateTo );
 			}
 			yield return null;
 		}
@@ -84,7 +84,7 @@ namespace GameEngine2.Strategies
 			
 			if( EvaluateInternal() )
 			{
-				GE2GameManager.GetInstance().Events.DispatchEvent( GameEngine2.GameEvents.CoreEvents.STATE_CHANGE_REQUEST, StateTo );
+				GE2GameManager.GetInstance().Events.DispatchEvent( GameEngine2.GameEvents.CoreEvents.CHANGE_STATE, StateTo );
 			}
 			yield return null;
 		}

@@ -105,7 +105,7 @@ namespace GameEngine2.Strategies
                             SoundEventData eventData = new SoundEventData();
                             eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                             eventData.SoundName = HighlightSoundName;
-                            GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+                            GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                             playingHighlightSound = true;
                         }
                     }
@@ -169,7 +169,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
                 eventData.SoundName = HighlightSoundName;
-                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                 playingHighlightSound = false;
             }
 

@@ -84,7 +84,7 @@ namespace GameEngine2.Strategies
                         SoundEventData eventData = new SoundEventData();
                         eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                         eventData.SoundName = HighlightSoundName;
-                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                         playingHighlightSound = true;
                     }
                 }
@@ -110,7 +110,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
                 eventData.SoundName = HighlightSoundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                 playingHighlightSound = false;
             }
             yield return null;

@@ -286,7 +286,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = this.SpinDownStartSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND,  eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT,  eventData);
 			}
 
 			if (!this.loopingSpinDownSoundIsPlaying && this.LoopingSpinDownSoundName != string.Empty)
@@ -294,7 +294,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.LoopSoundEffect;
 				eventData.SoundName = this.LoopingSpinDownSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND,  eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT,  eventData);
 
 				this.loopingSpinDownSoundIsPlaying = true;
 			}
@@ -304,7 +304,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = this.SpinDownSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND,  eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT,  eventData);
 			}
 
 			float spinDownStartTime = Time.time;
@@ -339,7 +339,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.StopLoopingSoundEffect;
 				eventData.SoundName = this.LoopingSpinDownSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND,  eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT,  eventData);
 
 				this.loopingSpinDownSoundIsPlaying = false;
 			}

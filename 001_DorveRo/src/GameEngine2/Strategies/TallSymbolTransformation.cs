@@ -253,7 +253,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = soundName;
-                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND, eventData);
+                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
             }
         }
 

@@ -343,7 +343,7 @@ namespace GameEngine2.Strategies
 			SoundEventData soundEventData = new SoundEventData();
 			soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			soundEventData.SoundName = soundName;
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.EXECUTE_SOUND, soundEventData);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEventData);
 		}
 	}
 }

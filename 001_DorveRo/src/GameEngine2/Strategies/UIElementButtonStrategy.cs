@@ -92,7 +92,7 @@ namespace GameEngine2.Strategies
 				{
 					soundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 					soundData.SoundName = ButtonSelectSoundName;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundData);
 				}
 			}
 			else
@@ -107,7 +107,7 @@ namespace GameEngine2.Strategies
 				{
 					soundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 					soundData.SoundName = ButtonSelectionErrorSoundName;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundData);
 				}
 			}
 		}

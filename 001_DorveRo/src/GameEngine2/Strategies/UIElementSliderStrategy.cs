@@ -208,7 +208,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = OpenSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return StartCoroutine(base.Show());
@@ -234,7 +234,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = CloseSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return StartCoroutine(base.Hide());

@@ -90,7 +90,7 @@ namespace GameEngine2.Strategies
             soundEvent.SoundName = soundName;
             soundEvent.Volume = volume;
             soundEvent.AfterDelay = delay;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_REQUEST, soundEvent);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
         }
 
         private void DisableOverlayWilds()

@@ -312,7 +312,7 @@ namespace GameEngine2.Strategies
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "SMALL");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "SMALL");
 
 			// The build callback above assigns this local. The check runs after the yield, so it
 			// sees the callback's result. If the prefab failed to load, the sound and the text
@@ -328,7 +328,7 @@ namespace GameEngine2.Strategies
 
 			// The small win flies no chips. The chip displays update right away, and the wait
 			// below keeps the effects on screen before they are destroyed.
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "SMALL");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "SMALL");
 
 			// update all the chip displays
 			EventManager.OnUpdateChipDisplay(true, true);
@@ -393,7 +393,7 @@ namespace GameEngine2.Strategies
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "MEDIUM");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "MEDIUM");
 
 			if (textEffectObject != null)
 			{
@@ -404,7 +404,7 @@ namespace GameEngine2.Strategies
 				yield return this.StartCoroutine(this.coWinShowText(textEffectObject));
 			}
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "MEDIUM");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "MEDIUM");
 
 			// set an array of dooberr start locations
 
@@ -519,7 +519,7 @@ namespace GameEngine2.Strategies
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "HUGE");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "HUGE");
 
 			if (textEffectObject != null)
 			{
@@ -583,7 +583,7 @@ namespace GameEngine2.Strategies
 				yield return new WaitForSeconds(this.ChipWaterfallDuration);
 			}
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "HUGE");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "HUGE");
 
 			// set an array of dooberr start locations
 
@@ -696,7 +696,7 @@ namespace GameEngine2.Strategies
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "EPIC");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "EPIC");
 
 			if (textEffectObject != null)
 			{
@@ -782,7 +782,7 @@ namespace GameEngine2.Strategies
 				yield return new WaitForSeconds(this.ChipWaterfallDuration);
 			}
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "EPIC");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "EPIC");
 
 			// set an array of dooberr start locations
 
@@ -847,7 +847,7 @@ namespace GameEngine2.Strategies
 			data.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			data.SoundName = soundName;
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, data);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, data);
 		}
 
 		/// <summary>
@@ -1717,7 +1717,7 @@ namespace GameEngine2.Strategies
 						}
 
 						// dispatch after effect event, clients should use to clean up any host-specific resources
-						GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationEnd, metaDataSpinModel.WinCelebrationThresholds.Entries[largestValueIndex].Level);
+						GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_WIN_CELEBRATION, metaDataSpinModel.WinCelebrationThresholds.Entries[largestValueIndex].Level);
 					}
 					else
 					{

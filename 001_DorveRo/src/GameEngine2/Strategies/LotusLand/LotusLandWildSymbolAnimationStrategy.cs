@@ -293,7 +293,7 @@ namespace GameEngine2.Strategies.LotusLand
 
                         eventData.SoundName = HighlightSoundName;
 
-                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.UIORPLAY_SOUND, eventData);
+                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 
                         playingHighlightSound = true;
                     }
