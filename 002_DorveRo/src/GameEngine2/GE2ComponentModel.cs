@@ -244,7 +244,7 @@ namespace GameEngine2
         }
 
         /// <summary>
-        /// Models whose shouldClear() returns false are discarded before each reply. The others are
+        /// Models whose shouldClear() returns eOverwriteNone are discarded before each reply. The others are
         /// kept so insertPreviousData can merge them into the next one.
         /// </summary>
         public void clearNeccessaryModels()
@@ -253,7 +253,7 @@ namespace GameEngine2
             {
                 if (modelKVP.Value.modelStrategy != null)
                 {
-                    if (modelKVP.Value.modelStrategy.shouldClear() == false)
+                    if (modelKVP.Value.modelStrategy.shouldClear() == eOverwriteType.eOverwriteNone)
                         modelKVP.Value.modelStrategy = null;
                 }
 
@@ -333,7 +333,7 @@ namespace GameEngine2
                             // paths are skipped.
                             break;
                         }
-                        else if (dataResponse == eDataRecievedResponse.eOverwriteData)
+                        else if (dataResponse == eDataRecievedResponse.eNoDataRecievedClear)
                         {
                             // An overwrite response drops the stored model and its translation,
                             // and the loop keeps trying the remaining paths.

@@ -73,7 +73,7 @@ namespace GameEngine2.Strategies
       // Scales the symbol size once, so it also sets how far the left and right ends of each line
       // reach.
       SymbolDimensions *= PaylineScaleFactor;
-      esz = GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
+      paylineList = GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
 
       // paylinePattern keeps the last pattern built; it is only used as the material source.
       for (int i = 0; i < totalGamesDisplayed; ++i)
@@ -104,21 +104,21 @@ namespace GameEngine2.Strategies
 
     protected override void BuildAllPaylines()
     {
-      if (esz != null)
+      if (paylineList != null)
       {
         playFieldToProcessedPaylines = new Dictionary<int, List<SinglePayline>>();
 
         // For each playfield, we must build a payline
         for (int playField = 0; playField < totalGamesDisplayed; ++playField)
         {
-          esy = new List<SinglePayline>();
-          foreach (List<int> singlePayline in esz)
+          parsedPaylines = new List<SinglePayline>();
+          foreach (List<int> singlePayline in paylineList)
           {
             SinglePayline payline = new SinglePayline();
-            BuildSinglePayline(ref payline, singlePayline, esy.Count, playField);
-            esy.Add(payline);
+            BuildSinglePayline(ref payline, singlePayline, parsedPaylines.Count, playField);
+            parsedPaylines.Add(payline);
           }
-          playFieldToProcessedPaylines.Add(playField, esy);
+          playFieldToProcessedPaylines.Add(playField, parsedPaylines);
         }
       }
     }
@@ -150,13 +150,13 @@ namespace GameEngine2.Strategies
       payline.renderedLine.SetMaterial(pattern);
       payline.renderedLine.SetLineWidth(10.0f);
 
-      int numPaylines = esz.Count;
+      int numPaylines = paylineList.Count;
       // Modified this equation to eliminate the "2" height paylines.
       float yOffsetPerPayline = (paylineId % (numPaylines / maximumNumReels)) *
         (PaylineSpreadFactor * 100.0f / (numPaylines / maximumNumReels)) - (PaylineSpreadFactor * 50.0f);
 
       payline.payLineControlPoints = new List<Vector3>();
-      if (esz != null && esz.Count >= paylineId)
+      if (paylineList != null && paylineList.Count >= paylineId)
       {
         Vector3 tmp = Vector3.zero;
         int reelIndex = 0;
@@ -233,7 +233,7 @@ namespace GameEngine2.Strategies
       activePlayFieldIndex = MultiSlotsReelSetUtilityStrategy.ActivePlayfieldIndexFromPaylineIndex(index);
       if(activePlayFieldIndex >= 0)
       {
-        esy = playFieldToProcessedPaylines[activePlayFieldIndex];
+        parsedPaylines = playFieldToProcessedPaylines[activePlayFieldIndex];
       }
     }
 
@@ -247,7 +247,7 @@ namespace GameEngine2.Strategies
         for (long i = 0; i < PayLineWins.Length; i += 3)
         {
           SetActiveProcessedPayline((int)PayLineWins[i]);
-          esy[MultiSlotsReelSetUtilityStrategy.GetSinglePaylineIndex((int)PayLineWins[i])].containerObject.SetActive(true);
+          parsedPaylines[MultiSlotsReelSetUtilityStrategy.GetSinglePaylineIndex((int)PayLineWins[i])].containerObject.SetActive(true);
         }
       }
       yield return null;
@@ -286,7 +286,7 @@ namespace GameEngine2.Strategies
     public override IEnumerator CyclePaylineOutcome(long[] winParameters)
     {
       SetActiveProcessedPayline((int)winParameters[0]);
-      yield return StartCoroutine(TraceSinglePayline(esy[MultiSlotsReelSetUtilityStrategy.GetSinglePaylineIndex((int)winParameters[0])]));
+      yield return StartCoroutine(TraceSinglePayline(parsedPaylines[MultiSlotsReelSetUtilityStrategy.GetSinglePaylineIndex((int)winParameters[0])]));
     }
 
     public override IEnumerator ShowBonusHighlight()
