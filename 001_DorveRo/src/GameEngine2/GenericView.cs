@@ -125,7 +125,7 @@ public class GenericView : SubViewController, IGenericView, IView
     {
         // Once loading finishes, LOAD_VIEW_ASSETS_READY is dispatched whether or not a prefab was
         // found, so BeginSequenceProcessing is never left waiting on a missing bundle.
-        while(GE2GameManager.GetInstance().getCurrentStage() == null && GE2GameManager.GetInstance().getCurrentStage().parsingStage == StageConfig.ParsingStage.NOT_PARSED)
+        while(GE2GameManager.GetInstance().getCurrentStage() == null && GE2GameManager.GetInstance().getCurrentStage().parsingStage == StageConfig.ParsingStage.eUnparsed)
             yield return null;
 
         if(GE2GameManager.GetInstance().getCurrentStage().MetaData != null){
@@ -154,7 +154,7 @@ public class GenericView : SubViewController, IGenericView, IView
     /// </summary>
     protected void AddArtAssets (GameObject assets)
     {
-        ArtAssets = InstantiateAndAnchorPrefab(assets, NinePointAnchor.Location.CENTER, new Vector3(0, 0, 0));
+        ArtAssets = InstantiateAndAnchorPrefab(assets, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 0));
         viewObjects.Add(ArtAssets);
 
         //load any animate events, such as sound effects

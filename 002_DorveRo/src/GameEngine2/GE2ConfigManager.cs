@@ -163,7 +163,7 @@ namespace GameEngine2
         {
             // Fire-and-forget. The callback receives the transaction when the request coroutine
             // finishes.
-            StartCoroutine(NetworkController.GetInstance().processRequest("MetaDataNetworkStrategy", "GetMetaData", null, loadedCallback));
+            StartCoroutine(NetworkController.GetInstance().processRequest("MetaDataNetworkStrategy", "GetMetaData", null, loadedCallback, null));
         }
 
         public void LoadConfigJSON(string pathName, Action<GameConfiguration> loadedCallback)

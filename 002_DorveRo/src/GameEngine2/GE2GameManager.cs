@@ -59,7 +59,7 @@ namespace GameEngine2
 		{
 			// Only games listed as Version2 are initialized. Other versions leave the manager's
 			// previous state in place.
-			var gameVersion = DorveRo.CacheDataManager.CachedDataManager.Instance.GetController<GameListController>().getVersionByGameName(gameName);
+			var gameVersion = global::CachedDataManager.Instance.GetController<GameListController>().getVersionByGameName(gameName);
 
 			if (gameVersion == GameEngineCommonConfig.GameEngineVersion.Version2)
 			{

@@ -16,7 +16,21 @@ namespace GameEngine2
             Default,
             TopUI,
             Effects,
-            noChange
+            noChange,
+            // Further layers that the games' prefabs are put on (each name is a layer name).
+            UI,
+            Machine,
+            LAYER_16,
+            SYMBOL_OVERLAY,
+            COMMON,
+            NGUI,
+            FUNCTIONAL,
+            GAME_OBJECTS,
+            CUSTOM_LAYER,
+            HUD,
+            MAIN,
+            ACTIVE,
+            INVISIBLE
         };
 
         /// We store this so that we don't need to use GameObject.Find all the time

@@ -42,7 +42,7 @@ namespace GameEngine2.NetworkStrategies
                     OnFailure("GetMetaData");
                     return false;
                 },
-                isFullScreen: true, autoRetry: true
+                allowRecovery: true
                 ));
 
             // One frame is yielded after the request finishes, so callers resume on the next

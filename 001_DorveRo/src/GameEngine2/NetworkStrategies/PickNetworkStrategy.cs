@@ -22,7 +22,7 @@ namespace GameEngine2.NetworkStrategies
 
                 (transaction) => { OnSuccess("SendPickClaimOffPaidRequest", transaction as GE2Transaction); },
                 (transaction) => { OnFailure("SendPickClaimOffPaidRequest"); return false; },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace GameEngine2.NetworkStrategies
 
                 (transaction) => { OnSuccess("SendPickClaimFreeSpinsRequest", transaction as GE2Transaction); },
                 (transaction) => { OnFailure("SendPickClaimOffPaidRequest"); return false; },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace GameEngine2.NetworkStrategies
 
                 (transaction) => { OnSuccess("SendPickClaimSymbolAsWildRequest", transaction as GE2Transaction); },
                 (transaction) => { OnFailure("SendPickClaimOffPaidRequest"); return false; },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
     }
 }

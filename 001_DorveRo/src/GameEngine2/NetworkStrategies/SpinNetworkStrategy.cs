@@ -89,7 +89,7 @@ namespace GameEngine2.NetworkStrategies
                     OnFailure("SendSpinRequest");
                     return false;
                 },
-                isFullScreen: true, autoRetry: false));
+                allowRecovery: false));
         }
         /// <summary>
         /// stringParams[0] names the free-spin endpoint. With no params the endpoint is empty, and
@@ -157,7 +157,7 @@ namespace GameEngine2.NetworkStrategies
                     OnFailure("SendFreeSpinRequest");
                     return false;
                 },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
 
         private void OnSpinResultSuccess(object Response)

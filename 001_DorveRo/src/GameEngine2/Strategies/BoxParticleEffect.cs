@@ -35,7 +35,7 @@ namespace GameEngine2.Strategies
             // position it uses.
             this.slotSymbol = slotSymbol;
 
-            yield return GameObjectUtilities.BuildGameObject( BundleName, PathName, InitEffectObject, slotSymbol.SlotSymbolObject, Offset, GameObjectUtilities.LAYER.EFFECTS);
+            yield return GameObjectUtilities.BuildGameObject( BundleName, PathName, InitEffectObject, slotSymbol.SlotSymbolObject, Offset, GameObjectUtilities.LAYER.Effects);
            
         }
 

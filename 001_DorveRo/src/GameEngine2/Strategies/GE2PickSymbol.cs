@@ -493,7 +493,7 @@ namespace GameEngine2.Strategies
             {
                 // The animation is run as a child coroutine, so the caller waits until it finishes
                 // before the reveal is done.
-                yield return StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameRevealSelected));
+                yield return StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameRevealSelected }));
             }
 
 			// The final yield adds one frame after the sound and animation before the coroutine
@@ -522,7 +522,7 @@ namespace GameEngine2.Strategies
 
 			if (this.AnimationControllerStrategy != null)
 			{
-				yield return this.AnimationControllerStrategy.Play(this.AnimationNameRevealNotSelected);
+				yield return this.AnimationControllerStrategy.Play(new string[] { this.AnimationNameRevealNotSelected });
 			}
 
 			yield return null;
@@ -541,7 +541,7 @@ namespace GameEngine2.Strategies
 			{
 				// Recovery replays the end state without any sound. Only the recover animation is
 				// run, and it is awaited.
-				yield return StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameRecoverSelected));
+				yield return StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameRecoverSelected }));
 			}
 
 			yield return null;
@@ -558,7 +558,7 @@ namespace GameEngine2.Strategies
 
 			if (this.AnimationControllerStrategy != null)
 			{
-				yield return StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameRecoverNotSelected));
+				yield return StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameRecoverNotSelected }));
 			}
 
 			yield return null;
@@ -582,7 +582,7 @@ namespace GameEngine2.Strategies
 			// the animation runs on.
 			if (this.AnimationControllerStrategy != null && this.AnimationNameAnticipationSelected != string.Empty)
 			{
-				StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameAnticipationSelected));
+				StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameAnticipationSelected }));
 			}
 		}
 		#endregion

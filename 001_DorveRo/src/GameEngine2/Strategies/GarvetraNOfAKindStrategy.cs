@@ -675,7 +675,7 @@ namespace GameEngine2.Strategies
 							this.effectsList.Add(celebrationEffect);
 						}
 					},
-				    NinePointAnchor.Location.MIDDLE_CENTER,
+				    NinePointAnchor.Location.MiddleCenter,
 				    new UnityEngine.Vector3(),
 					GameObjectUtilities.LAYER.FUNCTIONAL
 				);

@@ -363,7 +363,7 @@ namespace GameEngine2.Strategies {
 																									AddObjectToEpicWinClearList(fireworksEffectObject);
 											 													}
 											 												  }, 
-                                                                                          NinePointAnchor.Location.MIDDLE_CENTER, 
+                                                                                          NinePointAnchor.Location.MiddleCenter, 
                                                                                           Vector3.zero, 
                                                                                           GameObjectUtilities.LAYER.NGUI);
                                 PlaySoundEffect(level);

@@ -291,7 +291,7 @@ namespace GameEngine2.Strategies
                 GameObject paylineNumberObject = paylineObject.transform.Find("PaylineNumber").gameObject;
                 tk2dTextMesh paylineNumberTextMesh = paylineNumberObject.GetComponent<tk2dTextMesh>();
                 tk2dTextMeshUtils.SetText(paylineNumberTextMesh, (paylineIndex + 1).ToString());
-                PaylineAsset paylineAsset = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines;
+                ReelPaylines paylineAsset = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines;
                 List<int> paylineList = paylineAsset.PaylineList[paylineIndex];
 
                 for (int signIndex = 0; signIndex < paylineList.Count; ++signIndex)

@@ -324,7 +324,7 @@ namespace GameEngine2.Strategies
 												_fireworksEffectObject = returnValue;
 												AddObjectToEpicWinClearList(_fireworksEffectObject);
 											}
-										}, NinePointAnchor.Location.MiddleMiddle, Vector3.zero, GameObjectUtilities.LAYER.MAIN);
+										}, NinePointAnchor.Location.MiddleCenter, Vector3.zero, GameObjectUtilities.LAYER.MAIN);
 
 									FadeMusic(MinimumMusicVolume);
 

@@ -29,7 +29,7 @@ namespace GameEngine2.Strategies
       // Zero-pay wins post no message.
       if (paylinePay > 0)
       {
-        foreach (GameEngine2.AMessageBarStrategy messageBarStrategy in MessageBarStrategies)
+        foreach (GameEngine2.Strategies.AMessageBarStrategy messageBarStrategy in MessageBarStrategies)
         {
           messageBarStrategy.ShowPaylineWinMessage(totalPayout, paylineIndex.ToString(), paylinePay);
         }

@@ -278,7 +278,7 @@ namespace GameEngine2.Strategies
 						GameObject effect = returnValue;
 						effectsList.Add(effect);
 					}
-				}, NinePointAnchor.Location.CENTER_MIDDLE, new Vector3(0,0,0), GameObjectUtilities.LAYER.CUSTOM_LAYER);
+				}, NinePointAnchor.Location.MiddleCenter, new Vector3(0,0,0), GameObjectUtilities.LAYER.CUSTOM_LAYER);
 
                 FadeMusic(MinimumMusicVolume);
 

@@ -199,7 +199,7 @@ namespace GameEngine2.Strategies {
                 }, 
                     null,
                     position,
-                    GameObjectUtilities.LAYER.DontCare);
+                    GameObjectUtilities.LAYER.noChange);
 				
 				// The effect stays up for the same AnticipationDelay used to hold back the next
 				// reel, so both end together.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using static GameEngine2.GameEvents;
-using GameEngine2.GameEvents.EventArgs;
 
 namespace GameEngine2.Strategies
 {

@@ -281,7 +281,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, ChipEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -307,7 +307,7 @@ namespace GameEngine2.Strategies
 						// set effect object z offset
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
-				}, NinePointAnchor.Location.Center,
+				}, NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -365,7 +365,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
 				},
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -388,7 +388,7 @@ namespace GameEngine2.Strategies
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center, 
+				NinePointAnchor.Location.MiddleCenter, 
 				new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.UI);
 
@@ -490,7 +490,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -514,7 +514,7 @@ namespace GameEngine2.Strategies
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
 				},
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.UI);
 
@@ -664,7 +664,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -691,7 +691,7 @@ namespace GameEngine2.Strategies
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
 				},
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.UI);
 
@@ -764,7 +764,7 @@ namespace GameEngine2.Strategies
 						AddObjectToEpicWinClearList(fireworksObject);
 					}
 				}, 
-				NinePointAnchor.Location.BottomCenter,
+				NinePointAnchor.Location.LowerCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
