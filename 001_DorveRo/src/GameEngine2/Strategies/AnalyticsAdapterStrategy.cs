@@ -219,7 +219,7 @@ namespace GameEngine2.Strategies
         if (SlotsConfig.LEANPLUM_ENABLED == true)
         {
           DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(
-            DorveRo.Segmentation.LeanplumEventId.FIRST_SESSION_SPIN, new Dictionary<string, object>
+            DorveRo.Segmentation.LeanplumEventId.Game_FirstSessionSpin, new Dictionary<string, object>
             {
               { "game", GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.EndpointKey },
               { "chips", wager }
@@ -345,7 +345,7 @@ namespace GameEngine2.Strategies
     public override void LogGameLoyaltyAward(int value)
     {
       AnalyticsEventData eventData = new AnalyticsEventData();
-      eventData.TrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CommonOpen_GameLoyalty);
+      eventData.TrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_AwardLP);
       eventData.VParameter = value.ToString();
 
       this.LogEventWithParameters(eventData);
@@ -379,7 +379,7 @@ namespace GameEngine2.Strategies
       if (SlotsConfig.LEANPLUM_ENABLED == true)
       {
         DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(
-          DorveRo.Segmentation.LeanplumEventId.BET_UP, new Dictionary<string, object>
+          DorveRo.Segmentation.LeanplumEventId.Game_BetChanged, new Dictionary<string, object>
           {
             { "amount", wager },
             { "game", game }
@@ -417,7 +417,7 @@ namespace GameEngine2.Strategies
         // Bet changes in either direction are tracked under the BET_UP event id, with the
         // direction as a separate field.
         DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(
-          DorveRo.Segmentation.LeanplumEventId.BET_UP, new Dictionary<string, object>
+          DorveRo.Segmentation.LeanplumEventId.Game_BetChanged, new Dictionary<string, object>
           {
             { "amount", wager },
             { "direction", direction },

@@ -456,7 +456,7 @@ namespace GameEngine2.Strategies
 			if (SlotsConfig.LEANPLUM_ENABLED)
 			{
 				// track win parameters
-				LeanplumManager.Instance.Track(LeanplumEventId.WIN_CELEBRATION,
+				LeanplumManager.Instance.Track(LeanplumEventId.Game_Win,
 					new Dictionary<string, object>() { { "size", "big" }, { "game", GE2GameManager.GetInstance().GameName }, { "chips", totalWin } });
 			}
 		}
@@ -633,7 +633,7 @@ namespace GameEngine2.Strategies
 			if (SlotsConfig.LEANPLUM_ENABLED)
 			{
 				// track win parameters
-				LeanplumManager.Instance.Track(LeanplumEventId.WIN_CELEBRATION,
+				LeanplumManager.Instance.Track(LeanplumEventId.Game_Win,
 					new Dictionary<string, object>() { { "size", "huge" }, { "game", GE2GameManager.GetInstance().GameName }, { "chips", totalWin } });
 			}
 		}
@@ -829,7 +829,7 @@ namespace GameEngine2.Strategies
 			if (SlotsConfig.LEANPLUM_ENABLED)
 			{
 				// track win parameters
-				LeanplumManager.Instance.Track(LeanplumEventId.WIN_CELEBRATION,
+				LeanplumManager.Instance.Track(LeanplumEventId.Game_Win,
 					new Dictionary<string, object>() { { "size", "epic" }, { "game", GE2GameManager.GetInstance().GameName }, { "chips", totalWin } });
 			}
 		}
