@@ -174,7 +174,7 @@ public class GenericView : SubViewController, IGenericView, IView
     }
 
     /// <summary>
-    /// Handlers are registered before ADD_ASSETS is dispatched, so responses to it are not missed.
+    /// Handlers are registered before VIEW_READY is dispatched, so responses to it are not missed.
     /// </summary>
     public override IEnumerator PrepareView()
     {
@@ -240,7 +240,7 @@ public class GenericView : SubViewController, IGenericView, IView
 
     public override void DestroyView()
     {
-        // VIEW_UNLOADING goes out before the handlers are removed, so listeners still receive it.
+        // ON_DESTROY goes out before the handlers are removed, so listeners still receive it.
         GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ON_DESTROY);
 
         if (!GE2GameManager.isApplicationQuitting)
@@ -349,7 +349,7 @@ public class GenericView : SubViewController, IGenericView, IView
 
     /// <summary>
     /// Strategies and sequences are torn down on every call, but the art is destroyed only when
-    /// unloadArtAssets is true. ASSETS_UNLOADED is always dispatched at the end.
+    /// unloadArtAssets is true. UNLOAD_VIEW_ASSETS_COMPLETE is always dispatched at the end.
     /// </summary>
     public void UnloadAllAssets (bool unloadArtAssets)
     {

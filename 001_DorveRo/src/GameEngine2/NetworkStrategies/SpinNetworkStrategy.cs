@@ -149,7 +149,7 @@ namespace GameEngine2.NetworkStrategies
                 },
                 (transaction) => {
                     OnSuccess("SendFreeSpinRequest", transaction as GE2Transaction);
-                    // The raw response is dispatched as SPIN_RESULT_RETURNED after the shared
+                    // The raw response is dispatched as SPIN_RESULT_RECEIVED after the shared
                     // success handling.
                     OnSpinResultSuccess((transaction as GE2Transaction<object>).Response);
                 },

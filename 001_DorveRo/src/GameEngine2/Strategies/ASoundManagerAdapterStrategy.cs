@@ -39,7 +39,7 @@ namespace GameEngine2.Strategies {
     }
 
     /// <summary>
-    /// Sound event payload sent on SOUND_MANAGER_EVENTS. Handler picks the action and the other
+    /// Sound event payload sent on SOUND_EVENT. Handler picks the action and the other
     /// fields act as arguments, not all of them used by each handler.
     /// </summary>
     public class SoundEventData {

@@ -36,7 +36,7 @@ namespace GameEngine2.Strategies
         }
 
         /// <summary>
-        /// Raises OnTransStateTransition in place of the base OnStateTransition. It sends the first
+        /// Raises CHANGE_TRANSITION_STATE in place of the base CHANGE_STATE. It sends the first
         /// parameter, or an empty string when no parameters are given.
         /// </summary>
         public override IEnumerator SendStateTransition(string[] stringParams)

@@ -131,7 +131,7 @@ namespace GameEngine2.Strategies
 		//=================================================================================
 		public void HandlePressedEvent(BaseButton button)
 		{
-			// The index is read before and after SET_WAGER, so analytics only fire when the max
+			// The index is read before and after CHANGE_WAGER, so analytics only fire when the max
 			// bet actually changed the wager; this depends on the event being handled at once,
 			// during the dispatch.
 			int oldWagerPerLineIndex = WagerController.getCurretnWagerPerLineIndex();

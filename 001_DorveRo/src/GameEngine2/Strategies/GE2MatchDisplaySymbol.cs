@@ -245,7 +245,7 @@ namespace GameEngine2.Strategies
         #region SOUND...
         /// <summary>
         /// Null or empty names are ignored so symbols without configured audio stay silent;
-        /// otherwise a PLAY_SOUND_EFFECT event is sent through the game manager singleton.
+        /// otherwise a SOUND_EVENT event is sent through the game manager singleton.
         /// </summary>
         protected virtual void PostSoundEvent(string soundName)
         {

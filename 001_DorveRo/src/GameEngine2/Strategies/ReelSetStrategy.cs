@@ -39,7 +39,7 @@ namespace GameEngine2.Strategies
         private List<List<int>> reelsBySymbolIndex = null;
         /// <summary>
         /// Counted up by ReelStoppedCompleteCallback; StopSpin waits until it reaches
-        /// StopSpinReelOrder.Count before dispatching POST_STOP_SPIN, so a reel whose callback
+        /// StopSpinReelOrder.Count before dispatching END_SPIN, so a reel whose callback
         /// never fires holds the spin open.
         /// </summary>
         protected int numReelsStopped = 0;
@@ -359,7 +359,7 @@ namespace GameEngine2.Strategies
         }
         /// <summary>
         /// Waits for the minimum spin time, then stops reels one by one in StopSpinReelOrder with
-        /// gaps that anticipation may lengthen, and dispatches POST_STOP_SPIN once every reel has
+        /// gaps that anticipation may lengthen, and dispatches END_SPIN once every reel has
         /// reported its stop complete.
         /// </summary>
         override public IEnumerator StopSpin()

@@ -841,7 +841,7 @@ namespace GameEngine2.Strategies
 		protected void PlaySoundEffect(string soundName)
 		{
 			// The sound is requested through the game event bus rather than played directly, so
-			// whatever listens for PlaySoundEffect decides how it plays.
+			// whatever listens for SOUND_EVENT decides how it plays.
 			SoundEventData data = new SoundEventData();
 
 			data.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
