@@ -489,7 +489,7 @@ namespace GameEngine2.Strategies
 			}
 			else
 			{
-				timerText.SetTextAlpha(alpha);
+				tk2dSpriteUtils.SetTextAlpha(timerText, alpha);
 			}
 
 			// Then set alpha of background sprite
@@ -573,19 +573,19 @@ namespace GameEngine2.Strategies
 			// This reads the field adventureCompleted, which nothing shown ever sets to true.
 			if (adventureCompleted)
 			{	
-				timerText.SetText("ADVENTURE\nCOMPLETE");
+				tk2dTextMeshUtils.SetText(timerText, "ADVENTURE\nCOMPLETE");
 			}
 			else if (AdventureAdapter.CurrentAdventureTimeLeft().TotalSeconds <= 0)
 			{
-				timerText.SetText("ADVENTURE\nOVER");
+				tk2dTextMeshUtils.SetText(timerText, "ADVENTURE\nOVER");
 			}
 			else if (AdventureAdapter.CurrentAdventureActive())
 			{
-				timerText.SetText("ENDS IN:\n" + AdventureAdapter.CurrentAdventureTimeLeftString());
+				tk2dTextMeshUtils.SetText(timerText, "ENDS IN:\n" + AdventureAdapter.CurrentAdventureTimeLeftString());
 			}
 			else
 			{
-				timerText.SetText("ADVENTURE\nOVER");
+				tk2dTextMeshUtils.SetText(timerText, "ADVENTURE\nOVER");
 			}
 		}
 
@@ -829,16 +829,16 @@ namespace GameEngine2.Strategies
 				// Fade the text
 				if (timerText.gameObject.GetComponent<Renderer>().material.HasProperty("_Alpha"))
 				{
-					StartCoroutine(timerText.ShaderBasedAlphaTweenTo(alpha, time * 0.2f));
+					StartCoroutine(tk2dSpriteUtils.ShaderBasedAlphaTweenTo(timerText, alpha, time * 0.2f));
 				}
 				else
 				{
-					StartCoroutine(timerText.AlphaTweenTo(alpha, time * 0.2f));
+					StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(timerText, alpha, time * 0.2f));
 				}
 
 				// Fade the background
 				tk2dBaseSprite sprite = this.accumulatorObject.transform.Find("Timer/Body/Background").GetComponent<tk2dBaseSprite>();
-				StartCoroutine(sprite.AlphaTweenTo(alpha, time * 0.2f));
+				StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(sprite, alpha, time * 0.2f));
 			}
 
 		}

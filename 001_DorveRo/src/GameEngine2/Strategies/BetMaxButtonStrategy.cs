@@ -40,9 +40,9 @@ namespace GameEngine2.Strategies
 			BetMaxButton.setButtonPressedEvent(HandlePressedEvent);
 			
 			// These children must exist under the button with exactly these names, or Init throws.
-			betMaxGradient  = BetMaxButton.UIElement.GetChildGameObjectByName("Base/Fill").GetComponent<GradientController>();
-			betMaxOffText   = BetMaxButton.UIElement.GetChildGameObjectByName("offText").GetComponent<tk2dTextMesh>();
-			betMaxOnText    = BetMaxButton.UIElement.GetChildGameObjectByName("onText").GetComponent<tk2dTextMesh>();
+			betMaxGradient  = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "Base/Fill").GetComponent<GradientController>();
+			betMaxOffText   = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "offText").GetComponent<tk2dTextMesh>();
+			betMaxOnText    = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "onText").GetComponent<tk2dTextMesh>();
 			
 			// Init must run before wager changes arrive, since the handlers use the gradient and
 			// text references found above.

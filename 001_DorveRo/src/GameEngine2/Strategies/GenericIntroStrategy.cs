@@ -4,7 +4,6 @@ using GameEngine2;
 using UnityEngine;
 using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
-using ZLibNet;
 
 namespace GameEngine2.Strategies
 {

@@ -422,9 +422,9 @@ namespace GameEngine2.Strategies
 
         protected void TweenProgressAlpha(float alpha, float time)
         {
-            StartCoroutine(progressFrameObject.GetComponent<tk2dBaseSprite>().AlphaTweenTo(alpha, TransitionTime));
-            StartCoroutine(progressFillObject.GetComponent<tk2dBaseSprite>().AlphaTweenTo(alpha, TransitionTime));
-            StartCoroutine(progressCoinObject.GetComponent<tk2dBaseSprite>().AlphaTweenTo(alpha, TransitionTime));
+            StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(progressFrameObject.GetComponent<tk2dBaseSprite>(), alpha, TransitionTime));
+            StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(progressFillObject.GetComponent<tk2dBaseSprite>(), alpha, TransitionTime));
+            StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(progressCoinObject.GetComponent<tk2dBaseSprite>(), alpha, TransitionTime));
         }
 
         /// <summary>

@@ -191,7 +191,7 @@ namespace GameEngine2.Strategies {
                     // Sets z again locally, because the world position above sets z in world
                     // space.
                     paylineValueInstance.transform.localPosition = new Vector3(paylineValueInstance.transform.localPosition.x, paylineValueInstance.transform.localPosition.y, zDepth);
-                    paylineValueInstance.GetChildGameObjectByName("ChipWinAmount").GetComponent<tk2dTextMesh>().SetText(global::Util.formatNumber(paylinePay));
+                    tk2dTextMeshUtils.SetText(GameObjectUtils.GetChildGameObjectByName(paylineValueInstance, "ChipWinAmount").GetComponent<tk2dTextMesh>(), global::Util.formatNumber(paylinePay));
                     // Scales from zero to full size over 0.1 s so the chip pops in.
                     paylineValueInstance.transform.localScale = Vector3.zero;
                     paylineValueInstance.transform.scaleTo(0.1f, new Vector3(1, 1, 1), false);

@@ -274,12 +274,12 @@ namespace GameEngine2.Strategies
         private IEnumerator ShowShroud()
         {
             ShroudObject.SetActive(true);
-            yield return ShroudObject.GetComponent<SpriteRenderer>().AlphaTweenTo(0.4f, 0.2f);
+            yield return FadeSpriteRendererStrategy.AlphaTweenTo(ShroudObject.GetComponent<SpriteRenderer>(), 0.4f, 0.2f);
         }
 
         private IEnumerator HideShroud()
         {
-            yield return ShroudObject.GetComponent<SpriteRenderer>().AlphaTweenTo(0.0f, 0.2f);
+            yield return FadeSpriteRendererStrategy.AlphaTweenTo(ShroudObject.GetComponent<SpriteRenderer>(), 0.0f, 0.2f);
             ShroudObject.SetActive(false);
         }
 
