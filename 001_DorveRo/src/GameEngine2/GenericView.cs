@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 using GameEngine2.Strategies;
 using System.Diagnostics;
-using GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2
 {
@@ -125,7 +125,7 @@ public class GenericView : SubViewController, IGenericView, IView
     {
         // Once loading finishes, LOAD_VIEW_ASSETS_READY is dispatched whether or not a prefab was
         // found, so BeginSequenceProcessing is never left waiting on a missing bundle.
-        while(GE2GameManager.GetInstance().getCurrentStage() == null && GE2GameManager.GetInstance().getCurrentStage().parsingStage == StageConfig.ParsingStage.NOT_PARSED)
+        while(GE2GameManager.GetInstance().getCurrentStage() == null && GE2GameManager.GetInstance().getCurrentStage().parsingStage == StageConfig.ParsingStage.eUnparsed)
             yield return null;
 
         if(GE2GameManager.GetInstance().getCurrentStage().MetaData != null){
@@ -154,7 +154,7 @@ public class GenericView : SubViewController, IGenericView, IView
     /// </summary>
     protected void AddArtAssets (GameObject assets)
     {
-        ArtAssets = InstantiateAndAnchorPrefab(assets, NinePointAnchor.Location.CENTER, new Vector3(0, 0, 0));
+        ArtAssets = InstantiateAndAnchorPrefab(assets, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 0));
         viewObjects.Add(ArtAssets);
 
         //load any animate events, such as sound effects
@@ -174,7 +174,7 @@ public class GenericView : SubViewController, IGenericView, IView
     }
 
     /// <summary>
-    /// Handlers are registered before ADD_ASSETS is dispatched, so responses to it are not missed.
+    /// Handlers are registered before VIEW_READY is dispatched, so responses to it are not missed.
     /// </summary>
     public override IEnumerator PrepareView()
     {
@@ -198,7 +198,7 @@ public class GenericView : SubViewController, IGenericView, IView
 
         EventManager.TopNavBackButtonPressed += BackButtonPressed;   
 
-        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ADD_ASSETS);
+        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.VIEW_READY);
 
         yield return null;
     }
@@ -240,8 +240,8 @@ public class GenericView : SubViewController, IGenericView, IView
 
     public override void DestroyView()
     {
-        // VIEW_UNLOADING goes out before the handlers are removed, so listeners still receive it.
-        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.VIEW_UNLOADING);
+        // ON_DESTROY goes out before the handlers are removed, so listeners still receive it.
+        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ON_DESTROY);
 
         if (!GE2GameManager.isApplicationQuitting)
         {
@@ -349,7 +349,7 @@ public class GenericView : SubViewController, IGenericView, IView
 
     /// <summary>
     /// Strategies and sequences are torn down on every call, but the art is destroyed only when
-    /// unloadArtAssets is true. ASSETS_UNLOADED is always dispatched at the end.
+    /// unloadArtAssets is true. UNLOAD_VIEW_ASSETS_COMPLETE is always dispatched at the end.
     /// </summary>
     public void UnloadAllAssets (bool unloadArtAssets)
     {
@@ -386,12 +386,12 @@ public class GenericView : SubViewController, IGenericView, IView
             Destroy(ArtAssets);
             ArtAssets = null;
         }
-        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ASSETS_UNLOADED);
+        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.UNLOAD_VIEW_ASSETS_COMPLETE);
     }
 
     public void BackButtonPressed()
     {
-        GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.TOP_NAV_BACK_BUTTON_PRESSED);
+        GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.LEAVE_GAME);
     }
 }
 }

@@ -1,5 +1,4 @@
-using GameEngine2.GameEvents;
-using DorveRo.MyVegas.Mobile.Factories;
+using static GameEngine2.GameEvents;
 using DorveRo.Network;
 using System.Collections;
 
@@ -43,7 +42,7 @@ namespace GameEngine2.NetworkStrategies
                     OnFailure("GetMetaData");
                     return false;
                 },
-                isFullScreen: true, autoRetry: true
+                allowRecovery: true
                 ));
 
             // One frame is yielded after the request finishes, so callers resume on the next

@@ -1,7 +1,4 @@
-using DotNetMobileGameLogic;
-using GameEngine2.GameEvents;
-using DorveRo.MyVegas.Mobile.Factories;
-using DorveRo.MyVegas.Mobile.Network.Models.Extensions;
+using static GameEngine2.GameEvents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using System.Collections;
@@ -25,7 +22,7 @@ namespace GameEngine2.NetworkStrategies
 
                 (transaction) => { OnSuccess("SendPickClaimOffPaidRequest", transaction as GE2Transaction); },
                 (transaction) => { OnFailure("SendPickClaimOffPaidRequest"); return false; },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
 
         /// <summary>
@@ -40,7 +37,7 @@ namespace GameEngine2.NetworkStrategies
 
                 (transaction) => { OnSuccess("SendPickClaimFreeSpinsRequest", transaction as GE2Transaction); },
                 (transaction) => { OnFailure("SendPickClaimOffPaidRequest"); return false; },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
 
         /// <summary>
@@ -55,7 +52,7 @@ namespace GameEngine2.NetworkStrategies
 
                 (transaction) => { OnSuccess("SendPickClaimSymbolAsWildRequest", transaction as GE2Transaction); },
                 (transaction) => { OnFailure("SendPickClaimOffPaidRequest"); return false; },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
     }
 }

@@ -1,7 +1,4 @@
-using DotNetMobileGameLogic;
-using GameEngine2.GameEvents;
-using DorveRo.MyVegas.Mobile.Factories;
-using DorveRo.MyVegas.Mobile.Network.Models.Extensions;
+using static GameEngine2.GameEvents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using System.Collections;
@@ -92,7 +89,7 @@ namespace GameEngine2.NetworkStrategies
                     OnFailure("SendSpinRequest");
                     return false;
                 },
-                isFullScreen: true, autoRetry: false));
+                allowRecovery: false));
         }
         /// <summary>
         /// stringParams[0] names the free-spin endpoint. With no params the endpoint is empty, and
@@ -152,7 +149,7 @@ namespace GameEngine2.NetworkStrategies
                 },
                 (transaction) => {
                     OnSuccess("SendFreeSpinRequest", transaction as GE2Transaction);
-                    // The raw response is dispatched as SPIN_RESULT_RETURNED after the shared
+                    // The raw response is dispatched as SPIN_RESULT_RECEIVED after the shared
                     // success handling.
                     OnSpinResultSuccess((transaction as GE2Transaction<object>).Response);
                 },
@@ -160,12 +157,12 @@ namespace GameEngine2.NetworkStrategies
                     OnFailure("SendFreeSpinRequest");
                     return false;
                 },
-                isFullScreen: true, autoRetry: true));
+                allowRecovery: true));
         }
 
         private void OnSpinResultSuccess(object Response)
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SPIN_RESULT_RETURNED, Response);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SPIN_RESULT_RECEIVED, Response);
         }
     }
 }

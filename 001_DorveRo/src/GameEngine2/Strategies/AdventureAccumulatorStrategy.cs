@@ -1,7 +1,5 @@
 using GameEngine2;
-using GameEngine2.Event;
-using GameEngine2.GameEvents;
-using MissionEvents;
+using static GameEngine2.GameEvents;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -307,7 +305,7 @@ namespace GameEngine2.Strategies
 				// any bet-change event fires.
 				HandleWagerChange(null);
 
-				GameEngine2.GE2GameManager.GetInstance().Events.RegisterEvent(GameEngine2.GameEvents.CoreEvents.MACHINE_TOTAL_BET_CHANGED, HandleWagerChange);
+				GameEngine2.GE2GameManager.GetInstance().Events.RegisterEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, HandleWagerChange);
 
 				// Waits one frame before checking meetsMinimumWager, which HandleWagerChange sets
 				// through ToggleColorState.
@@ -393,7 +391,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = MilestoneSoundName;
-				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND_EFFECT, eventData);
+				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			// Waits a frame, then turns the symbol object off and on again so the controller
@@ -491,7 +489,7 @@ namespace GameEngine2.Strategies
 			}
 			else
 			{
-				timerText.SetTextAlpha(alpha);
+				tk2dSpriteUtils.SetTextAlpha(timerText, alpha);
 			}
 
 			// Then set alpha of background sprite
@@ -575,19 +573,19 @@ namespace GameEngine2.Strategies
 			// This reads the field adventureCompleted, which nothing shown ever sets to true.
 			if (adventureCompleted)
 			{	
-				timerText.SetText("ADVENTURE\nCOMPLETE");
+				tk2dTextMeshUtils.SetText(timerText, "ADVENTURE\nCOMPLETE");
 			}
 			else if (AdventureAdapter.CurrentAdventureTimeLeft().TotalSeconds <= 0)
 			{
-				timerText.SetText("ADVENTURE\nOVER");
+				tk2dTextMeshUtils.SetText(timerText, "ADVENTURE\nOVER");
 			}
 			else if (AdventureAdapter.CurrentAdventureActive())
 			{
-				timerText.SetText("ENDS IN:\n" + AdventureAdapter.CurrentAdventureTimeLeftString());
+				tk2dTextMeshUtils.SetText(timerText, "ENDS IN:\n" + AdventureAdapter.CurrentAdventureTimeLeftString());
 			}
 			else
 			{
-				timerText.SetText("ADVENTURE\nOVER");
+				tk2dTextMeshUtils.SetText(timerText, "ADVENTURE\nOVER");
 			}
 		}
 
@@ -831,16 +829,16 @@ namespace GameEngine2.Strategies
 				// Fade the text
 				if (timerText.gameObject.GetComponent<Renderer>().material.HasProperty("_Alpha"))
 				{
-					StartCoroutine(timerText.ShaderBasedAlphaTweenTo(alpha, time * 0.2f));
+					StartCoroutine(tk2dSpriteUtils.ShaderBasedAlphaTweenTo(timerText, alpha, time * 0.2f));
 				}
 				else
 				{
-					StartCoroutine(timerText.AlphaTweenTo(alpha, time * 0.2f));
+					StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(timerText, alpha, time * 0.2f));
 				}
 
 				// Fade the background
 				tk2dBaseSprite sprite = this.accumulatorObject.transform.Find("Timer/Body/Background").GetComponent<tk2dBaseSprite>();
-				StartCoroutine(sprite.AlphaTweenTo(alpha, time * 0.2f));
+				StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(sprite, alpha, time * 0.2f));
 			}
 
 		}
@@ -899,7 +897,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName =AccumulationAnimationSoundName;
-				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND_EFFECT, eventData);
+				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return new WaitForSeconds(0.15f);

@@ -19,24 +19,24 @@ namespace GameEngine2.Strategies
 
 		public IEnumerator TransitionInitComplete()
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransInitComplete, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.TRANSITION_STATE_INIT_COMPLETE, null);
             yield return null;
         }
 
         public IEnumerator TransitionEnterComplete()
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransEnterComplete, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.TRANSITION_STATE_ENTER_COMPLETE, null);
             yield return null;
         }
 
         public IEnumerator TransitionLeaveComplete()
         {
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransLeaveComplete, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.TRANSITION_STATE_LEAVE_COMPLETE, null);
             yield return null;
         }
 
         /// <summary>
-        /// Raises OnTransStateTransition in place of the base OnStateTransition. It sends the first
+        /// Raises CHANGE_TRANSITION_STATE in place of the base CHANGE_STATE. It sends the first
         /// parameter, or an empty string when no parameters are given.
         /// </summary>
         public override IEnumerator SendStateTransition(string[] stringParams)
@@ -46,7 +46,7 @@ namespace GameEngine2.Strategies
             {
                 param = stringParams[0];
             }
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.OnTransStateTransition, param);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.CHANGE_TRANSITION_STATE, param);
             yield return null;
         }
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {
@@ -40,9 +40,9 @@ namespace GameEngine2.Strategies
 			BetMaxButton.setButtonPressedEvent(HandlePressedEvent);
 			
 			// These children must exist under the button with exactly these names, or Init throws.
-			betMaxGradient  = BetMaxButton.UIElement.GetChildGameObjectByName("Base/Fill").GetComponent<GradientController>();
-			betMaxOffText   = BetMaxButton.UIElement.GetChildGameObjectByName("offText").GetComponent<tk2dTextMesh>();
-			betMaxOnText    = BetMaxButton.UIElement.GetChildGameObjectByName("onText").GetComponent<tk2dTextMesh>();
+			betMaxGradient  = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "Base/Fill").GetComponent<GradientController>();
+			betMaxOffText   = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "offText").GetComponent<tk2dTextMesh>();
+			betMaxOnText    = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "onText").GetComponent<tk2dTextMesh>();
 			
 			// Init must run before wager changes arrive, since the handlers use the gradient and
 			// text references found above.
@@ -131,12 +131,12 @@ namespace GameEngine2.Strategies
 		//=================================================================================
 		public void HandlePressedEvent(BaseButton button)
 		{
-			// The index is read before and after SET_WAGER, so analytics only fire when the max
+			// The index is read before and after CHANGE_WAGER, so analytics only fire when the max
 			// bet actually changed the wager; this depends on the event being handled at once,
 			// during the dispatch.
 			int oldWagerPerLineIndex = WagerController.getCurretnWagerPerLineIndex();
 			shouldBetMax = true;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SET_WAGER, WagerController.eWagerType.eWagerTypeMax);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetMax);
 			
 			if (oldWagerPerLineIndex != WagerController.getCurretnWagerPerLineIndex())
 			{
@@ -145,7 +145,7 @@ namespace GameEngine2.Strategies
 				
 				AnalyticsEventData EventData = new AnalyticsEventData();
 				EventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogBetMax;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.LOGANALYTICS, EventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ANALYTICS_LOG_EVENT, EventData);
 			}
 		}
 

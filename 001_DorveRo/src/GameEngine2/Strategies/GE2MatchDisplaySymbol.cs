@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
-using AssetStructure;
 
 namespace GameEngine2.Strategies
 {
@@ -246,7 +245,7 @@ namespace GameEngine2.Strategies
         #region SOUND...
         /// <summary>
         /// Null or empty names are ignored so symbols without configured audio stay silent;
-        /// otherwise a PLAY_SOUND_EFFECT event is sent through the game manager singleton.
+        /// otherwise a SOUND_EVENT event is sent through the game manager singleton.
         /// </summary>
         protected virtual void PostSoundEvent(string soundName)
         {
@@ -255,7 +254,7 @@ namespace GameEngine2.Strategies
                 SoundEventData soundEventData = new SoundEventData();
                 soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 soundEventData.SoundName = soundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.PLAY_SOUND_EFFECT, soundEventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundEventData);
             }
         }
         #endregion

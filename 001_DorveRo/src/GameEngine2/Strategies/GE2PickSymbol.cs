@@ -1,4 +1,4 @@
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using System;
 using System.Collections;
@@ -486,14 +486,14 @@ namespace GameEngine2.Strategies
                 SoundEventData soundEvent = new SoundEventData();
                 soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 soundEvent.SoundName = soundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, soundEvent);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
             }
 
             if (this.AnimationControllerStrategy != null)
             {
                 // The animation is run as a child coroutine, so the caller waits until it finishes
                 // before the reveal is done.
-                yield return StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameRevealSelected));
+                yield return StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameRevealSelected }));
             }
 
 			// The final yield adds one frame after the sound and animation before the coroutine
@@ -517,12 +517,12 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEvent = new SoundEventData();
 				soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEvent.SoundName = this.AudioNameRevealNotSelected;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, soundEvent);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
 			}
 
 			if (this.AnimationControllerStrategy != null)
 			{
-				yield return this.AnimationControllerStrategy.Play(this.AnimationNameRevealNotSelected);
+				yield return this.AnimationControllerStrategy.Play(new string[] { this.AnimationNameRevealNotSelected });
 			}
 
 			yield return null;
@@ -541,7 +541,7 @@ namespace GameEngine2.Strategies
 			{
 				// Recovery replays the end state without any sound. Only the recover animation is
 				// run, and it is awaited.
-				yield return StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameRecoverSelected));
+				yield return StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameRecoverSelected }));
 			}
 
 			yield return null;
@@ -558,7 +558,7 @@ namespace GameEngine2.Strategies
 
 			if (this.AnimationControllerStrategy != null)
 			{
-				yield return StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameRecoverNotSelected));
+				yield return StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameRecoverNotSelected }));
 			}
 
 			yield return null;
@@ -575,14 +575,14 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEvent = new SoundEventData();
 				soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEvent.SoundName = this.AudioNameAnticipationSelected;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, soundEvent);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
 			}
 
 			// Anticipation is started without being awaited, so this method returns at once while
 			// the animation runs on.
 			if (this.AnimationControllerStrategy != null && this.AnimationNameAnticipationSelected != string.Empty)
 			{
-				StartCoroutine(AnimationControllerStrategy.Play(this.AnimationNameAnticipationSelected));
+				StartCoroutine(AnimationControllerStrategy.Play(new string[] { this.AnimationNameAnticipationSelected }));
 			}
 		}
 		#endregion

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies
@@ -152,7 +152,7 @@ namespace GameEngine2.Strategies
 				soundEvent.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEvent.SoundName = soundName;
 
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND_IMMEDIATELY_EVENT, soundEvent);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
 			}
 		}
 

@@ -2,15 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
 using UnityEngine;
-using GarvetraUtils;
-using com.garvetra.kcs.sor;
-using com.garvetra.kcs.sor.animation;
-using GameEngine2.GameEvents;
-using GameEngine2.Link;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
-using com.garvetra.kcs.loader;
-using GameEngine2.View;
-using ZLibNet;
 
 namespace GameEngine2.Strategies
 {
@@ -297,7 +290,7 @@ namespace GameEngine2.Strategies
                 GameObject paylineNumberObject = paylineObject.transform.Find("PaylineNumber").gameObject;
                 tk2dTextMesh paylineNumberTextMesh = paylineNumberObject.GetComponent<tk2dTextMesh>();
                 tk2dTextMeshUtils.SetText(paylineNumberTextMesh, (paylineIndex + 1).ToString());
-                PaylineAsset paylineAsset = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines;
+                ReelPaylines paylineAsset = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines;
                 List<int> paylineList = paylineAsset.PaylineList[paylineIndex];
 
                 for (int signIndex = 0; signIndex < paylineList.Count; ++signIndex)

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using GameEngine2.ModelStrategies;
-using GameEngine2.ViewStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {
@@ -142,7 +141,7 @@ namespace GameEngine2.Strategies
 			SoundEventData _soundEventData = new SoundEventData();
 			_soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			_soundEventData.SoundName = soundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, _soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, _soundEventData);
 
 			soundsPlaying.Add(soundName);
 		}
@@ -154,7 +153,7 @@ namespace GameEngine2.Strategies
 				SoundEventData _soundEventData = new SoundEventData();
 				_soundEventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				_soundEventData.SoundName = _sound;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, _soundEventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, _soundEventData);
 			}
 
 			soundsPlaying.Clear();
@@ -172,7 +171,7 @@ namespace GameEngine2.Strategies
 			_soundEventData.Handler = SoundEventData.SoundEventHandler.FadeMusic;
 			_soundEventData.Volume = volume;
 			_soundEventData.FadeOutDuration = 1.0f;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, _soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, _soundEventData);
 		}
 
 		/// <summary>
@@ -325,7 +324,7 @@ namespace GameEngine2.Strategies
 												_fireworksEffectObject = returnValue;
 												AddObjectToEpicWinClearList(_fireworksEffectObject);
 											}
-										}, NinePointAnchor.Location.MiddleMiddle, Vector3.zero, GameObjectUtilities.LAYER.MAIN);
+										}, NinePointAnchor.Location.MiddleCenter, Vector3.zero, GameObjectUtilities.LAYER.MAIN);
 
 									FadeMusic(MinimumMusicVolume);
 

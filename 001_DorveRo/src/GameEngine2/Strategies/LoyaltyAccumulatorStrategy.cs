@@ -238,7 +238,7 @@ namespace GameEngine2.Strategies
                     AnalyticsEventData eventData = new AnalyticsEventData();
                     eventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogGameLoyaltyAward;
                     eventData.Value = loyaltyModel.LoyaltyAwarded;
-                    GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ProcessFlurryGameLoyaltyAwarded, eventData);
+                    GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, eventData);
                 }
 
                 // Stored as a whole percentage. For example, 0.35 becomes 35.
@@ -422,9 +422,9 @@ namespace GameEngine2.Strategies
 
         protected void TweenProgressAlpha(float alpha, float time)
         {
-            StartCoroutine(progressFrameObject.GetComponent<tk2dBaseSprite>().AlphaTweenTo(alpha, TransitionTime));
-            StartCoroutine(progressFillObject.GetComponent<tk2dBaseSprite>().AlphaTweenTo(alpha, TransitionTime));
-            StartCoroutine(progressCoinObject.GetComponent<tk2dBaseSprite>().AlphaTweenTo(alpha, TransitionTime));
+            StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(progressFrameObject.GetComponent<tk2dBaseSprite>(), alpha, TransitionTime));
+            StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(progressFillObject.GetComponent<tk2dBaseSprite>(), alpha, TransitionTime));
+            StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(progressCoinObject.GetComponent<tk2dBaseSprite>(), alpha, TransitionTime));
         }
 
         /// <summary>

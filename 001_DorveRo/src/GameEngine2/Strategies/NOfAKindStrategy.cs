@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameEngine2;
-using GameEngine2.Data;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 
@@ -49,7 +48,7 @@ namespace GameEngine2.Strategies
 		{
 			// A skip sent through the state-change event ends a celebration that is already
 			// running.
-			GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.CORE_CHANGE_STATE, Handle_CHANGE_STATE);
+			GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.CHANGE_STATE, Handle_CHANGE_STATE);
 		}
 
 		public void OnDestroy()
@@ -83,7 +82,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundData = new SoundEventData();
 				soundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundData.SoundName = soundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CORE_PLAYSOUND, soundData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundData);
 				// Only the most recent sound is remembered, so only that one is stopped in
 				// CleanUp.
 				SoundToStop = soundName;
@@ -96,7 +95,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundData = new SoundEventData();
 				soundData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				soundData.SoundName = SoundToStop;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CORE_PLAYSOUND, soundData); 
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundData); 
 			}
 
 		}
@@ -107,7 +106,7 @@ namespace GameEngine2.Strategies
 			soundData.Handler = SoundEventData.SoundEventHandler.FadeMusic;
 			soundData.Volume = volume;
 			soundData.FadeOutDuration = MusicFadeDuration;
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CORE_PLAYSOUND, soundData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, soundData);
 		}
 
 		protected void Handle_CHANGE_STATE(object eventData)
@@ -279,7 +278,7 @@ namespace GameEngine2.Strategies
 						GameObject effect = returnValue;
 						effectsList.Add(effect);
 					}
-				}, NinePointAnchor.Location.CENTER_MIDDLE, new Vector3(0,0,0), GameObjectUtilities.LAYER.CUSTOM_LAYER);
+				}, NinePointAnchor.Location.MiddleCenter, new Vector3(0,0,0), GameObjectUtilities.LAYER.CUSTOM_LAYER);
 
                 FadeMusic(MinimumMusicVolume);
 

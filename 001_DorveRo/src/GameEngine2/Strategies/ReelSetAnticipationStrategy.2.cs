@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using DorveRo.Network;
 
@@ -132,7 +132,7 @@ namespace GameEngine2.Strategies {
 				return;
 			}
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent( ArtEvent.BONUS_WIN_ANTICIPATION_START, slotReel.ReelIndex );
+			GE2GameManager.GetInstance().Events.DispatchEvent( ArtEvent.REEL_ANTICIPATING, slotReel.ReelIndex );
 
 			// The handle is kept so StopAnticipationEffect can cancel the routine before it
 			// finishes.
@@ -199,7 +199,7 @@ namespace GameEngine2.Strategies {
                 }, 
                     null,
                     position,
-                    GameObjectUtilities.LAYER.DontCare);
+                    GameObjectUtilities.LAYER.noChange);
 				
 				// The effect stays up for the same AnticipationDelay used to hold back the next
 				// reel, so both end together.

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.GameEvents;
-using GameEngine2.GameEvents.EventArgs;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameEngine2.Common;
 using UnityEngine;
 using System.Collections;
 using System.Linq;
@@ -504,7 +503,7 @@ namespace GameEngine2.Strategies
                 SetSymbolVisibility(CurrentSymbolName, true);
             }
 
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.LoadAndPreviewNextSymbol, this);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.SYMBOL_DISPLAYED, this);
 
             if (showOverlays)
             {
@@ -551,7 +550,7 @@ namespace GameEngine2.Strategies
                 SetSymbolVisibility(CurrentSymbolName, true);
             }
 
-            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.LoadAndPreviewNextSymbol, this);
+            GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.ArtEvent.SYMBOL_DISPLAYED, this);
 
             if (showOverlays)
             {

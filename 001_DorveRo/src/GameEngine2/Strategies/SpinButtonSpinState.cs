@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {
@@ -45,7 +45,7 @@ namespace GameEngine2.Strategies
     public override void HandleButtonPress()
     {
       base.HandleButtonPress();
-      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ChangeGameState, ChangeGameStateEventData);
+      GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_STATE, ChangeGameStateEventData);
     }
   }
 }

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 
@@ -183,7 +183,7 @@ namespace GameEngine2.Strategies
             SoundEventData soundEventData = new SoundEventData();
             soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
             soundEventData.SoundName = ClickSoundName;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_PLAY, soundEventData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 
             CurrentSpinButtonState.HandleButtonPress();
         }

@@ -5,7 +5,7 @@ namespace GameEngine2.Strategies
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using GameEngine2.GameEvents;
+    using static GameEngine2.GameEvents;
 
     /// <summary>
     /// Win-cycler sub-strategy that turns a reel fully covered by the bonus symbol into per-cell
@@ -253,7 +253,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = soundName;
-                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PLAY_SOUND, eventData);
+                GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, eventData);
             }
         }
 

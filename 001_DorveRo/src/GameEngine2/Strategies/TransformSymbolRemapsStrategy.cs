@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GameEngine2;
-using GameEngine2.ModelCommands;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 
@@ -344,7 +343,7 @@ namespace GameEngine2.Strategies
 			SoundEventData soundEventData = new SoundEventData();
 			soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			soundEventData.SoundName = soundName;
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.EXECUTE_SOUND, soundEventData);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.SOUND_EVENT, soundEventData);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using System.Collections;
 
 namespace GameEngine2.Strategies
@@ -92,7 +92,7 @@ namespace GameEngine2.Strategies
 				{
 					soundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 					soundData.SoundName = ButtonSelectSoundName;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundData);
 				}
 			}
 			else
@@ -107,7 +107,7 @@ namespace GameEngine2.Strategies
 				{
 					soundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 					soundData.SoundName = ButtonSelectionErrorSoundName;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundData);
 				}
 			}
 		}

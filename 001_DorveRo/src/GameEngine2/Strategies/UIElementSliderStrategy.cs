@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.Controllers;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using UnityEngine;
 
@@ -209,7 +208,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = OpenSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return StartCoroutine(base.Show());
@@ -235,7 +234,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = CloseSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return StartCoroutine(base.Hide());

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 
@@ -90,7 +90,7 @@ namespace GameEngine2.Strategies
             soundEvent.SoundName = soundName;
             soundEvent.Volume = volume;
             soundEvent.AfterDelay = delay;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_REQUEST, soundEvent);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
         }
 
         private void DisableOverlayWilds()
@@ -274,12 +274,12 @@ namespace GameEngine2.Strategies
         private IEnumerator ShowShroud()
         {
             ShroudObject.SetActive(true);
-            yield return ShroudObject.GetComponent<SpriteRenderer>().AlphaTweenTo(0.4f, 0.2f);
+            yield return FadeSpriteRendererStrategy.AlphaTweenTo(ShroudObject.GetComponent<SpriteRenderer>(), 0.4f, 0.2f);
         }
 
         private IEnumerator HideShroud()
         {
-            yield return ShroudObject.GetComponent<SpriteRenderer>().AlphaTweenTo(0.0f, 0.2f);
+            yield return FadeSpriteRendererStrategy.AlphaTweenTo(ShroudObject.GetComponent<SpriteRenderer>(), 0.0f, 0.2f);
             ShroudObject.SetActive(false);
         }
 

@@ -3,8 +3,7 @@ namespace GameEngine2.Strategies
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
-	using Common;
-	using GameEngine2.GameEvents;
+	using static GameEngine2.GameEvents;
 	using GameEngine2.ModelStrategies;
 	using DorveRo.Segmentation;
 	using UnityEngine;
@@ -282,7 +281,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, ChipEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -308,12 +307,12 @@ namespace GameEngine2.Strategies
 						// set effect object z offset
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
-				}, NinePointAnchor.Location.Center,
+				}, NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "SMALL");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "SMALL");
 
 			// The build callback above assigns this local. The check runs after the yield, so it
 			// sees the callback's result. If the prefab failed to load, the sound and the text
@@ -329,7 +328,7 @@ namespace GameEngine2.Strategies
 
 			// The small win flies no chips. The chip displays update right away, and the wait
 			// below keeps the effects on screen before they are destroyed.
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "SMALL");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "SMALL");
 
 			// update all the chip displays
 			EventManager.OnUpdateChipDisplay(true, true);
@@ -366,7 +365,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
 				},
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -389,12 +388,12 @@ namespace GameEngine2.Strategies
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center, 
+				NinePointAnchor.Location.MiddleCenter, 
 				new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "MEDIUM");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "MEDIUM");
 
 			if (textEffectObject != null)
 			{
@@ -405,7 +404,7 @@ namespace GameEngine2.Strategies
 				yield return this.StartCoroutine(this.coWinShowText(textEffectObject));
 			}
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "MEDIUM");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "MEDIUM");
 
 			// set an array of dooberr start locations
 
@@ -491,7 +490,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -515,12 +514,12 @@ namespace GameEngine2.Strategies
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
 				},
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "HUGE");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "HUGE");
 
 			if (textEffectObject != null)
 			{
@@ -584,7 +583,7 @@ namespace GameEngine2.Strategies
 				yield return new WaitForSeconds(this.ChipWaterfallDuration);
 			}
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "HUGE");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "HUGE");
 
 			// set an array of dooberr start locations
 
@@ -665,7 +664,7 @@ namespace GameEngine2.Strategies
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
 				}, 
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -692,12 +691,12 @@ namespace GameEngine2.Strategies
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
 				},
-				NinePointAnchor.Location.Center,
+				NinePointAnchor.Location.MiddleCenter,
 				new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.UI);
 
 			// send an event before playing
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationBegin, "EPIC");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "EPIC");
 
 			if (textEffectObject != null)
 			{
@@ -765,7 +764,7 @@ namespace GameEngine2.Strategies
 						AddObjectToEpicWinClearList(fireworksObject);
 					}
 				}, 
-				NinePointAnchor.Location.BottomCenter,
+				NinePointAnchor.Location.LowerCenter,
 				Vector3.zero,
 				GameObjectUtilities.LAYER.UI);
 
@@ -783,7 +782,7 @@ namespace GameEngine2.Strategies
 				yield return new WaitForSeconds(this.ChipWaterfallDuration);
 			}
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationDoober, "EPIC");
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_WIN_CELEBRATION, "EPIC");
 
 			// set an array of dooberr start locations
 
@@ -842,13 +841,13 @@ namespace GameEngine2.Strategies
 		protected void PlaySoundEffect(string soundName)
 		{
 			// The sound is requested through the game event bus rather than played directly, so
-			// whatever listens for PlaySoundEffect decides how it plays.
+			// whatever listens for SOUND_EVENT decides how it plays.
 			SoundEventData data = new SoundEventData();
 
 			data.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			data.SoundName = soundName;
 
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, data);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, data);
 		}
 
 		/// <summary>
@@ -1718,7 +1717,7 @@ namespace GameEngine2.Strategies
 						}
 
 						// dispatch after effect event, clients should use to clean up any host-specific resources
-						GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.ArtEventWinCelebrationEnd, metaDataSpinModel.WinCelebrationThresholds.Entries[largestValueIndex].Level);
+						GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_WIN_CELEBRATION, metaDataSpinModel.WinCelebrationThresholds.Entries[largestValueIndex].Level);
 					}
 					else
 					{

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using UnityEngine;
 
 namespace GameEngine2.Strategies.LotusLand
@@ -293,7 +293,7 @@ namespace GameEngine2.Strategies.LotusLand
 
                         eventData.SoundName = HighlightSoundName;
 
-                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.UIORPLAY_SOUND, eventData);
+                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 
                         playingHighlightSound = true;
                     }
