@@ -41,8 +41,8 @@ public class BottomBannerController : MonoBehaviour
 
     public void Start()
     {
-        Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin += OnFacebookGameServerChange;
-        Singleton<IFacebookManager, FacebookManager>.Instance.OnLogout += OnFacebookGameServerChange;
+        DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin += OnFacebookGameServerChange;
+        DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogout += OnFacebookGameServerChange;
     }
 
     /// <summary>
@@ -169,7 +169,7 @@ public class BottomBannerController : MonoBehaviour
             // a second call before then starts another load.
             AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/PromoBanner", (GameObject prefab) =>
             {
-                var banner = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_CENTER, Vector3.zero);
+                var banner = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter, Vector3.zero);
                 promoBanner = banner.GetComponent<PromoBanner>();
                 promoBanner.Init();
                 promoBanner.Show();
@@ -264,7 +264,7 @@ public class BottomBannerController : MonoBehaviour
     {
         if (promoBanner != null)
         {
-            ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(promoBanner.gameObject, NinePointAnchor.Location.BOTTOM_CENTER, Vector3.zero);
+            ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(promoBanner.gameObject, NinePointAnchor.Location.LowerCenter, Vector3.zero);
         }
     }
 

@@ -106,7 +106,7 @@ public class CardSliderView : SubViewController
 		yield return coGetSideButtons.coroutine;
 		if(coGetSideButtons.Value != null)
 		{
-			sideButtonsObject = InstantiateAndAnchorPrefab(coGetSideButtons.Value, NinePointAnchor.Location.TopCenter);
+			sideButtonsObject = InstantiateAndAnchorPrefab(coGetSideButtons.Value, NinePointAnchor.Location.UpperCenter);
 			rightButtonContainer = GameObjectUtils.GetChildGameObjectByName(sideButtonsObject, "RightButtonContainer");
 			leftButtonContainer = GameObjectUtils.GetChildGameObjectByName(sideButtonsObject, "LeftButtonContainer");
 			
@@ -448,7 +448,7 @@ public class CardSliderView : SubViewController
 				
 				GameObject pageIndicatorGO = InstantiateAndAnchorPrefab(
 					coGetView.Value,	
-					NinePointAnchor.Location.TopCenter,
+					NinePointAnchor.Location.UpperCenter,
 					new Vector3(m_pageIndicatorXOffset, -contentHeight / 2 + m_pageIndicatorYOffset, 0));
 				
 				m_pageIndicator = pageIndicatorGO.GetComponent<CardSliderPageIndicator>();

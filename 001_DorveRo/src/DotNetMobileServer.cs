@@ -13,9 +13,8 @@ using ProgressiveController = DorveRo.MyVegas.Mobile.Network.Controllers.Progres
 using RewardsController = DorveRo.MyVegas.Mobile.Network.Controllers.RewardsController;
 using GameController = DorveRo.MyVegas.Mobile.Network.Controllers.Games.IGameController;
 using MegaLuckyMachineController = DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachineController;
-using BingoController = DorveRo.MyVegas.Mobile.Network.Controllers.BingoController;
-using MegaLuckyMachine2Controller = DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachine2Controller;
-using DorveRo.Mobile.Server;
+using MegaLuckyMachine2Controller = DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine2Controller;
+using IapProduct = DorveRo.Network.IapProduct;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.Network;
 using DorveRo.Network.Models;
@@ -23,9 +22,7 @@ using DorveRo.Network.Models.Error;
 using DorveRo.Network.Models.Responses;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Purchases;
-using DorveRo.MyVegas.Mobile.Network.Models.Rewards;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.Network.Models.Game;
 using UnityEngine;
 using GameEngine2;
 using DorveRo;
@@ -47,18 +44,18 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaShoresController ChinaShores;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalController LionFestival;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController LionFestivalProgressive;
-        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController MaskedBallNights;
+        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController MaskedBallNights;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.DragonPhoenixController DragonPhoenix;
-        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController BullMystery;
+        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController BullMystery;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MayanChiefController MayanChief;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RioDreamsController RioDreams;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MagnifyingMagicController MagnifyingMagic;
-        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController SolsticeCelebration;
+        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController SolsticeCelebration;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesWithDaikokuController RichesWithDaikoku;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesDaikokuProgressiveController RichesDaikokuProgressive;
-        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.WildAztecController WildAztec;
-        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController FlyingFortune;
-        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController OpulentPhoenix;
+        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.WildAztecController WildAztec;
+        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController FlyingFortune;
+        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController OpulentPhoenix;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.AdornedPeacockController AdornedPeacock;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SparklingNightlifeController SparklingNightlife;
 
@@ -122,7 +119,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     private DorveRo.MyVegas.Mobile.Network.Controllers.ProgressiveController Progressives;
     public DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachineController MegaLuckyMachine;
     public DorveRo.MyVegas.Mobile.Network.Controllers.BingoController Bingo;
-    public DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachine2Controller MegaLuckyMachine2;
+    public DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine2Controller MegaLuckyMachine2;
     private GamesNetworkControllers Games;
     private DorveRo.MyVegas.Mobile.Network.Controllers.BalancesController Balances;
     #region Manager.
@@ -133,7 +130,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     private void Start()
     {
-        var network = Singleton<INetworkManager, NetworkManager>.Instance;
+        var network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance;
         EventManager.NetworkDelaySeen += network.OnNetworkDelaySeen;
     }
 
@@ -242,7 +239,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         Rewards = new RewardsController(endpointsIndex.GetPath("Rewards"));
         Progressives = new ProgressiveController(endpointsIndex.GetPath("Progressives"));
         MegaLuckyMachine = new MegaLuckyMachineController(endpointsIndex.GetPath("MegaLuckyMachine"));
-        Bingo = new BingoController(endpointsIndex.GetPath("Bingo"));
+        Bingo = new DorveRo.MyVegas.Mobile.Network.Controllers.BingoController(endpointsIndex.GetPath("Bingo"));
         MegaLuckyMachine2 = new MegaLuckyMachine2Controller(endpointsIndex.GetPath("MegaLuckyMachine2"));
 
         Games = new GamesNetworkControllers()
@@ -251,18 +248,18 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             ChinaShores = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaShoresController(endpointsIndex.GetGamesPath("ChinaShores")),
             LionFestival = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalController(endpointsIndex.GetGamesPath("LionFestival")),
             LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController("games/lionfestivalprogressive"),
-            MaskedBallNights = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController(endpointsIndex.GetGamesPath("MaskedBallNights")),
+            MaskedBallNights = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController(endpointsIndex.GetGamesPath("MaskedBallNights")),
             DragonPhoenix = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.DragonPhoenixController(endpointsIndex.GetGamesPath("DragonPhoenix")),
-            BullMystery = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController(endpointsIndex.GetGamesPath("BullMystery")),
+            BullMystery = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController(endpointsIndex.GetGamesPath("BullMystery")),
             MayanChief = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MayanChiefController(endpointsIndex.GetGamesPath("MayanChief")),
             RioDreams = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RioDreamsController(endpointsIndex.GetGamesPath("RioDreams")),
             MagnifyingMagic = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MagnifyingMagicController(endpointsIndex.GetGamesPath("MagnifyingMagic")),
-            SolsticeCelebration = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController(endpointsIndex.GetGamesPath("SolsticeCelebration")),
+            SolsticeCelebration = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController(endpointsIndex.GetGamesPath("SolsticeCelebration")),
             RichesWithDaikoku = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesWithDaikokuController(endpointsIndex.GetGamesPath("RichesDaikoku")),
             RichesDaikokuProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesDaikokuProgressiveController(endpointsIndex.GetGamesPath("RichesDaikokuProgressive")),
-            WildAztec = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.WildAztecController(endpointsIndex.GetGamesPath("WildAztec")),
-            FlyingFortune = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController(endpointsIndex.GetGamesPath("FlyingFortune")),
-            OpulentPhoenix = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController(endpointsIndex.GetGamesPath("OpulentPhoenix")),
+            WildAztec = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.WildAztecController(endpointsIndex.GetGamesPath("WildAztec")),
+            FlyingFortune = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController(endpointsIndex.GetGamesPath("FlyingFortune")),
+            OpulentPhoenix = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController(endpointsIndex.GetGamesPath("OpulentPhoenix")),
             AdornedPeacock = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.AdornedPeacockController(endpointsIndex.GetGamesPath("AdornedPeacock")),
             SparklingNightlife = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SparklingNightlifeController(endpointsIndex.GetGamesPath("SparklingNightlife")),
         };
@@ -350,7 +347,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         {
             PSLog.LogError("Error during slot game action recovery: GameManager.GetInstance().GetMetaData was NULL");
             // With no cached game to recover, the session is restarted before failure is reported.
-            Singleton<INetworkManager, NetworkManager>.Instance.RestartSession();
+            DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.RestartSession();
             if (failureCallback != null)
             {
                 failureCallback();
@@ -362,7 +359,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     {
         // PerformRequest runs as a coroutine. requestHandler builds the call, responseHandler gets
         // the finished transaction, and failureHandler returns a bool back to PerformRequest.
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             requestHandler: () => Balances.GetBalances(),
             responseHandler: transaction =>
             {
@@ -382,7 +379,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_GetAvailable(Vector2? location, Action<IList<IAvailableReward>> successCallback,
         Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetAvailableRewards(location),
             transaction =>
             {
@@ -402,7 +399,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_GetPropertyData(Vector2? location, Action<IList<IRewardPropertyData>> successCallback,
         Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetRewardsProperties(location),
             transaction =>
             {
@@ -420,7 +417,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_GetDetailsForReward(int rewardId, Action<IAvailableRewardDetails> successCallback,
         Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetAvailableRewardDetails(rewardId),
             transaction =>
             {
@@ -437,7 +434,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_PurchaseReward(int rewardId, string firstName, string lastName, string email,
         Action<IPurchasedReward> successCallback, Func<RewardPurchaseErrorResponse, bool> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.PurchaseReward(rewardId, firstName, lastName, email),
             transaction =>
             {
@@ -461,7 +458,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void Rewards_GetPurchasedRewards(Action<IList<IPurchasedReward>> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetPurchasedRewards(),
             transaction =>
             {
@@ -478,7 +475,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void Rewards_GetRewardPartnerRestrictions(Action<IList<RewardRestrictionBase>> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetRestrictions(),
             transaction =>
             {
@@ -495,7 +492,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void Rewards_CancelReward(int transactionId, Action<decimal> successCallback, Action<bool> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.CancelRewardTransaction(transactionId),
             transaction =>
             {
@@ -531,7 +528,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_GetPurchasableProducts(IapProduct.PurchaseBundlesType bundlesType,
         Action<StoreBundles> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.GetBundles(IapProduct.PurchaseBundlesType.Normal),
             transaction =>
             {
@@ -547,7 +544,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void IAP_GetPurchasableOffer(Action<OfferBundles> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.GetOffer(),
             transaction =>
             {
@@ -564,7 +561,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseReceipt(IJsonSerializable purchaseRequest, Action<IAPValidationResult> successCallback,
         Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostPurchase(purchaseRequest),
             transaction =>
             {
@@ -585,7 +582,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidateFacebookPurchaseReceipt(string facebookReceipt, Action<IAPValidationResult> successCallback, Action<int?, string> failureCallback)
     {
         Trace.TraceInformation("IAP_ValidateFacebookPurchaseReceipt!");
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () =>
             {
                 Trace.TraceInformation("Bing");
@@ -618,7 +615,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(PurchaseSpinRequestApple purchaseRequest,
         Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
@@ -634,7 +631,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(PurchaseSpinRequestGoogle purchaseRequest,
         Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
@@ -650,7 +647,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(PurchaseSpinRequestAmazon purchaseRequest,
         Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
@@ -673,7 +670,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void HourlyBonus_Collect(Action<HourlyBonusCollectResponse> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             requestHandler: () => HourlyBonus.Collect(),
             responseHandler: transaction =>
             {
@@ -694,7 +691,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void Coupon_Redeem(string coupon, Action<CouponRedemption> successCallback, Func<CouponRedemptionErrorResponse, bool> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Coupon.PostCouponRedemption(coupon),
             transaction => { successCallback(((Transaction<CouponRedemption>) transaction).Response); },
             transaction =>
@@ -713,7 +710,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void VideoBonus_Collect(Action<DorveRo.Network.Models.Balances> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => VideoBonus.PostVideoBonus(),
             transaction =>
             {
@@ -731,7 +728,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void DailyBonus_Spin(Action<DorveRo.MyVegas.Mobile.Network.Models.DailyBonus> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => DailyBonus.SpinWheel(),
             transaction =>
             {
@@ -757,7 +754,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void DailyBonus_Claim(Action<Common> successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => DailyBonus.ClaimResult(),
             transaction =>
             {
@@ -774,7 +771,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void MegaLuckyMachine_Spin(int premiumSpent, Action<IMegaLuckyMachineSpinResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine.Spin(premiumSpent),
             transaction =>
             {
@@ -798,7 +795,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MegaLuckyMachine_GetState(Action<IMegaLuckyMachineState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine.GetState(),
             transaction =>
             {
@@ -821,7 +818,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void Bingo_GetState(Action<DorveRo.Network.IBingoState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Bingo.GetState(),
             transaction =>
             {
@@ -844,7 +841,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void Bingo_Play(Action<DorveRo.Network.IBingoState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Bingo.Play(),
             transaction =>
             {
@@ -867,7 +864,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MegaLuckyMachine2_Spin(int premiumSpent, Action<IMegaLuckyMachineSpinResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine2.Spin(premiumSpent),
             transaction =>
             {
@@ -890,7 +887,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MegaLuckyMachine2_GetState(Action<IMegaLuckyMachineState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine2.GetState(),
             transaction =>
             {
@@ -898,7 +895,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     PSLog.LogError("NULL Callback!!:");
                 // The response type is MegaLuckyMachine2State, not the MegaLuckyMachineState used
                 // by the first machine.
-                successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.MegaLuckyMachine2State>) transaction).Response);
+                successCallback(((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.MegaLuckyMachine2State>) transaction).Response);
             },
             transaction =>
             {
@@ -920,7 +917,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Game_GetMetaData(string gameName, Action<IGameModelsMetaData> successCallback, Action failureCallback, bool allowRecovery = true)
     {
         StartCoroutine(
-            Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
                 () =>
                 {
                     switch (gameName)
@@ -1090,7 +1087,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Slots_Spin(string gameName, long wagerPerLine, int numPaylines, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult> successCallback, Action failureCallback, string gameID = "")
     {
         StartCoroutine(
-            Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
                 () =>
                 {
                     switch (gameName)
@@ -1265,7 +1262,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         Action failureCallback,
         string gameID = "")
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () =>
             {
                 // Each name needs a case here and a matching case in the response switch. A name
@@ -1429,7 +1426,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         int[] superFreeSpinTotals,
         Action<ISpinResult> successCallback, Action failureCallback, string gameID = "")
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () =>
             {
                 switch (gameName)
@@ -1466,7 +1463,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     public void BullMystery_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.BullMystery.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1475,7 +1472,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void BullMystery_ChooseFreeSpins(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.BullMystery.ChooseFreeSpins(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1484,7 +1481,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void BullMystery_ChooseSuperSpins(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.BullMystery.ChooseSuperSpins(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1494,7 +1491,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     #endregion
     public void ChinaMystery_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaMystery.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1503,7 +1500,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void ChinaMystery_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaMystery.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1516,7 +1513,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     public void ChinaMystery_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaMystery.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1531,7 +1528,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void ChinaShores_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaShores.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1540,7 +1537,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void ChinaShores_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaShores.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1549,7 +1546,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void ChinaShores_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaShores.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1564,7 +1561,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestival_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestival.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1573,7 +1570,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void LionFestival_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestival.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1582,7 +1579,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void LionFestival_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestival.ClaimBalanceOfFortune(cashOutAndClear),
             transaction => { successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalBonusModels.BalanceClaimResult>)transaction).Response); },
             transaction =>
@@ -1595,7 +1592,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestivalProgressive_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestivalProgressive.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1604,7 +1601,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestivalProgressive_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestivalProgressive.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1613,7 +1610,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestivalProgressive_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestivalProgressive.ClaimBalanceOfFortune(cashOutAndClear),
             transaction => { successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveBonusModels.BalanceClaimResult>)transaction).Response); },
             transaction =>
@@ -1626,7 +1623,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MayanChief_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.MayanChief.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1635,7 +1632,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MayanChief_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.MayanChief.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1644,7 +1641,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MayanChief_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.MayanChief.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1659,7 +1656,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void AdornedPeacock_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.AdornedPeacock.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1668,7 +1665,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void AdornedPeacock_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.AdornedPeacock.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1677,7 +1674,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void AdornedPeacock_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.AdornedPeacock.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1692,7 +1689,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void SparklingNightlife_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.SparklingNightlife.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1701,7 +1698,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void SparklingNightlife_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.SparklingNightlife.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1710,7 +1707,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void SparklingNightlife_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.SparklingNightlife.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1732,7 +1729,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     public void ProgressiveGetState(string gameId)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Progressives.GetProgressiveState(gameId),
             transaction =>
             {

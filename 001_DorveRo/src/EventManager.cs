@@ -1,6 +1,7 @@
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models;
+using IapProduct = DorveRo.Network.IapProduct;
 using System.Collections.Generic;
 using System;
 using Com.DorveRo.MyVegas.Utils;

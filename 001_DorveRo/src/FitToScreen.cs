@@ -31,7 +31,7 @@ public class FitToScreen : MonoBehaviour
 		if(centerOnScreen)
 		{
 			// Centres through the current subview's anchors without reparenting.
-			ViewManager.GetInstance().GetViewController().GetSubview().viewAnchors.AnchorWithoutParenting(this.gameObject, NinePointAnchor.Location.CENTER, Vector3.zero);
+			ViewManager.GetInstance().GetViewController().GetSubview().viewAnchors.AnchorWithoutParenting(this.gameObject, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 		}
 	}
 	

@@ -20,7 +20,7 @@ public class FitToScreenKeepingRatio : MonoBehaviour
 		
 		if(centerOnScreen)
 		{
-			ViewManager.GetInstance().GetViewController().GetSubview().viewAnchors.AnchorWithoutParenting(this.gameObject, NinePointAnchor.Location.CENTER, Vector3.zero);
+			ViewManager.GetInstance().GetViewController().GetSubview().viewAnchors.AnchorWithoutParenting(this.gameObject, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 		}
 	}
 	

@@ -49,7 +49,7 @@ public class GameSidebarController : MonoBehaviour {
     public GameObject AddSideItem(GameObject prefab, string itemName = "", System.Action itemPressedCallback = null)
     {
         GameObject pref = subView.InstantiateAndAnchorPrefab(prefab,
-            NinePointAnchor.Location.CENTER_OF_SCREEN, new Vector3(SIDEITEM_HIDING_X, sideItemYPos, SIDEITEM_HIDING_Z));
+            NinePointAnchor.Location.MiddleCenter, new Vector3(SIDEITEM_HIDING_X, sideItemYPos, SIDEITEM_HIDING_Z));
 
         pref.name = itemName;
         HUDItem item = pref.AddComponent<HUDItem>();
@@ -92,7 +92,7 @@ public class GameSidebarController : MonoBehaviour {
         if (isPrefab)
         {
             pref = subView.InstantiateAndAnchorPrefab(prefab,
-                NinePointAnchor.Location.CENTER_OF_SCREEN, new Vector3(SIDEITEM_HIDING_X, sideItemYPos, SIDEITEM_HIDING_Z));
+                NinePointAnchor.Location.MiddleCenter, new Vector3(SIDEITEM_HIDING_X, sideItemYPos, SIDEITEM_HIDING_Z));
         }
         else
         {

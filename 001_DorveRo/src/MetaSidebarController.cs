@@ -54,7 +54,7 @@ public class MetaSidebarController : MonoBehaviour {
          {
 
              pref = subView.InstantiateAndAnchorPrefab(prefab,
-                                                 NinePointAnchor.Location.TOP_CENTER,
+                                                 NinePointAnchor.Location.UpperCenter,
                                                  new Vector3(SIDEITEM_HIDING_X, sideItemYPos, SIDEITEM_HIDING_Z));
          }
          else
@@ -115,7 +115,7 @@ public class MetaSidebarController : MonoBehaviour {
         {
 
             pref = subView.InstantiateAndAnchorPrefab(prefab,
-                                                NinePointAnchor.Location.TOP_CENTER,
+                                                NinePointAnchor.Location.UpperCenter,
                                                 new Vector3(SIDEITEM_HIDING_X, sideItemYPos, SIDEITEM_HIDING_Z));
         }
         else
@@ -166,7 +166,7 @@ public class MetaSidebarController : MonoBehaviour {
         {
 
             pref = subView.InstantiateAndAnchorPrefab(prefab,
-                                                NinePointAnchor.Location.TOP_LEFT,
+                                                NinePointAnchor.Location.UpperLeft,
                                                 new Vector3(0, 0, 0));
         }
         else

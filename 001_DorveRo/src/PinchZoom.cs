@@ -55,7 +55,7 @@ public class PinchZoom
         // The reassignment replaces the sphere as the pivot; only this empty object is scaled and
         // moved.
         centerPoint = new GameObject("CenterPoint");
-        viewAnchors.SetParent(centerPoint, NinePointAnchor.Location.MIDDLE_CENTER);
+        viewAnchors.SetParent(centerPoint, NinePointAnchor.Location.MiddleCenter);
 
         Reset = false;
         originalScale = target.transform.localScale;
@@ -77,8 +77,8 @@ public class PinchZoom
     }
     void resetParenting(GameObject obj, NinePointAnchor.Location parent)
     {
-        ViewAnchors.SetParent(centerPoint, NinePointAnchor.Location.MIDDLE_CENTER);
-        ViewAnchors.SetParent(obj, NinePointAnchor.Location.MIDDLE_CENTER);
+        ViewAnchors.SetParent(centerPoint, NinePointAnchor.Location.MiddleCenter);
+        ViewAnchors.SetParent(obj, NinePointAnchor.Location.MiddleCenter);
     }
     Vector3 originalPos;
     Vector3 originalMousePos;
@@ -149,7 +149,7 @@ public class PinchZoom
                     {
                         // Re-anchors the target and moves the pivot under the cursor before
                         // reparenting, so the scale change zooms toward the mouse.
-                        ViewAnchors.SetParent(target, NinePointAnchor.Location.MIDDLE_CENTER);
+                        ViewAnchors.SetParent(target, NinePointAnchor.Location.MiddleCenter);
                         centerPoint.transform.position = new Vector3(mousePos.x, mousePos.y, centerPoint.transform.position.z);
                         target.transform.parent = centerPoint.transform;
                         // Each wheel notch adds zoomMod * 0.1; with the default 0.5 that is 0.05
@@ -163,7 +163,7 @@ public class PinchZoom
                     }
                     if (Input.GetAxis("Mouse ScrollWheel") < 0f)
                     {
-                        ViewAnchors.SetParent(target, NinePointAnchor.Location.MIDDLE_CENTER);
+                        ViewAnchors.SetParent(target, NinePointAnchor.Location.MiddleCenter);
                         centerPoint.transform.position = new Vector3(mousePos.x, mousePos.y, centerPoint.transform.position.z);
                         target.transform.parent = centerPoint.transform;
                         // Same step as zooming in, subtracted and clamped to zoomFloor.
@@ -198,7 +198,7 @@ public class PinchZoom
                                 // A new pinch records its baseline distance and moves the pivot to
                                 // the finger midpoint before reparenting.
                                 lastPinchDistance = GetDistanceBetweenFingers(); //...it measures the distance between the two fingers
-                                ViewAnchors.SetParent(target, NinePointAnchor.Location.MIDDLE_CENTER);
+                                ViewAnchors.SetParent(target, NinePointAnchor.Location.MiddleCenter);
                                 Vector2 fingerPos = GetAveragePosBetweenFingers();
                                 centerPoint.transform.position = new Vector3(fingerPos.x, fingerPos.y, centerPoint.transform.position.z);
                                 target.transform.parent = centerPoint.transform;

@@ -44,7 +44,7 @@ public class PopupMenuManager : Manager
 				
 				// Placed at the hiding position so the menu starts off its visible spot until
 				// ShowPopupMenu runs.
-				GameObject hudGameObject = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_LEFT, new Vector3(MAIN_MENU_HIDING_X, MAIN_MENU_HIDING_Y, MAIN_MENU_HIDING_Z));
+				GameObject hudGameObject = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(MAIN_MENU_HIDING_X, MAIN_MENU_HIDING_Y, MAIN_MENU_HIDING_Z));
 				mainMenu = hudGameObject.GetChildGameObjectByName("MenuUI").GetComponent<MainMenu>();
 				mainMenuHUDItem = hudGameObject.GetComponent<HUDItem>();
 				mainMenuHUDItem.hidingPosition = new Vector3(MAIN_MENU_HIDING_X + mainMenu.xOffset, MAIN_MENU_HIDING_Y, MAIN_MENU_HIDING_Z);
@@ -106,7 +106,7 @@ public class PopupMenuManager : Manager
 	{
 		if(mainMenuHUDItem != null)
 		{
-            ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(mainMenuHUDItem.gameObject, NinePointAnchor.Location.MIDDLE_LEFT, new Vector3(MAIN_MENU_SHOWING_X, MAIN_MENU_SHOWING_Y, MAIN_MENU_SHOWING_Z));
+            ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(mainMenuHUDItem.gameObject, NinePointAnchor.Location.MiddleLeft, new Vector3(MAIN_MENU_SHOWING_X, MAIN_MENU_SHOWING_Y, MAIN_MENU_SHOWING_Z));
 		}
 	}
 

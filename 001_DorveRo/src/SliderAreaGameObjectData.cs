@@ -9,13 +9,13 @@ public class SliderAreaGameObjectData
 {
     private string m_bundleName = null;
     private string m_assetPath = null;
-    private NinePointAnchor.Location m_objectPositionLocation = NinePointAnchor.Location.MIDDLE;
+    private NinePointAnchor.Location m_objectPositionLocation = NinePointAnchor.Location.MiddleCenter;
 
     /// <summary>
     /// Attribute-based optional parameters work like C# defaults: leaving them out gives null names
     /// and a MIDDLE anchor.
     /// </summary>
-    public SliderAreaGameObjectData([Optional, DefaultParameterValue(null)]string bundleName, [Optional, DefaultParameterValue(null)]string assetPath, [Optional, DefaultParameterValue(NinePointAnchor.Location.MIDDLE)]NinePointAnchor.Location objectPositionLocation)
+    public SliderAreaGameObjectData([Optional, DefaultParameterValue(null)]string bundleName, [Optional, DefaultParameterValue(null)]string assetPath, [Optional, DefaultParameterValue(NinePointAnchor.Location.MiddleCenter)]NinePointAnchor.Location objectPositionLocation)
     {
         m_bundleName = bundleName;
         m_assetPath = assetPath;

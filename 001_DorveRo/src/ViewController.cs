@@ -249,7 +249,7 @@ public class ViewController : TieredController
             {
                 // The top nav is re-anchored to the new subview, 200 units above the top centre
                 // and 200 units nearer on z.
-                subView.AnchorPrefab(topNav.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0, 200, -200));
+                subView.AnchorPrefab(topNav.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0, 200, -200));
             }
             BottomBannerController bottomBanner = PromoManager.GetInstance().bottomBannerController;
             if (bottomBanner != null)
@@ -317,7 +317,7 @@ public class ViewController : TieredController
         StartCoroutine(ViewManager.GetInstance().StartGameLoader(gameName, null, false, transitionType, delegate ()
         {
             PromoManager.GetInstance().bottomBannerController.AnchorBanner();
-            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0, 200, -200));
+            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0, 200, -200));
             PopupMenuManager.GetInstance().AnchorPopupMenu();
             TimedBonusManager.GetInstance().AnchorBonus();
             TopNavController.instance.Show();
@@ -425,7 +425,7 @@ public class ViewController : TieredController
         StartCoroutine(ViewManager.GetInstance().StartGameLoader(gameName, gameState, gameStateRequired, transitionType, delegate ()
         {
             PromoManager.GetInstance().bottomBannerController.AnchorBanner();
-            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0, 200, -200));
+            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0, 200, -200));
             PopupMenuManager.GetInstance().AnchorPopupMenu();
             TimedBonusManager.GetInstance().AnchorBonus();
             TopNavController.instance.Show();
@@ -644,7 +644,7 @@ public class ViewController : TieredController
                             {
                                 // A freshly loaded top nav is anchored 300 units above top centre,
                                 // higher than the 200 used when an existing one is re-anchored.
-                                subView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TopCenter, new Vector3(0, 300, -200));
+                                subView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(0, 300, -200));
 
                                 if (null != TopNavController.instance)
                                 {
