@@ -1,4 +1,4 @@
-using Gaff;using System;using System.Collections;using System.Collections.Generic;using UnityEngine;
+using System;using System.Collections;using System.Collections.Generic;using UnityEngine;
 
 /* CLASS-C3012:: OnTapPlayAnim */
 public class OnTapPlayAnim : MonoBehaviour

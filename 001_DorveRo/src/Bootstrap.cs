@@ -16,7 +16,6 @@ using DorveRo.CacheDataManager;
 using DorveRo.Helpshift;
 
 using DorveRo.LiteConfig;
-using DorveRo.HockeyApp;
 using DorveRo.Segmentation;
 using DorveRo.NativeBridge;
 
@@ -139,7 +138,7 @@ public class Bootstrap : MonoBehaviour {
 
             DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLoginStart += () =>
             {
-                EventManager.OnShowWaitingAlert(true, "Connecting with Facebook");
+                EventManager.OnShowWaitingAlert(true, "Connecting with Facebook", null);
             };
 
             DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLoginFailed += ShowFacebookError;
@@ -553,7 +552,7 @@ public class Bootstrap : MonoBehaviour {
             startupInfo.AccountSupportCode, startupInfo.EconomyVersions == null ? 0 : startupInfo.EconomyVersions["InventoryVersion"],
             promos, startupInfo.RatingBonusCollected, startupInfo.LevelInfo, startupInfo.VipValue, startupInfo.MaximumLevel);
 
-        SlotsMetaControllers.GetInstance().SlotsProgressiveController.setProgressiveData(startupInfo.Jackpots);
+        SlotsMetaControllers.GetInstance().SlotsProgressiveController.setProgressiveData(startupInfo.Jackpots, true);
         
         progressManager.SetBalances(startupInfo.Common.Balances.Credits, startupInfo.Common.Balances.Loyalty, 
             startupInfo.Common.Balances.Experience, startupInfo.Common.Balances.Premium);

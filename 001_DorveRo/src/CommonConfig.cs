@@ -5,7 +5,6 @@ using System.IO;
 using System;
 using DorveRo.LiteConfig;
 using System.Security.Cryptography;
-using DorveRo.Mobile;
 using DorveRo.Analytics;
 using DorveRo.Network;
 

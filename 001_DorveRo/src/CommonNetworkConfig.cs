@@ -1,7 +1,5 @@
 using UnityEngine;
 using DorveRo.LiteConfig;
-using DorveRo.Mobile;
-using DorveRo.Data;
 using System.Security.Cryptography;
 
 

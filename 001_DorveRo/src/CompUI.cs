@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DorveRo.Slots.Common;
 
 public abstract class CompUIBase
 {

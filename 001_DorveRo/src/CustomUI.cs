@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using DorveRo.Util;
-using DorveRo.Slots.Common;
 
 [Serializable]
 public class CustomUIBase

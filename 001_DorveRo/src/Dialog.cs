@@ -538,7 +538,7 @@ public class Dialog : MonoBehaviour
 	/// <param name="useKeys">If set to <c>true</c> use keys.</param>
 	/// <param name="messageOrKey">Message or key.</param>
 	/// <param name="localizationParams">Localization parameters.</param>
-	public void SetMessage(bool useKeys, string messageOrKey, Dictionary<string, string> localizationParams)
+	public void SetMessage(bool useKeys, string messageOrKey, Dictionary<string, string> localizationParams = null)
 	{
 		// default scale = 1.0f
 		SetMessage(useKeys, messageOrKey, localizationParams, -1.0f, false, 1.0f);

@@ -3,9 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnitySpine;
 using System;
-using VoxCelebrity;
 
 public class DialogManager : Manager, IDialogManager
 {

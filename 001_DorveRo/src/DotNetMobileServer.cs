@@ -177,7 +177,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 var version = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>().getVersionByGameName(parentGame);
                 // Rhythm-engine games skip the metadata round trip. They count as recovered as
                 // soon as startup succeeds.
-                if(version == GameEngineCommonConfig.GameEngineVersion.UNITY_RHYTHM)
+                if(version == GameEngineCommonConfig.GameEngineVersion.Version2)
                 {
                     successCallback();
                 }
@@ -357,18 +357,18 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void GetBalances(Action<DorveRo.Network.Models.Balances> successCallback)
     {
-        // PerformRequest runs as a coroutine. requestHandler builds the call, responseHandler gets
-        // the finished transaction, and failureHandler returns a bool back to PerformRequest.
+        // PerformRequest runs as a coroutine. getTransactionCallback builds the call, successCallback
+        // gets the finished transaction, and failureCallback returns a bool back to PerformRequest.
         StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
-            requestHandler: () => Balances.GetBalances(),
-            responseHandler: transaction =>
+            getTransactionCallback: () => Balances.GetBalances(),
+            successCallback: transaction =>
             {
                 // The 'as' cast yields null if the transaction has another type. The '!' only
                 // silences the compiler, so a mismatch throws on .Response.
                 var response = (transaction as Transaction<DorveRo.Network.Models.Balances>)!;
                 successCallback(response.Response);
             },
-            failureHandler: transaction =>
+            failureCallback: transaction =>
             {
                 // not much we can do here...
                 return false;
@@ -671,8 +671,8 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void HourlyBonus_Collect(Action<HourlyBonusCollectResponse> successCallback, Action failureCallback)
     {
         StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
-            requestHandler: () => HourlyBonus.Collect(),
-            responseHandler: transaction =>
+            getTransactionCallback: () => HourlyBonus.Collect(),
+            successCallback: transaction =>
             {
                 var response = (transaction as Transaction<HourlyBonusCollectResponse>)!.Response;
                 // The next collect time is stored in UTC, so the timer does not shift with the
@@ -680,7 +680,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 TimedBonusManager.GetInstance().SetHourlyBonus(response.NextHourlyBonusCollectAt.ToUniversalTime());
                 successCallback(response);
             },
-            failureHandler: transaction =>
+            failureCallback: transaction =>
             {
                 failureCallback();
                 return false;
@@ -993,13 +993,13 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "Maskedballnights":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData
                                     >)
                                     transaction).Response);
                             break;
                         case "BullMystery":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels.MetaData>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels.MetaData>)
                                     transaction).Response);
                             break;
                         case "DragonPhoenix":
@@ -1034,13 +1034,13 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "RichesDaikokuProgressive":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels
                                     .MetaData>)
                                     transaction).Response);
                             break;
                         case "WildAztec":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData>)
                                     transaction).Response);
                             break;
                         case "FlyingFortune":
@@ -1050,7 +1050,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "OpulentPhoenix":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels.MetaData>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels.MetaData>)
                                     transaction).Response);
                             break;
                         case "AdornedPeacock":
@@ -1163,12 +1163,12 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "Maskedballnights":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
                                     transaction).Response);
                             break;
                         case "BullMystery":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
                                     transaction).Response);
                             break;
                         case "DragonPhoenix":
@@ -1204,7 +1204,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                         case "RichesDaikokuProgressive":
                             successCallback(
                                 ((Transaction<
-                                        DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
+                                        DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
                                     transaction).Response);
                             break;
                         case "WildAztec":
@@ -1334,12 +1334,12 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                         break;
                     case "Maskedballnights":
                         successCallback(
-                            ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
+                            ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                     case "BullMystery":
                         successCallback(
-                            ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
+                            ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                     case "DragonPhoenix":
@@ -1375,7 +1375,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     case "RichesDaikokuProgressive":
                         successCallback(
                             ((Transaction<
-                                    DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
+                                    DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                     case "WildAztec":
@@ -1445,7 +1445,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 {
                     case "BullMystery":
                         successCallback(
-                            ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
+                            ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                 }
@@ -1733,7 +1733,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Progressives.GetProgressiveState(gameId),
             transaction =>
             {
-                SlotsMetaControllers.GetInstance().SlotsProgressiveController.setProgressiveData(((Transaction<DorveRo.Network.Models.JackpotInfo>) transaction).Response);
+                SlotsMetaControllers.GetInstance().SlotsProgressiveController.setProgressiveData(((Transaction<DorveRo.Network.Models.JackpotInfo>) transaction).Response, true);
 
             },
             transaction =>

@@ -4,7 +4,6 @@ using DorveRo.MyVegas.Mobile.Network.Models;
 using IapProduct = DorveRo.Network.IapProduct;
 using System.Collections.Generic;
 using System;
-using Com.DorveRo.MyVegas.Utils;
 
 /// <summary>
 /// Static hub of game-wide notifications. Each event starts with an empty delegate as its first

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.Scorpion.Tweening;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using System;

@@ -134,7 +134,7 @@ public class ModuleCelebration : MonoBehaviour
 
         }
         Coroutine<GameObject> celebrationInstance = AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA,
-            "FX/GenericEffects/CelebrationEffects/GenericCelebration" + selectionNum, assetOnly:false);
+            "FX/GenericEffects/CelebrationEffects/GenericCelebration" + selectionNum);
         yield return celebrationInstance.coroutine;        
         effect = (GameObject)Instantiate(celebrationInstance.Value);
         // Kept inactive while configured so nothing plays with the prefab's defaults.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorveRo.Localization;
 
 /// <summary>
 /// Toggle whose gradient and label always follow the state field; call a setter rather than writing

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using DorveRo.Network.Models.Challenges;
 using DorveRo.Network.Models;
-using DorveRo.MyVegas.Mobile.Challenges;
 
 
 /// <summary>

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using DorveRo.Common;
 using DorveRo.Helpshift;
 using DorveRo.Network.Models;
 using DorveRo.Segmentation;
-using DorveRo.Services;
 using DorveRo.Social;
 using UnityEngine;
 

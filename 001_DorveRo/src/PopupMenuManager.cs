@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorveRo.Resource;
 
 public class PopupMenuManager : Manager
 {

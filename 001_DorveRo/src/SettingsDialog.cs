@@ -6,10 +6,8 @@ using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.Segmentation;
 using DorveRo.Social;
-using DorveRo.Extensions;
 using DorveRo.NativeBridge;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
-using mp = DorveRo.Segmentation.MeasurementProtocol;
 
 /// <summary>
 /// Description: The settings dialog of the game which handles toggling of music and sound effects

@@ -173,8 +173,7 @@ public class SliderDialog : Dialog
 
         // create left button
         Coroutine<GameObject> leftButtonCor = AssetBundleManager.GetAssetFromBundle<GameObject>(
-            "main", LeftButtonPrefabLocation,
-            resetFlag:false, logVerbose:false, deferActivationUntilLoaded: true);
+            "main", LeftButtonPrefabLocation);
         // This yields until the bundle load is done; Instantiate needs the loaded prefab.
         yield return leftButtonCor.coroutine;
         GameObject btnLeft = (GameObject)Instantiate(leftButtonCor.Value);
@@ -190,8 +189,7 @@ public class SliderDialog : Dialog
         btnLeft.SetActive(false);
 
         // create right button
-        Coroutine<GameObject> rightButtonCor = AssetBundleManager.GetAssetFromBundle<GameObject>("main", RightButtonPrefabLocation,
-            resetFlag: false, logVerbose: false, deferActivationUntilLoaded: true);
+        Coroutine<GameObject> rightButtonCor = AssetBundleManager.GetAssetFromBundle<GameObject>("main", RightButtonPrefabLocation);
         yield return rightButtonCor.coroutine;
 
         GameObject btnRight = (GameObject)Instantiate(rightButtonCor.Value);

@@ -178,9 +178,7 @@ public class Tooltip : MonoBehaviour
         {
             var tooltip = GameObjectUtils.AddNewChild(parent, prefab, offset).GetComponent<Tooltip>();
             callback(tooltip);
-        },	
-		resetFlag: false, 
-		logVerbose: false);
+        });
     }
 
     /// Coroutine that scales the tooltip on and off, as well as waiting for a certain amount of time before scaling it off.

@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections;
 
-public class UnitySpriteUtils
+public static class UnitySpriteUtils
 {
     #region Methods
     /// <summary>
     /// Here targetAlpha is on a 0-255 scale, and alpha moves in whole steps of 255/fadeIntervals.
     /// </summary>
-    public static IEnumerator Fade(SpriteRenderer sprite,
+    public static IEnumerator Fade(this SpriteRenderer sprite,
         float targetAlpha,
         float fadeTime,
         float fadeIntervals = 5f,

@@ -261,7 +261,7 @@ public class View : MonoBehaviour, IDestroyable
             {
                 // A true result means the bundle is not ready yet, so the whole list is checked
                 // again on the next pass.
-                if (AssetBundleManager.LoadBundleIfRequired(bundleName))
+                if (AssetBundleManager.LoadBundleIfRequired(bundleName, false, false))
                 {
                     allBundlesLoaded = false;
                 }

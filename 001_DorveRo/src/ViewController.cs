@@ -6,7 +6,7 @@ using UnityEngine;
 using Facebook.Unity;
 using DorveRo.Ads;
 using DorveRo.Analytics;
-using GameEngine2.GameEngineCommonConfig;
+using static GameEngine2.GameEngineCommonConfig;
 using DorveRo.CacheDataManager;
 
 public class ViewController : TieredController
@@ -123,7 +123,7 @@ public class ViewController : TieredController
                     IGameModelsMetaData gameMetaData = GameManager.GetInstance().GetMetaData();
                     if (gameMetaData != null)
                     {
-                        gameMetaData.GameToLaunch = ConfigManager.Config.GetGameName(gameName);
+                        gameMetaData.GameToLaunch = ConfigManager.Config.GetGameName(gameName, CommonConfig.CommonGameTypes.Slots);
                     }
 
                     // The top entry is the current game; it is popped so the entry below can be
@@ -147,7 +147,7 @@ public class ViewController : TieredController
 
                             // Only a return to the same configured game keeps the supplied state;
                             // any other game starts with a new state.
-                            if (targetGameName == ConfigManager.Config.GetGameName(gameName))
+                            if (targetGameName == ConfigManager.Config.GetGameName(gameName, CommonConfig.CommonGameTypes.Slots))
                             {
                                 GameTransitionHelper(targetGameName, gameState, false, transitionType); // Transition to previous game.
                             }
@@ -361,7 +361,7 @@ public class ViewController : TieredController
                 ConfigManager.Config.GetBundleAndSubViewPathForGame(validatedGameName, out bundleName, out bundlePath);
             }
 
-            PushSubView(new MegaLuckyMachineStackData(gameName, bundleName, bundlePath), false, gameName);
+            PushSubView(new MegaLuckyMachineStackData(gameName, bundleName, bundlePath, false), false, gameName);
             UpdateTopNav();
 
             PopupMenuManager.GetInstance().BuildPopupMenu();
@@ -416,7 +416,7 @@ public class ViewController : TieredController
 
         yield return StartCoroutine(coPlaySubViewClosingAnimation());
 
-        if (engineVersion == GameEngineVersion.GE2)
+        if (engineVersion == GameEngineVersion.Version2)
         {
             // ge2 doesn't use game state
             gameStateRequired = false;
@@ -450,7 +450,7 @@ public class ViewController : TieredController
             string bundleName;
             string bundlePath;
 
-            if (engineVersion == GameEngineVersion.GE1)
+            if (engineVersion == GameEngineVersion.Version1)
             {
                 if (!validatedGameName.StartsWith("_"))
                 {

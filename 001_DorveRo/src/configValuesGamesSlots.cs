@@ -525,15 +525,15 @@ using System.Collections.Generic;public class SlotsConfig : CommonConfig
 
     private readonly List<DorveRo.Network.IapProduct> IAP_PRODUCTS_DEFAULT_VALUE_STORE = new List<DorveRo.Network.IapProduct>
     {
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.9", DorveRo.Network.IapProductProductTypes.CREDITS, 80000, 60000, 0, 0, DorveRo.Network.IapProductDecorationTypes.BEST_VALUE, 59.99M, "$59.99", 59.99M, 59.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.8", DorveRo.Network.IapProductProductTypes.CREDITS, 2000, 2000, 0, 0, DorveRo.Network.IapProductDecorationTypes.BEST_VALUE, 2.99M, "$2.99", 2.99M, 2.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.6", DorveRo.Network.IapProductProductTypes.CREDITS, 200000, 100000, 100, 0, DorveRo.Network.IapProductDecorationTypes.BEST_VALUE, 99.99M, "$99.99", 99.99M, 99.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.5", DorveRo.Network.IapProductProductTypes.CREDITS, 60000, 40000, 50, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 39.99M, "$39.99", 39.99M, 39.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.4", DorveRo.Network.IapProductProductTypes.CREDITS, 25000, 20000, 25, 0, DorveRo.Network.IapProductDecorationTypes.MOST_POPULAR, 19.99M, "$19.99", 19.99M, 19.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.3", DorveRo.Network.IapProductProductTypes.CREDITS, 10000, 10000, 10, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 9.96M, "$9.99", 9.99M, 9.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.2", DorveRo.Network.IapProductProductTypes.CREDITS, 5000, 5000, 0, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 4.99M, "$4.99", 4.99M, 4.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.1", DorveRo.Network.IapProductProductTypes.CREDITS, 2000, 2000, 0, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 1.99M, "$1.99", 1.99M, 1.99M),
-        new DorveRo.Network.IapProduct("com.dorvero.mykonami.starterpack.1", DorveRo.Network.IapProductProductTypes.STARTER_PACK, 0, 0, 0, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 0.99M, "$0.99", 0.99M, 0.99M),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.9", DorveRo.Network.IapProductProductTypes.CREDITS, 80000, 60000, 0, 0, DorveRo.Network.IapProductDecorationTypes.BEST_VALUE, 59.99M, "$59.99", 59.99M, 59.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.8", DorveRo.Network.IapProductProductTypes.CREDITS, 2000, 2000, 0, 0, DorveRo.Network.IapProductDecorationTypes.BEST_VALUE, 2.99M, "$2.99", 2.99M, 2.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.6", DorveRo.Network.IapProductProductTypes.CREDITS, 200000, 100000, 100, 0, DorveRo.Network.IapProductDecorationTypes.BEST_VALUE, 99.99M, "$99.99", 99.99M, 99.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.5", DorveRo.Network.IapProductProductTypes.CREDITS, 60000, 40000, 50, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 39.99M, "$39.99", 39.99M, 39.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.4", DorveRo.Network.IapProductProductTypes.CREDITS, 25000, 20000, 25, 0, DorveRo.Network.IapProductDecorationTypes.MOST_POPULAR, 19.99M, "$19.99", 19.99M, 19.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.3", DorveRo.Network.IapProductProductTypes.CREDITS, 10000, 10000, 10, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 9.96M, "$9.99", 9.99M, 9.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.2", DorveRo.Network.IapProductProductTypes.CREDITS, 5000, 5000, 0, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 4.99M, "$4.99", 4.99M, 4.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.credit.1", DorveRo.Network.IapProductProductTypes.CREDITS, 2000, 2000, 0, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 1.99M, "$1.99", 1.99M, 1.99M, false, null),
+        new DorveRo.Network.IapProduct("com.dorvero.mykonami.starterpack.1", DorveRo.Network.IapProductProductTypes.STARTER_PACK, 0, 0, 0, 0, DorveRo.Network.IapProductDecorationTypes.NONE, 0.99M, "$0.99", 0.99M, 0.99M, false, null),
     };
 
     /// <summary>

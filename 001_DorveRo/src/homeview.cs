@@ -8,11 +8,8 @@ using DorveRo.Social;
 using DorveRo.Segmentation;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models;
-using DorveRo.MyVegas.Mobile.Meta.Social.Presenters;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using Newtonsoft.Json;
-using PSLog;
-using DorveRo.SlotOptions;
 
 public class HomeView : CardSliderView
 {

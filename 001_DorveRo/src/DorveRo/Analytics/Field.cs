@@ -1,0 +1,12 @@
+namespace DorveRo.Analytics
+{
+    /// <summary>
+    /// Keys of the state tags sent with an analytics event ("st1", "st2", "st3").
+    /// </summary>
+    public static class Field
+    {
+        public const string State1 = "st1";
+        public const string State2 = "st2";
+        public const string State3 = "st3";
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorveRo.Network
+{
+    /// <summary>
+    /// A timer the config holds for timing code while debugging.
+    /// </summary>
+    public class CodeTimer
+    {
+    }
+}

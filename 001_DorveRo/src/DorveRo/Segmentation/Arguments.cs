@@ -1,0 +1,10 @@
+namespace DorveRo.Segmentation
+{
+    /// <summary>
+    /// Names of the parameters sent with Leanplum events.
+    /// </summary>
+    public static class Arguments
+    {
+        public const string PromoId = "promoId";
+    }
+}
