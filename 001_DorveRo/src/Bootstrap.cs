@@ -604,9 +604,9 @@ public class Bootstrap : MonoBehaviour {
         if (SlotsConfig.LEANPLUM_ENABLED) {
             Dictionary<LeanplumManager.UserAttribute, System.Object> attributes = new Dictionary<LeanplumManager.UserAttribute, System.Object>();
             attributes.Add(LeanplumManager.UserAttribute.Level, (Int64)startupInfo.LevelInfo.Level);
-            attributes.Add(LeanplumManager.UserAttribute.Credits, (Int64)startupInfo.Common.Balances.Credits);
-            attributes.Add(LeanplumManager.UserAttribute.Loyalty, (Int64)startupInfo.Common.Balances.Loyalty);
-            attributes.Add(LeanplumManager.UserAttribute.Premium, (Int64)startupInfo.Common.Balances.Premium);
+            attributes.Add(LeanplumManager.UserAttribute.InitialChips, (Int64)startupInfo.Common.Balances.Credits);
+            attributes.Add(LeanplumManager.UserAttribute.InitialLP, (Int64)startupInfo.Common.Balances.Loyalty);
+            attributes.Add(LeanplumManager.UserAttribute.InitialTokens, (Int64)startupInfo.Common.Balances.Premium);
 
             DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Init(
                 ConfigManager.Config.LEANPLUM_USE_PRODUCTION_VALUES,
@@ -869,7 +869,7 @@ public class Bootstrap : MonoBehaviour {
                 lvDialog.closeButton.SetActive(data.hasCloseButton);
                 
                 UniversalAnalyticsManager ua = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
-                CommonTrackingEvent evt = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.view_Promo);
+                CommonTrackingEvent evt = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Promo_BlockerView);
                 Dictionary<string, string> eventParams = new Dictionary<string, string>();
                 eventParams.Add("n", "promo_blockerview");
                 eventParams.Add("st3", data.messageId);
@@ -878,7 +878,7 @@ public class Bootstrap : MonoBehaviour {
                 if (SlotsConfig.LEANPLUM_ENABLED) {
                     Dictionary<string, System.Object> _params = new Dictionary<string, System.Object>();
                     _params.Add("promoId", data.messageId);
-                    DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.MESSAGE_SEEN, _params);
+                    DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Promo_BlockerView, _params);
                 }
             }
 
@@ -887,7 +887,7 @@ public class Bootstrap : MonoBehaviour {
                 TriggerCommonAction(data.actionType, data.actionData);
 
                 UniversalAnalyticsManager ua = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
-                CommonTrackingEvent evt = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.click_Promo);
+                CommonTrackingEvent evt = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Promo_BlockerClick);
                 Dictionary<string, string> eventParams = new Dictionary<string, string>();
                 eventParams.Add("n", "promo_blockerclick");
                 eventParams.Add("st3", data.messageId);
@@ -897,20 +897,20 @@ public class Bootstrap : MonoBehaviour {
                     // Log that the user clicked thru
                     Dictionary<string, System.Object> _params = new Dictionary<string, System.Object>();
                     _params.Add("promoId", data.messageId);
-                    DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.MESSAGE_CLICKED_THROUGH, _params);
+                    DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Promo_BlockerClick, _params);
 
                     // If there is a next message id, log it
                     if (!string.IsNullOrEmpty(data.nextMessageId)) {
                         _params = new Dictionary<string, System.Object>();
                         _params.Add("MessageId", data.nextMessageId);
-                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.MESSAGE_TRIGGER, _params);
+                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Leanplum_TriggerNextBlocker, _params);
                     }
                 }
             });
             
             lvDialog.SetOnCloseButtonPressedEvent((button) => {
                 UniversalAnalyticsManager ua = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
-                CommonTrackingEvent evt = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.close_Promo);
+                CommonTrackingEvent evt = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Promo_BlockerClose);
                 Dictionary<string, string> eventParams = new Dictionary<string, string>();
                 eventParams.Add("promoId", data.messageId);
                 ua.LogEventWithParameters(evt, eventParams);
@@ -919,13 +919,13 @@ public class Bootstrap : MonoBehaviour {
                     // Log that the user clicked closed
                     Dictionary<string, System.Object> _params = new Dictionary<string, System.Object>();
                     _params.Add("promoId", data.messageId);
-                    DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.MESSAGE_CLOSED, _params);
+                    DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Promo_BlockerClose, _params);
 
                     // If there is a next message id, log it
                     if (!string.IsNullOrEmpty(data.nextMessageId)) {
                         _params = new Dictionary<string, System.Object>();
                         _params.Add("MessageId", data.nextMessageId);
-                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.MESSAGE_TRIGGER, _params);
+                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Leanplum_TriggerNextBlocker, _params);
                     }
                 }
             });
@@ -1010,7 +1010,7 @@ public class Bootstrap : MonoBehaviour {
                               PlayerProgressManager.GetInstance().creditsBalance - DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsResponse.CreditsAwarded);
                         creditsAwarded = (int) DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsResponse.CreditsAwarded;
                     }
-                    DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.click_Facebook_Link_Connect),
+                    DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Facebook_LoginSuccess),
                         new Dictionary<string, string>{{"v", creditsAwarded.ToString()}}
                     );
 
@@ -1040,7 +1040,7 @@ public class Bootstrap : MonoBehaviour {
     
     private void OnFacebookLogout() {
         if (SlotsConfig.LEANPLUM_ENABLED) {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.SetUserAttribute(LeanplumManager.UserAttribute.IsFacebookAccount, false);
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.SetUserAttribute(LeanplumManager.UserAttribute.FacebookConnected, false);
         }
         
         Reconnect((startupInfo) => {

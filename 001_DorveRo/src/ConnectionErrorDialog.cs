@@ -21,12 +21,12 @@ public class ConnectionErrorDialog : Dialog
         NetworkManager.Instance.OnNetworkRestored += OnNetworkRestored;
         // Start of the outage, used when the restore event reports how long it lasted.
         connectionErrorTimer = Time.realtimeSinceStartup;
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.PopTrackError));
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_ConnectionErrorBegin));
     }
 
     private void OnNetworkRestored()
     {
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.NetRestored), new Dictionary<string,string>()
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_ConnectionErrorEnd), new Dictionary<string,string>()
         {
             {"v", AnalyticsConfig.GetAnalyticsTime(Time.realtimeSinceStartup - connectionErrorTimer)}
         });

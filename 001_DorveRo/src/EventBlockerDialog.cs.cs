@@ -60,7 +60,7 @@ public class EventBlockerDialog : Dialog{
         // the action and the tracking twice for each tap.
         CallToActionButton.ButtonPressedEvent += delegate(BaseButton btn) {
             GoToActionTarget(group.CallToActionId, group.CallToActionString);
-            DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.CallToActionPressed), 
+            DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Promo_BlockerClick), 
                     new System.Collections.Generic.Dictionary<string, string>(){
                     { DorveRo.Analytics.Field.State1, "Dialog"},
                     { DorveRo.Analytics.Field.State3, model.PromoId}
@@ -68,13 +68,13 @@ public class EventBlockerDialog : Dialog{
             );
 
             if (SlotsConfig.LEANPLUM_ENABLED) {
-                DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.LeanplumCTATriggered, new System.Collections.Generic.Dictionary<string, object> {
+                DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Promo_BlockerClick, new System.Collections.Generic.Dictionary<string, object> {
                     {DorveRo.Segmentation.Arguments.PromoId, model.PromoId}
                 });
             }
         };
 
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.MarketingBlockerShown), 
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Promo_BlockerView), 
             new System.Collections.Generic.Dictionary<string, string>(){
                     { DorveRo.Analytics.Field.State1, "Dialog"},
                     {DorveRo.Analytics.Field.State2, "Marketing_Blocker"},
@@ -85,13 +85,13 @@ public class EventBlockerDialog : Dialog{
         // The same promo view is logged both to analytics and to Leanplum. The Leanplum side runs
         // only when it is enabled.
         if (SlotsConfig.LEANPLUM_ENABLED) {
-            DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.LeanplumPromoTrackerViewed, new System.Collections.Generic.Dictionary<string, object> {
+            DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Promo_BlockerView, new System.Collections.Generic.Dictionary<string, object> {
                 {DorveRo.Segmentation.Arguments.PromoId, model.PromoId}
             });
         }
 
         cancelCallback += delegate(Dialog dlg) { 
-            DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.MarketingBlockerClosed), 
+            DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Promo_BlockerClose), 
                     new System.Collections.Generic.Dictionary<string, string>(){
                     { DorveRo.Analytics.Field.State1, "Dialog"},
                     {DorveRo.Analytics.Field.State2, "Marketing_Blocker"},
@@ -100,7 +100,7 @@ public class EventBlockerDialog : Dialog{
             );
 
             if (SlotsConfig.LEANPLUM_ENABLED) {
-                DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.LeanplumCloseClick, new System.Collections.Generic.Dictionary<string, object> {
+                DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Promo_BlockerClose, new System.Collections.Generic.Dictionary<string, object> {
                     {DorveRo.Segmentation.Arguments.PromoId, model.PromoId}
                 });
             }

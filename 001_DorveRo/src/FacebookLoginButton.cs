@@ -33,7 +33,7 @@ public class FacebookLoginButton : MonoBehaviour {
 			FacebookManager.Instance.LastFacebookConnectSource = source;
 		}
 
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.SocialClick), new Dictionary<string, string>{{"st2", FacebookManager.Instance.LastFacebookConnectSource}});
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Facebook_LoginClick), new Dictionary<string, string>{{"st2", FacebookManager.Instance.LastFacebookConnectSource}});
 
 		FacebookManager.Instance.Login ();
 		if(this.buttonCallback != null)

@@ -78,7 +78,7 @@ public class GPSManager : Manager
 		// The prompt analytics event and the result event below are sent only while the
 		// Location_Service_Set pref is unset or 0, and the flag is then set to 1.
 		if (PlayerPrefs.GetInt("Location_Service_Set") == 0)
-			Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.POPUP_70_F_LOCATIONSERVICE_PROMPT));
+			Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Location_ServiceShown));
 
 		PSLog.Log("Starting Location Service for determining rewards zone!");
 
@@ -107,7 +107,7 @@ public class GPSManager : Manager
 		if (PlayerPrefs.GetInt("Location_Service_Set") == 0)
 		{
 			bool locationRunning = (Input.location.status == LocationServiceStatus.Running);
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.AUTO_CODE_69_LOCATIONSERVICE_PROMPT_RESULT), 
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Location_ServiceAccept), 
 				new Dictionary<string, string>{{"st2", locationRunning.ToString()}}, null);
 			PlayerPrefs.SetInt("Location_Service_Set", 1);
 		}

@@ -77,11 +77,11 @@ public class GamesView : GamesViewBase
 		// one subscription.
 		EventManager.AssetBundleCacheClean += new EventManager.AssetBundleCacheCleanHandler(RefreshGameCards);
 	
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GamesScreen), new Dictionary<string, string>() { { "st2", "1" } });
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_GamesView), new Dictionary<string, string>() { { "st2", "1" } });
 
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			LeanplumManager.Instance.Track(LeanplumEventId.MENU_OPEN);
+			LeanplumManager.Instance.Track(LeanplumEventId.Navigation_GamesView);
 		}
 
 		// Started by name so that OnViewWillDisappear can stop it with StopCoroutine by the same
@@ -383,11 +383,11 @@ public class GamesView : GamesViewBase
 				
 				SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_card_spin_forward, 0.5f);
 				
-				UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GameLaunch), new Dictionary<string, string>() { { "st2", targetGame } });
+				UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_GameCardClick), new Dictionary<string, string>() { { "st2", targetGame } });
 
 				if (SlotsConfig.LEANPLUM_ENABLED)
 				{
-					LeanplumManager.Instance.Track(LeanplumEventId.GAME_LAUNCH, new Dictionary<string, object> { { "game", targetGame } });
+					LeanplumManager.Instance.Track(LeanplumEventId.Navigation_GameCardClick, new Dictionary<string, object> { { "game", targetGame } });
 				}
 			}
 			else if(slotsGameCard.isLocked) //tooltip

@@ -160,7 +160,7 @@ public class GlobalEventManager : Manager
 	protected void LogLevelUpEvent(int newLevel, decimal chipAmount, decimal loyaltyAmount, decimal tokenAmount)
 	{
 		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.AUTO_CODE_48_VIP_LEVEL_UP), 
+			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_View), 
 			new Dictionary<string, string>{{"st2", newLevel.ToString()}}, null);
 		
 		// Previous level is assumed to be newLevel minus one.
@@ -169,19 +169,19 @@ public class GlobalEventManager : Manager
 			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.AUTO_CODE_PREVIOUSVIPLEVEL), 
 			new Dictionary<string, string>{{"v", previousLevel.ToString()}}, null);
 		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.AUTO_CODE_11_CHIPREWARD_LEVELUP), 
+			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_AwardChips), 
 			new Dictionary<string, string>{{"v", ((int)chipAmount).ToString()}}, null);
 		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.AUTO_CODE_12_LPREWARD_LEVELUP), 
+			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_AwardLP), 
 			new Dictionary<string, string>{{"v", loyaltyAmount.ToString()}}, null);
 		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.AUTO_CODE_13_TOKENREWARD_LEVELUP), 
+			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_AwardTokens), 
 			new Dictionary<string, string>{{"v", ((int)tokenAmount).ToString()}}, null);
 		
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
 			DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(
-				DorveRo.Segmentation.LeanplumEventId.COMPLETE_VIP_LEVEL_UP,
+				DorveRo.Segmentation.LeanplumEventId.LevelUp_Milestone,
 				new Dictionary<string, object>{
 					{"level", newLevel},
 					{"chips", (int)chipAmount},

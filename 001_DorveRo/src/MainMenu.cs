@@ -232,7 +232,7 @@ public class MainMenu : PopSlideItem
 		Debug.Log(openOffset);
 		UniversalAnalyticsManager analyticsManager = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
 
-		CommonTrackingEvent navClickEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.TRACKING_COMMON_MENU_MENU_OPENED);
+		CommonTrackingEvent navClickEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_MainMenuView);
 
 		Dictionary<string,string> parameters = new Dictionary<string,string>();
 		parameters.Add("st2", ViewManager.GetInstance().GetTopViewName());
@@ -244,7 +244,7 @@ public class MainMenu : PopSlideItem
 		{
 			LeanplumManager segmentationManager = DorveRo.Segmentation.Singleton<LeanplumManager>.Instance;
 			
-			LeanplumEventId segmentationEvent = LeanplumEventId.MAIN_MENU_CLICKED_EVENT_ID;
+			LeanplumEventId segmentationEvent = LeanplumEventId.Navigation_MainMenuView;
 			
 			Dictionary<string, object> parameter = new Dictionary<string, object>();
 			parameter.Add("view", ViewManager.GetInstance().GetTopViewName());

@@ -300,7 +300,7 @@ public class NetworkEventHandler : MonoBehaviour {
         EventManager.OnNetworkDelaySeen();
 
         ShowWaitingAlert(previousWaitingAlertWasVisible ? previousWaitingAlertWasBlocking : false, "Waiting For Network...", null);
-        DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.NetworkDelayWarningShown));
+        DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_WaitingForNetwork));
 
         while (networkRequestInProgress && (TimeManager.GetInstance().RealTime-timerStartTime) < REQUEST_TIMEOUT_PROMPT_INTERVAL)
           yield return null;
@@ -313,13 +313,13 @@ public class NetworkEventHandler : MonoBehaviour {
               networkRequestTimeoutVisible = true;
               SoundManager.GetInstance().StopAllLoopingSoundEffects();
               PSLog.LogWarning(this, "Displaying slow network timeout dialog");
-              DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.NetworkDelayDialogShown));
+              DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_NetworkDelay));
               requestTimeoutDialog = DialogManager.GetInstance().ShowDialog(false, "NETWORK DELAY", "Network communication is taking longer than expected.\n\nContinue waiting\nor restart?", null, -1, false, 1, "Wait", "Restart", delegate(Dialog dialog) {
                 // wait - resume waiting (dismiss the popup then reset the timer)
                 if (networkRequestInProgress) {
                   EventManager.OnNetworkDelaySeen();
                   PSLog.LogWarning(this, "User decided to wait longer after server timeout");
-                  DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.NetworkDelayWait));
+                  DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_NetworkDelayWait));
                   
                   // dismiss popup, then restart the network request warning timer
                   if (requestTimeoutDialog != null) {
@@ -342,7 +342,7 @@ public class NetworkEventHandler : MonoBehaviour {
                 // restart - terminate request and restart session
                 if (networkRequestInProgress) {
                   PSLog.LogWarning(this, "User decided to cancel server request");
-                  DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.NetworkDelayRestart));
+                  DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_NetworkDelayRestart));
                   
                   networkRequestInProgress = false;
                   networkRequestCancelled = true;

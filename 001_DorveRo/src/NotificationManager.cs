@@ -287,13 +287,13 @@ public class NotificationManager : Manager{
   void TagAppOpenedViaLocalNotificationEvent(string notificationSubtype, string activationType) {
     //new Google Analytics Tagging
     DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-      ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.NOTIFICATION),
+      ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Notification_AppOpened),
       new Dictionary<string, string> { { "st1", "Notification" }, { "st2", "local-"+notificationSubtype.ToLower() }, { "st3", activationType.ToLower() }, { "n", "click" } },
       null
     );
 
     if (SlotsConfig.LEANPLUM_ENABLED) {
-      DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.PUSH_OPEN, 
+      DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Notification_AppOpened, 
         new Dictionary<string, object> {
         { "notificationType", "local" },
         { "notificationSubtype", notificationSubtype },
@@ -426,7 +426,7 @@ public class NotificationManager : Manager{
           CouponManager.CouponSourceTyp.Notification
         );
         if (SlotsConfig.LEANPLUM_ENABLED) {
-          DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.COUPON_REDEEM,
+          DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Notification_CouponRedeemed,
             new Dictionary<string, object> {
               { "notificationType", "remote" },
               { "couponCode", couponCode }
@@ -453,13 +453,13 @@ public class NotificationManager : Manager{
   void TagAppOpenedViaRemoteNotificationEvent(string activationType) {
     //new Google Analytics Tagging
     DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-      ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.NOTIFICATION),
+      ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Notification_AppOpened),
       new Dictionary<string, string> { { "st1", "Notification" }, { "st2", "remote" }, { "st3", activationType.ToLower() }, { "n", "click" } },
       null
     );
 
     if (SlotsConfig.LEANPLUM_ENABLED) {
-      DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.PUSH_OPEN,
+      DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Notification_AppOpened,
         new Dictionary<string, object> {
           { "notificationType", "remote" },
           { "activationType", activationType }

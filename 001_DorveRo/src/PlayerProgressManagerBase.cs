@@ -79,7 +79,7 @@ public abstract class PlayerProgressManagerBase : Manager
 		
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-		LeanplumManager.Instance.SetUserAttribute(LeanplumManager.UserAttribute.FB_LOGGED_IN, FacebookManager.Instance.IsLoggedIn);
+		LeanplumManager.Instance.SetUserAttribute(LeanplumManager.UserAttribute.FacebookConnected, FacebookManager.Instance.IsLoggedIn);
 		}
 	}
 	
@@ -175,7 +175,7 @@ public abstract class PlayerProgressManagerBase : Manager
 	{
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-		LeanplumManager.Instance.SetUserAttribute(LeanplumManager.UserAttribute.LEVEL, (long)currentLevel);
+		LeanplumManager.Instance.SetUserAttribute(LeanplumManager.UserAttribute.Level, (long)currentLevel);
 		}
 		this.currentLevel = currentLevel;
 		

@@ -193,11 +193,11 @@ public class SettingsDialog : Dialog
 			DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogout += OnFacebookGameServerLogout;
 		}
 		
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Open));
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_View));
 
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			var eventId = LeanplumEventId.Settings_Open;
+			var eventId = LeanplumEventId.Settings_View;
 			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(eventId, null);
 		}
 		
@@ -339,7 +339,7 @@ public class SettingsDialog : Dialog
 		button.SetButtonText((button.IsButtonActive ? "On" : "Off"));
 
 		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_ToggleSFX), 
+		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Sound), 
 			                     new Dictionary<string, string> {{"st3", button.IsButtonActive ? "On" : "Off"}}
 		);
 	}
@@ -351,7 +351,7 @@ public class SettingsDialog : Dialog
 		button.SetButtonText((button.IsButtonActive ? "On" : "Off"));
 
 		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_ToggleMusic), 
+		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Music), 
 		                     new Dictionary<string, string> {{"st3", button.IsButtonActive ? "On" : "Off"}}
 		);
 	}

@@ -164,7 +164,7 @@ public class TopNavController : MonoBehaviour
 			// The analytics event is logged before the transition, so the recorded top view name
 			// is the one being left.
 			var universalAnalyticsManager = DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance;       
-			var customTrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BACK_BUTTON_TAP);  
+			var customTrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Navigation_BackButton);  
 			var parametersExtendedData = new Dictionary<string, string>();
 			parametersExtendedData.Add("st2", ViewManager.GetInstance().GetTopViewName());        
 			universalAnalyticsManager.LogEventWithParameters(customTrackingEvent, parametersExtendedData); 
@@ -173,7 +173,7 @@ public class TopNavController : MonoBehaviour
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
 			var leanplumManager = DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance;
-			var leanplumEventId = DorveRo.Segmentation.LeanplumEventId.BACK_BUTTON_EVENT_NAME;
+			var leanplumEventId = DorveRo.Segmentation.LeanplumEventId.Navigation_BackButton;
 			var parametersInline = new Dictionary<string, object>();
 			parametersInline.Add ("view", ViewManager.GetInstance ().GetTopViewName ());
 			leanplumManager.Track (leanplumEventId, parametersInline);

@@ -83,7 +83,7 @@ public static class TriggerCommonDtoEvents
 		{
 			PlayerProgressManager.GetInstance().SetLevelInfo(common.LevelUpEvent);
 			EventManager.OnUpdatedUserLevel(common.LevelUpEvent.Level);
-			EventManager.OnLevelUpStart(common.LevelUpEvent.Level, common.Balances.GetDeltaTotal(DeltaCurrencyType.Chips, DeltaReason.LevelUp), common.Balances.GetDeltaTotal(DeltaCurrencyType.LuckyPoints, DeltaReason.LevelUp), common.Balances.GetDeltaTotal(DeltaCurrencyType.Coins, DeltaReason.LevelUp));
+			EventManager.OnLevelUpStart(common.LevelUpEvent.Level, common.Balances.GetDeltaTotal(DeltaCurrencyType.Credits, DeltaReason.LevelUp), common.Balances.GetDeltaTotal(DeltaCurrencyType.Loyalty, DeltaReason.LevelUp), common.Balances.GetDeltaTotal(DeltaCurrencyType.Premium, DeltaReason.LevelUp));
 			// A level change can alter which products the server offers, so the product list is
 			// refreshed afterwards.
 			EventManager.OnRefreshServerProducts();
@@ -120,7 +120,7 @@ public static class TriggerCommonDtoEvents
 		// previously logged means reset to 0.
 		if( !common.IsLoyaltyAvailable && !loyaltyPopupShowed )
 		{
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.gp_loyalty_popup),new Dictionary<string, string>{{"st2", "Limit_Hit"}});
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GLP_GooglePlayLoyaltyCapView),new Dictionary<string, string>{{"st2", "Limit_Hit"}});
 			PlayerPrefs.SetInt(loyaltyCapHitKey, 1);
 			PlayerPrefs.Save();
 		}else if( common.IsLoyaltyAvailable && loyaltyPopupShowed )
@@ -138,7 +138,7 @@ public static class TriggerCommonDtoEvents
 	{
 		if (common.AdventureCommon != null)
 		{
-			decimal adventureChips = common.Balances.GetDeltaTotal(DeltaCurrencyType.Chips, DeltaReason.Adventure);
+			decimal adventureChips = common.Balances.GetDeltaTotal(DeltaCurrencyType.Credits, DeltaReason.Adventure);
 			Trace.TraceInformation("Adventure triggered =====> " + adventureChips.ToString());
 			AdventureCommonDTO adventure = common.AdventureCommon;
 			SlotsMetaControllers.GetInstance().AdventureController.UpdateAdventure(adventure);

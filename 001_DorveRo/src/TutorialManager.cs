@@ -348,7 +348,7 @@ public abstract class TutorialManager : Manager
 	public void LogAnalyticsTutorialStep(object step)
 	{
 		UniversalAnalyticsManager analyticsManager = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
-		var tutorialEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Tutorial);
+		var tutorialEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Tutorial_Step);
 		Dictionary<string,string> paramDict = new Dictionary<string, string>();
 		paramDict.Add("st2", step.ToString());
 		paramDict.Add("v", AnalyticsConfig.GetInstallDate());
@@ -357,7 +357,7 @@ public abstract class TutorialManager : Manager
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
 			LeanplumManager leanplumManager = DorveRo.Segmentation.Singleton<LeanplumManager>.Instance;
-			var eventId = DorveRo.Segmentation.LeanplumEventId.TutorialStep;
+			var eventId = DorveRo.Segmentation.LeanplumEventId.Tutorial_Step;
 			Dictionary <string, object> eventParams= new Dictionary <string, object>() { 
 				{"step", step.ToString() },
 				{"timeSinceInstall",  AnalyticsConfig.GetInstallDate()}

@@ -453,11 +453,11 @@ public class HomeView : CardSliderView
 		}
 		else
 		{
-		    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Home_Load_Complete), new Dictionary<string, string>() { { "st2", $"{1}" } });
+		    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_HomeView), new Dictionary<string, string>() { { "st2", $"{1}" } });
 		}
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.PLAYSLOTS);
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_HomeView);
 		}
 	}
 
@@ -662,7 +662,7 @@ public class HomeView : CardSliderView
 				});
 			}
 
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Home_Opens_Carosel),
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Wallet_MenuClick),
 				new Dictionary<string, string>
 				{
 					{ "st1", "Navigation" },
