@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Static helpers for building, parenting and querying scene objects; every method is stateless and
 /// must run on the Unity main thread.
 /// </summary>
-public static class GameObjectUtils
+public class GameObjectUtils
 {
 	public enum CameraChoiceEnum{DontAutoSet = 0, Main, SubView}
 
@@ -592,7 +592,7 @@ public static class GameObjectUtils
 	/// <param name="objectToSearch">A complete game object tree, search begins with direct children</param>
 	/// <param name="childName">Name of an immediate child of objectToSearch</param>
 	/// <returns>Matching gameobject if found, null otherwise</returns>
-	public static GameObject GetChildGameObjectByName(this GameObject objectToSearch, string childName)
+	public static GameObject GetChildGameObjectByName(GameObject objectToSearch, string childName)
 	{
 		if(objectToSearch == null)
 		{

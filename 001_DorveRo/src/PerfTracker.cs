@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Process-wide timer that logs profiling marks with the seconds elapsed since the first use of
