@@ -363,9 +363,9 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             getTransactionCallback: () => Balances.GetBalances(),
             successCallback: transaction =>
             {
-                // The 'as' cast yields null if the transaction has another type. The '!' only
-                // silences the compiler, so a mismatch throws on .Response.
-                var response = (transaction as Transaction<DorveRo.Network.Models.Balances>)!;
+                // The 'as' cast yields null if the transaction has another type, so a mismatch
+                // throws on .Response.
+                var response = (transaction as Transaction<DorveRo.Network.Models.Balances>);
                 successCallback(response.Response);
             },
             failureCallback: transaction =>
@@ -383,7 +383,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetAvailableRewards(location),
             transaction =>
             {
-                var response = (transaction as Transaction<List<AvailableReward>>)!;
+                var response = (transaction as Transaction<List<AvailableReward>>);
                 // Each element is upcast to the interface so that callers get an IList of the
                 // abstract type.
                 var rewards = response.Response.Select(x => (IAvailableReward) x).ToList();
@@ -403,7 +403,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetRewardsProperties(location),
             transaction =>
             {
-                var response = (transaction as Transaction<List<RewardPropertyData>>)!;
+                var response = (transaction as Transaction<List<RewardPropertyData>>);
                 var rewards = response.Response.Select(x => (IRewardPropertyData) x).ToList();
                 successCallback(rewards);
             },
@@ -421,7 +421,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetAvailableRewardDetails(rewardId),
             transaction =>
             {
-                var response = (transaction as Transaction<AvailableRewardDetails>)!;
+                var response = (transaction as Transaction<AvailableRewardDetails>);
                 successCallback(response.Response);
             },
             transaction =>
@@ -438,7 +438,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.PurchaseReward(rewardId, firstName, lastName, email),
             transaction =>
             {
-                var response = (transaction as Transaction<PurchasedReward>)!.Response;
+                var response = (transaction as Transaction<PurchasedReward>).Response;
                 successCallback(response);
             },
             transaction =>
@@ -462,7 +462,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetPurchasedRewards(),
             transaction =>
             {
-                var response = (transaction as Transaction<List<PurchasedReward>>)!;
+                var response = (transaction as Transaction<List<PurchasedReward>>);
                 var rewards = response.Response.Select(x => (IPurchasedReward) x).ToList();
                 successCallback(rewards);
             },
@@ -479,7 +479,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetRestrictions(),
             transaction =>
             {
-                var response = (transaction as Transaction<List<RewardRestriction>>)!;
+                var response = (transaction as Transaction<List<RewardRestriction>>);
                 var rewards = response.Response.Select(x => (RewardRestrictionBase) x).ToList();
                 successCallback(rewards);
             },
@@ -496,7 +496,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.CancelRewardTransaction(transactionId),
             transaction =>
             {
-                var response = (transaction as Transaction<object>)!;
+                var response = (transaction as Transaction<object>);
                 PSLog.Log("Reward cancel refund parsed value = " + response.Response.ToString(), false);
                 decimal outResult;
                 // The refund comes back as an untyped object and is parsed through its string form
@@ -532,7 +532,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.GetBundles(IapProduct.PurchaseBundlesType.Normal),
             transaction =>
             {
-                var response = (transaction as Transaction<StoreBundles>)!;
+                var response = (transaction as Transaction<StoreBundles>);
                 successCallback(response.Response);
             },
             transaction =>
@@ -548,7 +548,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.GetOffer(),
             transaction =>
             {
-                var response = (transaction as Transaction<OfferBundles>)!;
+                var response = (transaction as Transaction<OfferBundles>);
                 successCallback(response.Response);
             },
             transaction =>
@@ -565,7 +565,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostPurchase(purchaseRequest),
             transaction =>
             {
-                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>)!.Response);
+                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>).Response);
                 successCallback(result);
             },
             transaction =>
@@ -591,7 +591,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             transaction =>
             {
                 Trace.TraceInformation("Boop");
-                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>)!.Response);
+                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>).Response);
                 successCallback(result);
             },
             transaction =>
@@ -606,6 +606,18 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback,
         Action<int?, string> failureCallback)
     {
+        // Without a receipt, the spin of a purchase the server already holds is fetched.
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            () => Purchase.GetPendingPurchaseSpin(),
+            transaction =>
+            {
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
+            },
+            transaction =>
+            {
+                failureCallback(transaction.ErrorCode, transaction.ErrorString);
+                return transaction.ErrorCode != 401;
+            }));
     }
 
     /// <summary>
@@ -619,7 +631,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
             },
             transaction =>
             {
@@ -635,7 +647,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
             },
             transaction =>
             {
@@ -651,7 +663,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
             },
             transaction =>
             {
@@ -674,7 +686,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             getTransactionCallback: () => HourlyBonus.Collect(),
             successCallback: transaction =>
             {
-                var response = (transaction as Transaction<HourlyBonusCollectResponse>)!.Response;
+                var response = (transaction as Transaction<HourlyBonusCollectResponse>).Response;
                 // The next collect time is stored in UTC, so the timer does not shift with the
                 // device's time zone.
                 TimedBonusManager.GetInstance().SetHourlyBonus(response.NextHourlyBonusCollectAt.ToUniversalTime());
@@ -758,7 +770,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => DailyBonus.ClaimResult(),
             transaction =>
             {
-                var response = (transaction as Transaction<Common>)!;
+                var response = (transaction as Transaction<Common>);
                 successCallback(response.Response);
             },
             transaction =>
