@@ -130,7 +130,7 @@ public class AssetBundleManager : Manager
 			// The stored value is a JSON array of bundle names, written by DownloadBundle after
 			// every attempt. These names keep reporting failure until a new download of the same
 			// bundle is started.
-			List<object> failedBundleList = (List<object>)JSONWrapper.Deserialize(failedBundlesJson, JSONWrapper.JSONLibrary.NEW_TONSSON);
+			List<object> failedBundleList = (List<object>)JSONWrapper.Deserialize(failedBundlesJson, JSONWrapper.JSONLibrary.MiniJSON);
 			foreach(string failedBundleName in failedBundleList)
 			{
 				PSLog.LogWarning(this, "Adding previously failed bundle[" + failedBundleName + "] from PlayerPrefs to failedBundles");
@@ -147,7 +147,7 @@ public class AssetBundleManager : Manager
 			PSLog.LogError(this, "Unable to read bundle manifest[" + CLIENT_MANIFEST_PATH + "]!");
 			return;
 		}
-		manifest = JSONWrapper.Deserialize(assetManifest.ToString(), JSONWrapper.JSONLibrary.NEW_TONSSON) as Dictionary<string, object>;
+		manifest = JSONWrapper.Deserialize(assetManifest.ToString(), JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
 		if(manifest == null)
 		{
 			PSLog.LogError(this, "Unable to parse bundle manifest!");
@@ -939,7 +939,7 @@ public class AssetBundleManager : Manager
 			}
 			// The failed list is saved after every attempt, whether it failed or succeeded, so the
 			// next session sees the current set.
-			PlayerPrefs.SetString(PLAYER_PREFS_FAILED_BUNDLE_LOADS, JSONWrapper.Serialize(this.failedBundles, JSONWrapper.JSONLibrary.NEW_TONSSON));
+			PlayerPrefs.SetString(PLAYER_PREFS_FAILED_BUNDLE_LOADS, JSONWrapper.Serialize(this.failedBundles, JSONWrapper.JSONLibrary.MiniJSON));
 			PlayerPrefs.Save();
 			abli.downloader.Dispose();
 			abli.downloader = null;

@@ -18,7 +18,7 @@ public class AsyncDiskWriteManager : Manager
 		// Waits one frame before serializing, so data changes made later in the same frame are
 		// still saved.
 		yield return null;
-		StoreString(key, DorveRo.Network.JSONWrapper.Serialize(data, DorveRo.Network.JSONWrapper.JSONLibrary.JSON_NET));
+		StoreString(key, DorveRo.Network.JSONWrapper.Serialize(data, DorveRo.Network.JSONWrapper.JSONLibrary.MiniJSON));
 		writeInProgress = false;
 
 		yield return null;

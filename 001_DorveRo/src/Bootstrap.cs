@@ -77,7 +77,7 @@ public class Bootstrap : MonoBehaviour {
             ConfigManager.Config.ADJUST_ENABLED ? AdjustAppToken : null,
             ConfigManager.Config.AdjustTokens,
             delegate(System.Object obj) {
-                return JSONWrapper.Serialize(obj, JSONWrapper.JSONLibrary.JSONNet);
+                return JSONWrapper.Serialize(obj, JSONWrapper.JSONLibrary.MiniJSON);
             });
         universalAnalyticsManager.Kontagent_SetParam("session_count", PlayerPrefs.GetInt("SessionCount").ToString());
 
@@ -368,7 +368,7 @@ public class Bootstrap : MonoBehaviour {
                 {
                     Trace.Write("end", "perf/Network/PromoManager");
                     
-                    if (AuthenticationUtils.ClientPlatform != PlatformType.Facebook_10x)
+                    if (AuthenticationUtils.ClientPlatform != PlatformType.FacebookDesktop)
                     {
                         RatingManager.GetInstance().InitWithConfig(datamodel);
                     }
@@ -406,7 +406,7 @@ public class Bootstrap : MonoBehaviour {
             PromoManager.GetInstance().Init(datamodel, delegate() {
                 Trace.Write("end", "perf/Network/PromoManager");
                 
-                if (AuthenticationUtils.ClientPlatform != PlatformType.Facebook_10x)
+                if (AuthenticationUtils.ClientPlatform != PlatformType.FacebookDesktop)
                 {
                     RatingManager.GetInstance().InitWithConfig(datamodel);
                 }
@@ -991,7 +991,7 @@ public class Bootstrap : MonoBehaviour {
 
     private void OnFacebookLogin() {
         DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.AssociateFacebookAccount<CredentialsPreview>(DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.AccessToken, 
-            CredentialsRequest.MigrationStrategy_.AssociateOrCreate, () =>
+            CredentialsRequest.MigrationStrategy_.MigrateAll, () =>
          {
             bool isCredentalPreviewAvailable = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsPreview != null && DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsPreview.AnyAccountsAssociated;
 
@@ -1010,7 +1010,7 @@ public class Bootstrap : MonoBehaviour {
                               PlayerProgressManager.GetInstance().creditsBalance - DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsResponse.CreditsAwarded);
                         creditsAwarded = (int) DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.CredentialsResponse.CreditsAwarded;
                     }
-                    DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Facebook_LoginSuccess),
+                    DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Facebook_LoginClick),
                         new Dictionary<string, string>{{"v", creditsAwarded.ToString()}}
                     );
 

@@ -142,7 +142,7 @@ public class CardSliderView : SubViewController
 	protected void ShowSliderButtons()
 	{
 		// Arrows are shown only on iOS and Android.
-		if (AuthenticationUtils.ClientPlatform != PlatformType.iOS
+		if (AuthenticationUtils.ClientPlatform != PlatformType.Ios
 		    && AuthenticationUtils.ClientPlatform != PlatformType.Android)
 		{
 			return;
@@ -687,17 +687,17 @@ public class CardSliderView : SubViewController
 			switch (GetSubviewName())
 			{
 				case("Home"):
-					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HOME_INFO_BAR_SWIPED), extraData, null);
+					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_HomeInfoBarSwipe), extraData, null);
 					if (SlotsConfig.LEANPLUM_ENABLED) 
 					{
-						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HomeInfoBarSwiped, null);
+						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_HomeInfoBarSwipe, null);
 					}
 					break;
 				case("Games"):
-					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GAMES_INFO_BAR_SWIPED), extraData, null);
+					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_GamesInfoBarSwipe), extraData, null);
 					if (SlotsConfig.LEANPLUM_ENABLED) 
 					{
-						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.GamesInfoBarSwiped, null);
+						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_GamesInfoBarSwipe, null);
 					}
 					break;
 			}

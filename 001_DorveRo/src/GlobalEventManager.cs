@@ -166,7 +166,7 @@ public class GlobalEventManager : Manager
 		// Previous level is assumed to be newLevel minus one.
 		var previousLevel = newLevel - 1;
 		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.AUTO_CODE_PREVIOUSVIPLEVEL), 
+			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_View), 
 			new Dictionary<string, string>{{"v", previousLevel.ToString()}}, null);
 		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
 			ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_AwardChips), 

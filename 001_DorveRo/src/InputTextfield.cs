@@ -115,7 +115,7 @@ public class InputTextfield : GuiWidgetBase
    		}
    		
    		DorveRo.Network.PlatformType platform = DorveRo.Network.AuthenticationUtils.ClientPlatform;
-   		return platform == DorveRo.Network.PlatformType.Android || platform == DorveRo.Network.PlatformType.Apple;
+   		return platform == DorveRo.Network.PlatformType.Android || platform == DorveRo.Network.PlatformType.Ios;
    	}
    }
 	

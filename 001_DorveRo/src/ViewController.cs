@@ -82,7 +82,7 @@ public class ViewController : TieredController
     //Added for Mega Lucky Game
     void TransitionToMegaLuckyMachine(string gameName, ViewTransition.Type transitionType)
     {
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_Loading), new Dictionary<string, string> { { "st2", "Super_Lucky_Room" } }, null);
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_GameCardClick), new Dictionary<string, string> { { "st2", "Super_Lucky_Room" } }, null);
 
         SoundManager.GetInstance().StopAllLoopingSoundEffects();
 
@@ -99,7 +99,7 @@ public class ViewController : TieredController
 
     void TransitionToGame(string gameName, object gameState, ViewTransition.Type transitionType, bool popBonusGameSubView)
     {
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_Loading), new Dictionary<string, string> { { "st2", gameName } }, null);
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_GameCardClick), new Dictionary<string, string> { { "st2", gameName } }, null);
 
         SoundManager.GetInstance().StopAllLoopingSoundEffects();
 

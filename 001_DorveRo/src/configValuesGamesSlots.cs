@@ -142,7 +142,7 @@ using System.Collections.Generic;public class SlotsConfig : CommonConfig
 	/// <summary>
 	/// Static, not an override: true only for iOS and Android clients, whatever the store.
 	/// </summary>
-	public static bool LEANPLUM_ENABLED { get { return DorveRo.Network.AuthenticationUtils.ClientPlatform == DorveRo.Network.PlatformType.IOS || DorveRo.Network.AuthenticationUtils.ClientPlatform == DorveRo.Network.PlatformType.ANDROID; }}
+	public static bool LEANPLUM_ENABLED { get { return DorveRo.Network.AuthenticationUtils.ClientPlatform == DorveRo.Network.PlatformType.Ios || DorveRo.Network.AuthenticationUtils.ClientPlatform == DorveRo.Network.PlatformType.Android; }}
 	public override bool HELPSHIFT_ENABLED { get { return true; }}
 	#endregion
 	

@@ -307,7 +307,7 @@ public class HomeView : CardSliderView
 		homeViewStartingSequenceFinished = true;
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.PREGAMEVALIDATION);
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_HomeView);
 		}
 	}
 
@@ -662,7 +662,7 @@ public class HomeView : CardSliderView
 				});
 			}
 
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Wallet_MenuClick),
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_HomeView),
 				new Dictionary<string, string>
 				{
 					{ "st1", "Navigation" },
