@@ -357,18 +357,18 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void GetBalances(Action<DorveRo.Network.Models.Balances> successCallback)
     {
-        // PerformRequest runs as a coroutine. getTransactionCallback builds the call, successCallback
-        // gets the finished transaction, and failureCallback returns a bool back to PerformRequest.
+        // PerformRequest runs as a coroutine. requestHandler builds the call, responseHandler gets
+        // the finished transaction, and failureHandler returns a bool back to PerformRequest.
         StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
-            getTransactionCallback: () => Balances.GetBalances(),
-            successCallback: transaction =>
+            requestHandler: () => Balances.GetBalances(),
+            responseHandler: transaction =>
             {
                 // The 'as' cast yields null if the transaction has another type, so a mismatch
                 // throws on .Response.
                 var response = (transaction as Transaction<DorveRo.Network.Models.Balances>);
                 successCallback(response.Response);
             },
-            failureCallback: transaction =>
+            failureHandler: transaction =>
             {
                 // not much we can do here...
                 return false;
@@ -683,8 +683,8 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void HourlyBonus_Collect(Action<HourlyBonusCollectResponse> successCallback, Action failureCallback)
     {
         StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
-            getTransactionCallback: () => HourlyBonus.Collect(),
-            successCallback: transaction =>
+            requestHandler: () => HourlyBonus.Collect(),
+            responseHandler: transaction =>
             {
                 var response = (transaction as Transaction<HourlyBonusCollectResponse>).Response;
                 // The next collect time is stored in UTC, so the timer does not shift with the
@@ -692,7 +692,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 TimedBonusManager.GetInstance().SetHourlyBonus(response.NextHourlyBonusCollectAt.ToUniversalTime());
                 successCallback(response);
             },
-            failureCallback: transaction =>
+            failureHandler: transaction =>
             {
                 failureCallback();
                 return false;
