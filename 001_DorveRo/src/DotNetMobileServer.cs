@@ -13,9 +13,8 @@ using ProgressiveController = DorveRo.MyVegas.Mobile.Network.Controllers.Progres
 using RewardsController = DorveRo.MyVegas.Mobile.Network.Controllers.RewardsController;
 using GameController = DorveRo.MyVegas.Mobile.Network.Controllers.Games.IGameController;
 using MegaLuckyMachineController = DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachineController;
-using BingoController = DorveRo.MyVegas.Mobile.Network.Controllers.BingoController;
 using MegaLuckyMachine2Controller = DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine2Controller;
-using DorveRo.Mobile.Server;
+using IapProduct = DorveRo.Network.IapProduct;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.Network;
 using DorveRo.Network.Models;
@@ -23,9 +22,7 @@ using DorveRo.Network.Models.Error;
 using DorveRo.Network.Models.Responses;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Purchases;
-using DorveRo.MyVegas.Mobile.Network.Models.Rewards;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.Network.Models.Game;
 using UnityEngine;
 using GameEngine2;
 using DorveRo;
@@ -133,7 +130,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     private void Start()
     {
-        var network = Singleton<INetworkManager, NetworkManager>.Instance;
+        var network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance;
         EventManager.NetworkDelaySeen += network.OnNetworkDelaySeen;
     }
 
@@ -180,7 +177,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 var version = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>().getVersionByGameName(parentGame);
                 // Rhythm-engine games skip the metadata round trip. They count as recovered as
                 // soon as startup succeeds.
-                if(version == GameEngineCommonConfig.GameEngineVersion.UNITY_RHYTHM)
+                if(version == GameEngineCommonConfig.GameEngineVersion.Version2)
                 {
                     successCallback();
                 }
@@ -242,7 +239,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         Rewards = new RewardsController(endpointsIndex.GetPath("Rewards"));
         Progressives = new ProgressiveController(endpointsIndex.GetPath("Progressives"));
         MegaLuckyMachine = new MegaLuckyMachineController(endpointsIndex.GetPath("MegaLuckyMachine"));
-        Bingo = new BingoController(endpointsIndex.GetPath("Bingo"));
+        Bingo = new DorveRo.MyVegas.Mobile.Network.Controllers.BingoController(endpointsIndex.GetPath("Bingo"));
         MegaLuckyMachine2 = new MegaLuckyMachine2Controller(endpointsIndex.GetPath("MegaLuckyMachine2"));
 
         Games = new GamesNetworkControllers()
@@ -250,7 +247,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             ChinaMystery = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaMysteryController(endpointsIndex.GetGamesPath("ChinaMystery")),
             ChinaShores = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaShoresController(endpointsIndex.GetGamesPath("ChinaShores")),
             LionFestival = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalController(endpointsIndex.GetGamesPath("LionFestival")),
-            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController(endpointsIndex.GetGamesPath("LionFestivalProgressive")),
+            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController("games/lionfestivalprogressive"),
             MaskedBallNights = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController(endpointsIndex.GetGamesPath("MaskedBallNights")),
             DragonPhoenix = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.DragonPhoenixController(endpointsIndex.GetGamesPath("DragonPhoenix")),
             BullMystery = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController(endpointsIndex.GetGamesPath("BullMystery")),
@@ -350,7 +347,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         {
             PSLog.LogError("Error during slot game action recovery: GameManager.GetInstance().GetMetaData was NULL");
             // With no cached game to recover, the session is restarted before failure is reported.
-            Singleton<INetworkManager, NetworkManager>.Instance.RestartSession();
+            DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.RestartSession();
             if (failureCallback != null)
             {
                 failureCallback();
@@ -362,13 +359,13 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     {
         // PerformRequest runs as a coroutine. requestHandler builds the call, responseHandler gets
         // the finished transaction, and failureHandler returns a bool back to PerformRequest.
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             requestHandler: () => Balances.GetBalances(),
             responseHandler: transaction =>
             {
-                // The 'as' cast yields null if the transaction has another type. The '!' only
-                // silences the compiler, so a mismatch throws on .Response.
-                var response = (transaction as Transaction<DorveRo.Network.Models.Balances>)!;
+                // The 'as' cast yields null if the transaction has another type, so a mismatch
+                // throws on .Response.
+                var response = (transaction as Transaction<DorveRo.Network.Models.Balances>);
                 successCallback(response.Response);
             },
             failureHandler: transaction =>
@@ -382,11 +379,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_GetAvailable(Vector2? location, Action<IList<IAvailableReward>> successCallback,
         Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetAvailableRewards(location),
             transaction =>
             {
-                var response = (transaction as Transaction<List<AvailableReward>>)!;
+                var response = (transaction as Transaction<List<AvailableReward>>);
                 // Each element is upcast to the interface so that callers get an IList of the
                 // abstract type.
                 var rewards = response.Response.Select(x => (IAvailableReward) x).ToList();
@@ -402,11 +399,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_GetPropertyData(Vector2? location, Action<IList<IRewardPropertyData>> successCallback,
         Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetRewardsProperties(location),
             transaction =>
             {
-                var response = (transaction as Transaction<List<RewardPropertyData>>)!;
+                var response = (transaction as Transaction<List<RewardPropertyData>>);
                 var rewards = response.Response.Select(x => (IRewardPropertyData) x).ToList();
                 successCallback(rewards);
             },
@@ -420,11 +417,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_GetDetailsForReward(int rewardId, Action<IAvailableRewardDetails> successCallback,
         Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetAvailableRewardDetails(rewardId),
             transaction =>
             {
-                var response = (transaction as Transaction<AvailableRewardDetails>)!;
+                var response = (transaction as Transaction<AvailableRewardDetails>);
                 successCallback(response.Response);
             },
             transaction =>
@@ -437,11 +434,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Rewards_PurchaseReward(int rewardId, string firstName, string lastName, string email,
         Action<IPurchasedReward> successCallback, Func<RewardPurchaseErrorResponse, bool> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.PurchaseReward(rewardId, firstName, lastName, email),
             transaction =>
             {
-                var response = (transaction as Transaction<PurchasedReward>)!.Response;
+                var response = (transaction as Transaction<PurchasedReward>).Response;
                 successCallback(response);
             },
             transaction =>
@@ -461,11 +458,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void Rewards_GetPurchasedRewards(Action<IList<IPurchasedReward>> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetPurchasedRewards(),
             transaction =>
             {
-                var response = (transaction as Transaction<List<PurchasedReward>>)!;
+                var response = (transaction as Transaction<List<PurchasedReward>>);
                 var rewards = response.Response.Select(x => (IPurchasedReward) x).ToList();
                 successCallback(rewards);
             },
@@ -478,11 +475,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void Rewards_GetRewardPartnerRestrictions(Action<IList<RewardRestrictionBase>> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.GetRestrictions(),
             transaction =>
             {
-                var response = (transaction as Transaction<List<RewardRestriction>>)!;
+                var response = (transaction as Transaction<List<RewardRestriction>>);
                 var rewards = response.Response.Select(x => (RewardRestrictionBase) x).ToList();
                 successCallback(rewards);
             },
@@ -495,11 +492,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void Rewards_CancelReward(int transactionId, Action<decimal> successCallback, Action<bool> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Rewards.CancelRewardTransaction(transactionId),
             transaction =>
             {
-                var response = (transaction as Transaction<object>)!;
+                var response = (transaction as Transaction<object>);
                 PSLog.Log("Reward cancel refund parsed value = " + response.Response.ToString(), false);
                 decimal outResult;
                 // The refund comes back as an untyped object and is parsed through its string form
@@ -531,11 +528,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_GetPurchasableProducts(IapProduct.PurchaseBundlesType bundlesType,
         Action<StoreBundles> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.GetBundles(IapProduct.PurchaseBundlesType.Normal),
             transaction =>
             {
-                var response = (transaction as Transaction<StoreBundles>)!;
+                var response = (transaction as Transaction<StoreBundles>);
                 successCallback(response.Response);
             },
             transaction =>
@@ -547,11 +544,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void IAP_GetPurchasableOffer(Action<OfferBundles> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.GetOffer(),
             transaction =>
             {
-                var response = (transaction as Transaction<OfferBundles>)!;
+                var response = (transaction as Transaction<OfferBundles>);
                 successCallback(response.Response);
             },
             transaction =>
@@ -564,11 +561,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseReceipt(IJsonSerializable purchaseRequest, Action<IAPValidationResult> successCallback,
         Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostPurchase(purchaseRequest),
             transaction =>
             {
-                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>)!.Response);
+                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>).Response);
                 successCallback(result);
             },
             transaction =>
@@ -585,7 +582,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidateFacebookPurchaseReceipt(string facebookReceipt, Action<IAPValidationResult> successCallback, Action<int?, string> failureCallback)
     {
         Trace.TraceInformation("IAP_ValidateFacebookPurchaseReceipt!");
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () =>
             {
                 Trace.TraceInformation("Bing");
@@ -594,7 +591,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             transaction =>
             {
                 Trace.TraceInformation("Boop");
-                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>)!.Response);
+                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>).Response);
                 successCallback(result);
             },
             transaction =>
@@ -609,6 +606,18 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback,
         Action<int?, string> failureCallback)
     {
+        // Without a receipt, the spin of a purchase the server already holds is fetched.
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            () => Purchase.GetPendingPurchaseSpin(),
+            transaction =>
+            {
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
+            },
+            transaction =>
+            {
+                failureCallback(transaction.ErrorCode, transaction.ErrorString);
+                return transaction.ErrorCode != 401;
+            }));
     }
 
     /// <summary>
@@ -618,11 +627,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(PurchaseSpinRequestApple purchaseRequest,
         Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
             },
             transaction =>
             {
@@ -634,11 +643,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(PurchaseSpinRequestGoogle purchaseRequest,
         Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
             },
             transaction =>
             {
@@ -650,11 +659,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(PurchaseSpinRequestAmazon purchaseRequest,
         Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback, Action<int?, string> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
             },
             transaction =>
             {
@@ -673,11 +682,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void HourlyBonus_Collect(Action<HourlyBonusCollectResponse> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             requestHandler: () => HourlyBonus.Collect(),
             responseHandler: transaction =>
             {
-                var response = (transaction as Transaction<HourlyBonusCollectResponse>)!.Response;
+                var response = (transaction as Transaction<HourlyBonusCollectResponse>).Response;
                 // The next collect time is stored in UTC, so the timer does not shift with the
                 // device's time zone.
                 TimedBonusManager.GetInstance().SetHourlyBonus(response.NextHourlyBonusCollectAt.ToUniversalTime());
@@ -694,7 +703,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void Coupon_Redeem(string coupon, Action<CouponRedemption> successCallback, Func<CouponRedemptionErrorResponse, bool> failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Coupon.PostCouponRedemption(coupon),
             transaction => { successCallback(((Transaction<CouponRedemption>) transaction).Response); },
             transaction =>
@@ -713,7 +722,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void VideoBonus_Collect(Action<DorveRo.Network.Models.Balances> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => VideoBonus.PostVideoBonus(),
             transaction =>
             {
@@ -731,7 +740,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void DailyBonus_Spin(Action<DorveRo.MyVegas.Mobile.Network.Models.DailyBonus> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => DailyBonus.SpinWheel(),
             transaction =>
             {
@@ -757,11 +766,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void DailyBonus_Claim(Action<Common> successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => DailyBonus.ClaimResult(),
             transaction =>
             {
-                var response = (transaction as Transaction<Common>)!;
+                var response = (transaction as Transaction<Common>);
                 successCallback(response.Response);
             },
             transaction =>
@@ -774,7 +783,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void MegaLuckyMachine_Spin(int premiumSpent, Action<IMegaLuckyMachineSpinResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine.Spin(premiumSpent),
             transaction =>
             {
@@ -798,7 +807,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MegaLuckyMachine_GetState(Action<IMegaLuckyMachineState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine.GetState(),
             transaction =>
             {
@@ -821,7 +830,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void Bingo_GetState(Action<DorveRo.Network.IBingoState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Bingo.GetState(),
             transaction =>
             {
@@ -844,7 +853,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void Bingo_Play(Action<DorveRo.Network.IBingoState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Bingo.Play(),
             transaction =>
             {
@@ -867,7 +876,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MegaLuckyMachine2_Spin(int premiumSpent, Action<IMegaLuckyMachineSpinResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine2.Spin(premiumSpent),
             transaction =>
             {
@@ -890,7 +899,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MegaLuckyMachine2_GetState(Action<IMegaLuckyMachineState> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => MegaLuckyMachine2.GetState(),
             transaction =>
             {
@@ -898,7 +907,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     PSLog.LogError("NULL Callback!!:");
                 // The response type is MegaLuckyMachine2State, not the MegaLuckyMachineState used
                 // by the first machine.
-                successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.MegaLuckyMachine2State>) transaction).Response);
+                successCallback(((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.MegaLuckyMachine2State>) transaction).Response);
             },
             transaction =>
             {
@@ -920,7 +929,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Game_GetMetaData(string gameName, Action<IGameModelsMetaData> successCallback, Action failureCallback, bool allowRecovery = true)
     {
         StartCoroutine(
-            Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
                 () =>
                 {
                     switch (gameName)
@@ -996,13 +1005,13 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "Maskedballnights":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData
                                     >)
                                     transaction).Response);
                             break;
                         case "BullMystery":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels.MetaData>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameModels.MetaData>)
                                     transaction).Response);
                             break;
                         case "DragonPhoenix":
@@ -1037,13 +1046,13 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "RichesDaikokuProgressive":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveGameModels
                                     .MetaData>)
                                     transaction).Response);
                             break;
                         case "WildAztec":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameModels.MetaData>)
                                     transaction).Response);
                             break;
                         case "FlyingFortune":
@@ -1053,7 +1062,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "OpulentPhoenix":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels.MetaData>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoenixGameModels.MetaData>)
                                     transaction).Response);
                             break;
                         case "AdornedPeacock":
@@ -1090,7 +1099,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void Slots_Spin(string gameName, long wagerPerLine, int numPaylines, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult> successCallback, Action failureCallback, string gameID = "")
     {
         StartCoroutine(
-            Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
                 () =>
                 {
                     switch (gameName)
@@ -1166,12 +1175,12 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                             break;
                         case "Maskedballnights":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
                                     transaction).Response);
                             break;
                         case "BullMystery":
                             successCallback(
-                                ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
+                                ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
                                     transaction).Response);
                             break;
                         case "DragonPhoenix":
@@ -1207,7 +1216,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                         case "RichesDaikokuProgressive":
                             successCallback(
                                 ((Transaction<
-                                        DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
+                                        DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
                                     transaction).Response);
                             break;
                         case "WildAztec":
@@ -1265,7 +1274,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         Action failureCallback,
         string gameID = "")
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () =>
             {
                 // Each name needs a case here and a matching case in the response switch. A name
@@ -1337,12 +1346,12 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                         break;
                     case "Maskedballnights":
                         successCallback(
-                            ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
+                            ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsSlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                     case "BullMystery":
                         successCallback(
-                            ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
+                            ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                     case "DragonPhoenix":
@@ -1378,7 +1387,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     case "RichesDaikokuProgressive":
                         successCallback(
                             ((Transaction<
-                                    DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
+                                    DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                     case "WildAztec":
@@ -1429,7 +1438,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         int[] superFreeSpinTotals,
         Action<ISpinResult> successCallback, Action failureCallback, string gameID = "")
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () =>
             {
                 switch (gameName)
@@ -1448,7 +1457,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 {
                     case "BullMystery":
                         successCallback(
-                            ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
+                            ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult>)
                                 transaction).Response);
                         break;
                 }
@@ -1466,7 +1475,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     public void BullMystery_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.BullMystery.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1475,7 +1484,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void BullMystery_ChooseFreeSpins(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.BullMystery.ChooseFreeSpins(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1484,7 +1493,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void BullMystery_ChooseSuperSpins(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.BullMystery.ChooseSuperSpins(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1494,7 +1503,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     #endregion
     public void ChinaMystery_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaMystery.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1503,7 +1512,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void ChinaMystery_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaMystery.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1516,7 +1525,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     public void ChinaMystery_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaMystery.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1531,7 +1540,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void ChinaShores_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaShores.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1540,7 +1549,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void ChinaShores_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaShores.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1549,7 +1558,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void ChinaShores_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.ChinaShores.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1564,7 +1573,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestival_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestival.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1573,7 +1582,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void LionFestival_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestival.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1582,7 +1591,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void LionFestival_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestival.ClaimBalanceOfFortune(cashOutAndClear),
             transaction => { successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalBonusModels.BalanceClaimResult>)transaction).Response); },
             transaction =>
@@ -1595,7 +1604,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestivalProgressive_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestivalProgressive.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1604,7 +1613,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestivalProgressive_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestivalProgressive.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1613,7 +1622,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void LionFestivalProgressive_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.LionFestivalProgressive.ClaimBalanceOfFortune(cashOutAndClear),
             transaction => { successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalProgressiveBonusModels.BalanceClaimResult>)transaction).Response); },
             transaction =>
@@ -1626,7 +1635,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MayanChief_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.MayanChief.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1635,7 +1644,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MayanChief_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.MayanChief.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1644,7 +1653,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void MayanChief_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.MayanChief.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1659,7 +1668,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void AdornedPeacock_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.AdornedPeacock.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1668,7 +1677,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void AdornedPeacock_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.AdornedPeacock.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1677,7 +1686,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void AdornedPeacock_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.AdornedPeacock.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1692,7 +1701,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void SparklingNightlife_BalanceOfFortune_Set(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.SparklingNightlife.SetBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1701,7 +1710,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void SparklingNightlife_BalanceOfFortune_Clear(Action successCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.SparklingNightlife.ClearBalanceOfFortune(),
             transaction => { successCallback(); },
             transaction => { return false; })
@@ -1710,7 +1719,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     
     public void SparklingNightlife_BalanceOfFortune_Claim(bool cashOutAndClear, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeBonusModels.BalanceClaimResult> successCallback, Action failureCallback)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Games.SparklingNightlife.ClaimBalanceOfFortune(cashOutAndClear),
             transaction =>
             {
@@ -1732,11 +1741,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     /// </summary>
     public void ProgressiveGetState(string gameId)
     {
-        StartCoroutine(Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => Progressives.GetProgressiveState(gameId),
             transaction =>
             {
-                SlotsMetaControllers.GetInstance().SlotsProgressiveController.setProgressiveData(((Transaction<DorveRo.Network.Models.JackpotInfo>) transaction).Response);
+                SlotsMetaControllers.GetInstance().SlotsProgressiveController.setProgressiveData(((Transaction<DorveRo.Network.Models.JackpotInfo>) transaction).Response, true);
 
             },
             transaction =>

@@ -6,7 +6,7 @@ using UnityEngine;
 using Facebook.Unity;
 using DorveRo.Ads;
 using DorveRo.Analytics;
-using GameEngine2.GameEngineCommonConfig;
+using static GameEngine2.GameEngineCommonConfig;
 using DorveRo.CacheDataManager;
 
 public class ViewController : TieredController
@@ -123,7 +123,7 @@ public class ViewController : TieredController
                     IGameModelsMetaData gameMetaData = GameManager.GetInstance().GetMetaData();
                     if (gameMetaData != null)
                     {
-                        gameMetaData.GameToLaunch = ConfigManager.Config.GetGameName(gameName);
+                        gameMetaData.GameToLaunch = ConfigManager.Config.GetGameName(gameName, CommonConfig.CommonGameTypes.Slots);
                     }
 
                     // The top entry is the current game; it is popped so the entry below can be
@@ -147,7 +147,7 @@ public class ViewController : TieredController
 
                             // Only a return to the same configured game keeps the supplied state;
                             // any other game starts with a new state.
-                            if (targetGameName == ConfigManager.Config.GetGameName(gameName))
+                            if (targetGameName == ConfigManager.Config.GetGameName(gameName, CommonConfig.CommonGameTypes.Slots))
                             {
                                 GameTransitionHelper(targetGameName, gameState, false, transitionType); // Transition to previous game.
                             }
@@ -249,7 +249,7 @@ public class ViewController : TieredController
             {
                 // The top nav is re-anchored to the new subview, 200 units above the top centre
                 // and 200 units nearer on z.
-                subView.AnchorPrefab(topNav.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0, 200, -200));
+                subView.AnchorPrefab(topNav.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0, 200, -200));
             }
             BottomBannerController bottomBanner = PromoManager.GetInstance().bottomBannerController;
             if (bottomBanner != null)
@@ -317,7 +317,7 @@ public class ViewController : TieredController
         StartCoroutine(ViewManager.GetInstance().StartGameLoader(gameName, null, false, transitionType, delegate ()
         {
             PromoManager.GetInstance().bottomBannerController.AnchorBanner();
-            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0, 200, -200));
+            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0, 200, -200));
             PopupMenuManager.GetInstance().AnchorPopupMenu();
             TimedBonusManager.GetInstance().AnchorBonus();
             TopNavController.instance.Show();
@@ -361,7 +361,7 @@ public class ViewController : TieredController
                 ConfigManager.Config.GetBundleAndSubViewPathForGame(validatedGameName, out bundleName, out bundlePath);
             }
 
-            PushSubView(new MegaLuckyMachineStackData(gameName, bundleName, bundlePath), false, gameName);
+            PushSubView(new MegaLuckyMachineStackData(gameName, bundleName, bundlePath, false), false, gameName);
             UpdateTopNav();
 
             PopupMenuManager.GetInstance().BuildPopupMenu();
@@ -416,7 +416,7 @@ public class ViewController : TieredController
 
         yield return StartCoroutine(coPlaySubViewClosingAnimation());
 
-        if (engineVersion == GameEngineVersion.GE2)
+        if (engineVersion == GameEngineVersion.Version2)
         {
             // ge2 doesn't use game state
             gameStateRequired = false;
@@ -425,7 +425,7 @@ public class ViewController : TieredController
         StartCoroutine(ViewManager.GetInstance().StartGameLoader(gameName, gameState, gameStateRequired, transitionType, delegate ()
         {
             PromoManager.GetInstance().bottomBannerController.AnchorBanner();
-            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.TopCenter, new Vector3(0, 200, -200));
+            subView.AnchorPrefab(TopNavController.instance.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0, 200, -200));
             PopupMenuManager.GetInstance().AnchorPopupMenu();
             TimedBonusManager.GetInstance().AnchorBonus();
             TopNavController.instance.Show();
@@ -450,7 +450,7 @@ public class ViewController : TieredController
             string bundleName;
             string bundlePath;
 
-            if (engineVersion == GameEngineVersion.GE1)
+            if (engineVersion == GameEngineVersion.Version1)
             {
                 if (!validatedGameName.StartsWith("_"))
                 {
@@ -644,7 +644,7 @@ public class ViewController : TieredController
                             {
                                 // A freshly loaded top nav is anchored 300 units above top centre,
                                 // higher than the 200 used when an existing one is re-anchored.
-                                subView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TopCenter, new Vector3(0, 300, -200));
+                                subView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(0, 300, -200));
 
                                 if (null != TopNavController.instance)
                                 {
