@@ -319,9 +319,14 @@ public class BaseAccumulator : MonoBehaviour
 		barInTransition = false;
 	}
 
-	protected virtual IEnumerator showBar()
+	protected IEnumerator Base_BaseAccumulator_showBar()
 	{
 		yield return StartCoroutine(coShowBar());
+	}
+
+	protected virtual IEnumerator showBar()
+	{
+		yield return StartCoroutine(Base_BaseAccumulator_showBar());
 	}
 
 	protected virtual void hideBar()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZalvaRia.Common;
 
 /// <summary>
 /// Bingo card.  Stores an array of values that are numbers.  (These represent
@@ -108,11 +107,11 @@ public class BingoCard
 			nums4.Add(i + 60);
 		}
 		
-		DorveRo.ZalvaRia.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums);
-		DorveRo.ZalvaRia.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums1);
-		DorveRo.ZalvaRia.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums2);
-		DorveRo.ZalvaRia.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums3);
-		DorveRo.ZalvaRia.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums4);
+		DorveRo.MyVegas.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums);
+		DorveRo.MyVegas.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums1);
+		DorveRo.MyVegas.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums2);
+		DorveRo.MyVegas.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums3);
+		DorveRo.MyVegas.Mobile.Network.Models.MyExtensions.Shuffle<int>(nums4);
 		
 		// Dropping 10 of each shuffled 15 leaves 5 distinct numbers per column. Sorting them makes
 		// each column ascend downward.

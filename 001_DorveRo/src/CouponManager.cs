@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Blackjack.Utils;
-using Blackjack.Config;
-using DorveRo.Backend;
-using DorveRo.Data;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.Segmentation;

@@ -1,7 +1,4 @@
-using DorveRo.Log;
-using DorveRo.Managers;
 using DorveRo.Network;
-using DorveRo.Platform.Models;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,13 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.Scheduler;
 using Facebook.Unity;
 using DorveRo.Analytics;
 using DorveRo.LiteConfig;
 using DorveRo.Segmentation;
-using DorveRo.Mobile;
-using DorveRo.Mobile.Abstraction;
 using DorveRo.Network;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -1,10 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using Com.Scheduler;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
-using DorveRo.Mobile;
-using DorveRo.Mobile.Abstraction;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;//used for text control logic
-using Com.QuaroVo.Purchase;
 using DorveRo.Analytics;
-using DorveRo.Promo;
 
 /// <summary>
 /// Notice that loyalty points are too low; it marks the store source so a later store view is
@@ -18,7 +16,7 @@ public class InsufficientLoyaltyDialog : Dialog
 
         UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_LOYALTY_SHOWN));
 
-        AnalyticsConfig.LastStoreViewSource = StoreType.Low_Loyalty_Dialog.ToString();
+        AnalyticsConfig.LastStoreViewSource = "Low_Loyalty_Dialog";
     }
 
     public override void OnOk()

@@ -1,15 +1,11 @@
 using UnityEngine;
 using System.Collections;//used for text control logic
 using System.Collections.Generic;
-using Com.Quarovo.Purchase;
-using DorveRo.Economy;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using System.Linq;
 using Facebook.Unity;
 using DorveRo.LiteConfig;
-using DorveRo.Promo;
-using SimpleJSON;
 using DorveRo.Network;
 
 /// <summary>
@@ -59,7 +55,7 @@ public class LowFundsDialog : Dialog
 
 		FB.LogAppEvent("LowFunds");
 
-		AnalyticsConfig.LastStoreViewSource = StoreType.Low_Funds_Dialog.ToString();
+		AnalyticsConfig.LastStoreViewSource = "Low_Funds_Dialog";
 
 		visitStoreButton.ButtonPressedEvent += OnVisitStore;
 		buyButton.ButtonPressedEvent += BuyBundle;

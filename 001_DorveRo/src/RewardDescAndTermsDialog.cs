@@ -156,7 +156,7 @@ public class RewardDescAndTermsDialog : Dialog
 			maskGO.name = "UIDialogMask";
 			maskGO.transform.parent = mask.transform;
 			maskGO.transform.localPosition = new Vector3(maskGO.transform.localPosition.x, maskGO.transform.localPosition.y, 1.0f);															
-			CameraUtils.SetLayerRecursively(maskGO, LayerUtils.UIDIALOG);
+			CameraUtils.SetLayerRecursively(maskGO, CommonConfig.LAYER_INDEX_UIDDIALOG);
 		}));
 		
 		// The slider updates the UI objects positions but does not

@@ -174,7 +174,7 @@ public class RewardPurchaseDialogShell : Dialog
 			maskGO.transform.parent = mask.transform;
 			maskGO.transform.localPosition = new Vector3(maskGO.transform.localPosition.x, maskGO.transform.localPosition.y, -5f);
 			maskGO.transform.localScale = Vector3.one;
-			CameraUtils.SetLayerRecursively(maskGO, (int)GameConstants.CAMERA_LAYER_MAIN_UI);
+			CameraUtils.SetLayerRecursively(maskGO, CommonConfig.LAYER_INDEX_MAIN);
 
 		}));
 

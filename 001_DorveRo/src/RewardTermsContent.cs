@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorveRo.Segmentation;
-using mp = DorveRo.Segmentation.MeasurementProtocol;
 
 /// <summary>
 /// Description: Reward terms popup, terms and legal agreements

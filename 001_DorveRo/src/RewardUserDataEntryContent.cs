@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorveRo.Segmentation;
-using mp = DorveRo.Segmentation.MeasurementProtocol;
 
 /// <summary>
 /// Description: user data input popup, email, firstname and lastname input for reward redemption

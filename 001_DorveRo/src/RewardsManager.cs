@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DorveRo.Extensions;
 using DorveRo.MyVegas.Rewards;
 using DorveRo.Network;
 using UnityEngine;

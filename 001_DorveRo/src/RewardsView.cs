@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using DorveRo.Social;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 /// <summary>
 /// Pairs a reward card object with the reward data it shows.

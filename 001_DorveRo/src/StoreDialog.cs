@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using Wellezo.Core.Util;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 

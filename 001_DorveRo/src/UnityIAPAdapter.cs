@@ -44,7 +44,7 @@ public class UnityIAPAdapter
             {
                 case StoreType.Apple:
                     return "AppleAppStore";
-                case StoreType.Google:
+                case StoreType.GooglePlay:
                     return "GooglePlay";
                 case StoreType.Amazon:
                     return "AmazonApps";
