@@ -35,11 +35,11 @@ public class AdventureAnalyticsTracker
     /// </summary>
     private static TrackingCommon[] _trackingEvents =
     {
-        TrackingCommon.Prog_5DayAdventure_StageStart,
-        TrackingCommon.Prog_5DayAdventure_NodeAccrue,
-        TrackingCommon.Prog_5DayAdventure_StageComplete,
-        TrackingCommon.Prog_5DayAdventure_NodeComplete,
-        TrackingCommon.Prog_5DayAdventure_RoundelClicked
+        TrackingCommon.AdventureQuest_StageStarted,
+        TrackingCommon.AdventureQuest_NodeAccrual,
+        TrackingCommon.AdventureQuest_StageComplete,
+        TrackingCommon.AdventureQuest_NodeComplete,
+        TrackingCommon.AdventureQuest_RoundelClicked
     };
 
     public void StageStarted(string gameName, string stageID, int stageIndex, string adventureName)

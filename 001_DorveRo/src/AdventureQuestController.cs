@@ -501,7 +501,7 @@ public class AdventureQuestController:IDisposable {
 	private void HandleAccumulatorLoaded(GameObject accumulatorPrefab, SlotsSubView view)
 	{
 		AdventureAccumulator = view.InstantiateAndAnchorPrefab( accumulatorPrefab, 
-			NinePointAnchor.Location.CENTER, 
+			NinePointAnchor.Location.MiddleCenter, 
 			new Vector3 (0, 0, -150)
 		).GetComponent<AdventureQuestAccumulator>();
 
@@ -598,7 +598,7 @@ public class AdventureQuestController:IDisposable {
 		{
 			GameEngine2.GameEngineCommonConfig.GameEngineVersion engineVersion = gameList.getVersionByGameName(gameMgr.GetGameName());
 
-			isGE1 = (engineVersion == GameEngine2.GameEngineCommonConfig.GameEngineVersion.GE1);					
+			isGE1 = (engineVersion == GameEngine2.GameEngineCommonConfig.GameEngineVersion.Version1);					
 		}			
 
 		return isGE1;

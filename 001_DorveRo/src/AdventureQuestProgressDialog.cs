@@ -662,7 +662,7 @@ public class AdventureQuestProgressDialog : SliderDialog
 		slideBackgroundTransform.transform.SetParent(_characterRoundel);
 		if (slideBackgroundTransform != null)
 		{
-			ViewManager.GetInstance().GetViewController().GetSubview().viewAnchors.AnchorWithoutParenting(slideBackgroundTransform.gameObject, NinePointAnchor.Location.TOP_LEFT, new Vector3(725, 317, -458), false);
+			ViewManager.GetInstance().GetViewController().GetSubview().viewAnchors.AnchorWithoutParenting(slideBackgroundTransform.gameObject, NinePointAnchor.Location.UpperLeft, new Vector3(725, 317, -458), false);
 		}
 		var progressDialog = slideBackgroundTransform.GetComponent<AdventureQuestCharacterRoundel>();
 		progressDialog.SetUpRoundel(roundelConfig);
@@ -1192,36 +1192,36 @@ public class AdventureQuestProgressDialog : SliderDialog
 		{
 			if (closeButton != null)
 			{
-				subView.viewAnchors.AnchorWithoutParenting(closeButton, NinePointAnchor.Location.BOT_RIGHT, new Vector3(-150, -110, -457), true);
+				subView.viewAnchors.AnchorWithoutParenting(closeButton, NinePointAnchor.Location.LowerRight, new Vector3(-150, -110, -457), true);
 			}
 
 			GameObject helpButtonObj = _helpButton.gameObject;
 			if (helpButtonObj != null)
 			{
-				subView.viewAnchors.AnchorWithoutParenting(helpButtonObj, NinePointAnchor.Location.BOT_LEFT, new Vector3(150, -110, helpButtonObj.transform.position.z), true);
+				subView.viewAnchors.AnchorWithoutParenting(helpButtonObj, NinePointAnchor.Location.LowerLeft, new Vector3(150, -110, helpButtonObj.transform.position.z), true);
 			}
 
 			GameObject progressTimerBanner = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/QuestProgress/TimerAlertBanner");
 			if (progressTimerBanner != null)
 			{
-				subView.viewAnchors.AnchorWithoutParenting(progressTimerBanner, NinePointAnchor.Location.TOP_RIGHT, new Vector3(-220, 72, progressTimerBanner.transform.position.z), true);
+				subView.viewAnchors.AnchorWithoutParenting(progressTimerBanner, NinePointAnchor.Location.UpperRight, new Vector3(-220, 72, progressTimerBanner.transform.position.z), true);
 			}
 
 			GameObject progressBackground = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/QuestProgress/NP-backgroundBottom");
 			if (progressBackground != null)
 			{
-				subView.viewAnchors.AnchorWithoutParenting(progressBackground, NinePointAnchor.Location.TOP_CENTER, new Vector3(0, 78, progressBackground.transform.position.z), true);
+				subView.viewAnchors.AnchorWithoutParenting(progressBackground, NinePointAnchor.Location.UpperCenter, new Vector3(0, 78, progressBackground.transform.position.z), true);
 			}
 
             GameObject progressBar = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/QuestProgress/ProgressBar");
             if (progressBar != null)
             {
-				subView.viewAnchors.AnchorWithoutParenting(progressBar, NinePointAnchor.Location.TOP_CENTER, new Vector3((-496), 79, progressBar.transform.position.z), true);
+				subView.viewAnchors.AnchorWithoutParenting(progressBar, NinePointAnchor.Location.UpperCenter, new Vector3((-496), 79, progressBar.transform.position.z), true);
             }
             GameObject progressStagTextBackgroundgBg = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/QuestProgress/StageTextBackground");
 			if (progressStagTextBackgroundgBg != null)
 			{
-				subView.viewAnchors.AnchorWithoutParenting(progressStagTextBackgroundgBg, NinePointAnchor.Location.TOP_LEFT, new Vector3(244, 72, progressStagTextBackgroundgBg.transform.position.z), true);
+				subView.viewAnchors.AnchorWithoutParenting(progressStagTextBackgroundgBg, NinePointAnchor.Location.UpperLeft, new Vector3(244, 72, progressStagTextBackgroundgBg.transform.position.z), true);
 			}
         }
 	}

@@ -30,7 +30,7 @@ public class BingoAvailableDialog : Dialog
     protected override void Start()
     {
         DialogMask dialogMask = MaskGameObject.AddComponent<DialogMask>();
-        StartCoroutine(dialogMask.coCreate(DialogMask.AnchorType.GAMEOBJECT, 0f, 0f, 0f, dialogMask.desiredDepth, Vector3.zero, x =>
+        StartCoroutine(dialogMask.coCreate(DialogMask.AnchorType.GAMEOBJECT, 0f, 0f, 0f, dialogMask.insetBottom, Vector3.zero, x =>
             {
                 x.name = "DialogMask";
                 x.transform.parent = this.MaskGameObject.transform;
@@ -178,8 +178,8 @@ public class BingoAvailableDialog : Dialog
         SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_card_spin_forward, 0.5f);
 
         // Analytics.
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoLobbyEnter), new Dictionary<string, string>() { { "st2", game } });
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Upsell), new Dictionary<string, string>() { { "st2", "Games_Blocker_Bingo_" + game } }, new Dictionary<string, string>() { { "Bingo_Blocker", "play" } });
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_Loading), new Dictionary<string, string>() { { "st2", game } });
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Promo_BlockerClick), new Dictionary<string, string>() { { "st2", "Games_Blocker_Bingo_" + game } }, new Dictionary<string, string>() { { "Bingo_Blocker", "play" } });
     }
 
     /// <summary>

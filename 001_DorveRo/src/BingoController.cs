@@ -97,12 +97,12 @@ public class BingoController : MonoBehaviour{
 
 
 			if (normalSpin) {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kBINGOREGSPIN), new Dictionary<string, string> () {
+				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinManual), new Dictionary<string, string> () {
 					{ "st2", currentActiveGame }, 
 					{ "v", cost.ToString () }
 				});
 			} else {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kBINGOAUTOSPIN), new Dictionary<string, string> () {
+				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinAuto), new Dictionary<string, string> () {
 					{ "st2", currentActiveGame }, 
 					{ "v", cost.ToString () }
 				});
@@ -291,7 +291,7 @@ public class BingoController : MonoBehaviour{
 			Dialog dialog = DialogManager.GetInstance ().ShowDialog (AssetConfig.BingoProgressDialog, DialogManager.DialogTagEnum.None);
 			BingoProgressDialog progDialog = dialog as BingoProgressDialog;
 			progDialog.SetupProgressDialog (this, false);
-			Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kBINGOLOST));
+			Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_ResultLose));
 		}
 	}
 
@@ -330,7 +330,7 @@ public class BingoController : MonoBehaviour{
                             // Closing the dialog hides the promo until SessionStarted sets the
                             // flag again on the next authentication.
                             ShowBingoPromoDialog = false;
-                            Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kGAMESPROMOBOXOPEN),
+                            Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
                                 new Dictionary<string, string>
                                 {
                                 { "st2", "Games_Blocker_Bingo_" + Config.ActiveGameIDs[0]}
@@ -348,7 +348,7 @@ public class BingoController : MonoBehaviour{
                 availableDialog.SetOnCloseButtonPressedEvent(delegate (BaseButton button)
                 {
                     ShowBingoPromoDialog = false;
-                    Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kGAMESPROMOBOXOPEN),
+                    Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
                                 new Dictionary<string, string>
                                 {
                                 { "st2", "Games_Blocker_Bingo_" + Config.ActiveGameIDs[0]}
@@ -380,7 +380,7 @@ public class BingoController : MonoBehaviour{
 			currentView = view;
 
 			GameObject prefab = AssetConfig.BingoAccumulator;
-			Accumulator = view.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0f,0f,-150f)).GetComponent<BingoAccumulator>();
+			Accumulator = view.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f,0f,-150f)).GetComponent<BingoAccumulator>();
 			Accumulator.SetupBingoAccumulator(this);
 
 			EventManager.UnlockViewHandler unlockHandler = null;

@@ -352,7 +352,7 @@ public class BingoProgressDialog : Dialog
     {
         this.showingPlacingSequence = true;
 
-        DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoPlayPressed));
+        DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_Play));
 
         this.closeButton.SetActive(false);
         // showingPlacingSequence stays true until the win or lose coroutine finishes and clears
@@ -819,7 +819,7 @@ public class BingoProgressDialog : Dialog
         }
 
         DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-          ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoHelpOpened),
+          ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_TutorialView),
           new Dictionary<string, string>()
           {
                 { "st2", this.Controller.currentActiveGame }
@@ -856,7 +856,7 @@ public class BingoProgressDialog : Dialog
               closeHelpDialogPressed = true;
 
               DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-                    ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoHelpClosed),
+                    ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_TutorialClose),
                     new Dictionary<string, string>()
                     {
                     { "st2", this.Controller.currentActiveGame }

@@ -135,7 +135,7 @@ public class BonusPurchaseDialog : Dialog
         // The reported value is twice the product's USD amount, so a 4.99 product logs 9.98.
         decimal st3Value = productDetail.USDAmount * 2.0m;
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_413),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Click),
             new Dictionary<string,string>
             {
                 { "st3", st3Value.ToString() },
@@ -496,7 +496,7 @@ public class BonusPurchaseDialog : Dialog
         this.purchaseSpinInfoText.text = string.Format(purchaseSpinInfoTextFormat, productDetail.FormattedPrice);
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_418),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_View),
             new Dictionary<string, string>
             {
                 { "st3", productDetail.USDAmount.ToString() },
@@ -505,7 +505,7 @@ public class BonusPurchaseDialog : Dialog
 
         if ( SlotsConfig.LEANPLUM_ENABLED )
         {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.ENGAGEMENT_9, new Dictionary<string, object>
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PurchaseBonusWheel_View, new Dictionary<string, object>
             {
                 {"usdAmount", productDetail.USDAmount}
             } );
@@ -530,8 +530,8 @@ public class BonusPurchaseDialog : Dialog
             if (this.purchasedPackagedFromRestore == null)
             {
                 PlayerProgressManager.GetInstance().UpdateBalances(
-                    afterPurchaseBalances.GetDeltaTotal(DeltaCurrencyType.chips,
-                        DeltaReason.spins));
+                    afterPurchaseBalances.GetDeltaTotal(DeltaCurrencyType.Credits,
+                        DeltaReason.Purchase));
                 EventManager.OnUpdateChipDisplay(true, true);
             }
         }
@@ -546,7 +546,7 @@ public class BonusPurchaseDialog : Dialog
         int cents = Mathf.RoundToInt((float) productDetail.USDAmount * 2 * 100);
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_387),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_CelebrationView),
             new Dictionary<string, string>
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource},
@@ -560,7 +560,7 @@ public class BonusPurchaseDialog : Dialog
             });
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_386),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_CelebrationCollect),
             new Dictionary<string, string>
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource},
@@ -574,7 +574,7 @@ public class BonusPurchaseDialog : Dialog
         
         if ( SlotsConfig.LEANPLUM_ENABLED )
         {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PURCHASE_30, new Dictionary<string, object>
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PurchaseBonusWheel_Collect, new Dictionary<string, object>
             {
                 {"productId", UniversalIAPManager.GetShortProductId(productId)},
                 {"cents", cents},
@@ -621,7 +621,7 @@ public class BonusPurchaseDialog : Dialog
         
         decimal st3Value = productDetail.USDAmount * 2.0m;
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_414),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Close),
             new Dictionary<string, string>
             {
                 { "st3", st3Value.ToString() },
@@ -630,7 +630,7 @@ public class BonusPurchaseDialog : Dialog
         
         if ( SlotsConfig.LEANPLUM_ENABLED )
         {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.ENGAGEMENT_10, new Dictionary<string, object>
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PurchaseBonusWheel_Close, new Dictionary<string, object>
             {
                 {"usdAmount", productDetail.USDAmount}
             });

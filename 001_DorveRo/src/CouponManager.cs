@@ -98,7 +98,7 @@ public class CouponManager : Manager
 
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance
             .LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.COUPON_REDEEM),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Coupon_Attempt),
             new Dictionary<string, string>() {
                 { "st3", (couponSource.ToString())}
             },
@@ -115,10 +115,10 @@ public class CouponManager : Manager
                 string redeemcurrency = DeltaCurrencyType.Credits.ToString();
                 // Credits are checked first; loyalty is used only when the credit delta is zero.
                 // Each delta is truncated to int.
-                int delta = (int)couponRedemption.Balance.GetDeltaTotal(DeltaCurrencyType.Credits, DeltaReason.Promotion);
+                int delta = (int)couponRedemption.Balance.GetDeltaTotal(DeltaCurrencyType.Credits, DeltaReason.Coupon);
                 if (delta == 0)
                 {
-                    delta = (int)couponRedemption.Balance.GetDeltaTotal(DeltaCurrencyType.Loyalty, DeltaReason.Promotion);
+                    delta = (int)couponRedemption.Balance.GetDeltaTotal(DeltaCurrencyType.Loyalty, DeltaReason.Coupon);
                     redeemcurrency = DeltaCurrencyType.Loyalty.ToString();
                 }
                 PSLog.LogWarning("Redeem got back:" + couponRedemption.Balance.Credits + " delta=" + delta.ToString() + " for " + redeemcurrency);
@@ -130,7 +130,7 @@ public class CouponManager : Manager
                     // shown first.
                     Chips = delta;
                     DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-                        ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.COUPON_CHIPS),
+                        ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Coupon_SuccessChips),
                         new Dictionary<string, string>() {
                                 {"v", delta.ToString()}
                         },
@@ -146,7 +146,7 @@ public class CouponManager : Manager
                 {
                     Loyalty = delta;
                     DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-                       ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.COUPON_REDEEM_LP),
+                       ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Coupon_SuccessLP),
                        new Dictionary<string, string>() { { "v", delta.ToString() } },
                        new Dictionary<string, string>() {
                            { "coupon_st1", couponRedemption.KontagentST1 },
@@ -161,14 +161,14 @@ public class CouponManager : Manager
                 {
                     if (redeemcurrency == DeltaCurrencyType.Credits.ToString())
                     {
-                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.REDEEM_COUPON_CHIPS, new Dictionary<string, object>() {
+                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Coupon_SuccessChips, new Dictionary<string, object>() {
                             { "couponCode", couponCode },
                             { "chips", delta }
                         });
                     }
                     else
                     {
-                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.REDEEM_COUPON_LP, new Dictionary<string, object>() {
+                        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Coupon_SuccessLP, new Dictionary<string, object>() {
                             { "couponCode", couponCode },
                             { "lp", delta }
                         });
@@ -218,7 +218,7 @@ public class CouponManager : Manager
                     }
 
                     DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-                        ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.COUPON_REDEEM_FAILED),
+                        ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Coupon_Error),
                         new Dictionary<string, string>() { { "st3", Result.ToString().ToLower() } },
                         new Dictionary<string, string>() { { "coupon", couponCode }, { "couponType", couponSource.ToString() } });
                 }

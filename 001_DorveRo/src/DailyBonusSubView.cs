@@ -92,7 +92,7 @@ public class DailyBonusSubView : WheelBonusSubView {
             return;
         }
         
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL_SPIN));
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Spin));
         
         FB.LogAppEvent("DailySpin");
 
@@ -242,7 +242,7 @@ public class DailyBonusSubView : WheelBonusSubView {
     }
     
     public override System.Collections.IEnumerator PrepareView() {
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL_OBO));
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Loading));
         
         // Must run before the base PrepareView, because BuildGameView reads state.BonusWheel and
         // state.BonusWheelResult.
@@ -396,7 +396,7 @@ public class DailyBonusSubView : WheelBonusSubView {
         
         assetsInProgress++;
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_DAILY_BONUS, "prefabs/SpinButton", delegate(GameObject prefab) {
-            CreateSpinButton(prefab, NinePointAnchor.Location.MiddleBottom, -140f);
+            CreateSpinButton(prefab, NinePointAnchor.Location.LowerCenter, -140f);
             spinButton.transform.parent = root.transform;
             spinButton.transform.localPosition = new Vector3(0, -ScreenUtils.WorldHeight - 1000, -394);
             assetsInProgress--;
@@ -577,8 +577,8 @@ public class DailyBonusSubView : WheelBonusSubView {
       campaignParams.Add("multiplier", state.BonusWheelResult.DaysInARowMultiplier.ToString());
       campaignParams.Add("days", state.BonusWheelResult.DaysInARow.ToString());
 
-      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL), trackingParams, campaignParams);
-      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL_COLLECTD));
+      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Collect), trackingParams, campaignParams);
+      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Adjust_DailyBonus));
 
       string rewardLeanPlumType = "unknown";
 
@@ -600,7 +600,7 @@ public class DailyBonusSubView : WheelBonusSubView {
       {
         // The reward key varies with the type ("chips", "lp", or "tokens"), while the value is
         // always TotalBonus.
-        DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.GOT_DAILY_BONUS, new Dictionary<string, object>()
+        DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.DailyBonus_Collect, new Dictionary<string, object>()
         {
           {
             rewardLeanPlumType, state.BonusWheelResult.TotalBonus

@@ -261,7 +261,7 @@ public class HourlyBonusTickerController : MonoBehaviour
 
                 if (response.CreditsCollected > 0)
                 {
-                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.COMMON_TIMED_COLLECT), new Dictionary<string, string>()
+                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HourlyBonus_Collect), new Dictionary<string, string>()
                     {
                         { "st3", "chips" },
                         { "v", response.CreditsCollected.ToString()}
@@ -270,7 +270,7 @@ public class HourlyBonusTickerController : MonoBehaviour
                     if (SlotsConfig.LEANPLUM_ENABLED)
                     {
                         // Track Leanplum amount of chips collected
-                        LeanplumManager.Instance.Track(LeanplumEventId.COLLECT_BONUS_EVENT_ID, new Dictionary<string, object>()
+                        LeanplumManager.Instance.Track(LeanplumEventId.HourlyBonus_Collect, new Dictionary<string, object>()
                         {
                             { "chips", response.CreditsCollected }
                         });
@@ -279,7 +279,7 @@ public class HourlyBonusTickerController : MonoBehaviour
 
                 if (response.PremiumCollected > 0)
                 {
-                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.COMMON_TIMED_COLLECT), new Dictionary<string, string>()
+                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HourlyBonus_Collect), new Dictionary<string, string>()
                     {
                         { "st3", "tokens" },
                         { "v", response.PremiumCollected.ToString()}
@@ -288,7 +288,7 @@ public class HourlyBonusTickerController : MonoBehaviour
                     if (SlotsConfig.LEANPLUM_ENABLED)
                     {
                         // Track Leanplum amount of tokens collected
-                        LeanplumManager.Instance.Track(LeanplumEventId.COLLECT_BONUS_EVENT_ID, new Dictionary<string, object>()
+                        LeanplumManager.Instance.Track(LeanplumEventId.HourlyBonus_Collect, new Dictionary<string, object>()
                         {
                             { "tokens", response.PremiumCollected }
                         });
@@ -303,7 +303,7 @@ public class HourlyBonusTickerController : MonoBehaviour
                     PlayerPrefs.SetInt("FirstHourlyBonusCollected", 1);
                     PlayerPrefs.Save();
 
-                    UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.COMMON_FIRST_TIMED_COLLECT));
+                    UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Adjust_FirstHourlyBonusCollect));
                 }
 
                 var didRatingDialogShow = false;

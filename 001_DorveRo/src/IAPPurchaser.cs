@@ -75,7 +75,7 @@ public sealed class IAPPurchaser
 
                         // The error code name goes in the "st3" parameter so failure reasons can
                         // be told apart in analytics.
-                        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DIALOG_VIEW_CHIP_PURCHASE_FAILURE),
+                        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Error),
                             new Dictionary<string, string>(){
                                 {"st3", errorCode.ToString()}
                             }, null);
@@ -185,7 +185,7 @@ public sealed class IAPPurchaser
                             });
                         }
 
-                        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DIALOG_VIEW_CHIP_PURCHASE_FAILURE), 
+                        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Error), 
                             new Dictionary<string, string>
                             {
                                 {"st3", errorCode.ToString()}

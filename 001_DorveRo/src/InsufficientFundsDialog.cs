@@ -57,23 +57,23 @@ public class InsufficientFundsDialog : Dialog
 
         if (isHighRollerDialog)
         {
-            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DialogHighRollerDisplayed), analyticsParams);
+            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_HighRollerChips), analyticsParams);
             AnalyticsConfig.LastStoreViewSource = "High_Roller_Dialog";
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                LeanplumManager.Instance.Track(LeanplumEventId.LFD_DisplayedHighRoller, new Dictionary<string, object>() {
+                LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_HighRollerChips, new Dictionary<string, object>() {
                     { "game", GameManagerBase.GetInstance().GetGameName() }
                 });
             }
         }
         else
         {
-            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DialogNotEnoughDisplayed), analyticsParams);
+            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_Chips), analyticsParams);
             FB.LogAppEvent("LowFunds");
             AnalyticsConfig.LastStoreViewSource = "Low_Funds_Dialog";
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                LeanplumManager.Instance.Track(LeanplumEventId.LFD_Displayed, new Dictionary<string, object>() {
+                LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_Chips, new Dictionary<string, object>() {
                     { "game", GameManagerBase.GetInstance().GetGameName() }
                 });
             }
@@ -322,7 +322,7 @@ public class InsufficientFundsDialog : Dialog
                         var appStoreName = "Unknown Store";
 #endif
 
-                        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreLoadTileFailureViewed),
+                        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection),
                             new Dictionary<string, string> { { Trackables.Parameters.Store3, Trackables.Values.InsufficientFundsDialog } });
                         var errorDialog = DialogManager.GetInstance().ShowDialog(false, "STORE ERROR", "We can't connect to " + appStoreName + " right now.\n\nTap OK to try again.", null, -1f, false, 1, "OK", "Cancel", dialog =>
                         {
@@ -366,7 +366,7 @@ public class InsufficientFundsDialog : Dialog
     public override void OnClose(bool forceIfInputDisabled = false)
     {
         // Analytics
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DialogNotEnoughCloseViewed),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_Close),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -377,10 +377,10 @@ public class InsufficientFundsDialog : Dialog
 
     public void OnReduceBet(BaseButton button)
     {
-        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DialogHighRollerReduceBetPressed));
+        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_HighRollerChipsReduceBet));
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.LFD_HighRoller_Reduce_Bet_Pressed);
+            LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_HighRollerChipsReduceBet);
         }
         if (reduceBetAction != null)
         {
@@ -393,18 +393,18 @@ public class InsufficientFundsDialog : Dialog
     {
         if (isHighRollerDialog)
         {
-            UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DialogHighRollerStorePressed));
+            UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_HighRollerChipsGoToStore));
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                LeanplumManager.Instance.Track(LeanplumEventId.LFD_HighRoller_Store_Pressed);
+                LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_HighRollerChipsGoToStore);
             }
         }
         else
         {
-            UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DialogNotEnoughStorePressed));
+            UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_ChipsGoToStore));
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                LeanplumManager.Instance.Track(LeanplumEventId.LFD_Store_Pressed);
+                LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_ChipsGoToStore);
             }
         }
         SetDismissedCallback(delegate

@@ -30,7 +30,7 @@ public class InsufficientFundsMLMDialog : Dialog
 
         // Logged in Awake so the view is counted once per instance, before Start or any animation
         // runs.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellViewed),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMChips),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -38,7 +38,7 @@ public class InsufficientFundsMLMDialog : Dialog
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.LFD_StoreUpsoldViewed, new Dictionary<string, object>() {
+            LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_MLMChips, new Dictionary<string, object>() {
                 { "game", GameManagerBase.GetInstance().GetGameName() }
             });
         }
@@ -56,7 +56,7 @@ public class InsufficientFundsMLMDialog : Dialog
         button.SetButtonEnabled(false);
 
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellStoreViewed),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMClick),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -73,7 +73,7 @@ public class InsufficientFundsMLMDialog : Dialog
         AnalyticsConfig.LastStoreViewSource = "InsufficientFundsMLMDialog";
 
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellDclubViewed),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMGoToStore),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -96,7 +96,7 @@ public class InsufficientFundsMLMDialog : Dialog
     public override void OnClose(bool forceIfInputDisabled = false)
     {
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellCloseViewed),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMClose),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}

@@ -14,7 +14,7 @@ public class InsufficientLoyaltyDialog : Dialog
     {
         base.Awake();
 
-        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_LOYALTY_SHOWN));
+        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_LP));
 
         AnalyticsConfig.LastStoreViewSource = "Low_Loyalty_Dialog";
     }

@@ -47,11 +47,11 @@ public class LowFundsDialog : Dialog
 	{
 		base.Start();
 
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_FUNDS_VIEWED), new Dictionary<string, string>
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_Chips), new Dictionary<string, string>
 		{
 			{TrackingParam.ST3, GameManagerBase.GetInstance().GetGameName()}
 		}, null);
-		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.INSUFFICIENT_FUNDS_VIEWED, new Dictionary<string, object>() { { "game", GameManagerBase.GetInstance().GetGameName() } });}
+		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_Chips, new Dictionary<string, object>() { { "game", GameManagerBase.GetInstance().GetGameName() } });}
 
 		FB.LogAppEvent("LowFunds");
 
@@ -265,7 +265,7 @@ public class LowFundsDialog : Dialog
 							string storeName = "Unknown Store";
 							storeName = "Google Play";
 
-							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.IAP_STORE_CONNECT_FAIL), new Dictionary<string, string>
+							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection), new Dictionary<string, string>
 								{
 									{ TrackingParam.ST3, "insufficient_funds_dialog"}
 								});
@@ -300,8 +300,8 @@ public class LowFundsDialog : Dialog
 	//Clicking on the visit store button sends the player to the store
 	protected void OnVisitStore(BaseButton button)
 	{
-		UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_FUNDS_CLICKED));
-		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.INSUFFICIENT_FUNDS_CLICK);}
+		UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_ChipsGoToStore));
+		if (SlotsConfig.LEANPLUM_ENABLED){LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_ChipsGoToStore);}
 
 		// The store opens only after this dialog is dismissed, with the source set in Start.
 		SetDismissedCallback(() =>
@@ -324,19 +324,19 @@ public class LowFundsDialog : Dialog
 				// Offsets are in pixels from the subview's anchors; the z of -415 keeps these
 				// elements in front of the dialog.
 				baseView.viewAnchors.AnchorWithoutParenting(
-					closeButton, NinePointAnchor.Location.TOP_RIGHT, new Vector3(-150, -110, -415));
+					closeButton, NinePointAnchor.Location.UpperRight, new Vector3(-150, -110, -415));
 			}
 
 			if (rightChipStack != null)
 			{
 				baseView.viewAnchors.AnchorWithoutParenting(
-					rightChipStack, NinePointAnchor.Location.MIDDLE_RIGHT, new Vector3(-280, -66, -415));
+					rightChipStack, NinePointAnchor.Location.MiddleRight, new Vector3(-280, -66, -415));
 			}
 
 			if (leftChipStack != null)
 			{
 				baseView.viewAnchors.AnchorWithoutParenting(
-					leftChipStack, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(300f, -20, -415));
+					leftChipStack, NinePointAnchor.Location.LowerLeft, new Vector3(300f, -20, -415));
 			}
 		}
 	}
@@ -347,7 +347,7 @@ public class LowFundsDialog : Dialog
 	/// </summary>
 	override public void OnClose(bool forceIfInputDisabled = false)
 	{
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.INSUFFICIENT_FUNDS_CLOSED), new Dictionary<string, string>
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_Close), new Dictionary<string, string>
 		{
 			{TrackingParam.ST3, GameManagerBase.GetInstance().GetGameName()}
 		}, null);

@@ -130,7 +130,7 @@ public class LoyaltyBarAccumulator : BaseAccumulator
 	#region LoyaltyAccumulation
 	public IEnumerator HandleLoyaltyAccumulation(DorveRo.Network.Models.LoyaltyAccumulator loyaltyModel, bool isLoyaltyAvailable)
 	{
-		if(loyaltyModel.BananaRolledOver) UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Meter_Loyalty_Banana_Full), new System.Collections.Generic.Dictionary<string, string>(){
+		if(loyaltyModel.BananaRolledOver) UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_AwardLP), new System.Collections.Generic.Dictionary<string, string>(){
 			{"v", ((int)loyaltyModel.BananaLoyaltyFull).ToString()}
 		}, null);
 		

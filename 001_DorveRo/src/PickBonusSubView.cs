@@ -46,9 +46,9 @@ public abstract class PickBonusSubView : SubViewController
 	
 	protected virtual void BuildPlayfield()
 	{
-		background = InstantiateAndAnchorPrefab(GameBackgroundPrefab, NinePointAnchor.Location.MIDDLE);
+		background = InstantiateAndAnchorPrefab(GameBackgroundPrefab, NinePointAnchor.Location.MiddleCenter);
 	
-		playField = InstantiateAndAnchorPrefab(new GameObject("PickBonusMPF"), NinePointAnchor.Location.MIDDLE);
+		playField = InstantiateAndAnchorPrefab(new GameObject("PickBonusMPF"), NinePointAnchor.Location.MiddleCenter);
 		
 		LayoutCards();
 	}
@@ -206,7 +206,7 @@ public abstract class PickBonusSubView : SubViewController
 	protected void SendBIPickEvent()
 	{
 		var eventHandler = Singleton<UniversalAnalyticsManager>.Instance;
-		var gameEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GS_Game_Event);
+		var gameEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Game_PickBonusPick);
 
 		Dictionary<string,string> eventValues = new Dictionary<string, string>();
 		// st2 carries the game name and st3 the action.

@@ -20,7 +20,7 @@ public class PlayMyVegasDialog : Dialog
             urlButton = urlButtonGo.GetComponent<ScalingButton>();
             urlButton.ButtonPressedEvent += OnUrlButtonPressed;
         }
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetCommonTrackingEvent(TrackingCommon.PLAY_MY_VEGAS_DIALOG_OPENED), new Dictionary<string, string>
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetCommonTrackingEvent(TrackingCommon.CrossPromo_View), new Dictionary<string, string>
             {
                 { TrackingParam.ST1, "More Games" },
                 { TrackingParam.ST2, "MyVegasSlots" }
@@ -29,7 +29,7 @@ public class PlayMyVegasDialog : Dialog
 
     void OnUrlButtonPressed(BaseButton button)
     {
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetCommonTrackingEvent(TrackingCommon.PLAY_MY_VEGAS_DIALOG_CLICKED), new Dictionary<string, string>
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetCommonTrackingEvent(TrackingCommon.CrossPromo_Click), new Dictionary<string, string>
             {
                 { TrackingParam.ST1, "More Games" },
                 { TrackingParam.ST2, "MyVegasSlots" }
@@ -56,7 +56,7 @@ public class PlayMyVegasDialog : Dialog
 
     public override void OnClose(BaseButton button)
     {
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetCommonTrackingEvent(TrackingCommon.PLAY_MY_VEGAS_DIALOG_CLOSED), new Dictionary<string, string>
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetCommonTrackingEvent(TrackingCommon.CrossPromo_Close), new Dictionary<string, string>
             {
                 { TrackingParam.ST1, "More Games" },
                 { TrackingParam.ST2, "MyVegasSlots" }

@@ -90,7 +90,7 @@ public class PromoBannerGroup : ScriptableObject
 			banner.AddComponent<tk2dCameraAnchor>().AnchorCamera = Camera.main;
 			banner.GetComponent<tk2dCameraAnchor>().AnchorPoint = tk2dBaseSprite.Anchor.LowerCenter;
 			banner.GetComponent<tk2dCameraAnchor>().AnchorOffsetPixels = new Vector2(0, 44);
-			banner.AddComponent<AutoAnchor>().cameraChoice = AutoAnchor.CameraChoice.GUICamera;
+			banner.AddComponent<AutoAnchor>().cameraChoice = AutoAnchor.CameraChoice.Main;
 			root = banner.transform;
 		}
 

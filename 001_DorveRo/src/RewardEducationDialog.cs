@@ -27,7 +27,7 @@ public class RewardEducationDialog : Dialog
 		}
 		
 		// Log Metric
-		CommonTrackingEvent commonEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.TC_009_RewardEducationDialogAppear);
+		CommonTrackingEvent commonEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_InfoView);
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		parameters.Add("st3", ViewManager.GetInstance().GetTopViewName());
 		UniversalAnalyticsManager.Instance.LogEventWithParameters(commonEvent, parameters);	

@@ -142,7 +142,7 @@ public class RewardsView : CardSliderView
 		m_slider.transform.localPosition += sliderOffset;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Rewards/RewardSortByPopsicle", delegate(GameObject prefab) 
 		    {
-				GameObject rewardSortByPopsicle = InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MIDDLE_CENTER, Vector3.zero );
+				GameObject rewardSortByPopsicle = InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero );
 				m_sortByPopsicle = rewardSortByPopsicle.GetComponentInChildren<RewardSortByPopsicle>();
 				// The popsicle starts hidden. AnimateIn is called only once the rewards data has
 				// arrived, in coOnRewardsViewDataReady.
@@ -160,10 +160,10 @@ public class RewardsView : CardSliderView
 
 		TopNavController.instance.SetBackButtonOverride(OnTransitionHomeFromRewards, null, Language.Get("MAIN_VIEW_BACK_BUTTON_HOME_LABEL"));
 
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
                                                                   new Dictionary<string, string> { {"st2", m_viewType.ToString()}, {"st3", "1"} },
                                                                   null);
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LobbyButton_Rewards),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.OtherLevels_RewardsView),
                                                                   new Dictionary<string, string> { { "st2","Rewards" } },
                                                                   null);
         
@@ -171,7 +171,7 @@ public class RewardsView : CardSliderView
         {
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
         }
 		
         // The flag is cleared before the fetch starts, so OnViewWillAppear keeps the view locked
@@ -535,7 +535,7 @@ public class RewardsView : CardSliderView
     /// </summary>
     protected IEnumerator coSequentialLoadCards()
     {
-        ProgressCard card = null;
+        MenuCardDynamic card = null;
         int currentCardIndex = 0;
         
         while (currentCardIndex < cardList.Count)
@@ -549,7 +549,7 @@ public class RewardsView : CardSliderView
                 
                 if (go != null)
                 {
-                    card = go.GetComponent<ProgressCard>();
+                    card = go.GetComponent<MenuCardDynamic>();
                     card.Init(cardConfig.Id.ToString());
                     BaseButton button = go.GetComponent<BaseButton>();
                     button.SetButtonEnabled( card.IsClickable());
@@ -578,7 +578,7 @@ public class RewardsView : CardSliderView
 		
 		ChangeView( RewardsViewTypeEnum.PropertyRewardsListView );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
 		                                                          new Dictionary<string, string> { {"st2", m_viewType.ToString()}, 
                                                                                                    {"st3", m_selectedPartner.Id.ToString()}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
@@ -589,7 +589,7 @@ public class RewardsView : CardSliderView
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
             eventParams.Add("property", m_selectedPartner.Id.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
         }
 	}
 
@@ -608,7 +608,7 @@ public class RewardsView : CardSliderView
 		
 		ChangeView( RewardsViewTypeEnum.CategoryRewardsListView );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
 		                                                          new Dictionary<string, string> { {"st2", m_viewType.ToString()}, 
                                                                                                    {"st3", m_selectedCategory.CategoryName}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
@@ -619,7 +619,7 @@ public class RewardsView : CardSliderView
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
             eventParams.Add("category", m_selectedCategory.CategoryName);
-            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
         }
 	}
 	
@@ -631,7 +631,7 @@ public class RewardsView : CardSliderView
 		
 		ChangeView( RewardsViewTypeEnum.PriceBracketRewardsListView );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
 		                                                          new Dictionary<string, string> { {"st2", m_viewType.ToString()}, 
                                                                                                    {"st3", m_selectedPriceBracket.ToString()}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
@@ -642,7 +642,7 @@ public class RewardsView : CardSliderView
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
             eventParams.Add("priceBracket", m_selectedPriceBracket.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
         }
 	}
 
@@ -739,7 +739,7 @@ public class RewardsView : CardSliderView
 
 		ChangeView( viewType );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
 		                                                          new Dictionary<string, string> { {"st2", viewType.ToString()}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
 		                                                          null);
@@ -748,7 +748,7 @@ public class RewardsView : CardSliderView
         {
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
         }
 	}
 
@@ -789,7 +789,7 @@ public class RewardsView : CardSliderView
 					
 					eventParams.Add("v", m_selectedReward.Id.ToString());
 					
-					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromCard),
+					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Click),
 					                                                          eventParams,
 					                                                          null);
 					
@@ -814,7 +814,7 @@ public class RewardsView : CardSliderView
                             // later selection taps are re-enabled.
                             rewardPurchaseDialogShell.SetSelectedRewardDetails(m_selectedReward, m_selectedRewardDetails, ClearSelectedReward);
 
-							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardPurchaseDialog_LoadFromReward),
+							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.OtherLevels_RewardsDetailView),
 							                                                          new Dictionary<string, string> { {"st2", "Rewards_Details"} },
 							                                                          null);
 					

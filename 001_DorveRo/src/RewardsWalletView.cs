@@ -30,7 +30,7 @@ public class RewardsWalletView : CardSliderView {
 
 		// First load popsicle
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Rewards/RewardsWalletSortByPopsicle", prefab => {
-			GameObject popsicle = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_RIGHT, Vector3.zero);
+			GameObject popsicle = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, Vector3.zero);
 			m_sortByPopsicle = popsicle.GetComponentInChildren<RewardsWalletSortByPopsicle>();
 			m_sortByPopsicle.transform.localPosition = RewardsWalletSortByPopsicle.POPSICLE_HIDDEN_POS;
 			viewObjects.Add(m_sortByPopsicle.gameObject);
@@ -61,7 +61,7 @@ public class RewardsWalletView : CardSliderView {
 		yield return StartCoroutine(Base_CardSliderView_PrepareView());
 
 		// Log analytics
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.REWARDS_WALLET_VIEW_START ), 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.Wallet_View ), 
 			new Dictionary<string, string> { {"st2", wallet.currentSection.name} }, null);
 	}
 	
@@ -71,7 +71,7 @@ public class RewardsWalletView : CardSliderView {
 
 	private void showEmptySectionMessage()
 	{
-		ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(emptySectionText, NinePointAnchor.Location.MIDDLE, new Vector3(0, 0, 10));
+		ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(emptySectionText, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 10));
 		emptySectionText.SetActive(true);
 	}
 	
@@ -205,7 +205,7 @@ public class RewardsWalletView : CardSliderView {
 		m_sortByPopsicle.ButtonSelected(button);
 
 		// Log analytics
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.REWARDS_WALLET_VIEW_START ), 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.Wallet_View ), 
 			new Dictionary<string, string> { {"st2", wallet.currentSection.name} }, null);
 	}
 
@@ -221,7 +221,7 @@ public class RewardsWalletView : CardSliderView {
             m_selectedReward = (IPurchasedReward)button.Tag;
 
 			// Log analytics
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.REWARDS_REWARD_SELECTED ),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters ( ConfigManager.Analytics.GetCommonTrackingEvent ( TrackingCommon.Wallet_ItemClick ),
 				new Dictionary<string, string> {
 					{"st2", wallet.currentSection.name}
 				},

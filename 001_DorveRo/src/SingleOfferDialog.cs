@@ -79,7 +79,7 @@ public class SingleOfferDialog : Dialog
         }
 
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DIALOG_VIEW_SINGLE_OFFER), 
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.SingleOffer_View), 
             new Dictionary<string, string>
             {
                 { "st3", BiSource }
@@ -91,7 +91,7 @@ public class SingleOfferDialog : Dialog
             }
         );
 
-        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.SINGLE_OFFER_DIALOG_SHOWN,
+        DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.SingleOffer_View,
             new Dictionary<string, object>(){
                 { "chips", SingleOfferProduct.CreditsTotal },
                 { "biSource", BiSource },
@@ -186,7 +186,7 @@ public class SingleOfferDialog : Dialog
 #elif UNITY_ANDROID
                     store = "Google Play";
 #endif
-                    DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DIALOG_VIEW_STORE_ERROR),
+                    DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection),
                         new Dictionary<string, string>
                         {
                             { "st3", "single_offer_dialog" }
@@ -241,7 +241,7 @@ public class SingleOfferDialog : Dialog
         {
             IAPPurchaser.BuyCredits(SingleOfferProduct, null, PurchaseSuccess);
             
-            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DIALOG_VIEW_SINGLE_OFFER_BUY),
+            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.SingleOffer_BundleClick),
                 new Dictionary<string, string>
                 {
                     { "st3", BiSource }
@@ -255,7 +255,7 @@ public class SingleOfferDialog : Dialog
 
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.SINGLE_OFFER_DIALOG_BUY, 
+                DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.SingleOffer_BundleClick, 
                     new Dictionary<string, object>(){
                         { "chips", SingleOfferProduct.CreditsTotal },
                         { "biSource", BiSource },

@@ -106,8 +106,8 @@ public class SinglePurchasePackController : Singleton<SinglePurchasePackControll
 		if (activePromo != null)
 		{
             var decoType = (activePromo.Id == "SPPDeco3") ? 
-                DorveRo.Network.IapProductDecorationTypes.SpecialOne : 
-                DorveRo.Network.IapProductDecorationTypes.SpecialTwo;
+                DorveRo.Network.IapProductDecorationTypes.FIRST_PAYER_NONMON : 
+                DorveRo.Network.IapProductDecorationTypes.FIRST_PAYER_LAPSEMON;
 
             var product = UniversalIAPManager.GetInstance().GetSinglePurchasePackProducts().Where(x => x.DecorationType == decoType).FirstOrDefault();
 			if (product != null)

@@ -81,7 +81,7 @@ public class SinglePurchasePackDialog : Dialog
         }
 
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DIALOG_VIEW_FIRST_BUYER_PACK), 
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.SPP_View), 
             new Dictionary<string, string>
             {
                 { "st3", BiSource }
@@ -95,7 +95,7 @@ public class SinglePurchasePackDialog : Dialog
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.FIRST_PAYER_PACK_DIALOG_SHOWN,
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.SPP_View,
                 new Dictionary<string, object>(){
                     { "chips", product.CreditsTotal },
                     { "biSource", BiSource },
@@ -169,7 +169,7 @@ public class SinglePurchasePackDialog : Dialog
             IAPPurchaser.BuyCredits(FirstPayerProduct, null, PurchaseSuccess);
 
             DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-                ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DIALOG_VIEW_FIRST_BUYER_PACK_BUY), 
+                ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.SPP_BundleClick), 
                 new Dictionary<string, string>
                 {
                     { "st3", BiSource }
@@ -182,7 +182,7 @@ public class SinglePurchasePackDialog : Dialog
 
             if (SlotsConfig.LEANPLUM_ENABLED)
             {
-                DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.FIRST_PAYER_PACK_DIALOG_BUY, 
+                DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.SPP_BundleClick, 
                     new Dictionary<string, object>(){
                         { "chips", FirstPayerProduct.CreditsTotal },
                         { "biSource", BiSource },

@@ -199,7 +199,7 @@ public class StoreDialog : Dialog
 #endif
 					SetDismissedCallback(() => {
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreFailureView), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection), 
 							new Dictionary<string, string> { { "st3", "store" } }, 
 							null
 						);
@@ -211,7 +211,7 @@ public class StoreDialog : Dialog
 						});
 
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreConnectionFailure), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillFailure), 
 							new Dictionary<string, string> { { "st3", "Failed To Connect To Store" } }, 
 							null
 						);

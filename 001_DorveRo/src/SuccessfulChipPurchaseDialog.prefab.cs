@@ -117,7 +117,7 @@ public class SuccessfulChipPurchaseDialog : Dialog
 	{
 		DorveRo.Network.IapProduct iAPProductWithIdentifier = UniversalIAPManager.GetInstance().GetIAPProductWithIdentifier(product.ProductId);
 		int value = Mathf.RoundToInt((float)iAPProductWithIdentifier.USDAmount * 100f);
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.StoreSuccessScreenView), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Monetization_CelebrationView), new Dictionary<string, string>
         {
             { 
                 "st2",
@@ -162,7 +162,7 @@ public class SuccessfulChipPurchaseDialog : Dialog
 	{
 		SoundManager.GetInstance().PlaySoundEffect("main", SoundList.Garvetra_fanningDoober, 0.5f, 0f, false, true, null, null);
 		// Unlike the view event, "v" here holds the chip count, not cents.
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.StoreSuccessScreenButtonTap), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Monetization_CelebrationCollect), new Dictionary<string, string>
         {
             { 
                 "st2",

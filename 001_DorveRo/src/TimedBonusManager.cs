@@ -266,7 +266,7 @@ public class TimedBonusManager : Manager
 		{
             //Move onto the next daily bonus.
             SetDailyBonus (DateTime.Now.AddDays(1));
-            Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_FetchBonus));
+            Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loading));
 
 			// Start time for the load latency. The success event reports it in milliseconds: 0.25
 			// s gives "250".
@@ -283,7 +283,7 @@ public class TimedBonusManager : Manager
 	                //Transition to the view.
 	                ViewManager.GetInstance().GetViewController().TransitionToDailyBonus();
 
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_FetchBonusSuccess), new Dictionary<string, string>()
+					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loaded), new Dictionary<string, string>()
 			   		{
 						{"v", ((int)((Time.realtimeSinceStartup - dailyLoadStartTime) * 1000)).ToString()},
 			   		}, null);
@@ -372,7 +372,7 @@ public class TimedBonusManager : Manager
             //Move onto the next daily bonus.
 			SetDailyBonusChest(DateTime.Now.AddDays(1));
 
-			Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonusChest_FetchBonus));
+			Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loading));
 			
 			float dailyLoadStartTime = Time.realtimeSinceStartup;
 			
@@ -385,7 +385,7 @@ public class TimedBonusManager : Manager
 					//Transition to the view.
 					ViewManager.GetInstance().GetViewController().TransitionToDailyBonusChest();
 					
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonusChest_FetchBonusSuccess), new Dictionary<string, string>()
+					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loaded), new Dictionary<string, string>()
 					  {
 						{"v", ((int)((Time.realtimeSinceStartup - dailyLoadStartTime) * 1000)).ToString()},
 					  }, null);
@@ -767,7 +767,7 @@ public class TimedBonusManager : Manager
 			
 			AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/HourlyBonus", (GameObject prefab) => {
 				
-				GameObject hudGameObject = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(-200f, -200f, -100f));
+				GameObject hudGameObject = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerLeft, new Vector3(-200f, -200f, -100f));
 				hourlyBonus = hudGameObject.AddComponent<HUDItem>();
 				
 				hourlyBonus.hidingPosition = new Vector3(-200f, -200f, -100f);
@@ -784,7 +784,7 @@ public class TimedBonusManager : Manager
 
 			AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/VideoAdBonusButton", (GameObject prefab) => {
 
-				GameObject hudGameObject = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(-200f, -200f, -100f));
+				GameObject hudGameObject = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerLeft, new Vector3(-200f, -200f, -100f));
 				videoAdButton = hudGameObject.AddComponent<HUDItem>();
 
 				videoAdButton.hidingPosition = new Vector3(-200f, -200f, -140f);
@@ -877,12 +877,12 @@ public class TimedBonusManager : Manager
 	{
 		if(hourlyBonus != null)
 		{
-            ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(hourlyBonus.gameObject, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(-200f, -200f, -100f));
+            ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(hourlyBonus.gameObject, NinePointAnchor.Location.LowerLeft, new Vector3(-200f, -200f, -100f));
 		}
 
 		if(videoAdButton != null)
 		{
-			ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(videoAdButton.gameObject, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(-200f, -200f, -100f));
+			ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(videoAdButton.gameObject, NinePointAnchor.Location.LowerLeft, new Vector3(-200f, -200f, -100f));
 		}
 	}
 	

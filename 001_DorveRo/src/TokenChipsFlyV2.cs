@@ -153,7 +153,7 @@ public class TokenChipsFlyV2 : MonoBehaviour
 			{
 				text = win;
 			}, false, false, false, true);
-			text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0f, 0f, -399f));
+			text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, -399f));
 			text.layer = this.layer;
 			tk2dTextMesh tk2dTextMesh = text.GetComponent<tk2dTextMesh>();
 			tk2dTextMeshUtils.SetText(tk2dTextMesh, Util.formatNumber(this.totalWin));

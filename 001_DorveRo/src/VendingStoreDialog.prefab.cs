@@ -125,7 +125,7 @@ public class VendingStoreDialog : Dialog
 						// The store name is always "Google Play" here, whatever the platform.
 						storeName = "Google Play";
 
-						DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.ViewStoreError), new Dictionary<string, string>
+						DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_StoreConnection), new Dictionary<string, string>
                         {
                             { 
                                 "st3",
@@ -140,7 +140,7 @@ public class VendingStoreDialog : Dialog
 							});
 							dialog.OnClose(false);
 						}, null, false, true, DialogManager.DialogTagEnum.None);
-						DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.ViewStoreErrorViewed), new Dictionary<string, string>
+						DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Error_View), new Dictionary<string, string>
                         {
                             { 
                                 "st3",

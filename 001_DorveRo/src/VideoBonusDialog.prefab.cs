@@ -45,7 +45,7 @@ public class VideoBonusDialog : Dialog
 	private void LogImpression()
 	{
 		// Each rewarded-video event records the active ad vendor under "st3".
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.RewardedVideoImpression), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.VideoAdBonus_Click), new Dictionary<string, string>
         {
             { 
                 "st3",
@@ -56,7 +56,7 @@ public class VideoBonusDialog : Dialog
 
 	private void LogYes()
 	{
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.RewardedVideoSelectedYes), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.VideoAdBonus_WatchYes), new Dictionary<string, string>
         {
             { 
                 "st3",
@@ -67,7 +67,7 @@ public class VideoBonusDialog : Dialog
 
 	private void LogNo()
 	{
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.RewardedVideoSelectedNo), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.VideoAdBonus_WatchNo), new Dictionary<string, string>
         {
             { 
                 "st3",

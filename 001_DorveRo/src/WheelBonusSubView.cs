@@ -92,7 +92,7 @@ public abstract class WheelBonusSubView : SubViewController
 	}
 	
 	
-	protected GameObject CreateSpinButton(GameObject prefab, NinePointAnchor.Location location = NinePointAnchor.Location.BOTTOM_RIGHT, float xOffset = OFFSET_X, float yOffset = OFFSET_Y)
+	protected GameObject CreateSpinButton(GameObject prefab, NinePointAnchor.Location location = NinePointAnchor.Location.LowerRight, float xOffset = OFFSET_X, float yOffset = OFFSET_Y)
 	{
 		GameObject spinGO = InstantiateAndAnchorPrefab(prefab, location, new Vector3(xOffset, yOffset, -394f));
 		spinButton = (SpinButtonBase)spinGO.GetComponent(typeof(SpinButtonBase));

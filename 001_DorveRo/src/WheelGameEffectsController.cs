@@ -27,7 +27,7 @@ public class WheelGameEffectsController : EffectsControllerBase
         "main", 
         "prefabs/wheelbonus/AmbientWheelIdleEffect", 
         (GameObject go) => {
-          light = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(go, NinePointAnchor.Location.Center, offset);
+          light = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(go, NinePointAnchor.Location.MiddleCenter, offset);
         },
         false);
     yield return new WaitForSeconds(1.1f);

@@ -98,7 +98,7 @@ public class XPMeter : Meter
 			
 			{
 				var universalAnalyticsManager = DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance;       
-				var customTrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LEVEL_BAR_TAP);  
+				var customTrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LevelUp_BenefitsView);  
 				var parametersExtendedData = new Dictionary<string, string>();
 				parametersExtendedData.Add("st3", ViewManager.GetInstance().GetTopViewName());        
 				universalAnalyticsManager.LogEventWithParameters(customTrackingEvent, parametersExtendedData); 
@@ -107,7 +107,7 @@ public class XPMeter : Meter
 			if (SlotsConfig.LEANPLUM_ENABLED)
 			{
 				var leanplumManager = DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance;
-				var leanplumEventId = DorveRo.Segmentation.LeanplumEventId.LEVEL_BAR_EVENT_NAME;
+				var leanplumEventId = DorveRo.Segmentation.LeanplumEventId.LevelUp_BenefitsView;
 				var parametersInline = new Dictionary<string, object>();
 				parametersInline.Add ("view", ViewManager.GetInstance ().GetTopViewName ());
 				leanplumManager.Track (leanplumEventId, parametersInline);

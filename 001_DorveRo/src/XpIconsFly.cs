@@ -93,7 +93,7 @@ public class XpIconsFly : MonoBehaviour
 				text = win;
 			});
 		// Until this line, text holds the prefab; from here on it holds the spawned instance.
-		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab((GameObject)text, NinePointAnchor.Location.Middle, new Vector3(0, 0, -399));
+		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab((GameObject)text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -399));
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm, Util.formatNumber(totalWin));
 		Object.Destroy(text, 2f);

@@ -35,6 +35,6 @@ namespace DorveRo.Network
 
 		string GetBannerText();
 
-		bool IsMLifeReward();
+		bool IsJalteRiaReward();
 	}
 }

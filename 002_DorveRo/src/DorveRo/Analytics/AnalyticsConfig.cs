@@ -55,6 +55,8 @@ namespace DorveRo.Analytics {
             // This is the only Bingo entry carrying two tags: "Bingo" under "st2" and "Premium"
             // under "st3".
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Bingo_ResultWin, "bingo_win", TrackingEventTypes.Games, new Dictionary<string, string>() { { "st2", "Bingo" }, { "st3", "Premium" } }, ThirdParty.KONTAGENT));
+            commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Bingo_ResultLose, "bingo_lose", TrackingEventTypes.Games, new Dictionary<string, string>() { { "st2", "Bingo" } }, ThirdParty.KONTAGENT));
+            commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Bingo_GameComplete, "game_complete", TrackingEventTypes.Games, new Dictionary<string, string>() { { "st2", "Bingo" } }, ThirdParty.KONTAGENT));
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Bingo_SpinAuto, "auto", TrackingEventTypes.Games, new Dictionary<string, string>() { { "st3", "Bingo" } }, ThirdParty.KONTAGENT));
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Bingo_SpinManual, "manual", TrackingEventTypes.Games, new Dictionary<string, string>() { { "st3", "Bingo" } }, ThirdParty.KONTAGENT));
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Bingo_TutorialClose, "close", TrackingEventTypes.Tutorial, null, ThirdParty.KONTAGENT));

@@ -214,6 +214,9 @@ namespace DorveRo.Analytics
         OtherLevels_RewardsPurchase,
         OtherLevels_RewardsView,
 
+        Bingo_GameComplete,
+        Bingo_ResultLose,
+
         /// <summary>
         /// Upper bound; with _MIN it frames the valid event range, so loops over values from _MIN +
         /// 1 to below _MAX cover every event.
