@@ -105,8 +105,8 @@ public class AdventureQuestProgressDialog : SliderDialog
 
 	private void GetHelp(BaseButton button)
 	{
-		SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-		                                           audioName: "Audio/Adventure_Open", audioVolume: ADVENTURE_AUDIO_VOLUME);
+		SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+		                                           effectPath: "Audio/Adventure_Open", volume: ADVENTURE_AUDIO_VOLUME);
 		_helpDialog.SetActive(true);
 		_closeButton.gameObject.SetActive(false);
 		_helpButton.gameObject.SetActive(false);
@@ -114,8 +114,8 @@ public class AdventureQuestProgressDialog : SliderDialog
 
 	private void CloseHelpDialog(BaseButton button)
 	{
-		SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-		                                           audioName: "Audio/Adventure_Close", audioVolume: ADVENTURE_AUDIO_VOLUME);
+		SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+		                                           effectPath: "Audio/Adventure_Close", volume: ADVENTURE_AUDIO_VOLUME);
 		_helpDialog.SetActive(false);
 		_closeButton.gameObject.SetActive(true);
 		_helpButton.gameObject.SetActive(true);
@@ -417,12 +417,12 @@ public class AdventureQuestProgressDialog : SliderDialog
 			{
 				// Stage music loops. coAnimateOut stops it by the same config sound or default
 				// name.
-				SoundManager.GetInstance().PlaySoundEffect(configSound: UIConfig.StageAudio, audioVolume: ADVENTURE_AUDIO_VOLUME, loop: true);
+				SoundManager.GetInstance().PlaySoundEffect(clip: UIConfig.StageAudio, volume: ADVENTURE_AUDIO_VOLUME, loop: true);
 			}
 			else
 			{
-				SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-				                                           audioName: "Defaults/Audio/DefaultAdventure_MusicLoop", audioVolume: ADVENTURE_AUDIO_VOLUME, loop: true);
+				SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+				                                           effectPath: "Defaults/Audio/DefaultAdventure_MusicLoop", volume: ADVENTURE_AUDIO_VOLUME, loop: true);
 			}
 		}
 	}
@@ -757,8 +757,8 @@ public class AdventureQuestProgressDialog : SliderDialog
 	/// </summary>
 	private IEnumerator AnimateToActiveNode(Vector3 startPosition, Vector3 endPosition, Transform animator, float duration)
 	{
-		SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH, 
-		                                           audioName: "Audio/Adventure_FullSequence", audioVolume: ADVENTURE_AUDIO_VOLUME);
+		SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH, 
+		                                           effectPath: "Audio/Adventure_FullSequence", volume: ADVENTURE_AUDIO_VOLUME);
 		animator.position = startPosition;
 		var nodes = new List<Vector3>();
 		nodes.Add(startPosition);
@@ -896,8 +896,8 @@ public class AdventureQuestProgressDialog : SliderDialog
 		else
 		{
 			yield return new WaitForSecondsRealtime(1f);
-			SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-			                                           audioName: "Audio/Adventure_IncompleteToActive", audioVolume: ADVENTURE_AUDIO_VOLUME);
+			SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+			                                           effectPath: "Audio/Adventure_IncompleteToActive", volume: ADVENTURE_AUDIO_VOLUME);
 		}
 		SetActiveTargetNode(_stageIndex, 0);
 		// Stage numbers sent to the tracker are 1-based.
@@ -1044,12 +1044,12 @@ public class AdventureQuestProgressDialog : SliderDialog
 	{
 		if(UIConfig.StageAudio != null)
 		{
-			SoundManager.GetInstance().PlaySoundEffect(configSound: UIConfig.StageAudio, audioVolume: ADVENTURE_AUDIO_VOLUME, loop: true);
+			SoundManager.GetInstance().PlaySoundEffect(clip: UIConfig.StageAudio, volume: ADVENTURE_AUDIO_VOLUME, loop: true);
 		}
 		else
 		{
-			SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-			                                           audioName: "Defaults/Audio/DefaultAdventure_MusicLoop", audioVolume: ADVENTURE_AUDIO_VOLUME, loop: true);
+			SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+			                                           effectPath: "Defaults/Audio/DefaultAdventure_MusicLoop", volume: ADVENTURE_AUDIO_VOLUME, loop: true);
 		}
 		// With overridePlay, the replay runs without tracking, collection or the win-rise sound,
 		// and uses the last configured stage instead of _stageIndex.
@@ -1075,17 +1075,17 @@ public class AdventureQuestProgressDialog : SliderDialog
 				displayDuration -= Time.fixedDeltaTime;
 				yield return null;
 			}
-			SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-			                                           audioName: "Audio/Adventure_Lastnode_winRise", audioVolume: ADVENTURE_AUDIO_VOLUME);
+			SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+			                                           effectPath: "Audio/Adventure_Lastnode_winRise", volume: ADVENTURE_AUDIO_VOLUME);
 			yield return this.StartCoroutine(DisplayNodeCompletionEffect(finalStageIndex, finalNodeIndex, true));
 			if(UIConfig.AdventureCompleteAudio != null)
 			{
-				SoundManager.GetInstance().PlaySoundEffect(configSound: UIConfig.AdventureCompleteAudio, audioVolume: ADVENTURE_AUDIO_VOLUME, loop: true);
+				SoundManager.GetInstance().PlaySoundEffect(clip: UIConfig.AdventureCompleteAudio, volume: ADVENTURE_AUDIO_VOLUME, loop: true);
 			}
 			else
 			{
-				SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-				                                           audioName: "Defaults/Audio/DefaultAdventure_CelebrationLoop", audioVolume: ADVENTURE_AUDIO_VOLUME, loop: true);
+				SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+				                                           effectPath: "Defaults/Audio/DefaultAdventure_CelebrationLoop", volume: ADVENTURE_AUDIO_VOLUME, loop: true);
 			}
 			yield return this.StartCoroutine(PlayAdventureCompleteEffect(finalStageIndex));
 			_helpButton.gameObject.SetActive(true);
@@ -1142,8 +1142,8 @@ public class AdventureQuestProgressDialog : SliderDialog
 	{
 		for (int i = 0; i < nodeLimit; i++)
 		{
-			SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-			                                           audioName: "Audio/Adventure_CompleteNodes_end", audioVolume: ADVENTURE_AUDIO_VOLUME);
+			SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+			                                           effectPath: "Audio/Adventure_CompleteNodes_end", volume: ADVENTURE_AUDIO_VOLUME);
 			yield return this.StartCoroutine(DisplayNodeCompletionEffect(stageIndex, i));
 			// No pause follows the last node.
 			if (i < nodeLimit - 1)
@@ -1175,8 +1175,8 @@ public class AdventureQuestProgressDialog : SliderDialog
 		// is removed before the new stage gets its own.
 		var newPosition = new Vector3((_stageIndex) * (-CARD_OFFSET), 0, 0);
 		ClearEffectsInStage(_stageIndex - 1);
-		SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-		                                           audioName: "Audio/Adventure_PanelTransition", audioVolume: ADVENTURE_AUDIO_VOLUME);
+		SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+		                                           effectPath: "Audio/Adventure_PanelTransition", volume: ADVENTURE_AUDIO_VOLUME);
 		yield return this.StartCoroutine(ScrollToPosition(_cardsContainer, newPosition, UIConfig.ScrollConfig.ScrollDuration));
 		SetStageEffects(_stageIndex);
 		yield return null;
@@ -1238,15 +1238,15 @@ public class AdventureQuestProgressDialog : SliderDialog
 			{
 				cardIndex--;
 				NewPageActive(cardIndex);
-				SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-				                                           audioName: "Audio/Adventure_PanelTransition", audioVolume: ADVENTURE_AUDIO_VOLUME);
+				SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+				                                           effectPath: "Audio/Adventure_PanelTransition", volume: ADVENTURE_AUDIO_VOLUME);
 			}
 			else if (dragOffset.x < 0 && cardIndex < cards.Count -1 && _stageIndex > cardIndex)
 			{
 				cardIndex++;
 				NewPageActive(cardIndex);
-				SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-				                                           audioName: "Audio/Adventure_PanelTransition", audioVolume: ADVENTURE_AUDIO_VOLUME);
+				SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+				                                           effectPath: "Audio/Adventure_PanelTransition", volume: ADVENTURE_AUDIO_VOLUME);
 			}
 		}
 		UpdateUI();
@@ -1255,15 +1255,15 @@ public class AdventureQuestProgressDialog : SliderDialog
 	#region OVERRIDE_ANIMATION
 	protected override IEnumerator coAnimateIn()
 	{
-		SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-		                                           audioName: "Audio/Adventure_Open", audioVolume: ADVENTURE_AUDIO_VOLUME);
+		SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+		                                           effectPath: "Audio/Adventure_Open", volume: ADVENTURE_AUDIO_VOLUME);
 		yield return this.StartCoroutine(Base_SliderDialog_coAnimateIn());
 	}
 
 	protected override IEnumerator coAnimateOut()
 	{
-		SoundManager.GetInstance().PlaySoundEffect(audioPath: ADVENTURE_AUDIO_PATH,
-		                                           audioName: "Audio/Adventure_Close", audioVolume: ADVENTURE_AUDIO_VOLUME);
+		SoundManager.GetInstance().PlaySoundEffect(bundleName: ADVENTURE_AUDIO_PATH,
+		                                           effectPath: "Audio/Adventure_Close", volume: ADVENTURE_AUDIO_VOLUME);
 		// These must stop the same sounds SetStageEffects and PlayAdventureComplete started:
 		// either the config sound or the default loop name.
 		if (UIConfig.StageAudio != null)

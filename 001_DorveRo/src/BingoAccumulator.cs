@@ -391,7 +391,7 @@ public class BingoAccumulator : MetaHUDItem
 	private IEnumerator accumulateAnimations()
 	{
 		// flash progress bar
-		yield return StartCoroutine(ProgressBar.coFlashMeter());
+		yield return StartCoroutine(ProgressBar.coFlashMeter(3, 0.5f));
 		
 		// Computed after the flash, so it reflects the count that Accumulate has just incremented.
 		float currentPlayProgress = (float)BingoBallCount / Controller.Config.BallsToCollectBeforePlaying;
@@ -407,7 +407,7 @@ public class BingoAccumulator : MetaHUDItem
 		tk2dTextMeshUtils.SetText(descriptionText, BingoBallCount.ToString() + "/" + Controller.Config.BallsToCollectBeforePlaying.ToString() + " Bingo Balls");
 
 		// grow meter bar
-		yield return StartCoroutine(ProgressBar.TweenMeterProgress(currentPlayProgress));
+		yield return StartCoroutine(ProgressBar.TweenMeterProgress(currentPlayProgress, 0.35f));
 	}
 
 	private void BingoAccumulatorPressed(BaseButton button)

@@ -119,7 +119,7 @@ public class BingoAvailableDialog : Dialog
             // StopCoroutine by string only stops coroutines started by string, which is why both
             // StartCoroutine calls use the method name.
             StopCoroutine("coMonitorGameBundleDownload");
-            AssetBundleManager.StartBundleDownloadIfRequired(ConfigManager.Config.GetBundleForGame(game), blockingCoroutine: true, downloadExclusive: false, ignoreOfflineAndCache: true);
+            AssetBundleManager.StartBundleDownloadIfRequired(ConfigManager.Config.GetBundleForGame(game), loadAfterDownload: true, persistent: false, bypassQueue: true);
             StartCoroutine("coMonitorGameBundleDownload");
         }
     }
@@ -196,11 +196,11 @@ public class BingoAvailableDialog : Dialog
     protected IEnumerator coMonitorGameBundleDownload()
     {
         yield return AssetBundleManager.WaitForBundle(ConfigManager.Config.GetBundleForGame(game),
-            onProgressCallback: progress =>
+            progressCallback: progress =>
             {
                 SetButtonStateDownloading(progress);
             },
-            onCompletedCallback: loadSuccess =>
+            loadedCallback: loadSuccess =>
             {
                 // A false result alone is not treated as failure; only when the manager also
                 // reports a failed load does the button fall back to "Download".
@@ -213,9 +213,9 @@ public class BingoAvailableDialog : Dialog
                     SetButtonStateReady();
                 }
             },
-            blockingCoroutine: true,
-            downloadExclusive: false,
-            ignoreOfflineAndCache: true,
-            maxDownloadTime: 60f);
+            loadAfterDownload: true,
+            persistent: false,
+            bypassLoadQueue: true,
+            timeout: 60f);
     }
 }

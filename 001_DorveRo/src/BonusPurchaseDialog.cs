@@ -7,6 +7,7 @@ using JetBrains.Annotations;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.Network;
+using IapProduct = DorveRo.Network.IapProduct;
 using DorveRo.Network.Models;
 using DorveRo.Segmentation;
 using UnityEngine;

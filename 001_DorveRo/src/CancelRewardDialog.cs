@@ -19,7 +19,7 @@ public class CancelRewardDialog : Dialog
 
         this.SetOkText(false, "Cancel Reward");
         this.SetCancelText(false, "Keep Reward");
-        this.SetMessage(false, message);
+        this.SetMessage(false, message, null);
     }
 
     public override void OnCancel()
@@ -91,7 +91,7 @@ public class CancelRewardDialog : Dialog
                        {
                            x.SetOkText(false, "OK");
                            x.SetTitle(false, "OOPS");
-                           x.SetMessage(false, string.Format("Were sorry. You've already refunded 5 rewards for this month"));
+                           x.SetMessage(false, string.Format("Were sorry. You've already refunded 5 rewards for this month"), null);
                            x.closeButton.SetActive(false);
                            x.SetOkCallback((z) =>
                            {

@@ -142,8 +142,7 @@ public class ChipMeter : Meter
 			// Main store bundle
 			Coroutine<GameObject> coStoreGO = AssetBundleManager.GetAssetFromBundle<GameObject>(
 				bundleName, 
-				"prefabs/Dialogs/VendingStoreDialog",
-				showLoading: false);
+				"prefabs/Dialogs/VendingStoreDialog");
 			yield return coStoreGO.coroutine;
 
 			// A null asset means the bundle does not hold this dialog. The code then retries once
@@ -183,8 +182,7 @@ public class ChipMeter : Meter
 			// Main store bundle
 			Coroutine<GameObject> coStoreGO = AssetBundleManager.GetAssetFromBundle<GameObject>(
 				bundleName, 
-				"prefabs/Dialogs/StoreDialog",
-				showLoading: false);
+				"prefabs/Dialogs/StoreDialog");
 			yield return coStoreGO.coroutine;
 
 			if(null != coStoreGO.Value)  // If the dialogs are packaged together this is null

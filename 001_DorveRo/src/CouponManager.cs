@@ -303,7 +303,7 @@ public class CouponManager : Manager
                                   (d) =>
                                   {
                                       d.SetTitle(false, headerStr.ToUpper());
-                                      d.SetMessage(false, bodyStr);
+                                      d.SetMessage(false, bodyStr, null);
                                       d.SetOkCallback((obj) =>
                                       {
                                           // OK closes this dialog and then reopens the coupon
@@ -336,7 +336,7 @@ public class CouponManager : Manager
                                       if (data != null)
                                       {
                                           redeemDialog.SetTitle(false, data.titleText);
-                                          redeemDialog.SetMessage(false, data.messageText);
+                                          redeemDialog.SetMessage(false, data.messageText, null);
                                           redeemDialog.SetOkText(false, data.buttonText);
                                       }
                                       redeemDialog.SetOkCallback((d2) =>
@@ -369,7 +369,7 @@ public class CouponManager : Manager
                                       if (data != null)
                                       {
                                           redeemDialog.SetTitle(false, data.titleText);
-                                          redeemDialog.SetMessage(false, data.messageText);
+                                          redeemDialog.SetMessage(false, data.messageText, null);
                                           redeemDialog.SetOkText(false, data.buttonText);
                                       }
                                       redeemDialog.SetOkCallback((d2) =>
@@ -456,7 +456,7 @@ public class CouponManager : Manager
                                   (d) =>
                                   {
                                       d.SetTitle(false, headerStr.ToUpper());
-                                      d.SetMessage(false, bodyStr);
+                                      d.SetMessage(false, bodyStr, null);
                                       d.SetOkCallback((obj) =>
                                       {
                                           DialogManager.GetInstance().DismissAllDialogs();

@@ -88,7 +88,7 @@ public class CouponRedeemedSuccessfullyDialog : Dialog
             // fly the chips
             if (effect != null)
             {
-                yield return StartCoroutine(effect.FlyChipsOff());
+                yield return StartCoroutine(effect.FlyChipsOff(true));
             }
         }
         else if (loyaltyPoints > 0)

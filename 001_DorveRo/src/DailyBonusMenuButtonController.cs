@@ -96,7 +96,7 @@ public class DailyBonusMenuButtonController : MonoBehaviour
 		isCheckCoroutineRunning = true;
 		if (!TimedBonusManager.GetInstance().CanShowDaily())
 		{
-			scalingButton.ColorButtonDeactivated(isDeactivated : true);
+			scalingButton.ColorButtonDeactivated(deactivate : true);
 			scalingButton.IsHandlingButtonUpColor = false;
 		}
 	}
@@ -127,7 +127,7 @@ public class DailyBonusMenuButtonController : MonoBehaviour
 		{
 			if (TimedBonusManager.GetInstance().CanShowDaily())
 			{
-				scalingButton.ColorButtonDeactivated(isDeactivated : false);
+				scalingButton.ColorButtonDeactivated(deactivate : false);
 				isCheckCoroutineRunning = false;
 				scalingButton.IsHandlingButtonUpColor = true;
 			}
@@ -175,7 +175,7 @@ public class DailyBonusMenuButtonController : MonoBehaviour
 
 			if (tooltip != null)
 			{
-				tooltip.Show(timeString);
+				tooltip.Show(timeString, 0f, 2f);
 			}
 
 			StartCoroutine(UpdateWheelTooltip());

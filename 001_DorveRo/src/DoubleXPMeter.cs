@@ -102,13 +102,11 @@ public class DoubleXPMeter : MonoBehaviour
         // loading.
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
                                                                        mult == DoubleXPController.ExperienceMultiplier.X3 ? "prefabs/2XP/TripleXPInactive" : "prefabs/2XP/DoubleXPInactive",
-                                                                       (prefab) => { inactivePrefab = prefab; },
-                                                                       showLoading: false);
+                                                                       (prefab) => { inactivePrefab = prefab; });
 
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
                                                                        mult == DoubleXPController.ExperienceMultiplier.X3 ? "prefabs/2XP/TripleXPActive" : "prefabs/2XP/DoubleXPActive",
-                                                                       (prefab) => { activePrefab = prefab; },
-                                                                       showLoading: false);
+                                                                       (prefab) => { activePrefab = prefab; });
 
         // Any previous instances are destroyed before they are replaced, so only one pair stays
         // parented to the bodies.

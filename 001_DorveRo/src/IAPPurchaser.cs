@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.Network;
+using IapProduct = DorveRo.Network.IapProduct;
 using UnityEngine;
 using Newtonsoft.Json;
 

@@ -417,10 +417,10 @@ public class InsufficientFundsDialog : Dialog
     public void SetHighRoller(bool highRoller, System.Action onReduceBet = null)
     {
         isHighRollerDialog = highRoller;
-        SetTitle(title: highRoller ? "HIGH ROLLER" : "NEED MORE " + ConfigManager.Config.CURRENCY_NAME.ToUpper() + "!");
-        SetMessage(message: highRoller
+        SetTitle(false, highRoller ? "HIGH ROLLER" : "NEED MORE " + ConfigManager.Config.CURRENCY_NAME.ToUpper() + "!");
+        SetMessage(false, highRoller
             ? "You're lookin' a little light\nto cover that much action."
-            : "Don't let it end this way!  It's all so close - \nthe games, the shows, the dinners...");
+            : "Don't let it end this way!  It's all so close - \nthe games, the shows, the dinners...", null);
 
         if (highRoller)
         {

@@ -97,22 +97,20 @@ public class LoyaltyChipsFly : MonoBehaviour
                     par.transform.position = transform.position;
                     par.transform.parent = ScreenUtils.GetSubview();
                     Destroy(par, 5.0f);
-                }, assetOnly: false,autoDelete: true);
+                });
 
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
                 "prefabs/widgets/Loyalty_Doober_Hit",
                 (go) =>
                 {
                     loyaltyDooberPrefab = go;
-                },
-                assetOnly: false, autoDelete: true);
+                });
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
                 "prefabs/widgets/LoyaltyMeterEffect",
                 (go) =>
                 {
                     meterEffectPrefab = go;
-                },
-                assetOnly: false, autoDelete: true);
+                });
 
         while (TimeManager.GetInstance().RealTime - startTime < lifeTime)
         {

@@ -157,7 +157,7 @@ public abstract class PickBonusSubView : SubViewController
 		DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/FreeSpinShareDialog", delegate(Dialog d)
 		{
 			d.shouldPauseGame = true;
-			d.SetMessage(false, freeSpinWinTotal.ToString());
+			d.SetMessage(false, freeSpinWinTotal.ToString(), null);
 			if (title != null)
 			{
 				d.SetTitle(false, title);

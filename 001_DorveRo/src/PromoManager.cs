@@ -94,7 +94,7 @@ public class PromoManager : Manager
 		{
 			promoDataConfig = null == ta ? null : JSONWrapper.Deserialize(ta.text, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
 		}
-		, overrideAssetsPath: true);
+		);
 	}
 	
 	/// <summary>
@@ -219,7 +219,7 @@ public class PromoManager : Manager
 				languageXmlBytes = ta.bytes;
 			}
 		}
-		, overrideAssetsPath: true);
+		);
 		
 		if(languageXmlBytes == null)
 		{

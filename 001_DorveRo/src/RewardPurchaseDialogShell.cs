@@ -131,7 +131,7 @@ public class RewardPurchaseDialogShell : Dialog
 		SetDismissedCallback(DismissedRewardPurchaseDialog);
 		
 		//subscribe to handle the event of complete login to facebook and gameserver 
-		Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin += OnFacebookGameServerLogin;
+		DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin += OnFacebookGameServerLogin;
 	}
 
 	/// <summary>
@@ -196,7 +196,7 @@ public class RewardPurchaseDialogShell : Dialog
 	{
 		// The Facebook manager is a singleton that outlives this dialog, so the login handler must
 		// be removed here. Otherwise a later login would call into a destroyed dialog.
-		Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin -= OnFacebookGameServerLogin;
+		DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin -= OnFacebookGameServerLogin;
 
 		base.OnDestroy();
 	}
@@ -729,7 +729,7 @@ public class RewardPurchaseDialogShell : Dialog
     /// <param name="button"></param>
     private void OnDescAndTermsNextButtonPressed(BaseButton button)
     {		
-		if( Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn) 
+		if( DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn) 
 		{
 			//check loyalty ( same as for purchase button )
 			if( m_selectedRewardDetails.Value > PlayerProgressManagerBase.GetInstance().loyaltyBalance )
@@ -746,7 +746,7 @@ public class RewardPurchaseDialogShell : Dialog
 		}
 		else
 		{
-			Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
+			DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
 			DialogManager.GetInstance().ShowDialogInAssetBundle( "main", "prefabs/Dialogs/FacebookLoginDialog", null,  DialogManager.DialogTagEnum.FacebookLogin );
 		}
     }
@@ -788,9 +788,9 @@ public class RewardPurchaseDialogShell : Dialog
 			//insufficient loyalty
 			DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/InsufficientLoyaltyDialog");
 		}
-		else if (! Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
+		else if (! DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
 		{
-			Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
+			DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
 			DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/FacebookLoginDialog", null, DialogManager.DialogTagEnum.FacebookLogin);
 		}
 		else

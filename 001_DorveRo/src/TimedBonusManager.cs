@@ -199,7 +199,7 @@ public class TimedBonusManager : Manager
 			{
 				// Availability is held on the ad manager, not in this class, so the loop waits on
 				// that flag being cleared.
-				UniversalAdManager adManager = Singleton<UniversalAdManager>.Instance;
+				UniversalAdManager adManager = DorveRo.Ads.Singleton<UniversalAdManager>.Instance;
 				adManager.VideoAdAvailable = true;
 				
 				// Wait for bonus to have been cleaimed
@@ -266,7 +266,7 @@ public class TimedBonusManager : Manager
 		{
             //Move onto the next daily bonus.
             SetDailyBonus (DateTime.Now.AddDays(1));
-            Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loading));
+            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loading));
 
 			// Start time for the load latency. The success event reports it in milliseconds: 0.25
 			// s gives "250".
@@ -283,7 +283,7 @@ public class TimedBonusManager : Manager
 	                //Transition to the view.
 	                ViewManager.GetInstance().GetViewController().TransitionToDailyBonus();
 
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loaded), new Dictionary<string, string>()
+					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loaded), new Dictionary<string, string>()
 			   		{
 						{"v", ((int)((Time.realtimeSinceStartup - dailyLoadStartTime) * 1000)).ToString()},
 			   		}, null);
@@ -295,7 +295,7 @@ public class TimedBonusManager : Manager
 					PSLog.Log("serverTimeDelta: " + serverTimeDelta + DateTime.UtcNow, true);
 
 
-					PSLog.LogWarning(Singleton<UniversalAnalyticsManager>.Instance, "DBWFail: device dateTime: " + DateTime.UtcNow +", nextDailyTime: " + nextDaily + ", serverTimeDelta: " + serverTimeDelta);
+					PSLog.LogWarning(DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance, "DBWFail: device dateTime: " + DateTime.UtcNow +", nextDailyTime: " + nextDaily + ", serverTimeDelta: " + serverTimeDelta);
 
 					if (serverfailureAction != null)
 					{
@@ -328,7 +328,7 @@ public class TimedBonusManager : Manager
 		DialogManager.GetInstance().ShowDialogInAssetBundle ("main", "prefabs/Dialogs/GenericError", (Dialog d) => {
 			
 			d.SetTitle (false, Language.Get ("DIALOG_DAILY_BONUS_RECOVERY_TITLE").ToUpper());
-			d.SetMessage (false, Language.Get ("DIALOG_DAILY_BONUS_RECOVERY_TEXT"));
+			d.SetMessage (false, Language.Get ("DIALOG_DAILY_BONUS_RECOVERY_TEXT"), null);
 			
 			d.SetOkCallback ((Dialog obj) => {
                 DotNetMobileServer.GetInstance().DailyBonus_Claim(
@@ -372,7 +372,7 @@ public class TimedBonusManager : Manager
             //Move onto the next daily bonus.
 			SetDailyBonusChest(DateTime.Now.AddDays(1));
 
-			Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loading));
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loading));
 			
 			float dailyLoadStartTime = Time.realtimeSinceStartup;
 			
@@ -385,7 +385,7 @@ public class TimedBonusManager : Manager
 					//Transition to the view.
 					ViewManager.GetInstance().GetViewController().TransitionToDailyBonusChest();
 					
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loaded), new Dictionary<string, string>()
+					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loaded), new Dictionary<string, string>()
 					  {
 						{"v", ((int)((Time.realtimeSinceStartup - dailyLoadStartTime) * 1000)).ToString()},
 					  }, null);
@@ -397,7 +397,7 @@ public class TimedBonusManager : Manager
 					PSLog.Log("serverTimeDelta: " + serverTimeDelta + DateTime.UtcNow, true);
 					
 					
-					PSLog.LogWarning(Singleton<UniversalAnalyticsManager>.Instance, "DBWFail: device dateTime: " + DateTime.UtcNow +", nextDailyBonusChestTime: " + nextDailyBonusChest + ", serverTimeDelta: " + serverTimeDelta);
+					PSLog.LogWarning(DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance, "DBWFail: device dateTime: " + DateTime.UtcNow +", nextDailyBonusChestTime: " + nextDailyBonusChest + ", serverTimeDelta: " + serverTimeDelta);
 
 					if (serverfailureAction != null)
 					{
@@ -425,7 +425,7 @@ public class TimedBonusManager : Manager
 		DialogManager.GetInstance().ShowDialogInAssetBundle ("main", "prefabs/Dialogs/GenericError", (Dialog d) => {
 			
 			d.SetTitle (false, Language.Get ("DIALOG_DAILY_BONUS_RECOVERY_TITLE").ToUpper());
-			d.SetMessage (false, Language.Get ("DIALOG_DAILY_BONUS_RECOVERY_TEXT"));
+			d.SetMessage (false, Language.Get ("DIALOG_DAILY_BONUS_RECOVERY_TEXT"), null);
 			
 			d.SetOkCallback ((Dialog obj) => {
 				DotNetMobileServer.GetInstance().DailyBonusChest_Claim(
@@ -670,7 +670,7 @@ public class TimedBonusManager : Manager
 		
 		// Availability is pushed to the ad manager straight away, and the polling loop waits on
 		// that same flag.
-		Singleton<UniversalAdManager>.Instance.VideoAdAvailable = (secondsUntilVideoAd <= 0);
+		DorveRo.Ads.Singleton<UniversalAdManager>.Instance.VideoAdAvailable = (secondsUntilVideoAd <= 0);
 	} //SetVideoAdBonus
 	
 	/// <summary>
@@ -823,7 +823,7 @@ public class TimedBonusManager : Manager
 
 			// The video ad button replaces the hourly bonus only while an ad can be shown and no
 			// hourly bonus is waiting; an available hourly bonus always takes priority.
-			if(Singleton<UniversalAdManager>.Instance.CanShowVideoAd () && !hourlyAvailable)
+			if(DorveRo.Ads.Singleton<UniversalAdManager>.Instance.CanShowVideoAd () && !hourlyAvailable)
 			{
 				if (!videoAdButton.isShown())
 				{

@@ -27,7 +27,7 @@ public class UnityIAPAdapter
     public UnityIAPAdapter(IUnityIAPConsumer consumer, IPurchasingModule customPurchasingModule)
     {
         // Create an instance of UnityIAPManager
-        unityIAP = Singleton<IUnityIAP, UnityIAPManager>.Instance;
+        unityIAP = DorveRo.Purchasing.Singleton<IUnityIAP, UnityIAPManager>.Instance;
 
         Trace.TraceInformation("Initialize UnityIAPAdapter with custom module: " + (customPurchasingModule != null ? "true" : "false"));
 

@@ -166,7 +166,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		this.canMakePurchases = false;
 
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillInitialize),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillInitialize),
 				new Dictionary<string, string>()
 				{
 					{"st2", "Unibill" },
@@ -178,7 +178,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 			PSLog.LogError(this, "Error getting purchasable products from game server. Default to using default products in config: code["+errorCode+"] message["+errorString+"]");
 
 			if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillFailure),
+				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillFailure),
 					new Dictionary<string, string>()
 					{
 						{"st2", "Unibill_Reload" },
@@ -196,7 +196,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 
 			DotNetMobileServer.GetInstance().IAP_GetPurchasableOffer((offerBundles) => {
 				if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillSuccess),
+					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillSuccess),
 						new Dictionary<string, string>()
 						{
 							{"st2", "Unibill" },
@@ -291,7 +291,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 	}
 
 	private KontagentClientInfo GetKontagentClientInfo() {
-		return new KontagentClientInfo(Singleton<UniversalAnalyticsManager>.Instance.Kontagent_SenderId, Device.IsRunningOnTablet());
+		return new KontagentClientInfo(DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.Kontagent_SenderId, Device.IsRunningOnTablet());
 	}
 
 	#region Business Intelligence
@@ -307,7 +307,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 
         int cents = Mathf.RoundToInt((float)product.USDAmount * 100);
         // Send purchase attempt
-        Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_ValidationAttempt),
+        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_ValidationAttempt),
             new Dictionary<string, string>()
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource },
@@ -341,7 +341,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		// check to see if FPP
 		if (PlayerPrefs.GetInt(PLAYER_PREFS_FIRST_PURCHASE, 0) == 1) {
 			// Send Purchase Success
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_SuccessFirst),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_SuccessFirst),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -362,7 +362,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 			}
 		}
 		else {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Success),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Success),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -386,7 +386,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		}
 
 		// Send Tracker Event 
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Adjust_Sale),
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Adjust_Sale),
 			new Dictionary<string, string>()
 			{
 				{ "adxParam1", cents.ToString() },
@@ -461,7 +461,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		}
         int cents = product == null ? 0 : Mathf.RoundToInt((float)product.USDAmount * 100);
         if (errorCode == ErrorCodes.USER_CANCEL) {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Cancel),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Cancel),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -481,7 +481,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 				);
 			}
 		} else {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Error),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Error),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -515,7 +515,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		int multiplier = purchasedPackageSpin.PurchaseWheelResult.SpinMultiplier;
 
 		var product = GetIAPProductWithIdentifier(productId);
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Success),
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Success),
 			new Dictionary<string, string>()
 			{
 				{ "st3", multiplier.ToString() },
@@ -550,7 +550,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 
 	private void SendPurchaseBonusWheelFailureBIEvent(string productId, string spinToken, ErrorCodes errorCode, string errorString) {
 		var product = GetIAPProductWithIdentifier(productId);
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Error),
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Error),
 			new Dictionary<string, string>()
 			{
 				{ "st3", product != null ? product.USDAmount.ToString() : "0" },

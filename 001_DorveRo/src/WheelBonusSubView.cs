@@ -176,7 +176,7 @@ public abstract class WheelBonusSubView : SubViewController
 		DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/FreeSpinShareDialog", delegate(Dialog d)
 		{
 			d.shouldPauseGame = true;
-			d.SetMessage(false, freeSpinWinTotal.ToString());
+			d.SetMessage(false, freeSpinWinTotal.ToString(), null);
 			if (title != null)
 			{
 				d.SetTitle(false, title);
