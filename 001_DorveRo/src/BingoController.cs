@@ -5,7 +5,7 @@ using System;
 using DorveRo.Analytics;
 using DorveRo.Network.Models;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using DorveRo.Analytics;
 
@@ -441,8 +441,8 @@ public class BingoController : MonoBehaviour{
 		GameEngine2ModeActive = true;
 
 		// We are assuming here that these are a core events list
-		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.ChangeWagerComplete, Handle_CHANGE_WAGER_COMPLETE);
-		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.LeaveGame, Handle_LEAVE_GAME);
+		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.CHANGE_WAGER_COMPLETE, Handle_CHANGE_WAGER_COMPLETE);
+		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.LEAVE_GAME, Handle_LEAVE_GAME);
 		// This waits for the preparation so AssetConfig is loaded before the accumulator prefab is
 		// read below.
 		yield return StartCoroutine (PrepareBingoControllerForSlotsGameView (currentActiveGame));

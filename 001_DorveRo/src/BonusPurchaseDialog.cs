@@ -532,7 +532,7 @@ public class BonusPurchaseDialog : Dialog
             {
                 PlayerProgressManager.GetInstance().UpdateBalances(
                     afterPurchaseBalances.GetDeltaTotal(DeltaCurrencyType.Credits,
-                        DeltaReason.Purchase));
+                        DeltaReason.Purchase), 0m, 0m, 0m);
                 EventManager.OnUpdateChipDisplay(true, true);
             }
         }

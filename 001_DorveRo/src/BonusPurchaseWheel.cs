@@ -174,7 +174,7 @@ public class BonusPurchaseWheel : MonoBehaviour
         for (int i = 0; i < GetChipWheelSlicesLength(); i++)
         {
             // Labels are short-formatted with an "x" suffix, e.g. a value of 5 shows as "5x".
-            vals[i] = string.Empty + ConcatNumbers.formatNumberShort(GetChipWheelSliceAtIndex(i), 1000, 1000000, 1000000000) + "x";
+            vals[i] = string.Empty + ConcatNumbers.formatNumberShort(GetChipWheelSliceAtIndex(i), 1000L, 1000000L, 1000000000L) + "x";
         }
         yield return StartCoroutine(wheelCore.updateDisplayValues(vals));
     }

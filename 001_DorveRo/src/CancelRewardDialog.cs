@@ -69,7 +69,7 @@ public class CancelRewardDialog : Dialog
                             {
                                 x.SetOkText(false, "OK");
                                 x.SetTitle(false, "OOPS");
-                                x.SetMessage(false, string.Format("Something went wrong with your request.\nPlease contact {0} for assistance.", Language.Get("MYVEGAS_SUPPORT_URL")));
+                                x.SetMessage(false, string.Format("Something went wrong with your request.\nPlease contact {0} for assistance.", Language.Get("MYVEGAS_SUPPORT_URL")), null);
                                 x.closeButton.SetActive(false);
                                 x.SetOkCallback((z) =>
                                 {
@@ -106,7 +106,7 @@ public class CancelRewardDialog : Dialog
                       {
                           x.SetOkText(false, "OK");
                           x.SetTitle(false, "OOPS");
-                          x.SetMessage(false, string.Format("Your request cannot be processed.\nPlease contact {0} for assistance.", Language.Get("MYVEGAS_SUPPORT_URL")));
+                          x.SetMessage(false, string.Format("Your request cannot be processed.\nPlease contact {0} for assistance.", Language.Get("MYVEGAS_SUPPORT_URL")), null);
                           x.closeButton.SetActive(false);
                           x.SetOkCallback((z) =>
                           {

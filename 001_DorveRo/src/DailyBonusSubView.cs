@@ -78,7 +78,7 @@ public class DailyBonusSubView : WheelBonusSubView {
         string[] vals = new string[10];
         //set wheel text values
         for (int i = 0; i < GetChipWheelSlicesLength(); ++i) {
-            vals[i] = "" + ConcatNumbers.formatNumberShort(GetChipWheelSliceAtIndex(i), 1000, 1000000, 1000000000);
+            vals[i] = "" + ConcatNumbers.formatNumberShort(GetChipWheelSliceAtIndex(i), 1000L, 1000000L, 1000000000L);
         }
         //update wheel text values
         yield return StartCoroutine(wheelCore.updateDisplayValues(vals, false));

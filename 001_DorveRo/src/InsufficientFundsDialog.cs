@@ -334,7 +334,7 @@ public class InsufficientFundsDialog : Dialog
                                 });
                             });
                             dialog.OnClose();
-                        });
+                        }, null);
                         errorDialog.useUILayer = true;
                     });
 

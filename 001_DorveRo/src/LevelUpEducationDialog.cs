@@ -105,10 +105,10 @@ public class LevelUpEducationDialog : Dialog
 
 			// Both values come from the current levelInfo, so the XP gap is the current level's
 			// end minus the balance, e.g. 5000 - 3200 shows 1800.
-			SetExperienceToNextLevel(PlayerProgressManager.GetInstance().levelInfo.ExperienceEnd - PlayerProgressManager.GetInstance().experienceBalance);
-			SetChipAwardAmountText(PlayerProgressManager.GetInstance().levelInfo.CreditsAwardedForCompletion);
-			SetLoyaltyAwardAmountText(PlayerProgressManager.GetInstance().levelInfo.LoyaltyAwardedForCompletion);
-			SetTokenAwardAmountText(PlayerProgressManager.GetInstance().levelInfo.PremiumAwardedForCompletion);
+			SetExperienceToNextLevel((long)(PlayerProgressManager.GetInstance().levelInfo.ExperienceEnd - PlayerProgressManager.GetInstance().experienceBalance));
+			SetChipAwardAmountText((long)PlayerProgressManager.GetInstance().levelInfo.CreditsAwardedForCompletion);
+			SetLoyaltyAwardAmountText((long)PlayerProgressManager.GetInstance().levelInfo.LoyaltyAwardedForCompletion);
+			SetTokenAwardAmountText((long)PlayerProgressManager.GetInstance().levelInfo.PremiumAwardedForCompletion);
 
 			// All three are shown first and the zero ones hidden afterwards, since the amount
 			// setters only record the zero flags.

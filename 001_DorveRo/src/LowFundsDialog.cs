@@ -270,8 +270,8 @@ public class LowFundsDialog : Dialog
 									{ TrackingParam.ST3, "insufficient_funds_dialog"}
 								});
 
-							var dialog = DialogManager.GetInstance().ShowDialog(showCloseButton: false, headerText: "STORE ERROR", bodyText: $"We can't connect to {storeName} right now.\n\nTap OK to try again.",
-							buttonText: "OK", altText: "Cancel", okCallback: dlg => { dlg.OnClose(false); });
+							var dialog = DialogManager.GetInstance().ShowDialog(false, "STORE ERROR", $"We can't connect to {storeName} right now.\n\nTap OK to try again.", null, -1f, false, 1f,
+							"OK", "Cancel", dlg => { dlg.OnClose(false); }, null, hideCloseButton: true);
 							dialog.useUILayer = true;
 						});
 					//Allow the Close() call to work when we're done

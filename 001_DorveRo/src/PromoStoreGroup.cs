@@ -5,7 +5,7 @@ using UnityEngine;
 [Serializable]
 public class PromoStoreGroup : ScriptableObject
 {
-	[Tooltip("Used for defining behavior beyond the default store.\nKey - Enum of an in-game hook in code.\nValue - Text name of the dialog to show the user, fails softly.")]
+	[UnityEngine.Tooltip("Used for defining behavior beyond the default store.\nKey - Enum of an in-game hook in code.\nValue - Text name of the dialog to show the user, fails softly.")]
 	public KeyValuePair[] KeyValueStore;
 
 	public string id;

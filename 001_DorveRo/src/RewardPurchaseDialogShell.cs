@@ -931,7 +931,7 @@ public class RewardPurchaseDialogShell : Dialog
 		EventManager.OnHideWaitingAlert(delegate {
 			CallClearSelectedRewardCallback();
 			DialogManager.GetInstance().DismissAllDialogs();
-			AlertManager.GetInstance().ShowAlert(false, "SORRY", "An error occured!");
+			AlertManager.GetInstance().ShowAlert(false, "SORRY", "An error occured!", null, -1f, true, 1f, null, "OK", null, null);
 		});
 	}
 
@@ -1072,7 +1072,7 @@ public class RewardPurchaseDialogShell : Dialog
 			// show specific error message dialog 
 			if (response.DailyLimitReached)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "The daily limit for this reward has already been reached.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "The daily limit for this reward has already been reached.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.DuplicatePlayerEmail)
 			{
@@ -1080,7 +1080,7 @@ public class RewardPurchaseDialogShell : Dialog
 			}
 			else if (response.InsufficientLoyalty)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You don't have enough loyalty to purchase this reward.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You don't have enough loyalty to purchase this reward.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.PlayerRoomLimitReached) 
 			{
@@ -1090,30 +1090,30 @@ public class RewardPurchaseDialogShell : Dialog
 				{
 					// This follows the null check, so the default value is never used.
 					DateTime nextRoomReservationDate = response.NextRoomReservationDate.GetValueOrDefault();
-					AlertManager.GetInstance().ShowAlert( false, "REWARDS ERROR", string.Format ( "Players are limited to one complimentary room Reward at Harborview Hotels per visit.  You will not be able to purchase another room Reward until {0}.", nextRoomReservationDate.ToString("MMMM dd, yyyy") ), null, -1f, true, 1f, null, "OK" );
+					AlertManager.GetInstance().ShowAlert( false, "REWARDS ERROR", string.Format ( "Players are limited to one complimentary room Reward at Harborview Hotels per visit.  You will not be able to purchase another room Reward until {0}.", nextRoomReservationDate.ToString("MMMM dd, yyyy") ), null, -1f, true, 1f, null, "OK", null, null );
 				}
 				else if ( response.NextRoomReservationDate == null )
 				{
-					AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You already have a complimentary room reward in your wallet from Harborview Hotels.  Please contact Harborview Hotels to make your room reservation.", null, -1f, true, 1f, null, "OK" );
+					AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You already have a complimentary room reward in your wallet from Harborview Hotels.  Please contact Harborview Hotels to make your room reservation.", null, -1f, true, 1f, null, "OK", null, null );
 				}
 			}
 			else if (response.PlayerLimitReached)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Your purchase limit for this reward has been reached.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Your purchase limit for this reward has been reached.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.PurchaseRestricted)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You are restricted from purchasing this reward.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You are restricted from purchasing this reward.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.RewardQuantityReached)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Sorry, this reward is sold out.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Sorry, this reward is sold out.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else
 			{
 				// With the first argument true, the title and body are passed as localization keys
 				// rather than literal text.
-				AlertManager.GetInstance().ShowAlert(true, "ALERT_REWARD_PURCHASE_FAILED_TITLE", "ALERT_REWARD_PURCHASE_FAILED_BODY");
+				AlertManager.GetInstance().ShowAlert(true, "ALERT_REWARD_PURCHASE_FAILED_TITLE", "ALERT_REWARD_PURCHASE_FAILED_BODY", null, -1f, true, 1f, null, "OK", null, null);
 			}
 
 			//track failed reward event

@@ -208,7 +208,7 @@ public class StoreDialog : Dialog
 								DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForStore(ConfigManager.Config.BUNDLE_STORE_DEFAULT), "prefabs/Dialogs/StoreDialog");
 							});
 							dialog.OnClose ();
-						});
+						}, null);
 
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
 							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillFailure), 

@@ -187,7 +187,7 @@ namespace DorveRo.Purchasing {
         sessionPurchases.Remove(product.definition.storeSpecificId);
 
         // process the purchase
-        consumer.OnPurchaseComplete(product, confirmCallback, includeChestReminder: false);
+        consumer.OnPurchaseComplete(product, confirmCallback, isAttemptedForceRecovery: false);
       }
       else {
         Trace.TraceInformation("Recovery of product {0} succeeded, recipt: {1} : {2}", product.definition.id, product.hasReceipt, product.receipt);
