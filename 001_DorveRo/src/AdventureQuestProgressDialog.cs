@@ -1588,7 +1588,7 @@ public class AdventureQuestProgressDialog : SliderDialog
 		{
 			var uiController =
 				targetContainer.gameObject.GetComponentInChildren<CustomUIObjectController>();
-			uiController.SetupController(sprite: sprite, targetArt:"main");
+			uiController.SetupController(sprite, "main");
 		}
 	}
 }
