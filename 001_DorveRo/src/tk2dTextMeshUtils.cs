@@ -6,11 +6,15 @@ using UnityEngine;
 public static class tk2dTextMeshUtils
 {
 	/// <summary>
-	/// Sets the text and rebuilds the mesh at once. A null text clears the mesh; maxChars grows
-	/// to the length of the text, so a longer string is never cut short.
+	/// Sets the text and rebuilds the mesh at once. A missing mesh is skipped; a null text clears
+	/// the mesh; maxChars grows to the length of the text, so a longer string is never cut short.
 	/// </summary>
 	public static void SetText(this tk2dTextMesh textMesh, string text)
 	{
+		if (textMesh == null)
+		{
+			return;
+		}
 		if (text == null)
 		{
 			text = string.Empty;
