@@ -30,7 +30,7 @@ public class BingoAvailableDialog : Dialog
     protected override void Start()
     {
         DialogMask dialogMask = MaskGameObject.AddComponent<DialogMask>();
-        StartCoroutine(dialogMask.coCreate(DialogMask.AnchorType.GAMEOBJECT, 0f, 0f, 0f, dialogMask.desiredDepth, Vector3.zero, x =>
+        StartCoroutine(dialogMask.coCreate(DialogMask.AnchorType.GAMEOBJECT, 0f, 0f, 0f, dialogMask.insetBottom, Vector3.zero, x =>
             {
                 x.name = "DialogMask";
                 x.transform.parent = this.MaskGameObject.transform;
@@ -119,7 +119,7 @@ public class BingoAvailableDialog : Dialog
             // StopCoroutine by string only stops coroutines started by string, which is why both
             // StartCoroutine calls use the method name.
             StopCoroutine("coMonitorGameBundleDownload");
-            AssetBundleManager.StartBundleDownloadIfRequired(ConfigManager.Config.GetBundleForGame(game), blockingCoroutine: true, downloadExclusive: false, ignoreOfflineAndCache: true);
+            AssetBundleManager.StartBundleDownloadIfRequired(ConfigManager.Config.GetBundleForGame(game), loadAfterDownload: true, persistent: false, bypassQueue: true);
             StartCoroutine("coMonitorGameBundleDownload");
         }
     }
@@ -178,8 +178,8 @@ public class BingoAvailableDialog : Dialog
         SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_card_spin_forward, 0.5f);
 
         // Analytics.
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_Loaded), new Dictionary<string, string>() { { "st2", game } });
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_PromoView), new Dictionary<string, string>() { { "st2", "Games_Blocker_Bingo_" + game } }, new Dictionary<string, string>() { { "Bingo_Blocker", "play" } });
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_Loading), new Dictionary<string, string>() { { "st2", game } });
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Promo_BlockerClick), new Dictionary<string, string>() { { "st2", "Games_Blocker_Bingo_" + game } }, new Dictionary<string, string>() { { "Bingo_Blocker", "play" } });
     }
 
     /// <summary>
@@ -196,11 +196,11 @@ public class BingoAvailableDialog : Dialog
     protected IEnumerator coMonitorGameBundleDownload()
     {
         yield return AssetBundleManager.WaitForBundle(ConfigManager.Config.GetBundleForGame(game),
-            onProgressCallback: progress =>
+            progressCallback: progress =>
             {
                 SetButtonStateDownloading(progress);
             },
-            onCompletedCallback: loadSuccess =>
+            loadedCallback: loadSuccess =>
             {
                 // A false result alone is not treated as failure; only when the manager also
                 // reports a failed load does the button fall back to "Download".
@@ -213,9 +213,9 @@ public class BingoAvailableDialog : Dialog
                     SetButtonStateReady();
                 }
             },
-            blockingCoroutine: true,
-            downloadExclusive: false,
-            ignoreOfflineAndCache: true,
-            maxDownloadTime: 60f);
+            loadAfterDownload: true,
+            persistent: false,
+            bypassLoadQueue: true,
+            timeout: 60f);
     }
 }

@@ -5,7 +5,7 @@ using System;
 using DorveRo.Analytics;
 using DorveRo.Network.Models;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using DorveRo.Analytics;
 
@@ -97,12 +97,12 @@ public class BingoController : MonoBehaviour{
 
 
 			if (normalSpin) {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinManual), new Dictionary<string, string> () {
+				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinManual), new Dictionary<string, string> () {
 					{ "st2", currentActiveGame }, 
 					{ "v", cost.ToString () }
 				});
 			} else {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinAuto), new Dictionary<string, string> () {
+				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinAuto), new Dictionary<string, string> () {
 					{ "st2", currentActiveGame }, 
 					{ "v", cost.ToString () }
 				});
@@ -291,7 +291,7 @@ public class BingoController : MonoBehaviour{
 			Dialog dialog = DialogManager.GetInstance ().ShowDialog (AssetConfig.BingoProgressDialog, DialogManager.DialogTagEnum.None);
 			BingoProgressDialog progDialog = dialog as BingoProgressDialog;
 			progDialog.SetupProgressDialog (this, false);
-			Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_ResultLose));
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_ResultLose));
 		}
 	}
 
@@ -330,7 +330,7 @@ public class BingoController : MonoBehaviour{
                             // Closing the dialog hides the promo until SessionStarted sets the
                             // flag again on the next authentication.
                             ShowBingoPromoDialog = false;
-                            Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
+                            DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
                                 new Dictionary<string, string>
                                 {
                                 { "st2", "Games_Blocker_Bingo_" + Config.ActiveGameIDs[0]}
@@ -348,7 +348,7 @@ public class BingoController : MonoBehaviour{
                 availableDialog.SetOnCloseButtonPressedEvent(delegate (BaseButton button)
                 {
                     ShowBingoPromoDialog = false;
-                    Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
+                    DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
                                 new Dictionary<string, string>
                                 {
                                 { "st2", "Games_Blocker_Bingo_" + Config.ActiveGameIDs[0]}
@@ -380,7 +380,7 @@ public class BingoController : MonoBehaviour{
 			currentView = view;
 
 			GameObject prefab = AssetConfig.BingoAccumulator;
-			Accumulator = view.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0f,0f,-150f)).GetComponent<BingoAccumulator>();
+			Accumulator = view.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f,0f,-150f)).GetComponent<BingoAccumulator>();
 			Accumulator.SetupBingoAccumulator(this);
 
 			EventManager.UnlockViewHandler unlockHandler = null;
@@ -441,8 +441,8 @@ public class BingoController : MonoBehaviour{
 		GameEngine2ModeActive = true;
 
 		// We are assuming here that these are a core events list
-		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.ChangeWagerComplete, Handle_CHANGE_WAGER_COMPLETE);
-		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.LeaveGame, Handle_LEAVE_GAME);
+		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.CHANGE_WAGER_COMPLETE, Handle_CHANGE_WAGER_COMPLETE);
+		GE2GameManager.GetInstance ().Events.RegisterEvent (CoreEvents.LEAVE_GAME, Handle_LEAVE_GAME);
 		// This waits for the preparation so AssetConfig is loaded before the accumulator prefab is
 		// read below.
 		yield return StartCoroutine (PrepareBingoControllerForSlotsGameView (currentActiveGame));
@@ -498,7 +498,7 @@ public class BingoController : MonoBehaviour{
 				PSLog.Log ("PrepareBingoControllerForSlotsGameView - Bingo not downloaded yet, but is currently downloading.");
 			} else if (!IsBingoBundleDownloaded() && !AssetBundleManager.IsBundleDownloading (GetAssetBundleName())) {
 				PSLog.Log ("PrepareBingoControllerForSlotsGameView - Bingo not downloaded yet, initiating download.");
-				AssetBundleManager.StartBundleDownloadIfRequired (GetAssetBundleName(), list_after: false, list_first: false, beingRequested: false);
+				AssetBundleManager.StartBundleDownloadIfRequired (GetAssetBundleName(), loadAfterDownload: false, persistent: false, bypassQueue: false);
 			}
 
 			if (!IsBingoBundleDownloaded() && AssetBundleManager.IsBundleDownloading (GetAssetBundleName()) ) {

@@ -3,15 +3,12 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using DoozyUtils;
 using JetBrains.Annotations;
 using DorveRo.Analytics;
-using DorveRo.Broadcasting;
-using DorveRo.Broadcasting.Messages;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.Network;
+using IapProduct = DorveRo.Network.IapProduct;
 using DorveRo.Network.Models;
-using DorveRo.Network.Types;
 using DorveRo.Segmentation;
 using UnityEngine;
 using Debug = System.Diagnostics.Debug;
@@ -535,7 +532,7 @@ public class BonusPurchaseDialog : Dialog
             {
                 PlayerProgressManager.GetInstance().UpdateBalances(
                     afterPurchaseBalances.GetDeltaTotal(DeltaCurrencyType.Credits,
-                        DeltaReason.ReelSpin));
+                        DeltaReason.Purchase), 0m, 0m, 0m);
                 EventManager.OnUpdateChipDisplay(true, true);
             }
         }
@@ -550,7 +547,7 @@ public class BonusPurchaseDialog : Dialog
         int cents = Mathf.RoundToInt((float) productDetail.USDAmount * 2 * 100);
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Success),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_CelebrationView),
             new Dictionary<string, string>
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource},
@@ -564,7 +561,7 @@ public class BonusPurchaseDialog : Dialog
             });
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Collect),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_CelebrationCollect),
             new Dictionary<string, string>
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource},

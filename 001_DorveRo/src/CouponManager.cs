@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Blackjack.Utils;
-using Blackjack.Config;
-using DorveRo.Backend;
-using DorveRo.Data;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.Segmentation;
@@ -307,7 +303,7 @@ public class CouponManager : Manager
                                   (d) =>
                                   {
                                       d.SetTitle(false, headerStr.ToUpper());
-                                      d.SetMessage(false, bodyStr);
+                                      d.SetMessage(false, bodyStr, null);
                                       d.SetOkCallback((obj) =>
                                       {
                                           // OK closes this dialog and then reopens the coupon
@@ -340,7 +336,7 @@ public class CouponManager : Manager
                                       if (data != null)
                                       {
                                           redeemDialog.SetTitle(false, data.titleText);
-                                          redeemDialog.SetMessage(false, data.messageText);
+                                          redeemDialog.SetMessage(false, data.messageText, null);
                                           redeemDialog.SetOkText(false, data.buttonText);
                                       }
                                       redeemDialog.SetOkCallback((d2) =>
@@ -373,7 +369,7 @@ public class CouponManager : Manager
                                       if (data != null)
                                       {
                                           redeemDialog.SetTitle(false, data.titleText);
-                                          redeemDialog.SetMessage(false, data.messageText);
+                                          redeemDialog.SetMessage(false, data.messageText, null);
                                           redeemDialog.SetOkText(false, data.buttonText);
                                       }
                                       redeemDialog.SetOkCallback((d2) =>
@@ -460,7 +456,7 @@ public class CouponManager : Manager
                                   (d) =>
                                   {
                                       d.SetTitle(false, headerStr.ToUpper());
-                                      d.SetMessage(false, bodyStr);
+                                      d.SetMessage(false, bodyStr, null);
                                       d.SetOkCallback((obj) =>
                                       {
                                           DialogManager.GetInstance().DismissAllDialogs();

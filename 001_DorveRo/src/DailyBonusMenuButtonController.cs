@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -96,7 +95,7 @@ public class DailyBonusMenuButtonController : MonoBehaviour
 		isCheckCoroutineRunning = true;
 		if (!TimedBonusManager.GetInstance().CanShowDaily())
 		{
-			scalingButton.ColorButtonDeactivated(isDeactivated : true);
+			scalingButton.ColorButtonDeactivated(deactivate : true);
 			scalingButton.IsHandlingButtonUpColor = false;
 		}
 	}
@@ -127,7 +126,7 @@ public class DailyBonusMenuButtonController : MonoBehaviour
 		{
 			if (TimedBonusManager.GetInstance().CanShowDaily())
 			{
-				scalingButton.ColorButtonDeactivated(isDeactivated : false);
+				scalingButton.ColorButtonDeactivated(deactivate : false);
 				isCheckCoroutineRunning = false;
 				scalingButton.IsHandlingButtonUpColor = true;
 			}
@@ -175,7 +174,7 @@ public class DailyBonusMenuButtonController : MonoBehaviour
 
 			if (tooltip != null)
 			{
-				tooltip.Show(timeString);
+				tooltip.Show(timeString, 0f, 2f);
 			}
 
 			StartCoroutine(UpdateWheelTooltip());

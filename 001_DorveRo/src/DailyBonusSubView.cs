@@ -78,7 +78,7 @@ public class DailyBonusSubView : WheelBonusSubView {
         string[] vals = new string[10];
         //set wheel text values
         for (int i = 0; i < GetChipWheelSlicesLength(); ++i) {
-            vals[i] = "" + ConcatNumbers.formatNumberShort(GetChipWheelSliceAtIndex(i));
+            vals[i] = "" + ConcatNumbers.formatNumberShort(GetChipWheelSliceAtIndex(i), 1000L, 1000000L, 1000000000L);
         }
         //update wheel text values
         yield return StartCoroutine(wheelCore.updateDisplayValues(vals, false));
@@ -242,7 +242,7 @@ public class DailyBonusSubView : WheelBonusSubView {
     }
     
     public override System.Collections.IEnumerator PrepareView() {
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Loaded));
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Loading));
         
         // Must run before the base PrepareView, because BuildGameView reads state.BonusWheel and
         // state.BonusWheelResult.
@@ -396,7 +396,7 @@ public class DailyBonusSubView : WheelBonusSubView {
         
         assetsInProgress++;
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_DAILY_BONUS, "prefabs/SpinButton", delegate(GameObject prefab) {
-            CreateSpinButton(prefab, NinePointAnchor.Location.MiddleBottom, -140f);
+            CreateSpinButton(prefab, NinePointAnchor.Location.LowerCenter, -140f);
             spinButton.transform.parent = root.transform;
             spinButton.transform.localPosition = new Vector3(0, -ScreenUtils.WorldHeight - 1000, -394);
             assetsInProgress--;
@@ -577,8 +577,8 @@ public class DailyBonusSubView : WheelBonusSubView {
       campaignParams.Add("multiplier", state.BonusWheelResult.DaysInARowMultiplier.ToString());
       campaignParams.Add("days", state.BonusWheelResult.DaysInARow.ToString());
 
-      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_View), trackingParams, campaignParams);
-      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Collect));
+      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Collect), trackingParams, campaignParams);
+      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Adjust_DailyBonus));
 
       string rewardLeanPlumType = "unknown";
 

@@ -1,10 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using Com.Scheduler;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
-using DorveRo.Mobile;
-using DorveRo.Mobile.Abstraction;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -59,7 +56,7 @@ public class InsufficientFundsMLMDialog : Dialog
         button.SetButtonEnabled(false);
 
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMGoToStore),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMClick),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -76,7 +73,7 @@ public class InsufficientFundsMLMDialog : Dialog
         AnalyticsConfig.LastStoreViewSource = "InsufficientFundsMLMDialog";
 
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMClick),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMGoToStore),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}

@@ -1,15 +1,11 @@
 using UnityEngine;
 using System.Collections;//used for text control logic
 using System.Collections.Generic;
-using Com.Quarovo.Purchase;
-using DorveRo.Economy;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using System.Linq;
 using Facebook.Unity;
 using DorveRo.LiteConfig;
-using DorveRo.Promo;
-using SimpleJSON;
 using DorveRo.Network;
 
 /// <summary>
@@ -59,7 +55,7 @@ public class LowFundsDialog : Dialog
 
 		FB.LogAppEvent("LowFunds");
 
-		AnalyticsConfig.LastStoreViewSource = StoreType.Low_Funds_Dialog.ToString();
+		AnalyticsConfig.LastStoreViewSource = "Low_Funds_Dialog";
 
 		visitStoreButton.ButtonPressedEvent += OnVisitStore;
 		buyButton.ButtonPressedEvent += BuyBundle;
@@ -274,8 +270,8 @@ public class LowFundsDialog : Dialog
 									{ TrackingParam.ST3, "insufficient_funds_dialog"}
 								});
 
-							var dialog = DialogManager.GetInstance().ShowDialog(showCloseButton: false, headerText: "STORE ERROR", bodyText: $"We can't connect to {storeName} right now.\n\nTap OK to try again.",
-							buttonText: "OK", altText: "Cancel", okCallback: dlg => { dlg.OnClose(false); });
+							var dialog = DialogManager.GetInstance().ShowDialog(false, "STORE ERROR", $"We can't connect to {storeName} right now.\n\nTap OK to try again.", null, -1f, false, 1f,
+							"OK", "Cancel", dlg => { dlg.OnClose(false); }, null, hideCloseButton: true);
 							dialog.useUILayer = true;
 						});
 					//Allow the Close() call to work when we're done
@@ -328,19 +324,19 @@ public class LowFundsDialog : Dialog
 				// Offsets are in pixels from the subview's anchors; the z of -415 keeps these
 				// elements in front of the dialog.
 				baseView.viewAnchors.AnchorWithoutParenting(
-					closeButton, NinePointAnchor.Location.TOP_RIGHT, new Vector3(-150, -110, -415));
+					closeButton, NinePointAnchor.Location.UpperRight, new Vector3(-150, -110, -415));
 			}
 
 			if (rightChipStack != null)
 			{
 				baseView.viewAnchors.AnchorWithoutParenting(
-					rightChipStack, NinePointAnchor.Location.MIDDLE_RIGHT, new Vector3(-280, -66, -415));
+					rightChipStack, NinePointAnchor.Location.MiddleRight, new Vector3(-280, -66, -415));
 			}
 
 			if (leftChipStack != null)
 			{
 				baseView.viewAnchors.AnchorWithoutParenting(
-					leftChipStack, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(300f, -20, -415));
+					leftChipStack, NinePointAnchor.Location.LowerLeft, new Vector3(300f, -20, -415));
 			}
 		}
 	}

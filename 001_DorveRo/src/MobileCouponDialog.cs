@@ -67,7 +67,7 @@ public class MobileCouponDialog : Dialog
 
         base.Start();
         EffectsManager.GetInstance().ClearAllEffects();
-        UniversalAnalyticsManager.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Coupon_Attempt));
+        UniversalAnalyticsManager.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Coupon_View));
     }
 
     private void OnTextfieldGainFocus(InputTextfield textfield)

@@ -46,9 +46,9 @@ public abstract class PickBonusSubView : SubViewController
 	
 	protected virtual void BuildPlayfield()
 	{
-		background = InstantiateAndAnchorPrefab(GameBackgroundPrefab, NinePointAnchor.Location.MIDDLE);
+		background = InstantiateAndAnchorPrefab(GameBackgroundPrefab, NinePointAnchor.Location.MiddleCenter);
 	
-		playField = InstantiateAndAnchorPrefab(new GameObject("PickBonusMPF"), NinePointAnchor.Location.MIDDLE);
+		playField = InstantiateAndAnchorPrefab(new GameObject("PickBonusMPF"), NinePointAnchor.Location.MiddleCenter);
 		
 		LayoutCards();
 	}
@@ -157,7 +157,7 @@ public abstract class PickBonusSubView : SubViewController
 		DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/FreeSpinShareDialog", delegate(Dialog d)
 		{
 			d.shouldPauseGame = true;
-			d.SetMessage(false, freeSpinWinTotal.ToString());
+			d.SetMessage(false, freeSpinWinTotal.ToString(), null);
 			if (title != null)
 			{
 				d.SetTitle(false, title);

@@ -95,7 +95,7 @@ public class PromoBanner : MonoBehaviour
 
 						if (SlotsConfig.LEANPLUM_ENABLED)
 						{
-							LeanplumManager.Instance.Track(LeanplumEventId.Promo_BannerClick, new Dictionary<string, object>(){
+							LeanplumManager.Instance.Track(LeanplumEventId.Navigation_BuyButtonClick, new Dictionary<string, object>(){
 								{"view", ViewManager.GetInstance().GetTopViewName()}});
 						}
 

@@ -131,7 +131,7 @@ public class RewardPurchaseDialogShell : Dialog
 		SetDismissedCallback(DismissedRewardPurchaseDialog);
 		
 		//subscribe to handle the event of complete login to facebook and gameserver 
-		Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin += OnFacebookGameServerLogin;
+		DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin += OnFacebookGameServerLogin;
 	}
 
 	/// <summary>
@@ -174,7 +174,7 @@ public class RewardPurchaseDialogShell : Dialog
 			maskGO.transform.parent = mask.transform;
 			maskGO.transform.localPosition = new Vector3(maskGO.transform.localPosition.x, maskGO.transform.localPosition.y, -5f);
 			maskGO.transform.localScale = Vector3.one;
-			CameraUtils.SetLayerRecursively(maskGO, (int)GameConstants.CAMERA_LAYER_MAIN_UI);
+			CameraUtils.SetLayerRecursively(maskGO, CommonConfig.LAYER_INDEX_MAIN);
 
 		}));
 
@@ -196,7 +196,7 @@ public class RewardPurchaseDialogShell : Dialog
 	{
 		// The Facebook manager is a singleton that outlives this dialog, so the login handler must
 		// be removed here. Otherwise a later login would call into a destroyed dialog.
-		Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin -= OnFacebookGameServerLogin;
+		DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogin -= OnFacebookGameServerLogin;
 
 		base.OnDestroy();
 	}
@@ -729,7 +729,7 @@ public class RewardPurchaseDialogShell : Dialog
     /// <param name="button"></param>
     private void OnDescAndTermsNextButtonPressed(BaseButton button)
     {		
-		if( Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn) 
+		if( DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn) 
 		{
 			//check loyalty ( same as for purchase button )
 			if( m_selectedRewardDetails.Value > PlayerProgressManagerBase.GetInstance().loyaltyBalance )
@@ -746,7 +746,7 @@ public class RewardPurchaseDialogShell : Dialog
 		}
 		else
 		{
-			Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
+			DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
 			DialogManager.GetInstance().ShowDialogInAssetBundle( "main", "prefabs/Dialogs/FacebookLoginDialog", null,  DialogManager.DialogTagEnum.FacebookLogin );
 		}
     }
@@ -788,9 +788,9 @@ public class RewardPurchaseDialogShell : Dialog
 			//insufficient loyalty
 			DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/InsufficientLoyaltyDialog");
 		}
-		else if (! Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
+		else if (! DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn)
 		{
-			Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
+			DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.LastFacebookConnectLocation = "Rewards";
 			DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/FacebookLoginDialog", null, DialogManager.DialogTagEnum.FacebookLogin);
 		}
 		else
@@ -931,7 +931,7 @@ public class RewardPurchaseDialogShell : Dialog
 		EventManager.OnHideWaitingAlert(delegate {
 			CallClearSelectedRewardCallback();
 			DialogManager.GetInstance().DismissAllDialogs();
-			AlertManager.GetInstance().ShowAlert(false, "SORRY", "An error occured!");
+			AlertManager.GetInstance().ShowAlert(false, "SORRY", "An error occured!", null, -1f, true, 1f, null, "OK", null, null);
 		});
 	}
 
@@ -1029,7 +1029,7 @@ public class RewardPurchaseDialogShell : Dialog
 		};
 
 		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Purchase), purchaseTags, purchaseParams);
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Purchase), purchaseTags);
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.OtherLevels_RewardsPurchase), purchaseTags);
 
 		if (SlotsConfig.LEANPLUM_ENABLED) {
 			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track (LeanplumEventId.Rewards_Purchase, new Dictionary<string, object>
@@ -1072,7 +1072,7 @@ public class RewardPurchaseDialogShell : Dialog
 			// show specific error message dialog 
 			if (response.DailyLimitReached)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "The daily limit for this reward has already been reached.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "The daily limit for this reward has already been reached.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.DuplicatePlayerEmail)
 			{
@@ -1080,7 +1080,7 @@ public class RewardPurchaseDialogShell : Dialog
 			}
 			else if (response.InsufficientLoyalty)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You don't have enough loyalty to purchase this reward.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You don't have enough loyalty to purchase this reward.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.PlayerRoomLimitReached) 
 			{
@@ -1090,30 +1090,30 @@ public class RewardPurchaseDialogShell : Dialog
 				{
 					// This follows the null check, so the default value is never used.
 					DateTime nextRoomReservationDate = response.NextRoomReservationDate.GetValueOrDefault();
-					AlertManager.GetInstance().ShowAlert( false, "REWARDS ERROR", string.Format ( "Players are limited to one complimentary room Reward at Harborview Hotels per visit.  You will not be able to purchase another room Reward until {0}.", nextRoomReservationDate.ToString("MMMM dd, yyyy") ), null, -1f, true, 1f, null, "OK" );
+					AlertManager.GetInstance().ShowAlert( false, "REWARDS ERROR", string.Format ( "Players are limited to one complimentary room Reward at Harborview Hotels per visit.  You will not be able to purchase another room Reward until {0}.", nextRoomReservationDate.ToString("MMMM dd, yyyy") ), null, -1f, true, 1f, null, "OK", null, null );
 				}
 				else if ( response.NextRoomReservationDate == null )
 				{
-					AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You already have a complimentary room reward in your wallet from Harborview Hotels.  Please contact Harborview Hotels to make your room reservation.", null, -1f, true, 1f, null, "OK" );
+					AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You already have a complimentary room reward in your wallet from Harborview Hotels.  Please contact Harborview Hotels to make your room reservation.", null, -1f, true, 1f, null, "OK", null, null );
 				}
 			}
 			else if (response.PlayerLimitReached)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Your purchase limit for this reward has been reached.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Your purchase limit for this reward has been reached.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.PurchaseRestricted)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You are restricted from purchasing this reward.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "You are restricted from purchasing this reward.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else if (response.RewardQuantityReached)
 			{
-				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Sorry, this reward is sold out.", null, -1f, true, 1f, null, "OK");
+				AlertManager.GetInstance().ShowAlert(false, "REWARDS ERROR", "Sorry, this reward is sold out.", null, -1f, true, 1f, null, "OK", null, null);
 			}
 			else
 			{
 				// With the first argument true, the title and body are passed as localization keys
 				// rather than literal text.
-				AlertManager.GetInstance().ShowAlert(true, "ALERT_REWARD_PURCHASE_FAILED_TITLE", "ALERT_REWARD_PURCHASE_FAILED_BODY");
+				AlertManager.GetInstance().ShowAlert(true, "ALERT_REWARD_PURCHASE_FAILED_TITLE", "ALERT_REWARD_PURCHASE_FAILED_BODY", null, -1f, true, 1f, null, "OK", null, null);
 			}
 
 			//track failed reward event

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using DorveRo.Social;
@@ -141,7 +142,7 @@ public class RewardsView : CardSliderView
 		m_slider.transform.localPosition += sliderOffset;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Rewards/RewardSortByPopsicle", delegate(GameObject prefab) 
 		    {
-				GameObject rewardSortByPopsicle = InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MIDDLE_CENTER, Vector3.zero );
+				GameObject rewardSortByPopsicle = InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero );
 				m_sortByPopsicle = rewardSortByPopsicle.GetComponentInChildren<RewardSortByPopsicle>();
 				// The popsicle starts hidden. AnimateIn is called only once the rewards data has
 				// arrived, in coOnRewardsViewDataReady.
@@ -162,7 +163,7 @@ public class RewardsView : CardSliderView
         UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
                                                                   new Dictionary<string, string> { {"st2", m_viewType.ToString()}, {"st3", "1"} },
                                                                   null);
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.OtherLevels_RewardsView),
                                                                   new Dictionary<string, string> { { "st2","Rewards" } },
                                                                   null);
         
@@ -534,7 +535,7 @@ public class RewardsView : CardSliderView
     /// </summary>
     protected IEnumerator coSequentialLoadCards()
     {
-        ProgressCard card = null;
+        MenuCardDynamic card = null;
         int currentCardIndex = 0;
         
         while (currentCardIndex < cardList.Count)
@@ -548,7 +549,7 @@ public class RewardsView : CardSliderView
                 
                 if (go != null)
                 {
-                    card = go.GetComponent<ProgressCard>();
+                    card = go.GetComponent<MenuCardDynamic>();
                     card.Init(cardConfig.Id.ToString());
                     BaseButton button = go.GetComponent<BaseButton>();
                     button.SetButtonEnabled( card.IsClickable());
@@ -788,7 +789,7 @@ public class RewardsView : CardSliderView
 					
 					eventParams.Add("v", m_selectedReward.Id.ToString());
 					
-					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Click),
 					                                                          eventParams,
 					                                                          null);
 					
@@ -813,7 +814,7 @@ public class RewardsView : CardSliderView
                             // later selection taps are re-enabled.
                             rewardPurchaseDialogShell.SetSelectedRewardDetails(m_selectedReward, m_selectedRewardDetails, ClearSelectedReward);
 
-							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Click),
+							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.OtherLevels_RewardsDetailView),
 							                                                          new Dictionary<string, string> { {"st2", "Rewards_Details"} },
 							                                                          null);
 					

@@ -30,7 +30,7 @@ public class RewardsWalletView : CardSliderView {
 
 		// First load popsicle
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Rewards/RewardsWalletSortByPopsicle", prefab => {
-			GameObject popsicle = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_RIGHT, Vector3.zero);
+			GameObject popsicle = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, Vector3.zero);
 			m_sortByPopsicle = popsicle.GetComponentInChildren<RewardsWalletSortByPopsicle>();
 			m_sortByPopsicle.transform.localPosition = RewardsWalletSortByPopsicle.POPSICLE_HIDDEN_POS;
 			viewObjects.Add(m_sortByPopsicle.gameObject);
@@ -71,7 +71,7 @@ public class RewardsWalletView : CardSliderView {
 
 	private void showEmptySectionMessage()
 	{
-		ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(emptySectionText, NinePointAnchor.Location.MIDDLE, new Vector3(0, 0, 10));
+		ViewManager.GetInstance().GetViewController().GetSubview().AnchorPrefab(emptySectionText, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 10));
 		emptySectionText.SetActive(true);
 	}
 	

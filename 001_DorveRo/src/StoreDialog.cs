@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using Wellezo.Core.Util;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 
@@ -200,7 +199,7 @@ public class StoreDialog : Dialog
 #endif
 					SetDismissedCallback(() => {
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_View), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection), 
 							new Dictionary<string, string> { { "st3", "store" } }, 
 							null
 						);
@@ -209,10 +208,10 @@ public class StoreDialog : Dialog
 								DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForStore(ConfigManager.Config.BUNDLE_STORE_DEFAULT), "prefabs/Dialogs/StoreDialog");
 							});
 							dialog.OnClose ();
-						});
+						}, null);
 
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillFailure), 
 							new Dictionary<string, string> { { "st3", "Failed To Connect To Store" } }, 
 							null
 						);

@@ -53,7 +53,7 @@ public class StoreItem
 			new Dictionary<string, string> { { "GameView", ViewManager.GetInstance().GetTopViewName () }, { "chips", productDetail.CreditsTotal.ToString() } }
 		);
 
-        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_BundleClick));
+        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Adjust_BundleClick));
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {

@@ -94,7 +94,7 @@ public class StoreItemList : MonoBehaviour
 		Facebook.Unity.FB.LogAppEvent("OpenStore");
 
 
-        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_View));
+        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Adjust_PurchaseView));
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {

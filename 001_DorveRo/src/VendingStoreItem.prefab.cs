@@ -115,7 +115,7 @@ public class VendingStoreItem
                 string.Empty + this.productDetail.CreditsTotal
             }
         });
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Store_BundleClick));
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Adjust_BundleClick));
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
 			DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Store_BundleClick, new Dictionary<string, object>

@@ -73,6 +73,6 @@ public class VendingStoreItemList : MonoBehaviour
             }
         });
 		Facebook.Unity.FB.LogAppEvent("OpenStore");
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Store_View));
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Adjust_PurchaseView));
 	}
 }

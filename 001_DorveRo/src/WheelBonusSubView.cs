@@ -92,7 +92,7 @@ public abstract class WheelBonusSubView : SubViewController
 	}
 	
 	
-	protected GameObject CreateSpinButton(GameObject prefab, NinePointAnchor.Location location = NinePointAnchor.Location.BOTTOM_RIGHT, float xOffset = OFFSET_X, float yOffset = OFFSET_Y)
+	protected GameObject CreateSpinButton(GameObject prefab, NinePointAnchor.Location location = NinePointAnchor.Location.LowerRight, float xOffset = OFFSET_X, float yOffset = OFFSET_Y)
 	{
 		GameObject spinGO = InstantiateAndAnchorPrefab(prefab, location, new Vector3(xOffset, yOffset, -394f));
 		spinButton = (SpinButtonBase)spinGO.GetComponent(typeof(SpinButtonBase));
@@ -176,7 +176,7 @@ public abstract class WheelBonusSubView : SubViewController
 		DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/FreeSpinShareDialog", delegate(Dialog d)
 		{
 			d.shouldPauseGame = true;
-			d.SetMessage(false, freeSpinWinTotal.ToString());
+			d.SetMessage(false, freeSpinWinTotal.ToString(), null);
 			if (title != null)
 			{
 				d.SetTitle(false, title);
