@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (Resources, TextAsset, AssetBundle, JsonUtility): part of the stand-in, not
-// Unity's code. Resources.Load reads files under PlayerLoop.ResourcesPath: text/data files give a TextAsset,
+// Unity's code. Resources.Load answers what PlayerLoop.AddResource registered, else reads files under
+// PlayerLoop.ResourcesPath: text/data files give a TextAsset,
 // .png/.jpg give a (blank) Texture2D of the image's size; anything else (prefabs, art) is missing: null, as
 // Unity answers for a path it doesn't hold.
 using System;
@@ -46,6 +47,14 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
+            Object added = PlayerLoop.FindResource(path);
+            if (added != null)
+            {
+                if (systemTypeInstance.IsInstanceOfType(added)) return added;
+                GameObject prefab = added as GameObject;
+                if (prefab != null && typeof(Component).IsAssignableFrom(systemTypeInstance)) return prefab.GetComponent(systemTypeInstance);
+                return null;
+            }
             string basePath = Path.Combine(PlayerLoop.ResourcesPath, path.Replace('\\', '/'));
             if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
                 foreach (string ext in s_TextExtensions)

@@ -26,6 +26,15 @@ namespace UnityEngine
 
         internal static void Register(ScriptableObject so) { s_Assets.Add(so); }
 
+        /// <summary>Takes a GameObject out of the scene as a prefab asset (no messages, not found by Find).</summary>
+        internal static void MakeAsset(GameObject go)
+        {
+            if (go.activeInHierarchy) Deactivate(go);
+            go.m_IsAsset = true;
+            s_Roots.Remove(go);
+            s_All.Remove(go);
+        }
+
         internal static void AddRoot(GameObject go) { if (!go.m_Destroyed && !s_Roots.Contains(go)) s_Roots.Add(go); }
         internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
         internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
@@ -289,7 +298,9 @@ namespace UnityEngine
             for (int pass = 0; pass < 5 && (s_All.Count > 0 || s_Assets.Count > 0); pass++)
             {
                 foreach (GameObject root in s_Roots.ToArray()) DestroyNow(root);
-                foreach (GameObject go in s_All.ToArray()) DestroyNow(go);
+                foreach (GameObject go in s_All.ToArray())
+                    if (!go.transform.root.gameObject.m_IsAsset) DestroyNow(go);
+                    else s_All.Remove(go);
                 foreach (ScriptableObject so in s_Assets.ToArray()) DestroyNow(so);
             }
             s_All.Clear();

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
         internal bool m_Constructing;      // true while Instantiate fills a clone: no messages yet
+        internal bool m_IsAsset;           // a prefab made by PlayerLoop.NewPrefab: outside the scene
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -72,7 +73,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Destroyed || m_Constructing || !m_ActiveSelf) return false;
+                if (m_Destroyed || m_Constructing || m_IsAsset || !m_ActiveSelf) return false;
                 Transform p = m_Transform.m_Parent;
                 return p == null || p.gameObject.activeInHierarchy;
             }

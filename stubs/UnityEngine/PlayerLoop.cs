@@ -11,6 +11,11 @@
 //   PlayerLoop.Pause(bool) / Focus(bool)  OnApplicationPause / OnApplicationFocus to every behaviour
 //   PlayerLoop.Reset()                    destroys every object, drops coroutines/invokes, resets Time,
 //                                         the quit state and the loaded PlayerPrefs (read again from file)
+//   PlayerLoop.AddResource(path, asset)   Resources.Load(path) answers asset (a TextAsset, Material, a prefab...)
+//                                         before looking at the files; RemoveResource(path) undoes it
+//   PlayerLoop.NewPrefab(name)            a GameObject outside the scene, to build a prefab in code: its
+//                                         components get no messages and Find doesn't see it; Instantiate
+//                                         makes live copies. Parent children to it before adding components.
 //
 // Settings (static properties):
 //   FrameStep            seconds per frame when RealTime is false (default 1/60): deterministic time
@@ -175,6 +180,30 @@ namespace UnityEngine
         {
             for (int i = 0; i < maxFrames && !HasQuit; i++) RunFrame();
             return HasQuit;
+        }
+
+        static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        public static void AddResource(string path, Object asset)
+        {
+            GameObject go = asset as GameObject;
+            if (go != null && !go.m_IsAsset && go.transform.parent == null) Engine.MakeAsset(go);
+            s_Resources[path] = asset;
+        }
+
+        public static void RemoveResource(string path) { s_Resources.Remove(path); }
+
+        internal static Object FindResource(string path)
+        {
+            Object asset;
+            return s_Resources.TryGetValue(path, out asset) && asset ? asset : null;
+        }
+
+        public static GameObject NewPrefab(string name)
+        {
+            GameObject go = new GameObject(name);
+            Engine.MakeAsset(go);
+            return go;
         }
 
         public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
