@@ -212,12 +212,27 @@ namespace UnityEngine
                 {
                     if (s_Client == null)
                     {
-                        HttpClientHandler handler = new HttpClientHandler { UseCookies = false, AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate };
+                        HttpClientHandler handler = new HttpClientHandler
+                        {
+                            UseCookies = false,
+                            AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate,
+                            Proxy = new LoopbackDirect(HttpClient.DefaultProxy),
+                        };
                         s_Client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(100) };
                     }
                     return s_Client;
                 }
             }
+        }
+
+        /// <summary>The system's proxy, but never for this machine (the backend stand-in is on 127.0.0.1).</summary>
+        sealed class LoopbackDirect : IWebProxy
+        {
+            readonly IWebProxy m_Inner;
+            internal LoopbackDirect(IWebProxy inner) { m_Inner = inner; }
+            public ICredentials Credentials { get { return m_Inner.Credentials; } set { m_Inner.Credentials = value; } }
+            public Uri GetProxy(Uri destination) { return m_Inner.GetProxy(destination); }
+            public bool IsBypassed(Uri host) { return host.IsLoopback || m_Inner.IsBypassed(host); }
         }
 
         internal static void Track(Task t)
