@@ -43,6 +43,7 @@ namespace UnityEngine
         internal static void Write(LogType type, object message, string stackTrace)
         {
             string text = message == null ? "Null" : message.ToString();
+            if (PlayerLoop.ConsoleLog)
             lock (s_Lock)
             {
                 if (type == LogType.Log) Console.Out.WriteLine(text);

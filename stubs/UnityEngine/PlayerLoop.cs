@@ -34,6 +34,8 @@
 //                        PersistentDataPath/device-id (a fresh data folder is a fresh device)
 //   HasQuit              true once Application.Quit has ended the loop
 //   OpenedURLs           the URLs given to Application.OpenURL, in order (cleared by Reset)
+//   ConsoleLog           true (default): Debug.Log* write to stdout/stderr (Application.logMessageReceived
+//                        is raised either way)
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -61,6 +63,7 @@ namespace UnityEngine
         public static int ScreenWidth { get; set; } = 1920;
         public static int ScreenHeight { get; set; } = 1080;
         public static bool HasQuit { get; private set; }
+        public static bool ConsoleLog { get; set; } = true;
         public static readonly List<string> OpenedURLs = new List<string>();
 
         public static string PersistentDataPath
