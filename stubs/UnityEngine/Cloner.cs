@@ -172,6 +172,12 @@ namespace UnityEngine
             Object o = value as Object;
             Object mapped;
             if (o != null && map.TryGetValue(o, out mapped)) return mapped;
+            if (value != null && IsList(value.GetType()))
+            {
+                IList list = (IList)Activator.CreateInstance(value.GetType());
+                foreach (object item in (IList)value) list.Add(Remap(item, map));
+                return list;
+            }
             Array a = value as Array;
             if (a != null)
             {
@@ -238,12 +244,7 @@ namespace UnityEngine
                 result = dst;
                 return true;
             }
-            if (type.Assembly == s_Engine)
-            {
-                if (type.IsValueType) return true;
-                result = value;
-                return true;
-            }
+            if (type.Assembly == s_Engine && type.IsValueType) return true;
             if (depth >= MaxDepth) return false;
             object copy = type.IsValueType ? Activator.CreateInstance(type) : New(type);
             if (copy == null) return false;

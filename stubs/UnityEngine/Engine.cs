@@ -135,9 +135,10 @@ namespace UnityEngine
             {
                 return (Component)Activator.CreateInstance(type, true);
             }
-            catch (TargetInvocationException e)
+            catch (TargetInvocationException e) when (e.InnerException != null)
             {
-                throw e.InnerException ?? e;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
             }
         }
 
