@@ -2,8 +2,10 @@
 // service: every purchase answers unpaid (OnPurchaseFailed, PaymentDeclined) on the next frame. Products are
 // described with their id as title and no price (the game then keeps its server prices).
 // Only a test's own call can make a purchase paid: FakeStore.CompletePurchaseForTest(productId); nothing in
-// the stand-in or the game's start calls it. A paid purchase stays pending (its receipt comes back with the
-// products on the next initialization) until the game confirms it.
+// the stand-in or the game's start calls it. Called while the game's purchase of that product waits for its
+// answer (the same frame as InitiatePurchase), it answers that purchase as paid instead. A paid purchase
+// stays pending (its receipt comes back with the products on the next initialization) until the game
+// confirms it.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -30,6 +32,8 @@ namespace UnityEngine.Purchasing
 
         private IStoreCallback callback;
         private readonly HashSet<string> known = new HashSet<string>();
+        // purchases asked for and not yet answered
+        private readonly HashSet<string> inFlight = new HashSet<string>();
 
         public void Initialize(IStoreCallback callback)
         {
@@ -57,9 +61,15 @@ namespace UnityEngine.Purchasing
 
         public void Purchase(ProductDefinition product, string developerPayload)
         {
-            VendorLog.Write("Unity IAP", "Purchase " + product.storeSpecificId + ": no payment service, answered unpaid");
+            VendorLog.Write("Unity IAP", "Purchase " + product.storeSpecificId + ": no payment service, the answer is unpaid");
             IStoreCallback cb = callback;
-            VendorDispatcher.Post(() => cb.OnPurchaseFailed(new PurchaseFailureDescription(product.storeSpecificId, PurchaseFailureReason.PaymentDeclined, "No payment service in the stand-in store")));
+            string id = product.storeSpecificId;
+            inFlight.Add(id);
+            VendorDispatcher.Post(() =>
+            {
+                if (inFlight.Remove(id))
+                    cb.OnPurchaseFailed(new PurchaseFailureDescription(id, PurchaseFailureReason.PaymentDeclined, "No payment service in the stand-in store"));
+            });
         }
 
         public void FinishTransaction(ProductDefinition product, string transactionId)
@@ -72,7 +82,9 @@ namespace UnityEngine.Purchasing
         /// <summary>
         /// FOR TESTS ONLY: the store reports a paid purchase of productId (its store-specific id) to the game,
         /// as if the player had paid, with 'payload' as the store's receipt payload (a Google-Play-like JSON
-        /// by default). Returns the transaction id. Needs an initialized store that knows the product.
+        /// by default). A purchase of that product still waiting for its answer gets this one instead of
+        /// "unpaid"; otherwise the game sees a purchase it did not start (a recovered one). Returns the
+        /// transaction id. Needs an initialized store that knows the product.
         /// </summary>
         public static string CompletePurchaseForTest(string productId, string payload = null)
         {
@@ -100,6 +112,7 @@ namespace UnityEngine.Purchasing
             }
             lock (pending)
                 pending.Add(new Pending { productId = productId, transactionId = transactionId, payload = payload });
+            store.inFlight.Remove(productId);
             store.callback.OnPurchaseSucceeded(productId, payload, transactionId);
             return transactionId;
         }
