@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.MyVegas.Mobile.Network.Controllers.Games;
-using DorveRo.MyVegas.Mobile.Network.Converters.Games;
 
 /// <summary>
 /// Switches the reels between the base-game spin controller and the free-spin controller, and

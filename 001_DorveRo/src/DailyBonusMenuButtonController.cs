@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 using DorveRo.Ads;
 using DorveRo.Analytics;
-using DorveRo.Config;
-using DorveRo.Core;
 using DorveRo.Network.Models;
 using DorveRo.Segmentation;
 using DorveRo.Social;

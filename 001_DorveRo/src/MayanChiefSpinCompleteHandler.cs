@@ -8,7 +8,6 @@ using UnityEngine.Events;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefGameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefBonusModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Slots.Components.BoardGameModel;
 
 /// <summary>
 /// Routes spin results in this game between base spins and free spins, and starts the free-spin

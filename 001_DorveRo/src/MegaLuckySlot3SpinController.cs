@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.Core.VisualManagement;
 using DorveRo.Mobile.Notifications;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
 using Facebook.Unity;

@@ -7,7 +7,7 @@ public class MetaControllers : Manager {
 
     public bool ControllersInitialized { get; private set; }
 
-    public DorveRo.ZalvaRia.Mobile.Meta.Progressive.ProgressiveController ProgressiveController { get; protected set; }
+    public DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveController ProgressiveController { get; protected set; }
     public BingoController BingoCtrl { get; protected set; }
 
     public static new MetaControllers GetInstance() {

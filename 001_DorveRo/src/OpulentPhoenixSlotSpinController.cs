@@ -27,12 +27,12 @@ public class OpulentPhoenixSlotSpinController : SlotsSpinController
             SubView.GameName(),
             wagerPerLine,
             SubView.NUMBER_OF_PAYLINES,
-            (DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinResult spinResult) =>
+            (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult spinResult) =>
             {
                 SubView.mostRecentResult = spinResult;
                 // The cached slots state is updated before the result is animated, so anything
                 // reading state during the animation already sees this spin applied.
-                var state = GameManager.GetInstance().GetMetaData().GetState("SlotsState") as DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+                var state = GameManager.GetInstance().GetMetaData().GetState("SlotsState") as DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 
                 if (state != null)
                 {

@@ -111,9 +111,9 @@ public abstract class SlotsSubView2 : SubViewController
     }
     metaSideBarController.AddTopItem(progressive, "progressiveContainer");
 
-    if (progressive.GetComponent<DorveRo.MyVegas.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>() != null)
+    if (progressive.GetComponent<DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>() != null)
     {
-      progressive.GetComponent<DorveRo.MyVegas.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>().setGameAssets(popsicle, spinButton, popsicle.plusBetButton.gameObject);
+      progressive.GetComponent<DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>().setGameAssets(popsicle, spinButton, popsicle.plusBetButton.gameObject);
     }
   }
 

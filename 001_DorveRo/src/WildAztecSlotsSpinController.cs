@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 /// <summary>
 /// Base-game spin controller: drives the intro, spin requests, reel stops, win display and the skip
@@ -31,7 +31,7 @@ public class WildAztecSlotsSpinController : SlotsSpinController
 			{
 				SubView.mostRecentResult = result;
 				
-				var slotsState = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
+				var slotsState = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
 				if (slotsState != null)
 				{
 					slotsState.ApplySpinResult(result);

@@ -10,6 +10,11 @@ namespace DorveRo.Network
         Apple,
         GooglePlay,
         Facebook,
-        None
+        None,
+        /// <summary>
+        /// Where the store was opened from, recorded as the store view source.
+        /// </summary>
+        Low_Funds_Dialog,
+        Low_Loyalty_Dialog
     }
 }
