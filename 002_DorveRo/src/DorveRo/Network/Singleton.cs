@@ -25,9 +25,7 @@ namespace DorveRo.Network
                         if (instance == null)
                         {
                             Trace.TraceInformation("Creating Singleton {0}", typeof(T).Name);
-                            // Each first access creates a new container, and GetSingletonContainer
-                            // throws if one with that name already exists, so a second singleton
-                            // type in the same namespace fails here.
+                            // Every singleton of this namespace shares the one container.
                             instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as T;
                         }
                     }

@@ -5,21 +5,27 @@ namespace DorveRo.Network
 {
     class SingletonManager
     {
+        private static GameObject gameObjectInstance = null;
+
         /// <summary>
-        /// Always creates a new container that survives scene loads; an object already named
-        /// gameObjectName in the scene is treated as a leftover and throws.
+        /// Creates the container once, surviving scene loads, and then always returns it whatever
+        /// name is passed; an object already named gameObjectName in the scene on that first call
+        /// is treated as a leftover and throws.
         /// </summary>
         public static GameObject GetSingletonContainer(string gameObjectName)
         {
-            GameObject result = GameObject.Find(gameObjectName);
-            if (result != null)
+            if (gameObjectInstance == null)
             {
-                throw new InvalidOperationException("There's an old SingletonManager in the scene. Delete and save scene!");
+                GameObject result = GameObject.Find(gameObjectName);
+                if (result != null)
+                {
+                    throw new InvalidOperationException("There's an old SingletonManager in the scene. Delete and save scene!");
+                }
+                gameObjectInstance = new GameObject(gameObjectName);
+                GameObject.DontDestroyOnLoad(gameObjectInstance);
             }
-            GameObject container = new GameObject(gameObjectName);
-            GameObject.DontDestroyOnLoad(container);
 
-            return container;
+            return gameObjectInstance;
         }
     }
 }
