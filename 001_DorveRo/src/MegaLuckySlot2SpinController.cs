@@ -7,6 +7,7 @@ using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Controllers;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 public class MegaLuckySlot2SpinController : MonoBehaviour
 {

@@ -8,6 +8,7 @@ using Facebook.Unity;
 using DorveRo.Dialogs;
 using DorveRo.Services.Models;
 using UnityEngine;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 /* This class controls the start/stop spin, scrolling, and animation of the Mega Lucky 7 reels,
  * as well as the repeating display of winning combinations after a spin.

@@ -8,6 +8,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgress
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using SlotsSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 using UnityEngine;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels;
 
 /// <summary>
 /// The slots controller. Handles stopping reels, start spin button, io to the server, etc.

@@ -20,6 +20,7 @@ using Debug = UnityEngine.Debug;
 using DorveRo.Slots.Meta.Adventure;
 using DorveRo.Slots.Meta.BingoBlitz;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
+using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 
 public abstract class SlotsSubView : SubViewController
 {
