@@ -178,8 +178,8 @@ public class BingoAvailableDialog : Dialog
         SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_card_spin_forward, 0.5f);
 
         // Analytics.
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_Loaded), new Dictionary<string, string>() { { "st2", game } });
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_PromoView), new Dictionary<string, string>() { { "st2", "Games_Blocker_Bingo_" + game } }, new Dictionary<string, string>() { { "Bingo_Blocker", "play" } });
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoLobbyEnter), new Dictionary<string, string>() { { "st2", game } });
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Upsell), new Dictionary<string, string>() { { "st2", "Games_Blocker_Bingo_" + game } }, new Dictionary<string, string>() { { "Bingo_Blocker", "play" } });
     }
 
     /// <summary>

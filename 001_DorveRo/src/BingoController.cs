@@ -97,12 +97,12 @@ public class BingoController : MonoBehaviour{
 
 
 			if (normalSpin) {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinManual), new Dictionary<string, string> () {
+				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kBINGOREGSPIN), new Dictionary<string, string> () {
 					{ "st2", currentActiveGame }, 
 					{ "v", cost.ToString () }
 				});
 			} else {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_SpinAuto), new Dictionary<string, string> () {
+				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters (ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kBINGOAUTOSPIN), new Dictionary<string, string> () {
 					{ "st2", currentActiveGame }, 
 					{ "v", cost.ToString () }
 				});
@@ -291,7 +291,7 @@ public class BingoController : MonoBehaviour{
 			Dialog dialog = DialogManager.GetInstance ().ShowDialog (AssetConfig.BingoProgressDialog, DialogManager.DialogTagEnum.None);
 			BingoProgressDialog progDialog = dialog as BingoProgressDialog;
 			progDialog.SetupProgressDialog (this, false);
-			Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_ResultLose));
+			Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kBINGOLOST));
 		}
 	}
 
@@ -330,7 +330,7 @@ public class BingoController : MonoBehaviour{
                             // Closing the dialog hides the promo until SessionStarted sets the
                             // flag again on the next authentication.
                             ShowBingoPromoDialog = false;
-                            Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
+                            Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kGAMESPROMOBOXOPEN),
                                 new Dictionary<string, string>
                                 {
                                 { "st2", "Games_Blocker_Bingo_" + Config.ActiveGameIDs[0]}
@@ -348,7 +348,7 @@ public class BingoController : MonoBehaviour{
                 availableDialog.SetOnCloseButtonPressedEvent(delegate (BaseButton button)
                 {
                     ShowBingoPromoDialog = false;
-                    Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Bingo_PromoView),
+                    Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.kGAMESPROMOBOXOPEN),
                                 new Dictionary<string, string>
                                 {
                                 { "st2", "Games_Blocker_Bingo_" + Config.ActiveGameIDs[0]}

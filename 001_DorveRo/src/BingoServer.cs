@@ -52,7 +52,7 @@ public class BingoServer : IBingoServer {
     PlayerProgressManagerBase.GetInstance().UpdateBalances(0m, 0m, 0m, state.PremiumAwardedAmount.Value);
 
     var analytics = DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance;
-    var awardEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_ResultWin);
+    var awardEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoPrizeAwarded);
     var parameters = new System.Collections.Generic.Dictionary<string, string>();
     parameters.Add("v", state.PremiumAwardedAmount.ToString());
     analytics.LogEventWithParameters(awardEvent, parameters, null);
@@ -60,10 +60,10 @@ public class BingoServer : IBingoServer {
     if (SlotsConfig.LEANPLUM_ENABLED) {
       var leanplumParameters = new System.Collections.Generic.Dictionary<string, object>();
       leanplumParameters.Add("tokens", state.PremiumAwardedAmount);
-      DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Bingo_ResultWin, leanplumParameters);
+      DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.BingoWin, leanplumParameters);
     }
     controller.ResetGame();
-    DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_ResultWin));
+    DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoGameCompleted));
   }
 
   private void PlayFailed() {
@@ -112,13 +112,13 @@ public class BingoServer : IBingoServer {
   public void Play() {
     DotNetMobileServer.GetInstance().Bingo_Play(PlayFinished, PlayFailed);
     var analytics = DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance;
-    var playEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_Play);
+    var playEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoPlay);
     var parameters = new System.Collections.Generic.Dictionary<string, string>();
     // The logged value is the configured draw threshold, not how many balls were collected.
     parameters.Add("v", controller.Config.BallsToCollectBeforePlaying.ToString());
     analytics.LogEventWithParameters(playEvent, parameters, null);
     if (SlotsConfig.LEANPLUM_ENABLED) {
-      DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Bingo_Play, null);
+      DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.BingoPlay, null);
     }
   }
 
@@ -132,7 +132,7 @@ public class BingoServer : IBingoServer {
       // Balls still queued are subtracted, e.g. hopper 4 to 7 with 1 queued logs 2.
       int newBallCount = spinState.HopperContent.Count - (NewBalls.Count + CurrentHopper.Count);
       var analytics = DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance;
-      var ballsEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_ReelWin);
+      var ballsEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.BingoBallsEarned);
       var parameters = new System.Collections.Generic.Dictionary<string, string>();
       parameters.Add("st2", controller.currentActiveGame);
       parameters.Add("v", newBallCount.ToString());

@@ -139,7 +139,7 @@ public class BonusPurchaseDialog : Dialog
         // The reported value is twice the product's USD amount, so a 4.99 product logs 9.98.
         decimal st3Value = productDetail.USDAmount * 2.0m;
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Click),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_413),
             new Dictionary<string,string>
             {
                 { "st3", st3Value.ToString() },
@@ -500,7 +500,7 @@ public class BonusPurchaseDialog : Dialog
         this.purchaseSpinInfoText.text = string.Format(purchaseSpinInfoTextFormat, productDetail.FormattedPrice);
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_View),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_418),
             new Dictionary<string, string>
             {
                 { "st3", productDetail.USDAmount.ToString() },
@@ -509,7 +509,7 @@ public class BonusPurchaseDialog : Dialog
 
         if ( SlotsConfig.LEANPLUM_ENABLED )
         {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PurchaseBonusWheel_View, new Dictionary<string, object>
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.ENGAGEMENT_9, new Dictionary<string, object>
             {
                 {"usdAmount", productDetail.USDAmount}
             } );
@@ -534,8 +534,8 @@ public class BonusPurchaseDialog : Dialog
             if (this.purchasedPackagedFromRestore == null)
             {
                 PlayerProgressManager.GetInstance().UpdateBalances(
-                    afterPurchaseBalances.GetDeltaTotal(DeltaCurrencyType.Credits,
-                        DeltaReason.ReelSpin));
+                    afterPurchaseBalances.GetDeltaTotal(DeltaCurrencyType.chips,
+                        DeltaReason.spins));
                 EventManager.OnUpdateChipDisplay(true, true);
             }
         }
@@ -550,7 +550,7 @@ public class BonusPurchaseDialog : Dialog
         int cents = Mathf.RoundToInt((float) productDetail.USDAmount * 2 * 100);
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Success),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_387),
             new Dictionary<string, string>
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource},
@@ -564,7 +564,7 @@ public class BonusPurchaseDialog : Dialog
             });
         
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Collect),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_386),
             new Dictionary<string, string>
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource},
@@ -578,7 +578,7 @@ public class BonusPurchaseDialog : Dialog
         
         if ( SlotsConfig.LEANPLUM_ENABLED )
         {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PurchaseBonusWheel_Collect, new Dictionary<string, object>
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PURCHASE_30, new Dictionary<string, object>
             {
                 {"productId", UniversalIAPManager.GetShortProductId(productId)},
                 {"cents", cents},
@@ -625,7 +625,7 @@ public class BonusPurchaseDialog : Dialog
         
         decimal st3Value = productDetail.USDAmount * 2.0m;
         DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Close),
+            ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Common_414),
             new Dictionary<string, string>
             {
                 { "st3", st3Value.ToString() },
@@ -634,7 +634,7 @@ public class BonusPurchaseDialog : Dialog
         
         if ( SlotsConfig.LEANPLUM_ENABLED )
         {
-            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.PurchaseBonusWheel_Close, new Dictionary<string, object>
+            DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track( LeanplumEventId.ENGAGEMENT_10, new Dictionary<string, object>
             {
                 {"usdAmount", productDetail.USDAmount}
             });

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.Components;
 using UnityEngine;
 
 

@@ -92,7 +92,7 @@ public class DailyBonusSubView : WheelBonusSubView {
             return;
         }
         
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Spin));
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL_SPIN));
         
         FB.LogAppEvent("DailySpin");
 
@@ -242,7 +242,7 @@ public class DailyBonusSubView : WheelBonusSubView {
     }
     
     public override System.Collections.IEnumerator PrepareView() {
-        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Loaded));
+        DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL_OBO));
         
         // Must run before the base PrepareView, because BuildGameView reads state.BonusWheel and
         // state.BonusWheelResult.
@@ -577,8 +577,8 @@ public class DailyBonusSubView : WheelBonusSubView {
       campaignParams.Add("multiplier", state.BonusWheelResult.DaysInARowMultiplier.ToString());
       campaignParams.Add("days", state.BonusWheelResult.DaysInARow.ToString());
 
-      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_View), trackingParams, campaignParams);
-      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DailyBonus_Collect));
+      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL), trackingParams, campaignParams);
+      DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.DAILY_BONUS_WHEEL_COLLECTD));
 
       string rewardLeanPlumType = "unknown";
 
@@ -600,7 +600,7 @@ public class DailyBonusSubView : WheelBonusSubView {
       {
         // The reward key varies with the type ("chips", "lp", or "tokens"), while the value is
         // always TotalBonus.
-        DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.DailyBonus_Collect, new Dictionary<string, object>()
+        DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.GOT_DAILY_BONUS, new Dictionary<string, object>()
         {
           {
             rewardLeanPlumType, state.BonusWheelResult.TotalBonus

@@ -14,7 +14,7 @@ using RewardsController = DorveRo.MyVegas.Mobile.Network.Controllers.RewardsCont
 using GameController = DorveRo.MyVegas.Mobile.Network.Controllers.Games.IGameController;
 using MegaLuckyMachineController = DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachineController;
 using BingoController = DorveRo.MyVegas.Mobile.Network.Controllers.BingoController;
-using MegaLuckyMachine2Controller = DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine2Controller;
+using MegaLuckyMachine2Controller = DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachine2Controller;
 using DorveRo.Mobile.Server;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.Network;
@@ -47,18 +47,18 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaShoresController ChinaShores;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalController LionFestival;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController LionFestivalProgressive;
-        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController MaskedBallNights;
+        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController MaskedBallNights;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.DragonPhoenixController DragonPhoenix;
-        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController BullMystery;
+        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController BullMystery;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MayanChiefController MayanChief;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RioDreamsController RioDreams;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MagnifyingMagicController MagnifyingMagic;
-        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController SolsticeCelebration;
+        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController SolsticeCelebration;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesWithDaikokuController RichesWithDaikoku;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesDaikokuProgressiveController RichesDaikokuProgressive;
-        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.WildAztecController WildAztec;
-        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController FlyingFortune;
-        public DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController OpulentPhoenix;
+        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.WildAztecController WildAztec;
+        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController FlyingFortune;
+        public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController OpulentPhoenix;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.AdornedPeacockController AdornedPeacock;
         public DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SparklingNightlifeController SparklingNightlife;
 
@@ -122,7 +122,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     private DorveRo.MyVegas.Mobile.Network.Controllers.ProgressiveController Progressives;
     public DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachineController MegaLuckyMachine;
     public DorveRo.MyVegas.Mobile.Network.Controllers.BingoController Bingo;
-    public DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine2Controller MegaLuckyMachine2;
+    public DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachine2Controller MegaLuckyMachine2;
     private GamesNetworkControllers Games;
     private DorveRo.MyVegas.Mobile.Network.Controllers.BalancesController Balances;
     #region Manager.
@@ -250,19 +250,19 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             ChinaMystery = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaMysteryController(endpointsIndex.GetGamesPath("ChinaMystery")),
             ChinaShores = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaShoresController(endpointsIndex.GetGamesPath("ChinaShores")),
             LionFestival = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalController(endpointsIndex.GetGamesPath("LionFestival")),
-            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController(endpointsIndex.GetGamesPath("LionFestivalProgressive")),
-            MaskedBallNights = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController(endpointsIndex.GetGamesPath("MaskedBallNights")),
+            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController("games/lionfestivalprogressive"),
+            MaskedBallNights = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController(endpointsIndex.GetGamesPath("MaskedBallNights")),
             DragonPhoenix = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.DragonPhoenixController(endpointsIndex.GetGamesPath("DragonPhoenix")),
-            BullMystery = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController(endpointsIndex.GetGamesPath("BullMystery")),
+            BullMystery = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController(endpointsIndex.GetGamesPath("BullMystery")),
             MayanChief = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MayanChiefController(endpointsIndex.GetGamesPath("MayanChief")),
             RioDreams = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RioDreamsController(endpointsIndex.GetGamesPath("RioDreams")),
             MagnifyingMagic = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.MagnifyingMagicController(endpointsIndex.GetGamesPath("MagnifyingMagic")),
-            SolsticeCelebration = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController(endpointsIndex.GetGamesPath("SolsticeCelebration")),
+            SolsticeCelebration = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SolsticeCelebrationController(endpointsIndex.GetGamesPath("SolsticeCelebration")),
             RichesWithDaikoku = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesWithDaikokuController(endpointsIndex.GetGamesPath("RichesDaikoku")),
             RichesDaikokuProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.RichesDaikokuProgressiveController(endpointsIndex.GetGamesPath("RichesDaikokuProgressive")),
-            WildAztec = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.WildAztecController(endpointsIndex.GetGamesPath("WildAztec")),
-            FlyingFortune = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController(endpointsIndex.GetGamesPath("FlyingFortune")),
-            OpulentPhoenix = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController(endpointsIndex.GetGamesPath("OpulentPhoenix")),
+            WildAztec = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.WildAztecController(endpointsIndex.GetGamesPath("WildAztec")),
+            FlyingFortune = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.FlyingFortuneController(endpointsIndex.GetGamesPath("FlyingFortune")),
+            OpulentPhoenix = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.OpulentPhoenixController(endpointsIndex.GetGamesPath("OpulentPhoenix")),
             AdornedPeacock = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.AdornedPeacockController(endpointsIndex.GetGamesPath("AdornedPeacock")),
             SparklingNightlife = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.SparklingNightlifeController(endpointsIndex.GetGamesPath("SparklingNightlife")),
         };

@@ -4,7 +4,7 @@ using DorveRo.Analytics;
 using FortuneEightGame.Unity;
 using FortuneEightGame.Components;
 using System.Collections.Generic;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.FreeSpinsModel;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.Ad;

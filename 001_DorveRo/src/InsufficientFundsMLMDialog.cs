@@ -33,7 +33,7 @@ public class InsufficientFundsMLMDialog : Dialog
 
         // Logged in Awake so the view is counted once per instance, before Start or any animation
         // runs.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMChips),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellViewed),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -41,7 +41,7 @@ public class InsufficientFundsMLMDialog : Dialog
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.LowFunds_MLMChips, new Dictionary<string, object>() {
+            LeanplumManager.Instance.Track(LeanplumEventId.LFD_StoreUpsoldViewed, new Dictionary<string, object>() {
                 { "game", GameManagerBase.GetInstance().GetGameName() }
             });
         }
@@ -59,7 +59,7 @@ public class InsufficientFundsMLMDialog : Dialog
         button.SetButtonEnabled(false);
 
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMGoToStore),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellStoreViewed),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -76,7 +76,7 @@ public class InsufficientFundsMLMDialog : Dialog
         AnalyticsConfig.LastStoreViewSource = "InsufficientFundsMLMDialog";
 
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMClick),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellDclubViewed),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}
@@ -99,7 +99,7 @@ public class InsufficientFundsMLMDialog : Dialog
     public override void OnClose(bool forceIfInputDisabled = false)
     {
         // Analytics.
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_MLMClose),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.UpsellCloseViewed),
             new Dictionary<string, string>
             {
                 {Trackables.Parameters.Store3, GameManagerBase.GetInstance().GetGameName()}

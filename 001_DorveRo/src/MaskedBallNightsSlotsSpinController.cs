@@ -1,7 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SlotsBonusModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.MultiBonusJackpotModel;
 using DorveRo.Analytics;

@@ -5,7 +5,8 @@ using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeS
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.LockAndSpinRetriggerModel.LockAndSpinRetriggerModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.RevealJackpotModel;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SlotsBonusModels;
 
 public class MaskedBallNightsSpinCompleteHandler : SpinCompleteHandler
 {

@@ -7,7 +7,6 @@ using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.ZalvaRia.Mobile.Network.Controllers;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
-using DorveRo.MyVegas.Mobile.Network.Models;
 
 public class MegaLuckySlot2SpinController : MonoBehaviour
 {

@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
+using DorveRo.Core.VisualManagement;
 using DorveRo.Mobile.Notifications;
 using DorveRo.ZalvaRia.Mobile.Network.Models;
 using Facebook.Unity;
 using DorveRo.Dialogs;
 using DorveRo.Services.Models;
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Network.Models;
 
 /* This class controls the start/stop spin, scrolling, and animation of the Mega Lucky 7 reels,
  * as well as the repeating display of winning combinations after a spin.

@@ -67,7 +67,7 @@ public class MobileCouponDialog : Dialog
 
         base.Start();
         EffectsManager.GetInstance().ClearAllEffects();
-        UniversalAnalyticsManager.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Coupon_Attempt));
+        UniversalAnalyticsManager.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.REDEEM_PROMO_CLICK));
     }
 
     private void OnTextfieldGainFocus(InputTextfield textfield)
@@ -116,7 +116,7 @@ public class MobileCouponDialog : Dialog
 
         SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_message_click_vanish_generic);
 
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Help_View), new System.Collections.Generic.Dictionary<string, string>
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.MODAL_HELP_DIALOG_OPEN), new System.Collections.Generic.Dictionary<string, string>
             {
                 {TrackingParam.ST3, "Coupons"}
             });

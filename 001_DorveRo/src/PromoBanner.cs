@@ -87,7 +87,7 @@ public class PromoBanner : MonoBehaviour
 						// The store source string is stored globally before logging so the store
 						// dialog and analytics report the same source.
 						AnalyticsConfig.LastStoreViewSource = ViewManager.GetInstance().GetTopViewName() + "_PromoBanner";
-						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Promo_BannerClick), new Dictionary<string, string>()
+						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.STOREBTNPRESS), new Dictionary<string, string>()
 						{
 							{ "st2", AnalyticsConfig.LastStoreViewSource }, 
 							{ "st3", "Store_Promo" }, 
@@ -95,7 +95,7 @@ public class PromoBanner : MonoBehaviour
 
 						if (SlotsConfig.LEANPLUM_ENABLED)
 						{
-							LeanplumManager.Instance.Track(LeanplumEventId.Promo_BannerClick, new Dictionary<string, object>(){
+							LeanplumManager.Instance.Track(LeanplumEventId.StoreButtonPress, new Dictionary<string, object>(){
 								{"view", ViewManager.GetInstance().GetTopViewName()}});
 						}
 
@@ -314,7 +314,7 @@ public class PromoBanner : MonoBehaviour
 				}
 			}	
 
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Promo_BannerView), new Dictionary<string, string>()
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PROMOBANNERVIEW), new Dictionary<string, string>()
 			{
 				{ "st2", "PromoBanner" }, 
 				{ "st3", "Promo_View" }, 
@@ -394,7 +394,7 @@ public class PromoBanner : MonoBehaviour
 		{
 			facebookView.SetActive(true);
 
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Promo_BannerView), new Dictionary<string, string>()
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PROMOBANNERVIEW), new Dictionary<string, string>()
 			{
 				{ "st2", "PromoBanner" }, 
 				{ "st3", "FB_Connect_View" },
@@ -412,7 +412,7 @@ public class PromoBanner : MonoBehaviour
 
 			this.ConfigureStoreView(null);
 
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Promo_BannerView), new Dictionary<string, string>()
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PROMOBANNERVIEW), new Dictionary<string, string>()
 			{
 				{ "st2", "PromoBanner" }, 
 				{ "st3", "Store_View" },

@@ -303,10 +303,10 @@ public class RatingManager : Manager
     //I want to Rate button
     public void PlayerAgreed(Vector3 pos)
     {
-        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rating_Yes));
+        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RATE_AND_REVIEW_I_WANT_TO_RATE));
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.Rating_Yes);
+            LeanplumManager.Instance.Track(LeanplumEventId.RATING_DIALOG_I_WANT_TO_RATE_PRESSED_EVENT);
         }
         FB.LogAppEvent("Rated");
 
@@ -325,10 +325,10 @@ public class RatingManager : Manager
     //Not Now button
     public void PlayerDeclined()
     {
-        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rating_Later));
+        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RATE_AND_REVIEW_NOT_NOW));
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.Rating_Later);
+            LeanplumManager.Instance.Track(LeanplumEventId.RATING_DIALOG_NOT_NOW_EVENT);
         }
         // Stored so the recur interval is measured from this decline after a restart too.
         SaveTimeStamp();
@@ -373,10 +373,10 @@ public class RatingManager : Manager
     //No thanks button
     public void PlayerDeferred()
     {
-        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rating_No));
+        DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RATE_AND_REVIEW_NO_THANKS));
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.Rating_No);
+            LeanplumManager.Instance.Track(LeanplumEventId.RATING_DIALOG_NO_THANKS_EVENT);
         }
         switch(showFrequency)
         {
@@ -452,7 +452,7 @@ public class RatingManager : Manager
                 break;
             }
 
-            if(AuthenticationUtils.ClientPlatform == PlatformType.WindowsPhone || AuthenticationUtils.ClientPlatform == PlatformType.OSXDESKTOP)
+            if(AuthenticationUtils.ClientPlatform == PlatformType.WINPHONE || AuthenticationUtils.ClientPlatform == PlatformType.OSXDESKTOP)
             {
                 bShowing = false;
             }

@@ -1028,11 +1028,11 @@ public class RewardPurchaseDialogShell : Dialog
 			{"reward_name", purchasedReward.NameShort}
 		};
 
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Purchase), purchaseTags, purchaseParams);
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Purchase), purchaseTags);
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.AppsFlyerReward), purchaseTags, purchaseParams);
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.FacebookRewardPurchase), purchaseTags);
 
 		if (SlotsConfig.LEANPLUM_ENABLED) {
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track (LeanplumEventId.Rewards_Purchase, new Dictionary<string, object>
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track (LeanplumEventId.RewardPurchase, new Dictionary<string, object>
 			{
 				{"name", purchasedReward.NameShort},
 				{"property", purchasedReward.PropertyName},
@@ -1117,7 +1117,7 @@ public class RewardPurchaseDialogShell : Dialog
 			}
 
 			//track failed reward event
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent( TrackingCommon.Error_View),
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent( TrackingCommon.Error),
 			                                                          new Dictionary<string, string> {
 				{ "st3", "Failed to purchase reward" }
 			});

@@ -159,10 +159,10 @@ public class RewardsView : CardSliderView
 
 		TopNavController.instance.SetBackButtonOverride(OnTransitionHomeFromRewards, null, Language.Get("MAIN_VIEW_BACK_BUTTON_HOME_LABEL"));
 
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
                                                                   new Dictionary<string, string> { {"st2", m_viewType.ToString()}, {"st3", "1"} },
                                                                   null);
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LobbyButton_Rewards),
                                                                   new Dictionary<string, string> { { "st2","Rewards" } },
                                                                   null);
         
@@ -170,7 +170,7 @@ public class RewardsView : CardSliderView
         {
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
         }
 		
         // The flag is cleared before the fetch starts, so OnViewWillAppear keeps the view locked
@@ -577,7 +577,7 @@ public class RewardsView : CardSliderView
 		
 		ChangeView( RewardsViewTypeEnum.PropertyRewardsListView );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
 		                                                          new Dictionary<string, string> { {"st2", m_viewType.ToString()}, 
                                                                                                    {"st3", m_selectedPartner.Id.ToString()}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
@@ -588,7 +588,7 @@ public class RewardsView : CardSliderView
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
             eventParams.Add("property", m_selectedPartner.Id.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
         }
 	}
 
@@ -607,7 +607,7 @@ public class RewardsView : CardSliderView
 		
 		ChangeView( RewardsViewTypeEnum.CategoryRewardsListView );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
 		                                                          new Dictionary<string, string> { {"st2", m_viewType.ToString()}, 
                                                                                                    {"st3", m_selectedCategory.CategoryName}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
@@ -618,7 +618,7 @@ public class RewardsView : CardSliderView
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
             eventParams.Add("category", m_selectedCategory.CategoryName);
-            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
         }
 	}
 	
@@ -630,7 +630,7 @@ public class RewardsView : CardSliderView
 		
 		ChangeView( RewardsViewTypeEnum.PriceBracketRewardsListView );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
 		                                                          new Dictionary<string, string> { {"st2", m_viewType.ToString()}, 
                                                                                                    {"st3", m_selectedPriceBracket.ToString()}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
@@ -641,7 +641,7 @@ public class RewardsView : CardSliderView
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
             eventParams.Add("priceBracket", m_selectedPriceBracket.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
         }
 	}
 
@@ -738,7 +738,7 @@ public class RewardsView : CardSliderView
 
 		ChangeView( viewType );
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromTab),
 		                                                          new Dictionary<string, string> { {"st2", viewType.ToString()}, 
                                                                                                    {"v", m_pageIndicator.CurrentPage().ToString()}},
 		                                                          null);
@@ -747,7 +747,7 @@ public class RewardsView : CardSliderView
         {
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("viewType", m_viewType.ToString());
-            LeanplumManager.Instance.Track(LeanplumEventId.Rewards_View, eventParams);
+            LeanplumManager.Instance.Track(LeanplumEventId.Leanplum_Event6, eventParams);
         }
 	}
 
@@ -788,7 +788,7 @@ public class RewardsView : CardSliderView
 					
 					eventParams.Add("v", m_selectedReward.Id.ToString());
 					
-					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View),
+					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsTab_ViewLoadFromCard),
 					                                                          eventParams,
 					                                                          null);
 					
@@ -813,7 +813,7 @@ public class RewardsView : CardSliderView
                             // later selection taps are re-enabled.
                             rewardPurchaseDialogShell.SetSelectedRewardDetails(m_selectedReward, m_selectedRewardDetails, ClearSelectedReward);
 
-							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Click),
+							UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardPurchaseDialog_LoadFromReward),
 							                                                          new Dictionary<string, string> { {"st2", "Rewards_Details"} },
 							                                                          null);
 					

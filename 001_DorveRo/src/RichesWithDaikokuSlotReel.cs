@@ -1,6 +1,7 @@
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuSlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.CollectingBonus.CBRSE;
 using AssetBundles;
 
 public class RichesWithDaikokuSlotReel : SlotReel

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.Analytics;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
 using SpinResult = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels.SpinResult;
 

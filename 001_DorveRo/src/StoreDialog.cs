@@ -200,7 +200,7 @@ public class StoreDialog : Dialog
 #endif
 					SetDismissedCallback(() => {
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_View), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreFailureView), 
 							new Dictionary<string, string> { { "st3", "store" } }, 
 							null
 						);
@@ -212,7 +212,7 @@ public class StoreDialog : Dialog
 						});
 
 						UniversalAnalyticsManager.Instance.LogEventWithParameters(
-							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Error_StoreConnection), 
+							ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreConnectionFailure), 
 							new Dictionary<string, string> { { "st3", "Failed To Connect To Store" } }, 
 							null
 						);

@@ -48,16 +48,16 @@ public class StoreItem
 		int scaledPurchaseAmount = Mathf.RoundToInt(purchaseAmount * 100);
 		Facebook.Unity.FB.LogAppEvent("AddedToCart", purchaseAmount, null);
 		UniversalAnalyticsManager.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_BundleClick), 
+			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreAddToCartClick), 
 			new Dictionary<string, string> { { "st2", AnalyticsConfig.LastStoreViewSource }, { "st3", UniversalIAPManager.GetShortProductId(productDetail.ProductId) }, { "v", scaledPurchaseAmount.ToString() } },
 			new Dictionary<string, string> { { "GameView", ViewManager.GetInstance().GetTopViewName () }, { "chips", productDetail.CreditsTotal.ToString() } }
 		);
 
-        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_BundleClick));
+        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.store_addtocart));
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.Store_BundleClick, new Dictionary<string, object> { { "productId", UniversalIAPManager.GetShortProductId(productDetail.ProductId) }, { "cents", scaledPurchaseAmount.ToString() }, { "chips", productDetail.CreditsTotal.ToString() }, { "view", ViewManager.GetInstance().GetTopViewName() } });
+            LeanplumManager.Instance.Track(LeanplumEventId.store_addtocart, new Dictionary<string, object> { { "productId", UniversalIAPManager.GetShortProductId(productDetail.ProductId) }, { "cents", scaledPurchaseAmount.ToString() }, { "chips", productDetail.CreditsTotal.ToString() }, { "view", ViewManager.GetInstance().GetTopViewName() } });
         }
 	}
 }

@@ -86,7 +86,7 @@ public class StoreItemList : MonoBehaviour
 
 		// The view event is logged once per list build, even when no credit products were listed.
 		UniversalAnalyticsManager.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_View), 
+			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreAddCreditsView), 
 			new Dictionary<string, string> { { "st2", AnalyticsConfig.LastStoreViewSource }, { "st3", IapProductProductTypes.CREDITS.ToString() } },
 			new Dictionary<string, string> { { "GameView", ViewManager.GetInstance().GetTopViewName() } }
 		);
@@ -94,11 +94,11 @@ public class StoreItemList : MonoBehaviour
 		Facebook.Unity.FB.LogAppEvent("OpenStore");
 
 
-        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_View));
+        UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.store_add));
 
         if (SlotsConfig.LEANPLUM_ENABLED)
         {
-            LeanplumManager.Instance.Track(LeanplumEventId.Store_View, new Dictionary<string, object> { { "view", ViewManager.GetInstance().GetTopViewName() } });
+            LeanplumManager.Instance.Track(LeanplumEventId.store_add, new Dictionary<string, object> { { "view", ViewManager.GetInstance().GetTopViewName() } });
         }
 	}
 

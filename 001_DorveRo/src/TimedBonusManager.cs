@@ -266,7 +266,7 @@ public class TimedBonusManager : Manager
 		{
             //Move onto the next daily bonus.
             SetDailyBonus (DateTime.Now.AddDays(1));
-            Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loading));
+            Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_FetchBonus));
 
 			// Start time for the load latency. The success event reports it in milliseconds: 0.25
 			// s gives "250".
@@ -283,7 +283,7 @@ public class TimedBonusManager : Manager
 	                //Transition to the view.
 	                ViewManager.GetInstance().GetViewController().TransitionToDailyBonus();
 
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loaded), new Dictionary<string, string>()
+					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_FetchBonusSuccess), new Dictionary<string, string>()
 			   		{
 						{"v", ((int)((Time.realtimeSinceStartup - dailyLoadStartTime) * 1000)).ToString()},
 			   		}, null);
@@ -372,7 +372,7 @@ public class TimedBonusManager : Manager
             //Move onto the next daily bonus.
 			SetDailyBonusChest(DateTime.Now.AddDays(1));
 
-			Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loading));
+			Singleton<UniversalAnalyticsManager>.Instance.LogEvent( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonusChest_FetchBonus));
 			
 			float dailyLoadStartTime = Time.realtimeSinceStartup;
 			
@@ -385,7 +385,7 @@ public class TimedBonusManager : Manager
 					//Transition to the view.
 					ViewManager.GetInstance().GetViewController().TransitionToDailyBonusChest();
 					
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyChestBonus_Loaded), new Dictionary<string, string>()
+					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters( ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonusChest_FetchBonusSuccess), new Dictionary<string, string>()
 					  {
 						{"v", ((int)((Time.realtimeSinceStartup - dailyLoadStartTime) * 1000)).ToString()},
 					  }, null);

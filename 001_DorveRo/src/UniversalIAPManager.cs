@@ -166,7 +166,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		this.canMakePurchases = false;
 
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillInitialize),
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_UNIBILL),
 				new Dictionary<string, string>()
 				{
 					{"st2", "Unibill" },
@@ -178,7 +178,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 			PSLog.LogError(this, "Error getting purchasable products from game server. Default to using default products in config: code["+errorCode+"] message["+errorString+"]");
 
 			if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillFailure),
+				Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_UFAIL),
 					new Dictionary<string, string>()
 					{
 						{"st2", "Unibill_Reload" },
@@ -196,7 +196,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 
 			DotNetMobileServer.GetInstance().IAP_GetPurchasableOffer((offerBundles) => {
 				if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_UnibillSuccess),
+					Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_USUCCESS),
 						new Dictionary<string, string>()
 						{
 							{"st2", "Unibill" },
@@ -307,7 +307,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 
         int cents = Mathf.RoundToInt((float)product.USDAmount * 100);
         // Send purchase attempt
-        Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_ValidationAttempt),
+        Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_PURCHASEATTEMPT),
             new Dictionary<string, string>()
             {
                 { "st2", AnalyticsConfig.LastStoreViewSource },
@@ -341,7 +341,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		// check to see if FPP
 		if (PlayerPrefs.GetInt(PLAYER_PREFS_FIRST_PURCHASE, 0) == 1) {
 			// Send Purchase Success
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_SuccessFirst),
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_PURCHASEFPPSUCCESS),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -351,7 +351,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 				eventParameters
 			);
 			if (SlotsConfig.LEANPLUM_ENABLED) {
-				DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Monetization_SuccessFirst,
+				DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LP_EVENT_PURCHASE_FPPSUCCESS,
 					new Dictionary<string, object> {
 						{ "productId", GetShortProductId(product.ProductId) },
 						{ "cents", cents },
@@ -362,7 +362,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 			}
 		}
 		else {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Success),
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_PURCHASESUCCESS),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -372,7 +372,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 				eventParameters
 			);
 			if (SlotsConfig.LEANPLUM_ENABLED) {
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Monetization_Success,
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LP_EVENT_PURCHASE_SUCCESS,
 				new Dictionary<string, object> {
 					{ "productId", GetShortProductId(product.ProductId) },
 					{ "cents", cents },
@@ -386,7 +386,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		}
 
 		// Send Tracker Event 
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Adjust_Sale),
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_TRACKPURCHASE),
 			new Dictionary<string, string>()
 			{
 				{ "adxParam1", cents.ToString() },
@@ -461,7 +461,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		}
         int cents = product == null ? 0 : Mathf.RoundToInt((float)product.USDAmount * 100);
         if (errorCode == ErrorCodes.USER_CANCEL) {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Cancel),
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_PURCHASECANCEL),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -471,7 +471,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 				eventParameters
 			);
 			if (SlotsConfig.LEANPLUM_ENABLED) {
-				DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Monetization_Cancel,
+				DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LP_EVENT_PURCHASE_CANCELLED,
 					new Dictionary<string, object> {
 						{ "productId", product == null ? "-1" : GetShortProductId(product.ProductId) },
 						{ "cents", cents },
@@ -481,7 +481,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 				);
 			}
 		} else {
-			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Error),
+			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_PURCHASEFAIL),
 				new Dictionary<string, string>()
 				{
 					{ "st2", AnalyticsConfig.LastStoreViewSource },
@@ -491,7 +491,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 				eventParameters
 			);
 			if (SlotsConfig.LEANPLUM_ENABLED) {
-				DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Monetization_Error,
+				DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LP_EVENT_PURCHASE_FAILED,
 					new Dictionary<string, object> {
 						{ "productId", product == null ? "-1" : GetShortProductId(product.ProductId) },
 						{ "cents", cents },
@@ -515,7 +515,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		int multiplier = purchasedPackageSpin.PurchaseWheelResult.SpinMultiplier;
 
 		var product = GetIAPProductWithIdentifier(productId);
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_CelebrationCollect),
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ST_INAPPREWARDSUCCESS),
 			new Dictionary<string, string>()
 			{
 				{ "st3", multiplier.ToString() },
@@ -528,7 +528,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		);
 		int cents = product == null ? 0 : Mathf.RoundToInt((float)product.USDAmount * 100);
 		if (SlotsConfig.LEANPLUM_ENABLED) {
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.PurchaseBonusWheel_Success,
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LP_EVENT_PURCHASE_SPIN_BONUS,
 				new Dictionary<string, object> {
 					{ "productId", GetShortProductId(productId) },
 					{ "cents", cents },
@@ -550,7 +550,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 
 	private void SendPurchaseBonusWheelFailureBIEvent(string productId, string spinToken, ErrorCodes errorCode, string errorString) {
 		var product = GetIAPProductWithIdentifier(productId);
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseBonusWheel_Error),
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.BNS_ST_SPIN_BONUS_FAIL),
 			new Dictionary<string, string>()
 			{
 				{ "st3", product != null ? product.USDAmount.ToString() : "0" },
@@ -559,7 +559,7 @@ public class UniversalIAPManager : Manager, IUnityIAPConsumer {
 		);
 		int cents = product == null ? 0 : Mathf.RoundToInt((float)product.USDAmount * 100);
 		if (SlotsConfig.LEANPLUM_ENABLED) {
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.PurchaseBonusWheel_Error,
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LP_EVENT_PURCHASE_SPIN_BONUS_FAIL,
 				new Dictionary<string, object> {
 					{ "productId", GetShortProductId(productId) },
 					{ "cents", cents },

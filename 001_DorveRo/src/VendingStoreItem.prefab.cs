@@ -90,7 +90,7 @@ public class VendingStoreItem
 		// Price in cents, for example 4.99 gives 499. The same number goes to analytics and to
 		// Leanplum.
 		int num = Mathf.RoundToInt((float)this.productDetail.USDAmount * 100f);
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Store_BundleClick), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.StoreBuyButtonTap), new Dictionary<string, string>
         {
             { 
                 "st2",
@@ -115,10 +115,10 @@ public class VendingStoreItem
                 string.Empty + this.productDetail.CreditsTotal
             }
         });
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Store_BundleClick));
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.StoreBuyInitiateIOS));
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Store_BundleClick, new Dictionary<string, object>
+			DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Purchase, new Dictionary<string, object>
             {
                 { 
                     "productId",

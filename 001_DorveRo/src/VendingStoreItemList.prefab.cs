@@ -51,7 +51,7 @@ public class VendingStoreItemList : MonoBehaviour
                 }
             }
         }
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Store_View), new Dictionary<string, string>
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.ViewStoreDisplayed), new Dictionary<string, string>
         {
             { 
                 "st2",
@@ -73,6 +73,6 @@ public class VendingStoreItemList : MonoBehaviour
             }
         });
 		Facebook.Unity.FB.LogAppEvent("OpenStore");
-		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Store_View));
+		DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.StoreOpenAndroid));
 	}
 }

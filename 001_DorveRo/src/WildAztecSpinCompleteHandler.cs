@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.Slots.Components.InstantFreeSpinsModel;
 
 /// <summary>

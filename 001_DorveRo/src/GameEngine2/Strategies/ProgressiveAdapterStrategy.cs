@@ -4,7 +4,6 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 using GameEngine2;
 using GameEngine2.GameEvents;
-using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 
 namespace GameEngine2.Strategies
 {

@@ -110,6 +110,7 @@ namespace DorveRo.Analytics {
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Game_PaytableView, "view", TrackingEventTypes.Games, null, ThirdParty.KONTAGENT));
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Game_PickBonusPick, "bonus_game_pick", TrackingEventTypes.Games, null, ThirdParty.KONTAGENT));
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Game_WheelBonusSpin, "bonus_game_spin", TrackingEventTypes.Games, null, ThirdParty.KONTAGENT));
+            commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Game_BonusEnter, "bonus_game_enter", TrackingEventTypes.Games, null, ThirdParty.KONTAGENT));
 
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.GLP_GooglePlayLoyaltyCapView, "view", TrackingEventTypes.GLP, null, ThirdParty.KONTAGENT));
 
@@ -172,6 +173,8 @@ namespace DorveRo.Analytics {
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Navigation_HomeView, "home_view", TrackingEventTypes.Navigation, null, ThirdParty.KONTAGENT));
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Navigation_MainMenuView, "menu", TrackingEventTypes.Navigation, null, ThirdParty.KONTAGENT));
             commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Navigation_PlayOnFacebookMenuCardClick, "PlayOnFB_MenuCard_Click", TrackingEventTypes.Navigation, null, ThirdParty.KONTAGENT));
+            commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Navigation_GamesInfoBarSwipe, "games_info_bar_swipe", TrackingEventTypes.Navigation, null, ThirdParty.KONTAGENT));
+            commonEvents.Add(new CommonTrackingEvent(TrackingCommon.Navigation_HomeInfoBarSwipe, "home_info_bar_swipe", TrackingEventTypes.Navigation, null, ThirdParty.KONTAGENT));
 
             // Both notification ids send "click" with no tag, so the two are indistinguishable by
             // name and category alone.

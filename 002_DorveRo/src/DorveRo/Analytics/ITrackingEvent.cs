@@ -209,15 +209,9 @@ namespace DorveRo.Analytics
         Adjust_Sale,
         Adjust_Startup,
 
-        OtherLevels_LevelUp,
-        OtherLevels_RewardsDetailView,
-        OtherLevels_RewardsPurchase,
-        OtherLevels_RewardsView,
-
         Game_BonusEnter,
         Navigation_GamesInfoBarSwipe,
         Navigation_HomeInfoBarSwipe,
-        Bingo_ResultLose,
         DAILY_MISSION_COMPLETE,
         LEVEL5,
         LEVEL8,
@@ -226,6 +220,14 @@ namespace DorveRo.Analytics
         LEVEL20,
         LEVEL25,
         LEVEL30,
+
+        OtherLevels_LevelUp,
+        OtherLevels_RewardsDetailView,
+        OtherLevels_RewardsPurchase,
+        OtherLevels_RewardsView,
+
+        Bingo_GameComplete,
+        Bingo_ResultLose,
 
         /// <summary>
         /// Upper bound; with _MIN it frames the valid event range, so loops over values from _MIN +
