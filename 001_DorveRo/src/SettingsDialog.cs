@@ -195,12 +195,12 @@ public class SettingsDialog : Dialog
 			DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.OnLogout += OnFacebookGameServerLogout;
 		}
 		
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_View));
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Open));
 
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			var eventId = LeanplumEventId.Settings_View;
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(eventId);
+			var eventId = LeanplumEventId.Settings_Open;
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(eventId, null);
 		}
 		
 		// Recover is enabled only when there are outstanding recovered purchases; a null list
@@ -341,7 +341,7 @@ public class SettingsDialog : Dialog
 		button.SetButtonText((button.IsButtonActive ? "On" : "Off"));
 
 		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Sound), 
+		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_ToggleSFX), 
 			                     new Dictionary<string, string> {{"st3", button.IsButtonActive ? "On" : "Off"}}
 		);
 	}
@@ -353,7 +353,7 @@ public class SettingsDialog : Dialog
 		button.SetButtonText((button.IsButtonActive ? "On" : "Off"));
 
 		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
-		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Music), 
+		    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_ToggleMusic), 
 		                     new Dictionary<string, string> {{"st3", button.IsButtonActive ? "On" : "Off"}}
 		);
 	}
