@@ -18,7 +18,6 @@ namespace DorveRo.Network
         FacebookDesktop,
         Amazon,
         NovaDevice,
-        NovaCashier,
-        OSXDESKTOP
+        NovaCashier
     }
 }
