@@ -10,11 +10,6 @@ namespace DorveRo.Network
         Apple,
         GooglePlay,
         Facebook,
-        None,
-        /// <summary>
-        /// Where the store was opened from, recorded as the store view source.
-        /// </summary>
-        Low_Funds_Dialog,
-        Low_Loyalty_Dialog
+        None
     }
 }
