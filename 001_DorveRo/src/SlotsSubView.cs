@@ -10,6 +10,7 @@ using DorveRo.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using Debug = UnityEngine.Debug;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
+using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 
 public abstract class SlotsSubView : SubViewController
 {
