@@ -120,7 +120,7 @@ public class LionFestivalProgressiveSlotsSubView : LionFestivalSlotsSubView
 							// bonus sound nor the reel-stop sound plays for this reel.
 							if(paylineIndex >= 60)
 							{
-								PSLog.LogError("Payline Index out of range.  Value: " + paylineIndex, showInEditor : true);
+								PSLog.LogError("Payline Index out of range.  Value: " + paylineIndex, remoteLog: true);
 								return;
 							}
 							int payoutAmount = (int)metaData.SlotsState.LastSpinResult.PLW[plwIndex + 2];

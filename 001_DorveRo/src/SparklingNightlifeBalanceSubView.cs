@@ -85,7 +85,7 @@ public class SparklingNightlifeBalanceSubView : SubViewController
 		// assumed to exist in whichever one is used.
 		if (meta.SlotsState.LastSpinResult != null)
 		{
-			bofa = meta.SlotsState.LastSpinResult.BOFA[0];
+			bofa = ((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlifeSlotsModels.SpinResult)meta.SlotsState.LastSpinResult).BOFA[0];
 		}
 		else
 		{
