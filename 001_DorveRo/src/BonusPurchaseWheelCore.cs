@@ -10,7 +10,7 @@ public class BonusPurchaseWheelCore : WheelBonusCore
     private GameObject wedgePrefab;
     private GameObject wheelTextPrefab;
     private GameObject[] wedges = new GameObject[10];
-    private Color maxMultiplierSliceColor = Util.col(0xFFB022);
+    private Color maxMultiplierSliceColor = Util.col(0xFFB022u);
 
     public int MaxWedgeIndex { get; set; }
 
@@ -24,7 +24,7 @@ public class BonusPurchaseWheelCore : WheelBonusCore
     {
         wedgeIndexColors = new Color[]
         {
-            Util.col(0xFFB022),
+            Util.col(0xFFB022u),
             Util.col(253,73,235),
             Util.col(242,59,59),
             Util.col(253, 176, 24),
