@@ -109,7 +109,7 @@ public class MegaLuckyMenuView : GamesViewBase
 
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
-			LeanplumManager.Instance.Track(LeanplumEventId.MegaLucky_LobbyView);
+			LeanplumManager.Instance.Track(LeanplumEventId.ViewMLMLobby, null);
 		}
 
 		// Started by name so that OnViewWillDisappear can stop it with StopCoroutine by the same
