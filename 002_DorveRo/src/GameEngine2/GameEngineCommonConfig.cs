@@ -17,7 +17,8 @@ namespace GameEngine2
         public enum GameEngineVersion
         {
             Version1,
-            Version2
+            Version2,
+            UNITY_RHYTHM     // Games on the rhythm engine (no metadata round trip on recovery).
         };
     }
 }
