@@ -26,6 +26,15 @@ namespace UnityEngine
 
         internal static void Register(ScriptableObject so) { s_Assets.Add(so); }
 
+        /// <summary>Takes a GameObject out of the scene as a prefab asset (no messages, not found by Find).</summary>
+        internal static void MakeAsset(GameObject go)
+        {
+            if (go.activeInHierarchy) Deactivate(go);
+            go.m_IsAsset = true;
+            s_Roots.Remove(go);
+            s_All.Remove(go);
+        }
+
         internal static void AddRoot(GameObject go) { if (!go.m_Destroyed && !s_Roots.Contains(go)) s_Roots.Add(go); }
         internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
         internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
@@ -285,9 +294,15 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the scene (for tests and a fresh start).</summary>
         internal static void Clear()
         {
-            foreach (GameObject root in s_Roots.ToArray()) DestroyNow(root);
-            foreach (GameObject go in s_All.ToArray()) DestroyNow(go);
-            foreach (ScriptableObject so in s_Assets.ToArray()) DestroyNow(so);
+            // OnDisable/OnDestroy may make new objects (a singleton asked for again): a few passes.
+            for (int pass = 0; pass < 5 && (s_All.Count > 0 || s_Assets.Count > 0); pass++)
+            {
+                foreach (GameObject root in s_Roots.ToArray()) DestroyNow(root);
+                foreach (GameObject go in s_All.ToArray())
+                    if (!go.transform.root.gameObject.m_IsAsset) DestroyNow(go);
+                    else s_All.Remove(go);
+                foreach (ScriptableObject so in s_Assets.ToArray()) DestroyNow(so);
+            }
             s_All.Clear();
             s_Roots.Clear();
             s_Behaviours.Clear();
@@ -344,7 +359,6 @@ namespace UnityEngine
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) list.Add(m);
-                if (list.Count > 0) break;
             }
             return byName[name] = list.ToArray();
         }

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
         internal bool m_Constructing;      // true while Instantiate fills a clone: no messages yet
+        internal bool m_IsAsset;           // a prefab made by PlayerLoop.NewPrefab: outside the scene
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -72,7 +73,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Destroyed || m_Constructing || !m_ActiveSelf) return false;
+                if (m_Destroyed || m_Constructing || m_IsAsset || !m_ActiveSelf) return false;
                 Transform p = m_Transform.m_Parent;
                 return p == null || p.gameObject.activeInHierarchy;
             }
@@ -294,6 +295,10 @@ namespace UnityEngine
             MeshFilter filter = go.AddComponent<MeshFilter>();
             filter.mesh = new Mesh();
             filter.mesh.name = type.ToString();
+            // Only the extent of the shape (for bounds): a unit quad in x/y, else a unit box.
+            filter.mesh.vertices = type == PrimitiveType.Quad
+                ? new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) }
+                : new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) };
             go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
             switch (type)
             {

@@ -44,9 +44,6 @@ public class tk2dTextMesh : MonoBehaviour
     public float LineSpacing { get { return _lineSpacing; } set { _lineSpacing = value; dirty = true; } }
     public int SortingOrder { get { return _sortingOrder; } set { _sortingOrder = value; } }
 
-    /// <summary>Whether something was set since the last Commit.</summary>
-    public bool IsDirty { get { return dirty; } }
-
     /// <summary>Applies the settings (tk2d rebuilds the mesh here; there is none in the stand-in).</summary>
     public void Commit()
     {
@@ -56,6 +53,29 @@ public class tk2dTextMesh : MonoBehaviour
     public void ForceBuild()
     {
         dirty = false;
+    }
+
+    /// <summary>Takes the text and every display setting of source (this game's tk2d copy has it).</summary>
+    public void Clone(tk2dTextMesh source)
+    {
+        if (source == null)
+            return;
+        _text = source._text;
+        _color = source._color;
+        _color2 = source._color2;
+        _useGradient = source._useGradient;
+        _scale = source._scale;
+        _font = source._font;
+        _anchor = source._anchor;
+        _maxChars = source._maxChars;
+        _wordWrapWidth = source._wordWrapWidth;
+        _formatting = source._formatting;
+        _inlineStyling = source._inlineStyling;
+        _kerning = source._kerning;
+        _lineSpacing = source._lineSpacing;
+        _sortingOrder = source._sortingOrder;
+        spacing = source.spacing;
+        dirty = true;
     }
 
     /// <summary>Estimated local bounds of str drawn with the current font, scale and anchor.</summary>
