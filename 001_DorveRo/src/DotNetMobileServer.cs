@@ -247,7 +247,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             ChinaMystery = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaMysteryController(endpointsIndex.GetGamesPath("ChinaMystery")),
             ChinaShores = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaShoresController(endpointsIndex.GetGamesPath("ChinaShores")),
             LionFestival = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalController(endpointsIndex.GetGamesPath("LionFestival")),
-            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController("games/lionfestivalprogressive"),
+            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController(endpointsIndex.GetGamesPath("LionFestivalProgressive")),
             MaskedBallNights = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController(endpointsIndex.GetGamesPath("MaskedBallNights")),
             DragonPhoenix = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.DragonPhoenixController(endpointsIndex.GetGamesPath("DragonPhoenix")),
             BullMystery = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController(endpointsIndex.GetGamesPath("BullMystery")),
