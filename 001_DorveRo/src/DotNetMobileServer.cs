@@ -177,7 +177,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 var version = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>().getVersionByGameName(parentGame);
                 // Rhythm-engine games skip the metadata round trip. They count as recovered as
                 // soon as startup succeeds.
-                if(version == GameEngineCommonConfig.GameEngineVersion.Version2)
+                if(version == GameEngineCommonConfig.GameEngineVersion.UNITY_RHYTHM)
                 {
                     successCallback();
                 }
