@@ -10,6 +10,11 @@ public static class tk2dAlphaExtension
 		tk2dSpriteUtils.AlphaTo(target, targetAlpha);
 	}
 
+	public static IEnumerator AlphaTweenTo(this tk2dBaseSprite target, float alpha, float duration)
+	{
+		return tk2dSpriteUtils.AlphaTweenTo(target, alpha, duration);
+	}
+
 	public static void AlphaTo(this tk2dTextMesh target, float alpha)
 	{
 		tk2dSpriteUtils.AlphaTo(target, alpha);
