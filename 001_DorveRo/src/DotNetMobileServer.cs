@@ -177,7 +177,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 var version = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>().getVersionByGameName(parentGame);
                 // Rhythm-engine games skip the metadata round trip. They count as recovered as
                 // soon as startup succeeds.
-                if(version == GameEngineCommonConfig.GameEngineVersion.Version2)
+                if(version == GameEngineCommonConfig.GameEngineVersion.UNITY_RHYTHM)
                 {
                     successCallback();
                 }
@@ -247,7 +247,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             ChinaMystery = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaMysteryController(endpointsIndex.GetGamesPath("ChinaMystery")),
             ChinaShores = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.ChinaShoresController(endpointsIndex.GetGamesPath("ChinaShores")),
             LionFestival = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalController(endpointsIndex.GetGamesPath("LionFestival")),
-            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController("games/lionfestivalprogressive"),
+            LionFestivalProgressive = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.LionFestivalProgressiveController(endpointsIndex.GetGamesPath("LionFestivalProgressive")),
             MaskedBallNights = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.MaskedBallNightsController(endpointsIndex.GetGamesPath("MaskedBallNights")),
             DragonPhoenix = new DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra.DragonPhoenixController(endpointsIndex.GetGamesPath("DragonPhoenix")),
             BullMystery = new DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra.BullMysteryController(endpointsIndex.GetGamesPath("BullMystery")),
