@@ -198,7 +198,7 @@ public class SettingsDialog : Dialog
 		if (SlotsConfig.LEANPLUM_ENABLED)
 		{
 			var eventId = LeanplumEventId.Settings_View;
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(eventId, null);
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(eventId);
 		}
 		
 		// Recover is enabled only when there are outstanding recovered purchases; a null list
