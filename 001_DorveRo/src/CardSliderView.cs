@@ -690,14 +690,14 @@ public class CardSliderView : SubViewController
 					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_HomeInfoBarSwipe), extraData, null);
 					if (SlotsConfig.LEANPLUM_ENABLED) 
 					{
-						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_HomeInfoBarSwipe, null);
+						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_HomeInfoBarSwipe);
 					}
 					break;
 				case("Games"):
 					DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_GamesInfoBarSwipe), extraData, null);
 					if (SlotsConfig.LEANPLUM_ENABLED) 
 					{
-						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_GamesInfoBarSwipe, null);
+						DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.Navigation_GamesInfoBarSwipe);
 					}
 					break;
 			}
