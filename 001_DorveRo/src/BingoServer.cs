@@ -118,7 +118,7 @@ public class BingoServer : IBingoServer {
     parameters.Add("v", controller.Config.BallsToCollectBeforePlaying.ToString());
     analytics.LogEventWithParameters(playEvent, parameters, null);
     if (SlotsConfig.LEANPLUM_ENABLED) {
-      DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Bingo_Play, null);
+      DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.Bingo_Play);
     }
   }
 

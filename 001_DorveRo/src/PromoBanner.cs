@@ -258,7 +258,7 @@ public class PromoBanner : MonoBehaviour
 			// or failure, and the success flag picks which branch runs.
 			bool cdnImageFetched = false;
 			bool bannerImageLoadSuccess = false;
-			PSLog.Log(LiteConfigAdapter.Instance.ContentUrl + bundleName, isSilent: false);
+			PSLog.Log(LiteConfigAdapter.Instance.ContentUrl + bundleName);
 			// get a custom sized texture of the image off the network
 			WWWImageGet.GetDataForImageURL(LiteConfigAdapter.Instance.ContentUrl + bundleName, bannerImagePlane, 
 				(imageConn, imageUrl, tex) => 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using DorveRo.Singleton;
 
 /// <summary>
 /// Loads textures from asset bundles through the handler given to Init, and builds tk2d sprites

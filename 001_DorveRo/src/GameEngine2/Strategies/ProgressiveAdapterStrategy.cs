@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
+using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 using GameEngine2;
 using static GameEngine2.GameEvents;
 

@@ -175,7 +175,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			processWin();
 
 			//Necessary to remove the jackpot improper highlight check
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PROGRESSIVE_JACKPOT_ACKNOWLEDGED, null);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PROGRESSIVE_COLLECT_PRESSED, null);
 		}
 
 		public void processWin()
@@ -318,7 +318,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				InputBlocker.SetActive(false);
 
 				//Send Celebration Completed Event
-				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PROGRESSIVE_CELEBRATION_COMPLETED, null);
+				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEngine2.GameEvents.CoreEvents.PROGRESSIVE_WIN_CELEBRATION_HIDDEN, null);
 			}
 		}
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DorveRo.Util;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikokuGameModels
 {
