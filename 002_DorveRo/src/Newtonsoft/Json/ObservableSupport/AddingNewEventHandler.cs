@@ -1,3 +1,4 @@
+using System.ComponentModel;
 namespace Newtonsoft.Json.ObservableSupport
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 namespace Newtonsoft.Json.ObservableSupport
 {
     /// <summary>
