@@ -11,6 +11,11 @@
 //   PlayerLoop.Pause(bool) / Focus(bool)  OnApplicationPause / OnApplicationFocus to every behaviour
 //   PlayerLoop.Reset()                    destroys every object, drops coroutines/invokes, resets Time,
 //                                         the quit state and the loaded PlayerPrefs (read again from file)
+//   PlayerLoop.AddResource(path, asset)   Resources.Load(path) answers asset (a TextAsset, Material, a prefab...)
+//                                         before looking at the files; RemoveResource(path) undoes it
+//   PlayerLoop.NewPrefab(name)            a GameObject outside the scene, to build a prefab in code: its
+//                                         components get no messages and Find doesn't see it; Instantiate
+//                                         makes live copies. Parent children to it before adding components.
 //
 // Settings (static properties):
 //   FrameStep            seconds per frame when RealTime is false (default 1/60): deterministic time
@@ -28,7 +33,11 @@
 //   DeviceId             SystemInfo.deviceUniqueIdentifier: env DORVERO_DEVICE_ID, else an id kept in
 //                        PersistentDataPath/device-id (a fresh data folder is a fresh device)
 //   HasQuit              true once Application.Quit has ended the loop
+//   OpenedURLs           the URLs given to Application.OpenURL, in order (cleared by Reset)
+//   ConsoleLog           true (default): Debug.Log* write to stdout/stderr (Application.logMessageReceived
+//                        is raised either way)
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -54,6 +63,8 @@ namespace UnityEngine
         public static int ScreenWidth { get; set; } = 1920;
         public static int ScreenHeight { get; set; } = 1080;
         public static bool HasQuit { get; private set; }
+        public static bool ConsoleLog { get; set; } = true;
+        public static readonly List<string> OpenedURLs = new List<string>();
 
         public static string PersistentDataPath
         {
@@ -174,6 +185,30 @@ namespace UnityEngine
             return HasQuit;
         }
 
+        static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        public static void AddResource(string path, Object asset)
+        {
+            GameObject go = asset as GameObject;
+            if (go != null && !go.m_IsAsset && go.transform.parent == null) Engine.MakeAsset(go);
+            s_Resources[path] = asset;
+        }
+
+        public static void RemoveResource(string path) { s_Resources.Remove(path); }
+
+        internal static Object FindResource(string path)
+        {
+            Object asset;
+            return s_Resources.TryGetValue(path, out asset) && asset ? asset : null;
+        }
+
+        public static GameObject NewPrefab(string name)
+        {
+            GameObject go = new GameObject(name);
+            Engine.MakeAsset(go);
+            return go;
+        }
+
         public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
 
         public static void Focus(bool focused) { Engine.Broadcast("OnApplicationFocus", focused); }
@@ -189,6 +224,7 @@ namespace UnityEngine
             s_QuitRequested = false;
             HasQuit = false;
             PlayerPrefs.Unload();
+            OpenedURLs.Clear();
         }
 
         static void AdvanceTime()
