@@ -14,6 +14,7 @@ using RewardsController = DorveRo.MyVegas.Mobile.Network.Controllers.RewardsCont
 using GameController = DorveRo.MyVegas.Mobile.Network.Controllers.Games.IGameController;
 using MegaLuckyMachineController = DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachineController;
 using MegaLuckyMachine2Controller = DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine2Controller;
+using MegaLuckyMachine3Controller = DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine3Controller;
 using IapProduct = DorveRo.Network.IapProduct;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.Network;
@@ -113,6 +114,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     private DorveRo.MyVegas.Mobile.Network.Controllers.VideoBonusController VideoBonus;
     private DorveRo.MyVegas.Mobile.Network.Controllers.CouponController Coupon;
     private DorveRo.MyVegas.Mobile.Network.Controllers.DailyBonusController DailyBonus;
+    private DorveRo.MyVegas.Mobile.Network.Controllers.DailyBonusChestController DailyBonusChest;
     private DorveRo.MyVegas.Mobile.Network.Controllers.HourlyBonusController HourlyBonus;
     private DorveRo.MyVegas.Mobile.Network.Controllers.PurchaseController Purchase;
     private DorveRo.MyVegas.Mobile.Network.Controllers.RewardsController Rewards;
@@ -120,6 +122,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public DorveRo.MyVegas.Mobile.Network.Controllers.MegaLuckyMachineController MegaLuckyMachine;
     public DorveRo.MyVegas.Mobile.Network.Controllers.BingoController Bingo;
     public DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine2Controller MegaLuckyMachine2;
+    public DorveRo.ZalvaRia.Mobile.Network.Controllers.MegaLuckyMachine3Controller MegaLuckyMachine3;
     private GamesNetworkControllers Games;
     private DorveRo.MyVegas.Mobile.Network.Controllers.BalancesController Balances;
     #region Manager.
@@ -241,6 +244,12 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         MegaLuckyMachine = new MegaLuckyMachineController(endpointsIndex.GetPath("MegaLuckyMachine"));
         Bingo = new DorveRo.MyVegas.Mobile.Network.Controllers.BingoController(endpointsIndex.GetPath("Bingo"));
         MegaLuckyMachine2 = new MegaLuckyMachine2Controller(endpointsIndex.GetPath("MegaLuckyMachine2"));
+        MegaLuckyMachine3 = new MegaLuckyMachine3Controller(endpointsIndex.GetPath("MegaLuckyMachine3"));
+        // The chest's group is left out of an index that offers no chest; the chest calls then fail.
+        if (endpointsIndex.Paths.ContainsKey("DailyBonusChest"))
+        {
+            DailyBonusChest = new DorveRo.MyVegas.Mobile.Network.Controllers.DailyBonusChestController(endpointsIndex.GetPath("DailyBonusChest"));
+        }
 
         Games = new GamesNetworkControllers()
         {
@@ -674,10 +683,51 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void DailyBonusChest_Activate(Action<IDailyBonusChest> successCallback, Action failureCallback)
     {
+        if (DailyBonusChest == null)
+        {
+            PSLog.LogError("DailyBonusChest_Activate: the index names no DailyBonusChest endpoints.");
+            failureCallback();
+            return;
+        }
+
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            () => DailyBonusChest.Activate(),
+            transaction =>
+            {
+                successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.DailyBonusChest>) transaction).Response);
+            },
+            transaction =>
+            {
+                // Same 403-only failure rule as DailyBonus_Spin.
+                if (transaction.ErrorCode == 403)
+                {
+                    failureCallback();
+                    return true;
+                }
+
+                return false;
+            }));
     }
 
     public void DailyBonusChest_Claim(Action<Common> successCallback)
     {
+        if (DailyBonusChest == null)
+        {
+            PSLog.LogError("DailyBonusChest_Claim: the index names no DailyBonusChest endpoints.");
+            return;
+        }
+
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            () => DailyBonusChest.ClaimResult(),
+            transaction =>
+            {
+                var response = (transaction as Transaction<Common>);
+                successCallback(response.Response);
+            },
+            transaction =>
+            {
+                return false;
+            }));
     }
 
     public void HourlyBonus_Collect(Action<HourlyBonusCollectResponse> successCallback, Action failureCallback)
@@ -908,6 +958,52 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 // The response type is MegaLuckyMachine2State, not the MegaLuckyMachineState used
                 // by the first machine.
                 successCallback(((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.MegaLuckyMachine2State>) transaction).Response);
+            },
+            transaction =>
+            {
+                if (transaction.ErrorCode == 403)
+                {
+                    failureCallback();
+                    return true;
+                }
+
+                return false;
+            }));
+    }
+
+    public void MegaLuckyMachine3_Spin(int premiumSpent, Action<IMegaLuckyMachineSpinResult> successCallback, Action failureCallback)
+    {
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            () => MegaLuckyMachine3.Spin(premiumSpent),
+            transaction =>
+            {
+                if(successCallback == null)
+                    PSLog.LogError("NULL Callback!!:");
+                    
+                successCallback(((Transaction<DorveRo.MyVegas.Mobile.Network.Models.MegaLuckyMachineSpinResult>) transaction).Response);
+            },
+            transaction =>
+            {
+                if (transaction.ErrorCode == 403)
+                {
+                    failureCallback();
+                    return true;
+                }
+
+                return false;
+            }));
+    }
+    
+    public void MegaLuckyMachine3_GetState(Action<IMegaLuckyMachineState> successCallback, Action failureCallback)
+    {
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            () => MegaLuckyMachine3.GetState(),
+            transaction =>
+            {
+                if(successCallback == null)
+                    PSLog.LogError("NULL Callback!!:");
+
+                successCallback(((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.MegaLuckyMachine3State>) transaction).Response);
             },
             transaction =>
             {

@@ -131,12 +131,13 @@ public class MegaLuckySlot3SpinController : MonoBehaviour
     }
 
     /// <summary>
-    /// The wager is not used here, and the loop yields every frame until result is non-null before
-    /// handing it to HandleSpinResult.
+    /// Sends the wager as the spin request, and the loop yields every frame until result is
+    /// non-null before handing it to HandleSpinResult.
     /// </summary>
     protected IEnumerator SendSpinReelsRequest(int wager)
     {
         MegaLuckyMachineSpinResult result = null;
+        DotNetMobileServer.GetInstance().MegaLuckyMachine3_Spin(wager, x => result = x as MegaLuckyMachineSpinResult, () => { });
 
         while (result == null)
         {
