@@ -13,7 +13,30 @@ namespace DorveRo.Tests.Shell
         {
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
-            new GameObject("Managers");
+            new GameObject("Managers").AddComponent<SlotsConfigManager>();
+        }
+
+        [Fact]
+        public void A_level_up_with_the_dialog_turned_off_skips_the_queue_and_ends_half_a_second_later()
+        {
+            PlayerPrefs.SetInt("PlayerPrefs_LevelUpDialogOn", 0);
+            GlobalEventManager global = GlobalEventManager.GetInstance();
+            int ended = 0;
+            EventManager.LevelUpEndHandler onEnd = () => ended++;
+            EventManager.LevelUpEnd += onEnd;
+            try
+            {
+                EventManager.OnLevelUpStart(12, 0, 5, 0);
+                Assert.False(global.SupressedEventsPending());
+                PlayerLoop.RunFor(0.4f);
+                Assert.Equal(0, ended);
+                PlayerLoop.RunFor(0.2f);
+                Assert.Equal(1, ended);
+            }
+            finally
+            {
+                EventManager.LevelUpEnd -= onEnd;
+            }
         }
 
         [Fact]
