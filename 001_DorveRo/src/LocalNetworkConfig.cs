@@ -21,6 +21,12 @@ public static class LocalNetworkConfig
 	
 	public const string EDITOR_FACEBOOK_ACCESS_TOKEN_TRUNK = "";
 
+	/// <summary>
+	/// The base URL named by the environment variable DORVERO_BASE_URL (a server on this machine, such as
+	/// the stand-in backend); when set it is the local endpoint, and the one chosen. Read on every call.
+	/// </summary>
+	public static string BASE_URL { get { return System.Environment.GetEnvironmentVariable("DORVERO_BASE_URL"); } }
+
 	// Used to force the game into a specefic mode, override while debugging network issues
 	public static bool FORCE_PROD = false;
 	public static bool FORCE_STAGE = false;

@@ -13,11 +13,16 @@ public class SlotsNetworkConfig : CommonNetworkConfig
 	/// <summary>
 	/// Local endpoint does not use BASEPATH and is plain http.
 	/// </summary>
-	protected override string LOCAL_ENDPOINT { get { return "http://localhost/mobile/api"; } }
+	protected override string LOCAL_ENDPOINT { get { return string.IsNullOrEmpty(LocalNetworkConfig.BASE_URL) ? "http://localhost/mobile/api" : LocalNetworkConfig.BASE_URL; } }
 	protected override string HOTFIX_ENDPOINT { get { return "https://hotfix-slots.example" + BASEPATH; } }
 
     protected override void ConfigureEndPoint()
     {
+        // The base URL setting picks the local endpoint, also after another was chosen.
+        if (!string.IsNullOrEmpty(LocalNetworkConfig.BASE_URL) && baseUrl != LOCAL_ENDPOINT)
+        {
+            baseUrl = null;
+        }
         // Runs only while no URL is set, so once chosen the endpoint does not change for the life
         // of this config.
         if (baseUrl == null)
@@ -27,7 +32,12 @@ public class SlotsNetworkConfig : CommonNetworkConfig
             usingProduction = true;
             baseUrl = PRODUCTION_ENDPOINT;
 
-            if (LocalNetworkConfig.FORCE_PROD)
+            if (!string.IsNullOrEmpty(LocalNetworkConfig.BASE_URL))
+            {
+                usingLocal = true;
+                baseUrl = LOCAL_ENDPOINT;
+            }
+            else if (LocalNetworkConfig.FORCE_PROD)
             {
                 usingProduction = true;
                 baseUrl = PRODUCTION_ENDPOINT;

@@ -1,0 +1,61 @@
+// The program's start: does the Unity player's part and no more. Starts the stand-in backend on 127.0.0.1
+// (unless DORVERO_BASE_URL names a server), points the client's base URL setting at it, builds the scene
+// (Scene.Build) and runs the engine's frame loop until the game quits or the program is stopped (Ctrl+C).
+using System;
+using System.IO;
+using GameServer;
+using UnityEngine;
+
+namespace DorveRo.Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            StandInServer server = StartServer();
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DORVERO_RESOURCES_DIR")))
+                PlayerLoop.ResourcesPath = ResourcesFolder;
+            System.Diagnostics.Trace.Listeners.Add(new RemoteLogListener());
+            PlayerLoop.RealTime = true;
+            Console.CancelKeyPress += (sender, e) => { e.Cancel = true; Application.Quit(); };
+            try
+            {
+                Scene.Build();
+                PlayerLoop.RunUntilQuit();
+            }
+            finally
+            {
+                if (server != null) server.Stop();
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Starts the stand-in backend (port DORVERO_SERVER_PORT, else a free one; its asset folder beside
+        /// the program) and sets DORVERO_BASE_URL to it; null when DORVERO_BASE_URL already names a server.
+        /// </summary>
+        public static StandInServer StartServer()
+        {
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DORVERO_BASE_URL"))) return null;
+            int port;
+            int.TryParse(Environment.GetEnvironmentVariable("DORVERO_SERVER_PORT"), out port);
+            StandInServer server = new StandInServer(port, AssetFolder);
+            server.Start();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", server.BaseUrl);
+            Console.WriteLine("Stand-in backend at " + server.BaseUrl);
+            return server;
+        }
+
+        /// <summary>What the player build holds under Resources (the client's bundle manifest), copied beside the program.</summary>
+        public static string ResourcesFolder
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
+        }
+
+        /// <summary>The stand-in backend's asset folder (lite config, asset manifest), copied beside the program.</summary>
+        public static string AssetFolder
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "assets"); }
+        }
+    }
+}

@@ -1,0 +1,77 @@
+// The scene the Unity player would load: the first objects, with the project's own components, as the
+// code finds them (Managers, Managers/NativeBridge, Managers/MetaControllers, Managers/ViewManager and its anchors, /Viewport/Views,
+// the /Viewport/*Camera objects, Bootstrap). Every root is built inactive and then activated, so that,
+// as on a scene load, all of them exist before the first Awake.
+using UnityEngine;
+using DorveRo.NativeBridge;
+
+namespace DorveRo.Host
+{
+    public static class Scene
+    {
+        public static void Build()
+        {
+            AddBuildAssets();
+
+            GameObject managers = Root("Managers");
+            managers.AddComponent<SlotsConfigManager>();
+            Child(managers, "NativeBridge").AddComponent<NativeBridgeManager>();
+            Child(managers, "MetaControllers").AddComponent<SlotsMetaControllers>();
+
+            GameObject viewport = Root("Viewport");
+            Child(viewport, "Views");
+            Camera(viewport, "MainCamera").tag = "MainCamera";
+            Camera(viewport, "SubViewCamera");
+            Camera(viewport, "DialogCamera");
+            Camera(viewport, "BackgroundCamera");
+            Camera(viewport, "UI-DialogCamera");
+            Camera(viewport, "UICamera").AddComponent<tk2dCamera>();
+            Camera(viewport, "EffectsCamera");
+
+            ViewManager viewManager = Child(managers, "ViewManager").AddComponent<ViewManager>();
+            viewManager.backgroundAnchor = Child(viewport, "BackgroundAnchor");
+            viewManager.viewAnchor = Child(viewport, "ViewAnchor");
+            viewManager.dialogAnchor = Child(viewport, "DialogAnchor");
+            viewManager.alertAnchor = Child(viewport, "AlertAnchor");
+            viewManager.transitionAnchor = Child(viewport, "TransitionAnchor");
+
+            GameObject bootstrap = Root("Bootstrap");
+            bootstrap.AddComponent<Bootstrap>();
+
+            managers.SetActive(true);
+            viewport.SetActive(true);
+            bootstrap.SetActive(true);
+        }
+
+        /// <summary>
+        /// The data assets of the player build that the start reads and no file can hold here (a ScriptableObject
+        /// asset): the bingo config of the "main" bundle, which the client's bundle manifest
+        /// (Resources/Bundles/AssetManifest-Android.json) serves from Resources. Plain defaults.
+        /// </summary>
+        static void AddBuildAssets()
+        {
+            PlayerLoop.AddResource("Bundles/main/prefabs/Meta/Bingo/BingoConfig", ScriptableObject.CreateInstance<BingoConfig>());
+        }
+
+        static GameObject Root(string name)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            return go;
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go;
+        }
+
+        static GameObject Camera(GameObject viewport, string name)
+        {
+            GameObject go = Child(viewport, name);
+            go.AddComponent<UnityEngine.Camera>();
+            return go;
+        }
+    }
+}
