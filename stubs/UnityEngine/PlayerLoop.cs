@@ -22,8 +22,8 @@
 //   RealTime             false (default): time advances FrameStep per frame, realtimeSinceStartup too;
 //                        true: time is wall-clock time and frames are paced to Application.targetFrameRate
 //                        (60 when unset)
-//   WaitForWebRequests   true (default): with RealTime false, each frame first waits for the WWW /
-//                        UnityWebRequest calls in flight (up to WebRequestTimeout), so a request made in
+//   WaitForWebRequests   true (default): with RealTime false, each frame first waits for the WWW
+//                        requests in flight (up to WebRequestTimeout), so a request made in
 //                        one frame is done by the next
 //   PersistentDataPath   Application.persistentDataPath (PlayerPrefs file, caches): env DORVERO_DATA_DIR,
 //                        else <temp>/DorveRo
