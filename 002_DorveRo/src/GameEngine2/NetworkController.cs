@@ -163,7 +163,7 @@ namespace GameEngine2 {
 		}
 
 		public void showConnectionErrorDialog() {
-			Singleton<INetworkManager,NetworkManager>.Instance.RestartSession ();
+			NetworkManager.Instance.RestartSession ();
 		}
 		//callbacks for success/Failure Use Lambdas when you need to access instance data
 		

@@ -19,7 +19,7 @@ namespace GameEngine2.NetworkStrategies
                 string cheatString = WWW.EscapeURL(stringParams[0]);
 
                 yield return StartCoroutine(
-                    Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+                    NetworkManager.Instance.PerformRequest(
                         () => {
                             var request = RequestBuilder.Post(
                                 GetPath(string.Format("cheat?cheat={0}", cheatString))

@@ -23,7 +23,7 @@ namespace GameEngine2.NetworkStrategies
                 data = stringParams[1];
 
                 yield return StartCoroutine(
-                    Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+                    NetworkManager.Instance.PerformRequest(
                         () => {
                             var request = RequestBuilder.PostRawJson(
                                 GetPath(endPoint),

@@ -23,7 +23,7 @@ namespace GameEngine2.NetworkStrategies {
 		protected Uri GetPath(params object[] pathComponents)
 		{
 			string endpointKey = GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.EndpointKey;
-			string endpoint = Singleton<INetworkManager, NetworkManager>.Instance.GetEndpoint (endpointKey);
+			string endpoint = NetworkManager.Instance.GetEndpoint (endpointKey);
 			// concatenate the endpoint with all the path components
 			string path = string.Join (
 				"/", 

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DorveRo.Network;
+using DorveRo.Network.Models;
+using GameEngine2;
+using GameEngine2.ModelStrategies;
+using GameEngine2.Strategies;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.Engine2
+{
+    /// <summary>
+    /// A GameEngine2 game as the lobby opens it (GE2GameManager.TransitionToGame), on the definition the game
+    /// ships (001_DorveRo/src/Resources/Bundles/definitions/goldenlanterns.json), against a StandInServer.
+    /// </summary>
+    public class GameEngine2Tests : IDisposable
+    {
+        const string Game = "GoldenLanterns";
+        static bool deviceProviderRegistered;
+        readonly StandInServer server = new StandInServer();
+        readonly GameEvents events;
+        int modelReadyCount;
+
+        public GameEngine2Tests()
+        {
+            PlayerLoop.Reset();
+            PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "dorvero-engine2-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(PlayerLoop.PersistentDataPath);
+            PlayerLoop.ResourcesPath = Path.Combine(RepoRoot(), "001_DorveRo", "src", "Resources");
+            // Singletons keep their instance in static fields: drop the destroyed ones of an earlier test.
+            foreach (Type t in new[] { typeof(GE2GameManager), typeof(GE2ConfigManager), typeof(NetworkController), typeof(NetworkManager), typeof(DownloadHandler), typeof(CachedDataManager) })
+                for (Type b = t; b != null; b = b.BaseType)
+                    foreach (FieldInfo f in b.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (f.Name == "instance") f.SetValue(null, null);
+            if (!deviceProviderRegistered)
+            {
+                AuthenticationProviderFactory.RegisterProvider(new DeviceAuthenticatonProvider());
+                deviceProviderRegistered = true;
+            }
+            server.AddGame(Game);
+            server.Start();
+            INetworkManager network = NetworkManager.Instance;
+            network.ClientVersion = "1.0.0";
+            network.RootUrl = new Uri(server.BaseUrl);
+            StartUpInfo startup = null;
+            network.Connect<StartUpInfo>(DotNetMobileServer.GetInstance().InitializeDynamicEndpointControllers, s => startup = s, ConnectionType.Connect);
+            Assert.True(PlayerLoop.RunUntil(() => startup != null, 600));
+            bool listLoaded = false;
+            CachedDataManager.Instance.Init(new ICachedDataController[] { new GameListController(DownloadHandler.Instance) }, () => listLoaded = true);
+            Assert.True(PlayerLoop.RunUntil(() => listLoaded, 600));
+            // The scene's Bootstrap (not started here): the state request names its StartUp for recovery.
+            var boot = new GameObject("Bootstrap");
+            boot.SetActive(false);
+            Bootstrap.Instance = boot.AddComponent<Bootstrap>();
+            events = GE2GameManager.GetInstance().Events;
+            events.RegisterEvent(GameEvents.CoreEvents.MODEL_READY, d => modelReadyCount++);
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        static string RepoRoot()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "DorveRo.csproj"))) dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        /// <summary>Player level 1; line bets unlocked as the server's table (1..500 at level 1, 1000 at 2, ...).</summary>
+        class Level1Meta : IMetaInfo
+        {
+            public int getPlayerLevel() { return 1; }
+            public decimal getPlayerCoins() { return 1000000m; }
+            public List<MetaInfoUnlock> getAutoSpinUnlocks() { return new List<MetaInfoUnlock>(); }
+            public List<MetaInfoUnlock> GetLineBetUnlocks()
+            {
+                return new long[] { 1, 2, 5, 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000 }
+                    .Select(v => new MetaInfoUnlock((int)Math.Max(1, v / 500), v)).ToList();
+            }
+            public bool GetPromoGroupActive(string promoId, string promoGroup) { return false; }
+        }
+
+        void OpenGame()
+        {
+            GE2GameManager.GetInstance().TransitionToGame(Game, null, new Level1Meta(), new GE2ReflectionHandler(), DownloadHandler.Instance);
+            Assert.True(PlayerLoop.RunUntil(() => modelReadyCount > 0, 1200), "MODEL_READY never came");
+        }
+
+        long[] Wagers { get { return GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement("ValidPaylineWagers", (long[])null); } }
+
+        [Fact]
+        public void OpenGame_LoadsShippedDefinition_GetsState_RaisesModelReadyOnce()
+        {
+            OpenGame();
+            PlayerLoop.RunFrames(30);
+
+            GameModel model = GE2GameManager.GetInstance().GameModel;
+            Assert.Equal(Game, model.GameConfiguration.GameData.EndpointKey);
+            Assert.Equal(25, model.GameConfiguration.GameData.NumberOfPaylines);
+            Assert.True(GE2GameManager.GetInstance().getGameController().isModelReady());
+            Assert.Equal(1, modelReadyCount);
+            // The state answer went through the model strategies the definition names.
+            Assert.Equal(new long[] { 1, 2, 5, 10, 20, 50, 100, 200, 500 }, Wagers);
+        }
+
+        [Fact]
+        public void Wager_StepsUpAndDown_WithinLevelAndValidWagers_BetMaxStopsAtLevelCap()
+        {
+            OpenGame();
+            int lastComplete = -1;
+            events.RegisterEvent(GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, d => lastComplete = (int)d);
+
+            Assert.Equal(0, WagerController.GetWagerPerLineIndex());
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetIncrease);
+            Assert.Equal(1, lastComplete);
+            Assert.Equal(2, WagerController.GetCurrentWagerPerLine());
+            Assert.Equal(1, PlayerPrefs.GetInt("LastBet"));
+
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetDecrease);
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetDecrease);
+            Assert.Equal(0, WagerController.GetWagerPerLineIndex());
+
+            // Level 1 reaches 500 per line (index 8), not the 1000 that level 2 unlocks.
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetMax);
+            Assert.Equal(500, WagerController.GetCurrentWagerPerLine());
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetIncrease);
+            Assert.Equal(8, WagerController.GetWagerPerLineIndex());
+
+            // A total wager (line bet x cost to play) selects its index for the next refresh.
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, 25 * 20);
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetRefresh);
+            Assert.Equal(20, WagerController.GetCurrentWagerPerLine());
+        }
+
+        [Fact]
+        public void Spin_SendsWagerFromWagerController_AndPutsResultIntoModel()
+        {
+            OpenGame();
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetMax);
+            object spinResult = null;
+            events.RegisterEvent(GameEvents.CoreEvents.SPIN_RESULT_RECEIVED, d => spinResult = d);
+            Player player = server.State.Players.Single();
+            long xpBefore = player.Experience;
+
+            GE2Transaction result = null;
+            bool failed = false;
+            NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => result = t, () => failed = true));
+            Assert.True(PlayerLoop.RunUntil(() => result != null || failed, 1200));
+
+            Assert.False(failed);
+            Assert.NotNull(spinResult);
+            // The server stakes CLP's total: 25 lines x 500 (the experience grows by the wager).
+            Assert.Equal(25 * 500, player.Experience - xpBefore);
+            SpinModelStrategy spin = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>("SpinModelStrategy");
+            Assert.Equal(player.Game(Game.ToLowerInvariant()).LastReelIndex, spin.ReelIndex);
+        }
+
+        [Fact]
+        public void Strategies_CreatedByConfiguredTypeName_Linked_UnknownTypeSkipped()
+        {
+            OpenGame();
+            StageConfig stage = GE2GameManager.GetInstance().GameModel.GameConfiguration.GetStage("BaseGame");
+            stage.Strategies["Missing"] = new StrategyConfig { Type = "NoSuchStrategy" };
+            var root = new GameObject("Strategies");
+
+            var controller = new StrategyController();
+            controller.Init(root.transform);
+            Dictionary<string, AViewStrategy> made = controller.ProcessStrategies(stage);
+
+            Assert.Equal(new[] { "BetMax", "BetMaxButton" }, made.Keys.OrderBy(k => k));
+            var button = Assert.IsType<UIElementButtonStrategy>(made["BetMaxButton"]);
+            Assert.Same(button, Assert.IsType<BetMaxButtonStrategy>(made["BetMax"]).BetMaxButton);
+            Assert.Equal("ButtonSelect", button.ButtonSelectSoundName);
+            Assert.Same(root.transform, made["BetMax"].transform.parent);
+        }
+
+        [Fact]
+        public void ExternalConfiguration_AppendsModels_RootStageWinsOverExternal()
+        {
+            PlayerLoop.AddResource("Bundles/definitions/root", new TextAsset(
+                "{\"GameData\":{\"EndpointKey\":\"" + Game + "\"},\"ExternalConfiguration\":[\"Ext\"],"
+                + "\"Models\":{\"ModelStrategies\":[\"SpinModelStrategy\"]},\"Stages\":{\"A\":{\"Strategies\":{}}}}"));
+            PlayerLoop.AddResource("Bundles/definitions/ext", new TextAsset(
+                "{\"Models\":{\"ModelStrategies\":[\"SpinMetaDataModelStrategy\"]},"
+                + "\"Stages\":{\"A\":{\"InheritStages\":[\"B\"]},\"B\":{\"Strategies\":{}}}}"));
+            OpenGame();
+            GameConfiguration loaded = null;
+            GE2ConfigManager.GetInstance().LoadConfigJSON("Root", c => loaded = c);
+            Assert.True(PlayerLoop.RunUntil(() => loaded != null, 600));
+
+            Assert.Equal(new[] { "SpinModelStrategy", "SpinMetaDataModelStrategy" }, loaded.Models.ModelStrategies);
+            Assert.Null(loaded.Stages["A"].InheritStages);
+            Assert.True(loaded.HasStage("B"));
+        }
+    }
+}
