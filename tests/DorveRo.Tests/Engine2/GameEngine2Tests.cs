@@ -163,22 +163,42 @@ namespace DorveRo.Tests.Engine2
         }
 
         [Fact]
-        public void Strategies_CreatedByConfiguredTypeName_Linked_UnknownTypeSkipped()
+        public void Spin_Refused_CallsFailure_NoResult()
         {
             OpenGame();
-            StageConfig stage = GE2GameManager.GetInstance().GameModel.GameConfiguration.GetStage("BaseGame");
-            stage.Strategies["Missing"] = new StrategyConfig { Type = "NoSuchStrategy" };
-            var root = new GameObject("Strategies");
+            Player player = server.State.Players.Single();
+            player.Credits = 10;
+            bool resultSeen = false, networkFailed = false, failed = false, succeeded = false;
+            events.RegisterEvent(GameEvents.CoreEvents.SPIN_RESULT_RECEIVED, d => resultSeen = true);
+            events.RegisterEvent(GameEvents.CoreEvents.NETWORK_REQUEST_FAILED, d => networkFailed = true);
 
-            var controller = new StrategyController();
-            controller.Init(root.transform);
-            Dictionary<string, AViewStrategy> made = controller.ProcessStrategies(stage);
+            NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => succeeded = true, () => failed = true));
+            Assert.True(PlayerLoop.RunUntil(() => failed || succeeded, 1800));
+
+            Assert.True(failed && networkFailed);
+            Assert.False(succeeded || resultSeen);
+            Assert.True(NetworkController.GetInstance().lastEventDidFail);
+            Assert.Equal(10, player.Credits);
+        }
+
+        [Fact]
+        public void View_CreatesStrategiesByConfiguredTypeName_Linked_UnknownTypeSkipped()
+        {
+            OpenGame();
+            GE2GameManager.GetInstance().GameModel.GameConfiguration.GetStage("Entry").Strategies["Missing"] = new StrategyConfig { Type = "NoSuchStrategy" };
+            Dictionary<string, AViewStrategy> made = null;
+            events.RegisterEvent(GameEvents.CoreEvents.PARSED_STRATEGY_DATA, d => made = (Dictionary<string, AViewStrategy>)((List<object>)d)[0]);
+
+            // The GE2 subview (its prefab holds a GenericView) announces VIEW_READY; the entry stage then loads.
+            GenericView view = new GameObject("SubView").AddComponent<GenericView>();
+            view.StartCoroutine(view.PrepareView());
+            Assert.True(PlayerLoop.RunUntil(() => made != null, 600));
 
             Assert.Equal(new[] { "BetMax", "BetMaxButton" }, made.Keys.OrderBy(k => k));
             var button = Assert.IsType<UIElementButtonStrategy>(made["BetMaxButton"]);
             Assert.Same(button, Assert.IsType<BetMaxButtonStrategy>(made["BetMax"]).BetMaxButton);
             Assert.Equal("ButtonSelect", button.ButtonSelectSoundName);
-            Assert.Same(root.transform, made["BetMax"].transform.parent);
+            Assert.Equal("StrategyNode", made["BetMax"].transform.parent.name);
         }
 
         [Fact]
