@@ -16,7 +16,7 @@ namespace DorveRo.Tests.Engine2
 {
     /// <summary>
     /// A GameEngine2 game as the lobby opens it (GE2GameManager.TransitionToGame), on the definition the game
-    /// ships (001_DorveRo/src/Resources/Bundles/definitions/goldenlanterns.json), against a StandInServer.
+    /// ships (host/Resources/Bundles/definitions/goldenlanterns.json), against a StandInServer.
     /// </summary>
     public class GameEngine2Tests : IDisposable
     {
@@ -31,7 +31,7 @@ namespace DorveRo.Tests.Engine2
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "dorvero-engine2-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(PlayerLoop.PersistentDataPath);
-            PlayerLoop.ResourcesPath = Path.Combine(RepoRoot(), "001_DorveRo", "src", "Resources");
+            PlayerLoop.ResourcesPath = Path.Combine(RepoRoot(), "host", "Resources");   // what the start copies beside the program
             // Singletons keep their instance in static fields: drop the destroyed ones of an earlier test.
             foreach (Type t in new[] { typeof(GE2GameManager), typeof(GE2ConfigManager), typeof(NetworkController), typeof(NetworkManager), typeof(DownloadHandler), typeof(CachedDataManager) })
                 for (Type b = t; b != null; b = b.BaseType)
@@ -64,6 +64,7 @@ namespace DorveRo.Tests.Engine2
         public void Dispose()
         {
             server.Dispose();
+            foreach (string added in new[] { "goldenlanterns", "root", "ext" }) PlayerLoop.RemoveResource("Bundles/definitions/" + added);
         }
 
         static string RepoRoot()
@@ -160,6 +161,25 @@ namespace DorveRo.Tests.Engine2
             Assert.Equal(25 * 500, player.Experience - xpBefore);
             SpinModelStrategy spin = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>("SpinModelStrategy");
             Assert.Equal(player.Game(Game.ToLowerInvariant()).LastReelIndex, spin.ReelIndex);
+        }
+
+        [Fact]
+        public void Spin_WithSideWagerGame_StakesSideWagerPerLineBet()
+        {
+            // The same game defined with a side wager of 2 line bets.
+            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
+            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition.Replace("\"SideWager\": 0", "\"SideWager\": 2")));
+            OpenGame();
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetIncrease);
+            Player player = server.State.Players.Single();
+            long xpBefore = player.Experience;
+
+            bool done = false;
+            NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => done = true, () => done = true));
+            Assert.True(PlayerLoop.RunUntil(() => done, 1200));
+
+            Assert.Equal(27, WagerController.GetCostToPlay());
+            Assert.Equal(25 * 2 + 2 * 2, player.Experience - xpBefore);
         }
 
         [Fact]
