@@ -170,7 +170,7 @@ namespace GameEngine2.Strategies
         parameters.Add("v", eventData.VParameter);
       }
 
-      Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
+      UniversalAnalyticsManager.Instance.LogEventWithParameters(
         eventData.TrackingEvent,
         parameters,
         null);
