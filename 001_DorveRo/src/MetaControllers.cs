@@ -9,6 +9,7 @@ public class MetaControllers : Manager {
 
     public DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveController ProgressiveController { get; protected set; }
     public BingoController BingoCtrl { get; protected set; }
+    public DorveRo.MyVegas.Mobile.Meta.Social.Controllers.ClientGiftController GiftController { get; protected set; }
 
     public static new MetaControllers GetInstance() {
         return Manager.GetInstance<MetaControllers>(ref instance);
@@ -34,6 +35,8 @@ public class MetaControllers : Manager {
     /// controllers so the flag stays accurate.
     /// </summary>
     public virtual void SetupGameSpecificControllers() {
+        GiftController = new DorveRo.MyVegas.Mobile.Meta.Social.Controllers.ClientGiftController();
+        GiftController.RegisterEvents();
         this.ControllersInitialized = true;
     }
 }

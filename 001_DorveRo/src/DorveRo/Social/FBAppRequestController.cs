@@ -40,7 +40,7 @@ namespace DorveRo.Social
 			this.giftRequests.Clear();
 		}
 
-		private void SendGiftEventCallback (GiftingDataInfo giftData, FacebookUserInfo fbUserInfo, int userLevel)
+		internal void SendGiftEventCallback (GiftingDataInfo giftData, FacebookUserInfo fbUserInfo, int userLevel)
 		{
 			Trace.TraceInformation ("Send gift event received with data: " + giftData);
 
@@ -79,6 +79,10 @@ namespace DorveRo.Social
 							else
 							{
                                 Trace.TraceInformation("Received successfull send gift callback, response was: " + postRequestResult.RawResult);
+								if (!postRequestResult.Cancelled)
+								{
+									DorveRo.MyVegas.Mobile.Meta.Events.EventController.TriggerEvent("SendGiftSuccess", fbUserInfo, (int)giftData.CreditsValue, userLevel);
+								}
 							}
 						}
 					},

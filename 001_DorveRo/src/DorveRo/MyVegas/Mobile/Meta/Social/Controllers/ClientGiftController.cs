@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Facebook.Unity;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Meta;
 using DorveRo.MyVegas.Mobile.Meta.Events;
@@ -23,12 +25,18 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers
         /// </summary>
         private IGiftingDataInfo currentGiftData;
 
+        /// <summary>
+        /// Sends the gift app requests and reads the ones received.
+        /// </summary>
+        private FBAppRequestController appRequestController;
+
         /* References to prefabs */
         private GameObject confirmDialogPrefab;
 
         public ClientGiftController()
         {
             currentGiftData = null;
+            appRequestController = new FBAppRequestController();
         }
 
         public void RegisterEvents()
@@ -67,6 +75,53 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers
 
             // Show the confirmation dialog
             EventController.OnEvent<FacebookUserInfo, int, int>("SendGiftSuccess", OnSendGiftSuccess);
+
+            // Requests of the gift dialog and the messages button, answered through Facebook
+            EventController.OnEvent<GiftingDataInfo, FacebookUserInfo, ProfilePicController, int>("SendGiftAppRequest",
+                (GiftingDataInfo giftData, FacebookUserInfo friendInfo, ProfilePicController picController, int friendLevel) =>
+                {
+                    appRequestController.SendGiftEventCallback(giftData, friendInfo, friendLevel);
+                });
+            EventController.OnEvent("GetSuggestedFriends", GetSuggestedFriends);
+            EventController.OnEvent("GetFBAppRequests", () =>
+            {
+                if (FB.IsLoggedIn)
+                {
+                    appRequestController.RetrieveFBAppRequests(AccessToken.CurrentAccessToken.TokenString);
+                }
+            });
+        }
+
+        /* Reads the player's Facebook friends and hands them to the gift dialog as the
+         * friends that can be gifted.
+         */
+        private void GetSuggestedFriends()
+        {
+            if (!FB.IsLoggedIn)
+            {
+                EventController.TriggerEvent("SuggestedFriendsReceived", new GiftingFriends());
+                return;
+            }
+            FB.API("me/friends", Facebook.Unity.HttpMethod.GET, (IGraphResult result) =>
+            {
+                List<object> friends = new List<object>();
+                object data;
+                if (result != null && string.IsNullOrEmpty(result.Error) && result.ResultDictionary != null
+                    && result.ResultDictionary.TryGetValue("data", out data) && data is List<object>)
+                {
+                    foreach (object friend in (List<object>)data)
+                    {
+                        IDictionary<string, object> friendData = friend as IDictionary<string, object>;
+                        if (friendData != null && friendData.ContainsKey("id"))
+                        {
+                            friends.Add(new Dictionary<string, object> { { "FacebookId", friendData["id"] } });
+                        }
+                    }
+                }
+                GiftingFriends giftingFriends = JsonConvert.DeserializeObject<GiftingFriends>(
+                    JsonConvert.SerializeObject(new Dictionary<string, object> { { "Friends", friends } }));
+                EventController.TriggerEvent("SuggestedFriendsReceived", giftingFriends);
+            }, new Dictionary<string, string>() { { "access_token", AccessToken.CurrentAccessToken.TokenString } });
         }
 
         /* Call back when send gift to facebook id returns success, now
