@@ -29,6 +29,7 @@ namespace DorveRo.Tests.Meta
         {
             Environment.SetEnvironmentVariable("DORVERO_FB_FRIENDS", null);
             EventController.RemoveAllEvents();
+            FB.LogOut();
         }
 
         [Fact]
