@@ -225,6 +225,7 @@ namespace UnityEngine
             HasQuit = false;
             PlayerPrefs.Unload();
             OpenedURLs.Clear();
+            s_Resources.Clear();
         }
 
         static void AdvanceTime()

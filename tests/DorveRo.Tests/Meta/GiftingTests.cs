@@ -18,9 +18,7 @@ namespace DorveRo.Tests.Meta
 
         public GiftingTests()
         {
-            PlayerLoop.Reset();
-            dataDir = Path.Combine(Path.GetTempPath(), "dorvero-meta-gift-" + Guid.NewGuid().ToString("N"));
-            PlayerLoop.PersistentDataPath = dataDir;
+            dataDir = Fresh.Player("meta-gift");
             EventController.RemoveAllEvents();
             Environment.SetEnvironmentVariable("DORVERO_FB_FRIENDS", "1001:Ann Lee,1002:Bob Ray");
         }
