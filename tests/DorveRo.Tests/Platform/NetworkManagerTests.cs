@@ -273,5 +273,21 @@ namespace DorveRo.Tests.Platform
             Assert.NotNull(retry);
             Assert.Equal(0, fatalFailures);
         }
+    
+        [Fact]
+        public void Heartbeat_ComesAfterAQuietInterval_AndActivityPutsItOff()
+        {
+            Login();
+            PlayerLoop.RunFrames(30);
+            int requests = 0;
+            network.OnNetworkRequestStarted += () => requests++;
+
+            PlayerLoop.RunFor(45f);
+            GetBalances();
+            PlayerLoop.RunFor(45f);
+            Assert.Equal(1, requests);
+            PlayerLoop.RunFor(20f);
+            Assert.Equal(2, requests);
+        }
     }
 }
