@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -17,7 +18,9 @@ namespace DorveRo.Tests.Platform
     /// <summary>The network layer on the frame loop against the backend stand-in: login, request shape, error and recovery paths.</summary>
     public class NetworkManagerTests : IDisposable
     {
-        static bool deviceProviderRegistered;
+        static readonly FieldInfo Providers = typeof(AuthenticationProviderFactory).GetField("providers", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly FieldInfo NetworkInstance = typeof(DorveRo.Network.Singleton<INetworkManager, NetworkManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+        readonly object otherProviders = Providers.GetValue(null);
         readonly StandInServer server;
         readonly string assets = Path.Combine(Path.GetTempPath(), "dorvero-platform-assets-" + Guid.NewGuid().ToString("N"));
         INetworkManager network;
@@ -31,18 +34,18 @@ namespace DorveRo.Tests.Platform
             File.WriteAllText(Path.Combine(assets, "page.txt"), "{\"Credits\":1}");
             server = new StandInServer(0, assets);
             server.Start();
-            if (!deviceProviderRegistered)
-            {
-                // As Bootstrap does before it connects.
-                AuthenticationProviderFactory.RegisterProvider(new DeviceAuthenticatonProvider());
-                deviceProviderRegistered = true;
-            }
+            // The device provider only, as Bootstrap registers it (the providers other tests registered are put back after).
+            Providers.SetValue(null, new List<IAuthenticationProviderFactory>());
+            AuthenticationProviderFactory.RegisterProvider(new DeviceAuthenticatonProvider());
             NewSession();
         }
 
         public void Dispose()
         {
             server.Dispose();
+            Providers.SetValue(null, otherProviders);
+            NetworkInstance.SetValue(null, null);
+            Bootstrap.Instance = null;
         }
 
         /// <summary>A clean engine (PlayerPrefs read again from the data folder, as after an app restart) and a new NetworkManager.</summary>
@@ -50,7 +53,7 @@ namespace DorveRo.Tests.Platform
         {
             PlayerLoop.Reset();
             // The singleton keeps its instance in a static field; the one destroyed by Reset is dropped.
-            typeof(DorveRo.Network.Singleton<INetworkManager, NetworkManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            NetworkInstance.SetValue(null, null);
             // The scene's Bootstrap: the controllers keep its StartUp as their recovery (its own start is not run here).
             var bootstrap = new GameObject("Bootstrap");
             bootstrap.SetActive(false);
