@@ -260,23 +260,20 @@ namespace DorveRo.Tests.Platform
         }
 
         [Fact]
-        public void ResponseThatIsNotJson_FailsAsNoAnswerAndAwaitsTheNetwork()
+        public void ResponseThatIsNotJson_GoesToTheFailureHandler()
         {
-            Action retry = null;
             int succeeded = 0;
             int? errorCode = -1;
-            network.OnNetworkError += r => retry = r;
 
+            // A 200 answer whose Content-Type is text/plain.
             Perform(() => new Transaction<Balances>(RequestBuilder.Get(new Uri("assets/page.txt", UriKind.Relative)), null, false),
-                t => succeeded++, t => { errorCode = t.ErrorCode; return false; });
-            PlayerLoop.RunUntil(() => retry != null, 600);
+                t => succeeded++, t => { errorCode = t.ErrorCode; return true; });
+            PlayerLoop.RunUntil(() => errorCode != -1, 600);
 
             Assert.Equal(0, succeeded);
             Assert.Null(errorCode);
-            Assert.NotNull(retry);
-            Assert.Equal(0, fatalFailures);
         }
-    
+
         [Fact]
         public void Heartbeat_ComesAfterAQuietInterval_AndActivityPutsItOff()
         {
@@ -291,6 +288,31 @@ namespace DorveRo.Tests.Platform
             Assert.Equal(1, requests);
             PlayerLoop.RunFor(20f);
             Assert.Equal(2, requests);
+        }
+    
+        [Fact]
+        public void NoAnswer_WaitsForTheNetworkThenRetriesTheRequest()
+        {
+            Login();
+            Action retry = null;
+            int restored = 0;
+            network.OnNetworkError += r => retry = r;
+            network.OnNetworkRestored += () => restored++;
+            server.Stop();
+
+            Balances balances = null;
+            DotNetMobileServer.GetInstance().GetBalances(b => balances = b);
+            PlayerLoop.RunUntil(() => retry != null, 600);
+            Assert.Null(balances);
+            // The network is back (the stand-in listens again, on a new port).
+            server.Start();
+            network.RootUrl = new Uri(server.BaseUrl);
+            retry();
+            PlayerLoop.RunUntil(() => balances != null, 600);
+
+            Assert.Equal(server.State.Players.Single().Credits, balances.Credits);
+            Assert.Equal(1, restored);
+            Assert.Equal(0, fatalFailures);
         }
     }
 }
