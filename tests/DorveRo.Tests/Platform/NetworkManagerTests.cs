@@ -67,6 +67,8 @@ namespace DorveRo.Tests.Platform
         StartUpInfo Login()
         {
             StartUpInfo startup = null;
+            // As Bootstrap connects: NetworkManager builds its controllers from the index's paths, then
+            // InitializeDynamicEndpointControllers builds DotNetMobileServer's (a path missing from the index throws and stops the login).
             network.Connect<StartUpInfo>(DotNetMobileServer.GetInstance().InitializeDynamicEndpointControllers, s => startup = s, ConnectionType.Connect);
             Assert.True(PlayerLoop.RunUntil(() => startup != null, 600));
             return startup;
