@@ -366,7 +366,7 @@ namespace GameServer
             return Response.Ok(new
             {
                 AccessToken = player.AccessToken,
-                HeartbeatIntervalSeconds = 60,
+                HeartbeatIntervalSeconds = server.HeartbeatIntervalSeconds,
                 SendDeviceInfo = true,
                 AccountId = player.AccountId,
                 AccountSupportCode = "SI-" + player.AccountId,

@@ -69,6 +69,12 @@ namespace GameServer
 
         public int Port { get; private set; }
 
+        /// <summary>How far the server's clock (the <c>Date</c> header) is ahead of this machine's; zero by default.</summary>
+        public TimeSpan ClockOffset { get; set; }
+
+        /// <summary>The heartbeat interval that startup gives the client (seconds); 60 by default.</summary>
+        public int HeartbeatIntervalSeconds { get; set; } = 60;
+
         /// <summary>For example "http://127.0.0.1:5123/" (ends with a slash, as the client resolves relative paths against it).</summary>
         public string BaseUrl { get { return "http://127.0.0.1:" + Port.ToString(CultureInfo.InvariantCulture) + "/"; } }
 
@@ -194,12 +200,12 @@ namespace GameServer
             return null;
         }
 
-        private static void Write(Stream stream, Response response)
+        private void Write(Stream stream, Response response)
         {
             string reason = Reason(response.Status);
             var head = new StringBuilder();
             head.Append("HTTP/1.1 ").Append(response.Status).Append(' ').Append(reason).Append("\r\n");
-            head.Append("Date: ").Append(DateTime.UtcNow.ToString("R", CultureInfo.InvariantCulture)).Append("\r\n");
+            head.Append("Date: ").Append((DateTime.UtcNow + ClockOffset).ToString("R", CultureInfo.InvariantCulture)).Append("\r\n");
             // The client reads its error code from a STATUS header, as the engine's WWW reports it.
             head.Append("STATUS: HTTP/1.1 ").Append(response.Status).Append(' ').Append(reason).Append("\r\n");
             head.Append("Content-Type: ").Append(response.ContentType).Append("\r\n");
