@@ -1,8 +1,10 @@
 // The program's start: does the Unity player's part and no more. Starts the stand-in backend on 127.0.0.1
 // (unless DORVERO_BASE_URL names a server), points the client's base URL setting at it, builds the scene
-// (Scene.Build) and runs the engine's frame loop until the game quits or the program is stopped (Ctrl+C).
+// (Scene.Build) and runs the engine's frame loop until the game quits or the program is stopped (Ctrl+C,
+// SIGTERM: the game quits as on the player's quit, PlayerPrefs saved).
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using GameServer;
 using UnityEngine;
 
@@ -18,6 +20,7 @@ namespace DorveRo.Host
             System.Diagnostics.Trace.Listeners.Add(new RemoteLogListener());
             PlayerLoop.RealTime = true;
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; Application.Quit(); };
+            using var stop = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => { context.Cancel = true; Application.Quit(); });
             try
             {
                 Scene.Build();

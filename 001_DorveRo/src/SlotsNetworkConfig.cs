@@ -18,13 +18,14 @@ public class SlotsNetworkConfig : CommonNetworkConfig
 
     protected override void ConfigureEndPoint()
     {
-        // The base URL setting picks the local endpoint, also after another was chosen.
+        // The base URL setting (LocalNetworkConfig.BASE_URL) picks the local endpoint, also after
+        // another was chosen.
         if (!string.IsNullOrEmpty(LocalNetworkConfig.BASE_URL) && baseUrl != LOCAL_ENDPOINT)
         {
             baseUrl = null;
         }
         // Runs only while no URL is set, so once chosen the endpoint does not change for the life
-        // of this config.
+        // of this config unless the base URL setting changes.
         if (baseUrl == null)
         {
             // Production is the default; the flags below override it in priority order PROD,
