@@ -1,6 +1,7 @@
 // The scene the Unity player would load: the first objects, with the project's own components, as the
-// code finds them (Managers, Managers/NativeBridge, Managers/MetaControllers, Managers/ViewManager and its anchors, /Viewport/Views,
-// the /Viewport/*Camera objects, Bootstrap). Every root is built inactive and then activated, so that,
+// code finds them (Managers with SlotsConfigManager, Managers/NativeBridge, Managers/MetaControllers,
+// Managers/ViewManager and its anchors, /Viewport/Views, the /Viewport/*Camera objects, Bootstrap), and the
+// build's data assets that no file holds here. Every root is built inactive and then activated, so that,
 // as on a scene load, all of them exist before the first Awake.
 using UnityEngine;
 using DorveRo.NativeBridge;
