@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -10,208 +9,171 @@ using Xunit;
 using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using SlotsSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 
-/// <summary>
-/// The spin jobs through DotNetMobileServer against the stand-in backend: each game found by the name its
-/// view passes, spin results read by the games' own models, free-spin triggers, and spins refused for want
-/// of chips.
-/// </summary>
-public class SlotsSpinTests : IDisposable
+namespace DorveRo.Tests.Slots
 {
-    // The views of the 18 slot games; each passes its GameName() to DotNetMobileServer.
-    private static readonly Type[] GameViews =
-    {
-        typeof(AdornedPeacockSlotSubView), typeof(BullMysterySlotSubView), typeof(ChinaMysterySlotsSubView),
-        typeof(ChinaShoresSlotSubView), typeof(DragonPhoenixSlotSubView), typeof(FlyingFortuneSlotsSubView),
-        typeof(LionFestivalSlotsSubView), typeof(LionFestivalProgressiveSlotsSubView), typeof(MagnifyingMagicSlotSubView),
-        typeof(MaskedBallNightsSlotsSubView), typeof(MayanChiefSlotsSubView), typeof(OpulentPhoenixSlotSubView),
-        typeof(RichesWithDaikokuSlotSubView), typeof(RichesDaikokuProgressiveSlotSubView), typeof(RioDreamsSlotsSubView),
-        typeof(SolsticeCelebrationSlotSubView), typeof(SparklingNightlifeSlotSubView), typeof(WildAztecSlotsSubView),
-    };
-
-    private readonly GameServer.StandInServer server;
-    private readonly DotNetMobileServer mobileServer;
-
-    public SlotsSpinTests()
-    {
-        PlayerLoop.Reset();
-        PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "dorvero-slots-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(PlayerLoop.PersistentDataPath);
-        ForgetDestroyedSingletons();
-        new GameObject("Managers").AddComponent<SlotsConfigManager>();
-        // The scene's Bootstrap (the game's recovery restarts through it); its own start-up is not run here.
-        // The slot games' meta controllers (progressive, bingo, adventure), as the game's managers hold them.
-        SlotsMetaControllers.GetInstance();
-        new GameObject("Bootstrap").AddComponent<Bootstrap>().enabled = false;
-        server = new GameServer.StandInServer(0);
-        server.Start();
-
-        // As Bootstrap does on a desktop device: a device account, the index, then startup.
-        AuthenticationProviderFactory.RegisterProvider(new DeviceAuthenticatonProvider());
-        var network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance;
-        network.ClientVersion = "1.0";
-        network.RootUrl = new Uri(server.BaseUrl);
-        mobileServer = DotNetMobileServer.GetInstance();
-        bool started = false;
-        network.Connect<DorveRo.Network.Models.StartUpInfo>(mobileServer.InitializeDynamicEndpointControllers, s => started = true);
-        PlayerLoop.RunUntil(() => started, maxFrames: 600);
-        Assert.True(started, "startup against the stand-in");
-    }
-
     /// <summary>
-    /// A fresh scene is a fresh process for the game: static references to objects of the last scene go.
+    /// The spin jobs through DotNetMobileServer against the stand-in backend: each game found by the name its
+    /// view passes, spin results read by the games' own models, free-spin triggers, and spins refused for want
+    /// of chips.
     /// </summary>
-    private static void ForgetDestroyedSingletons()
+    public class SlotsSpinTests : IDisposable
     {
-        var types = typeof(DotNetMobileServer).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
-            .Concat(new[] { typeof(DorveRo.Network.Singleton<INetworkManager, NetworkManager>) });
-        foreach (Type type in types)
+        // The views of the 18 slot games; each passes its GameName() to DotNetMobileServer.
+        private static readonly Type[] GameViews =
         {
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+            typeof(AdornedPeacockSlotSubView), typeof(BullMysterySlotSubView), typeof(ChinaMysterySlotsSubView),
+            typeof(ChinaShoresSlotSubView), typeof(DragonPhoenixSlotSubView), typeof(FlyingFortuneSlotsSubView),
+            typeof(LionFestivalSlotsSubView), typeof(LionFestivalProgressiveSlotsSubView), typeof(MagnifyingMagicSlotSubView),
+            typeof(MaskedBallNightsSlotsSubView), typeof(MayanChiefSlotsSubView), typeof(OpulentPhoenixSlotSubView),
+            typeof(RichesWithDaikokuSlotSubView), typeof(RichesDaikokuProgressiveSlotSubView), typeof(RioDreamsSlotsSubView),
+            typeof(SolsticeCelebrationSlotSubView), typeof(SparklingNightlifeSlotSubView), typeof(WildAztecSlotsSubView),
+        };
+
+        private readonly SlotsStandIn standIn = new SlotsStandIn();
+        private readonly DotNetMobileServer mobileServer;
+
+        public SlotsSpinTests()
+        {
+            mobileServer = standIn.MobileServer;
+        }
+
+        public void Dispose()
+        {
+            standIn.Dispose();
+        }
+
+        private static string NameItsViewPasses(Type view)
+        {
+            return ((SlotsSubView)RuntimeHelpers.GetUninitializedObject(view)).GameName();
+        }
+
+        private GameServer.Player Player
+        {
+            get { return standIn.Player; }
+        }
+
+        private SlotsSpinResult Spin(string game, long perLine)
+        {
+            SlotsSpinResult result = null;
+            bool failed = false;
+            mobileServer.Slots_Spin(game, perLine, 30, r => result = r, () => failed = true);
+            PlayerLoop.RunUntil(() => result != null || failed, maxFrames: 600);
+            return result;
+        }
+
+        private ISpinResult FreeSpin(string game, long perLine, int remaining, int total)
+        {
+            ISpinResult result = null;
+            bool failed = false;
+            mobileServer.Slots_FreeSpin(game, perLine, remaining, new[] { total }, r => result = r, () => failed = true);
+            PlayerLoop.RunUntil(() => result != null || failed, maxFrames: 600);
+            return result;
+        }
+
+        private IGameModelsMetaData MetaData(string game)
+        {
+            IGameModelsMetaData metaData = null;
+            bool failed = false;
+            mobileServer.Game_GetMetaData(game, m => metaData = m, () => failed = true);
+            PlayerLoop.RunUntil(() => metaData != null || failed, maxFrames: 600);
+            return metaData;
+        }
+
+        [Fact]
+        public void EachGameIsFoundByTheNameItsViewPasses()
+        {
+            object games = typeof(DotNetMobileServer).GetField("Games", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mobileServer);
+            MethodInfo find = games.GetType().GetMethod("Find");
+            foreach (Type view in GameViews)
             {
-                if (!field.IsLiteral && !field.IsInitOnly && field.GetValue(null) is UnityEngine.Object held && held == null)
+                string name = NameItsViewPasses(view);
+                Assert.True(find.Invoke(games, new object[] { name }) != null, name + ": Find");
+
+                IGameModelsMetaData metaData = MetaData(name);
+                Assert.True(metaData != null, name + ": Game_GetMetaData");
+                Assert.True(metaData.GetState("SlotsState") is SlotsState, name + ": SlotsState");
+
+                SlotsSpinResult spin = Spin(name, 10);
+                Assert.True(spin != null, name + ": Slots_Spin");
+                Assert.Equal(5, spin.ReelsBySymbolIndex.Length);
+
+                // Every game but DragonPhoenix has free spins; give the player some so the request is answered.
+                if (view != typeof(DragonPhoenixSlotSubView))
                 {
-                    field.SetValue(null, null);
+                    foreach (GameServer.GameProgress progress in Player.Games.Values)
+                    {
+                        progress.FreeSpinsRemaining = progress.FreeSpinsTotal = 1;
+                        progress.FreeSpinRequiredWager = 300;
+                    }
+                    Assert.True(FreeSpin(name, 10, 1, 1) != null, name + ": Slots_FreeSpin");
                 }
             }
         }
-    }
 
-    public void Dispose()
-    {
-        server.Dispose();
-    }
-
-    private static string NameItsViewPasses(Type view)
-    {
-        return ((SlotsSubView)RuntimeHelpers.GetUninitializedObject(view)).GameName();
-    }
-
-    private GameServer.Player Player
-    {
-        get { return server.State.Players.Single(); }
-    }
-
-    private SlotsSpinResult Spin(string game, long perLine)
-    {
-        SlotsSpinResult result = null;
-        bool failed = false;
-        mobileServer.Slots_Spin(game, perLine, 30, r => result = r, () => failed = true);
-        PlayerLoop.RunUntil(() => result != null || failed, maxFrames: 600);
-        return result;
-    }
-
-    private ISpinResult FreeSpin(string game, long perLine, int remaining, int total)
-    {
-        ISpinResult result = null;
-        bool failed = false;
-        mobileServer.Slots_FreeSpin(game, perLine, remaining, new[] { total }, r => result = r, () => failed = true);
-        PlayerLoop.RunUntil(() => result != null || failed, maxFrames: 600);
-        return result;
-    }
-
-    private IGameModelsMetaData MetaData(string game)
-    {
-        IGameModelsMetaData metaData = null;
-        bool failed = false;
-        mobileServer.Game_GetMetaData(game, m => metaData = m, () => failed = true);
-        PlayerLoop.RunUntil(() => metaData != null || failed, maxFrames: 600);
-        return metaData;
-    }
-
-    [Fact]
-    public void EachGameIsFoundByTheNameItsViewPasses()
-    {
-        object games = typeof(DotNetMobileServer).GetField("Games", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mobileServer);
-        MethodInfo find = games.GetType().GetMethod("Find");
-        foreach (Type view in GameViews)
+        [Fact]
+        public void SpinResultReadsLineWinsIntoTotalPayoutAndBalance()
         {
-            string name = NameItsViewPasses(view);
-            Assert.True(find.Invoke(games, new object[] { name }) != null, name + ": Find");
-
-            IGameModelsMetaData metaData = MetaData(name);
-            Assert.True(metaData != null, name + ": Game_GetMetaData");
-            Assert.True(metaData.GetState("SlotsState") is SlotsState, name + ": SlotsState");
-
-            SlotsSpinResult spin = Spin(name, 10);
-            Assert.True(spin != null, name + ": Slots_Spin");
-            Assert.Equal(5, spin.ReelsBySymbolIndex.Length);
-
-            // Every game but DragonPhoenix has free spins; give the player some so the request is answered.
-            if (view != typeof(DragonPhoenixSlotSubView))
+            const long perLine = 20;
+            SlotsSpinResult win = null;
+            decimal before = 0;
+            for (int i = 0; i < 100 && win == null; i++)
             {
-                foreach (GameServer.GameProgress progress in Player.Games.Values)
+                before = Player.Credits;
+                SlotsSpinResult spin = Spin("Chinamystery", perLine);
+                Assert.True(spin.PLW.Length % 3 == 0);
+                win = spin.TotalPayout > 0 ? spin : null;
+            }
+            Assert.NotNull(win);
+
+            // PLW is [line, win, count] per winning line; the total is the sum of the line wins.
+            Assert.Equal(win.PLW.Where((v, i) => i % 3 == 1).Sum(), win.TotalPayout);
+            Assert.True(win.PLW[2] >= 3 && win.PLW[0] <= 1);
+            // The wager is 30 lines at the line bet; the balance moves by the win less the wager.
+            Assert.Equal(before - 30 * perLine + win.TotalPayout, win.Common.Balances.Credits);
+            Assert.Equal(5, win.ReelIndices.Length);
+        }
+
+        [Fact]
+        public void FreeSpinTriggerIsReadAndCountedDownInTheGameState()
+        {
+            var state = (SlotsState)MetaData("Chinamystery").GetState("SlotsState");
+            SlotsSpinResult trigger = null;
+            for (int i = 0; i < 800 && trigger == null; i++)
+            {
+                SlotsSpinResult spin = Spin("Chinamystery", 10);
+                var component = spin.getComponent<InstantFreeSpinsSpinResult>();
+                Assert.NotNull(component);
+                trigger = component.HasTriggered() ? spin : null;
+                if (trigger == null)
                 {
-                    progress.FreeSpinsRemaining = progress.FreeSpinsTotal = 1;
-                    progress.FreeSpinRequiredWager = 300;
+                    state.ApplySpinResult(spin);
+                    Assert.True(state.FreeSpinState == null || state.FreeSpinState.Length == 0);
                 }
-                Assert.True(FreeSpin(name, 10, 1, 1) != null, name + ": Slots_FreeSpin");
             }
-        }
-    }
+            Assert.NotNull(trigger);
+            Assert.Equal(10, trigger.getComponent<InstantFreeSpinsSpinResult>().FreeSpinsTriggerInstant.NumFreeSpins);
 
-    [Fact]
-    public void SpinResultReadsLineWinsIntoTotalPayoutAndBalance()
-    {
-        const long perLine = 20;
-        SlotsSpinResult win = null;
-        decimal before = 0;
-        for (int i = 0; i < 100 && win == null; i++)
+            // Applied to the state, the trigger opens 10 free spins; each free spin counts one down and costs nothing.
+            state.ApplySpinResult(trigger);
+            Assert.Equal(10, state.FreeSpinState[0].NumRemainingFreeSpins);
+            decimal credits = Player.Credits;
+            ISpinResult free = FreeSpin("Chinamystery", 10, 10, 10);
+            state.ApplySpinResult(free);
+            Assert.Equal(9, state.FreeSpinState[0].NumRemainingFreeSpins);
+            Assert.Equal(credits + free.TotalPayout, free.Common.Balances.Credits);
+        }
+
+        [Fact]
+        public void SpinIsRefusedForWantOfChips()
         {
-            before = Player.Credits;
-            SlotsSpinResult spin = Spin("Chinamystery", perLine);
-            Assert.True(spin.PLW.Length % 3 == 0);
-            win = spin.TotalPayout > 0 ? spin : null;
+            Player.Credits = 299;
+            bool failed = false;
+            SlotsSpinResult result = null;
+            mobileServer.Slots_Spin("Chinamystery", 10, 30, r => result = r, () => failed = true);
+            PlayerLoop.RunUntil(() => failed || result != null, maxFrames: 600);
+            Assert.True(failed);
+            Assert.Null(result);
+            Assert.Equal(299, Player.Credits);
         }
-        Assert.NotNull(win);
-
-        // PLW is [line, win, count] per winning line; the total is the sum of the line wins.
-        Assert.Equal(win.PLW.Where((v, i) => i % 3 == 1).Sum(), win.TotalPayout);
-        Assert.True(win.PLW[2] >= 3 && win.PLW[0] <= 1);
-        // The wager is 30 lines at the line bet; the balance moves by the win less the wager.
-        Assert.Equal(before - 30 * perLine + win.TotalPayout, win.Common.Balances.Credits);
-        Assert.Equal(5, win.ReelIndices.Length);
-    }
-
-    [Fact]
-    public void FreeSpinTriggerIsReadAndCountedDownInTheGameState()
-    {
-        var state = (SlotsState)MetaData("Chinamystery").GetState("SlotsState");
-        SlotsSpinResult trigger = null;
-        for (int i = 0; i < 800 && trigger == null; i++)
-        {
-            SlotsSpinResult spin = Spin("Chinamystery", 10);
-            var component = spin.getComponent<InstantFreeSpinsSpinResult>();
-            Assert.NotNull(component);
-            trigger = component.HasTriggered() ? spin : null;
-            if (trigger == null)
-            {
-                state.ApplySpinResult(spin);
-                Assert.True(state.FreeSpinState == null || state.FreeSpinState.Length == 0);
-            }
-        }
-        Assert.NotNull(trigger);
-        Assert.Equal(10, trigger.getComponent<InstantFreeSpinsSpinResult>().FreeSpinsTriggerInstant.NumFreeSpins);
-
-        // Applied to the state, the trigger opens 10 free spins; each free spin counts one down and costs nothing.
-        state.ApplySpinResult(trigger);
-        Assert.Equal(10, state.FreeSpinState[0].NumRemainingFreeSpins);
-        decimal credits = Player.Credits;
-        ISpinResult free = FreeSpin("Chinamystery", 10, 10, 10);
-        state.ApplySpinResult(free);
-        Assert.Equal(9, state.FreeSpinState[0].NumRemainingFreeSpins);
-        Assert.Equal(credits + free.TotalPayout, free.Common.Balances.Credits);
-    }
-
-    [Fact]
-    public void SpinIsRefusedForWantOfChips()
-    {
-        Player.Credits = 299;
-        bool failed = false;
-        SlotsSpinResult result = null;
-        mobileServer.Slots_Spin("Chinamystery", 10, 30, r => result = r, () => failed = true);
-        PlayerLoop.RunUntil(() => failed || result != null, maxFrames: 600);
-        Assert.True(failed);
-        Assert.Null(result);
-        Assert.Equal(299, Player.Credits);
     }
 }

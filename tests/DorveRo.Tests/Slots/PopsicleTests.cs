@@ -1,0 +1,181 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.Slots
+{
+    /// <summary>
+    /// Bet steps and the chips a spin needs, through the Popsicle (the bet panel) and the game view it belongs
+    /// to, built as the Popsicle prefab and a game scene hold them, on a player logged in at the stand-in.
+    /// </summary>
+    public class PopsicleTests : IDisposable
+    {
+        private readonly SlotsStandIn standIn = new SlotsStandIn();
+        private readonly ChinaMysterySlotsSubView view;
+        private readonly Popsicle popsicle;
+
+        public PopsicleTests()
+        {
+            // What the start does with the startup answer that the bet panel reads: unlocks, level, balances.
+            DorveRo.Network.Models.StartUpInfo s = standIn.StartUp;
+            GameManager.GetInstance().SetUnlockables(s.Unlockables);
+            PlayerProgressManager progress = PlayerProgressManager.GetInstance();
+            progress.Init(s.SessionId, s.AccountId, s.AccountSupportCode, 0, null, s.RatingBonusCollected, s.LevelInfo, s.VipValue, s.MaximumLevel);
+            progress.SetBalances(s.Common.Balances.Credits, s.Common.Balances.Loyalty, s.Common.Balances.Experience, s.Common.Balances.Premium);
+            EventManager.OnUpdatedUserLevel(s.LevelInfo.Level);
+
+            // The tooltip prefab that tells at which level a locked bet opens.
+            GameObject tooltipPrefab = PlayerLoop.NewPrefab("Tooltip");
+            Tooltip tooltip = tooltipPrefab.AddComponent<Tooltip>();
+            tooltip.body = Child(tooltipPrefab, "Body").transform;
+            tooltip.background = Child(tooltipPrefab, "Body/Background").AddComponent<tk2dSlicedSprite>();
+            tooltip.text = Child(tooltipPrefab, "Body/Text").AddComponent<tk2dTextMesh>();
+            tooltip.upPointer = Child(tooltipPrefab, "Body/UpPointer");
+            tooltip.downPointer = Child(tooltipPrefab, "Body/DownPointer");
+            PlayerLoop.AddResource("Prefabs/Widgets/Tooltip", tooltipPrefab);
+
+            // Opening the game reads its state (GameManager keeps it as the current game's metadata).
+            IGameModelsMetaData metaData = null;
+            standIn.MobileServer.Game_GetMetaData("Chinamystery", m => metaData = m, () => { });
+            PlayerLoop.RunUntil(() => metaData != null, maxFrames: 600);
+
+            GameObject viewObject = new GameObject("Chinamystery");
+            viewObject.SetActive(false);
+            view = viewObject.AddComponent<ChinaMysterySlotsSubView>();
+            view.metaData = metaData;
+            view.spinButton = Child(viewObject, "SpinButton").AddComponent<SpinButton>();
+            view.spinButton.typeText = Child(view.spinButton.gameObject, "typeText").AddComponent<tk2dTextMesh>();
+            view.spinButton.spinText = Child(view.spinButton.gameObject, "spinText").AddComponent<tk2dTextMesh>();
+            view.spinButton.amountText = Child(view.spinButton.gameObject, "amountText").AddComponent<tk2dTextMesh>();
+
+            popsicle = BuildPopsicle(viewObject);
+            popsicle.parentView = view;
+            typeof(SlotsSubView).GetField("popsicle", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, popsicle);
+            viewObject.SetActive(true);
+            PlayerLoop.RunFrames(1);
+        }
+
+        public void Dispose()
+        {
+            standIn.Dispose();
+        }
+
+        private static GameObject Child(GameObject parent, string path)
+        {
+            GameObject current = parent;
+            foreach (string name in path.Split('/'))
+            {
+                Transform found = current.transform.Find(name);
+                if (found == null)
+                {
+                    GameObject child = new GameObject(name);
+                    child.transform.parent = current.transform;
+                    found = child.transform;
+                }
+                current = found.gameObject;
+            }
+            return current;
+        }
+
+        private static PopsicleButton Button(GameObject parent, string path)
+        {
+            GameObject go = Child(parent, path);
+            go.AddComponent<ScalingButton>();
+            Child(go, "label").AddComponent<tk2dTextMesh>();
+            PopsicleButton button = go.AddComponent<PopsicleButton>();
+            button.gradient = Child(go, "Base/Fill").AddComponent<GradientController>();
+            return button;
+        }
+
+        /// <summary>The Popsicle prefab: slider, bet box, bet max button, autospin buttons, plus and minus.</summary>
+        private static Popsicle BuildPopsicle(GameObject parent)
+        {
+            GameObject root = Child(parent, "Popsicle");
+            Child(root, "Slider").AddComponent<Slider>();
+            GameObject betting = Child(root, "Slider/anchor/ui/Betting");
+            GameObject betMax = Child(betting, "NP-betMaxButton");
+            Child(betMax, "Base/Fill").AddComponent<GradientController>();
+            Child(betMax, "offText").AddComponent<tk2dTextMesh>();
+            Child(betMax, "onText").AddComponent<tk2dTextMesh>();
+            betMax.AddComponent<ScalingButton>();
+            Child(betting, "BetBox/Text").AddComponent<tk2dTextMesh>();
+
+            Popsicle popsicle = root.AddComponent<Popsicle>();
+            popsicle.gripSprite = Child(root, "Grip").AddComponent<tk2dSprite>();
+            popsicle.message = Child(root, "Slider/anchor/ui/Message").AddComponent<tk2dTextMesh>();
+            popsicle.betLineText = Child(betting, "BetBox/Amount").AddComponent<tk2dTextMesh>();
+            popsicle.slideSymbol = Child(root, "SlideSymbol").transform;
+            popsicle.buttons = new PopsicleButton[5];
+            for (int i = 0; i < popsicle.buttons.Length; i++)
+            {
+                popsicle.buttons[i] = Button(root, "Slider/anchor/ui/AutoSpin/Auto" + i);
+            }
+            popsicle.plusBetButton = Button(betting, "Plus");
+            popsicle.minusBetButton = Button(betting, "Minus");
+            popsicle.activeColor = new[] { Color.green, Color.green };
+            popsicle.lockedColor = new[] { Color.gray, Color.gray };
+            popsicle.unlockedColor = new[] { Color.white, Color.white };
+            popsicle.LockFill = new GradientController[0];
+            return popsicle;
+        }
+
+        // The stand-in's line bets at level 1: 1, 2, 5, 10, 20, 50, 100, 200, 500 (index 8) are unlocked; the
+        // game's state gives 1 as the smallest valid line wager.
+        [Fact]
+        public void BetStepsStayBetweenTheServerMinimumAndTheLevelCap()
+        {
+            popsicle.RestoreBetline();
+            Assert.Equal(0, popsicle.GetCurrentBetLineIndex());
+            Assert.Equal(1, popsicle.GetWagerPerLine());
+            Assert.True(popsicle.minusBetButton.locked);
+
+            popsicle.OnBetLineMinus();
+            Assert.Equal(0, popsicle.GetCurrentBetLineIndex());
+
+            popsicle.OnBetLinePlus();
+            Assert.Equal(2, popsicle.GetWagerPerLine());
+            Assert.Equal(60, view.GetSpinCost());
+            Assert.Equal("60", view.spinButton.amountText.text);
+            Assert.False(popsicle.minusBetButton.locked);
+
+            for (int i = 0; i < 7; i++)
+            {
+                popsicle.OnBetLinePlus();
+            }
+            Assert.Equal(8, popsicle.GetCurrentBetLineIndex());
+            Assert.True(popsicle.plusBetButton.locked);
+            // A press at the cap keeps the bet and tells the level that opens the next one (1000 at level 2).
+            popsicle.OnBetLinePlus();
+            Assert.Equal(500, popsicle.GetWagerPerLine());
+            PlayerLoop.RunFrames(3);
+            Assert.Equal("UNLOCKS AT LEVEL 2", UnityEngine.Object.FindObjectOfType<Tooltip>().text.text);
+
+            popsicle.OnBetLineMinus();
+            Assert.Equal(200, popsicle.GetWagerPerLine());
+            // The bet is kept for the next visit.
+            Assert.Equal(7, PlayerPrefs.GetInt(Popsicle.LASTBETKEY));
+        }
+
+        [Fact]
+        public void SpinNeedsTheChipsOfItsWagerAndTheBetIsReducedToFit()
+        {
+            popsicle.RestoreBetline();
+            for (int i = 0; i < 5; i++)
+            {
+                popsicle.OnBetLinePlus();
+            }
+            Assert.Equal(1500, view.GetSpinCost());
+            PlayerProgressManager.GetInstance().SetCreditsBalance(400);
+
+            Assert.False(view.HasChipsToSpin(true));
+            Assert.Equal(400, PlayerProgressManager.GetInstance().creditsBalance);
+
+            // The low-funds choice to lower the bet steps down to the largest bet that the balance covers.
+            popsicle.ReduceBet(view.NUMBER_OF_PAYLINES);
+            Assert.Equal(10, popsicle.GetWagerPerLine());
+            Assert.True(view.HasChipsToSpin(false));
+            Assert.Equal(100, PlayerProgressManager.GetInstance().creditsBalance);
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DorveRo.Network;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.Slots
+{
+    /// <summary>
+    /// A clean engine, the stand-in backend, and the game's scene objects a slot game runs on (Managers with the
+    /// slots config, the meta controllers, Bootstrap), logged in as a device user the way Bootstrap does it.
+    /// </summary>
+    public sealed class SlotsStandIn : IDisposable
+    {
+        public readonly GameServer.StandInServer Server;
+        public readonly DotNetMobileServer MobileServer;
+        public DorveRo.Network.Models.StartUpInfo StartUp { get; private set; }
+
+        public SlotsStandIn()
+        {
+            PlayerLoop.Reset();
+            PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "dorvero-slots-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(PlayerLoop.PersistentDataPath);
+            ForgetDestroyedSingletons();
+            Server = new GameServer.StandInServer(0);
+            Server.Start();
+
+            new GameObject("Managers").AddComponent<SlotsConfigManager>();
+            SlotsMetaControllers.GetInstance();
+            // The scene's Bootstrap (the game's recovery restarts through it); its own start-up is not run here.
+            new GameObject("Bootstrap").AddComponent<Bootstrap>().enabled = false;
+
+            AuthenticationProviderFactory.RegisterProvider(new DeviceAuthenticatonProvider());
+            var network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance;
+            network.ClientVersion = "1.0";
+            network.RootUrl = new Uri(Server.BaseUrl);
+            MobileServer = DotNetMobileServer.GetInstance();
+            network.Connect<DorveRo.Network.Models.StartUpInfo>(MobileServer.InitializeDynamicEndpointControllers, s => StartUp = s);
+            PlayerLoop.RunUntil(() => StartUp != null, maxFrames: 600);
+            Assert.True(StartUp != null, "startup against the stand-in");
+        }
+
+        public GameServer.Player Player
+        {
+            get { return Server.State.Players.Single(); }
+        }
+
+        /// <summary>
+        /// A fresh scene is a fresh process for the game: static references to objects of the last scene go.
+        /// </summary>
+        private static void ForgetDestroyedSingletons()
+        {
+            var types = typeof(DotNetMobileServer).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .Concat(new[] { typeof(DorveRo.Network.Singleton<INetworkManager, NetworkManager>) });
+            foreach (Type type in types)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly && field.GetValue(null) is UnityEngine.Object held && held == null)
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+}
