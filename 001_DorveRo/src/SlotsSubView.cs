@@ -1419,10 +1419,9 @@ public abstract class SlotsSubView : SubViewController
                 int largestValueIndex = -1;
                 for (int i = 0; i < slotsState.celebrationThreshHolds.Length; i++)
                 {
-                    // Each threshold is divided by the payline count so it is on the same per-line
-                    // scale as winAmount. The division happens before the cast, so it uses the
-                    // threshold field's own type.
-                    decimal comparisonValue = (decimal)(slotsState.celebrationThreshHolds[i].threshHold / NUMBER_OF_PAYLINES);
+                    // Each threshold is a multiple of the whole wager; times the payline count it is
+                    // on the same per-line scale as winAmount.
+                    decimal comparisonValue = (decimal)slotsState.celebrationThreshHolds[i].threshHold * NUMBER_OF_PAYLINES;
                     // This picks the smallest threshold that still lies above winAmount. If no
                     // threshold qualifies, largestValueIndex stays at -1, and the index on the
                     // next access goes out of range.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -6,16 +7,36 @@ using Xunit;
 namespace DorveRo.Tests.Slots
 {
     /// <summary>
-    /// Bet steps and the chips a spin needs, through the Popsicle (the bet panel) and the game view it belongs
-    /// to, built as the Popsicle prefab and a game scene hold them, on a player logged in at the stand-in.
+    /// A game view records the win celebration that it picks (the celebration itself is art and sound).
     /// </summary>
-    public class PopsicleTests : IDisposable
+    public class CelebrationProbeView : ChinaMysterySlotsSubView
+    {
+        public string Celebration;
+
+        public IEnumerator WinFlyoff(long totalWinnings)
+        {
+            return ShowWinFlyoff(totalWinnings);
+        }
+
+        protected override IEnumerator AllPaylineLevelCelebration(string level, long totalWinnings)
+        {
+            Celebration = level;
+            yield break;
+        }
+    }
+
+    /// <summary>
+    /// Bet steps, the chips a spin needs and the big-win tier, through the Popsicle (the bet panel) and the game
+    /// view it belongs to, built as the Popsicle prefab and a game scene hold them, on a player logged in at the
+    /// stand-in.
+    /// </summary>
+    public class SlotGameViewTests : IDisposable
     {
         private readonly SlotsStandIn standIn = new SlotsStandIn();
-        private readonly ChinaMysterySlotsSubView view;
+        private readonly CelebrationProbeView view;
         private readonly Popsicle popsicle;
 
-        public PopsicleTests()
+        public SlotGameViewTests()
         {
             // What the start does with the startup answer that the bet panel reads: unlocks, level, balances.
             DorveRo.Network.Models.StartUpInfo s = standIn.StartUp;
@@ -42,7 +63,7 @@ namespace DorveRo.Tests.Slots
 
             GameObject viewObject = new GameObject("Chinamystery");
             viewObject.SetActive(false);
-            view = viewObject.AddComponent<ChinaMysterySlotsSubView>();
+            view = viewObject.AddComponent<CelebrationProbeView>();
             view.metaData = metaData;
             view.spinButton = Child(viewObject, "SpinButton").AddComponent<SpinButton>();
             view.spinButton.typeText = Child(view.spinButton.gameObject, "typeText").AddComponent<tk2dTextMesh>();
@@ -176,6 +197,27 @@ namespace DorveRo.Tests.Slots
             Assert.Equal(10, popsicle.GetWagerPerLine());
             Assert.True(view.HasChipsToSpin(false));
             Assert.Equal(100, PlayerProgressManager.GetInstance().creditsBalance);
+        }
+
+        // The game's state gives the tiers as multiples of the spin's wager: SMALL up to 2, MEDIUM up to 5,
+        // HUGE up to 15, EPIC above.
+        [Fact]
+        public void BigWinTierIsChosenByTheWinAsAMultipleOfTheWager()
+        {
+            popsicle.RestoreBetline();
+            for (int i = 0; i < 3; i++)
+            {
+                popsicle.OnBetLinePlus();
+            }
+            Assert.Equal(300, view.GetSpinCost());
+
+            foreach (var win in new[] { Tuple.Create(300L, "SMALL"), Tuple.Create(900L, "MEDIUM"), Tuple.Create(3000L, "HUGE"), Tuple.Create(6000L, "EPIC") })
+            {
+                view.Celebration = null;
+                view.StartCoroutine(view.WinFlyoff(win.Item1));
+                PlayerLoop.RunFrames(2);
+                Assert.Equal(win.Item2, view.Celebration);
+            }
         }
     }
 }
