@@ -3,6 +3,7 @@ using System.Collections;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 
 namespace DorveRo.Tests.Slots
 {
@@ -42,7 +43,7 @@ namespace DorveRo.Tests.Slots
             DorveRo.Network.Models.StartUpInfo s = standIn.StartUp;
             GameManager.GetInstance().SetUnlockables(s.Unlockables);
             PlayerProgressManager progress = PlayerProgressManager.GetInstance();
-            progress.Init(s.SessionId, s.AccountId, s.AccountSupportCode, 0, null, s.RatingBonusCollected, s.LevelInfo, s.VipValue, s.MaximumLevel);
+            progress.Init(s.SessionId, s.AccountId, s.AccountSupportCode, 0, new System.Collections.Generic.List<IPromo>(), s.RatingBonusCollected, s.LevelInfo, s.VipValue, s.MaximumLevel);
             progress.SetBalances(s.Common.Balances.Credits, s.Common.Balances.Loyalty, s.Common.Balances.Experience, s.Common.Balances.Premium);
             EventManager.OnUpdatedUserLevel(s.LevelInfo.Level);
 
@@ -178,9 +179,46 @@ namespace DorveRo.Tests.Slots
             Assert.Equal(7, PlayerPrefs.GetInt(Popsicle.LASTBETKEY));
         }
 
-        [Fact]
-        public void SpinNeedsTheChipsOfItsWagerAndTheBetIsReducedToFit()
+        /// <summary>The base game's spin controller and spin-complete handler, as the game view sets them up.</summary>
+        private SlotsSpinController SpinController()
         {
+            // The scene's view manager, its menus not loaded (the spin controller sets the screen's sleep mode on it).
+            Child(new GameObject("Viewport"), "Views");
+            PlayerLoop.AddResource("Prefabs/Views/ViewController", PlayerLoop.NewPrefab("ViewController").AddComponent<ViewController>().gameObject);
+            GameObject viewManager = new GameObject("ViewManager");
+            viewManager.SetActive(false);
+            viewManager.transform.parent = GameObject.Find("Managers").transform;
+            viewManager.AddComponent<ViewManager>();
+
+            var handler = view.gameObject.AddComponent<ChinaMysterySpinCompleteHandler>();
+            view.SpinCompleteHandler = handler;
+            var controller = view.gameObject.AddComponent<SlotsSpinController>();
+            controller.Initialize(view, (SlotsState)view.metaData.GetState("SlotsState"));
+            controller.Activate();
+            view.CurrentSpinController = controller;
+            handler.Initialize(view);
+            return controller;
+        }
+
+        [Fact]
+        public void BetMaxSpinsAtTheLevelCap()
+        {
+            SpinController();
+            popsicle.RestoreBetline();
+            long credits = standIn.Player.Credits;
+
+            popsicle.OnBetMax();
+            PlayerLoop.RunUntil(() => view.mostRecentResult != null, maxFrames: 600);
+
+            Assert.Equal(500, popsicle.GetWagerPerLine());
+            Assert.NotNull(view.mostRecentResult);
+            Assert.Equal(credits - 30 * 500 + view.mostRecentResult.TotalPayout, standIn.Player.Credits);
+        }
+
+        [Fact]
+        public void SpinIsRefusedWithoutTheChipsOfItsWagerAndTheBetIsReducedToFit()
+        {
+            SlotsSpinController controller = SpinController();
             popsicle.RestoreBetline();
             for (int i = 0; i < 5; i++)
             {
@@ -188,15 +226,21 @@ namespace DorveRo.Tests.Slots
             }
             Assert.Equal(1500, view.GetSpinCost());
             PlayerProgressManager.GetInstance().SetCreditsBalance(400);
+            long credits = standIn.Player.Credits;
 
-            Assert.False(view.HasChipsToSpin(true));
+            controller.SpinButtonPressed();
+            PlayerLoop.RunFrames(30);
+            Assert.Null(view.mostRecentResult);
+            Assert.False(controller.IsSpinning());
             Assert.Equal(400, PlayerProgressManager.GetInstance().creditsBalance);
+            Assert.Equal(credits, standIn.Player.Credits);
 
             // The low-funds choice to lower the bet steps down to the largest bet that the balance covers.
             popsicle.ReduceBet(view.NUMBER_OF_PAYLINES);
             Assert.Equal(10, popsicle.GetWagerPerLine());
-            Assert.True(view.HasChipsToSpin(false));
-            Assert.Equal(100, PlayerProgressManager.GetInstance().creditsBalance);
+            controller.SpinButtonPressed();
+            PlayerLoop.RunUntil(() => view.mostRecentResult != null, maxFrames: 600);
+            Assert.Equal(credits - 300 + view.mostRecentResult.TotalPayout, standIn.Player.Credits);
         }
 
         // The game's state gives the tiers as multiples of the spin's wager: SMALL up to 2, MEDIUM up to 5,
