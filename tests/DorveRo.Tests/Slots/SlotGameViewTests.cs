@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
+using SlotsSpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 
 namespace DorveRo.Tests.Slots
 {
@@ -262,6 +263,48 @@ namespace DorveRo.Tests.Slots
                 PlayerLoop.RunFrames(2);
                 Assert.Equal(win.Item2, view.Celebration);
             }
+        }
+
+        [Fact]
+        public void FreeSpinTriggerTakesTheBaseGameIntoTheBonusAndRetriggersDuringFreeSpins()
+        {
+            SlotsSpinController controller = SpinController();
+            SpinCompleteHandler handler = view.SpinCompleteHandler;
+            SlotsSpinResult plain = null;
+            SlotsSpinResult trigger = null;
+            for (int i = 0; i < 800 && trigger == null; i++)
+            {
+                SlotsSpinResult spin = null;
+                standIn.MobileServer.Slots_Spin(view.GameName(), 1, 30, r => spin = r, () => { });
+                PlayerLoop.RunUntil(() => spin != null, maxFrames: 600);
+                if (view.CheckBlockingBonusEvents(spin.BonusComponents))
+                {
+                    trigger = spin;
+                }
+                else
+                {
+                    plain = plain ?? spin;
+                }
+            }
+            Assert.NotNull(trigger);
+            Assert.NotNull(plain);
+
+            view.StartCoroutine(handler.HandleBonusEvents(plain));
+            Assert.False(handler.willEnterBonusGame);
+            Assert.True(controller.IsReadyToSpin());
+
+            // In the base game a trigger enters the bonus, and no new spin starts before it.
+            view.StartCoroutine(handler.HandleBonusEvents(trigger));
+            Assert.True(handler.willEnterBonusGame);
+            Assert.False(controller.IsReadyToSpin());
+            Assert.False(view.Retriggering);
+
+            // During free spins the same trigger is a retrigger, for the free-spin controller to add.
+            handler.willEnterBonusGame = false;
+            handler.CurrentSpinState = SpinCompleteHandler.SpinState.FREESPIN;
+            view.StartCoroutine(handler.HandleBonusEvents(trigger));
+            Assert.True(view.Retriggering);
+            Assert.False(handler.willEnterBonusGame);
         }
     }
 }
