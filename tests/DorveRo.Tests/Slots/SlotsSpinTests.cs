@@ -110,6 +110,30 @@ namespace DorveRo.Tests.Slots
             }
         }
 
+        // The paytable pages draw config.totalPaylines lines from the game's payline list, one row index per column.
+        [Fact]
+        public void EachGamesPaytableLinesFitItsDisplay()
+        {
+            foreach (Type view in GameViews)
+            {
+                string name = NameItsViewPasses(view);
+                IGameModelsMetaData metaData = MetaData(name);
+                IPaylineDisplayConfig config = metaData.GetPaylineDisplayConfig();
+                if (config == null)
+                {
+                    // DragonPhoenix has no payline pages.
+                    continue;
+                }
+                var paylines = metaData.GetSlotPaylines();
+                Assert.True(config.totalPaylines <= paylines.Count, name + ": " + config.totalPaylines + " lines shown, " + paylines.Count + " listed");
+                Assert.True(config.paylinesPerPage > 0, name);
+                foreach (var line in paylines)
+                {
+                    Assert.True(line.Count == config.columns && line.All(row => row >= 0 && row < config.rows), name + ": " + string.Join(",", line));
+                }
+            }
+        }
+
         [Fact]
         public void SpinResultReadsLineWinsIntoTotalPayoutAndBalance()
         {

@@ -20,7 +20,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicGa
         /// <summary>
         /// Paylines are 100 lines across 5 reels, each entry a row index per reel.
         /// </summary>
-        static GameModels.PaylineDisplayConfig paylinesConfig                  = new GameModels.PaylineDisplayConfig(3, 5, 30, 100);
+        static GameModels.PaylineDisplayConfig paylinesConfig                  = new GameModels.PaylineDisplayConfig(5, 5, 30, 100);
 
         /// <summary>
         /// Each row lists one symbol row per reel, from 0 to 4; the payline view reverses them so
