@@ -13,8 +13,8 @@ namespace DorveRo.Tests.Slots
 {
     /// <summary>
     /// The spin jobs through DotNetMobileServer against the stand-in backend: each game found by the name its
-    /// view passes, spin results read by the games' own models, free-spin triggers, and spins refused for want
-    /// of chips.
+    /// view passes, its paytable lines, spin results read by the games' own models, free-spin triggers, and a
+    /// spin the server refuses for want of chips.
     /// </summary>
     public class SlotsSpinTests : IDisposable
     {
@@ -188,7 +188,7 @@ namespace DorveRo.Tests.Slots
         }
 
         [Fact]
-        public void SpinIsRefusedForWantOfChips()
+        public void SpinRefusedByTheServerForWantOfChipsIsNotCharged()
         {
             Player.Credits = 299;
             bool failed = false;
