@@ -272,14 +272,14 @@ namespace DorveRo.Tests.Slots
             SpinCompleteHandler handler = view.SpinCompleteHandler;
             SlotsSpinResult plain = null;
             SlotsSpinResult trigger = null;
-            for (int i = 0; i < 800 && trigger == null; i++)
+            for (int i = 0; i < 800 && (trigger == null || plain == null); i++)
             {
                 SlotsSpinResult spin = null;
                 standIn.MobileServer.Slots_Spin(view.GameName(), 1, 30, r => spin = r, () => { });
                 PlayerLoop.RunUntil(() => spin != null, maxFrames: 600);
                 if (view.CheckBlockingBonusEvents(spin.BonusComponents))
                 {
-                    trigger = spin;
+                    trigger = trigger ?? spin;
                 }
                 else
                 {

@@ -94,6 +94,12 @@ namespace DorveRo.Tests.Slots
                 Assert.True(metaData.GetState("SlotsState") is SlotsState, name + ": SlotsState");
 
                 SlotsSpinResult spin = Spin(name, 10);
+                // DragonPhoenix reads its pays as [win, reel count, reels...]; the stand-in's line wins
+                // ([line, win, count]) don't fit that, so only a spin without a win is read there.
+                for (int i = 0; i < 20 && spin == null && view == typeof(DragonPhoenixSlotSubView); i++)
+                {
+                    spin = Spin(name, 10);
+                }
                 Assert.True(spin != null, name + ": Slots_Spin");
                 Assert.Equal(5, spin.ReelsBySymbolIndex.Length);
 
