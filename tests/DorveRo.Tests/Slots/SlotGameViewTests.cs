@@ -28,9 +28,9 @@ namespace DorveRo.Tests.Slots
     }
 
     /// <summary>
-    /// Bet steps, the chips a spin needs and the big-win tier, through the Popsicle (the bet panel) and the game
-    /// view it belongs to, built as the Popsicle prefab and a game scene hold them, on a player logged in at the
-    /// stand-in.
+    /// Bet steps, bet max, the chips a spin needs, the big-win tier and the free-spin trigger, through the
+    /// Popsicle (the bet panel), the game view, its spin controller and spin-complete handler, built as the
+    /// Popsicle prefab and a game scene hold them, on a player logged in at the stand-in.
     /// </summary>
     public class SlotGameViewTests : IDisposable
     {
