@@ -38,6 +38,15 @@ namespace UnityEngine
                 WebRequests.Track(Task.Run(() => ReadFile(fileUri.LocalPath)));
                 return;
             }
+            // This machine has no network but its own: a URL the code names elsewhere (a CDN, a social graph) fails
+            // as a device without a connection would, and nothing is sent.
+            Uri target;
+            if (Uri.TryCreate(url, UriKind.Absolute, out target) && !target.IsLoopback)
+            {
+                m_Error = "Cannot resolve destination host";
+                m_IsDone = true;
+                return;
+            }
             HttpRequestMessage request;
             try
             {
