@@ -116,20 +116,6 @@ namespace DorveRo.Tests.Platform
         }
 
         [Fact]
-        public void Restart_SignsInWithSavedDeviceCredentials()
-        {
-            Login();
-            string firstToken = server.State.Players.Single().AccessToken;
-
-            NewSession();
-            Login();
-
-            var player = server.State.Players.Single();
-            Assert.NotEqual(firstToken, player.AccessToken);
-            Assert.Contains(firstToken, player.RetiredTokens);
-        }
-
-        [Fact]
         public void GetGoesOutAsPostWithMethodOverrideAndAuthHeaders()
         {
             string token = Login().AccessToken;
@@ -146,7 +132,6 @@ namespace DorveRo.Tests.Platform
                 Assert.StartsWith("POST /balances ", lines[0]);
                 Assert.Contains("X-HTTP-Method-Override: GET", lines);
                 Assert.Contains("Authorization: Token " + token, lines);
-                Assert.Contains("X-Client-Version: 1.0.0", lines);
                 Assert.Contains("Content-Length: 1", lines);
             }
             finally

@@ -19,10 +19,10 @@ namespace DorveRo.Tests.Shell
         [Fact]
         public void A_missing_manager_is_made_once_and_an_override_takes_its_base_managers_place()
         {
-            TimeManager time = TimeManager.GetInstance();
-            Assert.Same(managers.transform, time.transform.parent);
-            Assert.Equal("TimeManager", time.gameObject.name);
-            Assert.Same(time, TimeManager.GetInstance());
+            CouponManager coupons = CouponManager.GetInstance();
+            Assert.Same(managers.transform, coupons.transform.parent);
+            Assert.Equal("CouponManager", coupons.gameObject.name);
+            Assert.Same(coupons, CouponManager.GetInstance());
 
             // PlayerProgressManager is made under its base's name, so both lookups give the one object.
             PlayerProgressManager progress = PlayerProgressManager.GetInstance();
@@ -34,18 +34,18 @@ namespace DorveRo.Tests.Shell
         [Fact]
         public void A_manager_the_scene_holds_is_used_and_a_destroyed_one_is_made_again()
         {
-            var sceneObject = new GameObject("TimeManager");
+            var sceneObject = new GameObject("CouponManager");
             sceneObject.transform.parent = managers.transform;
-            TimeManager sceneTime = sceneObject.AddComponent<TimeManager>();
+            CouponManager sceneCoupons = sceneObject.AddComponent<CouponManager>();
 
-            Assert.Same(sceneTime, TimeManager.GetInstance());
-            Assert.Single(managers.GetComponentsInChildren<TimeManager>(true));
+            Assert.Same(sceneCoupons, CouponManager.GetInstance());
+            Assert.Single(managers.GetComponentsInChildren<CouponManager>(true));
 
             Object.Destroy(sceneObject);
             PlayerLoop.RunFrames(1);
-            TimeManager again = TimeManager.GetInstance();
+            CouponManager again = CouponManager.GetInstance();
             Assert.True(again != null);
-            Assert.NotSame(sceneTime, again);
+            Assert.NotSame(sceneCoupons, again);
         }
     }
 }
