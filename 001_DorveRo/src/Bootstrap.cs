@@ -110,6 +110,7 @@ public class Bootstrap : MonoBehaviour {
 
         // wake up network layer just in case
         DotNetMobileServer.GetInstance();
+        NetworkEventHandler.GetInstance();
 
         INetworkManager networkManager = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance;
         networkManager.OnGetServerTime += OnGetServerTime;

@@ -38,7 +38,7 @@ public abstract class EffectsManager : Manager
 
 	static public EffectsManager GetInstance()
 	{
-		return GetInstance<EffectsManager>(ref instance);
+		return GetInstance<SlotsEffectsManager, EffectsManager>(ref instance);
 	}
 
 	/// <summary>

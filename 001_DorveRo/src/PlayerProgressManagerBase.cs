@@ -40,7 +40,7 @@ public abstract class PlayerProgressManagerBase : Manager
 	
 	public static PlayerProgressManagerBase GetInstance()
 	{
-		return GetInstance<PlayerProgressManagerBase>(ref instance);
+		return GetInstance<PlayerProgressManager, PlayerProgressManagerBase>(ref instance);
 	}
 	
 	protected PlayerProgressManagerBase() : base()

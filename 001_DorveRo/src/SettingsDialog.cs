@@ -244,14 +244,14 @@ public class SettingsDialog : Dialog
 		if (soundToggleButton != null)
 		{
 			bool isSoundEnabled = ((bool)SoundManager.GetInstance().IsSoundEnabled());
-			soundToggleButton.SetButtonActive(isSoundEnabled);
+			soundToggleButton.SetButtonActive(isSoundEnabled, false);
 			soundToggleButton.SetButtonText(((isSoundEnabled) ? "On" : "Off"));
 		}
 		
 		if (musicToggleButton != null)
 		{
 			bool isMusicEnabled = ((bool)SoundManager.GetInstance().IsMusicEnabled());
-			musicToggleButton.SetButtonActive(isMusicEnabled);
+			musicToggleButton.SetButtonActive(isMusicEnabled, false);
 			musicToggleButton.SetButtonText(((isMusicEnabled) ? "On" : "Off"));
 		}
 		
@@ -261,7 +261,7 @@ public class SettingsDialog : Dialog
 
 			// The toggle's active state is the inverse of being logged in: active means "Login" is
 			// offered.
-			facebookToggleButton.SetButtonActive(!isLoggedIn);
+			facebookToggleButton.SetButtonActive(!isLoggedIn, false);
 			facebookToggleButton.SetButtonText(isLoggedIn ? "Logout" : "Login");
 			
 			if (profilePic != null)

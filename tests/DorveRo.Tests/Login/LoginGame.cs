@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DorveRo.Host;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.Login
+{
+    /// <summary>
+    /// Starts the game in-process as the program does (the host's scene, a stand-in backend of the test's own,
+    /// DORVERO_BASE_URL pointed at it) and runs the frame loop until the lobby step. The player runs one start a
+    /// process; statics of the game that still hold an object of an earlier test's (destroyed) scene are cleared
+    /// first, so that each test's start makes its own.
+    /// </summary>
+    public sealed class LoginGame : IDisposable
+    {
+        public readonly StandInServer Server;
+
+        public LoginGame(Action<StandInServer> beforeStart = null)
+        {
+            PlayerLoop.Reset();
+            PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
+            PlayerLoop.ResourcesPath = Program.ResourcesFolder;
+            ClearDestroyedStatics();
+            Server = new StandInServer(0, Program.AssetFolder);
+            Server.Start();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
+            if (beforeStart != null) beforeStart(Server);
+            // What the login flows show, from prefabs of the player build: the view controller, the generic
+            // dialog and the waiting alert.
+            AddPrefab("Prefabs/Transitions/Menu/BackgroundV2", typeof(Transform));
+            AddPrefab("Prefabs/Views/ViewController", typeof(ViewController));
+            AddPrefab("Prefabs/Dialogs/GenericDialog", typeof(Dialog), "Body/NP-titleText:tk2dTextMesh", "Body/NP-messageText:tk2dTextMesh");
+            AddPrefab("Prefabs/Alerts/WaitingAlert", typeof(WaitingAlert), "Body/NP-messageText:tk2dTextMesh");
+            Scene.Build();
+        }
+
+        public GameServer.Player Player
+        {
+            get { return Assert.Single(Server.State.Players); }
+        }
+
+        public bool InLobby
+        {
+            get { return PromoManager.GetInstance().isLoaded; }
+        }
+
+        /// <summary>Runs frames until the condition holds, at most 3000; false if it never does.</summary>
+        public bool RunUntil(Func<bool> condition)
+        {
+            return PlayerLoop.RunUntil(condition, 3000);
+        }
+
+        public void StartToLobby()
+        {
+            Assert.True(RunUntil(() => InLobby), "the start reached no lobby");
+            PlayerLoop.RunFrames(5);
+        }
+
+        /// <summary>
+        /// Stands in for a prefab of the player build that this folder lacks: an object with the component and
+        /// the children (paths from the prefab's root, each with the component named after a colon, if any)
+        /// that the code looks up, served by Resources.Load at the path.
+        /// </summary>
+        public static GameObject AddPrefab(string resourcePath, Type component, params string[] children)
+        {
+            GameObject prefab = PlayerLoop.NewPrefab(resourcePath.Substring(resourcePath.LastIndexOf('/') + 1));
+            if (component != typeof(Transform)) prefab.AddComponent(component);
+            foreach (string child in children)
+            {
+                string[] parts = child.Split(':');
+                Transform parent = prefab.transform;
+                foreach (string name in parts[0].Split('/'))
+                {
+                    Transform next = parent.Find(name);
+                    if (next == null)
+                    {
+                        next = new GameObject(name).transform;
+                        next.parent = parent;
+                    }
+                    parent = next;
+                }
+                if (parts.Length > 1) parent.gameObject.AddComponent(typeof(Bootstrap).Assembly.GetType(parts[1]) ?? typeof(tk2dTextMesh).Assembly.GetType(parts[1]));
+            }
+            PlayerLoop.AddResource(resourcePath, prefab);
+            return prefab;
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
+        }
+
+        static void ClearDestroyedStatics()
+        {
+            Type[] types = typeof(Bootstrap).Assembly.GetTypes();
+            Type[] components = types.Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(t)).ToArray();
+            foreach (Type holder in types.Where(t => t.IsGenericTypeDefinition && t.Name.StartsWith("Singleton`")))
+            {
+                int arity = holder.GetGenericArguments().Length;
+                foreach (Type component in components)
+                {
+                    var argumentSets = arity == 1
+                        ? new[] { new[] { component } }
+                        : component.GetInterfaces().Append(component).Select(i => new[] { i, component }).ToArray();
+                    foreach (Type[] arguments in argumentSets)
+                    {
+                        try { Clear(holder.MakeGenericType(arguments)); }
+                        catch (ArgumentException) { }
+                    }
+                }
+            }
+            foreach (Type type in types.Where(t => !t.IsGenericTypeDefinition)) Clear(type);
+            // Flags that the player sets once a process.
+            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            typeof(DorveRo.Helpshift.HelpshiftManager).GetField("isHelpshiftInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            foreach (var tracer in System.Diagnostics.Trace.Listeners.OfType<DorveRo.UnityTraceListener.UnityTracer>().ToList())
+                System.Diagnostics.Trace.Listeners.Remove(tracer);
+        }
+
+        static void Clear(Type type)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (field.IsLiteral || field.IsInitOnly || field.FieldType.ContainsGenericParameters) continue;
+                UnityEngine.Object held;
+                try { held = field.GetValue(null) as UnityEngine.Object; }
+                catch (Exception) { continue; }
+                if ((object)held != null && held == null) field.SetValue(null, null);
+            }
+        }
+    }
+}
