@@ -19,16 +19,18 @@ namespace DorveRo.Tests.Login
     {
         public readonly StandInServer Server;
 
-        public LoginGame(Action<StandInServer> beforeStart = null)
+        /// <param name="beforeStart">Runs once the scene is built, before its first frame.</param>
+        public LoginGame(Action<StandInServer> beforeStart = null, string assetFolder = null)
         {
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
+            PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
             ClearDestroyedStatics();
-            Server = new StandInServer(0, Program.AssetFolder);
+            LiteConfigAdapter.Instance = new LiteConfigAdapter();
+            Server = new StandInServer(0, assetFolder ?? Program.AssetFolder);
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
-            if (beforeStart != null) beforeStart(Server);
             // What the login flows show, from prefabs of the player build: the view controller, the generic
             // dialog and the waiting alert.
             AddPrefab("Prefabs/Transitions/Menu/BackgroundV2", typeof(Transform));
@@ -36,6 +38,7 @@ namespace DorveRo.Tests.Login
             AddPrefab("Prefabs/Dialogs/GenericDialog", typeof(Dialog), "Body/NP-titleText:tk2dTextMesh", "Body/NP-messageText:tk2dTextMesh");
             AddPrefab("Prefabs/Alerts/WaitingAlert", typeof(WaitingAlert), "Body/NP-messageText:tk2dTextMesh");
             Scene.Build();
+            if (beforeStart != null) beforeStart(Server);
         }
 
         public GameServer.Player Player
