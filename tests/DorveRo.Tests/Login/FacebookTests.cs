@@ -29,17 +29,20 @@ namespace DorveRo.Tests.Login
             long credits = player.Credits;
 
             Facebook.Login();
+            // preview, link (the server pays 50000 for the first link), then a new startup; the client holds the
+            // award back from its meter (for the synced dialog to show)
             Assert.True(game.RunUntil(() => player.AccessToken != token && PlayerProgressManager.GetInstance().creditsBalance == credits), "no new startup after the link");
-            Console.WriteLine("FB token " + player.FacebookToken + " credits " + player.Credits + " client " + PlayerProgressManager.GetInstance().creditsBalance);
+            Assert.Same(player, game.Player);   // the new startup found the linked player by its Facebook token
             Assert.Equal(Facebook.AccessToken, player.FacebookToken);
             Assert.Equal(credits + 50000, player.Credits);
             PlayerLoop.RunFrames(30);
 
-            token = player.AccessToken;
+            // Log out: the device's own credentials went with the link, so the game starts again as a new device user.
             Facebook.Logout();
-            Assert.True(game.RunUntil(() => game.Server.State.Players.Count > 1 || player.AccessToken != token), "no new startup after the log out");
-            PlayerLoop.RunFrames(30);
-            Console.WriteLine("players " + game.Server.State.Players.Count);
+            Assert.True(game.RunUntil(() => game.Server.State.Players.Count == 2), "no new startup after the log out");
+            GameServer.Player guest = game.Server.State.Players.Last();
+            Assert.Null(guest.FacebookToken);
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().GetAccountSupportCode() == "SI-" + guest.AccountId));
         }
     }
 }

@@ -19,6 +19,9 @@ namespace DorveRo.Tests.Login
     {
         public readonly StandInServer Server;
 
+        /// <summary>The game's static events as they were before this start (restored after it).</summary>
+        readonly System.Collections.Generic.Dictionary<FieldInfo, object> events;
+
         /// <param name="beforeStart">Runs once the scene is built, before its first frame.</param>
         public LoginGame(Action<StandInServer> beforeStart = null, string assetFolder = null)
         {
@@ -28,6 +31,10 @@ namespace DorveRo.Tests.Login
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
             ClearDestroyedStatics();
             LiteConfigAdapter.Instance = new LiteConfigAdapter();
+            events = typeof(Bootstrap).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly)
+                .ToDictionary(f => f, f => f.GetValue(null));
             Server = new StandInServer(0, assetFolder ?? Program.AssetFolder);
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
@@ -92,10 +99,16 @@ namespace DorveRo.Tests.Login
             return prefab;
         }
 
+        /// <summary>Ends this start and lets go of what it left in the process's statics, for the tests after it.</summary>
         public void Dispose()
         {
             Server.Dispose();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
+            PlayerLoop.Reset();
+            PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
+            foreach (var saved in events) saved.Key.SetValue(null, saved.Value);
+            ClearDestroyedStatics();
+            LiteConfigAdapter.Instance = new LiteConfigAdapter();
         }
 
         static void ClearDestroyedStatics()

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -7,29 +9,35 @@ namespace DorveRo.Tests.Login
 {
     public class SettingsTests : IDisposable
     {
-        readonly LoginGame game = new LoginGame();
+        LoginGame game;
 
         public void Dispose()
         {
             game.Dispose();
         }
 
-        [Fact]
-        public void Settings_keep_the_sound_and_music_toggles_and_show_the_version_and_support_code()
+        static Dialog OpenSettings(LoginGame game)
         {
-            game.StartToLobby();
             LoginGame.AddPrefab("Bundles/main/Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog),
                 "Body/Groups/Music/ToggleButton:ScalingToggleButton", "Body/Groups/Sound/ToggleButton:ScalingToggleButton",
                 "Body/Groups/Help/Button:ScalingButton", "Body/Groups/Recover/Button:ScalingButton",
                 "Body/Groups/Info/infoText:tk2dTextMesh", "Body/Groups/Facebook/ToggleButton:ScalingToggleButton");
-
-            new GameObject("MainMenu").AddComponent<MainMenu>().OnViewSettings(null);
+            GameObject menu = new GameObject("MainMenu");   // the lobby's menu, without its art (not woken)
+            menu.SetActive(false);
+            menu.AddComponent<MainMenu>().OnViewSettings(null);
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is SettingsDialog));
             PlayerLoop.RunFrames(5);
-            Dialog settings = DialogManager.GetInstance().activeDialog;
+            return DialogManager.GetInstance().activeDialog;
+        }
+
+        [Fact]
+        public void Settings_keep_the_sound_and_music_toggles_and_show_the_version_and_support_code()
+        {
+            game = new LoginGame();
+            game.StartToLobby();
+            Dialog settings = OpenSettings(game);
 
             string info = settings.transform.Find("Body/Groups/Info/infoText").GetComponent<tk2dTextMesh>().text;
-            Console.WriteLine(info);
             Assert.Contains("Support Code : SI-" + game.Player.AccountId, info);
             Assert.Contains("Client Version ", info);
 
@@ -45,6 +53,35 @@ namespace DorveRo.Tests.Login
             PlayerLoop.PersistentDataPath = PlayerLoop.PersistentDataPath;   // read back from the file
             Assert.Equal(0, PlayerPrefs.GetInt("PlayerPrefs_SoundEffectsOn", 1));
             Assert.Equal(0, PlayerPrefs.GetInt("PlayerPrefs_MusicOn", 1));
+        }
+
+        [Fact]
+        public void Recover_purchases_validates_a_paid_purchase_the_store_kept_and_credits_it()
+        {
+            // The store's receipts are validated on the phone platforms (here Google Play; the scene's native
+            // bridge is the desktop one: no Java here).
+            game = new LoginGame(server => PlayerLoop.Platform = RuntimePlatform.Android);
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null));
+            UniversalIAPManager store = UniversalIAPManager.GetInstance();
+            bool listed = false;
+            store.GetAppStoreInfo(() => listed = true);
+            Assert.True(game.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
+            string productId = store.GetStorePurchasableProducts().First(p => p.ProductId.EndsWith(".3")).ProductId;
+            // A purchase paid while the game was not waiting for it: the store hands it over as a recovered one.
+            UnityEngine.Purchasing.FakeStore.CompletePurchaseForTest(productId,
+                MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(3) }, { "signature", "stand-in" } }));
+            Assert.True(game.RunUntil(() => store.outstandingRecoveredPurchases.ContainsKey(productId)));
+            long credits = game.Player.Credits;
+
+            Dialog settings = OpenSettings(game);
+            ScalingButton recover = settings.transform.Find("Body/Groups/Recover/Button").GetComponent<ScalingButton>();
+            Assert.True(recover.IsEnabled);
+            typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(recover, new object[] { true, true });
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.titleText.GetComponent<tk2dTextMesh>().text == "Purchase Recovery"));
+            DialogManager.GetInstance().activeDialog.OnOk();   // "Yes"
+            Assert.True(game.RunUntil(() => store.outstandingRecoveredPurchases.Count == 0 && game.Player.Credits > credits), "the purchase was not recovered");
+            // then a new startup brings the server's balance to the client
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == game.Player.Credits));
         }
     }
 }
