@@ -58,6 +58,23 @@ namespace DorveRo.Tests.Login
         }
 
         [Fact]
+        public void A_request_that_fails_once_is_sent_again_after_a_new_startup_without_a_dialog()
+        {
+            game.StartToLobby();
+            GameServer.Player player = game.Player;
+            string token = player.AccessToken;
+            player.Credits = 777777;
+            game.Server.FailNext("balances", 500);
+            DorveRo.Network.Models.Balances balances = null;
+            DotNetMobileServer.GetInstance().GetBalances(b => balances = b);
+
+            Assert.True(game.RunUntil(() => balances != null), "the request was not sent again");
+            Assert.Equal(777777, balances.Credits);
+            Assert.NotEqual(token, player.AccessToken);
+            Assert.Null(Shown);
+        }
+
+        [Fact]
         public void After_a_server_error_the_connection_error_dialog_logs_in_again()
         {
             game.StartToLobby();

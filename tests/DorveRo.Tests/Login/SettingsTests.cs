@@ -35,11 +35,16 @@ namespace DorveRo.Tests.Login
         {
             game = new LoginGame();
             game.StartToLobby();
+            string token = game.Player.AccessToken;
             Dialog settings = OpenSettings(game);
+            PlayerLoop.RunFrames(60);
+            Assert.Equal(token, game.Player.AccessToken);   // opening it logs nothing in or out
 
             string info = settings.transform.Find("Body/Groups/Info/infoText").GetComponent<tk2dTextMesh>().text;
             Assert.Contains("Support Code : SI-" + game.Player.AccountId, info);
             Assert.Contains("Client Version ", info);
+            Assert.Contains("Data Version: 1", info);
+            Assert.Contains("Content Key : stand-in", info);
 
             ScalingToggleButton sound = settings.transform.Find("Body/Groups/Sound/ToggleButton").GetComponent<ScalingToggleButton>();
             ScalingToggleButton music = settings.transform.Find("Body/Groups/Music/ToggleButton").GetComponent<ScalingToggleButton>();
