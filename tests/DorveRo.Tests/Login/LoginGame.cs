@@ -13,7 +13,8 @@ namespace DorveRo.Tests.Login
     /// Starts the game in-process as the program does (the host's scene, a stand-in backend of the test's own,
     /// DORVERO_BASE_URL pointed at it) and runs the frame loop until the lobby step. The player runs one start a
     /// process; statics of the game that still hold an object of an earlier test's (destroyed) scene are cleared
-    /// first, so that each test's start makes its own.
+    /// first, so that each test's start makes its own, and the game's static events are put back as they were
+    /// when the test ends.
     /// </summary>
     public sealed class LoginGame : IDisposable
     {
@@ -22,8 +23,8 @@ namespace DorveRo.Tests.Login
         /// <summary>The game's static events as they were before this start (restored after it).</summary>
         readonly System.Collections.Generic.Dictionary<FieldInfo, object> events;
 
-        /// <param name="beforeStart">Runs once the scene is built, before its first frame.</param>
-        public LoginGame(Action<StandInServer> beforeStart = null, string assetFolder = null)
+        /// <param name="beforeFirstFrame">Runs once the scene is built, before its first frame.</param>
+        public LoginGame(Action<StandInServer> beforeFirstFrame = null, string assetFolder = null)
         {
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
@@ -45,7 +46,7 @@ namespace DorveRo.Tests.Login
             AddPrefab("Prefabs/Dialogs/GenericDialog", typeof(Dialog), "Body/NP-titleText:tk2dTextMesh", "Body/NP-messageText:tk2dTextMesh");
             AddPrefab("Prefabs/Alerts/WaitingAlert", typeof(WaitingAlert), "Body/NP-messageText:tk2dTextMesh");
             Scene.Build();
-            if (beforeStart != null) beforeStart(Server);
+            if (beforeFirstFrame != null) beforeFirstFrame(Server);
         }
 
         public GameServer.Player Player

@@ -8,12 +8,7 @@ namespace DorveRo.Tests.Login
     /// <summary>Account reset and the reconnects after a network error, a forced upgrade and play elsewhere.</summary>
     public class ReconnectTests : IDisposable
     {
-        readonly LoginGame game;
-
-        public ReconnectTests()
-        {
-            game = new LoginGame();
-        }
+        readonly LoginGame game = new LoginGame();
 
         public void Dispose()
         {
@@ -84,6 +79,7 @@ namespace DorveRo.Tests.Login
             game.Server.FailNext("startup", 500);   // the recovery's new startup fails too
             Request();
             Assert.True(game.RunUntil(() => Shown != null && Title(Shown) == "CONNECTION ERROR"), "no connection error dialog");
+            Assert.Equal(token, player.AccessToken);
 
             Shown.OnCancel();   // its one button ("OK") is the cancel button
             Assert.True(game.RunUntil(() => player.AccessToken != token), "no new startup");
