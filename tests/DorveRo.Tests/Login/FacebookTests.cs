@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using DorveRo.Social;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.Login
+{
+    public class FacebookTests : IDisposable
+    {
+        readonly LoginGame game = new LoginGame();
+
+        public void Dispose()
+        {
+            game.Dispose();
+        }
+
+        static IFacebookManager Facebook
+        {
+            get { return DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance; }
+        }
+
+        [Fact]
+        public void Connecting_Facebook_links_the_device_player_and_logs_in_again_and_log_out_logs_in_again()
+        {
+            game.StartToLobby();
+            GameServer.Player player = game.Player;
+            string token = player.AccessToken;
+            long credits = player.Credits;
+
+            Facebook.Login();
+            // preview, link (the server pays 50000 for the first link), then a new startup; the client holds the
+            // award back from its meter (for the synced dialog to show)
+            Assert.True(game.RunUntil(() => player.AccessToken != token && PlayerProgressManager.GetInstance().creditsBalance == credits), "no new startup after the link");
+            Assert.Same(player, game.Player);   // the new startup found the linked player by its Facebook token
+            Assert.Equal(Facebook.AccessToken, player.FacebookToken);
+            Assert.Equal(credits + 50000, player.Credits);
+            PlayerLoop.RunFrames(30);
+
+            // Log out: the device's own credentials went with the link, so the game starts again as a new device user.
+            Facebook.Logout();
+            Assert.True(game.RunUntil(() => game.Server.State.Players.Count == 2), "no new startup after the log out");
+            GameServer.Player guest = game.Server.State.Players.Last();
+            Assert.Null(guest.FacebookToken);
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().GetAccountSupportCode() == "SI-" + guest.AccountId));
+        }
+    }
+}
