@@ -14,7 +14,7 @@ namespace GameServer
         private static readonly TimeSpan VideoInterval = TimeSpan.FromMinutes(30);
         private static readonly Regex CouponFormat = new Regex("^[A-Za-z0-9]{4,20}$");
 
-        /// <summary>The daily wheel (BonusWheel.Wedges): type and value of each wedge.</summary>
+        /// <summary>The daily wheel (BonusWheel.Wedges): type and value of each of the client wheel's ten wedges.</summary>
         private static readonly KeyValuePair<string, long>[] Wedges =
         {
             new KeyValuePair<string, long>("Credits", 5000),
@@ -25,6 +25,8 @@ namespace GameServer
             new KeyValuePair<string, long>("Premium", 2),
             new KeyValuePair<string, long>("Credits", 100000),
             new KeyValuePair<string, long>("Loyalty", 10),
+            new KeyValuePair<string, long>("Credits", 15000),
+            new KeyValuePair<string, long>("Credits", 250000),
         };
 
         private readonly Router router;

@@ -42,10 +42,19 @@ namespace DorveRo.Tests.Bonus
             return this;
         }
 
-        /// <summary>Runs frames until the condition holds (at most 20 s of game time); false if it never does.</summary>
+        /// <summary>
+        /// Runs frames until the condition holds (at most 1200 frames, 20 s of game time, and 10 s of wall time, which
+        /// the bonus timers count in); false if it never does.
+        /// </summary>
         public bool RunUntil(Func<bool> condition)
         {
-            return PlayerLoop.RunUntil(condition, 1200);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int frame = 0; !condition(); frame++)
+            {
+                if (frame >= 1200 && clock.Elapsed > TimeSpan.FromSeconds(10)) return false;
+                PlayerLoop.RunFrame();
+            }
+            return true;
         }
 
         public void Dispose()

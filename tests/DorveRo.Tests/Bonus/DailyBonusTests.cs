@@ -1,0 +1,92 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using DailyBonus = DorveRo.MyVegas.Mobile.Network.Models.DailyBonus;
+
+namespace DorveRo.Tests.Bonus
+{
+    /// <summary>The daily bonus wheel from the lobby's button, against the stand-in backend.</summary>
+    public class DailyBonusTests : IDisposable
+    {
+        readonly Lobby lobby = new Lobby();
+
+        public void Dispose() { lobby.Dispose(); }
+
+        static GameObject Child(GameObject parent, string path)
+        {
+            GameObject go = parent;
+            foreach (string name in path.Split('/'))
+            {
+                Transform found = go.transform.Find(name);
+                if (found == null) { GameObject c = new GameObject(name); c.transform.parent = go.transform; found = c.transform; }
+                go = found.gameObject;
+            }
+            return go;
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.FlattenHierarchy)
+                ?.SetValue(target, value);
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+        }
+
+        /// <summary>
+        /// The wheel view as its PrepareView leaves it (wheel, title, spin button from the daily bonus bundle, which only a
+        /// Unity build holds), with the state the spin answered.
+        /// </summary>
+        static DailyBonusSubView WheelView(DailyBonus state)
+        {
+            GameObject root = new GameObject("DailyBonus");
+            root.SetActive(false);
+            DailyBonusSubView view = root.AddComponent<DailyBonusSubView>();
+            view.wheelCore = Child(root, "Wheel").AddComponent<DailyBonusCore>();
+            GameObject title = Child(root, "DailyBonusTitle");
+            Child(title, "Body/Intro");
+            Child(title, "Body/Partner/partnerText").AddComponent<tk2dTextMesh>();
+            foreach (string value in new[] { "cvalue", "lvalue", "tvalue" }) Child(title, "Body/Values/" + value).AddComponent<tk2dTextMesh>();
+            foreach (string icon in new[] { "Loyalty", "Chip", "Token" }) Child(title, "Body/Values/" + icon);
+            Set(view, "title", title);
+            Set(view, "spinButton", Child(root, "SpinButton").AddComponent<SpinButton>());
+            Set(view, "state", state);
+            root.SetActive(true);
+            return view;
+        }
+
+        [Fact]
+        public void The_wheel_spun_from_the_lobby_button_stops_on_the_servers_wedge_and_the_claim_pays_it()
+        {
+            lobby.Enter();
+            GameObject buttonObject = new GameObject("DailyBonusMenuButton");
+            ScalingButton button = buttonObject.AddComponent<ScalingButton>();
+            DailyBonusMenuButtonController menuButton = buttonObject.AddComponent<DailyBonusMenuButtonController>();
+
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowDaily()));   // the server's clock counts in whole seconds
+
+            menuButton.OnViewDailyWheel(button);
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().dailyBonusState != null));
+            DailyBonus state = TimedBonusManager.GetInstance().dailyBonusState;
+            GameServer.DailyWheelResult result = lobby.Player.UnclaimedDailyBonus;
+            Assert.Equal(result.WedgeIndex, state.BonusWheel.SelectedWedgeIndex);
+            Assert.InRange(TimedBonusManager.GetInstance().SecondsToDailyBonus(), 23 * 3600, 24 * 3600 + 10);
+
+            DailyBonusSubView view = WheelView(state);
+            PlayerLoop.RunFrames(2);
+            long creditsBefore = lobby.Player.Credits, loyaltyBefore = lobby.Player.Loyalty;
+            view.SpinButtonPressed();
+            Assert.True(view.wheelCore.IsSpinning());
+            Assert.True(lobby.RunUntil(() => !view.wheelCore.IsSpinning()));
+
+            Assert.Null(lobby.Player.UnclaimedDailyBonus);
+            Assert.Equal(creditsBefore + (result.Type == "Credits" ? result.Total : 0), lobby.Player.Credits);
+            Assert.Equal(loyaltyBefore + (result.Type == "Loyalty" ? result.Total : 0), lobby.Player.Loyalty);
+            Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
+            Assert.Equal(result.WedgeIndex, Mathf.Abs(Mathf.FloorToInt((view.wheelCore.transform.localRotation.eulerAngles.z + 21.6f) % 360f / 36)));
+        }
+    }
+}
