@@ -97,6 +97,8 @@ public class TimedBonusManager : Manager
 		hasUnclaimedDailyBonusResult = false;
 		hasUnclaimedDailyBonusChestResult = false;
 		hasUnclaimedHourlyBonusWheelResult = false;
+
+		EventManager.AccountAuthenticated += OnSuccess;
 	} //Awake
 
 	// <summary>
@@ -110,7 +112,7 @@ public class TimedBonusManager : Manager
 	}
 	
 	/// <summary>
-	/// Raises the success event.  Starts looping functions that update all the timed bonuses
+	/// Raises the success event (the account authenticated).  Starts looping functions that update all the timed bonuses
 	/// </summary>
 	protected void OnSuccess ()
 	{

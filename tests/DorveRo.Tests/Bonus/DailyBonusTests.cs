@@ -88,5 +88,33 @@ namespace DorveRo.Tests.Bonus
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
             Assert.Equal(result.WedgeIndex, Mathf.Abs(Mathf.FloorToInt((view.wheelCore.transform.localRotation.eulerAngles.z + 21.6f) % 360f / 36)));
         }
+
+        [Fact]
+        public void A_wheel_spun_but_not_claimed_before_the_game_quit_is_claimed_through_the_recovery_dialog_after_the_restart()
+        {
+            lobby.Enter();
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowDaily()));
+            new GameObject("DailyBonusMenuButton").AddComponent<ScalingButton>().gameObject.AddComponent<DailyBonusMenuButtonController>().OnViewDailyWheel(null);
+            Assert.True(lobby.RunUntil(() => lobby.Player.UnclaimedDailyBonus != null));
+            long total = lobby.Player.UnclaimedDailyBonus.Total, credits = lobby.Player.Credits, loyalty = lobby.Player.Loyalty, premium = lobby.Player.Premium;
+
+            lobby.Restart();
+            GameObject dialog = PlayerLoop.NewPrefab("GenericError");
+            dialog.AddComponent<Dialog>();
+            foreach (string text in new[] { "Body/NP-titleText", "Body/NP-messageText" }) Child(dialog, text).AddComponent<tk2dTextMesh>();
+            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/GenericError", dialog);
+            Assert.True(TimedBonusManager.GetInstance().hasUnclaimedDailyBonusResult);
+            Assert.False(TimedBonusManager.GetInstance().CanShowDaily());
+
+            new GameObject("DailyBonusMenuButton").AddComponent<ScalingButton>().gameObject.AddComponent<DailyBonusMenuButtonController>().OnViewDailyWheel(null);
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog != null));
+            Assert.False(TimedBonusManager.GetInstance().hasUnclaimedDailyBonusResult);
+            Assert.True(lobby.RunUntil(() => lobby.Player.UnclaimedDailyBonus == null));   // the dialog confirms itself after 5 s
+            PlayerLoop.RunFrames(2);
+
+            Assert.Equal(credits + loyalty + premium + total, lobby.Player.Credits + lobby.Player.Loyalty + lobby.Player.Premium);
+            Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
+            Assert.Equal(lobby.Player.Loyalty, (long)PlayerProgressManager.GetInstance().loyaltyBalance);
+        }
     }
 }

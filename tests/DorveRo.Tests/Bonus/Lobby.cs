@@ -19,14 +19,29 @@ namespace DorveRo.Tests.Bonus
     {
         public readonly StandInServer Server = new StandInServer(0, Program.AssetFolder);
 
+        readonly string dataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
+
         public Lobby()
+        {
+            Clean();
+            Server.Start();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
+        }
+
+        void Clean()
         {
             PlayerLoop.Reset();
             ForgetDestroyedStatics();
-            PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
+            PlayerLoop.PersistentDataPath = dataPath;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
-            Server.Start();
-            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
+        }
+
+        /// <summary>The game quits and starts again (same device data, same server) to the lobby.</summary>
+        public Lobby Restart()
+        {
+            PlayerPrefs.Save();
+            Clean();
+            return Enter();
         }
 
         /// <summary>The one player the game registered.</summary>
@@ -65,6 +80,11 @@ namespace DorveRo.Tests.Bonus
 
         static void ForgetDestroyedStatics()
         {
+            // The game's trace listener of the last start.
+            foreach (System.Diagnostics.TraceListener listener in System.Diagnostics.Trace.Listeners.Cast<System.Diagnostics.TraceListener>().ToList())
+                if (listener.GetType().Assembly == typeof(Bootstrap).Assembly) System.Diagnostics.Trace.Listeners.Remove(listener);
+            // Left set by the GuiWidgetManager destroyed with the last scene.
+            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Assembly[] assemblies = { typeof(Bootstrap).Assembly, typeof(Facebook.Unity.FB).Assembly };
             List<Type> types = assemblies.SelectMany(a => a.GetTypes()).ToList();
             List<Type> components = types.Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToList();

@@ -1,0 +1,85 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.Bonus
+{
+    /// <summary>Redeeming a coupon from the lobby's coupon button, against the stand-in backend.</summary>
+    public class CouponTests : IDisposable
+    {
+        readonly Lobby lobby = new Lobby();
+
+        public CouponTests()
+        {
+            // The dialogs of the main bundle, as their prefabs hold them.
+            GameObject coupon = Dialog<MobileCouponDialog>("MobileCouponDialog", "CouponDescText", "NP-closeButton");
+            GameObject field = Child(coupon, "Body/NP-couponCode");
+            field.AddComponent<InputTextfield>();
+            Child(field, "text").AddComponent<tk2dTextMesh>();
+            Child(coupon, "Body/NP-redeemBtn").AddComponent<ScalingButton>();
+            Child(coupon, "Body/NP-okButton").AddComponent<ScalingButton>();
+            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/MobileCouponDialog", coupon);
+            GameObject success = Dialog<CouponRedeemedSuccessfullyDialog>("CouponRedeemedSuccessfullyDialog", "ChipText", "LoyaltyText", "ChipStack", "LoyaltyStack");
+            Child(success, "Body/NP-okButton").AddComponent<ScalingButton>();
+            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/CouponRedeemedSuccessfullyDialog", success);
+            GameObject error = Dialog<Dialog>("CouponErrorDialog");
+            Child(error, "Body/NP-okButton").AddComponent<ScalingButton>();
+            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/CouponErrorDialog", error);
+            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/GenericError", Dialog<Dialog>("GenericError"));
+        }
+
+        public void Dispose() { lobby.Dispose(); }
+
+        static GameObject Dialog<T>(string name, params string[] bodyParts) where T : Dialog
+        {
+            GameObject prefab = PlayerLoop.NewPrefab(name);
+            prefab.AddComponent<T>();
+            foreach (string text in new[] { "NP-titleText", "NP-messageText" }) Child(prefab, "Body/" + text).AddComponent<tk2dTextMesh>();
+            foreach (string part in bodyParts) { GameObject go = Child(prefab, "Body/" + part); if (part.EndsWith("Text")) go.AddComponent<tk2dTextMesh>(); if (part.EndsWith("Button")) go.AddComponent<ScalingButton>(); }
+            return prefab;
+        }
+
+        static GameObject Child(GameObject parent, string path)
+        {
+            GameObject go = parent;
+            foreach (string name in path.Split('/'))
+            {
+                Transform found = go.transform.Find(name);
+                if (found == null) { GameObject c = new GameObject(name); c.transform.parent = go.transform; found = c.transform; }
+                go = found.gameObject;
+            }
+            return go;
+        }
+
+        /// <summary>The lobby's coupon button, a code typed, the dialog's Redeem button.</summary>
+        Dialog Redeem(string code)
+        {
+            GameObject menu = new GameObject("MainMenu");   // the menu's art only its prefab holds: its handler alone
+            menu.SetActive(false);
+            menu.AddComponent<MainMenu>().OnCouponButtonPressed((object)null);
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog is MobileCouponDialog));
+            Dialog dialog = DialogManager.GetInstance().activeDialog;
+            PlayerLoop.RunFrames(2);
+            dialog.GetComponentInChildren<InputTextfield>().Text = code;
+            dialog.transform.Find("Body/NP-redeemBtn").GetComponent<ScalingButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog != dialog));
+            return DialogManager.GetInstance().activeDialog;
+        }
+
+        [Fact]
+        public void A_coupon_redeemed_from_the_coupon_dialog_credits_the_servers_chips_when_the_player_confirms()
+        {
+            lobby.Enter();
+            long credits = lobby.Player.Credits;
+
+            Dialog success = Redeem("FREECHIPS");
+            Assert.IsType<CouponRedeemedSuccessfullyDialog>(success);
+            Assert.Contains("FREECHIPS", lobby.Player.RedeemedCoupons);
+            Assert.True(lobby.Player.Credits > credits);
+            Assert.Equal(credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
+
+            success.OnOk();
+            Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
+        }
+    }
+}
