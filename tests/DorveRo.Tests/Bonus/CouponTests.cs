@@ -57,6 +57,12 @@ namespace DorveRo.Tests.Bonus
             GameObject menu = new GameObject("MainMenu");   // the menu's art only its prefab holds: its handler alone
             menu.SetActive(false);
             menu.AddComponent<MainMenu>().OnCouponButtonPressed((object)null);
+            return Submit(code);
+        }
+
+        /// <summary>A code typed into the coupon dialog showing, and its Redeem button pressed; the next dialog.</summary>
+        Dialog Submit(string code)
+        {
             Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog is MobileCouponDialog));
             Dialog dialog = DialogManager.GetInstance().activeDialog;
             PlayerLoop.RunFrames(2);
@@ -80,6 +86,28 @@ namespace DorveRo.Tests.Bonus
 
             success.OnOk();
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
+        }
+    
+        [Fact]
+        public void A_malformed_code_is_refused_by_the_client_and_the_fifth_failure_locks_the_coupon_dialog()
+        {
+            lobby.Enter();
+            Dialog error = Redeem("FREE-CHIPS");
+            Assert.Equal("CouponErrorDialog(Clone)", error.name);
+            Assert.Equal(1, CouponManager.GetInstance().CurrentCouponErrors);
+
+            foreach (string code in new[] { "NOSUCHCODE", "OLDCHIPS", "FREE_CHIPS", "FREE CHIPS" })
+            {
+                error.OnOk();   // OK brings the coupon dialog back
+                error = Submit(code);
+                Assert.Equal("CouponErrorDialog(Clone)", error.name);
+            }
+            Assert.Empty(lobby.Player.RedeemedCoupons);
+            Assert.Equal(5, CouponManager.GetInstance().CurrentCouponErrors);
+
+            error.OnOk();
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog != error));
+            Assert.Equal("GenericError(Clone)", DialogManager.GetInstance().activeDialog.name);   // "Too many tries"
         }
     }
 }
