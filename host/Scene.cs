@@ -1,5 +1,5 @@
 // The scene the Unity player would load: the first objects, with the project's own components, as the
-// code finds them (Managers, Managers/NativeBridge, Managers/MetaControllers, Managers/EffectsManager (the slots' one), Managers/ViewManager and its anchors, /Viewport/Views,
+// code finds them (Managers, Managers/NativeBridge, Managers/MetaControllers, Managers/EffectsManager (the slots' one), Managers/GlobalEventManager, Managers/ViewManager and its anchors, /Viewport/Views,
 // the /Viewport/*Camera objects, Bootstrap). Every root is built inactive and then activated, so that,
 // as on a scene load, all of them exist before the first Awake.
 using UnityEngine;
@@ -18,6 +18,7 @@ namespace DorveRo.Host
             Child(managers, "NativeBridge").AddComponent<NativeBridgeManager>();
             Child(managers, "MetaControllers").AddComponent<SlotsMetaControllers>();
             Child(managers, "EffectsManager").AddComponent<SlotsEffectsManager>();
+            Child(managers, "GlobalEventManager").AddComponent<GlobalEventManager>();
 
             GameObject viewport = Root("Viewport");
             Child(viewport, "Views");

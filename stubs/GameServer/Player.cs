@@ -62,6 +62,8 @@ namespace GameServer
         // Purchases.
         public PurchaseSpinRecord PendingPurchaseSpin;
         public DateTime? ExperienceMultiplierUntil;
+        /// <summary>The promos (experiments) the startup names: { Id, Group, Until, Duration }.</summary>
+        public readonly List<object> Promos = new List<object>();
 
         public readonly Dictionary<string, GameProgress> Games = new Dictionary<string, GameProgress>(StringComparer.OrdinalIgnoreCase);
 
