@@ -41,6 +41,7 @@ namespace DorveRo.Tests.Bonus
         public void Collecting_pays_the_servers_chips_into_the_balance_and_starts_the_next_hour()
         {
             lobby.Enter();
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));   // the server's clock counts in whole seconds
             HourlyBonusTickerController ticker = Widget();
             PlayerLoop.RunFrames(2);
             Assert.True(ticker.CanAwardBonus());

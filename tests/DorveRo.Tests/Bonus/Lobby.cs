@@ -72,10 +72,13 @@ namespace DorveRo.Tests.Bonus
             return true;
         }
 
+        /// <summary>Stops the backend and ends the game's scene, leaving no listener of it on the static events.</summary>
         public void Dispose()
         {
             Server.Dispose();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
+            PlayerLoop.Reset();
+            ForgetDestroyedStatics();
         }
 
         static void ForgetDestroyedStatics()
