@@ -57,5 +57,27 @@ namespace DorveRo.Tests.Bonus
             Assert.False(ticker.CanAwardBonus());
             Assert.False(ticker.collectButton.activeSelf);
         }
+
+        [Fact]
+        public void A_collect_the_server_refuses_gives_the_button_back_and_a_second_tap_within_eight_seconds_sends_nothing()
+        {
+            lobby.Enter();
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));
+            HourlyBonusTickerController ticker = Widget();
+            PlayerLoop.RunFrames(2);
+            lobby.Player.NextHourlyBonusAt = DateTime.UtcNow.AddHours(1);   // collected meanwhile on another device
+            long credits = lobby.Player.Credits;
+
+            ticker.OnCollect();
+            Assert.False(ticker.CanAwardBonus());
+            Assert.True(lobby.RunUntil(() => ticker.CanAwardBonus()));
+            Assert.True(ticker.collectButton.activeSelf);
+
+            lobby.Player.NextHourlyBonusAt = DateTime.UtcNow;
+            ticker.OnCollect();   // within 8 s of the last tap
+            PlayerLoop.RunFrames(30);
+            Assert.Equal(credits, lobby.Player.Credits);
+            Assert.True(ticker.CanAwardBonus());
+        }
     }
 }
