@@ -25,10 +25,9 @@ namespace DorveRo.Tests.Bonus
             return go;
         }
 
+        /// <summary>A field of the view (or its bases) that its PrepareView sets.</summary>
         static void Set(object target, string field, object value)
         {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.FlattenHierarchy)
-                ?.SetValue(target, value);
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
                 FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);

@@ -1,5 +1,4 @@
 using System;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
