@@ -16,7 +16,8 @@ namespace DorveRo.Analytics
         /// This combines two bits, 128 and 4, giving 132; a mask test on OTHERLEVELS matches only
         /// when both bits are set.
         /// </summary>
-        OTHERLEVELS = 128 | 4
+        OTHERLEVELS = 128 | 4,
+        AMPLITUDE = 8
     }
 
     // Tracking represents a particular event that happens in the game
@@ -258,7 +259,9 @@ namespace DorveRo.Analytics
         Rewards,
         Store,
         Tutorial,
-        Wallet
+        Wallet,
+        REMOTECONFIG,
+        OTHER
     }
 
     // Tracking represents a particular event that happens in the game
