@@ -246,10 +246,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
         MegaLuckyMachine2 = new MegaLuckyMachine2Controller(endpointsIndex.GetPath("MegaLuckyMachine2"));
         MegaLuckyMachine3 = new MegaLuckyMachine3Controller(endpointsIndex.GetPath("MegaLuckyMachine3"));
         // The chest's group is left out of an index that offers no chest; the chest calls then fail.
-        if (endpointsIndex.Paths.ContainsKey("DailyBonusChest"))
-        {
-            DailyBonusChest = new DorveRo.MyVegas.Mobile.Network.Controllers.DailyBonusChestController(endpointsIndex.GetPath("DailyBonusChest"));
-        }
+        DailyBonusChest = new DorveRo.MyVegas.Mobile.Network.Controllers.DailyBonusChestController(endpointsIndex.GetPath("DailyBonusChest"));
 
         Games = new GamesNetworkControllers()
         {
@@ -372,9 +369,9 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             requestHandler: () => Balances.GetBalances(),
             responseHandler: transaction =>
             {
-                // The 'as' cast yields null if the transaction has another type, so a mismatch
-                // throws on .Response.
-                var response = (transaction as Transaction<DorveRo.Network.Models.Balances>);
+                // The 'as' cast yields null if the transaction has another type. The '!' only
+                // silences the compiler, so a mismatch throws on .Response.
+                var response = (transaction as Transaction<DorveRo.Network.Models.Balances>)!;
                 successCallback(response.Response);
             },
             failureHandler: transaction =>
@@ -392,7 +389,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetAvailableRewards(location),
             transaction =>
             {
-                var response = (transaction as Transaction<List<AvailableReward>>);
+                var response = (transaction as Transaction<List<AvailableReward>>)!;
                 // Each element is upcast to the interface so that callers get an IList of the
                 // abstract type.
                 var rewards = response.Response.Select(x => (IAvailableReward) x).ToList();
@@ -412,7 +409,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetRewardsProperties(location),
             transaction =>
             {
-                var response = (transaction as Transaction<List<RewardPropertyData>>);
+                var response = (transaction as Transaction<List<RewardPropertyData>>)!;
                 var rewards = response.Response.Select(x => (IRewardPropertyData) x).ToList();
                 successCallback(rewards);
             },
@@ -430,7 +427,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetAvailableRewardDetails(rewardId),
             transaction =>
             {
-                var response = (transaction as Transaction<AvailableRewardDetails>);
+                var response = (transaction as Transaction<AvailableRewardDetails>)!;
                 successCallback(response.Response);
             },
             transaction =>
@@ -447,7 +444,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.PurchaseReward(rewardId, firstName, lastName, email),
             transaction =>
             {
-                var response = (transaction as Transaction<PurchasedReward>).Response;
+                var response = (transaction as Transaction<PurchasedReward>)!.Response;
                 successCallback(response);
             },
             transaction =>
@@ -471,7 +468,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetPurchasedRewards(),
             transaction =>
             {
-                var response = (transaction as Transaction<List<PurchasedReward>>);
+                var response = (transaction as Transaction<List<PurchasedReward>>)!;
                 var rewards = response.Response.Select(x => (IPurchasedReward) x).ToList();
                 successCallback(rewards);
             },
@@ -488,7 +485,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.GetRestrictions(),
             transaction =>
             {
-                var response = (transaction as Transaction<List<RewardRestriction>>);
+                var response = (transaction as Transaction<List<RewardRestriction>>)!;
                 var rewards = response.Response.Select(x => (RewardRestrictionBase) x).ToList();
                 successCallback(rewards);
             },
@@ -505,7 +502,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Rewards.CancelRewardTransaction(transactionId),
             transaction =>
             {
-                var response = (transaction as Transaction<object>);
+                var response = (transaction as Transaction<object>)!;
                 PSLog.Log("Reward cancel refund parsed value = " + response.Response.ToString(), false);
                 decimal outResult;
                 // The refund comes back as an untyped object and is parsed through its string form
@@ -541,7 +538,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.GetBundles(IapProduct.PurchaseBundlesType.Normal),
             transaction =>
             {
-                var response = (transaction as Transaction<StoreBundles>);
+                var response = (transaction as Transaction<StoreBundles>)!;
                 successCallback(response.Response);
             },
             transaction =>
@@ -557,7 +554,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.GetOffer(),
             transaction =>
             {
-                var response = (transaction as Transaction<OfferBundles>);
+                var response = (transaction as Transaction<OfferBundles>)!;
                 successCallback(response.Response);
             },
             transaction =>
@@ -574,7 +571,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostPurchase(purchaseRequest),
             transaction =>
             {
-                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>).Response);
+                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>)!.Response);
                 successCallback(result);
             },
             transaction =>
@@ -600,7 +597,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             transaction =>
             {
                 Trace.TraceInformation("Boop");
-                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>).Response);
+                var result = new IAPValidationResult((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchaseResponse>)!.Response);
                 successCallback(result);
             },
             transaction =>
@@ -620,7 +617,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.GetPendingPurchaseSpin(),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
             },
             transaction =>
             {
@@ -640,7 +637,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
             },
             transaction =>
             {
@@ -656,7 +653,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
             },
             transaction =>
             {
@@ -672,7 +669,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => Purchase.PostSpinPurchase(purchaseRequest),
             transaction =>
             {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>).Response);
+                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
             },
             transaction =>
             {
@@ -683,13 +680,6 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void DailyBonusChest_Activate(Action<IDailyBonusChest> successCallback, Action failureCallback)
     {
-        if (DailyBonusChest == null)
-        {
-            PSLog.LogError("DailyBonusChest_Activate: the index names no DailyBonusChest endpoints.");
-            failureCallback();
-            return;
-        }
-
         StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => DailyBonusChest.Activate(),
             transaction =>
@@ -711,17 +701,11 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
     public void DailyBonusChest_Claim(Action<Common> successCallback)
     {
-        if (DailyBonusChest == null)
-        {
-            PSLog.LogError("DailyBonusChest_Claim: the index names no DailyBonusChest endpoints.");
-            return;
-        }
-
         StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
             () => DailyBonusChest.ClaimResult(),
             transaction =>
             {
-                var response = (transaction as Transaction<Common>);
+                var response = (transaction as Transaction<Common>)!;
                 successCallback(response.Response);
             },
             transaction =>
@@ -736,7 +720,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             requestHandler: () => HourlyBonus.Collect(),
             responseHandler: transaction =>
             {
-                var response = (transaction as Transaction<HourlyBonusCollectResponse>).Response;
+                var response = (transaction as Transaction<HourlyBonusCollectResponse>)!.Response;
                 // The next collect time is stored in UTC, so the timer does not shift with the
                 // device's time zone.
                 TimedBonusManager.GetInstance().SetHourlyBonus(response.NextHourlyBonusCollectAt.ToUniversalTime());
@@ -820,7 +804,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
             () => DailyBonus.ClaimResult(),
             transaction =>
             {
-                var response = (transaction as Transaction<Common>);
+                var response = (transaction as Transaction<Common>)!;
                 successCallback(response.Response);
             },
             transaction =>

@@ -76,6 +76,51 @@ namespace GameServer
         }
 
         /// <summary>
+        /// dailybonuschest/activate (POST): once a day, opens a chest of chips and keeps it unclaimed; a chest still
+        /// unclaimed is answered again with isPreviousResult; too early: 403. dailybonuschest/claim (POST) pays the
+        /// unclaimed chest and answers Common.
+        /// </summary>
+        public Response DailyBonusChest(Request request)
+        {
+            return router.Authenticated(request, player =>
+            {
+                string action = request.Segments.Length > 1 ? request.Segments[1] : string.Empty;
+                var now = DateTime.UtcNow;
+                if (action == "claim")
+                {
+                    if (player.UnclaimedChestCredits.HasValue)
+                    {
+                        player.Add("Credits", player.UnclaimedChestCredits.Value, "DailyBonusChest");
+                        player.UnclaimedChestCredits = null;
+                    }
+                    return Response.Ok(player.Common(State));
+                }
+                if (action != "activate")
+                {
+                    return Router.NotFound(request);
+                }
+                bool previous = player.UnclaimedChestCredits.HasValue;
+                if (!previous)
+                {
+                    if (now < player.NextDailyBonusChestAt)
+                    {
+                        return Response.Error(403, "Daily bonus chest is not ready until " + player.NextDailyBonusChestAt.ToString("o"));
+                    }
+                    player.NextDailyBonusChestAt = now + DailyInterval;
+                    player.UnclaimedChestCredits = Wedges.Where(w => w.Key == "Credits").ElementAt(State.Random.Next(7)).Value;
+                }
+                return Response.Ok(new
+                {
+                    Common = player.Common(State),
+                    isPreviousResult = previous,
+                    nextBonusChestAt = player.NextDailyBonusChestAt,
+                    AType = "Credits",
+                    value = player.UnclaimedChestCredits.Value,
+                });
+            });
+        }
+
+        /// <summary>
         /// dailybonus/spin (POST): once a day, spins the wheel (days in a row and VIP add to it) and
         /// keeps the result unclaimed; a result still unclaimed is answered again with
         /// IsPreviousResult; too early: 403. dailybonus/claim (POST) pays the unclaimed result and

@@ -37,6 +37,8 @@ namespace GameServer
         public int DaysInARow;
         /// <summary>The daily wheel result spun but not yet claimed (DailyBonus/claim pays it).</summary>
         public DailyWheelResult UnclaimedDailyBonus;
+        public DateTime NextDailyBonusChestAt;
+        public long? UnclaimedChestCredits;
         public bool RatingBonusCollected;
 
         public readonly HashSet<string> RedeemedCoupons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
