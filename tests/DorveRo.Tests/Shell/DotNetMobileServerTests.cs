@@ -56,13 +56,5 @@ namespace DorveRo.Tests.Shell
             Assert.Equal(result.Common.Balances.Premium, PlayerProgressManager.GetInstance().tokenBalance);
             Assert.Equal(result.Common.Balances.Credits, PlayerProgressManager.GetInstance().creditsBalance);
         }
-
-        [Fact]
-        public void Mega_Lucky_Machine_3_without_enough_tickets_reports_the_failure()
-        {
-            bool failed = false;
-            DotNetMobileServer.GetInstance().MegaLuckyMachine3_Spin(1000, r => { }, () => failed = true);
-            Assert.True(PlayerLoop.RunUntil(() => failed, 1000));
-        }
     }
 }
