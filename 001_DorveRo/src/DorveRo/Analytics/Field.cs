@@ -5,8 +5,8 @@ namespace DorveRo.Analytics
     /// </summary>
     public static class Field
     {
-        public const string State1 = "st1";
-        public const string State2 = "st2";
-        public const string State3 = "st3";
+        public const string State1 = TrackingParam.ST1;
+        public const string State2 = TrackingParam.ST2;
+        public const string State3 = TrackingParam.ST3;
     }
 }
