@@ -246,7 +246,7 @@ namespace GameServer
                 RedemptionPhone = "555-0100",
                 RefundPolicy = item.TypeId == 7 ? "Non-refundable" : "Refundable until used",
                 TermsAndConditionsExtended = "Stand-in terms.",
-                IsReserved = false,
+                IsReserved = !p.Canceled,
                 IsRedeemed = false,
                 IsExpired = false,
                 IsRefunded = p.Canceled,

@@ -1,0 +1,59 @@
+using System.Linq;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using Xunit;
+
+namespace DorveRo.Tests.MetaJobs
+{
+    public class BingoJobTests : System.IDisposable
+    {
+        readonly Game game = new Game();
+
+        public void Dispose()
+        {
+            game.Dispose();
+        }
+
+        [Fact]
+        public void The_start_deals_the_servers_card_spins_drop_balls_and_play_pays_the_bingo()
+        {
+            BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
+            GameServer.Player player = game.Player;
+            Assert.True(bingo.IsBingoEventActive);
+            Assert.Equal(5, bingo.Config.BallsToCollectBeforePlaying);
+            for (int i = 0; i < 25; i++)
+                Assert.Equal(i == 12, bingo.Progress.IsBingoSpotMarked(i / 5, i % 5));
+
+            // In a game: each spin's Common.BingoPerSpinState drops one ball into the hopper.
+            bool prepared = false;
+            bingo.StartCoroutine(Prepared(bingo, () => prepared = true));
+            Assert.True(game.RunUntil(() => prepared));
+            for (int spin = 1; spin <= 5; spin++)
+            {
+                SpinResult result = null;
+                DotNetMobileServer.GetInstance().Slots_Spin("RioDreams", 100, 20, r => result = r, () => { });
+                Assert.True(game.RunUntil(() => result != null));
+                TriggerCommonDtoEvents.TriggerMetaEvents(result.Common);
+                Assert.Equal(spin, bingo.Hopper.GetHopperCount());
+            }
+            Assert.Equal(5, player.BingoHopper.Count);
+
+            // The server's hopper made to finish the first column: play daubs it and the prize is credited.
+            player.BingoHopper.Clear();
+            player.BingoHopper.AddRange(player.BingoCard.Take(5));
+            long premium = player.Premium;
+            bool reset = false;
+            bingo.GameReset += () => reset = true;
+            bingo.Server.Play();
+            Assert.True(game.RunUntil(() => reset));
+            Assert.Equal(premium + 25, player.Premium);
+            Assert.Equal(player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
+            Assert.Equal(0, bingo.Hopper.GetHopperCount());
+        }
+
+        static System.Collections.IEnumerator Prepared(BingoController bingo, System.Action done)
+        {
+            yield return bingo.StartCoroutine(bingo.PrepareBingoControllerForSlotsGameView("RioDreams"));
+            done();
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DorveRo.Host;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.MetaJobs
+{
+    /// <summary>
+    /// The game started in-process as the program starts it (the host's scene against a stand-in backend of the
+    /// test's own), run until the lobby. The game's singletons live in statics as in the player, which has one
+    /// start a run: those still holding a component or object of an earlier test's scene are let go first.
+    /// </summary>
+    public sealed class Game : IDisposable
+    {
+        public readonly StandInServer Server = new StandInServer(0, Program.AssetFolder);
+
+        public Game()
+        {
+            PlayerLoop.Reset();
+            PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
+            PlayerLoop.ResourcesPath = Program.ResourcesFolder;
+            ForgetDestroyedSingletons();
+            Server.Start();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
+            Scene.Build();
+            Assert.True(PlayerLoop.RunUntil(() => PromoManager.GetInstance().isLoaded, 5000), "the game reached no lobby");
+            PlayerLoop.RunFrames(10);
+        }
+
+        public Player Player
+        {
+            get { return Assert.Single(Server.State.Players); }
+        }
+
+        /// <summary>Runs frames until the condition holds (at most 2000); false if it never does.</summary>
+        public bool RunUntil(Func<bool> condition)
+        {
+            return PlayerLoop.RunUntil(condition, 2000);
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
+        }
+
+        static void ForgetDestroyedSingletons()
+        {
+            Assembly game = typeof(Bootstrap).Assembly;
+            Type[] types = game.GetTypes();
+            Type[] holders = types.Where(t => t.IsGenericTypeDefinition && t.Name.StartsWith("Singleton")).ToArray();
+            Type[] components = types.Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(t)).ToArray();
+            foreach (Type holder in holders)
+            {
+                foreach (Type component in components)
+                {
+                    Type[][] arguments = holder.GetGenericArguments().Length == 1
+                        ? new[] { new[] { component } }
+                        : component.GetInterfaces().Concat(new[] { component }).Select(i => new[] { i, component }).ToArray();
+                    foreach (Type[] argument in arguments)
+                    {
+                        Type closed;
+                        try { closed = holder.MakeGenericType(argument); }
+                        catch (ArgumentException) { continue; }
+                        Forget(closed);
+                    }
+                }
+            }
+            foreach (Type type in types.Where(t => !t.IsGenericTypeDefinition))
+                Forget(type);
+        }
+
+        static void Forget(Type type)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                if (field.IsLiteral || field.IsInitOnly || field.FieldType.ContainsGenericParameters) continue;
+                object value;
+                try { value = field.GetValue(null); }
+                catch (Exception) { continue; }
+                // After PlayerLoop.Reset the scene is empty: any component or object held is the earlier scene's.
+                if (value is Component || value is GameObject)
+                    field.SetValue(null, null);
+            }
+        }
+    }
+}
