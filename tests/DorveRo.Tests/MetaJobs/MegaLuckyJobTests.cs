@@ -1,30 +1,111 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
 {
+    /// <summary>
+    /// Mega Lucky Machines 1 and 2 from the lobby's start. The machine's art (MPF, reels, crank) comes from its asset
+    /// bundle, which only a Unity build holds: the view is given the parts its prefab would (a crank with its
+    /// children, the celebrations, no reels), and the test drives its own handlers. The win effects fly to the
+    /// lobby's meters, which only the lobby's prefab holds.
+    /// </summary>
     public class MegaLuckyJobTests : System.IDisposable
     {
         readonly Game game = new Game();
+
+        public MegaLuckyJobTests()
+        {
+            EffectsManager.GetInstance<SlotsEffectsManager>();   // as the scene has it
+        }
 
         public void Dispose()
         {
             game.Dispose();
         }
 
-        [Fact]
-        public void Machine_1_gets_its_state_and_a_spin_shows_the_servers_prize()
+        static GameObject Crank()
         {
-            var view = new GameObject("MegaLuckySlotSubView").AddComponent<MegaLuckySlotSubView>();
-            bool prepared = false;
-            view.StartCoroutine(Run(view.PrepareView(), () => prepared = true));
-            Assert.True(game.RunUntil(() => prepared));
+            var crank = new GameObject("Crank");
+            crank.SetActive(false);
+            var arm = new GameObject("Crank");
+            arm.transform.parent = crank.transform;
+            foreach (string child in new[] { "PawGlow", "Rays" })
+            {
+                var part = new GameObject(child);
+                part.transform.parent = arm.transform;
+                part.AddComponent<ParticleSystem>();
+            }
+            var ticket = new GameObject("OneTicketPlease");
+            ticket.transform.parent = crank.transform;
+            var text = new GameObject("Text");
+            text.transform.parent = ticket.transform;
+            text.AddComponent<tk2dTextMesh>();
+            return crank;
         }
 
-        static System.Collections.IEnumerator Run(System.Collections.IEnumerator routine, System.Action done)
+        static T View<T, TSpin>(out TSpin spin) where T : SubViewController where TSpin : MonoBehaviour
         {
-            yield return routine;
-            done();
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            T view = go.AddComponent<T>();
+            GameObject crank = Crank();
+            crank.transform.parent = go.transform;
+            SpinButton button = crank.AddComponent<MegaLuckySlotCrank>();
+            typeof(T).GetField("spinButton").SetValue(view, button);
+            typeof(T).GetField("Celebration01").SetValue(view, new GameObject("Celebration01"));
+            typeof(T).GetField("Celebration02").SetValue(view, new GameObject("Celebration02"));
+            typeof(T).GetField("SymbolsHighlight").SetValue(view, go.AddComponent<Animator>());
+            typeof(T).GetField("coroutainer").SetValue(view, go.AddComponent<FxCoroutainer>());
+            FieldInfo reels = typeof(T).GetField("slotReels");
+            reels.SetValue(view, System.Array.CreateInstance(reels.FieldType.GetElementType(), 0));
+            // As PrepareView / BuildGameView join them.
+            spin = go.AddComponent<TSpin>();
+            typeof(T).GetField("SpinController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, spin);
+            typeof(TSpin).GetMethod("Initialize").Invoke(spin, new object[] { view });
+            crank.SetActive(true);
+            go.SetActive(true);
+            ((GameObject)typeof(T).GetField("Celebration01").GetValue(view)).SetActive(false);
+            ((GameObject)typeof(T).GetField("Celebration02").GetValue(view)).SetActive(false);
+            return view;
+        }
+
+        [Fact]
+        public void Machine_1_gets_its_cost_and_a_spin_shows_the_servers_prize()
+        {
+            MegaLuckySlotSpinController spin;
+            MegaLuckySlotSubView view = View<MegaLuckySlotSubView, MegaLuckySlotSpinController>(out spin);
+            bool state = false;
+            DotNetMobileServer.GetInstance().MegaLuckyMachine_GetState(s => { view.UpdateTicketRequirement(s); state = true; }, () => { });
+            Assert.True(game.RunUntil(() => state));
+            Assert.Equal(1, view.GetSpinCost());
+
+            long premium = game.Player.Premium;
+            view.gameObject.SendMessage("SpinButtonPressed");   // the crank's message
+            Assert.True(game.RunUntil(() => spin.IsSpinning()));
+            Assert.True(game.RunUntil(() => !spin.IsSpinning()));
+            Assert.True(view.Celebration01.activeSelf || view.Celebration02.activeSelf);
+            Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
+            Assert.True(game.Player.Premium >= premium - 1);
+        }
+    
+        [Fact]
+        public void Machine_2_gets_its_cost_and_a_spin_shows_the_servers_prize()
+        {
+            MegaLuckySlot2SpinController spin;
+            MegaLuckySlot2SubView view = View<MegaLuckySlot2SubView, MegaLuckySlot2SpinController>(out spin);
+            bool state = false;
+            DotNetMobileServer.GetInstance().MegaLuckyMachine2_GetState(s => { view.UpdateTicketRequirement(s); state = true; }, () => { });
+            Assert.True(game.RunUntil(() => state));
+            Assert.Equal(2, view.GetSpinCost());
+
+            long premium = game.Player.Premium;
+            view.gameObject.SendMessage("SpinButtonPressed");
+            Assert.True(game.RunUntil(() => spin.IsSpinning()));
+            Assert.True(game.RunUntil(() => !spin.IsSpinning()));
+            Assert.True(view.Celebration01.activeSelf || view.Celebration02.activeSelf);
+            Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
+            Assert.True(game.Player.Premium >= premium - 2);
         }
     }
 }
