@@ -390,7 +390,7 @@ namespace GameServer
                 NextDailyBonusWheelAt = player.NextDailyBonusAt,
                 NextHourlyBonusCollectAt = player.NextHourlyBonusAt,
                 NextVideoBonusCollectAt = player.NextVideoBonusAt,
-                Promos = new List<object>(),
+                Promos = state.Promos,
                 RatingBonusCollected = player.RatingBonusCollected,
                 SessionId = player.SessionId,
                 Unlockables = new

@@ -45,6 +45,9 @@ namespace GameServer
         /// <summary>Store receipts already turned into chips (a receipt pays once).</summary>
         public readonly HashSet<string> ProcessedReceipts = new HashSet<string>();
 
+        // The promo groups that the startup hands every player ({Id, Group, Duration, Enabled, Until}); none by default.
+        public readonly List<object> Promos = new List<object>();
+
         public readonly Dictionary<string, decimal> JackpotBalances = new Dictionary<string, decimal>(StringComparer.OrdinalIgnoreCase);
 
         private readonly Dictionary<string, int[][]> reels = new Dictionary<string, int[][]>(StringComparer.OrdinalIgnoreCase);

@@ -16,10 +16,14 @@ namespace DorveRo.Tests.MetaJobs
     /// </summary>
     public sealed class Game : IDisposable
     {
-        public readonly StandInServer Server = new StandInServer(0, Program.AssetFolder);
+        public readonly StandInServer Server;
 
-        public Game()
+        /// <param name="assetFolder">the backend's asset folder (lite config, manifests); the program's by default</param>
+        /// <param name="before">what the backend holds before the start</param>
+        public Game(string assetFolder = null, Action<StandInServer> before = null)
         {
+            Server = new StandInServer(0, assetFolder ?? Program.AssetFolder);
+            if (before != null) before(Server);
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
