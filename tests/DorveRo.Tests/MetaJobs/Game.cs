@@ -20,7 +20,9 @@ namespace DorveRo.Tests.MetaJobs
 
         /// <param name="assetFolder">the backend's asset folder (lite config, manifests); the program's by default</param>
         /// <param name="before">what the backend holds before the start</param>
-        public Game(string assetFolder = null, Action<StandInServer> before = null)
+        /// <param name="platform">the device from the lobby on (Linux by default; a store needs a phone's). The start
+        /// itself runs as Linux: a phone's native bridge is not here.</param>
+        public Game(string assetFolder = null, Action<StandInServer> before = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
         {
             Server = new StandInServer(0, assetFolder ?? Program.AssetFolder);
             if (before != null) before(Server);
@@ -28,11 +30,14 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
             ForgetDestroyedSingletons();
+            // Left set by the GuiWidgetManager destroyed with the earlier scene.
+            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
             Scene.Build();
             Assert.True(PlayerLoop.RunUntil(() => PromoManager.GetInstance().isLoaded, 5000), "the game reached no lobby");
             PlayerLoop.RunFrames(10);
+            PlayerLoop.Platform = platform;
         }
 
         public Player Player
@@ -50,6 +55,7 @@ namespace DorveRo.Tests.MetaJobs
         {
             Server.Dispose();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
+            PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
         }
 
         static void ForgetDestroyedSingletons()

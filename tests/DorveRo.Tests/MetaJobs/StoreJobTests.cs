@@ -9,15 +9,19 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class StoreJobTests : System.IDisposable
     {
-        readonly Game game = new Game();
+        readonly Game game = new Game(platform: RuntimePlatform.Android);   // the store of a phone (Google Play)
 
         public StoreJobTests()
         {
-            // The alerts of the player build (Resources), plain: a dialog with its body.
+            // The alerts of the player build (Resources), plain: a dialog with its body and message.
             foreach (string alert in new[] { "WaitingAlert", "GenericAlert" })
             {
                 GameObject prefab = PlayerLoop.NewPrefab(alert);
-                new GameObject("Body").transform.parent = prefab.transform;
+                var body = new GameObject("Body");
+                body.transform.parent = prefab.transform;
+                var message = new GameObject("NP-messageText");
+                message.transform.parent = body.transform;
+                message.AddComponent<tk2dTextMesh>();
                 if (alert == "WaitingAlert") prefab.AddComponent<WaitingAlert>(); else prefab.AddComponent<Alert>();
                 PlayerLoop.AddResource("Prefabs/Alerts/" + alert, prefab);
             }
@@ -31,24 +35,54 @@ namespace DorveRo.Tests.MetaJobs
             game.Dispose();
         }
 
-        [Fact]
-        public void The_store_lists_the_servers_bundles_and_an_unpaid_purchase_gives_no_chips()
+        List<IapProduct> OpenStore()
         {
             UniversalIAPManager store = UniversalIAPManager.GetInstance();
             bool listed = false;
             store.GetAppStoreInfo(() => listed = true);
             Assert.True(game.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
-            List<IapProduct> products = store.GetStorePurchasableProducts();
+            return store.GetStorePurchasableProducts();
+        }
+
+        [Fact]
+        public void The_store_lists_the_servers_bundles_and_an_unpaid_purchase_gives_no_chips()
+        {
+            List<IapProduct> products = OpenStore();
             Assert.Contains(products, p => p.ProductId.EndsWith(".3"));
+            IapProduct product = products.First(p => p.ProductId.EndsWith(".2"));
 
             long credits = game.Player.Credits;
             decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
             bool bought = false;
-            IAPPurchaser.BuyCredits(products.First(p => p.ProductId.EndsWith(".3")), null, () => bought = true);
+            IAPPurchaser.BuyCredits(product, null, () => bought = true);
             Assert.True(game.RunUntil(() => AlertManager.GetInstance().activeDialog is Alert && !(AlertManager.GetInstance().activeDialog is WaitingAlert)));
             Assert.False(bought);
             Assert.Equal(credits, game.Player.Credits);
             Assert.Equal(clientCredits, PlayerProgressManager.GetInstance().creditsBalance);
+        }
+    
+        [Fact]
+        public void A_purchase_paid_outside_the_game_is_recovered_when_bought_again_and_credited_once()
+        {
+            IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".3"));
+            long credits = game.Player.Credits;
+            decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
+
+            // The store reports a paid purchase the game did not start (a Google Play receipt that the backend pays).
+            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(3) }, { "signature", "test-signature" } });
+            FakeStore.CompletePurchaseForTest(product.ProductId, payload);
+            Assert.True(game.RunUntil(() => UniversalIAPManager.GetInstance().outstandingRecoveredPurchases.ContainsKey(product.ProductId)));
+            Assert.Equal(credits, game.Player.Credits);
+
+            // Buying that product again redeems the outstanding purchase instead of charging anew.
+            bool bought = false;
+            IAPPurchaser.BuyCredits(product, null, () => bought = true);
+            Assert.True(game.RunUntil(() => game.Player.Credits == credits + product.CreditsTotal));
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == clientCredits + product.CreditsTotal));
+            PlayerLoop.RunFrames(60);
+            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
+            Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
+            Assert.False(bought);   // the success dialog comes from the store's asset bundle, which only a Unity build holds
         }
     }
 }
