@@ -29,9 +29,7 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
-            ForgetDestroyedSingletons();
-            // Left set by the GuiWidgetManager destroyed with the earlier scene.
-            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            ForgetEarlierScene();
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
             Scene.Build();
@@ -56,6 +54,16 @@ namespace DorveRo.Tests.MetaJobs
             Server.Dispose();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
+            // The next test (of any helper) starts from a clean engine, without this scene's handlers on static events.
+            PlayerLoop.Reset();
+            ForgetEarlierScene();
+        }
+
+        static void ForgetEarlierScene()
+        {
+            ForgetDestroyedSingletons();
+            // Left set by the GuiWidgetManager destroyed with the earlier scene.
+            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         static void ForgetDestroyedSingletons()
@@ -84,6 +92,14 @@ namespace DorveRo.Tests.MetaJobs
                 Forget(type);
         }
 
+        static bool OfEarlierScene(object target)
+        {
+            if (target == null) return false;
+            if (target is Component || target is GameObject) return true;
+            return target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)
+                && target.GetType().GetFields().Any(f => OfEarlierScene(f.GetValue(target) as UnityEngine.Object));
+        }
+
         static void Forget(Type type)
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
@@ -92,9 +108,12 @@ namespace DorveRo.Tests.MetaJobs
                 object value;
                 try { value = field.GetValue(null); }
                 catch (Exception) { continue; }
-                // After PlayerLoop.Reset the scene is empty: any component or object held is the earlier scene's.
+                // After PlayerLoop.Reset the scene is empty: any component or object held is the earlier scene's,
+                // and so is every handler of a static event that a component (or a lambda of one) added.
                 if (value is Component || value is GameObject)
                     field.SetValue(null, null);
+                else if (value is Delegate handlers)
+                    field.SetValue(null, Delegate.Combine(handlers.GetInvocationList().Where(h => !OfEarlierScene(h.Target)).ToArray()));
             }
         }
     }
