@@ -51,5 +51,37 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal(reward.Value, refund);
             Assert.Equal(100 + (long)reward.Value, game.Player.Loyalty);
         }
+    
+        [Fact]
+        public void Too_little_loyalty_stops_at_the_insufficient_loyalty_dialog_before_any_request()
+        {
+            // The dialog of the "main" bundle, which the player build serves from Resources.
+            GameObject prefab = PlayerLoop.NewPrefab("InsufficientLoyaltyDialog");
+            new GameObject("Body").transform.parent = prefab.transform;
+            prefab.AddComponent<InsufficientLoyaltyDialog>();
+            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/InsufficientLoyaltyDialog", prefab);
+            EffectsManager.GetInstance<SlotsEffectsManager>();   // as the scene has it
+
+            IAvailableRewardDetails details = null;
+            DotNetMobileServer.GetInstance().Rewards_GetDetailsForReward(101, d => details = d, () => { });
+            Assert.True(game.RunUntil(() => details != null));
+            game.Player.Loyalty = (long)details.Value - 1;
+            PlayerProgressManager.GetInstance().SetLoyaltyBalance(details.Value - 1);
+
+            // The reward dialog as its prefab holds it: the selected reward and its buy button.
+            var shell = new GameObject("RewardPurchaseDialogShell");
+            shell.SetActive(false);
+            RewardPurchaseDialogShell dialog = shell.AddComponent<RewardPurchaseDialogShell>();
+            bool cleared = false;
+            typeof(RewardPurchaseDialogShell).GetField("m_selectedRewardDetails", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, details);
+            typeof(RewardPurchaseDialogShell).GetField("m_clearSelectedRewardCallback", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, (System.Action)(() => cleared = true));
+            BaseButton buy = new GameObject("BuyButton").AddComponent<BaseButton>();
+            typeof(RewardPurchaseDialogShell).GetMethod("OnRewardPurchaseDialogPurchasePressed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { buy });
+
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is InsufficientLoyaltyDialog));
+            Assert.True(cleared);
+            Assert.Empty(game.Player.PurchasedRewards);
+            Assert.Equal((long)details.Value - 1, game.Player.Loyalty);
+        }
     }
 }
