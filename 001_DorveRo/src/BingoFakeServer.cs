@@ -40,7 +40,7 @@ public class BingoFakeServer : IBingoServer {
       AllBingoBalls.Add(ball);
     }
     // Balls are drawn from the front of the list, so the shuffle alone sets the draw order.
-    DorveRo.MyVegas.Mobile.Network.EnumerableExtensions.Shuffle<int>((System.Collections.Generic.IEnumerable<int>)AllBingoBalls);
+    AllBingoBalls = new System.Collections.Generic.List<int>(DorveRo.MyVegas.Mobile.Network.EnumerableExtensions.Shuffle<int>(AllBingoBalls));
     AccumulatedBet = 0L;
     // The callback fires only after the next asset manifest update event, so a game started when
     // no update comes never completes.

@@ -50,7 +50,7 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal(0, bingo.Hopper.GetHopperCount());
         }
 
-        static System.Collections.IEnumerator Prepared(BingoController bingo, System.Action done)
+        internal static System.Collections.IEnumerator Prepared(BingoController bingo, System.Action done)
         {
             yield return bingo.StartCoroutine(bingo.PrepareBingoControllerForSlotsGameView("RioDreams"));
             done();

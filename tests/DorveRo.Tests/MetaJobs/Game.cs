@@ -20,9 +20,10 @@ namespace DorveRo.Tests.MetaJobs
 
         /// <param name="assetFolder">the backend's asset folder (lite config, manifests); the program's by default</param>
         /// <param name="before">what the backend holds before the start</param>
+        /// <param name="scene">what the player build holds beside the scene (its data assets), after the scene is built</param>
         /// <param name="platform">the device from the lobby on (Linux by default; a store needs a phone's). The start
         /// itself runs as Linux: a phone's native bridge is not here.</param>
-        public Game(string assetFolder = null, Action<StandInServer> before = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+        public Game(string assetFolder = null, Action<StandInServer> before = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer, Action scene = null)
         {
             Server = new StandInServer(0, assetFolder ?? Program.AssetFolder);
             if (before != null) before(Server);
@@ -33,6 +34,7 @@ namespace DorveRo.Tests.MetaJobs
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
             Scene.Build();
+            if (scene != null) scene();
             Assert.True(PlayerLoop.RunUntil(() => PromoManager.GetInstance().isLoaded, 5000), "the game reached no lobby");
             PlayerLoop.RunFrames(10);
             PlayerLoop.Platform = platform;
