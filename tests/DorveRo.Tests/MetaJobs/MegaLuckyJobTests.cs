@@ -107,5 +107,21 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
             Assert.True(game.Player.Premium >= premium - 2);
         }
+    
+        [Fact]
+        public void Without_tickets_a_crank_pull_sends_no_spin_and_frees_the_crank()
+        {
+            MegaLuckySlotSpinController spin;
+            MegaLuckySlotSubView view = View<MegaLuckySlotSubView, MegaLuckySlotSpinController>(out spin);
+            game.Player.Premium = 0;
+            PlayerProgressManager.GetInstance().SetTokenBalance(0);
+
+            view.gameObject.SendMessage("SpinButtonPressed");
+            PlayerLoop.RunFrames(120);
+            Assert.False(spin.IsSpinning());
+            Assert.True(view.spinButton.IsEnabled);
+            Assert.Equal(0, game.Player.Premium);
+            Assert.Equal(0, PlayerProgressManager.GetInstance().tokenBalance);
+        }
     }
 }

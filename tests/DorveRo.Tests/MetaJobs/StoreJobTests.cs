@@ -49,6 +49,7 @@ namespace DorveRo.Tests.MetaJobs
         {
             List<IapProduct> products = OpenStore();
             Assert.Contains(products, p => p.ProductId.EndsWith(".3"));
+            Assert.EndsWith(".offer.9", UniversalIAPManager.GetInstance().GetSingleOfferProduct().ProductId);   // the single offer, from Purchase/bundles/offer
             IapProduct product = products.First(p => p.ProductId.EndsWith(".2"));
 
             long credits = game.Player.Credits;
