@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DorveRo.Network;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -84,6 +85,35 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
             Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
             Assert.False(bought);   // the success dialog comes from the store's asset bundle, which only a Unity build holds
+        }
+    
+        /// <summary>Buys the product and, in the frame the game asks the store, has the store answer it paid with that payload.</summary>
+        void BuyPaid(IapProduct product, string payload)
+        {
+            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            IAPPurchaser.BuyCredits(product);
+            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            FakeStore.CompletePurchaseForTest(product.ProductId, payload);
+        }
+
+        [Fact]
+        public void A_paid_receipt_credits_its_chips_once_and_the_same_receipt_again_is_refused()
+        {
+            IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".2"));
+            long credits = game.Player.Credits;
+            decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
+            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(2) }, { "signature", "test-signature" } });
+
+            BuyPaid(product, payload);
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == clientCredits + product.CreditsTotal));
+            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
+            PlayerLoop.RunFrames(120);
+
+            BuyPaid(product, payload);
+            PlayerLoop.RunFrames(300);
+            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
+            Assert.Equal(clientCredits + product.CreditsTotal, PlayerProgressManager.GetInstance().creditsBalance);
+            Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
         }
     }
 }
