@@ -115,5 +115,43 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal(clientCredits + product.CreditsTotal, PlayerProgressManager.GetInstance().creditsBalance);
             Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
         }
+    
+        static string PaidPayload(int bundleId)
+        {
+            return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(bundleId) }, { "signature", "test-signature" } });
+        }
+
+        [Fact]
+        public void After_a_paid_bundle_the_bonus_wheels_buy_button_buys_the_spin_and_the_server_spins_the_wheel()
+        {
+            IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".3"));
+            IAPValidationResult validation = null;
+            UniversalIAPManager.GetInstance().PurchaseProduct(product, (id, result) => validation = result, (id, error, message) => { });
+            FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
+            Assert.True(game.RunUntil(() => validation != null));
+            Assert.NotNull(validation.SpinInfo);
+            long credits = game.Player.Credits;
+
+            // The bonus wheel dialog (a store-bundle prefab) as IAPPurchaser.OnBuyCreditsSuccess sets it up; its buy button.
+            var go = new GameObject("BonusPurchaseDialog");
+            go.SetActive(false);
+            BonusPurchaseDialog dialog = go.AddComponent<BonusPurchaseDialog>();
+            BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(BonusPurchaseDialog).GetField("productDetail", own).SetValue(dialog, product);
+            typeof(BonusPurchaseDialog).GetField("productId", own).SetValue(dialog, product.ProductId);
+            typeof(BonusPurchaseDialog).GetField("spinInfo", own).SetValue(dialog, validation.SpinInfo);
+            typeof(BonusPurchaseDialog).GetField("NotReady", own).SetValue(dialog, false);
+            dialog.closeButton = new GameObject("CloseButton");
+            DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin spun = null;
+            EventManager.SpinPurchaseCompleted += (id, package) => spun = package;
+            typeof(BonusPurchaseDialog).GetMethod("OnBuy", own).Invoke(dialog, new object[] { null });
+            Assert.True(game.RunUntil(() => typeof(UniversalIAPManager).GetField("onSpinPurchaseSuccess", own).GetValue(UniversalIAPManager.GetInstance()) != null));
+            FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
+
+            Assert.True(game.RunUntil(() => spun != null));
+            Assert.True(spun.PurchaseWheelResult.SpinMultiplier >= 1);
+            Assert.Equal(credits + (long)spun.PurchaseWheelResult.SpinCreditsGained, game.Player.Credits);
+            Assert.Equal(game.Player.Credits, (long)spun.Balances.Credits);
+        }
     }
 }
