@@ -1,5 +1,6 @@
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
@@ -48,6 +49,25 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal(premium + 25, player.Premium);
             Assert.Equal(player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
             Assert.Equal(0, bingo.Hopper.GetHopperCount());
+        }
+
+        [Fact]
+        public void Play_before_the_hopper_holds_the_draw_threshold_is_refused_and_keeps_the_card()
+        {
+            BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
+            BingoCardProgress card = bingo.Progress;
+            long premium = game.Player.Premium;
+            bool reset = false;
+            bingo.GameReset += () => reset = true;
+
+            bingo.Server.Play();   // the server answers 403: no balls yet
+            PlayerLoop.RunFrames(120);
+
+            Assert.False(reset);
+            Assert.Same(card, bingo.Progress);
+            Assert.Equal(premium, game.Player.Premium);
+            Assert.Equal(premium, PlayerProgressManager.GetInstance().tokenBalance);
+            Assert.False(AlertManager.GetInstance().IsDialogVisible());   // no network error alert
         }
 
         internal static System.Collections.IEnumerator Prepared(BingoController bingo, System.Action done)
