@@ -392,7 +392,7 @@ namespace GameServer
                 NextDailyBonusWheelAt = player.NextDailyBonusAt,
                 NextHourlyBonusCollectAt = player.NextHourlyBonusAt,
                 NextVideoBonusCollectAt = player.NextVideoBonusAt,
-                Promos = player.Promos,
+                Promos = state.Promos.Concat(player.Promos).ToList(),
                 RatingBonusCollected = player.RatingBonusCollected,
                 SessionId = player.SessionId,
                 Unlockables = new

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DorveRo.Network;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace DorveRo.Tests.MetaJobs
+{
+    public class StoreJobTests : System.IDisposable
+    {
+        readonly Game game = new Game(platform: RuntimePlatform.Android);   // the store of a phone (Google Play)
+
+        public StoreJobTests()
+        {
+            // The alerts of the player build (Resources), plain: a dialog with its body and message.
+            foreach (string alert in new[] { "WaitingAlert", "GenericAlert" })
+            {
+                GameObject prefab = PlayerLoop.NewPrefab(alert);
+                var body = new GameObject("Body");
+                body.transform.parent = prefab.transform;
+                var message = new GameObject("NP-messageText");
+                message.transform.parent = body.transform;
+                message.AddComponent<tk2dTextMesh>();
+                if (alert == "WaitingAlert") prefab.AddComponent<WaitingAlert>(); else prefab.AddComponent<Alert>();
+                PlayerLoop.AddResource("Prefabs/Alerts/" + alert, prefab);
+            }
+            // As the lobby has them: the global event manager (it keeps the network event handler), the effects manager.
+            GlobalEventManager.GetInstance();
+            EffectsManager.GetInstance<SlotsEffectsManager>();
+        }
+
+        public void Dispose()
+        {
+            game.Dispose();
+        }
+
+        List<IapProduct> OpenStore()
+        {
+            UniversalIAPManager store = UniversalIAPManager.GetInstance();
+            bool listed = false;
+            store.GetAppStoreInfo(() => listed = true);
+            Assert.True(game.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
+            return store.GetStorePurchasableProducts();
+        }
+
+        [Fact]
+        public void The_store_lists_the_servers_bundles_and_an_unpaid_purchase_gives_no_chips()
+        {
+            List<IapProduct> products = OpenStore();
+            Assert.Contains(products, p => p.ProductId.EndsWith(".3"));
+            Assert.EndsWith(".offer.9", UniversalIAPManager.GetInstance().GetSingleOfferProduct().ProductId);   // the single offer, from Purchase/bundles/offer
+            IapProduct product = products.First(p => p.ProductId.EndsWith(".2"));
+
+            long credits = game.Player.Credits;
+            decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
+            bool bought = false;
+            IAPPurchaser.BuyCredits(product, null, () => bought = true);
+            Assert.True(game.RunUntil(() => AlertManager.GetInstance().activeDialog is Alert && !(AlertManager.GetInstance().activeDialog is WaitingAlert)));
+            Assert.False(bought);
+            Assert.Equal(credits, game.Player.Credits);
+            Assert.Equal(clientCredits, PlayerProgressManager.GetInstance().creditsBalance);
+        }
+    
+        [Fact]
+        public void A_purchase_paid_outside_the_game_is_recovered_when_bought_again_and_credited_once()
+        {
+            IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".3"));
+            long credits = game.Player.Credits;
+            decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
+
+            // The store reports a paid purchase the game did not start (a Google Play receipt that the backend pays).
+            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(3) }, { "signature", "test-signature" } });
+            FakeStore.CompletePurchaseForTest(product.ProductId, payload);
+            Assert.True(game.RunUntil(() => UniversalIAPManager.GetInstance().outstandingRecoveredPurchases.ContainsKey(product.ProductId)));
+            Assert.Equal(credits, game.Player.Credits);
+
+            // Buying that product again redeems the outstanding purchase instead of charging anew.
+            bool bought = false;
+            IAPPurchaser.BuyCredits(product, null, () => bought = true);
+            Assert.True(game.RunUntil(() => game.Player.Credits == credits + product.CreditsTotal));
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == clientCredits + product.CreditsTotal));
+            PlayerLoop.RunFrames(60);
+            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
+            Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
+            Assert.False(bought);   // the success dialog comes from the store's asset bundle, which only a Unity build holds
+        }
+    
+        /// <summary>Buys the product and, in the frame the game asks the store, has the store answer it paid with that payload.</summary>
+        void BuyPaid(IapProduct product, string payload)
+        {
+            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            IAPPurchaser.BuyCredits(product);
+            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            FakeStore.CompletePurchaseForTest(product.ProductId, payload);
+        }
+
+        [Fact]
+        public void A_paid_receipt_credits_its_chips_once_and_the_same_receipt_again_is_refused()
+        {
+            IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".2"));
+            long credits = game.Player.Credits;
+            decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
+            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(2) }, { "signature", "test-signature" } });
+
+            BuyPaid(product, payload);
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == clientCredits + product.CreditsTotal));
+            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
+            PlayerLoop.RunFrames(120);
+
+            BuyPaid(product, payload);
+            PlayerLoop.RunFrames(300);
+            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
+            Assert.Equal(clientCredits + product.CreditsTotal, PlayerProgressManager.GetInstance().creditsBalance);
+            Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
+        }
+    
+        static string PaidPayload(int bundleId)
+        {
+            return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(bundleId) }, { "signature", "test-signature" } });
+        }
+
+        [Fact]
+        public void After_a_paid_bundle_the_bonus_wheels_buy_button_buys_the_spin_and_the_server_spins_the_wheel()
+        {
+            IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".3"));
+            IAPValidationResult validation = null;
+            UniversalIAPManager.GetInstance().PurchaseProduct(product, (id, result) => validation = result, (id, error, message) => { });
+            FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
+            Assert.True(game.RunUntil(() => validation != null));
+            Assert.NotNull(validation.SpinInfo);
+            long credits = game.Player.Credits;
+
+            // The bonus wheel dialog (a store-bundle prefab) as IAPPurchaser.OnBuyCreditsSuccess sets it up; its buy button.
+            var go = new GameObject("BonusPurchaseDialog");
+            go.SetActive(false);
+            BonusPurchaseDialog dialog = go.AddComponent<BonusPurchaseDialog>();
+            BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(BonusPurchaseDialog).GetField("productDetail", own).SetValue(dialog, product);
+            typeof(BonusPurchaseDialog).GetField("productId", own).SetValue(dialog, product.ProductId);
+            typeof(BonusPurchaseDialog).GetField("spinInfo", own).SetValue(dialog, validation.SpinInfo);
+            typeof(BonusPurchaseDialog).GetField("NotReady", own).SetValue(dialog, false);
+            dialog.closeButton = new GameObject("CloseButton");
+            DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin spun = null;
+            EventManager.SpinPurchaseCompleted += (id, package) => spun = package;
+            typeof(BonusPurchaseDialog).GetMethod("OnBuy", own).Invoke(dialog, new object[] { null });
+            Assert.True(game.RunUntil(() => typeof(UniversalIAPManager).GetField("onSpinPurchaseSuccess", own).GetValue(UniversalIAPManager.GetInstance()) != null));
+            FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
+
+            Assert.True(game.RunUntil(() => spun != null));
+            Assert.True(spun.PurchaseWheelResult.SpinMultiplier >= 1);
+            Assert.Equal(credits + (long)spun.PurchaseWheelResult.SpinCreditsGained, game.Player.Credits);
+            Assert.Equal(game.Player.Credits, (long)spun.Balances.Credits);
+        }
+    }
+}
