@@ -114,7 +114,7 @@ namespace GameServer
         /// <summary>
         /// A receipt counts as paid only when its text is a JSON object with "Paid": true; it names
         /// its bundle by "BundleId" (or a "ProductId"/"productId" ending in ".&lt;id&gt;"), and a
-        /// "TransactionId" (or the whole text) makes it pay once. <see cref="StandInServer.PaidReceipt"/>
+        /// "TransactionId" (or the whole text) makes it pay once. <see cref="StandInServer.PaidReceiptForTest"/>
         /// writes one.
         /// </summary>
         private static JObject Paid(string receipt)

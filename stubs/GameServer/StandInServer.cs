@@ -132,7 +132,7 @@ namespace GameServer
         /// (see Purchases): a JSON object <c>{"Paid":true,"BundleId":id,"TransactionId":"..."}</c>.
         /// The billing stand-in never writes one; only a test's own call does.
         /// </summary>
-        public static string PaidReceipt(int bundleId)
+        public static string PaidReceiptForTest(int bundleId)
         {
             return JsonConvert.SerializeObject(new { Paid = true, BundleId = bundleId, TransactionId = Guid.NewGuid().ToString("N") });
         }

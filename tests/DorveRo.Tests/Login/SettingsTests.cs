@@ -74,7 +74,7 @@ namespace DorveRo.Tests.Login
             string productId = store.GetStorePurchasableProducts().First(p => p.ProductId.EndsWith(".3")).ProductId;
             // A purchase paid while the game was not waiting for it: the store hands it over as a recovered one.
             UnityEngine.Purchasing.FakeStore.CompletePurchaseForTest(productId,
-                MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(3) }, { "signature", "stand-in" } }));
+                MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(3) }, { "signature", "stand-in" } }));
             Assert.True(game.RunUntil(() => store.outstandingRecoveredPurchases.ContainsKey(productId)));
             long credits = game.Player.Credits;
 

@@ -71,7 +71,7 @@ namespace DorveRo.Tests.MetaJobs
             decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
 
             // The store reports a paid purchase the game did not start (a Google Play receipt that the backend pays).
-            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(3) }, { "signature", "test-signature" } });
+            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(3) }, { "signature", "test-signature" } });
             FakeStore.CompletePurchaseForTest(product.ProductId, payload);
             Assert.True(game.RunUntil(() => UniversalIAPManager.GetInstance().outstandingRecoveredPurchases.ContainsKey(product.ProductId)));
             Assert.Equal(credits, game.Player.Credits);
@@ -102,7 +102,7 @@ namespace DorveRo.Tests.MetaJobs
             IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".2"));
             long credits = game.Player.Credits;
             decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
-            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(2) }, { "signature", "test-signature" } });
+            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(2) }, { "signature", "test-signature" } });
 
             BuyPaid(product, payload);
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == clientCredits + product.CreditsTotal));
@@ -118,7 +118,7 @@ namespace DorveRo.Tests.MetaJobs
     
         static string PaidPayload(int bundleId)
         {
-            return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceipt(bundleId) }, { "signature", "test-signature" } });
+            return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(bundleId) }, { "signature", "test-signature" } });
         }
 
         [Fact]
