@@ -1031,6 +1031,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     switch (gameName)
                     {
                         case "Chinamystery":
+                        case "ChinaMystery":
                             return Games.ChinaMystery.GetMetaData();
                         case "ChinaShores":
                             return Games.ChinaShores.GetMetaData();
@@ -1039,6 +1040,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                         case "LionFestivalProgressive":
                             return Games.LionFestivalProgressive.GetMetaData();
                         case "Maskedballnights":
+                        case "MaskedBallNights":
                             return Games.MaskedBallNights.GetMetaData();
                         case "DragonPhoenix":
                             return Games.DragonPhoenix.GetMetaData();
@@ -1078,6 +1080,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     switch (gameName)
                     {
                         case "Chinamystery":
+                        case "ChinaMystery":
                             successCallback(
                                 ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryGameModels.MetaData>)
                                     transaction).Response);
@@ -1100,6 +1103,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                                     transaction).Response);
                             break;
                         case "Maskedballnights":
+                        case "MaskedBallNights":
                             successCallback(
                                 ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData
                                     >)

@@ -113,6 +113,8 @@ namespace GameServer
                     ? new object[] { new { BasisFreeSpinCount = progress.BonusBasisFreeSpins, MoneyLeft = progress.BonusMoneyLeft } }
                     : new object[0],
                 ReelIndex = stops,
+                // The symbols that can vanish in free spins (MagnifyingMagic), in the order its topper shows them: all but WILD and BONUS.
+                VanishingSymbolIndices = Enumerable.Range(0, ServerState.SymbolNames.Length - 2).ToArray(),
             };
         }
 

@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
+
+namespace DorveRo.Tests.SlotJobs
+{
+    /// <summary>
+    /// A slot game opened from the lobby as the game loader opens it (its GameDataGrabber fetches the game's
+    /// metadata and state), and its view with the parts that the game's prefab holds (spin button, Popsicle),
+    /// built in code: the reels, symbols and art of the prefab are the Unity scene's. The view's own
+    /// InitializeSpinControllers makes the game's spin controllers and spin-complete handler.
+    /// </summary>
+    public sealed class SlotGame
+    {
+        public readonly SlotsSubView View;
+        public readonly IGameModelsMetaData MetaData;
+        public string LaunchedGame { get; private set; }
+
+        public SlotGame(SlotsLobby lobby, string cardGameId, Type viewType, int lines, int sideWager)
+        {
+            // GameLoader.StartLoader: the grabber asks for the base game's data; its answer names the game to launch.
+            string launched = null;
+            GameDataGrabber grabber = new GameObject("GameLoader").AddComponent<GameDataGrabber>();
+            grabber.GetViewData(ConfigManager.Config.GetBaseGameName(cardGameId), (name, state) => launched = name);
+            Assert.True(lobby.RunUntil(() => launched != null), cardGameId + ": the game's data never came");
+            LaunchedGame = launched;
+            MetaData = GameManager.GetInstance().GetMetaData();
+
+            GameObject root = new GameObject(cardGameId);
+            root.SetActive(false);
+            View = (SlotsSubView)root.AddComponent(viewType);
+            View.metaData = MetaData;
+            View.GameID = cardGameId;
+            // What the view's PrepareView sets before it builds the reels from the game's art.
+            View.NUMBER_OF_PAYLINES = lines;
+            View.SideWager = sideWager;
+            View.mpf = Child(root, "mpf");
+            View.spinButton = Child(root, "SpinButton").AddComponent<SpinButton>();
+            View.spinButton.typeText = Child(root, "SpinButton/typeText").AddComponent<tk2dTextMesh>();
+            View.spinButton.spinText = Child(root, "SpinButton/spinText").AddComponent<tk2dTextMesh>();
+            View.spinButton.amountText = Child(root, "SpinButton/amountText").AddComponent<tk2dTextMesh>();
+            Child(root, "SpinButton").AddComponent<HUDItem>();
+            Popsicle popsicle = BuildPopsicle(root);
+            popsicle.parentView = View;
+            Set(View, "popsicle", popsicle);
+            Set(View, "slotReels", new SlotReel[0]);
+            root.SetActive(true);
+            PlayerLoop.RunFrames(1);
+
+            View.InitializeSpinControllers((SlotsState)MetaData.GetState("SlotsState"));
+            View.ActivateSpinControllers();
+            View.SubSymbolAllocator = root.AddComponent<SlotSubSymbolAllocator>();
+            popsicle.RestoreBetline();
+        }
+
+        public SlotsSpinController SpinController
+        {
+            get { return (SlotsSpinController)View.CurrentSpinController; }
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        public static GameObject Child(GameObject parent, string path)
+        {
+            GameObject current = parent;
+            foreach (string name in path.Split('/'))
+            {
+                Transform found = current.transform.Find(name);
+                if (found == null)
+                {
+                    GameObject child = new GameObject(name);
+                    child.transform.parent = current.transform;
+                    found = child.transform;
+                }
+                current = found.gameObject;
+            }
+            return current;
+        }
+
+        static PopsicleButton Button(GameObject parent, string path)
+        {
+            GameObject go = Child(parent, path);
+            go.AddComponent<ScalingButton>();
+            Child(go, "label").AddComponent<tk2dTextMesh>();
+            PopsicleButton button = go.AddComponent<PopsicleButton>();
+            button.gradient = Child(go, "Base/Fill").AddComponent<GradientController>();
+            return button;
+        }
+
+        /// <summary>The Popsicle prefab (prefabs/popsicle/Popsicle of the main bundle): slider, bet box, bet max, auto-spin, plus and minus.</summary>
+        static Popsicle BuildPopsicle(GameObject parent)
+        {
+            GameObject root = Child(parent, "Popsicle");
+            Child(root, "Slider").AddComponent<Slider>();
+            GameObject betting = Child(root, "Slider/anchor/ui/Betting");
+            GameObject betMax = Child(betting, "NP-betMaxButton");
+            Child(betMax, "Base/Fill").AddComponent<GradientController>();
+            Child(betMax, "offText").AddComponent<tk2dTextMesh>();
+            Child(betMax, "onText").AddComponent<tk2dTextMesh>();
+            betMax.AddComponent<ScalingButton>();
+            Child(betting, "BetBox/Text").AddComponent<tk2dTextMesh>();
+
+            Popsicle popsicle = root.AddComponent<Popsicle>();
+            popsicle.gripSprite = Child(root, "Grip").AddComponent<tk2dSprite>();
+            popsicle.message = Child(root, "Slider/anchor/ui/Message").AddComponent<tk2dTextMesh>();
+            popsicle.betLineText = Child(betting, "BetBox/Amount").AddComponent<tk2dTextMesh>();
+            popsicle.slideSymbol = Child(root, "SlideSymbol").transform;
+            popsicle.buttons = Enumerable.Range(0, 5).Select(i => Button(root, "Slider/anchor/ui/AutoSpin/Auto" + i)).ToArray();
+            popsicle.plusBetButton = Button(betting, "Plus");
+            popsicle.minusBetButton = Button(betting, "Minus");
+            popsicle.activeColor = new[] { Color.green, Color.green };
+            popsicle.lockedColor = new[] { Color.gray, Color.gray };
+            popsicle.unlockedColor = new[] { Color.white, Color.white };
+            popsicle.LockFill = new GradientController[0];
+            return popsicle;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.SlotJobs
+{
+    /// <summary>Each slot game opened from the lobby and spun through its own spin controller against the stand-in backend.</summary>
+    public class SlotSpinJobTests : IDisposable
+    {
+        readonly SlotsLobby lobby = new SlotsLobby("slot-spin");
+        public void Dispose()
+        {
+            lobby.Dispose();
+        }
+
+        // The game card's id, the game's view, and the paylines and side wager (per line) that the view's PrepareView
+        // sets before it builds the reels from the game's art. DragonPhoenix, OpulentPhoenix and WildAztec are not
+        // here: their OnSpinStart / SpinHelper set the prefab's art (phoenix, free-spin frame, the reels it
+        // lays out) before the request goes out.
+        public static IEnumerable<object[]> Games()
+        {
+            yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockSlotSubView), 30, 15 };
+            yield return new object[] { "BullMystery", typeof(BullMysterySlotSubView), 30, 0 };
+            yield return new object[] { "ChinaMystery", typeof(ChinaMysterySlotsSubView), 30, 0 };
+            yield return new object[] { "ChinaShores", typeof(ChinaShoresSlotSubView), 30, 15 };
+            yield return new object[] { "FlyingFortune", typeof(FlyingFortuneSlotsSubView), 30, 15 };
+            yield return new object[] { "LionFestival", typeof(LionFestivalSlotsSubView), 30, 15 };
+            yield return new object[] { "LionFestivalProgressive", typeof(LionFestivalProgressiveSlotsSubView), 30, 15 };
+            yield return new object[] { "MagnifyingMagic", typeof(MagnifyingMagicSlotSubView), 50, 0 };
+            yield return new object[] { "MaskedBallNights", typeof(MaskedBallNightsSlotsSubView), 30, 15 };
+            yield return new object[] { "MayanChief", typeof(MayanChiefSlotsSubView), 30, 0 };
+            yield return new object[] { "RichesWithDaikoku", typeof(RichesWithDaikokuSlotSubView), 45, 0 };
+            yield return new object[] { "RichesDaikokuProgressive", typeof(RichesDaikokuProgressiveSlotSubView), 45, 0 };
+            yield return new object[] { "RioDreams", typeof(RioDreamsSlotsSubView), 30, 15 };
+            yield return new object[] { "SolsticeCelebration", typeof(SolsticeCelebrationSlotSubView), 45, 0 };
+            yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeSlotSubView), 30, 0 };
+        }
+
+        [Theory]
+        [MemberData(nameof(Games))]
+        public void A_game_opened_from_the_lobby_spins_through_its_own_controller(string cardGameId, Type viewType, int lines, int sideWager)
+        {
+            SlotGame game = new SlotGame(lobby, cardGameId, viewType, lines, sideWager);
+            string models = game.MetaData.GetType().Namespace;
+            Assert.EndsWith("." + game.View.GetType().Name.Replace("SlotsSubView", "").Replace("SlotSubView", "") + "GameModels", models);
+            long experience = lobby.Player.Experience;
+            long cost = game.View.GetSpinCost();
+
+            game.SpinController.SpinButtonPressed();
+            Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != null), "no spin answer");
+            ISpinResult result = game.View.mostRecentResult;
+            // Read by the game's own spin models; the wager that the server took (as XP too) is the cost the view shows.
+            Assert.Equal(models.Replace("GameModels", "SlotsModels"), result.GetType().Namespace);
+            Assert.Equal(cost, lobby.Player.Experience - experience);
+            Assert.Equal(lobby.Player.Credits, (long)result.Common.Balances.Credits);
+            // The reels stop and the meters take the balance of the answer.
+            Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
+                "the client's balance never took the server's");
+        }
+    }
+}

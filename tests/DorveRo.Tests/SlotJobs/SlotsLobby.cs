@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+using DorveRo.Host;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests.SlotJobs
+{
+    /// <summary>
+    /// The game started in-process as the program starts it (a fresh player, a stand-in backend of the test's own,
+    /// DORVERO_BASE_URL pointed at it, the host's scene) and run until the lobby.
+    /// </summary>
+    public sealed class SlotsLobby : IDisposable
+    {
+        public readonly StandInServer Server = new StandInServer(0, Program.AssetFolder);
+
+        public SlotsLobby(string name)
+        {
+            Fresh.Player(name);
+            PlayerLoop.ResourcesPath = Program.ResourcesFolder;
+            Server.Start();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
+            Scene.Build();
+            Assert.True(PlayerLoop.RunUntil(() => PromoManager.GetInstance().isLoaded, 3000), "the start reached no lobby");
+            PlayerLoop.RunFrames(5);
+        }
+
+        public Player Player
+        {
+            get { return Assert.Single(Server.State.Players); }
+        }
+
+        public bool RunUntil(Func<bool> condition)
+        {
+            return PlayerLoop.RunUntil(condition, 3000);
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
+        }
+    }
+}
