@@ -38,11 +38,15 @@ namespace DorveRo.Tests.SlotJobs
             View.NUMBER_OF_PAYLINES = lines;
             View.SideWager = sideWager;
             View.mpf = Child(root, "mpf");
+            View.coroutainer = View.mpf.AddComponent<FxCoroutainer>();
+            Child(View.mpf, "Normal");
+            Child(View.mpf, "FreeSpins").SetActive(false);
             View.spinButton = Child(root, "SpinButton").AddComponent<SpinButton>();
             View.spinButton.typeText = Child(root, "SpinButton/typeText").AddComponent<tk2dTextMesh>();
             View.spinButton.spinText = Child(root, "SpinButton/spinText").AddComponent<tk2dTextMesh>();
             View.spinButton.amountText = Child(root, "SpinButton/amountText").AddComponent<tk2dTextMesh>();
             Child(root, "SpinButton").AddComponent<HUDItem>();
+            Child(root, "SpinButton/Fill").AddComponent<tk2dSprite>();
             Popsicle popsicle = BuildPopsicle(root);
             popsicle.parentView = View;
             Set(View, "popsicle", popsicle);
@@ -50,10 +54,23 @@ namespace DorveRo.Tests.SlotJobs
             root.SetActive(true);
             PlayerLoop.RunFrames(1);
 
-            View.InitializeSpinControllers((SlotsState)MetaData.GetState("SlotsState"));
+            // What the view's PrepareView and BuildGameView do before and after they lay out the reels from the art.
+            SlotsState state = (SlotsState)MetaData.GetState("SlotsState");
+            typeof(SlotsSubView).GetMethod("SetupAvailableSymbolsPerReel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(View, null);
+            typeof(SlotsSubView).GetMethod("SetInitialState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(View, new object[] { state });
+            View.InitializeSpinControllers(state);
             View.ActivateSpinControllers();
             View.SubSymbolAllocator = root.AddComponent<SlotSubSymbolAllocator>();
+            View.sidebarController = root.AddComponent<GameSidebarController>();
+            View.sidebarController.Initialize(View, -355f);
+            View.metaSideBarController = root.AddComponent<MetaSidebarController>();
+            View.metaSideBarController.Initialize(View, -355f, 275f);
             popsicle.RestoreBetline();
+        }
+
+        public Popsicle Popsicle
+        {
+            get { return View.GetPopsicle(); }
         }
 
         public SlotsSpinController SpinController
