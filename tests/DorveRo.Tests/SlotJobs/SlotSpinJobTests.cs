@@ -58,5 +58,26 @@ namespace DorveRo.Tests.SlotJobs
             Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
                 "the client's balance never took the server's");
         }
+
+        [Fact]
+        public void Bet_max_spins_a_progressive_game_at_the_levels_top_bet_and_the_jackpot_shown_follows_the_server()
+        {
+            SlotGame game = new SlotGame(lobby, "LionFestivalProgressive", typeof(LionFestivalProgressiveSlotsSubView), 30, 15);
+            var progressive = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
+            decimal jackpot = lobby.Server.State.JackpotBalances["LionFestivalProgressive"];
+            long experience = lobby.Player.Experience;
+
+            // The Popsicle's bet max button: the level's top line bet (500 at level 1), then a spin.
+            game.Popsicle.OnBetMax();
+            Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != null), "no spin answer");
+            Assert.Equal(500, game.Popsicle.GetWagerPerLine());
+            Assert.Equal(500 * (30 + 15), lobby.Player.Experience - experience);
+
+            // 1% of the line wager joins the jackpot (unless this spin won it); the game's progressive shows the server's.
+            decimal now = lobby.Server.State.JackpotBalances["LionFestivalProgressive"];
+            Assert.True(now == jackpot + 150m || now == 1000000m, "jackpot " + now);
+            Assert.True(lobby.RunUntil(() => progressive.getProgressiveActualValue("LionFestivalProgressive") == (long)now),
+                "the game shows " + progressive.getProgressiveActualValue("LionFestivalProgressive"));
+        }
     }
 }
