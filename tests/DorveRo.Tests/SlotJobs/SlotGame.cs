@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -58,6 +59,11 @@ namespace DorveRo.Tests.SlotJobs
             SlotsState state = (SlotsState)MetaData.GetState("SlotsState");
             typeof(SlotsSubView).GetMethod("SetupAvailableSymbolsPerReel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(View, null);
             typeof(SlotsSubView).GetMethod("SetInitialState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(View, new object[] { state });
+            // The game's Reelstrips config (a JSON of its bundle): here the strips that the server's state lists.
+            string[][] strips = state.ReelsBySymbolIndex.Select(reel => reel.Select(i => state.SymbolsAtIndexPosition[i]).ToArray()).ToArray();
+            var reels = new Dictionary<string, object> { { "Reels", strips } };
+            Set(View, "ReelStrips", new ReelStripContainer(new Dictionary<string, object>
+                { { "MPFReels", reels }, { "FSReels", reels }, { "ReplaceSymbols", new Dictionary<string, string>() } }, state.SymbolsAtIndexPosition));
             View.InitializeSpinControllers(state);
             View.ActivateSpinControllers();
             View.SubSymbolAllocator = root.AddComponent<SlotSubSymbolAllocator>();
