@@ -38,8 +38,8 @@ namespace DorveRo.Host
             GameObject bootstrap = Root("Bootstrap");
             bootstrap.AddComponent<Bootstrap>();
 
-            managers.SetActive(true);
             viewport.SetActive(true);
+            managers.SetActive(true);
             bootstrap.SetActive(true);
         }
 

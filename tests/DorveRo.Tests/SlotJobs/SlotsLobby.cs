@@ -15,12 +15,15 @@ namespace DorveRo.Tests.SlotJobs
     {
         public readonly StandInServer Server = new StandInServer(0, Program.AssetFolder);
 
-        public SlotsLobby(string name)
+        public SlotsLobby(string name, Action scenePrefabs = null)
         {
             Fresh.Player(name);
+            // Set once a process when the player quits; an earlier test's scene reset set it.
+            typeof(GuiWidgetManager).GetField("s_isDestroyed", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
+            if (scenePrefabs != null) scenePrefabs();
             Scene.Build();
             Assert.True(PlayerLoop.RunUntil(() => PromoManager.GetInstance().isLoaded, 3000), "the start reached no lobby");
             PlayerLoop.RunFrames(5);
