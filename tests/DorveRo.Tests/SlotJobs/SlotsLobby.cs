@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using DorveRo.Host;
 using GameServer;
 using UnityEngine;
@@ -39,10 +40,22 @@ namespace DorveRo.Tests.SlotJobs
             return PlayerLoop.RunUntil(condition, 3000);
         }
 
+        /// <summary>
+        /// Stops the server and ends the scene; the game's static events let go of the handlers of the scene's (now
+        /// destroyed) components, which the player would drop with its process, so that no later test calls them.
+        /// </summary>
         public void Dispose()
         {
             Server.Dispose();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
+            PlayerLoop.Reset();
+            foreach (Type type in typeof(Bootstrap).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral && typeof(Delegate).IsAssignableFrom(field.FieldType) && field.GetValue(null) is Delegate handlers)
+                    {
+                        Delegate[] kept = handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o && o == null)).ToArray();
+                        if (kept.Length != handlers.GetInvocationList().Length) field.SetValue(null, Delegate.Combine(kept));
+                    }
         }
     }
 }
