@@ -9,15 +9,16 @@ namespace DorveRo.Tests.SlotJobs
     public class SlotSpinJobTests : IDisposable
     {
         readonly SlotsLobby lobby = new SlotsLobby("slot-spin");
+
         public void Dispose()
         {
             lobby.Dispose();
         }
 
         // The game card's id, the game's view, and the paylines and side wager (per line) that the view's PrepareView
-        // sets before it builds the reels from the game's art. OpulentPhoenix and WildAztec are not here: their
-        // OnSpinStart works on the reels that BuildSlotReels lays out from the art (a topper per reel, the copy
-        // reel's frame) before the request goes out.
+        // sets before it builds the reels from the game's art. DragonPhoenix, OpulentPhoenix and WildAztec are not
+        // here: their spin start works on what BuildMPF / BuildSlotReels make from the art (the fireball toss, a topper
+        // per reel, the copy reel's frame).
         public static IEnumerable<object[]> Games()
         {
             yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockSlotSubView), 30, 15 };
@@ -35,7 +36,6 @@ namespace DorveRo.Tests.SlotJobs
             yield return new object[] { "RioDreams", typeof(RioDreamsSlotsSubView), 30, 15 };
             yield return new object[] { "SolsticeCelebration", typeof(SolsticeCelebrationSlotSubView), 45, 0 };
             yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeSlotSubView), 30, 0 };
-            yield return new object[] { "DragonPhoenix", typeof(DragonPhoenixSlotSubView), 40, 0 };
         }
 
         [Theory]
