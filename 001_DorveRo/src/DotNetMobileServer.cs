@@ -1015,6 +1015,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     switch (gameName)
                     {
                         case "Chinamystery":
+                        case "ChinaMystery":
                             return Games.ChinaMystery.GetMetaData();
                         case "ChinaShores":
                             return Games.ChinaShores.GetMetaData();
@@ -1023,6 +1024,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                         case "LionFestivalProgressive":
                             return Games.LionFestivalProgressive.GetMetaData();
                         case "Maskedballnights":
+                        case "MaskedBallNights":
                             return Games.MaskedBallNights.GetMetaData();
                         case "DragonPhoenix":
                             return Games.DragonPhoenix.GetMetaData();
@@ -1062,6 +1064,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                     switch (gameName)
                     {
                         case "Chinamystery":
+                        case "ChinaMystery":
                             successCallback(
                                 ((Transaction<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryGameModels.MetaData>)
                                     transaction).Response);
@@ -1084,6 +1087,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                                     transaction).Response);
                             break;
                         case "Maskedballnights":
+                        case "MaskedBallNights":
                             successCallback(
                                 ((Transaction<DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNightsGameModels.MetaData
                                     >)
