@@ -9,8 +9,8 @@ namespace DorveRo.Tests
 {
     /// <summary>
     /// A fresh player for a test: the engine stand-in's scene and clock reset, a new data folder, and the game's static
-    /// instances that point at objects of an earlier test's scene (destroyed by the reset) dropped, as a new process
-    /// would have them.
+    /// instances and event handlers that point at objects of an earlier test's scene (destroyed by the reset)
+    /// dropped, as a new process would have them.
     /// </summary>
     internal static class Fresh
     {
@@ -22,11 +22,29 @@ namespace DorveRo.Tests
             string dir = Path.Combine(Path.GetTempPath(), "dorvero-" + name + "-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             PlayerLoop.PersistentDataPath = dir;
+            DropDestroyed();
+            return dir;
+        }
+
+        /// <summary>
+        /// Static references to destroyed objects go, and the game's static events let go of the handlers of destroyed
+        /// components, which the player would drop with its process.
+        /// </summary>
+        public static void DropDestroyed()
+        {
             foreach (Type type in Holders())
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!field.IsLiteral && !field.IsInitOnly && field.GetValue(null) is UnityEngine.Object held && held == null)
+                {
+                    if (field.IsLiteral || field.IsInitOnly) continue;
+                    object value = field.GetValue(null);
+                    if (value is UnityEngine.Object held && held == null)
                         field.SetValue(null, null);
-            return dir;
+                    else if (value is Delegate handlers)
+                    {
+                        Delegate[] kept = handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o && o == null)).ToArray();
+                        if (kept.Length != handlers.GetInvocationList().Length) field.SetValue(null, Delegate.Combine(kept));
+                    }
+                }
         }
 
         /// <summary>The game's non-generic types, and its generic singletons closed over each MonoBehaviour that fits them.</summary>

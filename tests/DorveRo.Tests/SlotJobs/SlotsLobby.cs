@@ -49,13 +49,7 @@ namespace DorveRo.Tests.SlotJobs
             Server.Dispose();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
             PlayerLoop.Reset();
-            foreach (Type type in typeof(Bootstrap).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!field.IsLiteral && typeof(Delegate).IsAssignableFrom(field.FieldType) && field.GetValue(null) is Delegate handlers)
-                    {
-                        Delegate[] kept = handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o && o == null)).ToArray();
-                        if (kept.Length != handlers.GetInvocationList().Length) field.SetValue(null, Delegate.Combine(kept));
-                    }
+            Fresh.DropDestroyed();
         }
     }
 }
