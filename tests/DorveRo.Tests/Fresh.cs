@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 namespace DorveRo.Tests
@@ -27,33 +29,49 @@ namespace DorveRo.Tests
         }
 
         /// <summary>
-        /// Static references to destroyed objects go, and the game's static events let go of the handlers of destroyed
-        /// components, which the player would drop with its process.
+        /// Static references to destroyed objects go, the game's static events let go of the handlers of destroyed
+        /// components (or of their lambdas), and what the player sets once a process is set back.
         /// </summary>
         public static void DropDestroyed()
         {
             foreach (Type type in Holders())
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsLiteral || field.IsInitOnly) continue;
-                    object value = field.GetValue(null);
+                    if (field.IsLiteral || field.IsInitOnly || field.FieldType.ContainsGenericParameters) continue;
+                    object value;
+                    try { value = field.GetValue(null); }
+                    catch (Exception) { continue; }
                     if (value is UnityEngine.Object held && held == null)
                         field.SetValue(null, null);
                     else if (value is Delegate handlers)
                     {
-                        Delegate[] kept = handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o && o == null)).ToArray();
+                        Delegate[] kept = handlers.GetInvocationList().Where(h => !OfDestroyed(h.Target)).ToArray();
                         if (kept.Length != handlers.GetInvocationList().Length) field.SetValue(null, Delegate.Combine(kept));
                     }
                 }
+            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            typeof(DorveRo.Helpshift.HelpshiftManager).GetField("isHelpshiftInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            foreach (TraceListener tracer in Trace.Listeners.OfType<DorveRo.UnityTraceListener.UnityTracer>().ToList())
+                Trace.Listeners.Remove(tracer);
         }
 
-        /// <summary>The game's non-generic types, and its generic singletons closed over each MonoBehaviour that fits them.</summary>
+        static bool OfDestroyed(object target)
+        {
+            if (target is UnityEngine.Object o) return o == null;
+            return target != null && target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false)
+                && target.GetType().GetFields().Any(f => f.GetValue(target) is UnityEngine.Object u && u == null);
+        }
+
+        /// <summary>
+        /// The game's and the stand-ins' non-generic types, and the game's generic singletons closed over each
+        /// MonoBehaviour that fits them.
+        /// </summary>
         static IEnumerable<Type> Holders()
         {
             if (holders != null) return holders;
             Type[] types = typeof(Bootstrap).Assembly.GetTypes();
             Type[] behaviours = types.Where(t => !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)).ToArray();
-            holders = types.Where(t => !t.IsGenericTypeDefinition).ToList();
+            holders = types.Concat(typeof(Facebook.Unity.FB).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters).ToList();
             foreach (Type singleton in types.Where(t => t.IsGenericTypeDefinition && t.Name.StartsWith("Singleton`")))
                 foreach (Type behaviour in behaviours)
                     foreach (Type[] args in singleton.GetGenericArguments().Length == 1

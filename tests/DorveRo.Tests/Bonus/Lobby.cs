@@ -31,7 +31,7 @@ namespace DorveRo.Tests.Bonus
         void Clean()
         {
             PlayerLoop.Reset();
-            ForgetDestroyedStatics();
+            Fresh.DropDestroyed();
             PlayerLoop.PersistentDataPath = dataPath;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
         }
@@ -78,69 +78,7 @@ namespace DorveRo.Tests.Bonus
             Server.Dispose();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", null);
             PlayerLoop.Reset();
-            ForgetDestroyedStatics();
-        }
-
-        static void ForgetDestroyedStatics()
-        {
-            // The game's trace listener of the last start.
-            foreach (System.Diagnostics.TraceListener listener in System.Diagnostics.Trace.Listeners.Cast<System.Diagnostics.TraceListener>().ToList())
-                if (listener.GetType().Assembly == typeof(Bootstrap).Assembly) System.Diagnostics.Trace.Listeners.Remove(listener);
-            // Left set by the GuiWidgetManager destroyed with the last scene.
-            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            Assembly[] assemblies = { typeof(Bootstrap).Assembly, typeof(Facebook.Unity.FB).Assembly };
-            List<Type> types = assemblies.SelectMany(a => a.GetTypes()).ToList();
-            List<Type> components = types.Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToList();
-            var closed = types.Where(t => !t.ContainsGenericParameters).ToList();
-            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            foreach (Type definition in types.Where(t => t.IsGenericTypeDefinition && t.GetFields(statics).Any(f => f.FieldType.IsGenericParameter)))
-            {
-                Type[] parameters = definition.GetGenericArguments();
-                foreach (Type component in components)
-                {
-                    IEnumerable<Type[]> arguments = parameters.Length == 1
-                        ? new[] { new[] { component } }
-                        : parameters.Length == 2 ? component.GetInterfaces().Select(i => new[] { i, component }) : Enumerable.Empty<Type[]>();
-                    foreach (Type[] a in arguments)
-                    {
-                        if (!Satisfies(parameters, a)) continue;
-                        try { closed.Add(definition.MakeGenericType(a)); }
-                        catch (ArgumentException) { }   // a constraint naming the parameter itself
-                    }
-                }
-            }
-            foreach (Type type in closed)
-            {
-                foreach (FieldInfo field in type.GetFields(statics))
-                {
-                    if (field.IsLiteral || field.IsInitOnly) continue;
-                    if (!(typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.FieldType.IsInterface
-                          || typeof(Delegate).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(object)
-                          || (field.FieldType.IsClass && typeof(MonoBehaviour).IsAssignableFrom(field.FieldType)))) continue;
-                    object value = field.GetValue(null);
-                    if (value is UnityEngine.Object o && o == null) field.SetValue(null, null);
-                    else if (value is Delegate d)
-                    {
-                        Delegate[] kept = d.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object t && t == null)).ToArray();
-                        if (kept.Length != d.GetInvocationList().Length) field.SetValue(null, Delegate.Combine(kept));
-                    }
-                }
-            }
-        }
-
-        static bool Satisfies(Type[] parameters, Type[] arguments)
-        {
-            for (int i = 0; i < parameters.Length; i++)
-            {
-                GenericParameterAttributes attributes = parameters[i].GenericParameterAttributes;
-                if ((attributes & GenericParameterAttributes.NotNullableValueTypeConstraint) != 0) return false;
-                foreach (Type constraint in parameters[i].GetGenericParameterConstraints())
-                {
-                    if (constraint.ContainsGenericParameters) continue;
-                    if (!constraint.IsAssignableFrom(arguments[i])) return false;
-                }
-            }
-            return true;
+            Fresh.DropDestroyed();
         }
     }
 }

@@ -30,7 +30,7 @@ namespace DorveRo.Tests.Login
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
-            ClearDestroyedStatics();
+            Fresh.DropDestroyed();
             LiteConfigAdapter.Instance = new LiteConfigAdapter();
             events = typeof(Bootstrap).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -108,47 +108,8 @@ namespace DorveRo.Tests.Login
             PlayerLoop.Reset();
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
             foreach (var saved in events) saved.Key.SetValue(null, saved.Value);
-            ClearDestroyedStatics();
+            Fresh.DropDestroyed();
             LiteConfigAdapter.Instance = new LiteConfigAdapter();
-        }
-
-        static void ClearDestroyedStatics()
-        {
-            Type[] types = typeof(Bootstrap).Assembly.GetTypes();
-            Type[] components = types.Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(t)).ToArray();
-            foreach (Type holder in types.Where(t => t.IsGenericTypeDefinition && t.Name.StartsWith("Singleton`")))
-            {
-                int arity = holder.GetGenericArguments().Length;
-                foreach (Type component in components)
-                {
-                    var argumentSets = arity == 1
-                        ? new[] { new[] { component } }
-                        : component.GetInterfaces().Append(component).Select(i => new[] { i, component }).ToArray();
-                    foreach (Type[] arguments in argumentSets)
-                    {
-                        try { Clear(holder.MakeGenericType(arguments)); }
-                        catch (ArgumentException) { }
-                    }
-                }
-            }
-            foreach (Type type in types.Where(t => !t.IsGenericTypeDefinition)) Clear(type);
-            // Flags that the player sets once a process.
-            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-            typeof(DorveRo.Helpshift.HelpshiftManager).GetField("isHelpshiftInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-            foreach (var tracer in System.Diagnostics.Trace.Listeners.OfType<DorveRo.UnityTraceListener.UnityTracer>().ToList())
-                System.Diagnostics.Trace.Listeners.Remove(tracer);
-        }
-
-        static void Clear(Type type)
-        {
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (field.IsLiteral || field.IsInitOnly || field.FieldType.ContainsGenericParameters) continue;
-                UnityEngine.Object held;
-                try { held = field.GetValue(null) as UnityEngine.Object; }
-                catch (Exception) { continue; }
-                if ((object)held != null && held == null) field.SetValue(null, null);
-            }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
-            ForgetEarlierScene();
+            Fresh.DropDestroyed();
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
             Scene.Build();
@@ -58,65 +58,7 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
             // The next test (of any helper) starts from a clean engine, without this scene's handlers on static events.
             PlayerLoop.Reset();
-            ForgetEarlierScene();
-        }
-
-        static void ForgetEarlierScene()
-        {
-            ForgetDestroyedSingletons();
-            // Left set by the GuiWidgetManager destroyed with the earlier scene.
-            typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        }
-
-        static void ForgetDestroyedSingletons()
-        {
-            Assembly game = typeof(Bootstrap).Assembly;
-            Type[] types = game.GetTypes();
-            Type[] holders = types.Where(t => t.IsGenericTypeDefinition && t.Name.StartsWith("Singleton")).ToArray();
-            Type[] components = types.Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(t)).ToArray();
-            foreach (Type holder in holders)
-            {
-                foreach (Type component in components)
-                {
-                    Type[][] arguments = holder.GetGenericArguments().Length == 1
-                        ? new[] { new[] { component } }
-                        : component.GetInterfaces().Concat(new[] { component }).Select(i => new[] { i, component }).ToArray();
-                    foreach (Type[] argument in arguments)
-                    {
-                        Type closed;
-                        try { closed = holder.MakeGenericType(argument); }
-                        catch (ArgumentException) { continue; }
-                        Forget(closed);
-                    }
-                }
-            }
-            foreach (Type type in types.Where(t => !t.IsGenericTypeDefinition))
-                Forget(type);
-        }
-
-        static bool OfEarlierScene(object target)
-        {
-            if (target == null) return false;
-            if (target is Component || target is GameObject) return true;
-            return target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)
-                && target.GetType().GetFields().Any(f => OfEarlierScene(f.GetValue(target) as UnityEngine.Object));
-        }
-
-        static void Forget(Type type)
-        {
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-            {
-                if (field.IsLiteral || field.IsInitOnly || field.FieldType.ContainsGenericParameters) continue;
-                object value;
-                try { value = field.GetValue(null); }
-                catch (Exception) { continue; }
-                // After PlayerLoop.Reset the scene is empty: any component or object held is the earlier scene's,
-                // and so is every handler of a static event that a component (or a lambda of one) added.
-                if (value is Component || value is GameObject)
-                    field.SetValue(null, null);
-                else if (value is Delegate handlers)
-                    field.SetValue(null, Delegate.Combine(handlers.GetInvocationList().Where(h => !OfEarlierScene(h.Target)).ToArray()));
-            }
+            Fresh.DropDestroyed();
         }
     }
 }

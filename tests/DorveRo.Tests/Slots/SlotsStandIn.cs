@@ -23,7 +23,7 @@ namespace DorveRo.Tests.Slots
             PlayerLoop.Reset();
             PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "dorvero-slots-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(PlayerLoop.PersistentDataPath);
-            ForgetDestroyedSingletons();
+            Fresh.DropDestroyed();
             Server = new GameServer.StandInServer(0);
             Server.Start();
 
@@ -45,25 +45,6 @@ namespace DorveRo.Tests.Slots
         public GameServer.Player Player
         {
             get { return Server.State.Players.Single(); }
-        }
-
-        /// <summary>
-        /// A fresh scene is a fresh process for the game: static references to objects of the last scene go.
-        /// </summary>
-        private static void ForgetDestroyedSingletons()
-        {
-            var types = typeof(DotNetMobileServer).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
-                .Concat(new[] { typeof(DorveRo.Network.Singleton<INetworkManager, NetworkManager>) });
-            foreach (Type type in types)
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-                {
-                    if (!field.IsLiteral && !field.IsInitOnly && field.GetValue(null) is UnityEngine.Object held && held == null)
-                    {
-                        field.SetValue(null, null);
-                    }
-                }
-            }
         }
 
         public void Dispose()
