@@ -423,7 +423,8 @@ public class MegaLuckySlot3SubView : SubViewController
 				// ScalingButton.
 				scalingButton.SetButtonEnabled(false);
 			}
-			
+
+			DotNetMobileServer.GetInstance().MegaLuckyMachine3_GetState(this.UpdateTicketRequirement, () => { });
 		});
 		spinButton.SetButtonEnabled(false);
 	}

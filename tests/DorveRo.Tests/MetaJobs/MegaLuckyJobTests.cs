@@ -109,6 +109,25 @@ namespace DorveRo.Tests.MetaJobs
         }
     
         [Fact]
+        public void Machine_3_gets_its_cost_and_a_spin_shows_the_servers_prize()
+        {
+            MegaLuckySlot3SpinController spin;
+            MegaLuckySlot3SubView view = View<MegaLuckySlot3SubView, MegaLuckySlot3SpinController>(out spin);
+            bool state = false;
+            DotNetMobileServer.GetInstance().MegaLuckyMachine3_GetState(s => { view.UpdateTicketRequirement(s); state = true; }, () => { });
+            Assert.True(game.RunUntil(() => state));
+            Assert.Equal(3, view.GetSpinCost());
+
+            long premium = game.Player.Premium;
+            view.gameObject.SendMessage("SpinButtonPressed");
+            Assert.True(game.RunUntil(() => spin.IsSpinning()));
+            Assert.True(game.RunUntil(() => !spin.IsSpinning()));
+            Assert.True(view.Celebration01.activeSelf || view.Celebration02.activeSelf);
+            Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
+            Assert.True(game.Player.Premium >= premium - 3);
+        }
+    
+        [Fact]
         public void Without_tickets_a_crank_pull_sends_no_spin_and_frees_the_crank()
         {
             MegaLuckySlotSpinController spin;
