@@ -81,7 +81,7 @@ namespace GameServer
                 BaseCredits = b.BaseCredits,
                 BonusCreditsPercent = b.BonusPercent,
                 Loyalty = b.Loyalty,
-                DecorationType = (short)(b.BonusPercent >= 50 ? 2 : b.BonusPercent > 0 ? 1 : 0),
+                DecorationType = b.Decoration != 0 ? b.Decoration : (short)(b.BonusPercent >= 50 ? 2 : b.BonusPercent > 0 ? 1 : 0),
                 USDAmount = b.Usd,
                 USDOriginalValue = b.Usd,
                 SpinEnabled = b.Id >= 3 && !b.Offer,

@@ -60,10 +60,14 @@ namespace GameServer
             }
         }
 
+        /// <summary>The experience a new player starts with.</summary>
+        public long NewPlayerExperience;
+
         public Player NewPlayer()
         {
             var player = new Player
             {
+                Experience = NewPlayerExperience,
                 AccountId = (100000 + Players.Count + 1).ToString(),
                 AccessToken = NewToken(),
                 SessionId = Guid.NewGuid().ToString("N"),
@@ -172,6 +176,8 @@ namespace GameServer
             new BundleItem { Id = 4, BaseCredits = 1600000, BonusPercent = 30, Usd = 19.99m, Loyalty = 20 },
             new BundleItem { Id = 5, BaseCredits = 4500000, BonusPercent = 50, Usd = 49.99m, Loyalty = 50 },
             new BundleItem { Id = 9, BaseCredits = 1000000, BonusPercent = 100, Usd = 4.99m, Loyalty = 5, Offer = true },
+            // The single purchase pack for a player who never paid (decoration FIRST_PAYER_NONMON).
+            new BundleItem { Id = 6, BaseCredits = 500000, BonusPercent = 100, Usd = 2.99m, Loyalty = 3, Decoration = 3 },
         };
     }
 
@@ -194,6 +200,7 @@ namespace GameServer
         public decimal Usd;
         public int Loyalty;
         public bool Offer;
+        public short Decoration;   // the store's decoration where not the one the bonus percent gives
 
         public long CreditsTotal { get { return BaseCredits + BaseCredits * BonusPercent / 100; } }
     }

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Reflection;
+using DorveRo.Network;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace DorveRo.Tests.MetaJobs
+{
+    public class SinglePurchasePackJobTests : System.IDisposable
+    {
+        readonly Game game = new Game(before: server =>
+        {
+            server.State.NewPlayerExperience = GameServer.Player.ExperienceBegin(2);   // a level 2 player, who never paid
+            server.State.Promos.Add(new { Id = "SPPDeco3", Group = "on", Duration = "02:00:00", Enabled = "true" });
+        }, platform: RuntimePlatform.Android);
+
+        public SinglePurchasePackJobTests()
+        {
+            // The alerts of the player build (Resources), plain: a dialog with its body and message.
+            foreach (string alert in new[] { "WaitingAlert", "GenericAlert" })
+            {
+                GameObject prefab = PlayerLoop.NewPrefab(alert);
+                var body = new GameObject("Body");
+                body.transform.parent = prefab.transform;
+                var message = new GameObject("NP-messageText");
+                message.transform.parent = body.transform;
+                message.AddComponent<tk2dTextMesh>();
+                if (alert == "WaitingAlert") prefab.AddComponent<WaitingAlert>(); else prefab.AddComponent<Alert>();
+                PlayerLoop.AddResource("Prefabs/Alerts/" + alert, prefab);
+            }
+            GlobalEventManager.GetInstance();
+            EffectsManager.GetInstance<SlotsEffectsManager>();
+        }
+
+        public void Dispose()
+        {
+            game.Dispose();
+        }
+
+        [Fact]
+        public void A_level_2_player_in_the_pack_promo_is_offered_the_first_payer_bundle_and_a_paid_buy_from_its_dialog_credits_it()
+        {
+            bool listed = false;
+            UniversalIAPManager.GetInstance().GetAppStoreInfo(() => listed = true);
+            Assert.True(game.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
+            SinglePurchasePackController packs = DorveRo.Network.Singleton<SinglePurchasePackController>.Instance;
+            SPPOption offer = packs.GetSinglePurchasePackProduct();
+            Assert.True(offer.Active);
+            Assert.Equal(IapProductDecorationTypes.FIRST_PAYER_NONMON, offer.Product.DecorationType);
+            Assert.InRange(packs.GetTimeRemaining().TotalMinutes, 9, 10);
+            Assert.DoesNotContain(offer.Product, UniversalIAPManager.GetInstance().GetStorePurchasableProducts());
+
+            // The pack's dialog (a store-bundle prefab) as the home view opens it; its buy button, paid by the store.
+            var go = new GameObject("SinglePurchasePackDialog");
+            var body = new GameObject("Body");
+            body.transform.parent = go.transform;
+            new GameObject("NP-background").AddComponent<SpriteRenderer>().transform.parent = body.transform;
+            SinglePurchasePackDialog dialog = go.AddComponent<SinglePurchasePackDialog>();
+            dialog.Initialize(offer.Product, "HomeView", () => { });
+            long credits = game.Player.Credits;
+            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            typeof(SinglePurchasePackDialog).GetMethod("BuyProduct", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null });
+            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(6) }, { "signature", "test-signature" } });
+            FakeStore.CompletePurchaseForTest(offer.Product.ProductId, payload);
+
+            Assert.True(game.RunUntil(() => game.Player.Credits == credits + offer.Product.CreditsTotal));
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == game.Player.Credits));
+        }
+    }
+}
