@@ -260,7 +260,16 @@ namespace GameServer
                 {
                     long pays = (matched == 3 ? 5 : matched == 4 ? 25 : 100) * (1 + symbol / 3);
                     win = perLine * pays;
-                    plw.AddRange(new long[] { line, win, matched });
+                    if (string.Equals(game, "DragonPhoenix", StringComparison.OrdinalIgnoreCase))
+                    {
+                        // DragonPhoenix's pays: win, reel count, then the row of the win on each of those reels.
+                        plw.AddRange(new long[] { win, matched });
+                        plw.AddRange(Enumerable.Repeat((long)row, matched));
+                    }
+                    else
+                    {
+                        plw.AddRange(new long[] { line, win, matched });
+                    }
                 }
             }
             progress.LastReelIndex = stops;

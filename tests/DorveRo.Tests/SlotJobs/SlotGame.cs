@@ -52,6 +52,18 @@ namespace DorveRo.Tests.SlotJobs
             popsicle.parentView = View;
             Set(View, "popsicle", popsicle);
             Set(View, "slotReels", new SlotReel[0]);
+            // What BuildMPF / BuildSlotReels make from the art that a spin start reads: DragonPhoenix's fireball
+            // toss (under the MPF), OpulentPhoenix's topper per reel (none, as there are no reels here).
+            DragonPhoenixSlotSubView dragonPhoenix = View as DragonPhoenixSlotSubView;
+            if (dragonPhoenix != null)
+            {
+                dragonPhoenix.FireballToss = Child(View.mpf, "FireballToss");
+            }
+            OpulentPhoenixSlotSubView opulentPhoenix = View as OpulentPhoenixSlotSubView;
+            if (opulentPhoenix != null)
+            {
+                opulentPhoenix.toppers = new GameObject[0];
+            }
             root.SetActive(true);
             PlayerLoop.RunFrames(1);
 

@@ -16,9 +16,8 @@ namespace DorveRo.Tests.SlotJobs
         }
 
         // The game card's id, the game's view, and the paylines and side wager (per line) that the view's PrepareView
-        // sets before it builds the reels from the game's art. DragonPhoenix, OpulentPhoenix and WildAztec are not
-        // here: their spin start works on what BuildMPF / BuildSlotReels make from the art (the fireball toss, a topper
-        // per reel, the copy reel's frame).
+        // sets before it builds the reels from the game's art. WildAztec is not here: its spin start resets its five
+        // reels and shows the copy reel's frame, both made by BuildSlotReels from the art.
         public static IEnumerable<object[]> Games()
         {
             yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockSlotSubView), 30, 15 };
@@ -36,6 +35,8 @@ namespace DorveRo.Tests.SlotJobs
             yield return new object[] { "RioDreams", typeof(RioDreamsSlotsSubView), 30, 15 };
             yield return new object[] { "SolsticeCelebration", typeof(SolsticeCelebrationSlotSubView), 45, 0 };
             yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeSlotSubView), 30, 0 };
+            yield return new object[] { "DragonPhoenix", typeof(DragonPhoenixSlotSubView), 40, 0 };
+            yield return new object[] { "OpulentPhoenix", typeof(OpulentPhoenixSlotSubView), 30, 0 };
         }
 
         [Theory]
@@ -46,15 +47,18 @@ namespace DorveRo.Tests.SlotJobs
             string models = game.MetaData.GetType().Namespace;
             Assert.EndsWith("." + game.View.GetType().Name.Replace("SlotsSubView", "").Replace("SlotSubView", "") + "GameModels", models);
             long experience = lobby.Player.Experience;
+            long credits = lobby.Player.Credits;
             long cost = game.View.GetSpinCost();
 
             game.SpinController.SpinButtonPressed();
             Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != null), "no spin answer");
             ISpinResult result = game.View.mostRecentResult;
             // Read by the game's own spin models; the wager that the server took (as XP too) is the cost the view shows.
-            Assert.Equal(models.Replace("GameModels", "SlotsModels"), result.GetType().Namespace);
+            Assert.EndsWith(models.Substring(models.LastIndexOf('.')).Replace("GameModels", "SlotsModels"), result.GetType().Namespace);
             Assert.Equal(cost, lobby.Player.Experience - experience);
             Assert.Equal(lobby.Player.Credits, (long)result.Common.Balances.Credits);
+            // The win read from the game's own pays format is what the server paid.
+            Assert.Equal(lobby.Player.Credits - credits + cost, result.TotalPayout);
             // The reels stop and the meters take the balance of the answer.
             Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
                 "the client's balance never took the server's");
