@@ -512,6 +512,7 @@ public class Bootstrap : MonoBehaviour {
         timedBonusManager.SetHourlyBonus(startupInfo.NextHourlyBonusCollectAt);
         timedBonusManager.SetVideoAdBonus(startupInfo.NextVideoBonusCollectAt);
         timedBonusManager.SetUnclaimedDailyBonus(startupInfo.HasUnclaimedDailyBonusResult);
+        DorveRo.MyVegas.Mobile.Meta.Events.EventController.TriggerEvent(DorveRo.MyVegas.Mobile.Meta.Events.GiftingEvents.giftEnabledFlag, startupInfo.IsPurchaseGiftingEnabled);
 
         List<IPromo> promos = new List<IPromo>();
         
