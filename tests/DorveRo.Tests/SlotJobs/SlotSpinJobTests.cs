@@ -16,8 +16,7 @@ namespace DorveRo.Tests.SlotJobs
         }
 
         // The game card's id, the game's view, and the paylines and side wager (per line) that the view's PrepareView
-        // sets before it builds the reels from the game's art. WildAztec is not here: its spin start resets its five
-        // reels and shows the copy reel's frame, both made by BuildSlotReels from the art.
+        // sets before it builds the reels from the game's art.
         public static IEnumerable<object[]> Games()
         {
             yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockSlotSubView), 30, 15 };
@@ -37,6 +36,7 @@ namespace DorveRo.Tests.SlotJobs
             yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeSlotSubView), 30, 0 };
             yield return new object[] { "DragonPhoenix", typeof(DragonPhoenixSlotSubView), 40, 0 };
             yield return new object[] { "OpulentPhoenix", typeof(OpulentPhoenixSlotSubView), 30, 0 };
+            yield return new object[] { "WildAztec", typeof(WildAztecSlotsSubView), 30, 15 };
         }
 
         [Theory]
