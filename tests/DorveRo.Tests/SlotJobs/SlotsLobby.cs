@@ -16,12 +16,14 @@ namespace DorveRo.Tests.SlotJobs
     {
         public readonly StandInServer Server = new StandInServer(0, Program.AssetFolder);
 
-        public SlotsLobby(string name, Action scenePrefabs = null)
+        /// <param name="before">what the backend holds before the start</param>
+        public SlotsLobby(string name, Action scenePrefabs = null, Action<StandInServer> before = null)
         {
             Fresh.Player(name);
             // Set once a process when the player quits; an earlier test's scene reset set it.
             typeof(GuiWidgetManager).GetField("s_isDestroyed", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
             PlayerLoop.ResourcesPath = Program.ResourcesFolder;
+            if (before != null) before(Server);
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);
             if (scenePrefabs != null) scenePrefabs();
