@@ -17,6 +17,14 @@ namespace DorveRo.Tests.MetaJobs
         public MegaLuckyJobTests()
         {
             EffectsManager.GetInstance<SlotsEffectsManager>();   // as the scene has it
+            // The HUD's chip meter, which a prize that levels the player up (level 2 shows no dialog) pays its chips into.
+            var meter = new GameObject("ChipMeter");
+            meter.SetActive(false);
+            ChipMeter chips = meter.AddComponent<ChipMeter>();
+            chips.meterRollUp = meter.AddComponent<RollUpTextField>();
+            chips.meterBezierTarget = new GameObject("BezierTarget");
+            typeof(Meter).GetField("meterButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(chips, meter.AddComponent<ScalingButton>());
+            meter.SetActive(true);
         }
 
         public void Dispose()
