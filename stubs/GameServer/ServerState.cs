@@ -30,7 +30,8 @@ namespace GameServer
         public static readonly long[] LineBets = { 1, 2, 5, 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000 };
 
         public readonly List<Player> Players = new List<Player>();
-        public readonly Random Random = new Random();
+        /// <summary>The server's draws (reel stops, wins, free-spin triggers...); a test may seed it.</summary>
+        public Random Random = new Random();
 
         /// <summary>Coupon code -> credits it gives. Tests may add their own.</summary>
         public readonly Dictionary<string, long> Coupons = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase)
@@ -134,7 +135,7 @@ namespace GameServer
                     strips[reel] = new int[32 + seeded.Next(9)];
                     for (int stop = 0; stop < strips[reel].Length; stop++)
                     {
-                        strips[reel][stop] = seeded.Next(SymbolNames.Length);
+                        strips[reel][stop] = seeded.Next(Symbols(game).Length);
                     }
                 }
                 reels[game] = strips;
@@ -144,6 +145,14 @@ namespace GameServer
 
         /// <summary>SymbolsAtIndexPosition: the name of each symbol index used on the reels.</summary>
         public static readonly string[] SymbolNames = { "9", "10", "J", "Q", "K", "A", "M4", "M3", "M2", "M1", "WILD", "BONUS" };
+
+        /// <summary>The symbols of a game whose view spins its own symbol names (its AvailableSymbolsPerReel); else SymbolNames.</summary>
+        public static string[] Symbols(string game)
+        {
+            return string.Equals(game, "MayanChief", StringComparison.OrdinalIgnoreCase)
+                ? new[] { "MAN", "CHEST", "CUP", "JAGUAR", "BIRD", "RELIEF", "DOOR", "A", "K", "Q", "J", "TEN", "NINE" }
+                : SymbolNames;
+        }
 
         private static int StableHash(string text)
         {

@@ -93,7 +93,7 @@ namespace GameServer
             {
                 Common = player.Common(State),
                 GameToLaunch = name,
-                SymbolsAtIndexPosition = ServerState.SymbolNames,
+                SymbolsAtIndexPosition = ServerState.Symbols(game),
                 ReelsBySymbolIndex = reels,
                 FinalReelsBySymbolIndex = Window(reels, stops),
                 ValidPaylineWagers = ServerState.LineBets.Where(b => b <= player.MaxLineBet).ToArray(),

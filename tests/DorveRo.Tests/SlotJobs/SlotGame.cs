@@ -20,7 +20,7 @@ namespace DorveRo.Tests.SlotJobs
         public readonly IGameModelsMetaData MetaData;
         public string LaunchedGame { get; private set; }
 
-        public SlotGame(SlotsLobby lobby, string cardGameId, Type viewType, int lines, int sideWager)
+        public SlotGame(SlotsLobby lobby, string cardGameId, Type viewType, int lines, int sideWager, Action<SlotGame> buildReels = null)
         {
             // GameLoader.StartLoader: the grabber asks for the base game's data; its answer names the game to launch.
             string launched = null;
@@ -76,6 +76,8 @@ namespace DorveRo.Tests.SlotJobs
             var reels = new Dictionary<string, object> { { "Reels", strips } };
             Set(View, "ReelStrips", new ReelStripContainer(new Dictionary<string, object>
                 { { "MPFReels", reels }, { "FSReels", reels }, { "ReplaceSymbols", new Dictionary<string, string>() } }, state.SymbolsAtIndexPosition));
+            // BuildGameView's reels (a test that gives the game its art builds them here), before the spin controllers.
+            if (buildReels != null) buildReels(this);
             View.InitializeSpinControllers(state);
             View.ActivateSpinControllers();
             View.SubSymbolAllocator = root.AddComponent<SlotSubSymbolAllocator>();
