@@ -20,7 +20,7 @@ namespace DorveRo.Tests.SlotJobs
         public readonly IGameModelsMetaData MetaData;
         public string LaunchedGame { get; private set; }
 
-        public SlotGame(SlotsLobby lobby, string cardGameId, Type viewType, int lines, int sideWager)
+        public SlotGame(SlotsLobby lobby, string cardGameId, Type viewType, int lines, int sideWager, Action<SlotGame> buildReels = null)
         {
             // GameLoader.StartLoader: the grabber asks for the base game's data; its answer names the game to launch.
             string launched = null;
@@ -106,6 +106,8 @@ namespace DorveRo.Tests.SlotJobs
                 wildAztec.copyPasteReel = aztecReels[5];
                 wildAztec.copyPasteReel.SetReelStrip(aztecReels[4].reelStrip);
             }
+            // BuildGameView's reels (a test that gives the game its art builds them here), before the spin controllers.
+            if (buildReels != null) buildReels(this);
             View.InitializeSpinControllers(state);
             View.ActivateSpinControllers();
             View.SubSymbolAllocator = root.AddComponent<SlotSubSymbolAllocator>();
