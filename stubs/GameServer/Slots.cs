@@ -268,7 +268,7 @@ namespace GameServer
                     }
                     else
                     {
-                        plw.AddRange(new long[] { line, win, matched });
+                        plw.AddRange(new long[] { line, win, (1L << matched) - 1 });
                     }
                 }
             }

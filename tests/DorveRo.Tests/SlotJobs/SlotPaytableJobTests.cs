@@ -35,7 +35,9 @@ namespace DorveRo.Tests.SlotJobs
             var asked = new List<string>();
             EventManager.AssetBundleError += (bundle, path, log, show) => asked.Add(bundle + ":" + path);
 
-            // Ignored while an auto-spin button is on (pressed again, it stops the auto-spins).
+            // Ignored while an auto-spin button is on (pressed again, it stops the auto-spins); spins of a seed that
+            // triggers no free spins, which would hold the auto-spins.
+            lobby.Server.State.Random = new System.Random(20261213);
             PopsicleButton auto = game.Popsicle.buttons[0];
             game.Popsicle.OnAutoSpin("10", auto);
             Assert.True(game.SpinController.IsAutoSpinMode());

@@ -155,9 +155,10 @@ namespace DorveRo.Tests.Slots
             }
             Assert.NotNull(win);
 
-            // PLW is [line, win, count] per winning line; the total is the sum of the line wins.
+            // PLW is [line, win, mask of the winning reels] per winning line; the total is the sum of the line wins.
             Assert.Equal(win.PLW.Where((v, i) => i % 3 == 1).Sum(), win.TotalPayout);
-            Assert.True(win.PLW[2] >= 3 && win.PLW[0] <= 1);
+            Assert.Contains(win.PLW[2], new long[] { 7, 15, 31 });
+            Assert.True(win.PLW[0] <= 1);
             // The wager is 30 lines at the line bet; the balance moves by the win less the wager.
             Assert.Equal(before - 30 * perLine + win.TotalPayout, win.Common.Balances.Credits);
             Assert.Equal(5, win.ReelIndices.Length);
