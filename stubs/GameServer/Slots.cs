@@ -35,7 +35,7 @@ namespace GameServer
 
         /// <summary>
         /// games/&lt;game&gt;/state or /metadata (GET), /spin or /freespin (POST SpinRequest {SO, CLP,
-        /// FSRT[, SW]}; SO [2] is a free spin), /SetInBScreen, /ClearInBScreen, /CreateBalanceOfFortune,
+        /// FSRT[, SW]}; SO [2], or a remaining count in FSRT, is a free spin), /SetInBScreen, /ClearInBScreen, /CreateBalanceOfFortune,
         /// /BalanceOfFortuneCashOutAndClear, /ChooseFreeSpins, /ChooseSuperSpins (POST). Unknown game
         /// or action: 404.
         /// </summary>
@@ -179,7 +179,7 @@ namespace GameServer
             var progress = player.Game(game);
             var so = Numbers(request.Field("SO"));
             var clp = Numbers(request.Field("CLP"));
-            bool free = so.Contains(2);
+            bool free = so.Contains(2) || Numbers(request.Field("FSRT")).Length > 0;
             long total;
             long perLine;
             if (free)

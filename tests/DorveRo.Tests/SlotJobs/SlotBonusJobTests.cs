@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -7,52 +9,98 @@ using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
 
 namespace DorveRo.Tests.SlotJobs
 {
-    /// <summary>Free spins, in a game whose spin-complete handler takes a trigger straight into its free-spin controller.</summary>
+    /// <summary>Free spins of each game whose spins can trigger them: its spin-complete handler takes it into its free-spin controller.</summary>
     public class SlotBonusJobTests : IDisposable
     {
         readonly SlotsLobby lobby = new SlotsLobby("slot-bonus");
-        readonly SlotGame game;
-
-        public SlotBonusJobTests()
-        {
-            game = new SlotGame(lobby, "MaskedBallNights", typeof(MaskedBallNightsSlotsSubView), 30, 15);
-        }
 
         public void Dispose()
         {
             lobby.Dispose();
         }
 
-        GameProgress Progress
+        // The spin-job games less DragonPhoenix and FlyingFortune, whose spins carry no free-spin trigger.
+        public static IEnumerable<object[]> Games()
         {
-            get { return lobby.Player.Game("maskedballnights"); }
+            return SlotSpinJobTests.Games().Where(row => (string)row[0] != "DragonPhoenix" && (string)row[0] != "FlyingFortune");
         }
 
-        [Fact]
-        public void A_free_spin_trigger_takes_the_game_into_its_free_spin_controller_whose_spins_cost_nothing()
+        // What the views' BuildMPF and BuildGameView load from their bundles that their free spins use: MagnifyingMagic's
+        // topper of vanishing symbols, BullMystery's balance button, multiplier and super-spin background.
+        static void FreeSpinArt(SlotGame game)
         {
+            if (game.View is MagnifyingMagicSlotSubView)
+            {
+                foreach (string symbol in new[] { "9", "10", "J", "Q", "K", "A", "BOTTLE", "LOCKANDKEY", "BOOK", "WANDANDGLOVES", "POCKETWATCH", "WOMAN" })
+                {
+                    SlotGame.Child(game.View.mpf, "FreeSpins/Topper/" + symbol + "/BlackSquare");
+                    SlotGame.Child(game.View.mpf, "FreeSpins/Topper/" + symbol + "/Active");
+                }
+            }
+            BullMysterySlotSubView bull = game.View as BullMysterySlotSubView;
+            if (bull != null)
+            {
+                bull.balanceOfFortuneButton = SlotGame.Child(bull.gameObject, "BalanceButton");
+                bull.balanceOfFortuneButton.AddComponent<HUDItem>();
+                bull.balanceOfFortuneMultiplier = SlotGame.Child(bull.gameObject, "Multiplier");
+                bull.balanceOfFortuneMultiplier.AddComponent<FreeSpinHUDItem>();
+                SlotGame.Child(bull.mpf, "SuperFreeSpins");
+            }
+        }
+
+        [Theory]
+        [MemberData(nameof(Games))]
+        public void A_free_spin_trigger_takes_the_game_into_its_free_spin_controller_whose_spins_cost_nothing(string cardGameId, Type viewType, int lines, int sideWager)
+        {
+            SlotGame game = new SlotGame(lobby, cardGameId, viewType, lines, sideWager, FreeSpinArt);
+            Type freeSpinController = viewType.Assembly.GetType(cardGameId + "FreeSpinController");
             // A paid spin as the game's spin controller sends it, until the server awards free spins.
+            lobby.Server.State.Random = new System.Random(2);
             SlotsSpinResult trigger = null;
             for (int i = 0; i < 400 && trigger == null; i++)
             {
                 SlotsSpinResult result = null;
-                DotNetMobileServer.GetInstance().Slots_Spin(game.View.GameName(), 1, game.View.NUMBER_OF_PAYLINES, r => result = r, () => { }, game.View.GameID);
-                Assert.True(PlayerLoop.RunUntil(() => result != null, 600), "no spin answer");
-                if (Progress.FreeSpinsTotal > 0) trigger = result;
+                DotNetMobileServer.GetInstance().Slots_Spin(game.View.GameName(), 1, lines, r => result = r, () => { }, cardGameId);
+                Assert.True(lobby.RunUntil(() => result != null), "no spin answer");
+                if (lobby.Player.Games.Values.Any(g => g.FreeSpinsTotal > 0)) trigger = result;
             }
             Assert.NotNull(trigger);
+            // The game's progress on the server (RichesWithDaikoku plays at games/richesdaikoku).
+            GameProgress progress = lobby.Player.Games.Values.Single(g => g.FreeSpinsTotal > 0);
             ((SlotsState)game.MetaData.GetState("SlotsState")).ApplySpinResult(trigger);
             long experience = lobby.Player.Experience;
 
             // What the spin controller's bonus choreography does once the reels stop: the spin-complete handler takes
             // the trigger, then the (new) current controller handles the bonus result and plays the free spins.
-            game.View.StartCoroutine(game.View.SpinCompleteHandler.HandleBonusEvents(trigger));
-            Assert.IsType<MaskedBallNightsFreeSpinController>(game.View.CurrentSpinController);
-            game.View.StartCoroutine(game.View.CurrentSpinController.HandleBonusResult(trigger));
+            SpinCompleteHandler handler = game.View.SpinCompleteHandler;
+            game.View.StartCoroutine(handler.HandleBonusEvents(trigger));
+            if (!freeSpinController.IsInstanceOfType(game.View.CurrentSpinController))
+            {
+                // A game with a second-screen bonus shows the award (from its art), then its spin controller takes
+                // it to the balance bonus; the game comes back with the server's state, in which the view makes its
+                // free-spin controller current, whose opening plays the free spins.
+                Assert.True(handler.willEnterBonusGame);
+                string bonusGame = null;
+                EventManager.TransitionToBonusGameHandler toBonus = (name, state, type) => bonusGame = name;
+                EventManager.TransitionToBonusGame += toBonus;
+                handler.TransitionToSecondScreenBonusGame();
+                Assert.True(lobby.RunUntil(() => bonusGame != null), "the game never went to its bonus");
+                EventManager.TransitionToBonusGame -= toBonus;
+                Assert.Equal(cardGameId + "_BalanceOfFortunes", bonusGame, StringComparer.OrdinalIgnoreCase);
+                UnityEngine.Object.Destroy(game.View.gameObject);
+                game = new SlotGame(lobby, cardGameId, viewType, lines, sideWager, FreeSpinArt);
+                Assert.IsType(freeSpinController, game.View.CurrentSpinController);
+                game.View.StartCoroutine(game.View.CurrentSpinController.PlayOpeningAnimation());
+            }
+            else
+            {
+                game.View.StartCoroutine(game.View.CurrentSpinController.HandleBonusResult(trigger));
+            }
 
-            Assert.True(PlayerLoop.RunUntil(() => Progress.FreeSpinsRemaining < Progress.FreeSpinsTotal, 2000), "no free spin was played");
+            // The free spins play through Slots_FreeSpin at no cost; the client's balance is the last answer's.
+            Assert.True(PlayerLoop.RunUntil(() => progress.FreeSpinsRemaining < progress.FreeSpinsTotal, 2000), "no free spin was played");
             Assert.Equal(experience, lobby.Player.Experience);
-            Assert.True(PlayerLoop.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits, 3000));
+            Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits));
         }
     }
 }
