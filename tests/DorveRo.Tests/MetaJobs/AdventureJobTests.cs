@@ -1,15 +1,15 @@
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.Tests.SlotJobs;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
 {
     public class AdventureJobTests : System.IDisposable
     {
-        readonly Game game = new Game();
+        readonly SlotsLobby lobby = new SlotsLobby("adventure");
 
         public void Dispose()
         {
-            game.Dispose();
+            lobby.Dispose();
         }
 
         [Fact]
@@ -22,13 +22,14 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal("stage0-node0", quest.AdventureProgress.CurrentNodeProgress.NodeId);
             Assert.Equal(1, adventure.CurrentMinimumBet);
 
-            // The first node wants 10 spins; each answer's Common.AdventureCommon moves it.
+            // The first node wants 10 spins; each answer's Common.AdventureCommon, handed on by the game's spin
+            // controller, moves it (a game whose spins trigger no free spins).
+            SlotGame game = new SlotGame(lobby, "FlyingFortune", typeof(FlyingFortuneSlotsSubView), 30, 15);
             for (int spin = 1; spin <= 10; spin++)
             {
-                SpinResult result = null;
-                DotNetMobileServer.GetInstance().Slots_Spin("RioDreams", 100, 20, r => result = r, () => { });
-                Assert.True(game.RunUntil(() => result != null));
-                TriggerCommonDtoEvents.TriggerMetaEvents(result.Common);
+                game.View.mostRecentResult = null;
+                game.SpinController.SpinButtonPressed();
+                Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != null && game.SpinController.IsReadyToSpin()), "spin " + spin);
                 if (spin < 10)
                 {
                     Assert.Equal(spin, quest.NodeProgress.GoalAccrued);

@@ -30,7 +30,7 @@ namespace DorveRo.Tests.MetaJobs
             BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
             var server = Assert.IsType<BingoFakeServer>(bingo.Server);
             bool prepared = false;
-            bingo.StartCoroutine(BingoJobTests.Prepared(bingo, () => prepared = true));
+            bingo.StartCoroutine(BingoJobTests.Prepared(bingo, "RioDreams", () => prepared = true));
             Assert.True(game.RunUntil(() => prepared));
 
             // A spin with a forced drop puts the fake server's next ball in the hopper.

@@ -1,5 +1,5 @@
 using System.Linq;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.Tests.SlotJobs;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +7,7 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class BingoJobTests : System.IDisposable
     {
-        readonly Game game = new Game();
+        readonly SlotsLobby game = new SlotsLobby("bingo");
 
         public void Dispose()
         {
@@ -24,16 +24,17 @@ namespace DorveRo.Tests.MetaJobs
             for (int i = 0; i < 25; i++)
                 Assert.Equal(i == 12, bingo.Progress.IsBingoSpotMarked(i / 5, i % 5));
 
-            // In a game: each spin's Common.BingoPerSpinState drops one ball into the hopper.
+            // In a game (one whose spins trigger no free spins): each spin's Common.BingoPerSpinState, handed on by
+            // the game's spin controller, drops one ball into the hopper.
+            SlotGame slots = new SlotGame(game, "FlyingFortune", typeof(FlyingFortuneSlotsSubView), 30, 15);
             bool prepared = false;
-            bingo.StartCoroutine(Prepared(bingo, () => prepared = true));
+            bingo.StartCoroutine(Prepared(bingo, slots.View.GameID, () => prepared = true));
             Assert.True(game.RunUntil(() => prepared));
             for (int spin = 1; spin <= 5; spin++)
             {
-                SpinResult result = null;
-                DotNetMobileServer.GetInstance().Slots_Spin("RioDreams", 100, 20, r => result = r, () => { });
-                Assert.True(game.RunUntil(() => result != null));
-                TriggerCommonDtoEvents.TriggerMetaEvents(result.Common);
+                slots.View.mostRecentResult = null;
+                slots.SpinController.SpinButtonPressed();
+                Assert.True(game.RunUntil(() => slots.View.mostRecentResult != null && slots.SpinController.IsReadyToSpin()), "spin " + spin);
                 Assert.Equal(spin, bingo.Hopper.GetHopperCount());
             }
             Assert.Equal(5, player.BingoHopper.Count);
@@ -70,9 +71,9 @@ namespace DorveRo.Tests.MetaJobs
             Assert.False(AlertManager.GetInstance().IsDialogVisible());   // no network error alert
         }
 
-        internal static System.Collections.IEnumerator Prepared(BingoController bingo, System.Action done)
+        internal static System.Collections.IEnumerator Prepared(BingoController bingo, string gameId, System.Action done)
         {
-            yield return bingo.StartCoroutine(bingo.PrepareBingoControllerForSlotsGameView("RioDreams"));
+            yield return bingo.StartCoroutine(bingo.PrepareBingoControllerForSlotsGameView(gameId));
             done();
         }
     }
