@@ -43,7 +43,7 @@ namespace DorveRo.Tests.Meta
             log.Add(condition);
         }
 
-        private static void Add(GameObject root, string path, params Type[] components)
+        internal static void Add(GameObject root, string path, params Type[] components)
         {
             Transform parent = root.transform;
             foreach (string name in path.Split('/'))
@@ -64,16 +64,16 @@ namespace DorveRo.Tests.Meta
             }
         }
 
-        /// <summary>The reward purchase dialog's prefab as its Awake looks it up.</summary>
-        private static RewardPurchaseDialogShell NewPurchaseDialog()
+        /// <summary>The reward purchase dialog's prefab (of the "main" bundle) as its Awake looks it up.</summary>
+        internal static GameObject PurchaseDialogPrefab()
         {
-            var dialog = new GameObject("RewardPurchaseDialog");
-            dialog.SetActive(false);
+            GameObject dialog = PlayerLoop.NewPrefab("RewardPurchaseDialogShell");
             const string ui = "Body/InnerTextScrollArea/Slider/anchor/ui/";
             Type text = typeof(tk2dTextMesh), link = typeof(HyperLinkText), button = typeof(ScalingButton), input = typeof(InputTextfield);
             Add(dialog, "Body/SharedShell/RewardNameText", text);
             Add(dialog, "Body/SharedShell/RewardLocationText", text);
             Add(dialog, "Body/SharedShell/RewardImage/RewardImagePlane");
+            Add(dialog, "Body/InnerTextScrollArea/Slider/collider", typeof(BoxCollider));
             Add(dialog, "Body/InnerTextScrollArea/Slider", typeof(Slider));
             Add(dialog, "Body/InnerTextScrollArea/InnerTextBackground");
             Add(dialog, "Body/RewardDescAndTermsOverviewShell/AcceptTerms/NP-acceptTermsCheckbox", typeof(GameObjectCheckbox));
@@ -104,10 +104,22 @@ namespace DorveRo.Tests.Meta
             Add(dialog, ui + "RewardTermsContent/RewardTermsText", text);
             Add(dialog, ui + "RewardTermsContent/NP-myVEGASTermsAndCondLink", link);
             Add(dialog, ui + "RewardTermsContent", typeof(RewardTermsContent));
-            var shell = dialog.AddComponent<RewardPurchaseDialogShell>();
-            dialog.SetActive(true);
+            // The content panes' link to their scroller.
+            Slider slider = dialog.transform.Find("Body/InnerTextScrollArea/Slider").GetComponent<Slider>();
+            foreach (Component pane in dialog.transform.Find(ui).GetComponentsInChildren<Component>(true))
+            {
+                FieldInfo field = pane.GetType().GetField("m_parentShellSlider", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (field != null) field.SetValue(pane, slider);
+            }
+            dialog.AddComponent<RewardPurchaseDialogShell>();
+            return dialog;
+        }
+
+        private static RewardPurchaseDialogShell NewPurchaseDialog()
+        {
+            GameObject dialog = UnityEngine.Object.Instantiate(PurchaseDialogPrefab());
             PlayerLoop.RunFrame();
-            return shell;
+            return dialog.GetComponent<RewardPurchaseDialogShell>();
         }
 
         /// <summary>The reward the player picked in the rewards view (as SetSelectedRewardDetails keeps it).</summary>

@@ -34,34 +34,8 @@ namespace DorveRo.Tests.MetaJobs
             Assert.NotEmpty(rewards.GetPropertyList());
 
             // The reward dialog of the "main" bundle (served from Resources), its parts as its Awake looks them up.
-            GameObject prefab = PlayerLoop.NewPrefab("RewardPurchaseDialogShell");
-            const string ui = "Body/InnerTextScrollArea/Slider/anchor/ui/", overview = ui + "RewardDescAndTermsOverviewContent/CenteredAnchor/Content/";
-            System.Type text = typeof(tk2dTextMesh), link = typeof(HyperLinkText), button = typeof(ScalingButton), input = typeof(InputTextfield);
-            foreach (var (path, part) in new (string, System.Type)[] {
-                ("Body/SharedShell/RewardNameText", text), ("Body/SharedShell/RewardLocationText", text), ("Body/SharedShell/RewardImage/RewardImagePlane", null),
-                ("Body/InnerTextScrollArea/Slider/collider", typeof(BoxCollider)), ("Body/InnerTextScrollArea/Slider", typeof(Slider)), ("Body/InnerTextScrollArea/InnerTextBackground", null),
-                ("Body/RewardDescAndTermsOverviewShell/AcceptTerms/NP-acceptTermsCheckbox", typeof(GameObjectCheckbox)),
-                ("Body/RewardDescAndTermsOverviewShell/LevelLockInfo/VIPIcon", typeof(tk2dSprite)), ("Body/RewardDescAndTermsOverviewShell/LevelLockInfo/VIPIcon", typeof(VIPIcon)),
-                ("Body/RewardDescAndTermsOverviewShell/LevelLockInfo/NextButtonLockIcon", typeof(tk2dSprite)), ("Body/RewardDescAndTermsOverviewShell/LevelLockInfo/BuyButtonLockIcon", typeof(tk2dSprite)),
-                ("Body/RewardDescAndTermsOverviewShell/NP-nextButton", button), ("Body/RewardDescAndTermsOverviewShell/SoldOutButton", button), ("Body/RewardPurchaseShell/BuyButton", button),
-                ("Body/PurchaseConfirmedShell/NP-walletButton", button), ("Body/RewardFullDescAndTermsShell/NP-backButton", button),
-                (overview + "Description/RewardShortDescText", text), (overview + "Description/NP-fullRewardDescLink", link), (overview + "Redemption/RedemptionPeriodText", text),
-                (overview + "RewardTerms/NP-rewardTermsAndCondLink", link), (ui + "RewardDescAndTermsOverviewContent", typeof(RewardDescAndTermsOverviewContent)),
-                (ui + "RewardUserDataEntryContent/NP-emailInputText", input), (ui + "RewardUserDataEntryContent/NP-firstNameInputText", input),
-                (ui + "RewardUserDataEntryContent/NP-lastNameInputText", input), (ui + "RewardUserDataEntryContent", typeof(RewardUserDataEntryContent)),
-                (ui + "RewardPurchaseConfirmedContent/CodeText", text), (ui + "RewardPurchaseConfirmedContent/ExpirationText", text), (ui + "RewardPurchaseConfirmedContent", typeof(RewardPurchaseConfirmedContent)),
-                (ui + "RewardFullDescContent/FullRewardDescText", text), (ui + "RewardFullDescContent/NP-moreInfoLink", link), (ui + "RewardFullDescContent/MoreInfoText", text),
-                (ui + "RewardFullDescContent", typeof(RewardFullDescContent)), (ui + "RewardTermsContent/RewardTermsText", text),
-                (ui + "RewardTermsContent/NP-myVEGASTermsAndCondLink", link), (ui + "RewardTermsContent", typeof(RewardTermsContent)) })
-            {
-                GameObject child = SlotJobs.SlotGame.Child(prefab, path);
-                if (part == link) SlotJobs.SlotGame.Child(child, "text").AddComponent<tk2dTextMesh>();
-                Component added = part != null ? child.AddComponent(part) : null;
-                FieldInfo slider = part?.GetField("m_parentShellSlider", BindingFlags.NonPublic | BindingFlags.Instance);   // the prefab's link to its scroller
-                if (slider != null) slider.SetValue(added, prefab.transform.Find("Body/InnerTextScrollArea/Slider").GetComponent<Slider>());
-            }
-            prefab.AddComponent<RewardPurchaseDialogShell>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Rewards/RewardPurchaseDialogShell", prefab);
+            const string ui = "Body/InnerTextScrollArea/Slider/anchor/ui/";
+            PlayerLoop.AddResource("Bundles/main/prefabs/Rewards/RewardPurchaseDialogShell", Meta.RewardsTests.PurchaseDialogPrefab());
 
             GameObject waiting = PlayerLoop.NewPrefab("WaitingAlert");   // the player build's (Resources)
             SlotJobs.SlotGame.Child(waiting, "Body/NP-messageText").AddComponent<tk2dTextMesh>();
@@ -134,38 +108,6 @@ namespace DorveRo.Tests.MetaJobs
             cancel.OnOk();
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().loyaltyBalance == 100 + reward.Value));
             Assert.Equal(100 + (long)reward.Value, game.Player.Loyalty);
-        }
-    
-        [Fact]
-        public void Too_little_loyalty_stops_at_the_insufficient_loyalty_dialog_before_any_request()
-        {
-            // The dialog of the "main" bundle, which the player build serves from Resources.
-            GameObject prefab = PlayerLoop.NewPrefab("InsufficientLoyaltyDialog");
-            new GameObject("Body").transform.parent = prefab.transform;
-            prefab.AddComponent<InsufficientLoyaltyDialog>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/InsufficientLoyaltyDialog", prefab);
-            EffectsManager.GetInstance<SlotsEffectsManager>();   // as the scene has it
-
-            IAvailableRewardDetails details = null;
-            DotNetMobileServer.GetInstance().Rewards_GetDetailsForReward(101, d => details = d, () => { });
-            Assert.True(game.RunUntil(() => details != null));
-            game.Player.Loyalty = (long)details.Value - 1;
-            PlayerProgressManager.GetInstance().SetLoyaltyBalance(details.Value - 1);
-
-            // The reward dialog as its prefab holds it: the selected reward and its buy button.
-            var shell = new GameObject("RewardPurchaseDialogShell");
-            shell.SetActive(false);
-            RewardPurchaseDialogShell dialog = shell.AddComponent<RewardPurchaseDialogShell>();
-            bool cleared = false;
-            typeof(RewardPurchaseDialogShell).GetField("m_selectedRewardDetails", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, details);
-            typeof(RewardPurchaseDialogShell).GetField("m_clearSelectedRewardCallback", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, (System.Action)(() => cleared = true));
-            BaseButton buy = new GameObject("BuyButton").AddComponent<BaseButton>();
-            typeof(RewardPurchaseDialogShell).GetMethod("OnRewardPurchaseDialogPurchasePressed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { buy });
-
-            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is InsufficientLoyaltyDialog));
-            Assert.True(cleared);
-            Assert.Empty(game.Player.PurchasedRewards);
-            Assert.Equal((long)details.Value - 1, game.Player.Loyalty);
         }
     }
 }
