@@ -84,6 +84,20 @@ namespace GameServer
 
         // ---- state ----
 
+        /// <summary>
+        /// The levels that the game's win celebration reads, each up to a multiple of the wager: Win_01 to Win_24
+        /// (Win_NN up to NN times, Win_24 above) in the games listed here, SMALL, MEDIUM, HUGE and EPIC in a
+        /// GameEngine2 game.
+        /// </summary>
+        private static object[] CelebrationLevels(string game)
+        {
+            if (ServerState.GameNames.Contains(game, StringComparer.OrdinalIgnoreCase))
+            {
+                return Enumerable.Range(1, 24).Select(n => (object)new { Max = n < 24 ? (long)n : 1000000000L, Level = "Win_" + n.ToString("00") }).ToArray();
+            }
+            return new object[] { new { Max = 2L, Level = "SMALL" }, new { Max = 5L, Level = "MEDIUM" }, new { Max = 15L, Level = "HUGE" }, new { Max = 1000000000L, Level = "EPIC" } };
+        }
+
         private object StateAnswer(Player player, string game, string name)
         {
             var progress = player.Game(game);
@@ -97,16 +111,7 @@ namespace GameServer
                 ReelsBySymbolIndex = reels,
                 FinalReelsBySymbolIndex = Window(reels, stops),
                 ValidPaylineWagers = ServerState.LineBets.Where(b => b <= player.MaxLineBet).ToArray(),
-                WinCelebrationThresholds = new
-                {
-                    Entries = new object[]
-                    {
-                        new { Max = 2L, Level = "SMALL" },
-                        new { Max = 5L, Level = "MEDIUM" },
-                        new { Max = 15L, Level = "HUGE" },
-                        new { Max = 1000000000L, Level = "EPIC" },
-                    },
-                },
+                WinCelebrationThresholds = new { Entries = CelebrationLevels(game) },
                 FreeSpinState = FreeSpinState(progress, game),
                 SuperSpinState = SuperSpinState(progress),
                 BalanceOfFortuneState = progress.BonusActive

@@ -17,7 +17,13 @@ namespace DorveRo.Tests.MetaJobs
         public MegaLuckyJobTests()
         {
             EffectsManager.GetInstance<SlotsEffectsManager>();   // as the scene has it
-            // The HUD's chip meter, which a prize that levels the player up (level 2 shows no dialog) pays its chips into.
+            // A prize that levels the player up (level 2 shows no dialog) pays its chips into the HUD's chip meter.
+            HudChipMeter();
+        }
+
+        /// <summary>The HUD's chip meter, as its prefab holds it.</summary>
+        internal static void HudChipMeter()
+        {
             var meter = new GameObject("ChipMeter");
             meter.SetActive(false);
             ChipMeter chips = meter.AddComponent<ChipMeter>();

@@ -13,8 +13,8 @@ namespace DorveRo.Tests.SlotJobs
     /// <summary>
     /// A plain game (MayanChief) with its reels built by its own BuildSlotReels from its art: the art's bundles
     /// are held under Resources (the client manifest names them "resource" bundles), with the symbol prefab made
-    /// in code as the art holds it, one child per symbol. A spin stops the reels at the server's stops and shows
-    /// the win's payline.
+    /// in code as the art holds it, one child per symbol. A spin stops the reels at the server's stops, shows
+    /// the win's payline and celebrates the win.
     /// </summary>
     public class SlotReelJobTests : IDisposable
     {
@@ -32,7 +32,7 @@ namespace DorveRo.Tests.SlotJobs
         }
 
         [Fact]
-        public void The_reels_stop_at_the_servers_stops_and_the_wins_payline_is_shown()
+        public void The_reels_stop_at_the_servers_stops_and_the_wins_payline_and_celebration_are_shown()
         {
             PlayerLoop.AddResource("Prefabs/Views/NinePointAnchor", Anchors());
             SlotGame game = new SlotGame(lobby, "MayanChief", typeof(MayanChiefSlotsSubView), 30, 0, BuildReels);
@@ -41,6 +41,11 @@ namespace DorveRo.Tests.SlotJobs
 
             // The server's draws, seeded: a spin with a line win (and no free-spin trigger).
             lobby.Server.State.Random = new System.Random(20261213);
+            // What the win celebration shows the win in and pays it into: the background art's win dialogue, the HUD's chip meter.
+            GameObject dialogue = SlotGame.Child(view.mpf, "WinDialogue");
+            tk2dTextMesh amount = SlotGame.Child(dialogue, "WinAmount").AddComponent<tk2dTextMesh>();
+            dialogue.SetActive(false);
+            MetaJobs.MegaLuckyJobTests.HudChipMeter();
             game.SpinController.SpinButtonPressed();
             Assert.True(lobby.RunUntil(() => view.mostRecentResult != null), "no spin answer");
             ISpinResult result = view.mostRecentResult;
@@ -60,6 +65,12 @@ namespace DorveRo.Tests.SlotJobs
             Transform reels = view.viewAnchors.middleCenter.transform;
             Assert.True(lobby.RunUntil(() => Enumerable.Range(0, reels.childCount).Count(i => reels.GetChild(i).name.StartsWith("Line") && reels.GetChild(i).gameObject.activeSelf) == 4),
                 "the payline was not shown");
+
+            // The game's celebration of the win's level shows the win, pays it in and ends; the game can spin again.
+            Assert.True(lobby.RunUntil(() => dialogue.activeSelf && amount.text == Util.formatNumber(result.TotalPayout)), "the win was not celebrated");
+            Assert.True(lobby.RunUntil(() => !view.celebrationsPlaying && !dialogue.activeSelf), "the celebration never ended");
+            Assert.True(game.SpinController.IsReadyToSpin());
+            Assert.Equal(lobby.Player.Credits, PlayerProgressManager.GetInstance().creditsBalance);
         }
 
         /// <summary>The view's own BuildSlotReels (as BuildGameView calls it) from the art of the game's bundle.</summary>

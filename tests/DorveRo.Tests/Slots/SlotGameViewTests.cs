@@ -244,8 +244,7 @@ namespace DorveRo.Tests.Slots
             Assert.Equal(credits - 300 + view.mostRecentResult.TotalPayout, standIn.Player.Credits);
         }
 
-        // The game's state gives the tiers as multiples of the spin's wager: SMALL up to 2, MEDIUM up to 5,
-        // HUGE up to 15, EPIC above.
+        // The game's state gives the tiers as multiples of the spin's wager: Win_NN up to NN times, Win_24 above.
         [Fact]
         public void BigWinTierIsChosenByTheWinAsAMultipleOfTheWager()
         {
@@ -256,7 +255,7 @@ namespace DorveRo.Tests.Slots
             }
             Assert.Equal(300, view.GetSpinCost());
 
-            foreach (var win in new[] { Tuple.Create(300L, "SMALL"), Tuple.Create(900L, "MEDIUM"), Tuple.Create(3000L, "HUGE"), Tuple.Create(6000L, "EPIC") })
+            foreach (var win in new[] { Tuple.Create(300L, "Win_02"), Tuple.Create(900L, "Win_04"), Tuple.Create(3000L, "Win_11"), Tuple.Create(9000L, "Win_24") })
             {
                 view.Celebration = null;
                 view.StartCoroutine(view.WinFlyoff(win.Item1));
