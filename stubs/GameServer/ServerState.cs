@@ -129,13 +129,14 @@ namespace GameServer
             if (!reels.TryGetValue(game, out strips))
             {
                 var seeded = new Random(StableHash(game));
+                int symbols = Symbols(game).Length;
                 strips = new int[5][];
                 for (int reel = 0; reel < strips.Length; reel++)
                 {
                     strips[reel] = new int[32 + seeded.Next(9)];
                     for (int stop = 0; stop < strips[reel].Length; stop++)
                     {
-                        strips[reel][stop] = seeded.Next(Symbols(game).Length);
+                        strips[reel][stop] = seeded.Next(symbols);
                     }
                 }
                 reels[game] = strips;
@@ -146,12 +147,13 @@ namespace GameServer
         /// <summary>SymbolsAtIndexPosition: the name of each symbol index used on the reels.</summary>
         public static readonly string[] SymbolNames = { "9", "10", "J", "Q", "K", "A", "M4", "M3", "M2", "M1", "WILD", "BONUS" };
 
-        /// <summary>The symbols of a game whose view spins its own symbol names (its AvailableSymbolsPerReel); else SymbolNames.</summary>
+        /// <summary>MayanChief's symbols: its view spins its own symbol names (its AvailableSymbolsPerReel).</summary>
+        private static readonly string[] MayanChiefSymbolNames = { "MAN", "CHEST", "CUP", "JAGUAR", "BIRD", "RELIEF", "DOOR", "A", "K", "Q", "J", "TEN", "NINE" };
+
+        /// <summary>The symbols of a game whose view spins its own symbol names; else SymbolNames.</summary>
         public static string[] Symbols(string game)
         {
-            return string.Equals(game, "MayanChief", StringComparison.OrdinalIgnoreCase)
-                ? new[] { "MAN", "CHEST", "CUP", "JAGUAR", "BIRD", "RELIEF", "DOOR", "A", "K", "Q", "J", "TEN", "NINE" }
-                : SymbolNames;
+            return string.Equals(game, "MayanChief", StringComparison.OrdinalIgnoreCase) ? MayanChiefSymbolNames : SymbolNames;
         }
 
         private static int StableHash(string text)

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using DailyBonus = DorveRo.MyVegas.Mobile.Network.Models.DailyBonus;
@@ -25,16 +24,6 @@ namespace DorveRo.Tests.Bonus
             return go;
         }
 
-        /// <summary>A field of the view (or its bases) that its PrepareView sets.</summary>
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-        }
-
         /// <summary>
         /// The wheel view as its PrepareView leaves it (wheel, title, spin button from the daily bonus bundle, which only a
         /// Unity build holds), with the state the spin answered.
@@ -50,9 +39,9 @@ namespace DorveRo.Tests.Bonus
             Child(title, "Body/Partner/partnerText").AddComponent<tk2dTextMesh>();
             foreach (string value in new[] { "cvalue", "lvalue", "tvalue" }) Child(title, "Body/Values/" + value).AddComponent<tk2dTextMesh>();
             foreach (string icon in new[] { "Loyalty", "Chip", "Token" }) Child(title, "Body/Values/" + icon);
-            Set(view, "title", title);
-            Set(view, "spinButton", Child(root, "SpinButton").AddComponent<SpinButton>());
-            Set(view, "state", state);
+            SlotJobs.SlotGame.Set(view, "title", title);
+            SlotJobs.SlotGame.Set(view, "spinButton", Child(root, "SpinButton").AddComponent<SpinButton>());
+            SlotJobs.SlotGame.Set(view, "state", state);
             root.SetActive(true);
             return view;
         }

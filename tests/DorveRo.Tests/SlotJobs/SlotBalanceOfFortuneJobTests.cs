@@ -59,11 +59,11 @@ namespace DorveRo.Tests.SlotJobs
             camera.AddComponent<Animation>();
             GameObject winDialogue = SlotGame.Child(scene, "WinDialogue");
             SlotGame.Child(winDialogue, "WinAmount").AddComponent<tk2dTextMesh>();
-            Set(view, "scene", scene);
-            Set(view, "orbs", orbs);
-            Set(view, "bofAnimator", SlotGame.Child(scene, "Models/scale_doublesided_chains").AddComponent<Animator>());
-            Set(view, "bonusCamera", camera.AddComponent<Camera>());
-            Set(view, "WinDialogue", winDialogue);
+            SlotGame.Set(view, "scene", scene);
+            SlotGame.Set(view, "orbs", orbs);
+            SlotGame.Set(view, "bofAnimator", SlotGame.Child(scene, "Models/scale_doublesided_chains").AddComponent<Animator>());
+            SlotGame.Set(view, "bonusCamera", camera.AddComponent<Camera>());
+            SlotGame.Set(view, "WinDialogue", winDialogue);
             // The credit side's button: CollectButton, or BullMystery's SuperSpinButton.
             foreach (string button in new[] { "freeSpinsButton", type == typeof(BullMysteryBalanceSubView) ? "superSpinButton" : "collectButton" })
             {
@@ -71,17 +71,10 @@ namespace DorveRo.Tests.SlotJobs
                 go.AddComponent<ScalingButton>();
                 SlotGame.Child(go, "PanelGlowIdle");
                 SlotGame.Child(go, "PanelGlowSelected");
-                Set(view, button, go);
+                SlotGame.Set(view, button, go);
             }
             root.SetActive(true);
             return view;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Assert.True(f != null, target.GetType().Name + " has no " + field);
-            f.SetValue(target, value);
         }
 
         [Theory]

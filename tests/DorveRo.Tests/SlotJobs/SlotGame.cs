@@ -128,14 +128,20 @@ namespace DorveRo.Tests.SlotJobs
             get { return (SlotsSpinController)View.CurrentSpinController; }
         }
 
-        static void Set(object target, string field, object value)
+        /// <summary>A field of the object's class or its bases, as a prefab or the view's own building sets it.</summary>
+        internal static FieldInfo Field(object target, string name)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null) return f;
             }
-            throw new MissingFieldException(target.GetType().Name, field);
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        internal static void Set(object target, string field, object value)
+        {
+            Field(target, field).SetValue(target, value);
         }
 
         public static GameObject Child(GameObject parent, string path)

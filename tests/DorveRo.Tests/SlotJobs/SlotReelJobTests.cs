@@ -78,7 +78,7 @@ namespace DorveRo.Tests.SlotJobs
         {
             SlotsSubView view = game.View;
             SlotsState state = (SlotsState)view.metaData.GetState("SlotsState");
-            string[] common = (string[])Field(view, "CommonSymbols").GetValue(view);
+            string[] common = (string[])SlotGame.Field(view, "CommonSymbols").GetValue(view);
             foreach (string name in common)
             {
                 PlayerLoop.AddResource("Bundles/" + SlotsConfig.BUNDLE_COMMON_SYMBOLS + "/" + name, Symbol(PlayerLoop.NewPrefab(name)));
@@ -101,12 +101,12 @@ namespace DorveRo.Tests.SlotJobs
             PlayerLoop.AddResource("Bundles/" + SlotsConfig.BUNDLE_COMMON_GARVETRA + "/Prefabs/Slots/Payline/Garvetra_Line", PaylineSegment());
 
             // What PrepareView and BuildMPF set before, and BuildGameView after, the reels: the spacing, the gong's count.
-            Field(view, "reelSpacing").SetValue(view, 310f);
-            Field(view, "slotReels").SetValue(view, new SlotReel[view.GetNumberReels()]);
+            SlotGame.Set(view, "reelSpacing", 310f);
+            SlotGame.Set(view, "slotReels", new SlotReel[view.GetNumberReels()]);
             bool built = false;
             view.StartCoroutine(Then((IEnumerator)Method(view, "BuildSlotReels").Invoke(view, new object[] { view.GetNumberReels(), -613f, -60f, state, SymbolPrefab, null, -657f, null }), () => built = true));
             Assert.True(PlayerLoop.RunUntil(() => built, 100), "the reels were not built");
-            Field(view, "payLineToUse").SetValue(view, typeof(MayanChiefPayLine));
+            SlotGame.Set(view, "payLineToUse", typeof(MayanChiefPayLine));
             ((MayanChiefSlotsSubView)view).gong = new GameObject("Gong");
             SlotGame.Child(((MayanChiefSlotsSubView)view).gong, "SpinsAwarded");
         }
@@ -146,16 +146,6 @@ namespace DorveRo.Tests.SlotJobs
         {
             yield return routine;
             done();
-        }
-
-        static FieldInfo Field(object target, string name)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
         }
 
         static MethodInfo Method(object target, string name)
