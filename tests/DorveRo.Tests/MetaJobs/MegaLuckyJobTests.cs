@@ -26,11 +26,18 @@ namespace DorveRo.Tests.MetaJobs
         {
             var meter = new GameObject("ChipMeter");
             meter.SetActive(false);
-            ChipMeter chips = meter.AddComponent<ChipMeter>();
-            chips.meterRollUp = meter.AddComponent<RollUpTextField>();
-            chips.meterBezierTarget = new GameObject("BezierTarget");
-            typeof(Meter).GetField("meterButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(chips, meter.AddComponent<ScalingButton>());
+            HudMeter(meter, typeof(ChipMeter));
             meter.SetActive(true);
+        }
+
+        /// <summary>A meter of the HUD's top bar: its roll-up text, the target its win effects fly to, its button.</summary>
+        internal static Meter HudMeter(GameObject go, System.Type kind)
+        {
+            var meter = (Meter)go.AddComponent(kind);
+            meter.meterRollUp = go.AddComponent<RollUpTextField>();
+            meter.meterBezierTarget = SlotJobs.SlotGame.Child(go, "BezierTarget");
+            typeof(Meter).GetField("meterButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(meter, go.AddComponent<ScalingButton>());
+            return meter;
         }
 
         public void Dispose()

@@ -49,10 +49,7 @@ namespace DorveRo.Tests.MetaJobs
             typeof(TopNavController).GetField("backButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(topNav, nav.AddComponent<ScalingSpriteButton>());
             foreach (System.Type kind in new[] { typeof(LoyaltyMeter), typeof(ChipMeter), typeof(TokenMeter), typeof(XPMeter) })
             {
-                var meter = (Meter)SlotJobs.SlotGame.Child(nav, kind.Name).AddComponent(kind);
-                meter.meterRollUp = meter.gameObject.AddComponent<RollUpTextField>();
-                meter.meterBezierTarget = SlotJobs.SlotGame.Child(meter.gameObject, "BezierTarget");
-                typeof(Meter).GetField("meterButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(meter, meter.gameObject.AddComponent<ScalingButton>());
+                Meter meter = MegaLuckyJobTests.HudMeter(SlotJobs.SlotGame.Child(nav, kind.Name), kind);
                 if (meter is XPMeter xp)
                 {
                     foreach (string sprite in new[] { "ProgressBarBG", "ProgressFill/MainFill" }) SlotJobs.SlotGame.Child(meter.gameObject, "Bar/" + sprite).AddComponent<tk2dSlicedSprite>();
