@@ -49,11 +49,12 @@ namespace DorveRo.Host
 
         /// <summary>
         /// The data assets of the player build that the start reads and no file can hold here (a ScriptableObject
-        /// asset): the bingo config of the "main" bundle, which the client's bundle manifest
+        /// asset), and the build's prefabs (Prefabs/): the bingo config of the "main" bundle, which the client's bundle manifest
         /// (Resources/Bundles/AssetManifest-Android.json) serves from Resources. Plain defaults.
         /// </summary>
         static void AddBuildAssets()
         {
+            Prefabs.Prefab.RegisterAll();
             PlayerLoop.AddResource("Bundles/main/prefabs/Meta/Bingo/BingoConfig", ScriptableObject.CreateInstance<BingoConfig>());
         }
 

@@ -1,0 +1,12 @@
+// The shell prefabs of the player build, as plain object trees (see Prefab.cs).
+using UnityEngine;
+
+namespace DorveRo.Host.Prefabs
+{
+    public static class ShellPrefabs
+    {
+        public static void Register()
+        {
+        }
+    }
+}
