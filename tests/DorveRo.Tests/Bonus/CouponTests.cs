@@ -7,7 +7,7 @@ namespace DorveRo.Tests.Bonus
     /// <summary>Redeeming a coupon from the lobby's coupon button, against the stand-in backend.</summary>
     public class CouponTests : IDisposable
     {
-        readonly Lobby lobby = new Lobby();
+        readonly Game lobby = new Game();
 
         public CouponTests()
         {
@@ -75,7 +75,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_coupon_redeemed_from_the_coupon_dialog_credits_the_servers_chips_when_the_player_confirms()
         {
-            lobby.Enter();
             long credits = lobby.Player.Credits;
 
             Dialog success = Redeem("FREECHIPS");
@@ -91,7 +90,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_malformed_code_is_refused_by_the_client_and_the_fifth_failure_locks_the_coupon_dialog()
         {
-            lobby.Enter();
             Dialog error = Redeem("FREE-CHIPS");
             Assert.Equal("CouponErrorDialog(Clone)", error.name);
             Assert.Equal(1, CouponManager.GetInstance().CurrentCouponErrors);

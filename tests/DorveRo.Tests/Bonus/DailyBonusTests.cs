@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Bonus
     /// <summary>The daily bonus wheel from the lobby's button, against the stand-in backend.</summary>
     public class DailyBonusTests : IDisposable
     {
-        readonly Lobby lobby = new Lobby();
+        readonly Game lobby = new Game();
 
         public void Dispose() { lobby.Dispose(); }
 
@@ -49,7 +49,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void The_wheel_spun_from_the_lobby_button_stops_on_the_servers_wedge_and_the_claim_pays_it()
         {
-            lobby.Enter();
             GameObject buttonObject = new GameObject("DailyBonusMenuButton");
             ScalingButton button = buttonObject.AddComponent<ScalingButton>();
             DailyBonusMenuButtonController menuButton = buttonObject.AddComponent<DailyBonusMenuButtonController>();
@@ -80,7 +79,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_wheel_spun_but_not_claimed_before_the_game_quit_is_claimed_through_the_recovery_dialog_after_the_restart()
         {
-            lobby.Enter();
             Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowDaily()));
             new GameObject("DailyBonusMenuButton").AddComponent<ScalingButton>().gameObject.AddComponent<DailyBonusMenuButtonController>().OnViewDailyWheel(null);
             Assert.True(lobby.RunUntil(() => lobby.Player.UnclaimedDailyBonus != null));

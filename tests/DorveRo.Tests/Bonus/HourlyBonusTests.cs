@@ -7,7 +7,7 @@ namespace DorveRo.Tests.Bonus
     /// <summary>The hourly bonus widget's collect, from the lobby, against the stand-in backend.</summary>
     public class HourlyBonusTests : IDisposable
     {
-        readonly Lobby lobby = new Lobby();
+        readonly Game lobby = new Game();
 
         public void Dispose() { lobby.Dispose(); }
 
@@ -39,7 +39,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void Collecting_pays_the_servers_chips_into_the_balance_and_starts_the_next_hour()
         {
-            lobby.Enter();
             Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));   // the server's clock counts in whole seconds
             HourlyBonusTickerController ticker = Widget();
             PlayerLoop.RunFrames(2);
@@ -60,7 +59,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_collect_the_server_refuses_gives_the_button_back_and_a_second_tap_within_eight_seconds_sends_nothing()
         {
-            lobby.Enter();
             Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));
             HourlyBonusTickerController ticker = Widget();
             PlayerLoop.RunFrames(2);

@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Bonus
     /// <summary>Level-up, loyalty meter, double XP and double MLM from the Common of the stand-in backend's answers.</summary>
     public class LevelUpTests : IDisposable
     {
-        readonly Lobby lobby = new Lobby();
+        readonly Game lobby = new Game();
 
         public void Dispose() { lobby.Dispose(); }
 
@@ -25,7 +25,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_spin_that_crosses_a_level_levels_up_pays_the_award_queues_the_level_up_dialog_and_fills_the_loyalty_meter()
         {
-            lobby.Enter();
             lobby.Player.Experience = GameServer.Player.ExperienceBegin(3) - 100;   // (level 2's dialog is turned off by the config)
             EventManager.OnSuppressPopup(true);   // popups held (as while a wheel is showing)
 
@@ -42,7 +41,6 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void The_startups_double_XP_time_runs_the_double_XP_meter_and_gives_the_double_MLM_meter_no_priority_and_the_spin_earns_double()
         {
-            lobby.Enter();
             Assert.Equal(DoubleXPController.ActiveStates.Disabled, DorveRo.Network.Singleton<DoubleXPController>.Instance.State);
             lobby.Player.ExperienceMultiplierUntil = DateTime.UtcNow.AddHours(1);
             lobby.Player.Promos.Add(new { Id = "DoubleXP", Group = "on", Until = DateTime.UtcNow.AddDays(1) });

@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Bonus
     /// <summary>The video bonus: the lobby's video button, its dialog, the ad stand-in's rewarded video, the server's collect.</summary>
     public class VideoBonusTests : IDisposable
     {
-        readonly Lobby lobby = new Lobby();
+        readonly Game lobby = new Game();
 
         public void Dispose() { lobby.Dispose(); }
 
@@ -28,7 +28,6 @@ namespace DorveRo.Tests.Bonus
             Child(dialogPrefab.RewardInfo, "Text").AddComponent<tk2dTextMesh>();
             Child(Child(prefab, "Body"), "NP-okButton").AddComponent<ScalingButton>();
             PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/VideoBonusDialog", prefab);
-            lobby.Enter();
             Assert.True(lobby.RunUntil(() => UniversalAdManager.Instance.CanShowVideoAd()));
             long credits = lobby.Player.Credits;
             decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;

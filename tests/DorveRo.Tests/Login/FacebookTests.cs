@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Login
 {
     public class FacebookTests : IDisposable
     {
-        readonly LoginGame game = new LoginGame();
+        readonly Game game = new Game(scene: Game.LoginPrefabs);
 
         public void Dispose()
         {
@@ -23,7 +23,6 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void Connecting_Facebook_links_the_device_player_and_logs_in_again_and_log_out_logs_in_again()
         {
-            game.StartToLobby();
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
             long credits = player.Credits;

@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Login
     /// <summary>Account reset and the reconnects after a network error, a forced upgrade and play elsewhere.</summary>
     public class ReconnectTests : IDisposable
     {
-        readonly LoginGame game = new LoginGame();
+        readonly Game game = new Game(scene: Game.LoginPrefabs, lobby: false);
 
         public void Dispose()
         {
@@ -35,7 +35,7 @@ namespace DorveRo.Tests.Login
         public void A_startup_that_asks_for_a_new_account_resets_it_and_logs_in_as_a_new_device_user()
         {
             game.Server.FailNext("startup", 401, new { Message = "Account gone", ShouldCreateNewAccount = true });
-            LoginGame.AddPrefab("Bundles/main/prefabs/Dialogs/AccountResetDialog", typeof(AccountResetDialog), "Body/NP-messageText:tk2dTextMesh");
+            Game.AddPrefab("Bundles/main/prefabs/Dialogs/AccountResetDialog", typeof(AccountResetDialog), "Body/NP-messageText:tk2dTextMesh");
             Assert.True(game.RunUntil(() => Shown is AccountResetDialog), "no account reset dialog");
             GameServer.Player first = game.Player;
             PlayerPrefs.SetString("SOMETHING_KEPT", "x");
@@ -44,7 +44,7 @@ namespace DorveRo.Tests.Login
             Assert.Equal("RESET ACCOUNT?", Title(Shown));
             Shown.OnOk();
             Assert.False(PlayerPrefs.HasKey("SOMETHING_KEPT"));
-            game.StartToLobby();
+            game.ToLobby();
 
             Assert.Equal(2, game.Server.State.Players.Count);
             GameServer.Player second = game.Server.State.Players.Last();
@@ -55,7 +55,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void A_request_that_fails_once_is_sent_again_after_a_new_startup_without_a_dialog()
         {
-            game.StartToLobby();
+            game.ToLobby();
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
             player.Credits = 777777;
@@ -72,7 +72,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void After_a_server_error_the_connection_error_dialog_logs_in_again()
         {
-            game.StartToLobby();
+            game.ToLobby();
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
             game.Server.FailNext("balances", 500);
@@ -89,7 +89,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void A_session_taken_elsewhere_blocks_play_until_the_player_takes_it_back()
         {
-            game.StartToLobby();
+            game.ToLobby();
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
             game.Server.FailNext("balances", 409, new { Message = "Session acquired elsewhere", SessionAcquiredElsewhere = true });
@@ -104,7 +104,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void An_older_client_than_the_server_takes_is_told_to_upgrade()
         {
-            game.StartToLobby();
+            game.ToLobby();
             game.Server.MinimumClientVersion = "999.0";
             Request();
             Assert.True(game.RunUntil(() => Shown != null && Title(Shown) == "NEW VERSION"), "no upgrade dialog");

@@ -9,16 +9,16 @@ namespace DorveRo.Tests.Login
 {
     public class SettingsTests : IDisposable
     {
-        LoginGame game;
+        Game game;
 
         public void Dispose()
         {
             game.Dispose();
         }
 
-        static Dialog OpenSettings(LoginGame game)
+        static Dialog OpenSettings(Game game)
         {
-            LoginGame.AddPrefab("Bundles/main/Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog),
+            Game.AddPrefab("Bundles/main/Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog),
                 "Body/Groups/Music/ToggleButton:ScalingToggleButton", "Body/Groups/Sound/ToggleButton:ScalingToggleButton",
                 "Body/Groups/Help/Button:ScalingButton", "Body/Groups/Recover/Button:ScalingButton",
                 "Body/Groups/Info/infoText:tk2dTextMesh", "Body/Groups/Facebook/ToggleButton:ScalingToggleButton");
@@ -33,8 +33,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void Settings_keep_the_sound_and_music_toggles_and_show_the_version_and_support_code()
         {
-            game = new LoginGame();
-            game.StartToLobby();
+            game = new Game(scene: Game.LoginPrefabs);
             string token = game.Player.AccessToken;
             Dialog settings = OpenSettings(game);
             PlayerLoop.RunFrames(60);
@@ -65,7 +64,7 @@ namespace DorveRo.Tests.Login
         {
             // The store's receipts are validated on the phone platforms (here Google Play; the scene's native
             // bridge is the desktop one: no Java here).
-            game = new LoginGame(server => PlayerLoop.Platform = RuntimePlatform.Android);
+            game = new Game(scene: () => { Game.LoginPrefabs(); PlayerLoop.Platform = RuntimePlatform.Android; }, lobby: false);
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null));
             UniversalIAPManager store = UniversalIAPManager.GetInstance();
             bool listed = false;

@@ -5,7 +5,7 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class AdventureJobTests : System.IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("adventure");
+        readonly Game lobby = new Game();
 
         public void Dispose()
         {

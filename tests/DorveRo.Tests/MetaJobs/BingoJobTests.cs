@@ -7,7 +7,7 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class BingoJobTests : System.IDisposable
     {
-        readonly SlotsLobby game = new SlotsLobby("bingo");
+        readonly Game game = new Game();
 
         public void Dispose()
         {

@@ -10,7 +10,7 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class FundsJobTests : IDisposable
     {
-        SlotsLobby lobby;
+        Game lobby;
         SlotGame game;
 
         public void Dispose()
@@ -25,7 +25,7 @@ namespace DorveRo.Tests.MetaJobs
         /// </summary>
         void Open(string name, string dialog, Action<GameObject, GameObject> parts, Action<GameServer.StandInServer> before = null)
         {
-            lobby = new SlotsLobby(name, () =>
+            lobby = new Game(before: before, scene: () =>
             {
                 PlayerLoop.AddResource("Bundles/AssetManifest-Android", new TextAsset("{\"meta\":{},\"bundles\":{\"main\":{\"type\":\"resource\"},\"definitions\":{\"type\":\"resource\"},\"store\":{\"type\":\"resource\"}},\"configs\":{}}"));
                 PlayerLoop.AddResource("Prefabs/Views/ViewController", Prefab("ViewController", typeof(ViewController)));
@@ -38,7 +38,7 @@ namespace DorveRo.Tests.MetaJobs
                 Child(body, "NP-closeButton", typeof(ScalingButton));
                 parts(prefab, body);
                 PlayerLoop.AddResource("Bundles/store/prefabs/Dialogs/" + dialog, prefab);
-            }, before);
+            });
             game = new SlotGame(lobby, "MayanChief", typeof(MayanChiefSlotsSubView), 30, 0);
         }
 

@@ -6,7 +6,7 @@ namespace DorveRo.Tests.SlotJobs
     /// <summary>The Popsicle's auto-spin buttons: a count of spins run one after another through the game's spin controller.</summary>
     public class SlotAutoSpinJobTests : IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("slot-autospin");
+        readonly Game lobby = new Game();
 
         public void Dispose()
         {

@@ -13,7 +13,7 @@ namespace DorveRo.Tests.SlotJobs
     /// </summary>
     public class SlotBalanceOfFortuneJobTests : IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("slot-bof");
+        readonly Game lobby = new Game();
 
         public void Dispose()
         {

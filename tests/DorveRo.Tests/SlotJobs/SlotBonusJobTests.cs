@@ -12,7 +12,7 @@ namespace DorveRo.Tests.SlotJobs
     /// <summary>Free spins of each game whose spins can trigger them: its spin-complete handler takes it into its free-spin controller.</summary>
     public class SlotBonusJobTests : IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("slot-bonus");
+        readonly Game lobby = new Game();
 
         public void Dispose()
         {

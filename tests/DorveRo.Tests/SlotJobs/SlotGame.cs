@@ -20,7 +20,7 @@ namespace DorveRo.Tests.SlotJobs
         public readonly IGameModelsMetaData MetaData;
         public string LaunchedGame { get; private set; }
 
-        public SlotGame(SlotsLobby lobby, string cardGameId, Type viewType, int lines, int sideWager, Action<SlotGame> buildReels = null)
+        public SlotGame(Game lobby, string cardGameId, Type viewType, int lines, int sideWager, Action<SlotGame> buildReels = null)
         {
             // GameLoader.StartLoader: the grabber asks for the base game's data; its answer names the game to launch.
             string launched = null;

@@ -12,7 +12,7 @@ namespace DorveRo.Tests.SlotJobs
     /// </summary>
     public class SlotLobbyJobTests : IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("slot-lobby", () =>
+        readonly Game lobby = new Game(scene: () =>
         {
             // Prefabs of the player build that the view manager and the loaders instantiate.
             PlayerLoop.AddResource("Prefabs/Views/ViewController", Prefab("ViewController", typeof(ViewController)));

@@ -9,7 +9,7 @@ namespace DorveRo.Tests.SlotJobs
     /// <summary>The Popsicle's pays button: the game's paytable dialog, one card of payline diagrams a page.</summary>
     public class SlotPaytableJobTests : IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("slot-paytable", () =>
+        readonly Game lobby = new Game(scene: () =>
         {
             // The "main" bundle's card and payline diagram (read from the resources), blank but for the parts the code reads.
             GameObject card = PlayerLoop.NewPrefab("PaylineCard");

@@ -19,7 +19,7 @@ namespace DorveRo.Tests.SlotJobs
     public class SlotReelJobTests : IDisposable
     {
         const string SymbolPrefab = "prefabs/Slots/Reels/SlotSymbol";
-        readonly SlotsLobby lobby = new SlotsLobby("slot-reels", () =>
+        readonly Game lobby = new Game(scene: () =>
         {
             string manifest = File.ReadAllText(Path.Combine(Program.ResourcesFolder, "Bundles", "AssetManifest-Android.json"));
             string art = string.Concat(new[] { "_games/mayanchief", SlotsConfig.BUNDLE_COMMON_SYMBOLS, SlotsConfig.BUNDLE_COMMON_GARVETRA }.Select(b => "\"" + b + "\":{\"type\":\"resource\"},"));

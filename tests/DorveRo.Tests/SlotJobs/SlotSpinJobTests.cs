@@ -8,7 +8,7 @@ namespace DorveRo.Tests.SlotJobs
     /// <summary>Each slot game opened from the lobby and spun through its own spin controller against the stand-in backend.</summary>
     public class SlotSpinJobTests : IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("slot-spin");
+        readonly Game lobby = new Game();
 
         public void Dispose()
         {

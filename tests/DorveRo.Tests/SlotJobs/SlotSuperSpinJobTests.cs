@@ -9,7 +9,7 @@ namespace DorveRo.Tests.SlotJobs
     /// <summary>BullMystery's bonus choice taken as super spins, which the game then plays through Slots_SuperFreeSpin.</summary>
     public class SlotSuperSpinJobTests : IDisposable
     {
-        readonly SlotsLobby lobby = new SlotsLobby("slot-superspins");
+        readonly Game lobby = new Game();
 
         public void Dispose()
         {
