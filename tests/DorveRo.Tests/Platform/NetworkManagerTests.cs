@@ -19,6 +19,7 @@ namespace DorveRo.Tests.Platform
     public class NetworkManagerTests : IDisposable
     {
         static readonly FieldInfo Providers = typeof(AuthenticationProviderFactory).GetField("providers", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly PropertyInfo ActiveRequest = typeof(NetworkManager).GetProperty("ActiveRequest", BindingFlags.NonPublic | BindingFlags.Instance);
         static readonly FieldInfo NetworkInstance = typeof(DorveRo.Network.Singleton<INetworkManager, NetworkManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
         readonly object otherProviders = Providers.GetValue(null);
         readonly StandInServer server;
@@ -71,6 +72,8 @@ namespace DorveRo.Tests.Platform
             // InitializeDynamicEndpointControllers builds DotNetMobileServer's (a path missing from the index throws and stops the login).
             network.Connect<StartUpInfo>(DotNetMobileServer.GetInstance().InitializeDynamicEndpointControllers, s => startup = s, ConnectionType.Connect);
             Assert.True(PlayerLoop.RunUntil(() => startup != null, 600));
+            // What startup's callback sent (the device info) is answered before the test goes on.
+            Assert.True(PlayerLoop.RunUntil(() => network.IsQueueEmpty() && ((WWW)ActiveRequest.GetValue(network)).isDone, 600));
             return startup;
         }
 
