@@ -81,7 +81,7 @@ namespace GameServer
                 {
                     return Response.Error(405, "Bingo takes GET or POST");
                 }
-                return Response.Ok(new
+                JObject state = JObject.FromObject(new
                 {
                     EndDate = adventureEnds,
                     BingoType = "Standard",
@@ -90,12 +90,14 @@ namespace GameServer
                     DrawThreshold = BingoDrawThreshold,
                     MinBetTier = 1,
                     EstimatedPremiumAward = BingoPrize,
-                    PremiumAwardedAmount = awarded,
                     GamesWhiteList = ServerState.GameNames.ToList(),
                     BingoCard = player.BingoCard,
                     CollectedNumbers = player.BingoCollected,
                     HopperContent = player.BingoHopper,
                 });
+                // The award is sent only when a play won one.
+                if (awarded != null) state["PremiumAwardedAmount"] = awarded;
+                return Response.Ok(state);
             });
         }
 

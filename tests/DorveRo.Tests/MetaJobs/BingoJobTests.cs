@@ -1,4 +1,5 @@
 using System.Linq;
+using DorveRo.Network;
 using DorveRo.Tests.SlotJobs;
 using UnityEngine;
 using Xunit;
@@ -53,22 +54,33 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         [Fact]
-        public void Play_before_the_hopper_holds_the_draw_threshold_is_refused_and_keeps_the_card()
+        public void A_play_refused_before_the_draw_threshold_and_a_losing_play_keep_the_card_and_pay_nothing()
         {
             BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
             BingoCardProgress card = bingo.Progress;
             long premium = game.Player.Premium;
             bool reset = false;
             bingo.GameReset += () => reset = true;
+            // Each play is waited for until every request it led to is answered (a reset fetches a new card).
+            INetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance;
+            int sent = 0, answered = 0;
+            network.OnNetworkRequestStarted += () => sent++;
+            network.OnNetworkRequestComplete += () => answered++;
 
             bingo.Server.Play();   // the server answers 403: no balls yet
-            PlayerLoop.RunFrames(120);
+            Assert.True(game.RunUntil(() => answered == sent));
+            Assert.False(AlertManager.GetInstance().IsDialogVisible());   // no network error alert
 
+            // Five balls, none of them on the card: the play daubs nothing and completes no bingo.
+            game.Player.BingoHopper.AddRange(Enumerable.Range(1, 75).Where(ball => !game.Player.BingoCard.Contains(ball)).Take(5));
+            bingo.Server.Play();
+            Assert.True(game.RunUntil(() => answered == sent));
+
+            Assert.Equal(2, sent);
             Assert.False(reset);
             Assert.Same(card, bingo.Progress);
             Assert.Equal(premium, game.Player.Premium);
             Assert.Equal(premium, PlayerProgressManager.GetInstance().tokenBalance);
-            Assert.False(AlertManager.GetInstance().IsDialogVisible());   // no network error alert
         }
 
         internal static System.Collections.IEnumerator Prepared(BingoController bingo, string gameId, System.Action done)
