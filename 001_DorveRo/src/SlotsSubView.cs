@@ -1422,14 +1422,17 @@ public abstract class SlotsSubView : SubViewController
                     // Each threshold is a multiple of the whole wager; times the payline count it is
                     // on the same per-line scale as winAmount.
                     decimal comparisonValue = (decimal)slotsState.celebrationThreshHolds[i].threshHold * NUMBER_OF_PAYLINES;
-                    // This picks the smallest threshold that still lies above winAmount. If no
-                    // threshold qualifies, largestValueIndex stays at -1, and the index on the
-                    // next access goes out of range.
+                    // This picks the smallest threshold that still lies above winAmount.
                     if (winAmount < comparisonValue && comparisonValue < largestValue)
                     {
                         largestValueIndex = i;
                         largestValue = (long)Math.Floor(comparisonValue);
                     }
+                }
+                // When no threshold exceeds the win, the last entry of the array is used.
+                if (largestValueIndex < 0)
+                {
+                    largestValueIndex = slotsState.celebrationThreshHolds.Length - 1;
                 }
                 yield return StartCoroutine(AllPaylineLevelCelebration(slotsState.celebrationThreshHolds[largestValueIndex].level, totalWinnings));
             }

@@ -244,7 +244,8 @@ namespace DorveRo.Tests.Slots
             Assert.Equal(credits - 300 + view.mostRecentResult.TotalPayout, standIn.Player.Credits);
         }
 
-        // The game's state gives the tiers as multiples of the spin's wager: Win_NN up to NN times, Win_24 above.
+        // The game's state gives the tiers as multiples of the spin's wager: Win_NN up to NN times, Win_24 above;
+        // a win above every tier's top takes the last tier.
         [Fact]
         public void BigWinTierIsChosenByTheWinAsAMultipleOfTheWager()
         {
@@ -255,7 +256,7 @@ namespace DorveRo.Tests.Slots
             }
             Assert.Equal(300, view.GetSpinCost());
 
-            foreach (var win in new[] { Tuple.Create(300L, "Win_02"), Tuple.Create(900L, "Win_04"), Tuple.Create(3000L, "Win_11"), Tuple.Create(9000L, "Win_24") })
+            foreach (var win in new[] { Tuple.Create(300L, "Win_02"), Tuple.Create(900L, "Win_04"), Tuple.Create(3000L, "Win_11"), Tuple.Create(9000L, "Win_24"), Tuple.Create(400000000000L, "Win_24") })
             {
                 view.Celebration = null;
                 view.StartCoroutine(view.WinFlyoff(win.Item1));
