@@ -1,12 +1,50 @@
-// The meta prefabs of the player build, as plain object trees (see Prefab.cs).
+// The meta prefabs of the player build, as plain object trees (see Prefab.cs): bonus, coupon, rewards, store,
+// cross-promo, gifting, bingo and adventure screens (host/Prefabs/Meta/).
 using UnityEngine;
 
 namespace DorveRo.Host.Prefabs
 {
-    public static class MetaPrefabs
+    public static partial class MetaPrefabs
     {
         public static void Register()
         {
+            RegisterCoupons();
+            RegisterRewards();
+            RegisterStore();
+            RegisterCrossPromo();
+            RegisterGifting();
+        }
+
+        /// <summary>A dialog prefab: its component on the root, looked up after the parts its Awake finds below Body.</summary>
+        static T Dialog<T>(GameObject prefab, string[] texts, string[] buttons) where T : Dialog
+        {
+            foreach (string text in texts) Text(prefab, "Body/" + text);
+            foreach (string button in buttons) Button(prefab, "Body/" + button);
+            return prefab.AddComponent<T>();
+        }
+
+        static tk2dTextMesh Text(GameObject parent, string path)
+        {
+            return Prefab.Add<tk2dTextMesh>(parent, path);
+        }
+
+        /// <summary>A widget (button, text field, checkbox) with the collider it is touched through.</summary>
+        static T Widget<T>(GameObject parent, string path) where T : Component
+        {
+            Prefab.Add<BoxCollider>(parent, path);
+            return Prefab.Add<T>(parent, path);
+        }
+
+        static ScalingButton Button(GameObject parent, string path)
+        {
+            return Widget<ScalingButton>(parent, path);
+        }
+
+        /// <summary>A text field with its text (its Awake reads the child "text").</summary>
+        static InputTextfield Field(GameObject parent, string path)
+        {
+            Text(parent, path + "/text");
+            return Widget<InputTextfield>(parent, path);
         }
     }
 }

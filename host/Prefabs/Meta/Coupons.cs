@@ -1,0 +1,31 @@
+// The coupon and video bonus dialogs, the generic error dialog and the chip effects the coupon's success shows.
+using UnityEngine;
+
+namespace DorveRo.Host.Prefabs
+{
+    public static partial class MetaPrefabs
+    {
+        static readonly string[] TitleAndMessage = { "NP-titleText", "NP-messageText" };
+
+        static void RegisterCoupons()
+        {
+            GameObject coupon = Prefab.Main("prefabs/Dialogs/MobileCouponDialog");
+            Field(coupon, "Body/NP-couponCode");
+            Dialog<MobileCouponDialog>(coupon, new[] { "CouponDescText" }, new[] { "NP-redeemBtn", "NP-closeButton" });
+
+            GameObject success = Prefab.Main("prefabs/Dialogs/CouponRedeemedSuccessfullyDialog");
+            Prefab.Child(success, "Body/ChipStack");
+            Prefab.Child(success, "Body/LoyaltyStack");
+            Dialog<CouponRedeemedSuccessfullyDialog>(success, new[] { "NP-titleText", "NP-messageText", "ChipText", "LoyaltyText" }, new[] { "NP-okButton" });
+            foreach (string effect in new[] { "StarBurst", "ShiningStar", "ChipPurchaseEffect" })
+                Prefab.New("Prefabs/Widgets/" + effect);
+
+            Dialog<Dialog>(Prefab.Main("prefabs/Dialogs/CouponErrorDialog"), TitleAndMessage, new[] { "NP-okButton" });
+            Dialog<Dialog>(Prefab.Main("prefabs/Dialogs/GenericError"), TitleAndMessage, new[] { "NP-okButton", "NP-closeButton" });
+
+            GameObject video = Prefab.Main("prefabs/Dialogs/VideoBonusDialog");
+            Dialog<VideoBonusDialog>(video, new string[0], new[] { "NP-okButton", "NP-cancelButton" }).RewardInfo = Prefab.Child(video, "Body/RewardInfo");
+            Text(video, "Body/RewardInfo/Text");
+        }
+    }
+}
