@@ -1,6 +1,6 @@
 // The scene the Unity player would load: the first objects, with the project's own components, as the
 // code finds them (Managers with SlotsConfigManager, Managers/NativeBridge, Managers/MetaControllers,
-// Managers/EffectsManager (the slots' one), Managers/GlobalEventManager, Managers/ViewManager and its anchors,
+// Managers/EffectsManager (the slots' one), Managers/GlobalEventManager, Managers/UniversalIAPManager, Managers/ViewManager and its anchors,
 // /Viewport/Views, the /Viewport/*Camera objects, Bootstrap), and the
 // build's data assets that no file holds here. Every root is built inactive and then activated, so that,
 // as on a scene load, all of them exist before the first Awake.
@@ -21,6 +21,7 @@ namespace DorveRo.Host
             Child(managers, "MetaControllers").AddComponent<SlotsMetaControllers>();
             Child(managers, "EffectsManager").AddComponent<SlotsEffectsManager>();
             Child(managers, "GlobalEventManager").AddComponent<GlobalEventManager>();
+            Child(managers, "UniversalIAPManager").AddComponent<UniversalIAPManager>();
 
             GameObject viewport = Root("Viewport");
             Child(viewport, "Views");

@@ -66,15 +66,18 @@ namespace GameServer
 
         public Player NewPlayer()
         {
+            // Due from the whole second of the sign-up: the Date header that sets the client's clock carries whole seconds.
+            DateTime now = DateTime.UtcNow;
+            now = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond));
             var player = new Player
             {
                 Experience = NewPlayerExperience,
                 AccountId = (100000 + Players.Count + 1).ToString(),
                 AccessToken = NewToken(),
                 SessionId = Guid.NewGuid().ToString("N"),
-                NextHourlyBonusAt = DateTime.UtcNow,
-                NextDailyBonusAt = DateTime.UtcNow,
-                NextVideoBonusAt = DateTime.UtcNow,
+                NextHourlyBonusAt = now,
+                NextDailyBonusAt = now,
+                NextVideoBonusAt = now,
             };
             Players.Add(player);
             return player;

@@ -5,7 +5,7 @@ using DailyBonus = DorveRo.MyVegas.Mobile.Network.Models.DailyBonus;
 
 namespace DorveRo.Tests.Bonus
 {
-    /// <summary>The daily bonus wheel from the lobby's button, against the stand-in backend.</summary>
+    /// <summary>The daily bonus wheel that the start spins when it is due, against the stand-in backend.</summary>
     public class DailyBonusTests : IDisposable
     {
         readonly Game lobby = new Game();
@@ -47,15 +47,8 @@ namespace DorveRo.Tests.Bonus
         }
 
         [Fact]
-        public void The_wheel_spun_from_the_lobby_button_stops_on_the_servers_wedge_and_the_claim_pays_it()
+        public void The_wheel_a_new_players_start_spins_stops_on_the_servers_wedge_and_the_claim_pays_it()
         {
-            GameObject buttonObject = new GameObject("DailyBonusMenuButton");
-            ScalingButton button = buttonObject.AddComponent<ScalingButton>();
-            DailyBonusMenuButtonController menuButton = buttonObject.AddComponent<DailyBonusMenuButtonController>();
-
-            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowDaily()));   // the server's clock counts in whole seconds
-
-            menuButton.OnViewDailyWheel(button);
             Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().dailyBonusState != null));
             DailyBonus state = TimedBonusManager.GetInstance().dailyBonusState;
             GameServer.DailyWheelResult result = lobby.Player.UnclaimedDailyBonus;
@@ -79,20 +72,10 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_wheel_spun_but_not_claimed_before_the_game_quit_is_claimed_through_the_recovery_dialog_after_the_restart()
         {
-            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowDaily()));
-            new GameObject("DailyBonusMenuButton").AddComponent<ScalingButton>().gameObject.AddComponent<DailyBonusMenuButtonController>().OnViewDailyWheel(null);
-            Assert.True(lobby.RunUntil(() => lobby.Player.UnclaimedDailyBonus != null));
+            Assert.True(lobby.RunUntil(() => lobby.Player.UnclaimedDailyBonus != null));   // the start spun it
             long total = lobby.Player.UnclaimedDailyBonus.Total, credits = lobby.Player.Credits, loyalty = lobby.Player.Loyalty, premium = lobby.Player.Premium;
 
             lobby.Restart();
-            GameObject dialog = PlayerLoop.NewPrefab("GenericError");
-            dialog.AddComponent<Dialog>();
-            foreach (string text in new[] { "Body/NP-titleText", "Body/NP-messageText" }) Child(dialog, text).AddComponent<tk2dTextMesh>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/GenericError", dialog);
-            Assert.True(TimedBonusManager.GetInstance().hasUnclaimedDailyBonusResult);
-            Assert.False(TimedBonusManager.GetInstance().CanShowDaily());
-
-            new GameObject("DailyBonusMenuButton").AddComponent<ScalingButton>().gameObject.AddComponent<DailyBonusMenuButtonController>().OnViewDailyWheel(null);
             Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog != null));
             Assert.False(TimedBonusManager.GetInstance().hasUnclaimedDailyBonusResult);
             Assert.True(lobby.RunUntil(() => lobby.Player.UnclaimedDailyBonus == null));   // the dialog confirms itself after 5 s
