@@ -11,6 +11,9 @@ namespace DorveRo.Host.Prefabs
         {
             RegisterStart();
             RegisterDialogs();
+            RegisterDailyBonus();
+            RegisterHome();
+            RegisterHud();
         }
 
         /// <summary>A blank tk2dSprite at the path (a sprite set, as the art would give it a definition).</summary>

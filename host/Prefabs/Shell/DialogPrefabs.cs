@@ -1,4 +1,6 @@
-// The alerts and dialogs of the account jobs (see Prefab.cs): the generic dialog and alert, the waiting alert.
+// The alerts and dialogs of the account jobs (see Prefab.cs): the generic dialog and alert, the waiting alert,
+// the connection error and account reset dialogs, the settings dialog, the Facebook benefits and device-synced
+// dialogs; and the touch and chip doober effects their buttons and claims show.
 using UnityEngine;
 
 namespace DorveRo.Host.Prefabs
@@ -13,6 +15,31 @@ namespace DorveRo.Host.Prefabs
             Sprite(waiting, "NP-alphaMask");
             Text(waiting, "Body/NP-messageText");
             waiting.AddComponent<WaitingAlert>();
+
+            Generic<ConnectionErrorDialog>(Prefab.Main("prefabs/Dialogs/ConnectionErrorDialog"));
+            Generic<AccountResetDialog>(Prefab.Main("prefabs/Dialogs/AccountResetDialog"));
+            Generic<Dialog>(Prefab.Main("prefabs/Dialogs/FacebookDeviceSyncedDialog"));
+            GameObject benefits = Prefab.Main("prefabs/Dialogs/FacebookBenefitsDialog");
+            Button<ScalingButton>(benefits, "Body/LoginButton").gameObject.AddComponent<FacebookLoginButton>();
+            Generic<Dialog>(benefits);
+
+            // Found by GameObject.Find("Body/Groups/...") as the dialog wakes.
+            GameObject settings = Prefab.Main("Prefabs/Dialogs/SettingsDialog");
+            foreach (string toggle in new[] { "Music", "Sound", "Facebook" })
+                Button<ScalingToggleButton>(settings, "Body/Groups/" + toggle + "/ToggleButton");
+            Button<ScalingButton>(settings, "Body/Groups/Help/Button");
+            Button<ScalingButton>(settings, "Body/Groups/Recover/Button");
+            Text(settings, "Body/Groups/Info/infoText");
+            Prefab.Add<DorveRo.MyVegas.Mobile.Meta.Social.Controllers.ProfilePicController>(settings, "Body/Groups/Facebook/ProfilePicture");
+            Generic<SettingsDialog>(settings);
+
+            Prefab.Main("prefabs/widgets/Under_Finger_Sparkle_01");
+            Prefab.Main("prefabs/widgets/HourlyBonusEffect");
+            foreach (string effect in new[] { "Doober_Starting_Burst", "Doober_Hit", "ChipsMeterEffect" })
+                Prefab.Main("prefabs/widgets/" + effect);
+            GameObject doobers = Prefab.Main("prefabs/widgets/Doobers_Return");
+            doobers.AddComponent<ParticleEmitter>();
+            doobers.AddComponent<DooberChipsFly>();
         }
 
         /// <summary>

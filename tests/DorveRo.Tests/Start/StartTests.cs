@@ -39,10 +39,10 @@ namespace DorveRo.Tests.Start
         static extern int kill(int pid, int sig);
 
         /// <summary>
-        /// Runs the program until its log shows <paramref name="until"/> (or 60 s pass), then stops it as Ctrl+C
-        /// does; returns the log.
+        /// Runs the program until its log shows each of <paramref name="until"/> (or 60 s pass), then stops it as
+        /// Ctrl+C does; returns the log.
         /// </summary>
-        List<string> RunProgram(string until)
+        List<string> RunProgram(params string[] until)
         {
             var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\"")
             {
@@ -63,7 +63,7 @@ namespace DorveRo.Tests.Start
                 var clock = Stopwatch.StartNew();
                 while (clock.Elapsed < TimeSpan.FromSeconds(60))
                 {
-                    lock (log) if (log.Any(line => line.Contains(until))) break;
+                    lock (log) if (until.All(u => log.Any(line => line.Contains(u)))) break;
                     Thread.Sleep(50);
                 }
                 kill(program.Id, 2);
@@ -78,10 +78,12 @@ namespace DorveRo.Tests.Start
             return log.Where(line => line.StartsWith("[SERVER REQUEST]: ")).Select(line => line.Substring(18).Split(" [")[0].Trim()).ToList();
         }
 
-        // The lobby step (PromoManager.Init's callback) logs AppLoad_PromoData, then calls TransitionToHome, whose
-        // view-controller prefab only a Unity build holds. The analytics record that it sends carries the balances
-        // that the player's meters show.
+        // The lobby step (PromoManager.Init's callback) logs AppLoad_PromoData, then calls TransitionToHome. The
+        // analytics record that it sends carries the balances that the player's meters show.
         const string Lobby = "event load_promodata";
+
+        /// <summary>What the Home view logs as it opens.</summary>
+        const string HomeOpened = "Opening Animation Started";
 
         static long Meter(List<string> log, string name)
         {
@@ -93,7 +95,13 @@ namespace DorveRo.Tests.Start
         public void A_new_device_user_logs_in_and_reaches_the_lobby_with_the_servers_balances()
         {
             server.HeartbeatIntervalSeconds = 1;
-            List<string> log = RunProgram("[SERVER REQUEST]: GET heartbeat");
+            List<string> log = RunProgram("SFX_welcome_cheer", "[SERVER REQUEST]: GET heartbeat");
+
+            // The first screen, the daily bonus wheel, opened: its opening animation plays its cheer (the sound is art
+            // that the build lacks, which the log tells).
+            Assert.Contains(log, line => line.Contains("SFX_welcome_cheer"));
+            Assert.DoesNotContain(log, line => line.Contains("Exception"));
+            Assert.Contains("POST dailybonus/spin", Requests(log));
 
             Assert.Contains(log, line => line.Contains(Lobby));
             Player player = Assert.Single(server.State.Players);
@@ -115,8 +123,9 @@ namespace DorveRo.Tests.Start
             Player player = Assert.Single(server.State.Players);
             string token = player.AccessToken;
             player.Credits = 123456;
-            List<string> log = RunProgram(Lobby);
+            List<string> log = RunProgram(Lobby, HomeOpened);
 
+            Assert.DoesNotContain(log, line => line.Contains("Exception"));   // the Home view, after the wheel's recovery
             Assert.Same(player, Assert.Single(server.State.Players));
             Assert.NotEqual(token, player.AccessToken);
             Assert.DoesNotContain("PUT users/device", Requests(log));

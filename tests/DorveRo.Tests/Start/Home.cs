@@ -1,0 +1,48 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests
+{
+    /// <summary>The player's way from the start's first screen to the lobby's Home view, through the screens' own buttons.</summary>
+    internal static class Home
+    {
+        public static SubViewController Screen
+        {
+            get { return ViewManager.GetInstance().GetViewController().GetSubview(); }
+        }
+
+        /// <summary>A button pressed as a touch presses it (its state handler fires its event or message).</summary>
+        public static void Press(BaseButton button)
+        {
+            button.ChangeState(BaseButton.ButtonStateEnum.Up, false, false);
+            button.ChangeState(BaseButton.ButtonStateEnum.Pressed);
+        }
+
+        public static BaseButton Button(Component within, string name)
+        {
+            return within.GetComponentsInChildren<BaseButton>(true).First(b => b.name == name);
+        }
+
+        /// <summary>
+        /// Runs the start to its first screen; a due daily bonus's wheel is spun and its win collected (its spin and
+        /// OK buttons), which takes the player Home. Returns the Home view once it has opened.
+        /// </summary>
+        public static HomeView ToHome(this Game game)
+        {
+            Assert.True(game.RunUntil(() => Screen is HomeView || Screen is DailyBonusSubView), "the start opened no first screen");
+            if (Screen is DailyBonusSubView daily)
+            {
+                SpinButton spin = null;
+                Assert.True(game.RunUntil(() => (spin = daily.GetComponentInChildren<SpinButton>()) != null && spin.IsEnabled
+                    && !ViewManager.GetInstance().GetViewController().isTransitioning), "the wheel's spin button was not given");
+                Press(spin);
+                BaseButton ok = Button(daily, "OkayBtn");
+                Assert.True(game.RunUntil(() => ok.gameObject.activeInHierarchy && ok.IsEnabled), "the wheel's win was not shown");
+                Press(ok);
+            }
+            Assert.True(game.RunUntil(() => Screen is HomeView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the Home view did not open");
+            return (HomeView)Screen;
+        }
+    }
+}
