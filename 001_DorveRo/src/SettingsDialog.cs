@@ -289,7 +289,7 @@ public class SettingsDialog : Dialog
 	/// </summary>
 	protected void OnLoginCancelled() {
 		if (facebookToggleButton != null) {
-			facebookToggleButton.SetButtonActive(true);
+			facebookToggleButton.SetButtonActive(true, false);
 			facebookToggleButton.SetButtonText("Login");
 			facebookToggleButton.SetButtonEnabled(true);
 		}
@@ -302,7 +302,7 @@ public class SettingsDialog : Dialog
 	{
 		if (facebookToggleButton != null)
 		{
-			facebookToggleButton.SetButtonActive(false);
+			facebookToggleButton.SetButtonActive(false, false);
 			facebookToggleButton.SetButtonEnabled(true);
 			facebookToggleButton.SetButtonText("Logout");
 		}
@@ -317,7 +317,7 @@ public class SettingsDialog : Dialog
 	{
 		if (facebookToggleButton != null)
 		{
-			facebookToggleButton.SetButtonActive(true);
+			facebookToggleButton.SetButtonActive(true, false);
 			facebookToggleButton.SetButtonEnabled(true);
 			facebookToggleButton.SetButtonText("Login");
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DorveRo.Social;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,32 @@ namespace DorveRo.Tests.Login
             PlayerLoop.PersistentDataPath = PlayerLoop.PersistentDataPath;   // read back from the file
             Assert.Equal(0, PlayerPrefs.GetInt("PlayerPrefs_SoundEffectsOn", 1));
             Assert.Equal(0, PlayerPrefs.GetInt("PlayerPrefs_MusicOn", 1));
+        }
+
+        [Fact]
+        public void A_Facebook_tap_in_settings_logs_in_once_and_a_second_tap_logs_out_once()
+        {
+            game = new Game(scene: Game.LoginPrefabs);
+            GameServer.Player player = game.Player;
+            string token = player.AccessToken;
+            IFacebookManager facebook = DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance;
+            int logins = 0, logouts = 0;
+            facebook.OnLogin += () => logins++;
+            facebook.OnLogout += () => logouts++;
+            Dialog settings = OpenSettings(game);
+            ScalingToggleButton toggle = settings.transform.Find("Body/Groups/Facebook/ToggleButton").GetComponent<ScalingToggleButton>();
+            Assert.True(toggle.IsButtonActive);   // "Login" offered
+
+            toggle.SetButtonActive(false);   // what a tap on the toggle does
+            Assert.True(game.RunUntil(() => player.FacebookToken != null && player.AccessToken != token), "the player was not linked");
+            Assert.Equal(1, logins);
+            Assert.False(toggle.IsButtonActive);
+            Assert.True(toggle.IsEnabled);
+
+            toggle.SetButtonActive(true);
+            Assert.Equal(1, logouts);
+            Assert.True(toggle.IsButtonActive);
+            Assert.True(toggle.IsEnabled);
         }
 
         [Fact]
