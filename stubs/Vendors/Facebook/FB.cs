@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): FB. The sign-in service is not rebuilt:
 // - Init completes on the next frame (callback called) and leaves the SDK object "UnityFacebookSDKPlugin";
 // - a login signs in a local user: a numeric user id made once per device (kept in PlayerPrefs) and a newly
-//   generated token, with the permissions asked for; LogOut clears it;
+//   generated token, with the permissions asked for; LogOut clears it. The session is kept in the data folder
+//   (Application.persistentDataPath) and read back at Init, as the SDK keeps its access token;
 // - Graph API calls answer on the next frame from the local user: "me" (id, name), "me/permissions",
 //   "me/friends" (the friends named by the environment variable DORVERO_FB_FRIENDS, "id:Name,id:Name";
 //   none when unset), a user id (id, name), batch requests (one {"code":200,"body":...} per entry), other
@@ -13,6 +14,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using VendorStandIns;
@@ -23,6 +25,7 @@ namespace Facebook.Unity
     {
         private const string UserIdKey = "FacebookStandIn.UserId";
         private const string PluginObjectName = "UnityFacebookSDKPlugin";
+        private const string SessionFile = "facebook-session.json";
         private static int nextRequest = 1;
 
         private FB() { }
@@ -46,8 +49,10 @@ namespace Facebook.Unity
                     go.AddComponent<StandInFacebookGameObject>();
                 }
                 IsInitialized = true;
+                string kept = Path.Combine(Application.persistentDataPath, SessionFile);
+                AccessToken.CurrentAccessToken = File.Exists(kept) ? AccessToken.FromDictionary(MiniJSON.Json.Deserialize(File.ReadAllText(kept)) as IDictionary<string, object>) : null;
                 if (!string.IsNullOrEmpty(authResponse))
-                    AccessToken.CurrentAccessToken = AccessToken.FromDictionary(MiniJSON.Json.Deserialize(authResponse) as IDictionary<string, object>);
+                    SetSessionFromJson(authResponse);
                 if (onInitComplete != null)
                     onInitComplete();
             });
@@ -64,7 +69,7 @@ namespace Facebook.Unity
             VendorDispatcher.Post(() =>
             {
                 var token = new AccessToken("EAA" + Guid.NewGuid().ToString("N"), LocalUserId(), DateTime.UtcNow.AddDays(60), granted, DateTime.UtcNow);
-                AccessToken.CurrentAccessToken = token;
+                KeepSession(token);
                 var answer = MiniJSON.Json.Deserialize(token.ToJson()) as Dictionary<string, object>;
                 answer["granted_permissions"] = granted.Cast<object>().ToList();
                 answer["declined_permissions"] = new List<object>();
@@ -77,7 +82,7 @@ namespace Facebook.Unity
         public static void LogOut()
         {
             VendorLog.Write("Facebook", "LogOut");
-            AccessToken.CurrentAccessToken = null;
+            KeepSession(null);
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
@@ -172,7 +177,18 @@ namespace Facebook.Unity
         {
             AccessToken token = AccessToken.FromDictionary(MiniJSON.Json.Deserialize(accessTokenJson) as IDictionary<string, object>);
             if (token != null)
-                AccessToken.CurrentAccessToken = token;
+                KeepSession(token);
+        }
+
+        /// <summary>The session from now on, kept in the data folder for the next run (none: the file goes).</summary>
+        private static void KeepSession(AccessToken token)
+        {
+            AccessToken.CurrentAccessToken = token;
+            string kept = Path.Combine(Application.persistentDataPath, SessionFile);
+            if (token != null)
+                File.WriteAllText(kept, token.ToJson());
+            else
+                File.Delete(kept);
         }
 
         private static string GraphAnswer(string query, HttpMethod method, IDictionary<string, string> formData)

@@ -21,7 +21,7 @@ namespace DorveRo.Tests.Login
         }
 
         [Fact]
-        public void Connecting_Facebook_links_the_device_player_and_logs_in_again_and_log_out_logs_in_again()
+        public void Connecting_Facebook_links_the_device_player_who_is_the_same_after_a_restart_and_log_out_logs_in_again_as_a_new_device_user()
         {
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
@@ -35,6 +35,13 @@ namespace DorveRo.Tests.Login
             Assert.Equal(Facebook.AccessToken, player.FacebookToken);
             Assert.Equal(credits + 50000, player.Credits);
             PlayerLoop.RunFrames(30);
+
+            // The next start on the device is the linked player's, by the Facebook session the device kept.
+            token = player.AccessToken;
+            game.Restart();
+            Assert.Same(player, game.Player);
+            Assert.NotEqual(token, player.AccessToken);
+            Assert.Equal("SI-" + player.AccountId, PlayerProgressManager.GetInstance().GetAccountSupportCode());
 
             // Log out: the device's own credentials went with the link, so the game starts again as a new device user.
             Facebook.Logout();
