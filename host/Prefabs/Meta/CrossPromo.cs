@@ -20,9 +20,5 @@ namespace DorveRo.Host.Prefabs
             foreach (string game in new[] { "MyVegas", "PopSlots" })
                 PlayerLoop.AddResource("Bundles/_menus/_crosspromo/" + game + "/crosspromomenucarddata", ScriptableObject.CreateInstance<CrossPromoMenuCardData>());
         }
-
-        static void RegisterGifting()
-        {
-        }
     }
 }

@@ -9,46 +9,11 @@ namespace DorveRo.Tests.Bonus
     {
         readonly Game lobby = new Game();
 
-        public CouponTests()
-        {
-            // The dialogs of the main bundle, as their prefabs hold them.
-            GameObject coupon = Dialog<MobileCouponDialog>("MobileCouponDialog", "CouponDescText", "NP-closeButton");
-            GameObject field = Child(coupon, "Body/NP-couponCode");
-            field.AddComponent<InputTextfield>();
-            Child(field, "text").AddComponent<tk2dTextMesh>();
-            Child(coupon, "Body/NP-redeemBtn").AddComponent<ScalingButton>();
-            Child(coupon, "Body/NP-okButton").AddComponent<ScalingButton>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/MobileCouponDialog", coupon);
-            GameObject success = Dialog<CouponRedeemedSuccessfullyDialog>("CouponRedeemedSuccessfullyDialog", "ChipText", "LoyaltyText", "ChipStack", "LoyaltyStack");
-            Child(success, "Body/NP-okButton").AddComponent<ScalingButton>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/CouponRedeemedSuccessfullyDialog", success);
-            GameObject error = Dialog<Dialog>("CouponErrorDialog");
-            Child(error, "Body/NP-okButton").AddComponent<ScalingButton>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/CouponErrorDialog", error);
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/GenericError", Dialog<Dialog>("GenericError"));
-        }
-
         public void Dispose() { lobby.Dispose(); }
 
-        static GameObject Dialog<T>(string name, params string[] bodyParts) where T : Dialog
+        static void PressOk(Dialog dialog)
         {
-            GameObject prefab = PlayerLoop.NewPrefab(name);
-            prefab.AddComponent<T>();
-            foreach (string text in new[] { "NP-titleText", "NP-messageText" }) Child(prefab, "Body/" + text).AddComponent<tk2dTextMesh>();
-            foreach (string part in bodyParts) { GameObject go = Child(prefab, "Body/" + part); if (part.EndsWith("Text")) go.AddComponent<tk2dTextMesh>(); if (part.EndsWith("Button")) go.AddComponent<ScalingButton>(); }
-            return prefab;
-        }
-
-        static GameObject Child(GameObject parent, string path)
-        {
-            GameObject go = parent;
-            foreach (string name in path.Split('/'))
-            {
-                Transform found = go.transform.Find(name);
-                if (found == null) { GameObject c = new GameObject(name); c.transform.parent = go.transform; found = c.transform; }
-                go = found.gameObject;
-            }
-            return go;
+            dialog.okButton.GetComponent<ScalingButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
         }
 
         /// <summary>The lobby's coupon button, a code typed, the dialog's Redeem button.</summary>
@@ -83,7 +48,7 @@ namespace DorveRo.Tests.Bonus
             Assert.True(lobby.Player.Credits > credits);
             Assert.Equal(credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
 
-            success.OnOk();
+            PressOk(success);
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
         }
     
@@ -96,14 +61,14 @@ namespace DorveRo.Tests.Bonus
 
             foreach (string code in new[] { "NOSUCHCODE", "OLDCHIPS", "FREE_CHIPS", "FREE CHIPS" })
             {
-                error.OnOk();   // OK brings the coupon dialog back
+                PressOk(error);   // OK brings the coupon dialog back
                 error = Submit(code);
                 Assert.Equal("CouponErrorDialog(Clone)", error.name);
             }
             Assert.Empty(lobby.Player.RedeemedCoupons);
             Assert.Equal(5, CouponManager.GetInstance().CurrentCouponErrors);
 
-            error.OnOk();
+            PressOk(error);
             Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog != error));
             Assert.Equal("GenericError(Clone)", DialogManager.GetInstance().activeDialog.name);   // "Too many tries"
         }

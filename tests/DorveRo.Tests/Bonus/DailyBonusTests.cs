@@ -85,10 +85,6 @@ namespace DorveRo.Tests.Bonus
             long total = lobby.Player.UnclaimedDailyBonus.Total, credits = lobby.Player.Credits, loyalty = lobby.Player.Loyalty, premium = lobby.Player.Premium;
 
             lobby.Restart();
-            GameObject dialog = PlayerLoop.NewPrefab("GenericError");
-            dialog.AddComponent<Dialog>();
-            foreach (string text in new[] { "Body/NP-titleText", "Body/NP-messageText" }) Child(dialog, text).AddComponent<tk2dTextMesh>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/GenericError", dialog);
             Assert.True(TimedBonusManager.GetInstance().hasUnclaimedDailyBonusResult);
             Assert.False(TimedBonusManager.GetInstance().CanShowDaily());
 

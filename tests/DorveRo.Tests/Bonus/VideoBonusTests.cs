@@ -12,22 +12,9 @@ namespace DorveRo.Tests.Bonus
 
         public void Dispose() { lobby.Dispose(); }
 
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
-        }
-
         [Fact]
         public void A_watched_video_collects_the_servers_video_bonus_and_shows_its_chips_in_the_balance()
         {
-            GameObject prefab = PlayerLoop.NewPrefab("VideoBonusDialog");
-            VideoBonusDialog dialogPrefab = prefab.AddComponent<VideoBonusDialog>();
-            dialogPrefab.RewardInfo = Child(prefab, "RewardInfo");
-            Child(dialogPrefab.RewardInfo, "Text").AddComponent<tk2dTextMesh>();
-            Child(Child(prefab, "Body"), "NP-okButton").AddComponent<ScalingButton>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/VideoBonusDialog", prefab);
             Assert.True(lobby.RunUntil(() => UniversalAdManager.Instance.CanShowVideoAd()));
             long credits = lobby.Player.Credits;
             decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
@@ -37,7 +24,7 @@ namespace DorveRo.Tests.Bonus
             button.SendMessage("OnPress");   // as its button does
             Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog is VideoBonusDialog));
             PlayerLoop.RunFrames(2);
-            DialogManager.GetInstance().activeDialog.OnOk();
+            DialogManager.GetInstance().activeDialog.okButton.GetComponent<ScalingButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
             Assert.True(lobby.RunUntil(() => lobby.Player.Credits > credits));
             PlayerLoop.RunFrames(2);
 

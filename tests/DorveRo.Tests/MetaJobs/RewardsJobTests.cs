@@ -9,7 +9,7 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class RewardsJobTests : System.IDisposable
     {
-        readonly Game game = new Game();
+        readonly Game game = new Game(scene: Game.LoginPrefabs);   // the waiting alert (the shell's prefab)
 
         public void Dispose()
         {
@@ -17,30 +17,64 @@ namespace DorveRo.Tests.MetaJobs
             Facebook.Unity.FB.LogOut();   // the SDK's session outlives the game; the next test starts signed out
         }
 
-        static IPurchasedReward Only(Wallet wallet, string section)
+        static void Press(Component dialog, string button)
         {
-            return Assert.Single(wallet.getSectionByName(section).rewards);
+            dialog.transform.Find(button).GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
+        }
+
+        IAvailableReward Cheapest()
+        {
+            bool ready = false;
+            RewardsManager.GetInstance().RewardsViewDataReady += () => ready = true;
+            RewardsManager.GetInstance().FetchRewardsData(null, false);
+            Assert.True(game.RunUntil(() => ready));
+            return RewardsManager.GetInstance().GetRewardsListSortedByPrice().OrderBy(r => r.Value).First();
+        }
+
+        /// <summary>The reward picked in the rewards view: its details asked, its purchase dialog (the "main" bundle's) shown, its terms accepted.</summary>
+        RewardPurchaseDialogShell Open(IAvailableReward reward, System.Action cleared)
+        {
+            IAvailableRewardDetails details = null;
+            DotNetMobileServer.GetInstance().Rewards_GetDetailsForReward(reward.Id, d => details = d, () => { });
+            Assert.True(game.RunUntil(() => details != null));
+            RewardPurchaseDialogShell dialog = null;
+            DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Rewards/RewardPurchaseDialogShell", d => (dialog = (RewardPurchaseDialogShell)d).SetSelectedRewardDetails(reward, details, cleared));
+            Assert.True(game.RunUntil(() => dialog != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            PlayerLoop.RunFrames(2);   // its Start (the buttons' handlers)
+            typeof(CheckboxBase).GetMethod("ToggleCheckbox", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog.GetComponentInChildren<GameObjectCheckbox>(), null);
+            return dialog;
+        }
+
+        [Fact]
+        public void Buy_with_too_little_loyalty_shows_the_insufficient_loyalty_dialog_before_anything_else()
+        {
+            IAvailableReward reward = Cheapest();
+            bool cleared = false;
+            RewardPurchaseDialogShell dialog = Open(reward, () => cleared = true);
+            BaseButton buy = dialog.transform.Find("Body/RewardPurchaseShell/BuyButton").GetComponent<BaseButton>();
+
+            PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value - 1);
+            buy.ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Assert.True(game.RunUntil(() => Object.FindObjectOfType<InsufficientLoyaltyDialog>() != null));
+            Assert.True(cleared);
+
+            // Exactly enough loyalty passes the client's check, on to the Facebook login the purchase needs.
+            cleared = false;
+            PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value);
+            buy.ChangeState(BaseButton.ButtonStateEnum.Up);
+            buy.ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            PlayerLoop.RunFrames(5);
+            Assert.False(cleared);
+            Assert.Single(Object.FindObjectsOfType<InsufficientLoyaltyDialog>());
+            Assert.Equal("Rewards", DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.LastFacebookConnectLocation);
         }
 
         [Fact]
         public void Rewards_are_browsed_redeemed_with_loyalty_kept_in_the_wallet_and_cancelled_with_a_refund()
         {
             RewardsManager rewards = RewardsManager.GetInstance();
-            bool ready = false;
-            rewards.RewardsViewDataReady += () => ready = true;
-            rewards.FetchRewardsData(null, false);
-            Assert.True(game.RunUntil(() => ready));
-            IAvailableReward reward = rewards.GetRewardsListSortedByPrice().OrderBy(r => r.Value).First();
+            IAvailableReward reward = Cheapest();
             Assert.NotEmpty(rewards.GetPropertyList());
-
-            // The reward dialog of the "main" bundle (served from Resources), its parts as its Awake looks them up.
-            const string ui = "Body/InnerTextScrollArea/Slider/anchor/ui/";
-            PlayerLoop.AddResource("Bundles/main/prefabs/Rewards/RewardPurchaseDialogShell", Meta.RewardsTests.PurchaseDialogPrefab());
-
-            GameObject waiting = PlayerLoop.NewPrefab("WaitingAlert");   // the player build's (Resources)
-            SlotJobs.SlotGame.Child(waiting, "Body/NP-messageText").AddComponent<tk2dTextMesh>();
-            waiting.AddComponent<WaitingAlert>();
-            PlayerLoop.AddResource("Prefabs/Alerts/WaitingAlert", waiting);
 
             // The lobby's top bar with its meters (the "main" bundle's widget), which the purchase and the refund reset and roll up.
             var nav = new GameObject("TopNav");
@@ -60,26 +94,23 @@ namespace DorveRo.Tests.MetaJobs
             }
             nav.SetActive(true);
 
-            // The player signed in to Facebook, with loyalty enough; the reward picked in the rewards view (as it opens the dialog).
-            DorveRo.Social.IFacebookManager facebook = DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance;
-            bool signedIn = false;
-            facebook.OnLogin += () => signedIn = true;
-            facebook.Login();
-            Assert.True(game.RunUntil(() => signedIn && game.Player.FacebookToken != null && PlayerProgressManager.GetInstance().loyaltyBalance == game.Player.Loyalty));   // its session started again
+            // The player signs in to Facebook: the game links the account (credentials answered) and connects again,
+            // its loyalty then the server's.
+            NetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance as NetworkManager;
+            bool reconnected = false;
+            EventManager.AccountAuthenticated += () => reconnected = network.CredentialsResponse != null;
+            DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.Login();
+            Assert.True(game.RunUntil(() => reconnected && network.IsConnected && PlayerProgressManager.GetInstance().loyaltyBalance == game.Player.Loyalty));
             game.Player.Loyalty = (long)reward.Value + 100;
             PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value + 100);
-            IAvailableRewardDetails details = null;
-            DotNetMobileServer.GetInstance().Rewards_GetDetailsForReward(reward.Id, d => details = d, () => { });
-            Assert.True(game.RunUntil(() => details != null));
-            RewardPurchaseDialogShell dialog = null;
-            DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Rewards/RewardPurchaseDialogShell", d => (dialog = (RewardPurchaseDialogShell)d).SetSelectedRewardDetails(reward, details, () => { }));
-            Assert.True(game.RunUntil(() => dialog != null));
-            PlayerLoop.RunFrames(5);
 
-            // The contact form filled in, and Buy pressed: the client's check passes and the dialog sends the purchase.
+            // Terms accepted, Next, the contact form filled in, Buy: the dialog sends the purchase.
+            RewardPurchaseDialogShell dialog = Open(reward, () => { });
+            Press(dialog, "Body/RewardDescAndTermsOverviewShell/NP-nextButton");
+            const string form = "Body/InnerTextScrollArea/Slider/anchor/ui/RewardUserDataEntryContent/";
             foreach (var (field, value) in new[] { ("NP-firstNameInputText", "Ann"), ("NP-lastNameInputText", "Lee"), ("NP-emailInputText", "ann@example.test") })
-                dialog.transform.Find(ui + "RewardUserDataEntryContent/" + field).GetComponent<InputTextfield>().Text = value;
-            typeof(RewardPurchaseDialogShell).GetMethod("OnRewardPurchaseDialogPurchasePressed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog.transform.Find("Body/RewardPurchaseShell/BuyButton").GetComponent<ScalingButton>() });
+                dialog.transform.Find(form + field).GetComponent<InputTextfield>().Text = value;
+            Press(dialog, "Body/RewardPurchaseShell/BuyButton");
             Assert.True(game.RunUntil(() => game.Player.PurchasedRewards.Any()));
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().loyaltyBalance == 100));
             Assert.Equal(100, game.Player.Loyalty);
@@ -89,20 +120,14 @@ namespace DorveRo.Tests.MetaJobs
             rewards.PurchasedRewardsDataReady += () => walletReady = true;
             rewards.RequestRewardsWalletFromServer();
             Assert.True(game.RunUntil(() => walletReady));
-            IPurchasedReward bought = Only(rewards.Wallet, "REWARDS_WALLET_PENDING");
+            IPurchasedReward bought = Assert.Single(rewards.Wallet.getSectionByName("REWARDS_WALLET_PENDING").rewards);
             Assert.Equal(reward.Value, bought.Cost);
 
             // The wallet's cancel link opens the cancel dialog with the reward; its OK sends the cancel and takes the refund.
-            GameObject cancelPrefab = PlayerLoop.NewPrefab("CancelRewardDialog");
-            foreach (string part in new[] { "NP-okButton", "NP-cancelButton", "NP-closeButton" })
-                SlotJobs.SlotGame.Child(cancelPrefab, "Body/" + part).AddComponent<ScalingButton>();
-            SlotJobs.SlotGame.Child(cancelPrefab, "Body/NP-messageText").AddComponent<tk2dTextMesh>();
-            cancelPrefab.AddComponent<CancelRewardDialog>();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Dialogs/CancelRewardDialog", cancelPrefab);
             CancelRewardDialog cancel = null;
             DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/CancelRewardDialog", d => (cancel = d.GetComponent<CancelRewardDialog>()).SetReward(bought), DialogManager.DialogTagEnum.None, null, false);
-            Assert.True(game.RunUntil(() => cancel != null));
-            cancel.OnOk();
+            Assert.True(game.RunUntil(() => cancel != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            Press(cancel, "Body/NP-okButton");
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().loyaltyBalance == 100 + reward.Value));
             Assert.Equal(100 + (long)reward.Value, game.Player.Loyalty);
         }

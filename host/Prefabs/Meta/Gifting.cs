@@ -1,0 +1,61 @@
+// The gift dialog a purchase opens: the friends list (a horizontal slider of friend cells, each with its profile
+// picture), the send button, and the confirm dialog it links (shown after a gift goes out).
+using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
+using DorveRo.MyVegas.Mobile.Meta.Social.Views;
+using UnityEngine;
+
+namespace DorveRo.Host.Prefabs
+{
+    public static partial class MetaPrefabs
+    {
+        static void RegisterGifting()
+        {
+            // The confirm dialog: a prefab the gift dialog links, its class internal to the game.
+            GameObject confirm = PlayerLoop.NewPrefab("SendGiftConfirmDialog");
+            ProfilePicController confirmPicture = ProfilePicture(confirm, "Body/ProfilePic");
+            tk2dTextMesh confirmChips = Text(confirm, "Body/ChipAmountText"), confirmName = Text(confirm, "Body/PlayerNameText");
+            Button(confirm, "Body/NP-okButton");
+            Button(confirm, "Body/NP-closeButton");
+            Component confirmDialog = confirm.AddComponent(typeof(SendGiftDialog).Assembly.GetType("DorveRo.MyVegas.Mobile.Meta.Social.Views.SendGiftConfirmDialog"));
+            Prefab.Set(confirmDialog, "picController", confirmPicture);
+            Prefab.Set(confirmDialog, "chipAmountTextMesh", confirmChips);
+            Prefab.Set(confirmDialog, "playerNameTextMesh", confirmName);
+
+            // A friend cell of the list (the slider's template).
+            GameObject cell = PlayerLoop.NewPrefab("ChooseFriendsHorizCell");
+            cell.AddComponent<BoxCollider>();
+            cell.AddComponent<ScalingButton>();
+            ChooseFriendsHorizCell friend = cell.AddComponent<ChooseFriendsHorizCell>();
+            friend.textMeshPlayerName = Text(cell, "NameText");
+            friend.textMeshPlayerLevel = Text(cell, "LevelText");
+            friend.profilePicController = ProfilePicture(cell, "ProfilePic");
+
+            GameObject dialog = Prefab.Main("prefabs/Dialogs/Meta/PurchaseAndGift/SendGiftDialog");
+            Prefab.Add<BoxCollider>(dialog, "Body/FriendsSlider/collider");
+            GameObject list = Prefab.Child(dialog, "Body/FriendsSlider/anchor/ui");
+            LinkedElementSlider slider = Prefab.Add<LinkedElementSlider>(dialog, "Body/FriendsSlider");
+            slider.verticalEnabled = false;
+            SendGiftDialog gift = Dialog<SendGiftDialog>(dialog, new string[0], new[] { "NP-closeButton" });
+            gift.moreFriendsButton = Button(dialog, "Body/MoreFriendsButton");
+            gift.sendGiftButton = Button(dialog, "Body/SendGiftButton");
+            gift.chipAmountTextMesh = Text(dialog, "Body/ChipAmountText");
+            gift.loadingTextMesh = Text(dialog, "Body/LoadingText");
+            gift.slider = slider;
+            gift.sliderItem = cell;
+            gift.sliderList = list;
+            gift.confirmDialog = confirm;
+        }
+
+        /// <summary>A profile picture (ProfilePicController) with the ring, level placard, default image and image plane its Awake finds.</summary>
+        static ProfilePicController ProfilePicture(GameObject parent, string path)
+        {
+            GameObject picture = Prefab.Child(parent, path);
+            Sprite(picture, "Ring/Inlay");
+            Sprite(picture, "LevelPlacard");
+            Text(picture, "LevelPlacard/LevelText");
+            Sprite(picture, "DefaultImage");
+            Prefab.Add<MeshRenderer>(picture, "ImagePlane");
+            return picture.AddComponent<ProfilePicController>();
+        }
+    }
+}
