@@ -1,0 +1,118 @@
+// What the slot games share (see Prefab.cs): the main bundle's Popsicle (bet panel), spin button and its glow,
+// the loyalty accumulator of the games' side bar; the common bundles' symbols (_games/commonsymbols) and
+// the payline segment and effects (_games/commonkonami).
+using System.Linq;
+using UnityEngine;
+
+namespace DorveRo.Host.Prefabs
+{
+    public static partial class SlotPrefabs
+    {
+        static void RegisterCommon()
+        {
+            Popsicle(Prefab.Main("prefabs/popsicle/Popsicle"));
+            SpinButton(Prefab.Main("Prefabs/Widgets/SpinButton"));
+            Prefab.Add<ParticleSystem>(Prefab.Main("prefabs/widgets/SpinButtonIdleEffect"), "Sparkles");
+            LoyaltyAccumulator();
+
+            foreach (string symbol in new[] { "J", "Q", "K", "A", "TEN", "NINE" })
+            {
+                Symbol(Prefab.New("Bundles/" + SlotsConfig.BUNDLE_COMMON_SYMBOLS + "/" + symbol));
+            }
+            string common = "Bundles/" + SlotsConfig.BUNDLE_COMMON_GARVETRA + "/";
+            GameObject line = Prefab.New(common + "Prefabs/Slots/Payline/Garvetra_Line");
+            foreach (string fx in new[] { "ShortFlatLineEffect", "ShortDiagonalLineEffect", "LongDiagonalLineEffect", "LongerDiagonalLineEffect", "EvenLongerDiagonalLineEffect" })
+            {
+                Prefab.Child(line, fx).SetActive(false);
+            }
+            Sprite(line, "");
+            foreach (string fx in new[] { "FX/FiveOfAKindEffect", "FX/GongEffect", "FX/GarvetraFireworksCelebration01" })
+            {
+                Prefab.New(common + fx);
+            }
+        }
+
+        /// <summary>A symbol's blank art: a sprite, hidden until its reel shows it.</summary>
+        internal static GameObject Symbol(GameObject symbol)
+        {
+            Sprite(symbol, "");
+            symbol.SetActive(false);
+            return symbol;
+        }
+
+        static PopsicleButton PopsicleButton(GameObject parent, string path)
+        {
+            Button<ScalingButton>(parent, path);
+            GameObject go = Prefab.Child(parent, path);
+            Text(go, "label");
+            PopsicleButton button = go.AddComponent<PopsicleButton>();
+            button.gradient = Prefab.Add<GradientController>(go, "Base/Fill");
+            return button;
+        }
+
+        /// <summary>The bet panel: its slider, bet box, bet max, the auto-spin buttons, plus and minus.</summary>
+        static void Popsicle(GameObject root)
+        {
+            Prefab.Add<Slider>(root, "Slider");
+            GameObject betting = Prefab.Child(root, "Slider/anchor/ui/Betting");
+            Button<ScalingButton>(betting, "NP-betMaxButton");
+            Prefab.Add<GradientController>(betting, "NP-betMaxButton/Base/Fill");
+            Text(betting, "NP-betMaxButton/offText");
+            Text(betting, "NP-betMaxButton/onText");
+            Text(betting, "BetBox/Text");
+
+            Popsicle popsicle = root.AddComponent<Popsicle>();
+            popsicle.gripSprite = Sprite(root, "Grip");
+            popsicle.message = Text(root, "Slider/anchor/ui/Message");
+            popsicle.betLineText = Text(betting, "BetBox/Amount");
+            popsicle.slideSymbol = Prefab.Child(root, "SlideSymbol").transform;
+            popsicle.buttons = Enumerable.Range(0, 5).Select(i => PopsicleButton(root, "Slider/anchor/ui/AutoSpin/Auto" + i)).ToArray();
+            popsicle.plusBetButton = PopsicleButton(betting, "Plus");
+            popsicle.minusBetButton = PopsicleButton(betting, "Minus");
+            popsicle.activeColor = new[] { Color.green, Color.green };
+            popsicle.lockedColor = new[] { Color.gray, Color.gray };
+            popsicle.unlockedColor = new[] { Color.white, Color.white };
+            popsicle.LockFill = new GradientController[0];
+        }
+
+        /// <summary>The spin button: its three texts and the fill that pulses.</summary>
+        static void SpinButton(GameObject root)
+        {
+            root.AddComponent<BoxCollider>();
+            root.AddComponent<ScalingButton>();
+            Sprite(root, "Fill");
+            SpinButton button = root.AddComponent<SpinButton>();
+            button.typeText = Text(root, "typeText");
+            button.spinText = Text(root, "spinText");
+            button.amountText = Text(root, "amountText");
+        }
+
+        /// <summary>The side bar's loyalty meter (main bundle): roundel, bar, meter, and the coin icon that fills.</summary>
+        static void LoyaltyAccumulator()
+        {
+            GameObject meter = Prefab.Main("Prefabs/Accumulator/LoyaltyBarAccumulator");
+            meter.AddComponent<BoxCollider>();
+            meter.AddComponent<ScalingButton>();
+            Prefab.Child(meter, "AccumRoundel");
+            foreach (string bar in new[] { "AccumBar", "AccumBar/Accum_frame_fill", "AccumBar/Accum_frame_countbar", "AccumBar/Accum_frame_shadow", "AccumBar/Accum_frame_progressframe" })
+            {
+                Sprite<tk2dSlicedSprite>(meter, bar);
+            }
+            Sprite<tk2dTiledSprite>(meter, "AccumBar/Accum_frame_progressframe/Accum_frame_progressbar");
+            Text(meter, "AccumBar/Accum_desc_text");
+            Prefab.Add<ParticleSystem>(meter, "AccumBar/Accum_frame_progressframe/Accum_frame_progressbar/Bubbles");
+            Sprite(meter, "AccumBar/Accum_frame_progressframe/Accum_frame_progresscoin");
+            Prefab.Add<ParticleSystem>(meter, "AccumBar/Accum_frame_progressframe/Accum_frame_progresscoin/Glow");
+            Prefab.Add<ParticleSystem>(meter, "AccumBar/Accum_frame_progressframe/Accum_frame_progresscoin/Pulse");
+            Sprite<WheelWedge>(meter, "AccumMeter/AccumMeterFill");
+            meter.AddComponent<LoyaltyBarAccumulator>();
+
+            GameObject icon = Prefab.Main("Prefabs/Accumulator/LoyaltyAccumulatorIcon");
+            Sprite(icon, "");
+            Sprite<tk2dTiledSprite>(icon, "Coin_filled");
+            Prefab.Add<ParticleSystem>(icon, "LoyaltyFishBowl_Effect/Sparkles");
+            icon.AddComponent<AccumulatorCoin>();
+            Prefab.Main("Prefabs/Accumulator/MeterEffectLoyalty");
+        }
+    }
+}
