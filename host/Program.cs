@@ -42,10 +42,18 @@ namespace DorveRo.Host
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DORVERO_BASE_URL"))) return null;
             int port;
             int.TryParse(Environment.GetEnvironmentVariable("DORVERO_SERVER_PORT"), out port);
-            StandInServer server = new StandInServer(port, AssetFolder);
+            StandInServer server = NewServer(port, AssetFolder);
             server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", server.BaseUrl);
             Console.WriteLine("Stand-in backend at " + server.BaseUrl);
+            return server;
+        }
+
+        /// <summary>The stand-in backend as the start runs it: it offers the GameEngine2 game the build ships a definition of.</summary>
+        public static StandInServer NewServer(int port, string assetFolder)
+        {
+            StandInServer server = new StandInServer(port, assetFolder);
+            server.AddGame("GoldenLanterns");
             return server;
         }
 

@@ -44,7 +44,7 @@ namespace DorveRo.Tests
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly)
                 .ToDictionary(f => f, f => f.GetValue(null));
-            Server = new StandInServer(0, assetFolder ?? Program.AssetFolder);
+            Server = Program.NewServer(0, assetFolder ?? Program.AssetFolder);
             if (before != null) before(Server);
             Server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", Server.BaseUrl);

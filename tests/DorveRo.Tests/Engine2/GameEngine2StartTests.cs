@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
-using System.Linq;
+using System.Collections.Generic;
 using System.Reflection;
-using DorveRo.Tests.MetaJobs;
 using GameEngine2;
 using GameServer;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,57 +12,66 @@ namespace DorveRo.Tests.Engine2
 {
     /// <summary>
     /// A GameEngine2 game from the host's start: the lobby's game card (EventManager.OnTransitionToGame) taken by the
-    /// view controller's game transition into GE2GameManager.TransitionToGame for the shipped GoldenLanterns.
+    /// view controller's game transition into GE2GameManager.TransitionToGame for the shipped GoldenLanterns, whose
+    /// definition's strategies drive the view's spin and bet-max buttons.
     /// </summary>
     public class GameEngine2StartTests : IDisposable
     {
-        readonly Game game = new Game(before: s => s.AddGame("GoldenLanterns"), scene: () =>
+        readonly Game game = new Game(scene: () =>
         {
             // Prefabs of the player build that the view manager and the loaders instantiate.
-            PlayerLoop.AddResource("Prefabs/Views/ViewController", Prefab("ViewController", typeof(ViewController)));
-            PlayerLoop.AddResource("Prefabs/Transitions/Menu/BackgroundV2", Prefab("BackgroundV2", null));
-            PlayerLoop.AddResource("Prefabs/Transitions/Menu/MenuTransition", Prefab("MenuTransition", typeof(MenuTransition)));
-            PlayerLoop.AddResource("Prefabs/Transitions/Game/GameTransition", Prefab("GameTransition", typeof(GameTransition)));
+            Game.AddPrefab("Prefabs/Views/ViewController", typeof(ViewController));
+            Game.AddPrefab("Prefabs/Transitions/Menu/BackgroundV2", typeof(Transform));
+            Game.AddPrefab("Prefabs/Transitions/Menu/MenuTransition", typeof(MenuTransition));
+            Game.AddPrefab("Prefabs/Transitions/Game/GameTransition", typeof(GameTransition));
+            GameObject anchors = Game.AddPrefab("Prefabs/Views/NinePointAnchor", typeof(NinePointAnchor), "MiddleCenter:tk2dCameraAnchor");
+            anchors.GetComponent<NinePointAnchor>().middleCenter = anchors.GetComponentInChildren<tk2dCameraAnchor>();
         });
-
-        static GameObject Prefab(string name, Type component)
-        {
-            GameObject prefab = PlayerLoop.NewPrefab(name);
-            if (component != null) prefab.AddComponent(component);
-            return prefab;
-        }
 
         public void Dispose()
         {
             game.Dispose();
         }
 
+        static void Press(GameObject button)
+        {
+            typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button.GetComponent<BaseButton>(), new object[] { true, true });
+        }
+
         [Fact]
-        public void A_GE2_game_card_opens_GoldenLanterns_to_model_ready_and_spins_the_wager_controllers_bet()
+        public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
         {
             ViewController views = ViewManager.GetInstance().GetViewController();
             var stack = (Stack)typeof(TieredController).GetField("subViewStack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(views);
             if (stack.Count == 0)
                 typeof(TieredController).GetMethod("PushSubView", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(views, new object[] { new MenuViewStackData("main", MessyUtilNeedsCleanup.GetPrefabPathForView("Home")), true, "" });
-            int modelReady = 0;
-            GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.MODEL_READY, d => modelReady++);
 
             EventManager.OnTransitionToGame("GoldenLanterns", null, ViewTransition.Type.GAME);
-            Assert.True(game.RunUntil(() => modelReady > 0), "MODEL_READY never came");
-            Assert.Equal("GoldenLanterns", GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.EndpointKey);
+            // The base-game stage's art loaded, its strategies made from the definition, its state machine idle.
+            StateMachine states = null;
+            Assert.True(game.RunUntil(() => (states = UnityEngine.Object.FindObjectOfType<StateMachine>()) != null && states.CurrentState != null
+                && states.CurrentState.StateName == "Idle"), "the game's view never came to its idle state");
+            GameObject spin = TagComponent.GetObjectByTag("SpinButton"), betMax = TagComponent.GetObjectByTag("BetMaxButton");
+            var results = new List<object>();
+            GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.SPIN_RESULT_RECEIVED, d => results.Add(d));
+            game.Server.State.Random = new System.Random(2);   // draws a line win on each of the two spins
 
-            Player player = game.Player;
-            long xpBefore = player.Experience;
-            GE2Transaction result = null;
-            bool failed = false;
-            NetworkController network = NetworkController.GetInstance();
-            network.StartCoroutine(network.processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => result = t, () => failed = true));
-            Assert.True(game.RunUntil(() => result != null || failed));
-            Assert.False(failed);
-            // The server staked the wager controller's total (the experience grows by the wager).
-            Assert.True(player.Experience > xpBefore);
-            Assert.Equal(WagerController.GetCurrentWagerPerLine() * WagerController.GetCostToPlay(), player.Experience - xpBefore);
+            foreach (bool raise in new[] { false, true })
+            {
+                if (raise) Press(betMax);
+                Assert.Equal(raise ? 500 : 1, WagerController.GetCurrentWagerPerLine());
+                long wager = WagerController.GetCurrentWagerPerLine() * WagerController.GetCostToPlay();
+                long experience = game.Player.Experience;
+                int count = results.Count;
+                Press(spin);
+                Assert.True(game.RunUntil(() => results.Count > count && states.CurrentState.StateName == "Idle" && states.NextState == null), "no spin came back");
+                Assert.Equal(wager, game.Player.Experience - experience);
+                // The model's total of the answer's line wins (PLW) is the server's payout.
+                long payout = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("TotalPayout", 0);
+                Assert.True(payout > 0);
+                Assert.Equal((long)((JObject)results[count])["TotalPayout"], payout);
+            }
         }
     }
 }

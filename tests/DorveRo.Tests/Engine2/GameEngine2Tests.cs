@@ -6,8 +6,6 @@ using System.Reflection;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using GameEngine2;
-using GameEngine2.ModelStrategies;
-using GameEngine2.Strategies;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -94,23 +92,6 @@ namespace DorveRo.Tests.Engine2
             Assert.True(PlayerLoop.RunUntil(() => modelReadyCount > 0, 1200), "MODEL_READY never came");
         }
 
-        long[] Wagers { get { return GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement("ValidPaylineWagers", (long[])null); } }
-
-        [Fact]
-        public void OpenGame_LoadsShippedDefinition_GetsState_RaisesModelReadyOnce()
-        {
-            OpenGame();
-            PlayerLoop.RunFrames(30);
-
-            GameModel model = GE2GameManager.GetInstance().GameModel;
-            Assert.Equal(Game, model.GameConfiguration.GameData.EndpointKey);
-            Assert.Equal(25, model.GameConfiguration.GameData.NumberOfPaylines);
-            Assert.True(GE2GameManager.GetInstance().getGameController().isModelReady());
-            Assert.Equal(1, modelReadyCount);
-            // The state answer went through the model strategies the definition names.
-            Assert.Equal(new long[] { 1, 2, 5, 10, 20, 50, 100, 200, 500 }, Wagers);
-        }
-
         [Fact]
         public void Wager_StepsUpAndDown_WithinLevelAndValidWagers_BetMaxStopsAtLevelCap()
         {
@@ -138,29 +119,6 @@ namespace DorveRo.Tests.Engine2
             events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, 25 * 20);
             events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetRefresh);
             Assert.Equal(20, WagerController.GetCurrentWagerPerLine());
-        }
-
-        [Fact]
-        public void Spin_SendsWagerFromWagerController_AndPutsResultIntoModel()
-        {
-            OpenGame();
-            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetMax);
-            object spinResult = null;
-            events.RegisterEvent(GameEvents.CoreEvents.SPIN_RESULT_RECEIVED, d => spinResult = d);
-            Player player = server.State.Players.Single();
-            long xpBefore = player.Experience;
-
-            GE2Transaction result = null;
-            bool failed = false;
-            NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => result = t, () => failed = true));
-            Assert.True(PlayerLoop.RunUntil(() => result != null || failed, 1200));
-
-            Assert.False(failed);
-            Assert.NotNull(spinResult);
-            // The server stakes CLP's total: 25 lines x 500 (the experience grows by the wager).
-            Assert.Equal(25 * 500, player.Experience - xpBefore);
-            SpinModelStrategy spin = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>("SpinModelStrategy");
-            Assert.Equal(player.Game(Game.ToLowerInvariant()).LastReelIndex, spin.ReelIndex);
         }
 
         [Fact]
@@ -199,26 +157,6 @@ namespace DorveRo.Tests.Engine2
             Assert.False(succeeded || resultSeen);
             Assert.True(NetworkController.GetInstance().lastEventDidFail);
             Assert.Equal(10, player.Credits);
-        }
-
-        [Fact]
-        public void View_CreatesStrategiesByConfiguredTypeName_Linked_UnknownTypeSkipped()
-        {
-            OpenGame();
-            GE2GameManager.GetInstance().GameModel.GameConfiguration.GetStage("Entry").Strategies["Missing"] = new StrategyConfig { Type = "NoSuchStrategy" };
-            Dictionary<string, AViewStrategy> made = null;
-            events.RegisterEvent(GameEvents.CoreEvents.PARSED_STRATEGY_DATA, d => made = (Dictionary<string, AViewStrategy>)((List<object>)d)[0]);
-
-            // The GE2 subview (its prefab holds a GenericView) announces VIEW_READY; the entry stage then loads.
-            GenericView view = new GameObject("SubView").AddComponent<GenericView>();
-            view.StartCoroutine(view.PrepareView());
-            Assert.True(PlayerLoop.RunUntil(() => made != null, 600));
-
-            Assert.Equal(new[] { "BetMax", "BetMaxButton" }, made.Keys.OrderBy(k => k));
-            var button = Assert.IsType<UIElementButtonStrategy>(made["BetMaxButton"]);
-            Assert.Same(button, Assert.IsType<BetMaxButtonStrategy>(made["BetMax"]).BetMaxButton);
-            Assert.Equal("ButtonSelect", button.ButtonSelectSoundName);
-            Assert.Equal("StrategyNode", made["BetMax"].transform.parent.name);
         }
 
         [Fact]

@@ -1,0 +1,37 @@
+// The GameEngine2 prefabs: the view every GE2 game opens in (main prefabs/GameEngine2/SubView, a GenericView) and
+// GoldenLanterns' art that its definition's base-game stage loads (Bundles/definitions/goldenlanterns.json): the
+// spin button and the bet-max button that its strategies find by their tags.
+using GameEngine2;
+using UnityEngine;
+
+namespace DorveRo.Host.Prefabs
+{
+    public static partial class MachinePrefabs
+    {
+        static void RegisterGameEngine2()
+        {
+            Prefab.Main("prefabs/GameEngine2/SubView").AddComponent<GenericView>();
+
+            GameObject art = InBundle("_games/goldenlanterns", "prefabs/GoldenLanterns");
+            GameObject spin = Prefab.Child(art, "SpinButton");
+            foreach (string text in new[] { "typeText", "spinText", "amount" })
+                Prefab.Add<tk2dTextMesh>(spin, text);
+            Sprite(spin, "Fill");
+            spin.AddComponent<BoxCollider>();
+            Tag(spin, "SpinButton");
+
+            GameObject betMax = Prefab.Child(art, "BetMaxButton");
+            Prefab.Add<GradientController>(betMax, "Base/Fill");
+            Prefab.Add<tk2dTextMesh>(betMax, "offText");
+            Prefab.Add<tk2dTextMesh>(betMax, "onText");
+            betMax.AddComponent<BoxCollider>();
+            Tag(betMax, "BetMaxButton");
+        }
+
+        /// <summary>The tag a strategy of the definition finds the object by (its "Tags").</summary>
+        static void Tag(GameObject go, string tag)
+        {
+            go.AddComponent<TagComponent>().Tag = tag;
+        }
+    }
+}

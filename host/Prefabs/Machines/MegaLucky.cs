@@ -1,0 +1,58 @@
+// The Mega Lucky Machines' prefabs, one set in each machine's bundle (_games/megaluckymachine{,2,3}): the subview
+// its loader pushes, and what its PrepareView loads (MPF, reel symbol, help button, crank) and its no-ticket pull
+// opens (the help dialog).
+using System;
+using UnityEngine;
+
+namespace DorveRo.Host.Prefabs
+{
+    public static partial class MachinePrefabs
+    {
+        static void RegisterMegaLucky()
+        {
+            MegaLucky("MegaLuckyMachine", typeof(MegaLuckySlotSubView));
+            MegaLucky("MegaLuckyMachine2", typeof(MegaLuckySlot2SubView));
+            MegaLucky("MegaLuckyMachine3", typeof(MegaLuckySlot3SubView));
+        }
+
+        static void MegaLucky(string game, Type view)
+        {
+            string bundle = "_games/" + game.ToLowerInvariant();
+            InBundle(bundle, "prefabs/subviews/" + game).AddComponent(view);
+
+            // The MPF: its fade, the two celebrations (shown by a win) and the symbols' highlight.
+            GameObject mpf = InBundle(bundle, "prefabs/Slots/MPF/MegaLuckySlotSlotsBG");
+            Sprite(mpf, "Fade");
+            Prefab.Child(mpf, "Celebrate/MegaLuckyCelebration01").SetActive(false);
+            Prefab.Child(mpf, "Celebrate/MegaLuckyCelebration02").SetActive(false);
+            Prefab.Add<Animator>(mpf, "Celebrate/SymbolsHighlight");
+
+            // A reel's symbol: a child a symbol the reels show and the three backgrounds.
+            GameObject symbol = InBundle(bundle, "prefabs/Slots/Reels/SlotSymbol");
+            foreach (string name in new[] { "CHIPS", "CHIPSTACK", "XP", "XPSTACK", "TICKET", "TICKETSTACK" })
+                Sprite(symbol, name);
+            foreach (string name in new[] { "BG00", "BG01", "BG02" })
+                Prefab.Child(symbol, name);
+            symbol.AddComponent<MegaLuckySlotSymbolController>();
+
+            GameObject help = InBundle(bundle, "Prefabs/Slots/MPF/HelpButton");
+            help.AddComponent<BoxCollider>();
+            help.AddComponent<ScalingButton>();
+            help.AddComponent<HUDItem>();
+
+            // The crank: its arm with the paw's glow and rays, the ticket cost's text.
+            GameObject crank = InBundle(bundle, "Prefabs/Slots/MPF/crankPrefab");
+            Prefab.Add<ParticleSystem>(crank, "Crank/PawGlow");
+            Prefab.Add<ParticleSystem>(crank, "Crank/Rays");
+            Prefab.Add<tk2dTextMesh>(crank, "OneTicketPlease/Text");
+            crank.AddComponent<BoxCollider>();
+            crank.AddComponent<HUDItem>();
+            crank.AddComponent<MegaLuckySlotCrank>();
+
+            // The help dialog: a slider of cards, the first with the ticket cost.
+            GameObject dialog = InBundle(bundle, "prefabs/Paytable/MlmHelpDialog");
+            Prefab.Add<tk2dTextMesh>(dialog, "Body/Cards/anchor/ui/Page1/TicketText");
+            SliderDialog<MegaLuckyHelpDialog>(dialog);
+        }
+    }
+}
