@@ -26,10 +26,13 @@ namespace DorveRo.Tests
 
         /// <summary>
         /// Runs the start to its first screen; a due daily bonus's wheel is spun and its win collected (its spin and
-        /// OK buttons), which takes the player Home. Returns the Home view once it has opened.
+        /// OK buttons), which takes the player Home. The blockers that the Home view opens with (a new player's Facebook
+        /// benefits) are declined (their cancel button). Returns the Home view once its opening has finished. Called
+        /// before the Home view opens.
         /// </summary>
         public static HomeView ToHome(this Game game)
         {
+            HomeView.homeViewStartingSequenceFinished = false;   // a static, of an earlier start's Home view
             Assert.True(game.RunUntil(() => Screen is HomeView || Screen is DailyBonusSubView), "the start opened no first screen");
             if (Screen is DailyBonusSubView daily)
             {
@@ -42,6 +45,16 @@ namespace DorveRo.Tests
                 Press(ok);
             }
             Assert.True(game.RunUntil(() => Screen is HomeView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the Home view did not open");
+            Assert.True(game.RunUntil(() => HomeView.homeViewStartingSequenceFinished), "the Home view's opening did not finish");
+            // A blocker that the opening asked for shows once its bundle has loaded (a few frames, which the engine
+            // stand-in counts alike on every run).
+            Dialog blocker = null;
+            while (PlayerLoop.RunUntil(() => (blocker = DialogManager.GetInstance().activeDialog) != null && blocker.cancelButton != null
+                && blocker.cancelButton.activeInHierarchy && blocker.cancelButton.GetComponent<BaseButton>().IsAcceptingInput, 120))
+            {
+                Press(blocker.cancelButton.GetComponent<BaseButton>());
+                Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != blocker && Time.timeScale > 0));
+            }
             return (HomeView)Screen;
         }
     }
