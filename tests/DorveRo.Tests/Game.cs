@@ -111,47 +111,6 @@ namespace DorveRo.Tests
             return true;
         }
 
-        /// <summary>
-        /// What the login flows show, from prefabs of the player build: the menu background, the view controller, the
-        /// generic dialog and the waiting alert.
-        /// </summary>
-        public static void LoginPrefabs()
-        {
-            AddPrefab("Prefabs/Transitions/Menu/BackgroundV2", typeof(Transform));
-            AddPrefab("Prefabs/Views/ViewController", typeof(ViewController));
-            AddPrefab("Prefabs/Dialogs/GenericDialog", typeof(Dialog), "Body/NP-titleText:tk2dTextMesh", "Body/NP-messageText:tk2dTextMesh");
-            AddPrefab("Prefabs/Alerts/WaitingAlert", typeof(WaitingAlert), "Body/NP-messageText:tk2dTextMesh");
-        }
-
-        /// <summary>
-        /// Stands in for a prefab of the player build that this folder lacks: an object with the component and
-        /// the children (paths from the prefab's root, each with the component named after a colon, if any)
-        /// that the code looks up, served by Resources.Load at the path.
-        /// </summary>
-        public static GameObject AddPrefab(string resourcePath, Type component, params string[] children)
-        {
-            GameObject prefab = PlayerLoop.NewPrefab(resourcePath.Substring(resourcePath.LastIndexOf('/') + 1));
-            if (component != typeof(Transform)) prefab.AddComponent(component);
-            foreach (string child in children)
-            {
-                string[] parts = child.Split(':');
-                Transform parent = prefab.transform;
-                foreach (string name in parts[0].Split('/'))
-                {
-                    Transform next = parent.Find(name);
-                    if (next == null)
-                    {
-                        next = new GameObject(name).transform;
-                        next.parent = parent;
-                    }
-                    parent = next;
-                }
-                if (parts.Length > 1) parent.gameObject.AddComponent(typeof(Bootstrap).Assembly.GetType(parts[1]) ?? typeof(tk2dTextMesh).Assembly.GetType(parts[1]));
-            }
-            PlayerLoop.AddResource(resourcePath, prefab);
-            return prefab;
-        }
-
         /// <summary>Stops the backend and ends the game's scene, leaving no listener of it on the static events.</summary>
         public void Dispose()
         {

@@ -17,7 +17,16 @@ namespace DorveRo.Host.Prefabs
             waiting.AddComponent<WaitingAlert>();
 
             Generic<ConnectionErrorDialog>(Prefab.Main("prefabs/Dialogs/ConnectionErrorDialog"));
-            Generic<AccountResetDialog>(Prefab.Main("prefabs/Dialogs/AccountResetDialog"));
+            GameObject reset = Prefab.Main("prefabs/Dialogs/AccountResetDialog");
+            Text(reset, "Body/NP-titleText");
+            Text(reset, "Body/NP-messageText");
+            foreach (string handler in new[] { "RetryButtonPressed", "ResetAccountButtonPressed" })
+            {
+                ScalingButton button = Button<ScalingButton>(reset, "Body/" + handler.Replace("Pressed", ""));
+                button.targetObject = reset;
+                button.messageName = handler;
+            }
+            reset.AddComponent<AccountResetDialog>();
             Generic<Dialog>(Prefab.Main("prefabs/Dialogs/FacebookDeviceSyncedDialog"));
             GameObject benefits = Prefab.Main("prefabs/Dialogs/FacebookBenefitsDialog");
             Button<ScalingButton>(benefits, "Body/LoginButton").gameObject.AddComponent<FacebookLoginButton>();

@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Login
 {
     public class FacebookTests : IDisposable
     {
-        readonly Game game = new Game(scene: Game.LoginPrefabs);
+        readonly Game game = new Game();
 
         public void Dispose()
         {

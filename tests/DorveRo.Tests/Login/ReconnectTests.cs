@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Login
     /// <summary>Account reset and the reconnects after a network error, a forced upgrade and play elsewhere.</summary>
     public class ReconnectTests : IDisposable
     {
-        readonly Game game = new Game(scene: Game.LoginPrefabs, lobby: false);
+        readonly Game game = new Game(lobby: false);
 
         public void Dispose()
         {
@@ -35,14 +35,13 @@ namespace DorveRo.Tests.Login
         public void A_startup_that_asks_for_a_new_account_resets_it_and_logs_in_as_a_new_device_user()
         {
             game.Server.FailNext("startup", 401, new { Message = "Account gone", ShouldCreateNewAccount = true });
-            Game.AddPrefab("Bundles/main/prefabs/Dialogs/AccountResetDialog", typeof(AccountResetDialog), "Body/NP-messageText:tk2dTextMesh");
             Assert.True(game.RunUntil(() => Shown is AccountResetDialog), "no account reset dialog");
             GameServer.Player first = game.Player;
             PlayerPrefs.SetString("SOMETHING_KEPT", "x");
 
-            ((AccountResetDialog)Shown).ResetAccountButtonPressed();
-            Assert.Equal("RESET ACCOUNT?", Title(Shown));
-            Shown.OnOk();
+            Home.Press(Home.Button(Shown, "ResetAccountButton"));
+            Assert.True(game.RunUntil(() => Shown != null && Title(Shown) == "RESET ACCOUNT?"));
+            Home.Press(Shown.okButton.GetComponent<BaseButton>());   // "Reset"
             Assert.False(PlayerPrefs.HasKey("SOMETHING_KEPT"));
             game.ToLobby();
 
@@ -81,7 +80,7 @@ namespace DorveRo.Tests.Login
             Assert.True(game.RunUntil(() => Shown != null && Title(Shown) == "CONNECTION ERROR"), "no connection error dialog");
             Assert.Equal(token, player.AccessToken);
 
-            Shown.OnCancel();   // its one button ("OK") is the cancel button
+            Home.Press(Shown.cancelButton.GetComponent<BaseButton>());   // its one button ("OK") is the cancel button
             Assert.True(game.RunUntil(() => player.AccessToken != token), "no new startup");
             Assert.Same(player, game.Player);
         }
@@ -97,7 +96,7 @@ namespace DorveRo.Tests.Login
             Assert.True(game.RunUntil(() => Shown != null && Title(Shown) == "NEW SESSION"), "no new session dialog");
             Assert.Equal(token, player.AccessToken);
 
-            Shown.OnCancel();   // "Play"
+            Home.Press(Shown.cancelButton.GetComponent<BaseButton>());   // "Play"
             Assert.True(game.RunUntil(() => player.AccessToken != token), "no new startup");
         }
 

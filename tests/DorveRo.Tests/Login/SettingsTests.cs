@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DorveRo.Social;
 using UnityEngine;
 using Xunit;
@@ -17,41 +16,42 @@ namespace DorveRo.Tests.Login
             game.Dispose();
         }
 
+        /// <summary>The settings dialog, opened by the settings button of the Home view's side menu.</summary>
         static Dialog OpenSettings(Game game)
         {
-            Game.AddPrefab("Bundles/main/Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog),
-                "Body/Groups/Music/ToggleButton:ScalingToggleButton", "Body/Groups/Sound/ToggleButton:ScalingToggleButton",
-                "Body/Groups/Help/Button:ScalingButton", "Body/Groups/Recover/Button:ScalingButton",
-                "Body/Groups/Info/infoText:tk2dTextMesh", "Body/Groups/Facebook/ToggleButton:ScalingToggleButton");
-            GameObject menu = new GameObject("MainMenu");   // the lobby's menu, without its art (not woken)
-            menu.SetActive(false);
-            menu.AddComponent<MainMenu>().OnViewSettings(null);
+            game.ToHome();
+            Home.Press(Home.Button(UnityEngine.Object.FindObjectOfType<MainMenu>(), "SettingsButton"));
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is SettingsDialog));
             PlayerLoop.RunFrames(5);
             return DialogManager.GetInstance().activeDialog;
         }
 
+        static T Part<T>(Dialog settings, string path) where T : Component
+        {
+            return settings.transform.Find("Body/Groups/" + path).GetComponent<T>();
+        }
+
         [Fact]
         public void Settings_keep_the_sound_and_music_toggles_and_show_the_version_and_support_code()
         {
-            game = new Game(scene: Game.LoginPrefabs);
+            game = new Game();
             string token = game.Player.AccessToken;
             Dialog settings = OpenSettings(game);
             PlayerLoop.RunFrames(60);
             Assert.Equal(token, game.Player.AccessToken);   // opening it logs nothing in or out
 
-            string info = settings.transform.Find("Body/Groups/Info/infoText").GetComponent<tk2dTextMesh>().text;
+            string info = Part<tk2dTextMesh>(settings, "Info/infoText").text;
             Assert.Contains("Support Code : SI-" + game.Player.AccountId, info);
             Assert.Contains("Client Version ", info);
             Assert.Contains("Data Version: 1", info);
             Assert.Contains("Content Key : stand-in", info);
 
-            ScalingToggleButton sound = settings.transform.Find("Body/Groups/Sound/ToggleButton").GetComponent<ScalingToggleButton>();
-            ScalingToggleButton music = settings.transform.Find("Body/Groups/Music/ToggleButton").GetComponent<ScalingToggleButton>();
+            ScalingToggleButton sound = Part<ScalingToggleButton>(settings, "Sound/ToggleButton");
+            ScalingToggleButton music = Part<ScalingToggleButton>(settings, "Music/ToggleButton");
             Assert.True(sound.IsButtonActive);
             Assert.True(music.IsButtonActive);
-            sound.SetButtonActive(false);   // what a tap on the toggle does
-            music.SetButtonActive(false);
+            Home.Press(sound);
+            Home.Press(music);
             Assert.False(SoundManager.GetInstance().IsSoundEnabled());
             Assert.False(SoundManager.GetInstance().IsMusicEnabled());
             PlayerPrefs.Save();
@@ -63,7 +63,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void A_Facebook_tap_in_settings_logs_in_once_and_a_second_tap_logs_out_once()
         {
-            game = new Game(scene: Game.LoginPrefabs);
+            game = new Game();
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
             IFacebookManager facebook = DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance;
@@ -71,16 +71,16 @@ namespace DorveRo.Tests.Login
             facebook.OnLogin += () => logins++;
             facebook.OnLogout += () => logouts++;
             Dialog settings = OpenSettings(game);
-            ScalingToggleButton toggle = settings.transform.Find("Body/Groups/Facebook/ToggleButton").GetComponent<ScalingToggleButton>();
+            ScalingToggleButton toggle = Part<ScalingToggleButton>(settings, "Facebook/ToggleButton");
             Assert.True(toggle.IsButtonActive);   // "Login" offered
 
-            toggle.SetButtonActive(false);   // what a tap on the toggle does
+            Home.Press(toggle);
             Assert.True(game.RunUntil(() => player.FacebookToken != null && player.AccessToken != token), "the player was not linked");
             Assert.Equal(1, logins);
             Assert.False(toggle.IsButtonActive);
             Assert.True(toggle.IsEnabled);
 
-            toggle.SetButtonActive(true);
+            Home.Press(toggle);
             Assert.Equal(1, logouts);
             Assert.True(toggle.IsButtonActive);
             Assert.True(toggle.IsEnabled);
@@ -89,9 +89,9 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void Recover_purchases_validates_a_paid_purchase_the_store_kept_and_credits_it()
         {
-            // The store's receipts are validated on the phone platforms (here Google Play; the scene's native
-            // bridge is the desktop one: no Java here).
-            game = new Game(scene: () => { Game.LoginPrefabs(); PlayerLoop.Platform = RuntimePlatform.Android; }, lobby: false);
+            // The store's receipts are validated on the phone platforms (here Google Play, from the lobby on; the
+            // scene's native bridge is the desktop one: no Java here).
+            game = new Game(platform: RuntimePlatform.Android);
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null));
             UniversalIAPManager store = UniversalIAPManager.GetInstance();
             bool listed = false;
@@ -105,11 +105,11 @@ namespace DorveRo.Tests.Login
             long credits = game.Player.Credits;
 
             Dialog settings = OpenSettings(game);
-            ScalingButton recover = settings.transform.Find("Body/Groups/Recover/Button").GetComponent<ScalingButton>();
+            ScalingButton recover = Part<ScalingButton>(settings, "Recover/Button");
             Assert.True(recover.IsEnabled);
-            typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(recover, new object[] { true, true });
+            Home.Press(recover);
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.titleText.GetComponent<tk2dTextMesh>().text == "Purchase Recovery"));
-            DialogManager.GetInstance().activeDialog.OnOk();   // "Yes"
+            Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());   // "Yes"
             Assert.True(game.RunUntil(() => store.outstandingRecoveredPurchases.Count == 0 && game.Player.Credits > credits), "the purchase was not recovered");
             // then a new startup brings the server's balance to the client
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == game.Player.Credits));

@@ -39,7 +39,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void The_lite_config_and_the_asset_manifest_are_read_and_a_new_config_version_is_picked_up()
         {
-            game = new Game(assets, scene: Game.LoginPrefabs);
+            game = new Game(assets);
             ILiteConfig config = DorveRo.LiteConfig.Singleton<ILiteConfig, LiteConfigManager>.Instance;
             Assert.Equal(1, config.Version);
             Assert.NotNull(LiteConfigAdapter.Instance.DataModel);
@@ -59,7 +59,7 @@ namespace DorveRo.Tests.Login
             // Leanplum runs on the phone platforms only: the start runs as on Android, with the native bridge
             // that the scene made (the desktop one: no Java here). The Android path stops at the lite config's
             // ad config, which the stand-in's config lacks; the records are all sent before that.
-            game = new Game(assets, scene: () => { Game.LoginPrefabs(); PlayerLoop.Platform = RuntimePlatform.Android; }, lobby: false);
+            game = new Game(assets, scene: () => PlayerLoop.Platform = RuntimePlatform.Android, lobby: false);
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null && LiteConfigAdapter.Instance.DataModel != null));
             PlayerLoop.RunFor(65);   // Kinesis sends its records every 60 s
             GameServer.Player player = game.Player;

@@ -1,47 +1,16 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.Shell
 {
     /// <summary>DialogManager's stack: one dialog shows, the ones under it wait hidden and come back in turn.</summary>
-    public class DialogManagerTests
+    public class DialogManagerTests : System.IDisposable
     {
-        private readonly GameObject dialogPrefab;
+        // The program's scene, before its first frame, and its generic dialog.
+        readonly Game game = new Game(lobby: false);
+        readonly GameObject dialogPrefab = Resources.Load("Prefabs/Dialogs/GenericDialog") as GameObject;
 
-        public DialogManagerTests()
-        {
-            PlayerLoop.Reset();
-            PlayerLoop.PersistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName())).FullName;
-            // Left set by a GuiWidgetManager destroyed with an earlier scene (the player has one scene a run).
-            typeof(GuiWidgetManager).GetField("s_isDestroyed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-
-            // The scene objects the dialogs need, as the scene holds them: cameras, the view manager and its anchors.
-            PlayerLoop.AddResource("Prefabs/Transitions/Menu/BackgroundV2", PlayerLoop.NewPrefab("BackgroundV2"));
-            GameObject viewControllerPrefab = PlayerLoop.NewPrefab("ViewController");
-            viewControllerPrefab.AddComponent<ViewController>();
-            PlayerLoop.AddResource("Prefabs/Views/ViewController", viewControllerPrefab);
-            var viewport = new GameObject("Viewport");
-            viewport.SetActive(false);
-            foreach (string name in new[] { "Views", "MainCamera", "DialogCamera", "UI-DialogCamera" })
-            {
-                var child = new GameObject(name);
-                child.transform.parent = viewport.transform;
-                if (name != "Views") child.AddComponent<Camera>();
-            }
-            var managers = new GameObject("Managers");
-            managers.SetActive(false);
-            var viewManagerObject = new GameObject("ViewManager");
-            viewManagerObject.transform.parent = managers.transform;
-            ViewManager viewManager = viewManagerObject.AddComponent<ViewManager>();
-            viewManager.backgroundAnchor = new GameObject("BackgroundAnchor");
-            viewManager.dialogAnchor = new GameObject("DialogAnchor");
-            viewport.SetActive(true);
-            managers.SetActive(true);
-
-            dialogPrefab = PlayerLoop.NewPrefab("Dialog");
-            dialogPrefab.AddComponent<Dialog>();
-        }
+        public void Dispose() { game.Dispose(); }
 
         [Fact]
         public void A_new_dialog_hides_the_one_showing_which_comes_back_when_it_is_dismissed()
