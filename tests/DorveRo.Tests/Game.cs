@@ -31,7 +31,8 @@ namespace DorveRo.Tests
 
         /// <param name="assetFolder">the backend's asset folder (lite config, manifests); the program's by default</param>
         /// <param name="before">what the backend holds before the start</param>
-        /// <param name="platform">the device from the lobby on (Linux by default; a store needs a phone's)</param>
+        /// <param name="platform">the device (Linux by default; a store needs a phone's), from the first frame on: the
+        /// scene's native bridge is the desktop one (no phone's native code here)</param>
         /// <param name="scene">what the player build holds beside the scene (its data assets), after the scene is
         /// built, before its first frame (again at a restart)</param>
         /// <param name="lobby">false: the scene is built but no frame has run (the test runs the start)</param>
@@ -65,6 +66,7 @@ namespace DorveRo.Tests
         void Build()
         {
             Scene.Build();
+            PlayerLoop.Platform = platform;
             if (scene != null) scene();
         }
 
@@ -79,12 +81,11 @@ namespace DorveRo.Tests
             get { return PromoManager.GetInstance().isLoaded; }
         }
 
-        /// <summary>Runs the start until the lobby step (PromoManager's callback) has run, then the platform is the test's.</summary>
+        /// <summary>Runs the start until the lobby step (PromoManager's callback) has run.</summary>
         public void ToLobby()
         {
             Assert.True(PlayerLoop.RunUntil(() => InLobby, 5000), "the start reached no lobby");
             PlayerLoop.RunFrames(10);
-            PlayerLoop.Platform = platform;
         }
 
         /// <summary>The game quits and starts again (same device data, same server) to the lobby.</summary>

@@ -91,8 +91,7 @@ namespace DorveRo.Tests.Login
         {
             // The store's receipts are validated on the phone platforms (here Google Play; the scene's native
             // bridge is the desktop one: no Java here).
-            game = new Game(scene: () => { Game.LoginPrefabs(); PlayerLoop.Platform = RuntimePlatform.Android; }, lobby: false);
-            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null));
+            game = new Game(platform: RuntimePlatform.Android, scene: Game.LoginPrefabs);
             UniversalIAPManager store = UniversalIAPManager.GetInstance();
             bool listed = false;
             store.GetAppStoreInfo(() => listed = true);

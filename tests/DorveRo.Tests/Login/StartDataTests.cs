@@ -56,11 +56,8 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void Analytics_records_reach_their_stand_ins_with_the_starts_parameters()
         {
-            // Leanplum runs on the phone platforms only: the start runs as on Android, with the native bridge
-            // that the scene made (the desktop one: no Java here). The Android path stops at the lite config's
-            // ad config, which the stand-in's config lacks; the records are all sent before that.
-            game = new Game(assets, scene: () => { Game.LoginPrefabs(); PlayerLoop.Platform = RuntimePlatform.Android; }, lobby: false);
-            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null && LiteConfigAdapter.Instance.DataModel != null));
+            // Leanplum runs on the phone platforms only: the start runs as on Android to the lobby.
+            game = new Game(assets, platform: RuntimePlatform.Android, scene: Game.LoginPrefabs);
             PlayerLoop.RunFor(65);   // Kinesis sends its records every 60 s
             GameServer.Player player = game.Player;
             string supportCode = "SI-" + player.AccountId;
