@@ -63,7 +63,7 @@ namespace DorveRo.Tests.Login
             string supportCode = "SI-" + player.AccountId;
 
             // Kinesis: each record carries the start's static and dynamic parameters.
-            JObject loaded = Records("firehose-*.log").Split('\n').Where(l => l.StartsWith("{")).Select(JObject.Parse).Single(r => (string)r["name"] == "loaded");
+            JObject loaded = Records("firehose-*.log").Split('\n').Where(l => l.StartsWith("{")).Select(JObject.Parse).Single(r => (string)r["name"] == "loaded" && (string)r["st2"] == "Connect");   // (the daily bonus logs its own)
             Assert.Equal("mykonami", (string)loaded["app"]);
             Assert.Equal(supportCode, (string)loaded["userId"]);
             Assert.Equal(player.SessionId, (string)loaded["sessionId"]);
@@ -73,7 +73,7 @@ namespace DorveRo.Tests.Login
             // Kontagent: the load events, with the session and the balances once the startup is read.
             string kontagent = Records("Kontagent.log");
             Assert.Contains("startSession key=" + ConfigManager.Config.KONTAGENT_API_KEY_PROD_ANDROID_TABLET, kontagent);
-            string kontagentLoaded = kontagent.Split('\n').Single(l => l.Contains("\tevent loaded "));
+            string kontagentLoaded = kontagent.Split('\n').Single(l => l.Contains("\tevent loaded ") && l.Contains("Connect"));
             Assert.Contains("\\\"session_id\\\":\\\"" + player.SessionId, kontagentLoaded);
             Assert.Contains("\\\"mv_id\\\":\\\"" + player.AccountId, kontagentLoaded);
             Assert.Contains("\\\"c_chip\\\":\\\"" + player.Credits, kontagentLoaded);
