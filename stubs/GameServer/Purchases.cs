@@ -10,7 +10,8 @@ namespace GameServer
 {
     internal sealed class Purchases
     {
-        private static readonly int[] SpinMultipliers = { 1, 2, 2, 3, 3, 5, 2, 10 };
+        /// <summary>The purchase wheel's multipliers, one for each of the client wheel's ten wedges (BonusPurchaseWheel.NUM_SLICES).</summary>
+        private static readonly int[] SpinMultipliers = { 1, 2, 2, 3, 3, 5, 2, 10, 2, 3 };
 
         private readonly Router router;
 

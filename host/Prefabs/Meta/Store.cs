@@ -1,5 +1,6 @@
-// The store bundle's dialogs (served from Resources as Bundles/store/<path>): too few chips for a spin (the low funds
-// offer and the insufficient funds dialog), the single purchase pack and the bonus wheel of a bought bundle.
+// The store bundle's dialogs and widgets (served from Resources as Bundles/store/<path>): too few chips for a spin (the low funds
+// offer and the insufficient funds dialog), the single purchase pack, the bonus wheel of a bought bundle and the
+// celebration of bought chips.
 using UnityEngine;
 
 namespace DorveRo.Host.Prefabs
@@ -32,6 +33,15 @@ namespace DorveRo.Host.Prefabs
             Dialog<InsufficientFundsDialog>(insufficient, new string[0], new[] { "NP-closeButton", "Base/NP-visitStoreButton", "Base/NP-askFriends", "Base/NP-actionButton" })
                 .currencyStacks = Prefab.Child(insufficient, "CurrencyStacks");
 
+            // The store's item of a bundle (its buy button and credit texts) and the decorations it is framed in.
+            GameObject item = Store("prefabs/Widgets/StoreItem");
+            Text(item, "BuyButton/Text");
+            Button(item, "BuyButton");
+            foreach (string text in new[] { "BaseCredits", "BonusCreditsPercent", "CreditsTotal" })
+                Text(item, text);
+            foreach (string decoration in new[] { "BasicContainer", "BonusSpinIcon", "DoubleXPIcon", "TripleXPIcon" })
+                Store("prefabs/Widgets/" + decoration);
+
             GameObject pack = Store("prefabs/dialogs/SinglePurchasePackDialog");
             Prefab.Add<SpriteRenderer>(pack, "Body/NP-background");
             foreach (string part in new[] { "NP-frame", "backgroundTop", "InnerContentArea" })
@@ -41,6 +51,29 @@ namespace DorveRo.Host.Prefabs
             packDialog.TimerTextObject = Text(pack, "Body/TimerText").gameObject;
             packDialog.PriceAmountObject = Text(pack, "Body/PriceText").gameObject;
             packDialog.PackageBonusTextObject = Text(pack, "Body/BonusText").gameObject;
+
+            GameObject success = Store("prefabs/Dialogs/SuccessfulChipPurchaseDialog");
+            Prefab.Child(success, "Body/NP-ChipStack");
+            Dialog<SuccessfulChipPurchaseDialog>(success, new[] { "DynamicText" }, new[] { "NP-okButton" });
+
+            // The bonus wheel of a bought bundle: before the spin its buy button, after it the summary; its wheel
+            // is built from the daily bonus bundle's parts.
+            GameObject bonus = Store("prefabs/Dialogs/BonusPurchaseDialog");
+            Prefab.Child(bonus, "Body/NP-backgroundTop");
+            BonusPurchaseDialog wheelDialog = Dialog<BonusPurchaseDialog>(bonus, new string[0], new[] { "NP-okButton", "NP-closeButton" });
+            Prefab.Set(wheelDialog, "preSpinUI", Prefab.Child(bonus, "Body/PreSpin"));
+            Prefab.Set(wheelDialog, "buyButton", Button(bonus, "Body/PreSpin/BuyButton"));
+            foreach (string text in new[] { "purchaseSpinTopText", "purchaseSpinInfoText", "maxMultiplierText" })
+                Prefab.Set(wheelDialog, text, Text(bonus, "Body/PreSpin/" + text));
+            Prefab.Set(wheelDialog, "purchaseMultiplierInfoText", Text(bonus, "Body/purchaseMultiplierInfoText"));
+            Prefab.Set(wheelDialog, "postSpinUI", Prefab.Child(bonus, "Body/PostSpin"));
+            Prefab.Set(wheelDialog, "chipIcon", Prefab.Child(bonus, "Body/PostSpin/ChipIcon"));
+            foreach (string text in new[] { "chipPackageValueText", "multiplierTitleText", "multiplierValueText", "totalChipsValueText" })
+                Prefab.Set(wheelDialog, text, Text(bonus, "Body/PostSpin/" + text));
+            BonusPurchaseWheel wheel = Prefab.Add<BonusPurchaseWheel>(bonus, "Body/Wheel");
+            Prefab.Set(wheel, "wheelCore", Prefab.Add<BonusPurchaseWheelCore>(bonus, "Body/Wheel/WheelCore"));
+            Prefab.Set(wheelDialog, "bonusWheel", wheel);
+            Prefab.New("Bundles/" + SlotsConfig.BUNDLE_DAILY_BONUS + "/prefabs/BonusSpinCenter");
         }
     }
 }

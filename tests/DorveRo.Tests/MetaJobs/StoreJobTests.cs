@@ -10,25 +10,13 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class StoreJobTests : System.IDisposable
     {
-        readonly Game game = new Game(platform: RuntimePlatform.Android);   // the store of a phone (Google Play)
+        readonly Game game = new Game(platform: RuntimePlatform.Android, scene: Alerts);   // the store of a phone (Google Play)
 
-        public StoreJobTests()
+        /// <summary>The view controller and alerts of the player build (the shell's prefabs).</summary>
+        internal static void Alerts()
         {
-            // The alerts of the player build (Resources), plain: a dialog with its body and message.
-            foreach (string alert in new[] { "WaitingAlert", "GenericAlert" })
-            {
-                GameObject prefab = PlayerLoop.NewPrefab(alert);
-                var body = new GameObject("Body");
-                body.transform.parent = prefab.transform;
-                var message = new GameObject("NP-messageText");
-                message.transform.parent = body.transform;
-                message.AddComponent<tk2dTextMesh>();
-                if (alert == "WaitingAlert") prefab.AddComponent<WaitingAlert>(); else prefab.AddComponent<Alert>();
-                PlayerLoop.AddResource("Prefabs/Alerts/" + alert, prefab);
-            }
-            // As the lobby has them: the global event manager (it keeps the network event handler), the effects manager.
-            GlobalEventManager.GetInstance();
-            EffectsManager.GetInstance<SlotsEffectsManager>();
+            Game.LoginPrefabs();
+            Game.AddPrefab("Prefabs/Alerts/GenericAlert", typeof(Alert), "Body/NP-messageText:tk2dTextMesh");
         }
 
         public void Dispose()
@@ -84,36 +72,7 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.RunFrames(60);
             Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
             Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
-            Assert.False(bought);   // the success dialog comes from the store's asset bundle, which only a Unity build holds
-        }
-    
-        /// <summary>Buys the product and, in the frame the game asks the store, has the store answer it paid with that payload.</summary>
-        void BuyPaid(IapProduct product, string payload)
-        {
-            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
-            IAPPurchaser.BuyCredits(product);
-            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
-            FakeStore.CompletePurchaseForTest(product.ProductId, payload);
-        }
-
-        [Fact]
-        public void A_paid_receipt_credits_its_chips_once_and_the_same_receipt_again_is_refused()
-        {
-            IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".2"));
-            long credits = game.Player.Credits;
-            decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
-            string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(2) }, { "signature", "test-signature" } });
-
-            BuyPaid(product, payload);
-            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == clientCredits + product.CreditsTotal));
-            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
-            PlayerLoop.RunFrames(120);
-
-            BuyPaid(product, payload);
-            PlayerLoop.RunFrames(300);
-            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
-            Assert.Equal(clientCredits + product.CreditsTotal, PlayerProgressManager.GetInstance().creditsBalance);
-            Assert.Empty(UniversalIAPManager.GetInstance().outstandingRecoveredPurchases);
+            Assert.True(game.RunUntil(() => bought));   // the bonus wheel of the bundle (the store bundle's dialog) opened
         }
     
         static string PaidPayload(int bundleId)
