@@ -804,6 +804,10 @@ public abstract class SlotsSubView : SubViewController
         transform.parent = ViewManager.GetInstance().viewAnchor.transform;
 		transform.localPosition = new Vector3(154f, yOffset, 0f);
 
+        // Built before the adventure's wait, which ends the build early when the adventure's assets fail: the
+        // bingo event's reel balls read the accumulator's view on every reel step.
+        yield return StartCoroutine(SlotsMetaControllers.GetInstance().BingoCtrl.CreateBingoAccumulator(this));
+
         AdventureQuest currentAdventure = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
         bool adventureExists = currentAdventure != null;
 
@@ -811,8 +815,8 @@ public abstract class SlotsSubView : SubViewController
         {
             float elapsedTime = 0.0f;
             // This waits up to about 20 seconds, counted in fixed time steps per frame, for
-            // adventure assets. If the controller becomes unreliable or time runs out, the whole
-            // build ends early and the bingo accumulator is skipped.
+            // adventure assets. If the controller becomes unreliable or time runs out, the rest of
+            // the build (the adventure accumulator) is skipped.
             while (!currentAdventure.AssetsReadyForView)
             {
                 Trace.TraceInformation("Waiting for the adventure assets");
@@ -884,8 +888,6 @@ public abstract class SlotsSubView : SubViewController
             // the callback re-checks the queue when it finishes.
             GlobalEventManager.GetInstance().AddToSuppresionQueue(onAnimateInComplete, 500);
         }
-
-        yield return StartCoroutine(SlotsMetaControllers.GetInstance().BingoCtrl.CreateBingoAccumulator(this));
 	}
 
 	private void HandlePopup(GameObject popupPrefab)

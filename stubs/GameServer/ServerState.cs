@@ -147,13 +147,35 @@ namespace GameServer
         /// <summary>SymbolsAtIndexPosition: the name of each symbol index used on the reels.</summary>
         public static readonly string[] SymbolNames = { "9", "10", "J", "Q", "K", "A", "M4", "M3", "M2", "M1", "WILD", "BONUS" };
 
-        /// <summary>MayanChief's symbols: its view spins its own symbol names (its AvailableSymbolsPerReel).</summary>
-        private static readonly string[] MayanChiefSymbolNames = { "MAN", "CHEST", "CUP", "JAGUAR", "BIRD", "RELIEF", "DOOR", "A", "K", "Q", "J", "TEN", "NINE" };
+        /// <summary>Each game's symbols, as its view spins them (its AvailableSymbolsPerReel) and its art names them.</summary>
+        private static readonly Dictionary<string, string[]> GameSymbolNames = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "AdornedPeacock", new[] { "PEACOCK", "WOMAN", "ZITHER", "BLUELILY", "PEACHLILY", "A", "K", "Q", "J", "TEN", "NINE", "JEWEL" } },
+            { "BullMystery", new[] { "FLOWER", "BULL", "TROPHY", "SHOES", "COIN", "HAT", "A", "K", "Q", "J", "TEN", "NINE" } },
+            { "ChinaMystery", new[] { "J", "TURTLE", "Q", "K", "MARK", "A", "COIN", "LANTERN", "POT", "TEN", "NINE", "WOMAN" } },
+            { "ChinaShores", new[] { "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "BALL", "POT", "TURTLE", "MARK", "PANDA" } },
+            { "DragonPhoenix", new[] { "NINE", "TEN", "J", "Q", "K", "A", "PHOENIX", "MARK", "BASKET", "INGOTS", "TURTLE", "KOI", "DRAGON" } },
+            { "FlyingFortune", new[] { "DRAGON", "CHARACTER", "LIONHEAD", "COIN", "LANTERN", "FAN", "A", "K", "Q", "J", "TEN", "NINE", "INNER" } },
+            { "LionFestival", new[] { "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD" } },
+            { "LionFestivalProgressive", new[] { "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD" } },
+            { "MagnifyingMagic", new[] { "NINE", "TEN", "J", "Q", "K", "A", "WOMAN", "POCKETWATCH", "WANDANDGLOVES", "BOOK", "LOCKANDKEY", "BOTTLE", "DOVE", "WOMANFULLLENGTH_0", "WOMANFULLLENGTH_1", "WOMANFULLLENGTH_2", "WOMANFULLLENGTH_3" } },
+            { "MaskedBallNights", new[] { "NINE", "CARRIAGE", "J", "DIAMOND", "A", "K", "MASK", "LAMP", "TEN", "WOMAN", "Q", "FAN" } },
+            { "MayanChief", new[] { "CHEST", "CUP", "JAGUAR", "BIRD", "RELIEF", "DOOR", "A", "K", "Q", "J", "TEN", "NINE", "MAN" } },
+            { "OpulentPhoenix", new[] { "PHOENIX_0", "PHOENIX_1", "PHOENIX_2", "PHOENIX_3", "PHOENIX_4", "PHOENIX_5", "PHOENIX_6", "WOMAN", "DRAGON", "VASE", "FAN", "HAIRPIN", "A", "K", "Q", "J", "TEN", "NINE", "SUN" } },
+            { "RichesDaikoku", new[] { "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN" } },
+            { "RichesWithDaikoku", new[] { "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN" } },
+            { "RichesDaikokuProgressive", new[] { "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN" } },
+            { "RioDreams", new[] { "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE", "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4" } },
+            { "SolsticeCelebration", new[] { "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN" } },
+            { "SparklingNightlife", new[] { "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER" } },
+            { "WildAztec", new[] { "MAN", "STATUE", "STAFF", "NECKLACE", "KNIFE", "A", "K", "Q", "J", "TEN", "NINE", "MASK", "MANWITHMASK" } },
+        };
 
-        /// <summary>The symbols of a game whose view spins its own symbol names; else SymbolNames.</summary>
+        /// <summary>The symbols of a slot game (SymbolNames for another game).</summary>
         public static string[] Symbols(string game)
         {
-            return string.Equals(game, "MayanChief", StringComparison.OrdinalIgnoreCase) ? MayanChiefSymbolNames : SymbolNames;
+            string[] names;
+            return game != null && GameSymbolNames.TryGetValue(game, out names) ? names : SymbolNames;
         }
 
         private static int StableHash(string text)

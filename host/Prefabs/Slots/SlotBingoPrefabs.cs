@@ -38,13 +38,19 @@ namespace DorveRo.Host.Prefabs
             Sprite<tk2dSlicedSprite>(progress, "ProgressBarBG");
             Sprite<tk2dSlicedSprite>(progress, "ProgressFill/MainFill");
             Sprite<tk2dClippedSprite>(progress, "ProgressFill/RightEndCap");
+            Sprite<tk2dSlicedSprite>(progress, "ProgressHilite");
+            Sprite<tk2dSlicedSprite>(progress, "ProgressFlash/MainFill");
+            Sprite<tk2dClippedSprite>(progress, "ProgressFlash/LeftEndCap");
+            Sprite<tk2dClippedSprite>(progress, "ProgressFlash/RightEndCap");
             ParticleSystem bubbles = Prefab.Add<ParticleSystem>(root, "Bubbles");
             ParticleSystem glow = Prefab.Add<ParticleSystem>(root, "CoinGlow");
             ParticleSystem pulse = Prefab.Add<ParticleSystem>(root, "CoinPulse");
             ParticleSystem change = Prefab.Add<ParticleSystem>(root, "TicketChange");
             GameObject indicator = Prefab.Child(root, "ProgressMeterSprite");
             OdometerWidgetController odometer = Prefab.Add<OdometerWidgetController>(root, "TicketOdometer");
-            odometer.WheelList = new List<OdometerWheel>();
+            OdometerWheel wheel = Prefab.Add<OdometerWheel>(odometer.gameObject, "Wheel");
+            wheel.NumberReel = Text(wheel.gameObject, "Numbers");
+            odometer.WheelList = new List<OdometerWheel> { wheel };
 
             BingoAccumulator accumulator = root.AddComponent<BingoAccumulator>();
             accumulator.SpecialEffectObject = effect;
@@ -65,6 +71,12 @@ namespace DorveRo.Host.Prefabs
             accumulator.coinGlowEffect = glow;
             accumulator.coinPulseEffect = pulse;
             accumulator.TicketChangeEffect = change;
+            accumulator.BetBanner = Sprite<tk2dSlicedSprite>(root, "BetBanner");
+            accumulator.BetBannerText = Text(root, "BetBanner/Text");
+            accumulator.BetBannerArrow = Sprite(root, "BetBanner/Arrow");
+            accumulator.BingoLogo = Sprite(root, "AccumRoundel/Logo");
+            accumulator.AccumArmSprite = Sprite<tk2dSlicedSprite>(root, "AccumArm");
+            config.AccumulatorHitEffect = PlayerLoop.NewPrefab("AccumulatorHitEffect");
         }
     }
 }

@@ -14,6 +14,130 @@ namespace DorveRo.Host.Prefabs
         static void RegisterGames()
         {
             MayanChief();
+            Texts(Game<AdornedPeacockSlotSubView>("AdornedPeacock", true, "PEACOCK", "WOMAN", "ZITHER", "BLUELILY", "PEACHLILY", "A", "K", "Q", "J", "TEN", "NINE", "JEWEL"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
+            GameObject bull = Game<BullMysterySlotSubView>("BullMystery", true, "FLOWER", "BULL", "TROPHY", "SHOES", "COIN", "HAT", "A", "K", "Q", "J", "TEN", "NINE");
+            // Its free-spin count's digits are sprites.
+            foreach (string digit in new[] { "Tens", "Ones" }) Sprite(bull, "FreeSpinsDialog/Banner/FreeSpinsNum/" + digit).gameObject.AddComponent<MeshRenderer>();
+            Prefab.Child(bull, "SuperFreeSpins").SetActive(false);
+            GameObject multiplier = GameAsset("BullMystery", "prefabs/Slots/MPF/SuperFreeSpinsMultiplier");
+            Text(multiplier, "Text");
+            Children(multiplier, "8x", "18x", "28x");
+            Game<ChinaMysterySlotsSubView>("ChinaMystery", true, "J", "TURTLE", "Q", "K", "MARK", "A", "COIN", "LANTERN", "POT", "TEN", "NINE", "WOMAN");
+            Children(Game<ChinaShoresSlotSubView>("ChinaShores", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "BALL", "POT", "TURTLE", "MARK", "PANDA"), "CenterReelHighlight01", "CenterReelHighlight02", "CenterReelHighlight03");
+            Texts(Game<DragonPhoenixSlotSubView>("DragonPhoenix", false, "NINE", "TEN", "J", "Q", "K", "A", "PHOENIX", "MARK", "BASKET", "INGOTS", "TURTLE", "KOI", "DRAGON"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones");
+            Prefab.Child(Registered("DragonPhoenix", "prefabs/Slots/MPF/DragonPhoenixSlotsBG"), "FireballToss");
+            Symbols(GameAsset("DragonPhoenix", "prefabs/Slots/Reels/GiantSlotSymbol"), "DragonPhoenix").AddComponent<SlotSymbolController>();
+            Sprite(GameAsset("DragonPhoenix", "Prefabs/Slots/Reels/Background"), "");
+            Children(Game<FlyingFortuneSlotsSubView>("FlyingFortune", false, "DRAGON", "CHARACTER", "LIONHEAD", "COIN", "LANTERN", "FAN", "A", "K", "Q", "J", "TEN", "NINE", "INNER"), "Normal/Dragon/Frame/Head", "Normal/Dragon/DragonFrameHeadEffects");
+            Inner("FlyingFortune");
+            CopyPasteFrames("FlyingFortune");
+            Children(GameAsset("FlyingFortune", "Prefabs/Slots/Reels/TallDragon"), "SymbolStack");
+            Game<LionFestivalSlotsSubView>("LionFestival", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
+            Game<LionFestivalProgressiveSlotsSubView>("LionFestivalProgressive", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
+            Texts(Game<MagnifyingMagicSlotSubView>("MagnifyingMagic", false, "NINE", "TEN", "J", "Q", "K", "A", "WOMAN", "POCKETWATCH", "WANDANDGLOVES", "BOOK", "LOCKANDKEY", "BOTTLE", "DOVE", "WOMANFULLLENGTH_0", "WOMANFULLLENGTH_1", "WOMANFULLLENGTH_2", "WOMANFULLLENGTH_3"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            Children(Game<MaskedBallNightsSlotsSubView>("MaskedBallNights", false, "NINE", "CARRIAGE", "J", "DIAMOND", "A", "K", "MASK", "LAMP", "TEN", "WOMAN", "Q", "FAN"), "FSMsg", "smoke_PS");
+            GameObject roundel = GameAsset("MaskedBallNights", "Prefabs/Slots/MPF/MaskedBallNightsRoundel");
+            roundel.AddComponent<BoxCollider>();
+            roundel.AddComponent<ScalingButton>();
+            Symbols(Prefab.Child(roundel, "FramePivot/Symbols"), "MaskedBallNights");
+            Prefab.Child(roundel, "FramePivot/Frame");
+            Children(GameAsset("MaskedBallNights", "Prefabs/FX/gem"), "gemSparkle_FX");
+            GameAsset("MaskedBallNights", "Prefabs/FX/crow_PS");
+            Game<OpulentPhoenixSlotSubView>("OpulentPhoenix", false, "PHOENIX_0", "PHOENIX_1", "PHOENIX_2", "PHOENIX_3", "PHOENIX_4", "PHOENIX_5", "PHOENIX_6", "WOMAN", "DRAGON", "VASE", "FAN", "HAIRPIN", "A", "K", "Q", "J", "TEN", "NINE", "SUN");
+            GameObject phoenix = Registered("OpulentPhoenix", "prefabs/Slots/Reels/SlotSymbol");
+            Symbol(Prefab.Child(phoenix, "INNER"));
+            Children(phoenix, "Frame/Top", "Frame/Middle", "Frame/Bottom");
+            Prefab.Child(phoenix, "Frame").SetActive(false);
+            GameAsset("OpulentPhoenix", "prefabs/Slots/Reels/PhoenixTopper").AddComponent<Animator>();
+            Texts(Game<RichesWithDaikokuSlotSubView>("RichesWithDaikoku", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            FullReelSymbols("RichesWithDaikoku", "SHIP");
+            Texts(Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            FullReelSymbols("RichesDaikokuProgressive", "SHIP");
+            Game<RioDreamsSlotsSubView>("RioDreams", false, "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE", "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4");
+            Texts(Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            FullReelSymbols("SolsticeCelebration", "WOMAN");
+            Texts(Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
+            Inner("SparklingNightlife");
+            CopyPasteFrames("SparklingNightlife");
+            Game<WildAztecSlotsSubView>("WildAztec", false, "MAN", "STATUE", "STAFF", "NECKLACE", "KNIFE", "A", "K", "Q", "J", "TEN", "NINE", "MASK", "MANWITHMASK");
+            Frame("WildAztec", "prefabs/Slots/Reels/StaticBonusFrame");
+            Frame("WildAztec", "prefabs/Slots/Reels/BonusFrame");
+        }
+
+        /// <summary>
+        /// A game's view and what every game's view loads: its background, its blank symbols and reel strips and,
+        /// where the game has them, its gong and balance bonus button. The background, for the game's own parts.
+        /// </summary>
+        public static GameObject Game<T>(string game, bool gongAndBalance, params string[] symbols) where T : SlotsSubView
+        {
+            string launch = game == "ChinaMystery" ? "Chinamystery" : game == "MaskedBallNights" ? "Maskedballnights" : game;
+            GameView<T>(launch);
+            // The games whose views read their symbols' controller as the one that can show a symbol inside another.
+            if (new[] { "AdornedPeacock", "FlyingFortune", "RichesWithDaikoku", "RichesDaikokuProgressive", "RioDreams", "SolsticeCelebration" }.Contains(game))
+                SymbolPrefab<MayanChiefSlotSymbolController>(game, symbols);
+            else
+                SymbolPrefab<SlotSymbolController>(game, symbols);
+            if (gongAndBalance)
+            {
+                Gong(game);
+                BalanceButton(game);
+            }
+            return Mpf(game);
+        }
+
+        /// <summary>Texts (a free-spin count's digits, with the renderer their fade reads; a win amount) at the paths below the parent.</summary>
+        static void Texts(GameObject parent, params string[] paths)
+        {
+            foreach (string path in paths) Text(parent, path).gameObject.AddComponent<MeshRenderer>();
+        }
+
+        /// <summary>
+        /// The symbol inside the game's symbol (INNER), which can show any symbol behind it; a symbol's background
+        /// (prefabs/Slots/Reels/BG) for the games that lay one behind each.
+        /// </summary>
+        static void Inner(string game)
+        {
+            GameObject symbol = Registered(game, "prefabs/Slots/Reels/SlotSymbol");
+            GameObject inner = Prefab.Child(symbol, "INNER");
+            foreach (Transform child in symbol.transform)
+            {
+                if (child.gameObject != inner) Symbol(Prefab.Child(inner, child.name));
+            }
+            inner.AddComponent<MayanChiefSlotSymbolController>();
+        }
+
+        /// <summary>A blank child per symbol of the game's symbol (a giant or full-reel symbol shows them too).</summary>
+        static GameObject Symbols(GameObject prefab, string game)
+        {
+            foreach (Transform symbol in Registered(game, "prefabs/Slots/Reels/SlotSymbol").transform)
+            {
+                if (symbol.name != "INNER") Symbol(Prefab.Child(prefab, symbol.name));
+            }
+            return prefab;
+        }
+
+        /// <summary>The reels' frames (source, others, the copy-paste reel's) with their effects, for the copy-paste games.</summary>
+        static void CopyPasteFrames(string game)
+        {
+            foreach (string frame in new[] { "SourceFrame", "Frame", "CopyPasteFrame" }) Frame(game, "prefabs/Slots/Reels/" + frame);
+        }
+
+        static void Frame(string game, string path)
+        {
+            Children(GameAsset(game, path), "FrameEffects/NormalModeIdle", "FrameEffects/NormalModeCopyPaste", "FrameEffects/FreeSpinModeIdle", "FrameEffects/FreeSpinModeCopyPaste");
+        }
+
+        /// <summary>
+        /// The games whose symbols sit on a background (prefabs/Slots/Reels/BG) and whose reels show a full-reel
+        /// symbol (FX/FullReelSymbol, its highlight and the tall symbol's transition).
+        /// </summary>
+        static void FullReelSymbols(string game, string tall)
+        {
+            Inner(game);
+            Sprite(GameAsset(game, "prefabs/Slots/Reels/BG"), "");
+            GameObject full = Symbols(GameAsset(game, "FX/FullReelSymbol"), game);
+            Children(full, "SymbolHighlightEffectCM", tall + "/ShipHighlight", tall + "/SymbolTransition", tall + "/NecklaceSparkle", "SymbolTransition/FullReelSprite");
+            full.AddComponent<SlotSymbolController>();
         }
 
         /// <summary>
@@ -31,6 +155,12 @@ namespace DorveRo.Host.Prefabs
         public static GameObject GameAsset(string game, string path)
         {
             return Prefab.New(Bundle(game) + path);
+        }
+
+        /// <summary>A prefab of the game's bundle built before.</summary>
+        static GameObject Registered(string game, string path)
+        {
+            return (GameObject)Resources.Load(Bundle(game) + path);
         }
 
         static string Bundle(string game)
@@ -51,20 +181,19 @@ namespace DorveRo.Host.Prefabs
             Text(dialogue, "WinAmount");
             dialogue.SetActive(false);
             GameObject plaque = Prefab.Child(mpf, "FreeSpinsDialog");
-            Text(plaque, "FreeSpinsNum/Tens");
-            Text(plaque, "FreeSpinsNum/Ones");
+            Texts(plaque, "FreeSpinsNum/Tens", "FreeSpinsNum/Ones");
             plaque.SetActive(false);
             return mpf;
         }
 
         /// <summary>
-        /// The reels' symbol (prefabs/Slots/Reels/SlotSymbol): a blank child per symbol of the game's own art (the
-        /// common ones join from their bundle), with the symbol controller; and the reel strips over the symbols.
+        /// The reels' symbol (prefabs/Slots/Reels/SlotSymbol): a blank child per symbol of the game (a view that loads
+        /// the common symbols' bundle adds them again), with the symbol controller; and the reel strips over the symbols.
         /// </summary>
         public static GameObject SymbolPrefab<T>(string game, IEnumerable<string> symbols) where T : SlotSymbolController
         {
             GameObject prefab = GameAsset(game, "prefabs/Slots/Reels/SlotSymbol");
-            foreach (string symbol in symbols.Except(new[] { "J", "Q", "K", "A", "TEN", "NINE" }))
+            foreach (string symbol in symbols)
             {
                 Symbol(Prefab.Child(prefab, symbol));
             }
