@@ -17,16 +17,7 @@ namespace DorveRo.Tests.Engine2
     /// </summary>
     public class GameEngine2StartTests : IDisposable
     {
-        readonly Game game = new Game(scene: () =>
-        {
-            // Prefabs of the player build that the view manager and the loaders instantiate.
-            Game.AddPrefab("Prefabs/Views/ViewController", typeof(ViewController));
-            Game.AddPrefab("Prefabs/Transitions/Menu/BackgroundV2", typeof(Transform));
-            Game.AddPrefab("Prefabs/Transitions/Menu/MenuTransition", typeof(MenuTransition));
-            Game.AddPrefab("Prefabs/Transitions/Game/GameTransition", typeof(GameTransition));
-            GameObject anchors = Game.AddPrefab("Prefabs/Views/NinePointAnchor", typeof(NinePointAnchor), "MiddleCenter:tk2dCameraAnchor");
-            anchors.GetComponent<NinePointAnchor>().middleCenter = anchors.GetComponentInChildren<tk2dCameraAnchor>();
-        });
+        readonly Game game = new Game();
 
         public void Dispose()
         {
@@ -38,15 +29,20 @@ namespace DorveRo.Tests.Engine2
             typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button.GetComponent<BaseButton>(), new object[] { true, true });
         }
 
-        [Fact]
-        public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
+        /// <summary>The lobby's Home view on the view controller's stack, as the start leaves it.</summary>
+        internal static void HomeOnStack()
         {
             ViewController views = ViewManager.GetInstance().GetViewController();
             var stack = (Stack)typeof(TieredController).GetField("subViewStack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(views);
             if (stack.Count == 0)
                 typeof(TieredController).GetMethod("PushSubView", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(views, new object[] { new MenuViewStackData("main", MessyUtilNeedsCleanup.GetPrefabPathForView("Home")), true, "" });
+        }
 
+        [Fact]
+        public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
+        {
+            HomeOnStack();
             EventManager.OnTransitionToGame("GoldenLanterns", null, ViewTransition.Type.GAME);
             // The base-game stage's art loaded, its strategies made from the definition, its state machine idle.
             StateMachine states = null;
