@@ -2,8 +2,6 @@
 // AndroidJavaClass/Object): part of the stand-in, not Unity's code. Plain values of a desktop player
 // without a graphics device; settings come from PlayerLoop.
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine
@@ -44,17 +42,10 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return PlayerLoop.Platform; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isPlaying { get { return !PlayerLoop.HasQuit; } }
-        public static bool isFocused { get { return true; } }
-        public static bool runInBackground { get; set; }
         public static string persistentDataPath { get { return PlayerLoop.PersistentDataPath; } }
-        public static string temporaryCachePath { get { return Path.Combine(PlayerLoop.PersistentDataPath, "cache"); } }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static string absoluteURL { get { return string.Empty; } }
-        public static string unityVersion { get { return "2017.1.0f3"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static int targetFrameRate
@@ -78,10 +69,8 @@ namespace UnityEngine
     {
         public static int width { get { return PlayerLoop.ScreenWidth; } }
         public static int height { get { return PlayerLoop.ScreenHeight; } }
-        public static float dpi { get { return 96f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool fullScreen { get; set; }
     }
 
     public sealed class SleepTimeout
@@ -104,7 +93,6 @@ namespace UnityEngine
         public static string graphicsDeviceName { get { return "Null Device"; } }
         public static string graphicsDeviceVendor { get { return string.Empty; } }
         public static int graphicsDeviceVendorID { get { return 0; } }
-        public static string graphicsDeviceVersion { get { return "NULL 1.0 [1.0]"; } }
         public static int graphicsMemorySize { get { return 0; } }
         public static int graphicsShaderLevel { get { return 0; } }
         public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
@@ -134,13 +122,11 @@ namespace UnityEngine
         public static int expirationDelay { get; set; } = 150 * 24 * 3600;
         public static bool CleanCache() { return true; }
         public static bool IsVersionCached(string url, Hash128 hash) { return false; }
-        public static bool IsVersionCached(string url, int version) { return false; }
     }
 
     public sealed class Network
     {
         public static void Disconnect() { }
-        public static void Disconnect(int timeout) { }
     }
 
     public sealed class PlayerPrefsException : Exception
@@ -156,14 +142,9 @@ namespace UnityEngine
 
         internal string ClassName { get; set; }
 
-        public void Call(string methodName, params object[] args) { }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-        public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
-        public void Set<FieldType>(string fieldName, FieldType val) { }
         public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-        public void SetStatic<FieldType>(string fieldName, FieldType val) { }
         public void Dispose() { }
     }
 
@@ -178,8 +159,6 @@ namespace UnityEngine
         readonly string m_Text;
 
         Hash128(string text) { m_Text = text; }
-
-        public bool isValid { get { return !string.IsNullOrEmpty(m_Text) && m_Text.Trim('0').Length > 0; } }
 
         public static Hash128 Parse(string hashString) { return new Hash128((hashString ?? string.Empty).ToLowerInvariant()); }
 

@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
@@ -71,28 +69,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> list = new List<Object>();
-            string dir = Path.Combine(PlayerLoop.ResourcesPath, path ?? string.Empty);
-            if (Directory.Exists(dir))
-                foreach (string file in Directory.GetFiles(dir))
-                {
-                    string rel = Path.Combine(path ?? string.Empty, Path.GetFileNameWithoutExtension(file));
-                    Object o = Load(rel, systemTypeInstance);
-                    if (o != null) list.Add(o);
-                }
-            return list.ToArray();
-        }
-
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(Load(path, type)); }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             GC.Collect();
@@ -104,28 +80,19 @@ namespace UnityEngine
     {
         readonly Object m_Asset;
         internal ResourceRequest(Object asset) { m_Asset = asset; }
-        public Object asset { get { return m_Asset; } }
     }
 
     /// <summary>No asset bundles exist here: a bundle holds nothing.</summary>
     public sealed class AssetBundle : Object
     {
         public bool Contains(string name) { return false; }
-        public Object LoadAsset(string name) { return null; }
-        public Object LoadAsset(string name, Type type) { return null; }
-        public T LoadAsset<T>(string name) where T : Object { return null; }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(); }
-        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(); }
-        public string[] GetAllAssetNames() { return new string[0]; }
         public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
-        public static AssetBundle LoadFromFile(string path) { return null; }
-        public static AssetBundle LoadFromMemory(byte[] binary) { return null; }
     }
 
     public sealed class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get { return null; } }
-        public Object[] allAssets { get { return new Object[0]; } }
     }
 
     /// <summary>JSON of the public fields and [SerializeField] fields (no properties), as Unity's serializer.</summary>
@@ -175,11 +142,6 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             return JsonConvert.DeserializeObject(json, type, s_Settings);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
         }
     }
 }

@@ -7,10 +7,6 @@ namespace UnityEngine
         public AudioClip() { }
 
         public float length { get; internal set; }
-        public int samples { get; internal set; }
-        public int channels { get; internal set; } = 1;
-        public int frequency { get; internal set; } = 44100;
-        public bool LoadAudioData() { return true; }
     }
 
     public sealed class AudioSource : Behaviour
@@ -24,10 +20,7 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public float panStereo { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
 
         public bool isPlaying
         {
@@ -39,28 +32,14 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get { return m_Playing && clip != null ? Mathf.Min(Time.unscaledTime - m_StartedAt, clip.length) : 0f; }
-            set { m_StartedAt = Time.unscaledTime - value; }
-        }
-
         public void Play() { m_Playing = true; m_Paused = false; m_StartedAt = Time.unscaledTime; }
-        public void Play(ulong delay) { Play(); }
         public void PlayDelayed(float delay) { m_Playing = true; m_Paused = false; m_StartedAt = Time.unscaledTime + delay; }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { m_Playing = false; m_Paused = false; }
         public void Pause() { m_Paused = true; }
-        public void UnPause() { m_Paused = false; }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
     public sealed class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

@@ -45,31 +45,6 @@ namespace UnityEngine
             return go != null ? (Object)clone : map[comp];
         }
 
-        internal static Object CloneUnder(Object original, Transform parent, bool worldSpace)
-        {
-            if (parent == null) return Clone(original, null, false, Vector3.zero, Quaternion.identity);
-            GameObject go = original as GameObject;
-            Component comp = original as Component;
-            if (go == null && comp == null) return CloneAsset(original);
-            GameObject source = go ?? comp.gameObject;
-
-            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            List<GameObject> made = new List<GameObject>();
-            GameObject clone = CloneTree(source, map, made);
-            clone.name = source.name + "(Clone)";
-            Transform t = clone.transform;
-            if (worldSpace)
-            {
-                t.localPosition = source.transform.position;
-                t.localRotation = source.transform.rotation;
-                t.localScale = source.transform.lossyScale;
-                t.SetParent(parent, true);
-            }
-            else t.SetParent(parent, false);
-            Finish(map, made, clone);
-            return go != null ? (Object)clone : map[comp];
-        }
-
         static Object CloneAsset(Object original)
         {
             Object copy;

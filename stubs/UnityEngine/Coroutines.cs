@@ -78,28 +78,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_IsDone = true;
-        internal float m_Progress = 1f;
 
         public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_Progress; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
-
-        Action<AsyncOperation> m_Completed;
-
-        internal void Complete()
-        {
-            m_IsDone = true;
-            m_Progress = 1f;
-            Action<AsyncOperation> c = m_Completed;
-            m_Completed = null;
-            if (c != null) c(this);
-        }
     }
 
     internal static class Scheduler
@@ -236,8 +216,6 @@ namespace UnityEngine
                 if (ReferenceEquals(c.m_Owner, owner)) Drop(c);
         }
 
-        internal static bool HasPending { get { return s_Routines.Count > 0 || s_Invokes.Count > 0; } }
-
         // ---- Invoke ----
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
         {
@@ -247,11 +225,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
         }
 
         internal static void RunInvokes()

@@ -37,7 +37,6 @@ namespace UnityEngine
 
         internal static void AddRoot(GameObject go) { if (!go.m_Destroyed && !s_Roots.Contains(go)) s_Roots.Add(go); }
         internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
-        internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
 
         internal static GameObject[] Roots(bool dontDestroyOnLoad)
         {
@@ -403,7 +402,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>An engine message (Awake, Start, Update, OnApplicationPause(bool), ...).</summary>
+        /// <summary>An engine message (Awake, Start, Update, ...).</summary>
         internal static bool SendMessageTo(Object target, string name, object arg) { return SendMessageTo(target, name, arg ?? NoArg, false); }
 
         /// <summary>Calls a message; an IEnumerator result runs as a coroutine, as Unity does for Start.</summary>

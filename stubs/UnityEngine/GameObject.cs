@@ -3,7 +3,6 @@
 // component lookup by type, SendMessage by method name.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -65,8 +64,6 @@ namespace UnityEngine
             set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
 
-        public bool CompareTag(string tag) { return m_Tag == tag; }
-
         public bool activeSelf { get { return m_ActiveSelf; } }
 
         public bool activeInHierarchy
@@ -80,8 +77,6 @@ namespace UnityEngine
         }
 
         public bool isStatic { get; set; }
-
-        public Scene scene { get { return m_DontDestroyOnLoad ? new Scene(1) : new Scene(0); } }
 
         public void SetActive(bool value)
         {
@@ -127,13 +122,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            CollectOwn(type, list);
-            return list.ToArray();
-        }
-
         public T[] GetComponents<T>()
         {
             List<Component> list = new List<Component>();
@@ -141,33 +129,11 @@ namespace UnityEngine
             return Cast<T>(list);
         }
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            return FindInChildren(this, type, includeInactive);
-        }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)FindInChildren(this, typeof(T), includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(this, type, includeInactive, list);
-            return list.ToArray();
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -193,16 +159,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.CollectOwn(typeof(T), list);
-            return Cast<T>(list);
         }
 
         internal void CollectOwn(Type type, List<Component> list)
@@ -244,8 +200,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, Engine.NoArg, options); }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -259,27 +213,11 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in m_Transform.m_Children.ToArray())
-                child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
-
         // ---- static lookup ----
         public static GameObject Find(string name)
         {
             return Engine.FindByPath(name);
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

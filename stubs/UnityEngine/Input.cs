@@ -18,9 +18,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public struct LocationInfo
@@ -29,17 +27,13 @@ namespace UnityEngine
         public float longitude { get { return 0f; } }
         public float altitude { get { return 0f; } }
         public float horizontalAccuracy { get { return 0f; } }
-        public float verticalAccuracy { get { return 0f; } }
         public double timestamp { get { return 0d; } }
     }
 
     public sealed class LocationService
     {
-        public bool isEnabledByUser { get { return false; } }
         public LocationServiceStatus status { get; private set; }
         public LocationInfo lastData { get { return new LocationInfo(); } }
-        public void Start() { Start(10f, 10f); }
-        public void Start(float desiredAccuracyInMeters) { Start(desiredAccuracyInMeters, 10f); }
         public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { status = LocationServiceStatus.Failed; }
         public void Stop() { status = LocationServiceStatus.Stopped; }
     }
@@ -52,30 +46,16 @@ namespace UnityEngine
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return false; } }
-        public static bool mousePresent { get { return false; } }
-        public static bool anyKey { get { return false; } }
-        public static bool anyKeyDown { get { return false; } }
         public static string inputString { get { return string.Empty; } }
         public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
         public static LocationService location { get { return s_Location; } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
 
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKey(string name) { return false; }
-        public static bool GetKeyDown(string name) { return false; }
-        public static bool GetKeyUp(string name) { return false; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
     }
 
     public sealed class TouchScreenKeyboard
@@ -85,14 +65,7 @@ namespace UnityEngine
         public string text { get; set; }
         public bool active { get; set; }
         public bool done { get; private set; }
-        public bool wasCanceled { get; private set; }
-        public static bool isSupported { get { return false; } }
-        public static bool hideInput { get; set; }
 
-        public static TouchScreenKeyboard Open(string text) { return new TouchScreenKeyboard(text); }
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return new TouchScreenKeyboard(text); }
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) { return new TouchScreenKeyboard(text); }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline) { return new TouchScreenKeyboard(text); }
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure) { return new TouchScreenKeyboard(text); }
     }
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         public override int GetHashCode() { return m_InstanceID; }
 
         public override bool Equals(object other)
@@ -83,17 +81,6 @@ namespace UnityEngine
             return Cloner.Clone(original, null, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Instantiate(original, parent, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            CheckOriginal(original);
-            return Cloner.CloneUnder(original, parent, instantiateInWorldSpace);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
@@ -102,11 +89,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, false);
         }
 
         static void CheckOriginal(Object original)
@@ -125,7 +107,6 @@ namespace UnityEngine
         }
 
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
         public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
 

@@ -19,22 +19,11 @@ namespace UnityEngine
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
         public bool isPaused { get { return m_Paused; } }
         public bool isStopped { get { return !m_Playing && !m_Paused; } }
-        public bool isEmitting { get { return isPlaying && m_EmissionEnabled; } }
         public float time { get; set; }
         public float duration { get; set; } = 5f;
-        public bool loop { get; set; } = true;
-        public bool playOnAwake { get; set; } = true;
         public Color startColor { get; set; } = Color.white;
         public float startDelay { get; set; }
-        public float startSize { get; set; } = 1f;
-        public float startSpeed { get; set; } = 5f;
-        public float startLifetime { get; set; } = 5f;
-        public float startRotation { get; set; }
-        public float playbackSpeed { get; set; } = 1f;
-        public float emissionRate { get { return m_Rate.constantMax; } set { m_Rate = new MinMaxCurve(value); } }
         public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
-        public int particleCount { get { return 0; } }
-        public int maxParticles { get; set; } = 1000;
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
@@ -42,16 +31,7 @@ namespace UnityEngine
         public void Play(bool withChildren) { m_Playing = true; m_Paused = false; ForChildren(withChildren, p => p.Play(false)); }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { m_Playing = false; m_Paused = false; time = 0f; ForChildren(withChildren, p => p.Stop(false)); }
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { Stop(withChildren); }
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { if (m_Playing) m_Paused = true; ForChildren(withChildren, p => p.Pause(false)); }
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { }
-        public bool IsAlive() { return IsAlive(true); }
-        public bool IsAlive(bool withChildren) { return isPlaying; }
         public void Emit(int count) { }
-        public void Simulate(float t) { Simulate(t, true, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true, true); }
         public void Simulate(float t, bool withChildren, bool restart) { Simulate(t, withChildren, restart, true); }
 
         public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
@@ -86,23 +66,7 @@ namespace UnityEngine
                 set { m_System.m_Rate = value; }
             }
 
-            public MinMaxCurve rateOverTime
-            {
-                get { return m_System.m_Rate; }
-                set { m_System.m_Rate = value; }
-            }
-
-            public int burstCount { get { return m_System.m_Bursts.Length; } }
-
             public void SetBursts(Burst[] bursts) { m_System.m_Bursts = bursts == null ? new Burst[0] : (Burst[])bursts.Clone(); }
-            public void SetBursts(Burst[] bursts, int size) { SetBursts(bursts); }
-
-            public int GetBursts(Burst[] bursts)
-            {
-                int n = Math.Min(bursts.Length, m_System.m_Bursts.Length);
-                Array.Copy(m_System.m_Bursts, bursts, n);
-                return n;
-            }
         }
 
         public struct MinMaxCurve
@@ -113,9 +77,6 @@ namespace UnityEngine
             public ParticleSystemCurveMode mode { get; set; }
             public float constantMin { get; set; }
             public float constantMax { get; set; }
-            public float constant { get { return constantMax; } set { constantMax = value; constantMin = value; } }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
         public struct Burst
@@ -138,12 +99,9 @@ namespace UnityEngine
     public struct Particle
     {
         public Vector3 position { get; set; }
-        public Vector3 velocity { get; set; }
         public float energy { get; set; }
         public float startEnergy { get; set; }
         public float size { get; set; }
-        public float rotation { get; set; }
-        public Color color { get; set; }
     }
 
     /// <summary>Legacy particle emitter: emits nothing, holds its settings and the particles set on it.</summary>
@@ -152,14 +110,12 @@ namespace UnityEngine
         Particle[] m_Particles = new Particle[0];
 
         public bool emit { get; set; } = true;
-        public bool enabled { get; set; } = true;
         public float minEmission { get; set; } = 10f;
         public float maxEmission { get; set; } = 10f;
         public float minSize { get; set; } = 0.1f;
         public float maxSize { get; set; } = 0.1f;
         public float minEnergy { get; set; } = 3f;
         public float maxEnergy { get; set; } = 3f;
-        public int particleCount { get { return m_Particles.Length; } }
 
         public Particle[] particles
         {
@@ -167,9 +123,6 @@ namespace UnityEngine
             set { m_Particles = value == null ? new Particle[0] : (Particle[])value.Clone(); }
         }
 
-        public void ClearParticles() { m_Particles = new Particle[0]; }
-        public void Emit() { }
-        public void Emit(int count) { }
         public void Simulate(float deltaTime) { }
     }
 }

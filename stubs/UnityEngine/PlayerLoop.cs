@@ -8,7 +8,6 @@
 //   PlayerLoop.RunUntil(cond, maxFrames)  frames until cond() is true (checked before each frame); true if met
 //   PlayerLoop.RunFor(seconds)            frames until that much unscaled game time has passed
 //   PlayerLoop.RunUntilQuit(maxFrames)    frames until Application.Quit (true if it quit)
-//   PlayerLoop.Pause(bool) / Focus(bool)  OnApplicationPause / OnApplicationFocus to every behaviour
 //   PlayerLoop.Reset()                    destroys every object, drops coroutines/invokes, resets Time,
 //                                         the quit state and the loaded PlayerPrefs (read again from file)
 //   PlayerLoop.AddResource(path, asset)   Resources.Load(path) answers asset (a TextAsset, Material, a prefab...)
@@ -208,10 +207,6 @@ namespace UnityEngine
             Engine.MakeAsset(go);
             return go;
         }
-
-        public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
-
-        public static void Focus(bool focused) { Engine.Broadcast("OnApplicationFocus", focused); }
 
         public static void Reset()
         {

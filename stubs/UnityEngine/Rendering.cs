@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine (rendering: Material, Shader, Renderer, sprites, textures, meshes, Camera,
 // TextMesh): part of the stand-in, not Unity's code. Nothing is drawn: these hold what is set so it can
 // be read back; Camera does the real screen <-> world math.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,8 +27,6 @@ namespace UnityEngine
             if (!s_Shaders.TryGetValue(name, out s)) s_Shaders[name] = s = new Shader { name = name };
             return s;
         }
-
-        public static int PropertyToID(string name) { return Animator.StringToHash(name); }
     }
 
     public class Material : Object
@@ -52,7 +49,6 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         T Get<T>(string key, T fallback)
         {
@@ -70,18 +66,12 @@ namespace UnityEngine
         public Color GetColor(string propertyName) { return Get(propertyName, propertyName == "_Color" ? Color.white : new Color(0f, 0f, 0f, 0f)); }
         public void SetFloat(string propertyName, float value) { m_Props[propertyName] = value; }
         public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-        public void SetInt(string propertyName, int value) { m_Props[propertyName] = (float)value; }
-        public int GetInt(string propertyName) { return (int)Get(propertyName, 0f); }
         public void SetVector(string propertyName, Vector4 vector) { m_Props[propertyName] = vector; }
-        public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
         public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Props[propertyName] = matrix; }
-        public Matrix4x4 GetMatrix(string propertyName) { return Get(propertyName, Matrix4x4.identity); }
         public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
         public void SetTextureOffset(string propertyName, Vector2 offset) { m_Props[propertyName + "#offset"] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "#offset", Vector2.zero); }
-        public void SetTextureScale(string propertyName, Vector2 scale) { m_Props[propertyName + "#scale"] = scale; }
-        public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "#scale", Vector2.one); }
     }
 
     public class Texture : Object
@@ -91,9 +81,6 @@ namespace UnityEngine
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     public sealed class Texture2D : Texture
@@ -108,19 +95,6 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get; private set; }
-
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height) { m_Width = width; m_Height = height; return true; }
-
-        public Color GetPixel(int x, int y) { return new Color(0f, 0f, 0f, 0f); }
-        public void SetPixel(int x, int y, Color color) { }
-        public Color[] GetPixels() { return new Color[Math.Max(0, m_Width * m_Height)]; }
-        public void SetPixels(Color[] colors) { }
-
-        public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
     /// <summary>Image decoding: the texture takes the image's size (PNG or JPEG), its pixels stay blank.</summary>
@@ -191,8 +165,6 @@ namespace UnityEngine
             }
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture == null ? string.Empty : texture.name };
@@ -211,11 +183,8 @@ namespace UnityEngine
         bool Instanced { get { return ReferenceEquals(m_InstancedFor, m_Token); } set { m_InstancedFor = value ? m_Token : null; } }
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return false; } }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool receiveShadows { get; set; }
 
         /// <summary>The renderer's own copy of its shared material (made at first use, as Unity does).</summary>
         public Material material
@@ -245,12 +214,6 @@ namespace UnityEngine
             set { m_Materials = value; if (value != null && value.Length > 0) { m_SharedMaterial = value[0]; Instanced = true; } }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return m_Materials ?? (m_SharedMaterial == null ? new Material[0] : new[] { m_SharedMaterial }); }
-            set { materials = value; }
-        }
-
         /// <summary>World bounds: the local bounds moved and scaled by the transform.</summary>
         public Bounds bounds
         {
@@ -277,8 +240,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         internal override Bounds LocalBounds()
         {
@@ -291,15 +252,10 @@ namespace UnityEngine
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public void Clear() { }
     }
 
     public sealed class LineRenderer : Renderer
     {
-        public int positionCount { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public void SetPosition(int index, Vector3 position) { }
     }
 
     public sealed class Mesh : Object
@@ -348,9 +304,6 @@ namespace UnityEngine
             b.SetMinMax(min, max);
             bounds = b;
         }
-
-        public void RecalculateNormals() { }
-        public void MarkDynamic() { }
     }
 
     public sealed class MeshFilter : Component
@@ -362,12 +315,6 @@ namespace UnityEngine
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = string.Empty;
-        public Color color { get; set; } = Color.white;
-        public TextAnchor anchor { get; set; }
-        public TextAlignment alignment { get; set; }
-        public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
-        public float lineSpacing { get; set; } = 1f;
     }
 
     /// <summary>A camera looking down its +z axis; screen (0,0) is the lower left corner.</summary>
@@ -386,36 +333,18 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> list = new List<Camera>();
-                foreach (Camera c in Object.FindObjectsOfType<Camera>()) if (c.enabled) list.Add(c);
-                return list.ToArray();
-            }
-        }
-
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public Matrix4x4 projectionMatrix { get; set; } = Matrix4x4.identity;
-        public bool useOcclusionCulling { get; set; } = true;
 
         public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
         public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
         public Rect pixelRect { get { return new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight); } }
         public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
-
-        public void ResetProjectionMatrix() { projectionMatrix = Matrix4x4.identity; }
-        public void Render() { }
 
         Vector3 ToCamera(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
         Vector3 FromCamera(Vector3 local) { return transform.position + transform.rotation * local; }
@@ -450,29 +379,12 @@ namespace UnityEngine
             return FromCamera(new Vector3((position.x - 0.5f) * 2f * halfW, (position.y - 0.5f) * 2f * halfH, z));
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            Rect p = pixelRect;
-            return new Vector3((position.x - p.x) / p.width, (position.y - p.y) / p.height, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect p = pixelRect;
-            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
-        }
-
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             if (orthographic) return new Ray(near, transform.rotation * Vector3.forward);
             Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
             return new Ray(near, far - near);
-        }
-
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            return ScreenPointToRay(ViewportToScreenPoint(position));
         }
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine
         public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float realtimeSinceStartup { get { return PlayerLoop.Realtime(); } }
-        public static float timeSinceLevelLoad { get { return s_Time; } }
-        public static float fixedTime { get { return s_Time; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
 

@@ -132,8 +132,6 @@ namespace UnityEngine
         public string url { get { return m_Url; } }
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_IsDone ? 1f : 0f; } }
-        public float uploadProgress { get { return m_IsDone ? 1f : 0f; } }
-        public int bytesDownloaded { get { return m_IsDone ? m_Bytes.Length : 0; } }
         public ThreadPriority threadPriority { get; set; }
 
         public string error { get { return m_IsDone ? m_Error : null; } }
@@ -168,11 +166,7 @@ namespace UnityEngine
             }
         }
 
-        public Texture2D textureNonReadable { get { return texture; } }
-
         public AudioClip audioClip { get { return m_IsDone && m_Error == null ? new AudioClip() : null; } }
-
-        public AudioClip GetAudioClip() { return audioClip; }
 
         /// <summary>Downloaded data is never an asset bundle here.</summary>
         public AssetBundle assetBundle { get { return null; } }
@@ -189,9 +183,7 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return new WWW(url); }
 
         public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
 
@@ -201,9 +193,6 @@ namespace UnityEngine
             if (s.Length == 0) return string.Empty;
             return WebUtility.UrlEncode(s);
         }
-
-        public static string UnEscapeURL(string s) { return s == null ? null : WebUtility.UrlDecode(s); }
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
     }
 
     /// <summary>The HTTP client and the requests in flight (the frame loop can wait for them).</summary>
