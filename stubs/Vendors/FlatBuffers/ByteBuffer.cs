@@ -28,8 +28,6 @@ namespace FlatBuffers
 
         public byte[] Data { get { return _buffer; } }
 
-        public void Reset() { _pos = 0; }
-
         public byte[] ToArray(int pos, int len)
         {
             var arr = new byte[len];
@@ -44,30 +42,16 @@ namespace FlatBuffers
         }
 
         public byte Get(int index) { Check(index, 1); return _buffer[index]; }
-        public sbyte GetSbyte(int index) { Check(index, 1); return (sbyte)_buffer[index]; }
         public short GetShort(int offset) { Check(offset, 2); return BinaryPrimitives.ReadInt16LittleEndian(_buffer.AsSpan(offset)); }
-        public ushort GetUshort(int offset) { Check(offset, 2); return BinaryPrimitives.ReadUInt16LittleEndian(_buffer.AsSpan(offset)); }
         public int GetInt(int offset) { Check(offset, 4); return BinaryPrimitives.ReadInt32LittleEndian(_buffer.AsSpan(offset)); }
-        public uint GetUint(int offset) { Check(offset, 4); return BinaryPrimitives.ReadUInt32LittleEndian(_buffer.AsSpan(offset)); }
-        public long GetLong(int offset) { Check(offset, 8); return BinaryPrimitives.ReadInt64LittleEndian(_buffer.AsSpan(offset)); }
-        public ulong GetUlong(int offset) { Check(offset, 8); return BinaryPrimitives.ReadUInt64LittleEndian(_buffer.AsSpan(offset)); }
-        public float GetFloat(int offset) { Check(offset, 4); return BinaryPrimitives.ReadSingleLittleEndian(_buffer.AsSpan(offset)); }
-        public double GetDouble(int offset) { Check(offset, 8); return BinaryPrimitives.ReadDoubleLittleEndian(_buffer.AsSpan(offset)); }
 
         public void PutByte(int offset, byte value) { Check(offset, 1); _buffer[offset] = value; }
-        public void PutSbyte(int offset, sbyte value) { Check(offset, 1); _buffer[offset] = (byte)value; }
         public void PutByte(int offset, byte value, int count)
         {
             Check(offset, count);
             for (int i = 0; i < count; i++) _buffer[offset + i] = value;
         }
         public void PutShort(int offset, short value) { Check(offset, 2); BinaryPrimitives.WriteInt16LittleEndian(_buffer.AsSpan(offset), value); }
-        public void PutUshort(int offset, ushort value) { Check(offset, 2); BinaryPrimitives.WriteUInt16LittleEndian(_buffer.AsSpan(offset), value); }
         public void PutInt(int offset, int value) { Check(offset, 4); BinaryPrimitives.WriteInt32LittleEndian(_buffer.AsSpan(offset), value); }
-        public void PutUint(int offset, uint value) { Check(offset, 4); BinaryPrimitives.WriteUInt32LittleEndian(_buffer.AsSpan(offset), value); }
-        public void PutLong(int offset, long value) { Check(offset, 8); BinaryPrimitives.WriteInt64LittleEndian(_buffer.AsSpan(offset), value); }
-        public void PutUlong(int offset, ulong value) { Check(offset, 8); BinaryPrimitives.WriteUInt64LittleEndian(_buffer.AsSpan(offset), value); }
-        public void PutFloat(int offset, float value) { Check(offset, 4); BinaryPrimitives.WriteSingleLittleEndian(_buffer.AsSpan(offset), value); }
-        public void PutDouble(int offset, double value) { Check(offset, 8); BinaryPrimitives.WriteDoubleLittleEndian(_buffer.AsSpan(offset), value); }
     }
 }

@@ -35,22 +35,6 @@ namespace FlatBuffers
         /// <summary>Bytes written so far, i.e. the offset of the last thing written.</summary>
         public int Offset { get { return _bb.Length - _space; } }
 
-        /// <summary>The underlying buffer; after Finish its Position marks where the data starts.</summary>
-        public ByteBuffer DataBuffer { get { return _bb; } }
-
-        public void Clear()
-        {
-            _space = _bb.Length;
-            _bb.Reset();
-            _minAlign = 1;
-            Array.Clear(_vtable, 0, _vtable.Length);
-            _vtableSize = -1;
-            _objectStart = 0;
-            _vtables.Clear();
-            _vectorNumElems = 0;
-            _nested = false;
-        }
-
         public void Pad(int size)
         {
             _space -= size;
@@ -88,28 +72,14 @@ namespace FlatBuffers
         }
 
         public void PutBool(bool x) { _space -= 1; _bb.PutByte(_space, (byte)(x ? 1 : 0)); }
-        public void PutSbyte(sbyte x) { _space -= 1; _bb.PutSbyte(_space, x); }
         public void PutByte(byte x) { _space -= 1; _bb.PutByte(_space, x); }
         public void PutShort(short x) { _space -= 2; _bb.PutShort(_space, x); }
-        public void PutUshort(ushort x) { _space -= 2; _bb.PutUshort(_space, x); }
         public void PutInt(int x) { _space -= 4; _bb.PutInt(_space, x); }
-        public void PutUint(uint x) { _space -= 4; _bb.PutUint(_space, x); }
-        public void PutLong(long x) { _space -= 8; _bb.PutLong(_space, x); }
-        public void PutUlong(ulong x) { _space -= 8; _bb.PutUlong(_space, x); }
-        public void PutFloat(float x) { _space -= 4; _bb.PutFloat(_space, x); }
-        public void PutDouble(double x) { _space -= 8; _bb.PutDouble(_space, x); }
 
         public void AddBool(bool x) { Prep(1, 0); PutBool(x); }
-        public void AddSbyte(sbyte x) { Prep(1, 0); PutSbyte(x); }
         public void AddByte(byte x) { Prep(1, 0); PutByte(x); }
         public void AddShort(short x) { Prep(2, 0); PutShort(x); }
-        public void AddUshort(ushort x) { Prep(2, 0); PutUshort(x); }
         public void AddInt(int x) { Prep(4, 0); PutInt(x); }
-        public void AddUint(uint x) { Prep(4, 0); PutUint(x); }
-        public void AddLong(long x) { Prep(8, 0); PutLong(x); }
-        public void AddUlong(ulong x) { Prep(8, 0); PutUlong(x); }
-        public void AddFloat(float x) { Prep(4, 0); PutFloat(x); }
-        public void AddDouble(double x) { Prep(8, 0); PutDouble(x); }
 
         /// <summary>Writes a 32-bit offset to something written earlier, relative to where it lands.</summary>
         public void AddOffset(int off)
@@ -152,12 +122,6 @@ namespace FlatBuffers
                 throw new Exception("FlatBuffers: object serialization must not be nested.");
         }
 
-        private void Nested(int obj)
-        {
-            if (obj != Offset)
-                throw new Exception("FlatBuffers: struct must be serialized inline.");
-        }
-
         public void StartObject(int numfields)
         {
             if (numfields < 0)
@@ -181,18 +145,10 @@ namespace FlatBuffers
         }
 
         public void AddBool(int o, bool x, bool d) { if (ForceDefaults || x != d) { AddBool(x); Slot(o); } }
-        public void AddSbyte(int o, sbyte x, sbyte d) { if (ForceDefaults || x != d) { AddSbyte(x); Slot(o); } }
         public void AddByte(int o, byte x, byte d) { if (ForceDefaults || x != d) { AddByte(x); Slot(o); } }
         public void AddShort(int o, short x, int d) { if (ForceDefaults || x != d) { AddShort(x); Slot(o); } }
-        public void AddUshort(int o, ushort x, ushort d) { if (ForceDefaults || x != d) { AddUshort(x); Slot(o); } }
         public void AddInt(int o, int x, int d) { if (ForceDefaults || x != d) { AddInt(x); Slot(o); } }
-        public void AddUint(int o, uint x, uint d) { if (ForceDefaults || x != d) { AddUint(x); Slot(o); } }
-        public void AddLong(int o, long x, long d) { if (ForceDefaults || x != d) { AddLong(x); Slot(o); } }
-        public void AddUlong(int o, ulong x, ulong d) { if (ForceDefaults || x != d) { AddUlong(x); Slot(o); } }
-        public void AddFloat(int o, float x, double d) { if (ForceDefaults || x != d) { AddFloat(x); Slot(o); } }
-        public void AddDouble(int o, double x, double d) { if (ForceDefaults || x != d) { AddDouble(x); Slot(o); } }
         public void AddOffset(int o, int x, int d) { if (x != d) { AddOffset(x); Slot(o); } }
-        public void AddStruct(int voffset, int x, int d) { if (x != d) { Nested(x); Slot(voffset); } }
 
         /// <summary>
         /// Finishes the current object: writes its vtable (or points at an identical earlier one) and
@@ -253,17 +209,7 @@ namespace FlatBuffers
             return vtableLoc;
         }
 
-        /// <summary>Checks that a required field of the table at offset table was written.</summary>
-        public void Required(int table, int field)
-        {
-            int tablePos = _bb.Length - table;
-            int vtablePos = tablePos - _bb.GetInt(tablePos);
-            bool ok = _bb.GetShort(vtablePos + field) != 0;
-            if (!ok)
-                throw new InvalidOperationException("FlatBuffers: field " + field + " must be set");
-        }
-
-        /// <summary>Writes the root offset; the data then runs from DataBuffer.Position to the end.</summary>
+        /// <summary>Writes the root offset; the data then runs from the buffer's Position to the end.</summary>
         public void Finish(int rootTable)
         {
             Prep(_minAlign, sizeof(int));

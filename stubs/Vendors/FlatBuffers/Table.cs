@@ -11,8 +11,6 @@ namespace FlatBuffers
         protected int bb_pos;
         protected ByteBuffer bb;
 
-        public ByteBuffer ByteBuffer { get { return bb; } }
-
         /// <summary>Offset of the field at vtableOffset from the table start, or 0 when the field is absent.</summary>
         protected int __offset(int vtableOffset)
         {
@@ -50,15 +48,6 @@ namespace FlatBuffers
         {
             offset += bb_pos;
             return offset + bb.GetInt(offset) + sizeof(int);
-        }
-
-        /// <summary>Points t at the table a union field refers to.</summary>
-        protected TTable __union<TTable>(TTable t, int offset) where TTable : Table
-        {
-            offset += bb_pos;
-            t.bb_pos = offset + bb.GetInt(offset);
-            t.bb = bb;
-            return t;
         }
 
         /// <summary>True when the four bytes after the root offset spell ident.</summary>

@@ -19,9 +19,6 @@ public abstract class AbstractGoSplineSolver
     private List<float> _lookupLengths;
     private List<float> _lookupTimes;
 
-    public List<Vector3> nodes { get { return _nodes; } }
-    public float pathLength { get { return _pathLength; } }
-
     /// <summary>Measures the curve by sampling it, for constant-speed movement along it.</summary>
     public virtual void buildPath()
     {

@@ -12,18 +12,7 @@ public class GoTweenCollectionConfig
     public GoUpdateType propertyUpdateType = GoUpdateType.Update;
     public Action<AbstractGoTween> onCompleteHandler;
 
-    public GoTweenCollectionConfig setIterations(int iterations) { this.iterations = iterations; return this; }
-
-    public GoTweenCollectionConfig setIterations(int iterations, GoLoopType loopType)
-    {
-        this.iterations = iterations;
-        this.loopType = loopType;
-        return this;
-    }
-
     public GoTweenCollectionConfig setUpdateType(GoUpdateType setUpdateType) { propertyUpdateType = setUpdateType; return this; }
-
-    public GoTweenCollectionConfig onComplete(Action<AbstractGoTween> onComplete) { onCompleteHandler = onComplete; return this; }
 }
 
 public class AbstractGoTweenCollection : AbstractGoTween

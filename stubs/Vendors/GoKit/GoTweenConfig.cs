@@ -72,16 +72,7 @@ public class GoTweenConfig
         return this;
     }
 
-    public GoTweenConfig setDelay(float seconds) { delay = seconds; return this; }
-
     public GoTweenConfig setIterations(int iterations) { this.iterations = iterations; return this; }
-
-    public GoTweenConfig setIterations(int iterations, GoLoopType loopType)
-    {
-        this.iterations = iterations;
-        this.loopType = loopType;
-        return this;
-    }
 
     public GoTweenConfig setEaseType(GoEaseType easeType) { this.easeType = easeType; return this; }
 

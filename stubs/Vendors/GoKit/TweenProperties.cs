@@ -62,8 +62,6 @@ public class PositionTweenProperty : AbstractTweenProperty
         _useLocalPosition = useLocalPosition;
     }
 
-    public bool useLocalPosition { get { return _useLocalPosition; } }
-
     public override bool validateTarget(object target)
     {
         return target is Transform;

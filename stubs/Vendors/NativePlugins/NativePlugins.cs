@@ -24,9 +24,6 @@ public class LocalNotifications
 
     private static readonly Dictionary<int, string> scheduled = new Dictionary<int, string>();
 
-    /// <summary>The notifications scheduled and not cancelled: id to title.</summary>
-    public static IDictionary<int, string> Scheduled { get { return scheduled; } }
-
     public static void SendNotification(int id, long delay, string title, string message, Color32 bgColor, bool sound = true, bool vibrate = true, bool lights = true, string bigIcon = "", NotificationExecuteMode executeMode = NotificationExecuteMode.Inexact)
     {
         scheduled[id] = title;

@@ -19,7 +19,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
         void ConfirmPendingPurchase(Product product);
     }
 
@@ -52,7 +51,6 @@ namespace UnityEngine.Purchasing.Extension
 
     public interface IStoreCallback
     {
-        void OnSetupFailed(InitializationFailureReason reason);
         void OnProductsRetrieved(List<ProductDescription> products);
         void OnPurchaseSucceeded(string storeSpecificId, string receipt, string transactionIdentifier);
         void OnPurchaseFailed(PurchaseFailureDescription desc);

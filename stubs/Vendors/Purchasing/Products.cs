@@ -1,6 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): products, their definitions and metadata, and the enums.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.Purchasing
@@ -109,8 +108,6 @@ namespace UnityEngine.Purchasing
         }
 
         public Product[] all { get { return products; } }
-
-        public HashSet<Product> set { get { return new HashSet<Product>(products); } }
 
         public Product WithID(string id)
         {

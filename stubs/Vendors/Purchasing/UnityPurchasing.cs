@@ -34,12 +34,6 @@ namespace UnityEngine.Purchasing
 
         internal IList<IPurchasingModule> Modules { get { return modules; } }
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type)
-        {
-            definitions.Add(new ProductDefinition(id, type));
-            return this;
-        }
-
         public ConfigurationBuilder AddProducts(IEnumerable<ProductDefinition> products)
         {
             foreach (ProductDefinition p in products)
@@ -125,17 +119,6 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get { return collection; } }
 
-        public void InitiatePurchase(string productId)
-        {
-            Product p = collection.WithID(productId);
-            if (p == null)
-            {
-                Debug.LogWarning("Unity IAP: unknown product " + productId);
-                return;
-            }
-            InitiatePurchase(p);
-        }
-
         public void InitiatePurchase(Product product)
         {
             if (product == null)
@@ -156,11 +139,6 @@ namespace UnityEngine.Purchasing
             product.receipt = null;
             product.transactionID = null;
             store.FinishTransaction(product.definition, transactionId);
-        }
-
-        public void OnSetupFailed(InitializationFailureReason reason)
-        {
-            listener.OnInitializeFailed(reason);
         }
 
         public void OnProductsRetrieved(List<ProductDescription> descriptions)

@@ -39,11 +39,6 @@ public class Supersonic
         });
     }
 
-    public bool isRewardedVideoAvailable()
-    {
-        return rewardedVideoReady && !playing;
-    }
-
     public void showRewardedVideo()
     {
         if (!rewardedVideoReady || playing)

@@ -4,17 +4,11 @@ using UnityEngine;
 
 public class tk2dAnimatedSprite : tk2dSprite
 {
-    public int clipId;
     public bool Playing { get; private set; }
 
     public void Play()
     {
         Playing = true;
-    }
-
-    public void Stop()
-    {
-        Playing = false;
     }
 }
 
@@ -27,10 +21,5 @@ public class tk2dSpriteAnimator : MonoBehaviour
     {
         CurrentFrame = frame;
         Playing = true;
-    }
-
-    public void Stop()
-    {
-        Playing = false;
     }
 }

@@ -88,16 +88,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
         }
     }
 
-    public bool FlipY
-    {
-        get { return _scale.y < 0; }
-        set
-        {
-            if (value != FlipY)
-                scale = new Vector3(_scale.x, -_scale.y, _scale.z);
-        }
-    }
-
     public int SortingOrder
     {
         get { return sortingOrder; }
@@ -139,11 +129,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
         if (Collection == null)
             Collection = tk2dSpriteCollectionData.Placeholder;
         return Collection.GetSpriteIdByName(name);
-    }
-
-    public bool SetSprite(int newSpriteId)
-    {
-        return SetSprite(Collection, newSpriteId);
     }
 
     /// <summary>Shows the named sprite of the current collection (one is made if the sprite has none).</summary>

@@ -27,9 +27,6 @@ public class tk2dCameraResolutionOverride
     public string name;
     public MatchByType matchBy = MatchByType.Resolution;
     public AutoScaleMode autoScaleMode = AutoScaleMode.None;
-    public int width;
-    public int height;
-    public float scale = 1.0f;
 }
 
 public class tk2dCamera : MonoBehaviour

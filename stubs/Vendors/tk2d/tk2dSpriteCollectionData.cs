@@ -8,12 +8,8 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 {
     public string spriteCollectionName;
     public tk2dSpriteDefinition[] spriteDefinitions = new tk2dSpriteDefinition[0];
-    public Material[] materials = new Material[0];
 
     private static tk2dSpriteCollectionData placeholder;
-
-    /// <summary>The collection itself (a collection can stand for a platform-specific one in tk2d).</summary>
-    public tk2dSpriteCollectionData inst { get { return this; } }
 
     public int Count { get { return spriteDefinitions.Length; } }
 

@@ -5,7 +5,6 @@ using UnityEngine;
 public class tk2dSpriteDefinition
 {
     public string name;
-    public Material material;
     public Material materialInst;
     /// <summary>Corners lower-left, lower-right, upper-left, upper-right of the sprite in its texture.</summary>
     public Vector2[] uvs = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };

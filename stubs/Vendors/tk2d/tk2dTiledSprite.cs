@@ -20,12 +20,6 @@ public class tk2dTiledSprite : tk2dBaseSprite
         }
     }
 
-    public Anchor anchor
-    {
-        get { return _anchor; }
-        set { _anchor = value; }
-    }
-
     public override Bounds GetBounds()
     {
         tk2dSpriteDefinition def = CurrentSprite;
