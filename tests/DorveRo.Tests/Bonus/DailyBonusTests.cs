@@ -12,53 +12,20 @@ namespace DorveRo.Tests.Bonus
 
         public void Dispose() { lobby.Dispose(); }
 
-        static GameObject Child(GameObject parent, string path)
-        {
-            GameObject go = parent;
-            foreach (string name in path.Split('/'))
-            {
-                Transform found = go.transform.Find(name);
-                if (found == null) { GameObject c = new GameObject(name); c.transform.parent = go.transform; found = c.transform; }
-                go = found.gameObject;
-            }
-            return go;
-        }
-
-        /// <summary>
-        /// The wheel view as its PrepareView leaves it (wheel, title, spin button from the daily bonus bundle, which only a
-        /// Unity build holds), with the state the spin answered.
-        /// </summary>
-        static DailyBonusSubView WheelView(DailyBonus state)
-        {
-            GameObject root = new GameObject("DailyBonus");
-            root.SetActive(false);
-            DailyBonusSubView view = root.AddComponent<DailyBonusSubView>();
-            view.wheelCore = Child(root, "Wheel").AddComponent<DailyBonusCore>();
-            GameObject title = Child(root, "DailyBonusTitle");
-            Child(title, "Body/Intro");
-            Child(title, "Body/Partner/partnerText").AddComponent<tk2dTextMesh>();
-            foreach (string value in new[] { "cvalue", "lvalue", "tvalue" }) Child(title, "Body/Values/" + value).AddComponent<tk2dTextMesh>();
-            foreach (string icon in new[] { "Loyalty", "Chip", "Token" }) Child(title, "Body/Values/" + icon);
-            SlotJobs.SlotGame.Set(view, "title", title);
-            SlotJobs.SlotGame.Set(view, "spinButton", Child(root, "SpinButton").AddComponent<SpinButton>());
-            SlotJobs.SlotGame.Set(view, "state", state);
-            root.SetActive(true);
-            return view;
-        }
-
         [Fact]
         public void The_wheel_a_new_players_start_spins_stops_on_the_servers_wedge_and_the_claim_pays_it()
         {
-            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().dailyBonusState != null));
-            DailyBonus state = TimedBonusManager.GetInstance().dailyBonusState;
+            // The start's first screen: the wheel, its spin button given once it has opened.
+            SpinButton spin = null;
+            Assert.True(lobby.RunUntil(() => Home.Screen is DailyBonusSubView && (spin = Home.Screen.GetComponentInChildren<SpinButton>()) != null && spin.IsEnabled));
+            var view = (DailyBonusSubView)Home.Screen;
+            var state = (DailyBonus)SlotJobs.SlotGame.Field(view, "state").GetValue(view);
             GameServer.DailyWheelResult result = lobby.Player.UnclaimedDailyBonus;
             Assert.Equal(result.WedgeIndex, state.BonusWheel.SelectedWedgeIndex);
             Assert.InRange(TimedBonusManager.GetInstance().SecondsToDailyBonus(), 23 * 3600, 24 * 3600 + 10);
 
-            DailyBonusSubView view = WheelView(state);
-            PlayerLoop.RunFrames(2);
             long creditsBefore = lobby.Player.Credits, loyaltyBefore = lobby.Player.Loyalty;
-            view.SpinButtonPressed();
+            Home.Press(spin);
             Assert.True(view.wheelCore.IsSpinning());
             Assert.True(lobby.RunUntil(() => !view.wheelCore.IsSpinning()));
 

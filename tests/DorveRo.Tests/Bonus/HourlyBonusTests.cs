@@ -4,36 +4,23 @@ using Xunit;
 
 namespace DorveRo.Tests.Bonus
 {
-    /// <summary>The hourly bonus widget's collect, from the lobby, against the stand-in backend.</summary>
+    /// <summary>The hourly bonus widget's collect button, in the lobby, against the stand-in backend.</summary>
     public class HourlyBonusTests : IDisposable
     {
         readonly Game lobby = new Game();
 
         public void Dispose() { lobby.Dispose(); }
 
-        /// <summary>The HourlyBonus widget as its prefab holds it (the HUD builds it from the main bundle).</summary>
-        static HourlyBonusTickerController Widget()
+        /// <summary>The Home view's hourly bonus widget (the HUD builds it from the main bundle), its collect button.</summary>
+        HourlyBonusTickerController Widget()
         {
-            GameObject root = new GameObject("HourlyBonus");
-            root.SetActive(false);
-            GameObject readout = Child(root, "TimeReadout");
-            foreach (string text in new[] { "HoursText", "MinutesText", "SecondsText" }) Child(readout, text).AddComponent<tk2dTextMesh>();
-            HourlyBonusTickerController ticker = root.AddComponent<HourlyBonusTickerController>();
-            ticker.chipStack = Child(root, "ChipStack");
-            ticker.collectButton = Child(root, "CollectButton");
-            ScalingButton button = ticker.collectButton.AddComponent<ScalingButton>();
-            button.targetObject = root;
-            button.messageName = "OnCollect";
-            ticker.notReadyButton = Child(root, "NotReadyButton");
-            root.SetActive(true);
-            return ticker;
+            lobby.ToHome();
+            return TimedBonusManager.GetInstance().GetHourlyBonus().GetComponent<HourlyBonusTickerController>();
         }
 
-        static GameObject Child(GameObject parent, string name)
+        static void Collect(HourlyBonusTickerController ticker)
         {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
+            Home.Press(ticker.collectButton.GetComponent<BaseButton>());
         }
 
         [Fact]
@@ -45,7 +32,7 @@ namespace DorveRo.Tests.Bonus
             Assert.True(ticker.CanAwardBonus());
             long before = lobby.Player.Credits;
 
-            ticker.OnCollect();
+            Collect(ticker);
             Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().SecondsToHourlyBonus() > 0));
             PlayerLoop.RunFrames(2);
 
@@ -65,13 +52,13 @@ namespace DorveRo.Tests.Bonus
             lobby.Player.NextHourlyBonusAt = DateTime.UtcNow.AddHours(1);   // collected meanwhile on another device
             long credits = lobby.Player.Credits;
 
-            ticker.OnCollect();
+            Collect(ticker);
             Assert.False(ticker.CanAwardBonus());
             Assert.True(lobby.RunUntil(() => ticker.CanAwardBonus()));
             Assert.True(ticker.collectButton.activeSelf);
 
             lobby.Player.NextHourlyBonusAt = DateTime.UtcNow;
-            ticker.OnCollect();   // within 8 s of the last tap
+            Collect(ticker);   // within 8 s of the last tap
             PlayerLoop.RunFrames(30);
             Assert.Equal(credits, lobby.Player.Credits);
             Assert.True(ticker.CanAwardBonus());

@@ -86,6 +86,26 @@ namespace DorveRo.Tests.Login
         }
 
         [Fact]
+        public void A_lost_connection_shows_the_connection_error_dialog_whose_OK_sends_the_request_again_once_the_server_answers()
+        {
+            game.ToLobby();
+            game.Player.Credits = 654321;
+            game.Server.Stop();
+            DorveRo.Network.Models.Balances balances = null;
+            DotNetMobileServer.GetInstance().GetBalances(b => balances = b);
+            Assert.True(game.RunUntil(() => Shown is ConnectionErrorDialog && Shown.okButton.GetComponent<BaseButton>().IsEnabled), "no connection error dialog");
+            Assert.Null(balances);
+
+            // The network is back (the stand-in listens again, on a new port).
+            game.Server.Start();
+            DorveRo.Network.NetworkManager.Instance.RootUrl = new Uri(game.Server.BaseUrl);
+            Home.Press(Shown.okButton.GetComponent<BaseButton>());   // "OK": try again
+            Assert.True(game.RunUntil(() => balances != null), "the request was not sent again");
+            Assert.Equal(654321, balances.Credits);
+            Assert.True(game.RunUntil(() => !(Shown is ConnectionErrorDialog)), "the dialog stayed");
+        }
+
+        [Fact]
         public void A_session_taken_elsewhere_blocks_play_until_the_player_takes_it_back()
         {
             game.ToLobby();

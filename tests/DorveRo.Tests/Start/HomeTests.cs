@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,21 @@ namespace DorveRo.Tests.Start
             Assert.True(game.RunUntil(() => ChipMeter.instance != null && ChipMeter.instance.meterRollUp.displayedValue == 765432));
             Assert.True(game.RunUntil(() => LoyaltyMeter.instance.meterRollUp.displayedValue == 321));
             Assert.NotEmpty(Home.Screen.GetComponentsInChildren<HomeCardV2>());
+        }
+
+        [Fact]
+        public void The_Home_views_games_card_takes_the_player_to_the_games_view()
+        {
+            HomeView home = game.ToHome();
+            string asked = null;
+            EventManager.TransitionToMenuHandler seen = (menu, clear) => asked = menu;
+            EventManager.TransitionToMenu += seen;
+            HomeCardV2 card = home.GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == "GAMES");
+            Home.Press(card.GetComponent<BaseButton>());
+            EventManager.TransitionToMenu -= seen;
+
+            Assert.Equal("Games", asked);
+            Assert.True(ViewManager.GetInstance().GetViewController().isTransitioning);
         }
     }
 }
