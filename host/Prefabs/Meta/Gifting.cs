@@ -47,7 +47,7 @@ namespace DorveRo.Host.Prefabs
         }
 
         /// <summary>A profile picture (ProfilePicController) with the ring, level placard, default image and image plane its Awake finds.</summary>
-        static ProfilePicController ProfilePicture(GameObject parent, string path)
+        internal static ProfilePicController ProfilePicture(GameObject parent, string path)
         {
             GameObject picture = Prefab.Child(parent, path);
             Sprite(picture, "Ring/Inlay");

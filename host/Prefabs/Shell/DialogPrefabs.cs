@@ -39,7 +39,7 @@ namespace DorveRo.Host.Prefabs
             Button<ScalingButton>(settings, "Body/Groups/Help/Button");
             Button<ScalingButton>(settings, "Body/Groups/Recover/Button");
             Text(settings, "Body/Groups/Info/infoText");
-            Prefab.Add<DorveRo.MyVegas.Mobile.Meta.Social.Controllers.ProfilePicController>(settings, "Body/Groups/Facebook/ProfilePicture");
+            MetaPrefabs.ProfilePicture(settings, "Body/Groups/Facebook/ProfilePicture");
             Generic<SettingsDialog>(settings);
 
             Prefab.Main("prefabs/widgets/Under_Finger_Sparkle_01");
@@ -49,6 +49,20 @@ namespace DorveRo.Host.Prefabs
             GameObject doobers = Prefab.Main("prefabs/widgets/Doobers_Return");
             doobers.AddComponent<ParticleEmitter>();
             doobers.AddComponent<DooberChipsFly>();
+
+            // The tokens a wheel or the hourly bonus pays fly to the top bar's token meter.
+            GameObject tokens = Prefab.Main("prefabs/widgets/Token_ReturnV2");
+            GameObject ticket = PlayerLoop.NewPrefab("TokenTicket");
+            ticket.AddComponent<tk2dSprite>().SetSprite("blank");
+            ticket.AddComponent<TokenFlyObject>();
+            tokens.AddComponent<TokenChipsFlyV2>().TicketPrefab = ticket;
+            foreach (string effect in new[] { "HourlyBonusTokenExplosion", "TokenDooberHit", "TokenMeterEffect", "HourlyBonusChipExplosion" })
+                Prefab.Main("prefabs/widgets/" + effect);
+            Prefab.Main("prefabs/widgets/HourlyBonusTokenWin").AddComponent<tk2dTextMesh>();
+            Prefab.Main("prefabs/widgets/HourlyBonusChipWin").AddComponent<tk2dTextMesh>();
+            GameObject tokenParticles = Prefab.Main("prefabs/widgets/Token_Return");
+            tokenParticles.AddComponent<ParticleEmitter>();
+            tokenParticles.AddComponent<TokenChipsFly>();
         }
 
         /// <summary>
