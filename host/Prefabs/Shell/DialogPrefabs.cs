@@ -28,9 +28,11 @@ namespace DorveRo.Host.Prefabs
             }
             reset.AddComponent<AccountResetDialog>();
             Generic<Dialog>(Prefab.Main("prefabs/Dialogs/FacebookDeviceSyncedDialog"));
+            // Its OK logs in to Facebook (and closes it, as Dialog's Awake hooks OK before the login button's Start
+            // sends its own message).
             GameObject benefits = Prefab.Main("prefabs/Dialogs/FacebookBenefitsDialog");
-            Button<ScalingButton>(benefits, "Body/LoginButton").gameObject.AddComponent<FacebookLoginButton>();
             Generic<Dialog>(benefits);
+            Prefab.Add<FacebookLoginButton>(benefits, "Body/NP-okButton");
 
             // Found by GameObject.Find("Body/Groups/...") as the dialog wakes.
             GameObject settings = Prefab.Main("Prefabs/Dialogs/SettingsDialog");

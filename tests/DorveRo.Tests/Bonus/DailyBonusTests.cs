@@ -33,7 +33,8 @@ namespace DorveRo.Tests.Bonus
             Assert.Equal(creditsBefore + (result.Type == "Credits" ? result.Total : 0), lobby.Player.Credits);
             Assert.Equal(loyaltyBefore + (result.Type == "Loyalty" ? result.Total : 0), lobby.Player.Loyalty);
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
-            Assert.Equal(result.WedgeIndex, Mathf.Abs(Mathf.FloorToInt((view.wheelCore.transform.localRotation.eulerAngles.z + 21.6f) % 360f / 36)));
+            // The view marks the server's wedge as the one won.
+            Assert.True(lobby.RunUntil(() => view.wheelCore.GetWedge(result.WedgeIndex).transform.Find("Winning_Wedge_01(Clone)") != null));
         }
 
         [Fact]

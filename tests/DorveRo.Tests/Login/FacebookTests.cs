@@ -23,18 +23,26 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void Connecting_Facebook_links_the_device_player_who_is_the_same_after_a_restart_and_log_out_logs_in_again_as_a_new_device_user()
         {
+            game.ToHome(declineBlockers: false);
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
             long credits = player.Credits;
 
-            Facebook.Login();
+            // A new player's Home view offers Facebook's benefits; its OK connects.
+            BaseButton login = null;
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.name.StartsWith("FacebookBenefitsDialog")
+                && (login = Home.Button(DialogManager.GetInstance().activeDialog, "NP-okButton")).IsAcceptingInput && login.targetObject != null), "no benefits dialog");
+            Home.Press(login);
             // preview, link (the server pays 50000 for the first link), then a new startup; the client holds the
             // award back from its meter (for the synced dialog to show)
-            Assert.True(game.RunUntil(() => player.AccessToken != token && PlayerProgressManager.GetInstance().creditsBalance == credits), "no new startup after the link");
+            Assert.True(game.RunUntil(() => player.AccessToken != token && DialogManager.GetInstance().activeDialog != null
+                && DialogManager.GetInstance().activeDialog.name.StartsWith("FacebookDeviceSyncedDialog")), "no synced dialog after the link");
+            Assert.Equal(credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
             Assert.Same(player, game.Player);   // the new startup found the linked player by its Facebook token
             Assert.Equal(Facebook.AccessToken, player.FacebookToken);
             Assert.Equal(credits + 50000, player.Credits);
-            PlayerLoop.RunFrames(30);
+            Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
 
             // The next start on the device is the linked player's, by the Facebook session the device kept.
             token = player.AccessToken;

@@ -27,10 +27,10 @@ namespace DorveRo.Tests
         /// <summary>
         /// Runs the start to its first screen; a due daily bonus's wheel is spun and its win collected (its spin and
         /// OK buttons), which takes the player Home. The blockers that the Home view opens with (a new player's Facebook
-        /// benefits) are declined (their cancel button). Returns the Home view once its opening has finished. Called
-        /// before the Home view opens.
+        /// benefits) are declined (their cancel button), and the Home view returned once its opening has finished;
+        /// or, <paramref name="declineBlockers"/> false, returned as it opens. Called before the Home view opens.
         /// </summary>
-        public static HomeView ToHome(this Game game)
+        public static HomeView ToHome(this Game game, bool declineBlockers = true)
         {
             HomeView.homeViewStartingSequenceFinished = false;   // a static, of an earlier start's Home view
             Assert.True(game.RunUntil(() => Screen is HomeView || Screen is DailyBonusSubView), "the start opened no first screen");
@@ -45,6 +45,7 @@ namespace DorveRo.Tests
                 Press(ok);
             }
             Assert.True(game.RunUntil(() => Screen is HomeView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the Home view did not open");
+            if (!declineBlockers) return (HomeView)Screen;
             Assert.True(game.RunUntil(() => HomeView.homeViewStartingSequenceFinished), "the Home view's opening did not finish");
             // A blocker that the opening asked for shows once its bundle has loaded (a few frames, which the engine
             // stand-in counts alike on every run).
