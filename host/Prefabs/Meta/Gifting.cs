@@ -29,6 +29,7 @@ namespace DorveRo.Host.Prefabs
             friend.textMeshPlayerName = Text(cell, "NameText");
             friend.textMeshPlayerLevel = Text(cell, "LevelText");
             friend.profilePicController = ProfilePicture(cell, "ProfilePic");
+            friend.boundVec = new Vector2(100, 100);   // the cell's size, which the slider lays the cells out and scrolls by
 
             GameObject dialog = Prefab.Main("prefabs/Dialogs/Meta/PurchaseAndGift/SendGiftDialog");
             Prefab.Add<BoxCollider>(dialog, "Body/FriendsSlider/collider");

@@ -1,29 +1,77 @@
-using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DorveRo.MyVegas.Mobile.Meta.Events;
+using DorveRo.MyVegas.Mobile.Meta.Social.Views;
+using DorveRo.Network;
+using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
 {
-    /// <summary>Gifting after a purchase: the start hands the server's purchase-gifting flag to the gift controller.</summary>
-    public class GiftingJobTests : System.IDisposable
+    /// <summary>Gifting chips to a friend: the gift dialog a purchase opens, a friend picked, the gift sent as a Facebook app request.</summary>
+    public class GiftingJobTests : IDisposable
     {
         readonly Game game;
 
         public GiftingJobTests()
         {
-            ClientGiftController.GiftingEnabled = false;
-            game = new Game();
+            Environment.SetEnvironmentVariable("DORVERO_FB_FRIENDS", "1001:Ann Lee,1002:Bob Ray");
+            EventController.RemoveAllEvents();   // the meta events' handlers of earlier starts (kept in statics, as one process holds one start)
+            game = new Game(platform: RuntimePlatform.Android, scene: StoreJobTests.Alerts);
         }
 
         public void Dispose()
         {
             game.Dispose();
+            EventController.RemoveAllEvents();
+            Environment.SetEnvironmentVariable("DORVERO_FB_FRIENDS", null);
+            Facebook.Unity.FB.LogOut();
+        }
+
+        static void Press(GameObject button)
+        {
+            button.GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
         }
 
         [Fact]
-        public void The_start_turns_on_gifting_after_a_purchase_as_the_server_says()
+        public void After_a_purchase_the_gift_dialog_sends_chips_to_the_picked_friend_as_an_app_request_and_confirms_it()
         {
-            Assert.True(SlotsMetaControllers.GetInstance().GiftController != null);
-            Assert.True(ClientGiftController.GiftingEnabled);
+            RewardsJobTests.SignIn(game);
+            bool listed = false;
+            UniversalIAPManager.GetInstance().GetAppStoreInfo(() => listed = true);
+            Assert.True(game.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
+            IapProduct product = UniversalIAPManager.GetInstance().GetStorePurchasableProducts().First(p => p.ProductId.EndsWith(".2"));
+
+            // A bundle bought and paid; its celebration's OK opens the gift dialog (the server turned gifting on at the start).
+            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            IAPPurchaser.BuyCredits(product);
+            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            FakeStore.CompletePurchaseForTest(product.ProductId, MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(2) }, { "signature", "test-signature" } }));
+            SuccessfulChipPurchaseDialog celebration = null;
+            Assert.True(game.RunUntil(() => (celebration = DialogManager.GetInstance().activeDialog as SuccessfulChipPurchaseDialog) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            PlayerLoop.RunFrames(2);   // its Start (shown)
+            Press(celebration.okButton);
+
+            // The friends the player has on Facebook fill the dialog's list; Bob picked, Send.
+            SendGiftDialog dialog = null;
+            Assert.True(game.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as SendGiftDialog) != null));
+            ChooseFriendsHorizCell bob = null;
+            Assert.True(game.RunUntil(() => (bob = dialog.GetComponentsInChildren<ChooseFriendsHorizCell>().FirstOrDefault(c => c.textMeshPlayerName.text == "Bob R.")) != null));
+            Press(bob.gameObject);
+            Assert.True(game.RunUntil(() => dialog.sendGiftButton.IsEnabled));
+            Press(dialog.sendGiftButton.gameObject);
+
+            // The gift goes out as an app request to Bob; the confirm dialog names him.
+            Dialog confirm = null;
+            Assert.True(game.RunUntil(() => (confirm = DialogManager.GetInstance().activeDialog) != null && confirm.GetType().Name == "SendGiftConfirmDialog"));
+            Assert.Equal("Bob Ray", confirm.transform.Find("Body/PlayerNameText").GetComponent<tk2dTextMesh>().text);
+            string requests = File.ReadAllText(Path.Combine(PlayerLoop.PersistentDataPath, "vendor-records", "Facebook.log"));
+            Assert.Contains("AppRequest", requests);
+            Assert.Contains("to=1002", requests);
         }
     }
 }

@@ -22,6 +22,19 @@ namespace DorveRo.Tests.MetaJobs
             dialog.transform.Find(button).GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
         }
 
+        /// <summary>
+        /// The player signs in to Facebook: the game links the account (credentials answered) and connects again, its
+        /// loyalty then the server's.
+        /// </summary>
+        internal static void SignIn(Game game)
+        {
+            NetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance as NetworkManager;
+            bool reconnected = false;
+            EventManager.AccountAuthenticated += () => reconnected = network.CredentialsResponse != null;
+            DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.Login();
+            Assert.True(game.RunUntil(() => reconnected && network.IsConnected && PlayerProgressManager.GetInstance().loyaltyBalance == game.Player.Loyalty));
+        }
+
         IAvailableReward Cheapest()
         {
             bool ready = false;
@@ -94,13 +107,7 @@ namespace DorveRo.Tests.MetaJobs
             }
             nav.SetActive(true);
 
-            // The player signs in to Facebook: the game links the account (credentials answered) and connects again,
-            // its loyalty then the server's.
-            NetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance as NetworkManager;
-            bool reconnected = false;
-            EventManager.AccountAuthenticated += () => reconnected = network.CredentialsResponse != null;
-            DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.Login();
-            Assert.True(game.RunUntil(() => reconnected && network.IsConnected && PlayerProgressManager.GetInstance().loyaltyBalance == game.Player.Loyalty));
+            SignIn(game);
             game.Player.Loyalty = (long)reward.Value + 100;
             PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value + 100);
 

@@ -13,25 +13,7 @@ namespace DorveRo.Tests.MetaJobs
         {
             server.State.NewPlayerExperience = GameServer.Player.ExperienceBegin(2);   // a level 2 player, who never paid
             server.State.Promos.Add(new { Id = "SPPDeco3", Group = "on", Duration = "02:00:00", Enabled = "true" });
-        }, platform: RuntimePlatform.Android);
-
-        public SinglePurchasePackJobTests()
-        {
-            // The alerts of the player build (Resources), plain: a dialog with its body and message.
-            foreach (string alert in new[] { "WaitingAlert", "GenericAlert" })
-            {
-                GameObject prefab = PlayerLoop.NewPrefab(alert);
-                var body = new GameObject("Body");
-                body.transform.parent = prefab.transform;
-                var message = new GameObject("NP-messageText");
-                message.transform.parent = body.transform;
-                message.AddComponent<tk2dTextMesh>();
-                if (alert == "WaitingAlert") prefab.AddComponent<WaitingAlert>(); else prefab.AddComponent<Alert>();
-                PlayerLoop.AddResource("Prefabs/Alerts/" + alert, prefab);
-            }
-            GlobalEventManager.GetInstance();
-            EffectsManager.GetInstance<SlotsEffectsManager>();
-        }
+        }, platform: RuntimePlatform.Android, scene: StoreJobTests.Alerts);
 
         public void Dispose()
         {
@@ -51,21 +33,19 @@ namespace DorveRo.Tests.MetaJobs
             Assert.InRange(packs.GetTimeRemaining().TotalMinutes, 9, 10);
             Assert.DoesNotContain(offer.Product, UniversalIAPManager.GetInstance().GetStorePurchasableProducts());
 
-            // The pack's dialog (a store-bundle prefab) as the home view opens it; its buy button, paid by the store.
-            var go = new GameObject("SinglePurchasePackDialog");
-            var body = new GameObject("Body");
-            body.transform.parent = go.transform;
-            new GameObject("NP-background").AddComponent<SpriteRenderer>().transform.parent = body.transform;
-            SinglePurchasePackDialog dialog = go.AddComponent<SinglePurchasePackDialog>();
-            dialog.Initialize(offer.Product, "HomeView", () => { });
+            // The pack's dialog (the store bundle's) as the top bar's deal button opens it; its buy button, paid by the store.
+            SinglePurchasePackDialog dialog = null;
+            DialogManager.GetInstance().ShowDialogInAssetBundle("store", "prefabs/dialogs/SinglePurchasePackDialog", d => (dialog = (SinglePurchasePackDialog)d).Initialize(offer.Product, "DealButton"));
+            Assert.True(game.RunUntil(() => dialog != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
             long credits = game.Player.Credits;
             FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
-            typeof(SinglePurchasePackDialog).GetMethod("BuyProduct", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null });
+            dialog.BuyButtonObject.GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
             Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
             string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(6) }, { "signature", "test-signature" } });
             FakeStore.CompletePurchaseForTest(offer.Product.ProductId, payload);
 
             Assert.True(game.RunUntil(() => game.Player.Credits == credits + offer.Product.CreditsTotal));
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is BonusPurchaseDialog));   // the bundle's bonus wheel
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == game.Player.Credits));
         }
     }
