@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DorveRo.Social;
 using UnityEngine;
 using Xunit;
 
@@ -60,12 +61,37 @@ namespace DorveRo.Tests.Login
         }
 
         [Fact]
+        public void A_Facebook_tap_in_settings_logs_in_once_and_a_second_tap_logs_out_once()
+        {
+            game = new Game(scene: Game.LoginPrefabs);
+            GameServer.Player player = game.Player;
+            string token = player.AccessToken;
+            IFacebookManager facebook = DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance;
+            int logins = 0, logouts = 0;
+            facebook.OnLogin += () => logins++;
+            facebook.OnLogout += () => logouts++;
+            Dialog settings = OpenSettings(game);
+            ScalingToggleButton toggle = settings.transform.Find("Body/Groups/Facebook/ToggleButton").GetComponent<ScalingToggleButton>();
+            Assert.True(toggle.IsButtonActive);   // "Login" offered
+
+            toggle.SetButtonActive(false);   // what a tap on the toggle does
+            Assert.True(game.RunUntil(() => player.FacebookToken != null && player.AccessToken != token), "the player was not linked");
+            Assert.Equal(1, logins);
+            Assert.False(toggle.IsButtonActive);
+            Assert.True(toggle.IsEnabled);
+
+            toggle.SetButtonActive(true);
+            Assert.Equal(1, logouts);
+            Assert.True(toggle.IsButtonActive);
+            Assert.True(toggle.IsEnabled);
+        }
+
+        [Fact]
         public void Recover_purchases_validates_a_paid_purchase_the_store_kept_and_credits_it()
         {
             // The store's receipts are validated on the phone platforms (here Google Play; the scene's native
             // bridge is the desktop one: no Java here).
-            game = new Game(scene: () => { Game.LoginPrefabs(); PlayerLoop.Platform = RuntimePlatform.Android; }, lobby: false);
-            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null));
+            game = new Game(platform: RuntimePlatform.Android, scene: Game.LoginPrefabs);
             UniversalIAPManager store = UniversalIAPManager.GetInstance();
             bool listed = false;
             store.GetAppStoreInfo(() => listed = true);

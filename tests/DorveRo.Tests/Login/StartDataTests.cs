@@ -56,17 +56,14 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void Analytics_records_reach_their_stand_ins_with_the_starts_parameters()
         {
-            // Leanplum runs on the phone platforms only: the start runs as on Android, with the native bridge
-            // that the scene made (the desktop one: no Java here). The Android path stops at the lite config's
-            // ad config, which the stand-in's config lacks; the records are all sent before that.
-            game = new Game(assets, scene: () => { Game.LoginPrefabs(); PlayerLoop.Platform = RuntimePlatform.Android; }, lobby: false);
-            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null && LiteConfigAdapter.Instance.DataModel != null));
+            // Leanplum runs on the phone platforms only: the start runs as on Android to the lobby.
+            game = new Game(assets, platform: RuntimePlatform.Android, scene: Game.LoginPrefabs);
             PlayerLoop.RunFor(65);   // Kinesis sends its records every 60 s
             GameServer.Player player = game.Player;
             string supportCode = "SI-" + player.AccountId;
 
             // Kinesis: each record carries the start's static and dynamic parameters.
-            JObject loaded = Records("firehose-*.log").Split('\n').Where(l => l.StartsWith("{")).Select(JObject.Parse).Single(r => (string)r["name"] == "loaded");
+            JObject loaded = Records("firehose-*.log").Split('\n').Where(l => l.StartsWith("{")).Select(JObject.Parse).Single(r => (string)r["name"] == "loaded" && (string)r["st2"] == "Connect");   // (the daily bonus logs its own)
             Assert.Equal("mykonami", (string)loaded["app"]);
             Assert.Equal(supportCode, (string)loaded["userId"]);
             Assert.Equal(player.SessionId, (string)loaded["sessionId"]);
@@ -76,7 +73,7 @@ namespace DorveRo.Tests.Login
             // Kontagent: the load events, with the session and the balances once the startup is read.
             string kontagent = Records("Kontagent.log");
             Assert.Contains("startSession key=" + ConfigManager.Config.KONTAGENT_API_KEY_PROD_ANDROID_TABLET, kontagent);
-            string kontagentLoaded = kontagent.Split('\n').Single(l => l.Contains("\tevent loaded "));
+            string kontagentLoaded = kontagent.Split('\n').Single(l => l.Contains("\tevent loaded ") && l.Contains("Connect"));
             Assert.Contains("\\\"session_id\\\":\\\"" + player.SessionId, kontagentLoaded);
             Assert.Contains("\\\"mv_id\\\":\\\"" + player.AccountId, kontagentLoaded);
             Assert.Contains("\\\"c_chip\\\":\\\"" + player.Credits, kontagentLoaded);
