@@ -19,14 +19,10 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
         }
 
-        /// <summary>The lobby (the view controller and alerts of the player build: the shell's prefabs), then MayanChief opened from it.</summary>
+        /// <summary>The lobby, then MayanChief opened from it.</summary>
         void Open(Action<GameServer.StandInServer> before = null)
         {
-            lobby = new Game(before: before, scene: () =>
-            {
-                Game.LoginPrefabs();
-                Game.AddPrefab("Prefabs/Alerts/GenericAlert", typeof(Alert), "Body/NP-messageText:tk2dTextMesh");
-            });
+            lobby = new Game(before: before);
             game = new SlotGame(lobby, "MayanChief", typeof(MayanChiefSlotsSubView), 30, 0);
         }
 

@@ -21,7 +21,7 @@ namespace DorveRo.Tests.MetaJobs
         {
             Environment.SetEnvironmentVariable("DORVERO_FB_FRIENDS", "1001:Ann Lee,1002:Bob Ray");
             EventController.RemoveAllEvents();   // the meta events' handlers of earlier starts (kept in statics, as one process holds one start)
-            game = new Game(platform: RuntimePlatform.Android, scene: StoreJobTests.Alerts);
+            game = new Game(platform: RuntimePlatform.Android);
         }
 
         public void Dispose()

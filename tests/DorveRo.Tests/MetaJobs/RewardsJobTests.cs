@@ -9,7 +9,7 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class RewardsJobTests : System.IDisposable
     {
-        readonly Game game = new Game(scene: Game.LoginPrefabs);   // the waiting alert (the shell's prefab)
+        readonly Game game = new Game();
 
         public void Dispose()
         {

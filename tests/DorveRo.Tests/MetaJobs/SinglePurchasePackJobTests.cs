@@ -13,7 +13,7 @@ namespace DorveRo.Tests.MetaJobs
         {
             server.State.NewPlayerExperience = GameServer.Player.ExperienceBegin(2);   // a level 2 player, who never paid
             server.State.Promos.Add(new { Id = "SPPDeco3", Group = "on", Duration = "02:00:00", Enabled = "true" });
-        }, platform: RuntimePlatform.Android, scene: StoreJobTests.Alerts);
+        }, platform: RuntimePlatform.Android);
 
         public void Dispose()
         {

@@ -10,14 +10,7 @@ namespace DorveRo.Tests.MetaJobs
 {
     public class StoreJobTests : System.IDisposable
     {
-        readonly Game game = new Game(platform: RuntimePlatform.Android, scene: Alerts);   // the store of a phone (Google Play)
-
-        /// <summary>The view controller and alerts of the player build (the shell's prefabs).</summary>
-        internal static void Alerts()
-        {
-            Game.LoginPrefabs();
-            Game.AddPrefab("Prefabs/Alerts/GenericAlert", typeof(Alert), "Body/NP-messageText:tk2dTextMesh");
-        }
+        readonly Game game = new Game(platform: RuntimePlatform.Android);   // the store of a phone (Google Play)
 
         public void Dispose()
         {
