@@ -804,6 +804,10 @@ public abstract class SlotsSubView : SubViewController
         transform.parent = ViewManager.GetInstance().viewAnchor.transform;
 		transform.localPosition = new Vector3(154f, yOffset, 0f);
 
+        // Built before the adventure's wait, which ends the build early when the adventure's assets fail: the
+        // bingo event's reel balls read the accumulator's view on every reel step.
+        yield return StartCoroutine(SlotsMetaControllers.GetInstance().BingoCtrl.CreateBingoAccumulator(this));
+
         AdventureQuest currentAdventure = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
         bool adventureExists = currentAdventure != null;
 
@@ -811,8 +815,8 @@ public abstract class SlotsSubView : SubViewController
         {
             float elapsedTime = 0.0f;
             // This waits up to about 20 seconds, counted in fixed time steps per frame, for
-            // adventure assets. If the controller becomes unreliable or time runs out, the whole
-            // build ends early and the bingo accumulator is skipped.
+            // adventure assets. If the controller becomes unreliable or time runs out, the rest of
+            // the build (the adventure accumulator) is skipped.
             while (!currentAdventure.AssetsReadyForView)
             {
                 Trace.TraceInformation("Waiting for the adventure assets");
@@ -884,8 +888,6 @@ public abstract class SlotsSubView : SubViewController
             // the callback re-checks the queue when it finishes.
             GlobalEventManager.GetInstance().AddToSuppresionQueue(onAnimateInComplete, 500);
         }
-
-        yield return StartCoroutine(SlotsMetaControllers.GetInstance().BingoCtrl.CreateBingoAccumulator(this));
 	}
 
 	private void HandlePopup(GameObject popupPrefab)
@@ -1422,14 +1424,17 @@ public abstract class SlotsSubView : SubViewController
                     // Each threshold is a multiple of the whole wager; times the payline count it is
                     // on the same per-line scale as winAmount.
                     decimal comparisonValue = (decimal)slotsState.celebrationThreshHolds[i].threshHold * NUMBER_OF_PAYLINES;
-                    // This picks the smallest threshold that still lies above winAmount. If no
-                    // threshold qualifies, largestValueIndex stays at -1, and the index on the
-                    // next access goes out of range.
+                    // This picks the smallest threshold that still lies above winAmount.
                     if (winAmount < comparisonValue && comparisonValue < largestValue)
                     {
                         largestValueIndex = i;
                         largestValue = (long)Math.Floor(comparisonValue);
                     }
+                }
+                // When no threshold exceeds the win, the last entry of the array is used.
+                if (largestValueIndex < 0)
+                {
+                    largestValueIndex = slotsState.celebrationThreshHolds.Length - 1;
                 }
                 yield return StartCoroutine(AllPaylineLevelCelebration(slotsState.celebrationThreshHolds[largestValueIndex].level, totalWinnings));
             }

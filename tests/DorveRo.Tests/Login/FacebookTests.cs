@@ -8,7 +8,7 @@ namespace DorveRo.Tests.Login
 {
     public class FacebookTests : IDisposable
     {
-        readonly LoginGame game = new LoginGame();
+        readonly Game game = new Game(scene: Game.LoginPrefabs);
 
         public void Dispose()
         {
@@ -21,9 +21,8 @@ namespace DorveRo.Tests.Login
         }
 
         [Fact]
-        public void Connecting_Facebook_links_the_device_player_and_logs_in_again_and_log_out_logs_in_again()
+        public void Connecting_Facebook_links_the_device_player_who_is_the_same_after_a_restart_and_log_out_logs_in_again_as_a_new_device_user()
         {
-            game.StartToLobby();
             GameServer.Player player = game.Player;
             string token = player.AccessToken;
             long credits = player.Credits;
@@ -36,6 +35,13 @@ namespace DorveRo.Tests.Login
             Assert.Equal(Facebook.AccessToken, player.FacebookToken);
             Assert.Equal(credits + 50000, player.Credits);
             PlayerLoop.RunFrames(30);
+
+            // The next start on the device is the linked player's, by the Facebook session the device kept.
+            token = player.AccessToken;
+            game.Restart();
+            Assert.Same(player, game.Player);
+            Assert.NotEqual(token, player.AccessToken);
+            Assert.Equal("SI-" + player.AccountId, PlayerProgressManager.GetInstance().GetAccountSupportCode());
 
             // Log out: the device's own credentials went with the link, so the game starts again as a new device user.
             Facebook.Logout();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DorveRo.Social;
 using UnityEngine;
 using Xunit;
 
@@ -9,16 +10,16 @@ namespace DorveRo.Tests.Login
 {
     public class SettingsTests : IDisposable
     {
-        LoginGame game;
+        Game game;
 
         public void Dispose()
         {
             game.Dispose();
         }
 
-        static Dialog OpenSettings(LoginGame game)
+        static Dialog OpenSettings(Game game)
         {
-            LoginGame.AddPrefab("Bundles/main/Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog),
+            Game.AddPrefab("Bundles/main/Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog),
                 "Body/Groups/Music/ToggleButton:ScalingToggleButton", "Body/Groups/Sound/ToggleButton:ScalingToggleButton",
                 "Body/Groups/Help/Button:ScalingButton", "Body/Groups/Recover/Button:ScalingButton",
                 "Body/Groups/Info/infoText:tk2dTextMesh", "Body/Groups/Facebook/ToggleButton:ScalingToggleButton");
@@ -33,8 +34,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void Settings_keep_the_sound_and_music_toggles_and_show_the_version_and_support_code()
         {
-            game = new LoginGame();
-            game.StartToLobby();
+            game = new Game(scene: Game.LoginPrefabs);
             string token = game.Player.AccessToken;
             Dialog settings = OpenSettings(game);
             PlayerLoop.RunFrames(60);
@@ -61,12 +61,37 @@ namespace DorveRo.Tests.Login
         }
 
         [Fact]
+        public void A_Facebook_tap_in_settings_logs_in_once_and_a_second_tap_logs_out_once()
+        {
+            game = new Game(scene: Game.LoginPrefabs);
+            GameServer.Player player = game.Player;
+            string token = player.AccessToken;
+            IFacebookManager facebook = DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance;
+            int logins = 0, logouts = 0;
+            facebook.OnLogin += () => logins++;
+            facebook.OnLogout += () => logouts++;
+            Dialog settings = OpenSettings(game);
+            ScalingToggleButton toggle = settings.transform.Find("Body/Groups/Facebook/ToggleButton").GetComponent<ScalingToggleButton>();
+            Assert.True(toggle.IsButtonActive);   // "Login" offered
+
+            toggle.SetButtonActive(false);   // what a tap on the toggle does
+            Assert.True(game.RunUntil(() => player.FacebookToken != null && player.AccessToken != token), "the player was not linked");
+            Assert.Equal(1, logins);
+            Assert.False(toggle.IsButtonActive);
+            Assert.True(toggle.IsEnabled);
+
+            toggle.SetButtonActive(true);
+            Assert.Equal(1, logouts);
+            Assert.True(toggle.IsButtonActive);
+            Assert.True(toggle.IsEnabled);
+        }
+
+        [Fact]
         public void Recover_purchases_validates_a_paid_purchase_the_store_kept_and_credits_it()
         {
             // The store's receipts are validated on the phone platforms (here Google Play; the scene's native
             // bridge is the desktop one: no Java here).
-            game = new LoginGame(server => PlayerLoop.Platform = RuntimePlatform.Android);
-            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().sessionId != null));
+            game = new Game(platform: RuntimePlatform.Android, scene: Game.LoginPrefabs);
             UniversalIAPManager store = UniversalIAPManager.GetInstance();
             bool listed = false;
             store.GetAppStoreInfo(() => listed = true);
