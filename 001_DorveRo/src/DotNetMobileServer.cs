@@ -612,18 +612,6 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     public void IAP_ValidatePurchaseSpinReceipt(Action<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin> successCallback,
         Action<int?, string> failureCallback)
     {
-        // Without a receipt, the spin of a purchase the server already holds is fetched.
-        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
-            () => Purchase.GetPendingPurchaseSpin(),
-            transaction =>
-            {
-                successCallback((transaction as Transaction<DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin>)!.Response);
-            },
-            transaction =>
-            {
-                failureCallback(transaction.ErrorCode, transaction.ErrorString);
-                return transaction.ErrorCode != 401;
-            }));
     }
 
     /// <summary>

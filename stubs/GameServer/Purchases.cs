@@ -40,10 +40,6 @@ namespace GameServer
                     case "purchasespingoogle":
                     case "purchasespinamazon":
                         return Spin(request, player);
-                    case "pendingpurchasespin":
-                        return player.PendingPurchaseSpin != null && player.PendingPurchaseSpin.Multiplier > 0 && !player.PendingPurchaseSpin.Claimed
-                            ? Response.Ok(SpinAnswer(player, true))
-                            : Response.Error(404, "No pending purchase spin");
                     case "claimpurchasespin":
                         if (player.PendingPurchaseSpin != null)
                         {
