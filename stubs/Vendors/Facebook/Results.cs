@@ -39,7 +39,6 @@ namespace Facebook.Unity
 
     public interface IAppRequestResult : IResult
     {
-        string RequestID { get; }
         IEnumerable<string> To { get; }
     }
 
@@ -53,7 +52,6 @@ namespace Facebook.Unity
         string Url { get; }
         string TargetUrl { get; }
         string Ref { get; }
-        IDictionary<string, object> Extras { get; }
     }
 
     /// <summary>The raw answer of a call: its JSON text and, when it is a JSON object, that object.</summary>
@@ -121,8 +119,6 @@ namespace Facebook.Unity
         public AppRequestResult(ResultContainer container) : base(container)
         {
             object value;
-            if (ResultDictionary.TryGetValue("request", out value))
-                RequestID = value as string;
             var to = new List<string>();
             if (ResultDictionary.TryGetValue("to", out value) && value is IEnumerable<object>)
             {
@@ -132,7 +128,6 @@ namespace Facebook.Unity
             To = to;
         }
 
-        public string RequestID { get; private set; }
         public IEnumerable<string> To { get; private set; }
     }
 
@@ -156,12 +151,10 @@ namespace Facebook.Unity
             Url = ResultDictionary.TryGetValue("url", out value) ? value as string : null;
             TargetUrl = ResultDictionary.TryGetValue("target_url", out value) ? value as string : null;
             Ref = ResultDictionary.TryGetValue("ref", out value) ? value as string : null;
-            Extras = ResultDictionary.TryGetValue("extras", out value) ? value as IDictionary<string, object> : null;
         }
 
         public string Url { get; private set; }
         public string TargetUrl { get; private set; }
         public string Ref { get; private set; }
-        public IDictionary<string, object> Extras { get; private set; }
     }
 }
