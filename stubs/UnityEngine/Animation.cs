@@ -11,8 +11,6 @@ namespace UnityEngine
 {
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
     public sealed class AnimationClip : Object
     {
         public AnimationClip() { }
@@ -85,8 +83,6 @@ namespace UnityEngine
         public int shortNameHash { get { return m_Name; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == m_Name || Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == m_Name; }
     }
-
-    public class RuntimeAnimatorController : Object { }
 
     /// <summary>An Animator without a controller: holds the state played per layer and the parameters.</summary>
     public sealed class Animator : Behaviour

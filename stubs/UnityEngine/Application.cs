@@ -22,8 +22,6 @@ namespace UnityEngine
 
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
-    public enum SystemLanguage { English = 10, Unknown = 42 }
-
     public sealed class Application
     {
         static int s_TargetFrameRate = -1;

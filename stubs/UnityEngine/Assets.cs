@@ -76,12 +76,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class ResourceRequest : AsyncOperation
-    {
-        readonly Object m_Asset;
-        internal ResourceRequest(Object asset) { m_Asset = asset; }
-    }
-
     /// <summary>No asset bundles exist here: a bundle holds nothing.</summary>
     public sealed class AssetBundle : Object
     {

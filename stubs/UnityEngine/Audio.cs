@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (AudioSource, AudioClip, AudioListener): part of the stand-in, not Unity's code.
+// Stand-in for Unity's engine (AudioSource, AudioClip): part of the stand-in, not Unity's code.
 // No sound is made; a source "plays" for its clip's length (a clip without samples ends at once).
 namespace UnityEngine
 {
@@ -37,9 +37,5 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { }
         public void Stop() { m_Playing = false; m_Paused = false; }
         public void Pause() { m_Paused = true; }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
 
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-
     public struct RaycastHit
     {
         internal Collider m_Collider;

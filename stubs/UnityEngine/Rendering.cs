@@ -7,15 +7,9 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
 
     public sealed class Shader : Object
     {
@@ -252,10 +246,6 @@ namespace UnityEngine
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-    }
-
-    public sealed class LineRenderer : Renderer
-    {
     }
 
     public sealed class Mesh : Object
