@@ -29,20 +29,10 @@ namespace DorveRo.Tests.Engine2
             typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button.GetComponent<BaseButton>(), new object[] { true, true });
         }
 
-        /// <summary>The lobby's Home view on the view controller's stack, as the start leaves it.</summary>
-        internal static void HomeOnStack()
-        {
-            ViewController views = ViewManager.GetInstance().GetViewController();
-            var stack = (Stack)typeof(TieredController).GetField("subViewStack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(views);
-            if (stack.Count == 0)
-                typeof(TieredController).GetMethod("PushSubView", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(views, new object[] { new MenuViewStackData("main", MessyUtilNeedsCleanup.GetPrefabPathForView("Home")), true, "" });
-        }
-
         [Fact]
         public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
         {
-            HomeOnStack();
+            game.ToHome();   // the lobby's Home view, whose games view holds the card
             EventManager.OnTransitionToGame("GoldenLanterns", null, ViewTransition.Type.GAME);
             // The base-game stage's art loaded, its strategies made from the definition, its state machine idle.
             StateMachine states = null;

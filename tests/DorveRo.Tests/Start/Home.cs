@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace DorveRo.Tests
+{
+    /// <summary>The player's way from the start's first screen to the lobby's Home view, through the screens' own buttons.</summary>
+    internal static class Home
+    {
+        public static SubViewController Screen
+        {
+            get { return ViewManager.GetInstance().GetViewController().GetSubview(); }
+        }
+
+        /// <summary>A button pressed as a touch presses it (its state handler fires its event or message).</summary>
+        public static void Press(BaseButton button)
+        {
+            button.ChangeState(BaseButton.ButtonStateEnum.Up, false, false);
+            button.ChangeState(BaseButton.ButtonStateEnum.Pressed);
+        }
+
+        public static BaseButton Button(Component within, string name)
+        {
+            return within.GetComponentsInChildren<BaseButton>(true).First(b => b.name == name);
+        }
+
+        /// <summary>
+        /// Runs the start to its first screen; a due daily bonus's wheel is spun and its win collected (its spin and
+        /// OK buttons), which takes the player Home. The blockers that the Home view opens with (a new player's Facebook
+        /// benefits) are declined (their cancel button). Returns the Home view once its opening has finished. Called
+        /// before the Home view opens.
+        /// </summary>
+        public static HomeView ToHome(this Game game)
+        {
+            HomeView.homeViewStartingSequenceFinished = false;   // a static, of an earlier start's Home view
+            Assert.True(game.RunUntil(() => Screen is HomeView || Screen is DailyBonusSubView), "the start opened no first screen");
+            if (Screen is DailyBonusSubView daily)
+            {
+                SpinButton spin = null;
+                Assert.True(game.RunUntil(() => (spin = daily.GetComponentInChildren<SpinButton>()) != null && spin.IsEnabled
+                    && !ViewManager.GetInstance().GetViewController().isTransitioning), "the wheel's spin button was not given");
+                Press(spin);
+                BaseButton ok = Button(daily, "OkayBtn");
+                Assert.True(game.RunUntil(() => ok.gameObject.activeInHierarchy && ok.IsEnabled), "the wheel's win was not shown");
+                Press(ok);
+            }
+            Assert.True(game.RunUntil(() => Screen is HomeView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the Home view did not open");
+            Assert.True(game.RunUntil(() => HomeView.homeViewStartingSequenceFinished), "the Home view's opening did not finish");
+            // A blocker that the opening asked for shows once its bundle has loaded (a few frames, which the engine
+            // stand-in counts alike on every run).
+            Dialog blocker = null;
+            while (PlayerLoop.RunUntil(() => (blocker = DialogManager.GetInstance().activeDialog) != null && blocker.cancelButton != null
+                && blocker.cancelButton.activeInHierarchy && blocker.cancelButton.GetComponent<BaseButton>().IsAcceptingInput, 120))
+            {
+                Press(blocker.cancelButton.GetComponent<BaseButton>());
+                Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != blocker && Time.timeScale > 0));
+            }
+            return (HomeView)Screen;
+        }
+    }
+}
