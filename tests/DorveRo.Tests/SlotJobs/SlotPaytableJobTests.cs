@@ -21,7 +21,7 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void The_pays_button_opens_the_games_paytable_whose_dialog_lays_a_card_per_page_of_paylines()
         {
-            Engine2.GameEngine2StartTests.HomeOnStack();
+            lobby.ToHome();
             SubViewController loaded = null;
             EventManager.SubViewLoadedHandler seen = v => loaded = v;
             EventManager.SubViewLoaded += seen;
