@@ -1,6 +1,7 @@
 // The meta prefabs of the player build, as plain object trees (see Prefab.cs): bonus, coupon, rewards, store,
 // cross-promo, gifting, bingo and adventure screens (host/Prefabs/Meta/).
 using UnityEngine;
+using static DorveRo.Host.Prefabs.ShellPrefabs;
 
 namespace DorveRo.Host.Prefabs
 {
@@ -23,12 +24,7 @@ namespace DorveRo.Host.Prefabs
             return prefab.AddComponent<T>();
         }
 
-        static tk2dTextMesh Text(GameObject parent, string path)
-        {
-            return Prefab.Add<tk2dTextMesh>(parent, path);
-        }
-
-        /// <summary>A widget (button, text field, checkbox) with the collider it is touched through.</summary>
+        /// <summary>A widget (text field, checkbox, link) with the collider it is touched through.</summary>
         static T Widget<T>(GameObject parent, string path) where T : Component
         {
             Prefab.Add<BoxCollider>(parent, path);
@@ -37,7 +33,7 @@ namespace DorveRo.Host.Prefabs
 
         static ScalingButton Button(GameObject parent, string path)
         {
-            return Widget<ScalingButton>(parent, path);
+            return Button<ScalingButton>(parent, path);
         }
 
         /// <summary>A text field with its text (its Awake reads the child "text").</summary>

@@ -1,5 +1,6 @@
 // The coupon and video bonus dialogs, the generic error dialog and the chip effects the coupon's success shows.
 using UnityEngine;
+using static DorveRo.Host.Prefabs.ShellPrefabs;
 
 namespace DorveRo.Host.Prefabs
 {

@@ -3,6 +3,7 @@
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using UnityEngine;
+using static DorveRo.Host.Prefabs.ShellPrefabs;
 
 namespace DorveRo.Host.Prefabs
 {

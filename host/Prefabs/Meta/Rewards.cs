@@ -1,6 +1,7 @@
 // The rewards screens: the reward purchase dialog with its panes, the notice of too little loyalty, the cancel
 // dialog, the mask the purchase dialog clips its scrolling text with, and the loyalty doober of a refund.
 using UnityEngine;
+using static DorveRo.Host.Prefabs.ShellPrefabs;
 
 namespace DorveRo.Host.Prefabs
 {
@@ -26,7 +27,7 @@ namespace DorveRo.Host.Prefabs
             Button(dialog, "Body/RewardFullDescAndTermsShell/NP-backButton");
 
             // The scroller and its panes, each pane linked to it.
-            Slider slider = ScrollArea(dialog, "Body/InnerTextScrollArea/Slider");
+            Slider slider = ShellPrefabs.Slider(dialog, "Body/InnerTextScrollArea/Slider");
             GameObject ui = Prefab.Child(slider.gameObject, "anchor/ui");
             const string content = "RewardDescAndTermsOverviewContent/CenteredAnchor/Content/";
             Text(ui, content + "Description/RewardShortDescText");
@@ -63,27 +64,11 @@ namespace DorveRo.Host.Prefabs
                 Prefab.Main("prefabs/widgets/" + effect);
         }
 
-        /// <summary>A slider (Slider) with its touch collider and the anchor/ui its content sits in.</summary>
-        static Slider ScrollArea(GameObject parent, string path)
-        {
-            Prefab.Add<BoxCollider>(parent, path + "/collider");
-            Prefab.Child(parent, path + "/anchor/ui");
-            return Prefab.Add<Slider>(parent, path);
-        }
-
         /// <summary>A link (HyperLinkText) with its text.</summary>
         static HyperLinkText Link(GameObject parent, string path)
         {
             Text(parent, path + "/text");
             return Widget<HyperLinkText>(parent, path);
-        }
-
-        /// <summary>A sprite, its sprite set (blank art).</summary>
-        static tk2dSprite Sprite(GameObject parent, string path)
-        {
-            tk2dSprite sprite = Prefab.Add<tk2dSprite>(parent, path);
-            sprite.SetSprite(sprite.name);
-            return sprite;
         }
     }
 }

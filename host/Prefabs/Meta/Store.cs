@@ -2,6 +2,7 @@
 // offer and the insufficient funds dialog), the single purchase pack, the bonus wheel of a bought bundle and the
 // celebration of bought chips.
 using UnityEngine;
+using static DorveRo.Host.Prefabs.ShellPrefabs;
 
 namespace DorveRo.Host.Prefabs
 {
@@ -27,7 +28,6 @@ namespace DorveRo.Host.Prefabs
             GameObject insufficient = Store("prefabs/Dialogs/InsufficientFundsDialog");
             Text(insufficient, "Body/Base/NP-visitStoreButton/TimerAlertBanner/AlertCountText");
             Prefab.Add<TimerAlertBanner>(insufficient, "Body/Base/NP-visitStoreButton/TimerAlertBanner");
-            Text(insufficient, "Body/Base/NP-actionButton/Text");
             Text(insufficient, "Body/Base/callToActionText");
             Prefab.Child(insufficient, "Body/VIPFrame");
             Dialog<InsufficientFundsDialog>(insufficient, new string[0], new[] { "NP-closeButton", "Base/NP-visitStoreButton", "Base/NP-askFriends", "Base/NP-actionButton" })
@@ -35,7 +35,6 @@ namespace DorveRo.Host.Prefabs
 
             // The store's item of a bundle (its buy button and credit texts) and the decorations it is framed in.
             GameObject item = Store("prefabs/Widgets/StoreItem");
-            Text(item, "BuyButton/Text");
             Button(item, "BuyButton");
             foreach (string text in new[] { "BaseCredits", "BonusCreditsPercent", "CreditsTotal" })
                 Text(item, text);
