@@ -74,36 +74,35 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         [Fact]
-        public void After_a_paid_bundle_the_bonus_wheels_buy_button_buys_the_spin_and_the_server_spins_the_wheel()
+        public void A_paid_bundle_opens_the_bonus_wheel_whose_buy_button_buys_the_spin_that_the_server_spins_and_OK_credits()
         {
             IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".3"));
-            IAPValidationResult validation = null;
-            UniversalIAPManager.GetInstance().PurchaseProduct(product, (id, result) => validation = result, (id, error, message) => { });
-            FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
-            Assert.True(game.RunUntil(() => validation != null));
-            Assert.NotNull(validation.SpinInfo);
             long credits = game.Player.Credits;
+            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            IAPPurchaser.BuyCredits(product);
+            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
 
-            // The bonus wheel dialog (a store-bundle prefab) as IAPPurchaser.OnBuyCreditsSuccess sets it up; its buy button.
-            var go = new GameObject("BonusPurchaseDialog");
-            go.SetActive(false);
-            BonusPurchaseDialog dialog = go.AddComponent<BonusPurchaseDialog>();
-            BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(BonusPurchaseDialog).GetField("productDetail", own).SetValue(dialog, product);
-            typeof(BonusPurchaseDialog).GetField("productId", own).SetValue(dialog, product.ProductId);
-            typeof(BonusPurchaseDialog).GetField("spinInfo", own).SetValue(dialog, validation.SpinInfo);
-            typeof(BonusPurchaseDialog).GetField("NotReady", own).SetValue(dialog, false);
-            dialog.closeButton = new GameObject("CloseButton");
+            // The bonus wheel dialog (the store bundle's) that the paid bundle opens; its buy button, paid by the store.
+            BonusPurchaseDialog dialog = null;
+            Assert.True(game.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as BonusPurchaseDialog) != null && !(bool)typeof(BonusPurchaseDialog).GetField("NotReady", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)));   // its wheel built
+            Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
             DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin spun = null;
             EventManager.SpinPurchaseCompleted += (id, package) => spun = package;
-            typeof(BonusPurchaseDialog).GetMethod("OnBuy", own).Invoke(dialog, new object[] { null });
-            Assert.True(game.RunUntil(() => typeof(UniversalIAPManager).GetField("onSpinPurchaseSuccess", own).GetValue(UniversalIAPManager.GetInstance()) != null));
+            FieldInfo pendingSpin = typeof(UniversalIAPManager).GetField("onSpinPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            dialog.transform.Find("Body/PreSpin/BuyButton").GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Assert.True(game.RunUntil(() => pendingSpin.GetValue(UniversalIAPManager.GetInstance()) != null));
             FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
-
             Assert.True(game.RunUntil(() => spun != null));
             Assert.True(spun.PurchaseWheelResult.SpinMultiplier >= 1);
-            Assert.Equal(credits + (long)spun.PurchaseWheelResult.SpinCreditsGained, game.Player.Credits);
-            Assert.Equal(game.Player.Credits, (long)spun.Balances.Credits);
+            Assert.Equal(credits + product.CreditsTotal + (long)spun.PurchaseWheelResult.SpinCreditsGained, game.Player.Credits);
+
+            // The wheel stops on the server's multiplier; the summary's OK takes the chips into the balance.
+            BaseButton ok = dialog.okButton.GetComponent<BaseButton>();
+            Assert.True(game.RunUntil(() => ok.gameObject.activeInHierarchy && ok.IsEnabled));
+            Assert.True(PlayerProgressManager.GetInstance().creditsBalance < game.Player.Credits);
+            ok.ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == game.Player.Credits));
         }
     }
 }
