@@ -1,4 +1,5 @@
-// The coupon and video bonus dialogs, the generic error dialog and the chip effects the coupon's success shows.
+// The side menu's coupon button, the coupon and video bonus dialogs, the generic error dialog and the chip effects
+// the coupon's success shows.
 using UnityEngine;
 using static DorveRo.Host.Prefabs.ShellPrefabs;
 
@@ -10,6 +11,12 @@ namespace DorveRo.Host.Prefabs
 
         static void RegisterCoupons()
         {
+            // The side menu's coupon button (in the shell's MainMenu prefab): it sends its menu OnCouponButtonPressed.
+            GameObject menu = ((GameObject)Resources.Load("Bundles/main/prefabs/widgets/MainMenu")).transform.Find("MenuUI").gameObject;
+            ScalingButton couponButton = Button(menu, "Slider/anchor/ui/CouponButton");
+            couponButton.targetObject = menu;
+            couponButton.messageName = "OnCouponButtonPressed";
+
             GameObject coupon = Prefab.Main("prefabs/Dialogs/MobileCouponDialog");
             Field(coupon, "Body/NP-couponCode");
             Dialog<MobileCouponDialog>(coupon, new[] { "CouponDescText" }, new[] { "NP-redeemBtn", "NP-closeButton" });

@@ -4,24 +4,24 @@ using Xunit;
 
 namespace DorveRo.Tests.Bonus
 {
-    /// <summary>Redeeming a coupon from the lobby's coupon button, against the stand-in backend.</summary>
+    /// <summary>Redeeming a coupon from the lobby's side menu, against the stand-in backend.</summary>
     public class CouponTests : IDisposable
     {
         readonly Game lobby = new Game();
+
+        public CouponTests() { lobby.ToHome(); }
 
         public void Dispose() { lobby.Dispose(); }
 
         static void PressOk(Dialog dialog)
         {
-            dialog.okButton.GetComponent<ScalingButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Home.Press(dialog.okButton.GetComponent<BaseButton>());
         }
 
-        /// <summary>The lobby's coupon button, a code typed, the dialog's Redeem button.</summary>
+        /// <summary>The Home view's side menu's coupon button, a code typed, the dialog's Redeem button.</summary>
         Dialog Redeem(string code)
         {
-            GameObject menu = new GameObject("MainMenu");   // the menu's art only its prefab holds: its handler alone
-            menu.SetActive(false);
-            menu.AddComponent<MainMenu>().OnCouponButtonPressed((object)null);
+            Home.Press(Home.Button(UnityEngine.Object.FindObjectOfType<MainMenu>(), "CouponButton"));
             return Submit(code);
         }
 
@@ -32,7 +32,7 @@ namespace DorveRo.Tests.Bonus
             Dialog dialog = DialogManager.GetInstance().activeDialog;
             PlayerLoop.RunFrames(2);
             dialog.GetComponentInChildren<InputTextfield>().Text = code;
-            dialog.transform.Find("Body/NP-redeemBtn").GetComponent<ScalingButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Home.Press(Home.Button(dialog, "NP-redeemBtn"));
             Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog != dialog));
             return DialogManager.GetInstance().activeDialog;
         }

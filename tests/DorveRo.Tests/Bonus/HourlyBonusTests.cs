@@ -11,41 +11,27 @@ namespace DorveRo.Tests.Bonus
 
         public void Dispose() { lobby.Dispose(); }
 
-        /// <summary>The HourlyBonus widget as its prefab holds it (the HUD builds it from the main bundle).</summary>
-        static HourlyBonusTickerController Widget()
+        /// <summary>The Home view's hourly bonus widget, once the start is Home and the bonus is due.</summary>
+        HourlyBonusTickerController Widget()
         {
-            GameObject root = new GameObject("HourlyBonus");
-            root.SetActive(false);
-            GameObject readout = Child(root, "TimeReadout");
-            foreach (string text in new[] { "HoursText", "MinutesText", "SecondsText" }) Child(readout, text).AddComponent<tk2dTextMesh>();
-            HourlyBonusTickerController ticker = root.AddComponent<HourlyBonusTickerController>();
-            ticker.chipStack = Child(root, "ChipStack");
-            ticker.collectButton = Child(root, "CollectButton");
-            ScalingButton button = ticker.collectButton.AddComponent<ScalingButton>();
-            button.targetObject = root;
-            button.messageName = "OnCollect";
-            ticker.notReadyButton = Child(root, "NotReadyButton");
-            root.SetActive(true);
+            lobby.ToHome();
+            HourlyBonusTickerController ticker = null;
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly() && (ticker = UnityEngine.Object.FindObjectOfType<HourlyBonusTickerController>()) != null && ticker.CanAwardBonus()));   // the server's clock counts in whole seconds
             return ticker;
         }
 
-        static GameObject Child(GameObject parent, string name)
+        static void Collect(HourlyBonusTickerController ticker)
         {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
+            Home.Press(ticker.collectButton.GetComponent<BaseButton>());
         }
 
         [Fact]
         public void Collecting_pays_the_servers_chips_into_the_balance_and_starts_the_next_hour()
         {
-            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));   // the server's clock counts in whole seconds
             HourlyBonusTickerController ticker = Widget();
-            PlayerLoop.RunFrames(2);
-            Assert.True(ticker.CanAwardBonus());
             long before = lobby.Player.Credits;
 
-            ticker.OnCollect();
+            Collect(ticker);
             Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().SecondsToHourlyBonus() > 0));
             PlayerLoop.RunFrames(2);
 
@@ -59,19 +45,17 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_collect_the_server_refuses_gives_the_button_back_and_a_second_tap_within_eight_seconds_sends_nothing()
         {
-            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));
             HourlyBonusTickerController ticker = Widget();
-            PlayerLoop.RunFrames(2);
             lobby.Player.NextHourlyBonusAt = DateTime.UtcNow.AddHours(1);   // collected meanwhile on another device
             long credits = lobby.Player.Credits;
 
-            ticker.OnCollect();
+            Collect(ticker);
             Assert.False(ticker.CanAwardBonus());
             Assert.True(lobby.RunUntil(() => ticker.CanAwardBonus()));
             Assert.True(ticker.collectButton.activeSelf);
 
             lobby.Player.NextHourlyBonusAt = DateTime.UtcNow;
-            ticker.OnCollect();   // within 8 s of the last tap
+            Collect(ticker);   // within 8 s of the last tap
             PlayerLoop.RunFrames(30);
             Assert.Equal(credits, lobby.Player.Credits);
             Assert.True(ticker.CanAwardBonus());

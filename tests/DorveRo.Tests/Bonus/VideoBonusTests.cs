@@ -15,16 +15,19 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_watched_video_collects_the_servers_video_bonus_and_shows_its_chips_in_the_balance()
         {
-            Assert.True(lobby.RunUntil(() => UniversalAdManager.Instance.CanShowVideoAd()));
+            lobby.ToHome();
+            lobby.Player.NextHourlyBonusAt = DateTime.UtcNow.AddHours(1);   // the hourly bonus collected: the Home view shows the video button in its place
+            lobby.Restart();
+            lobby.ToHome();
+            VideoAdButtonController button = null;
+            Assert.True(lobby.RunUntil(() => UniversalAdManager.Instance.CanShowVideoAd() && (button = UnityEngine.Object.FindObjectOfType<VideoAdButtonController>()) != null));
             long credits = lobby.Player.Credits;
             decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
 
-            GameObject button = new GameObject("VideoAdBonusButton");
-            button.AddComponent<VideoAdButtonController>();
-            button.SendMessage("OnPress");   // as its button does
+            Home.Press(button.GetComponent<BaseButton>());   // the Home view's video button
             Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog is VideoBonusDialog));
             PlayerLoop.RunFrames(2);
-            DialogManager.GetInstance().activeDialog.okButton.GetComponent<ScalingButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
             Assert.True(lobby.RunUntil(() => lobby.Player.Credits > credits));
             PlayerLoop.RunFrames(2);
 

@@ -89,24 +89,7 @@ namespace DorveRo.Tests.MetaJobs
             IAvailableReward reward = Cheapest();
             Assert.NotEmpty(rewards.GetPropertyList());
 
-            // The lobby's top bar with its meters (the "main" bundle's widget), which the purchase and the refund reset and roll up.
-            var nav = new GameObject("TopNav");
-            nav.SetActive(false);
-            TopNavController topNav = nav.AddComponent<TopNavController>();
-            typeof(TopNavController).GetField("backButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(topNav, nav.AddComponent<ScalingSpriteButton>());
-            foreach (System.Type kind in new[] { typeof(LoyaltyMeter), typeof(ChipMeter), typeof(TokenMeter), typeof(XPMeter) })
-            {
-                Meter meter = MegaLuckyJobTests.HudMeter(SlotJobs.SlotGame.Child(nav, kind.Name), kind);
-                if (meter is XPMeter xp)
-                {
-                    foreach (string sprite in new[] { "ProgressBarBG", "ProgressFill/MainFill" }) SlotJobs.SlotGame.Child(meter.gameObject, "Bar/" + sprite).AddComponent<tk2dSlicedSprite>();
-                    SlotJobs.SlotGame.Child(meter.gameObject, "Bar/ProgressFill/RightEndCap").AddComponent<tk2dClippedSprite>();
-                    xp.progressBar = meter.transform.Find("Bar").gameObject.AddComponent<ProgressBarController>();
-                }
-                typeof(TopNavController).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).First(f => f.FieldType == kind).SetValue(topNav, meter);
-            }
-            nav.SetActive(true);
-
+            game.ToHome();   // the lobby with its top bar, whose meters the purchase and the refund reset and roll up
             SignIn(game);
             game.Player.Loyalty = (long)reward.Value + 100;
             PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value + 100);
