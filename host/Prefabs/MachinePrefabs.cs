@@ -15,14 +15,6 @@ namespace DorveRo.Host.Prefabs
             RegisterBalanceOfFortune();
         }
 
-        /// <summary>A blank tk2dSprite at the path (a sprite set, as the art would give it a definition).</summary>
-        static tk2dSprite Sprite(GameObject parent, string path)
-        {
-            tk2dSprite sprite = Prefab.Add<tk2dSprite>(parent, path);
-            sprite.SetSprite("blank");
-            return sprite;
-        }
-
         /// <summary>A prefab of a game's bundle (served from Resources as Bundles/&lt;bundle&gt;/path).</summary>
         static GameObject InBundle(string bundle, string path)
         {

@@ -22,14 +22,14 @@ namespace DorveRo.Host.Prefabs
             const string bundle = "_games/balanceoffortunes";
             BalanceScene(InBundle(bundle, "Bonus/Balance"));
             BalanceScene(InBundle(bundle, "Bonus/SuperBalance"));
-            Text(BalanceButton(InBundle(bundle, "Bonus/FreeSpinsButton")), "FSAvailable");
+            SlotPrefabs.Text(BalanceButton(InBundle(bundle, "Bonus/FreeSpinsButton")), "FSAvailable");
             GameObject collect = BalanceButton(InBundle(bundle, "Bonus/CollectButton"));
-            Text(collect, "Min");
-            Text(collect, "Max");
+            SlotPrefabs.Text(collect, "Min");
+            SlotPrefabs.Text(collect, "Max");
             GameObject superSpins = BalanceButton(InBundle(bundle, "Bonus/SuperSpinButton1"));
-            Text(superSpins, "SuperFreeGames");
-            Text(superSpins, "FreeSpins");
-            Text(BalanceButton(InBundle(bundle, "Bonus/SuperSpinButton2")), "SuperFreeGames");
+            SlotPrefabs.Text(superSpins, "SuperFreeGames");
+            SlotPrefabs.Text(superSpins, "FreeSpins");
+            SlotPrefabs.Text(BalanceButton(InBundle(bundle, "Bonus/SuperSpinButton2")), "SuperFreeGames");
         }
 
         /// <summary>The game's balance view, at the subview path its bonus name (Game_BalanceOfFortunes) gives.</summary>
@@ -44,7 +44,7 @@ namespace DorveRo.Host.Prefabs
             GameObject camera = Prefab.Child(scene, "BonusCamera");
             camera.AddComponent<Camera>();
             camera.AddComponent<Animation>();
-            Text(scene, "WinDialogue/WinAmount");
+            SlotPrefabs.Text(scene, "WinDialogue/WinAmount");
             GameObject arms = Prefab.Child(scene, "Models/scale_doublesided_chains/Ground/Body/Arm_ALL");
             foreach (string glow in new[] { "Arm_L/Plate_L/TextL/BalanceBigLensFlareFreeGame", "Arm_L/Plate_L/TextL/ScalePlaqueGlowIdleFreeGame",
                 "Arm_R/Plate_R/TextR/BalanceBigLensFlareCreditPrize", "Arm_R/Plate_R/TextR/ScalePlaqueGlowIdleCreditPrize" })
@@ -64,11 +64,6 @@ namespace DorveRo.Host.Prefabs
             Prefab.Child(button, "PanelGlowIdle").SetActive(false);
             Prefab.Child(button, "PanelGlowSelected").SetActive(false);
             return button;
-        }
-
-        static tk2dTextMesh Text(GameObject parent, string path)
-        {
-            return Prefab.Add<tk2dTextMesh>(parent, path);
         }
     }
 }

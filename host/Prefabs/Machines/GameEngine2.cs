@@ -15,15 +15,15 @@ namespace DorveRo.Host.Prefabs
             GameObject art = InBundle("_games/goldenlanterns", "prefabs/GoldenLanterns");
             GameObject spin = Prefab.Child(art, "SpinButton");
             foreach (string text in new[] { "typeText", "spinText", "amount" })
-                Prefab.Add<tk2dTextMesh>(spin, text);
-            Sprite(spin, "Fill");
+                SlotPrefabs.Text(spin, text);
+            SlotPrefabs.Sprite(spin, "Fill");
             spin.AddComponent<BoxCollider>();
             Tag(spin, "SpinButton");
 
             GameObject betMax = Prefab.Child(art, "BetMaxButton");
             Prefab.Add<GradientController>(betMax, "Base/Fill");
-            Prefab.Add<tk2dTextMesh>(betMax, "offText");
-            Prefab.Add<tk2dTextMesh>(betMax, "onText");
+            SlotPrefabs.Text(betMax, "offText");
+            SlotPrefabs.Text(betMax, "onText");
             betMax.AddComponent<BoxCollider>();
             Tag(betMax, "BetMaxButton");
         }

@@ -22,7 +22,7 @@ namespace DorveRo.Host.Prefabs
 
             // The MPF: its fade, the two celebrations (shown by a win) and the symbols' highlight.
             GameObject mpf = InBundle(bundle, "prefabs/Slots/MPF/MegaLuckySlotSlotsBG");
-            Sprite(mpf, "Fade");
+            SlotPrefabs.Sprite(mpf, "Fade");
             Prefab.Child(mpf, "Celebrate/MegaLuckyCelebration01").SetActive(false);
             Prefab.Child(mpf, "Celebrate/MegaLuckyCelebration02").SetActive(false);
             Prefab.Add<Animator>(mpf, "Celebrate/SymbolsHighlight");
@@ -30,7 +30,7 @@ namespace DorveRo.Host.Prefabs
             // A reel's symbol: a child a symbol the reels show and the three backgrounds.
             GameObject symbol = InBundle(bundle, "prefabs/Slots/Reels/SlotSymbol");
             foreach (string name in new[] { "CHIPS", "CHIPSTACK", "XP", "XPSTACK", "TICKET", "TICKETSTACK" })
-                Sprite(symbol, name);
+                SlotPrefabs.Sprite(symbol, name);
             foreach (string name in new[] { "BG00", "BG01", "BG02" })
                 Prefab.Child(symbol, name);
             symbol.AddComponent<MegaLuckySlotSymbolController>();
@@ -44,14 +44,14 @@ namespace DorveRo.Host.Prefabs
             GameObject crank = InBundle(bundle, "Prefabs/Slots/MPF/crankPrefab");
             Prefab.Add<ParticleSystem>(crank, "Crank/PawGlow");
             Prefab.Add<ParticleSystem>(crank, "Crank/Rays");
-            Prefab.Add<tk2dTextMesh>(crank, "OneTicketPlease/Text");
+            SlotPrefabs.Text(crank, "OneTicketPlease/Text");
             crank.AddComponent<BoxCollider>();
             crank.AddComponent<HUDItem>();
             crank.AddComponent<MegaLuckySlotCrank>();
 
             // The help dialog: a slider of cards, the first with the ticket cost.
             GameObject dialog = InBundle(bundle, "prefabs/Paytable/MlmHelpDialog");
-            Prefab.Add<tk2dTextMesh>(dialog, "Body/Cards/anchor/ui/Page1/TicketText");
+            SlotPrefabs.Text(dialog, "Body/Cards/anchor/ui/Page1/TicketText");
             SliderDialog<MegaLuckyHelpDialog>(dialog);
         }
     }

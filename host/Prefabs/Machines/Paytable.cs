@@ -24,8 +24,8 @@ namespace DorveRo.Host.Prefabs
             Prefab.Add<PaytablePaylines>(Prefab.Main("prefabs/Paytable/PaylineCard"), "Paylines");
             GameObject line = Prefab.Main("prefabs/Paytable/PaylineDisplay");
             for (int column = 0; column < 5; column++)
-                Sprite(line, "Rows/Row0/Square" + column);
-            line.AddComponent<PaytablePaylineDisplay>().PaylineNumber = Prefab.Add<tk2dTextMesh>(line, "Number");
+                SlotPrefabs.Sprite(line, "Rows/Row0/Square" + column);
+            line.AddComponent<PaytablePaylineDisplay>().PaylineNumber = SlotPrefabs.Text(line, "Number");
 
             foreach (string arrow in new[] { "NP-leftButton", "NP-rightButton", "WebLeftButton", "WebRightButton" })
             {
