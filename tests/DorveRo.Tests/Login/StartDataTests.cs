@@ -39,7 +39,7 @@ namespace DorveRo.Tests.Login
         [Fact]
         public void The_lite_config_and_the_asset_manifest_are_read_and_a_new_config_version_is_picked_up()
         {
-            game = new Game(assets, scene: Game.LoginPrefabs);
+            game = new Game(assets);
             ILiteConfig config = DorveRo.LiteConfig.Singleton<ILiteConfig, LiteConfigManager>.Instance;
             Assert.Equal(1, config.Version);
             Assert.NotNull(LiteConfigAdapter.Instance.DataModel);
@@ -57,7 +57,7 @@ namespace DorveRo.Tests.Login
         public void Analytics_records_reach_their_stand_ins_with_the_starts_parameters()
         {
             // Leanplum runs on the phone platforms only: the start runs as on Android to the lobby.
-            game = new Game(assets, platform: RuntimePlatform.Android, scene: Game.LoginPrefabs);
+            game = new Game(assets, platform: RuntimePlatform.Android);
             PlayerLoop.RunFor(65);   // Kinesis sends its records every 60 s
             GameServer.Player player = game.Player;
             string supportCode = "SI-" + player.AccountId;
