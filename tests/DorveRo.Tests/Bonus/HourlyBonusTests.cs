@@ -4,20 +4,18 @@ using Xunit;
 
 namespace DorveRo.Tests.Bonus
 {
-    /// <summary>The hourly bonus widget's collect, from the lobby, against the stand-in backend.</summary>
+    /// <summary>The hourly bonus widget's collect button, in the lobby, against the stand-in backend.</summary>
     public class HourlyBonusTests : IDisposable
     {
         readonly Game lobby = new Game();
 
         public void Dispose() { lobby.Dispose(); }
 
-        /// <summary>The Home view's hourly bonus widget, once the start is Home and the bonus is due.</summary>
+        /// <summary>The Home view's hourly bonus widget (the HUD builds it from the main bundle), its collect button.</summary>
         HourlyBonusTickerController Widget()
         {
             lobby.ToHome();
-            HourlyBonusTickerController ticker = null;
-            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly() && (ticker = UnityEngine.Object.FindObjectOfType<HourlyBonusTickerController>()) != null && ticker.CanAwardBonus()));   // the server's clock counts in whole seconds
-            return ticker;
+            return TimedBonusManager.GetInstance().GetHourlyBonus().GetComponent<HourlyBonusTickerController>();
         }
 
         static void Collect(HourlyBonusTickerController ticker)
@@ -28,7 +26,10 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void Collecting_pays_the_servers_chips_into_the_balance_and_starts_the_next_hour()
         {
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));   // the server's clock counts in whole seconds
             HourlyBonusTickerController ticker = Widget();
+            PlayerLoop.RunFrames(2);
+            Assert.True(ticker.CanAwardBonus());
             long before = lobby.Player.Credits;
 
             Collect(ticker);
@@ -45,7 +46,9 @@ namespace DorveRo.Tests.Bonus
         [Fact]
         public void A_collect_the_server_refuses_gives_the_button_back_and_a_second_tap_within_eight_seconds_sends_nothing()
         {
+            Assert.True(lobby.RunUntil(() => TimedBonusManager.GetInstance().CanShowHourly()));
             HourlyBonusTickerController ticker = Widget();
+            PlayerLoop.RunFrames(2);
             lobby.Player.NextHourlyBonusAt = DateTime.UtcNow.AddHours(1);   // collected meanwhile on another device
             long credits = lobby.Player.Credits;
 
