@@ -22,14 +22,15 @@ namespace DorveRo.Host.Prefabs
             const string bundle = "_games/balanceoffortunes";
             BalanceScene(InBundle(bundle, "Bonus/Balance"));
             BalanceScene(InBundle(bundle, "Bonus/SuperBalance"));
-            SlotPrefabs.Text(BalanceButton(InBundle(bundle, "Bonus/FreeSpinsButton")), "FSAvailable");
-            GameObject collect = BalanceButton(InBundle(bundle, "Bonus/CollectButton"));
+            SlotPrefabs.Text(BalanceButton(InBundle(bundle, "Bonus/FreeSpinsButton"), "PlayFreeSpins"), "FSAvailable");
+            GameObject collect = BalanceButton(InBundle(bundle, "Bonus/CollectButton"), "CollectPrize");
             SlotPrefabs.Text(collect, "Min");
             SlotPrefabs.Text(collect, "Max");
-            GameObject superSpins = BalanceButton(InBundle(bundle, "Bonus/SuperSpinButton1"));
+            // BullMystery's super spins take the credit side's place (its CollectPrize).
+            GameObject superSpins = BalanceButton(InBundle(bundle, "Bonus/SuperSpinButton1"), "CollectPrize");
             SlotPrefabs.Text(superSpins, "SuperFreeGames");
             SlotPrefabs.Text(superSpins, "FreeSpins");
-            SlotPrefabs.Text(BalanceButton(InBundle(bundle, "Bonus/SuperSpinButton2")), "SuperFreeGames");
+            SlotPrefabs.Text(BalanceButton(InBundle(bundle, "Bonus/SuperSpinButton2"), "CollectPrize"), "SuperFreeGames");
         }
 
         /// <summary>The game's balance view, at the subview path its bonus name (Game_BalanceOfFortunes) gives.</summary>
@@ -56,11 +57,11 @@ namespace DorveRo.Host.Prefabs
             Prefab.Add<MeshRenderer>(orbs, "optimized_scene_mesh/orbs").sharedMaterial = new Material((Shader)null);
         }
 
-        /// <summary>A choice's button: its collider, the button, the idle and selected glows.</summary>
-        static GameObject BalanceButton(GameObject button)
+        /// <summary>A choice's button: its collider, the button with the balance view's handler it calls, the idle and selected glows.</summary>
+        static GameObject BalanceButton(GameObject button, string handler)
         {
             button.AddComponent<BoxCollider>();
-            button.AddComponent<ScalingButton>();
+            button.AddComponent<ScalingButton>().messageName = handler;
             Prefab.Child(button, "PanelGlowIdle").SetActive(false);
             Prefab.Child(button, "PanelGlowSelected").SetActive(false);
             return button;

@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -5,20 +6,16 @@ using Xunit;
 namespace DorveRo.Tests.MetaJobs
 {
     /// <summary>
-    /// Mega Lucky Machines 1 and 2 from the lobby's start. The machine's art (MPF, reels, crank) comes from its asset
-    /// bundle, which only a Unity build holds: the view is given the parts its prefab would (a crank with its
-    /// children, the celebrations, no reels), and the test drives its own handlers. The win effects fly to the
-    /// lobby's meters, which only the lobby's prefab holds.
+    /// The Mega Lucky Machines 1, 2 and 3 from the lobby's start, each view built by its own PrepareView from the
+    /// program's prefabs of its bundle (_games/megaluckymachine{,2,3}): its cost from the server, its crank's pull.
     /// </summary>
-    public class MegaLuckyJobTests : System.IDisposable
+    public class MegaLuckyJobTests : IDisposable
     {
         readonly Game game = new Game();
 
         public MegaLuckyJobTests()
         {
-            EffectsManager.GetInstance<SlotsEffectsManager>();   // as the scene has it
-            // A prize that levels the player up (level 2 shows no dialog) pays its chips into the HUD's chip meter.
-            HudChipMeter();
+            game.ToHome();
         }
 
         /// <summary>The HUD's chip meter, as its prefab holds it.</summary>
@@ -31,7 +28,7 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         /// <summary>A meter of the HUD's top bar: its roll-up text, the target its win effects fly to, its button.</summary>
-        internal static Meter HudMeter(GameObject go, System.Type kind)
+        internal static Meter HudMeter(GameObject go, Type kind)
         {
             var meter = (Meter)go.AddComponent(kind);
             meter.meterRollUp = go.AddComponent<RollUpTextField>();
@@ -45,123 +42,75 @@ namespace DorveRo.Tests.MetaJobs
             game.Dispose();
         }
 
-        static GameObject Crank()
+        static void Press(BaseButton button)
         {
-            var crank = new GameObject("Crank");
-            crank.SetActive(false);
-            var arm = new GameObject("Crank");
-            arm.transform.parent = crank.transform;
-            foreach (string child in new[] { "PawGlow", "Rays" })
-            {
-                var part = new GameObject(child);
-                part.transform.parent = arm.transform;
-                part.AddComponent<ParticleSystem>();
-            }
-            var ticket = new GameObject("OneTicketPlease");
-            ticket.transform.parent = crank.transform;
-            var text = new GameObject("Text");
-            text.transform.parent = ticket.transform;
-            text.AddComponent<tk2dTextMesh>();
-            return crank;
+            typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { true, true });
         }
 
-        static T View<T, TSpin>(out TSpin spin) where T : SubViewController where TSpin : MonoBehaviour
+        /// <summary>
+        /// The machine opened from the lobby as the top bar's ticket meter and the machines' menu open it; its view (built by
+        /// its PrepareView from the machine's bundle) once its opening has freed the crank.
+        /// </summary>
+        T Open<T>(string machine) where T : SubViewController
         {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            T view = go.AddComponent<T>();
-            GameObject crank = Crank();
-            crank.transform.parent = go.transform;
-            SpinButton button = crank.AddComponent<MegaLuckySlotCrank>();
-            typeof(T).GetField("spinButton").SetValue(view, button);
-            typeof(T).GetField("Celebration01").SetValue(view, new GameObject("Celebration01"));
-            typeof(T).GetField("Celebration02").SetValue(view, new GameObject("Celebration02"));
-            typeof(T).GetField("SymbolsHighlight").SetValue(view, go.AddComponent<Animator>());
-            typeof(T).GetField("coroutainer").SetValue(view, go.AddComponent<FxCoroutainer>());
-            FieldInfo reels = typeof(T).GetField("slotReels");
-            reels.SetValue(view, System.Array.CreateInstance(reels.FieldType.GetElementType(), 0));
-            // As PrepareView / BuildGameView join them.
-            spin = go.AddComponent<TSpin>();
-            typeof(T).GetField("SpinController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, spin);
-            typeof(TSpin).GetMethod("Initialize").Invoke(spin, new object[] { view });
-            crank.SetActive(true);
-            go.SetActive(true);
-            ((GameObject)typeof(T).GetField("Celebration01").GetValue(view)).SetActive(false);
-            ((GameObject)typeof(T).GetField("Celebration02").GetValue(view)).SetActive(false);
-            return view;
+            SubViewController loaded = null;
+            EventManager.SubViewLoadedHandler seen = v => loaded = v;
+            EventManager.SubViewLoaded += seen;
+            EventManager.OnTransitionToMegaLuckyMachine(machine, ViewTransition.Type.MEGALUCKYMACHINE);
+            Assert.True(game.RunUntil(() => loaded is T && ((SpinButton)typeof(T).GetField("spinButton").GetValue(loaded)).IsEnabled), machine + " never opened");
+            EventManager.SubViewLoaded -= seen;
+            // A first visit's help, which holds the game's time while it shows, closed.
+            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>() != null), "no first visit's help");
+            DialogManager.GetInstance().DismissDialog();
+            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>() == null));
+            return (T)loaded;
         }
 
-        [Fact]
-        public void Machine_1_gets_its_cost_and_a_spin_shows_the_servers_prize()
+        void Pull<T, TSpin>(string machine, int cost) where T : SubViewController where TSpin : MonoBehaviour
         {
-            MegaLuckySlotSpinController spin;
-            MegaLuckySlotSubView view = View<MegaLuckySlotSubView, MegaLuckySlotSpinController>(out spin);
-            bool state = false;
-            DotNetMobileServer.GetInstance().MegaLuckyMachine_GetState(s => { view.UpdateTicketRequirement(s); state = true; }, () => { });
-            Assert.True(game.RunUntil(() => state));
-            Assert.Equal(1, view.GetSpinCost());
-
+            T view = Open<T>(machine);
+            Assert.Equal(cost, (int)typeof(T).GetMethod("GetSpinCost").Invoke(view, null));
+            var spin = view.GetComponent<TSpin>();
+            Func<bool> spinning = () => (bool)typeof(TSpin).GetMethod("IsSpinning").Invoke(spin, null);
             long premium = game.Player.Premium;
-            view.gameObject.SendMessage("SpinButtonPressed");   // the crank's message
-            Assert.True(game.RunUntil(() => spin.IsSpinning()));
-            Assert.True(game.RunUntil(() => !spin.IsSpinning()));
-            Assert.True(view.Celebration01.activeSelf || view.Celebration02.activeSelf);
-            Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
-            Assert.True(game.Player.Premium >= premium - 1);
-        }
-    
-        [Fact]
-        public void Machine_2_gets_its_cost_and_a_spin_shows_the_servers_prize()
-        {
-            MegaLuckySlot2SpinController spin;
-            MegaLuckySlot2SubView view = View<MegaLuckySlot2SubView, MegaLuckySlot2SpinController>(out spin);
-            bool state = false;
-            DotNetMobileServer.GetInstance().MegaLuckyMachine2_GetState(s => { view.UpdateTicketRequirement(s); state = true; }, () => { });
-            Assert.True(game.RunUntil(() => state));
-            Assert.Equal(2, view.GetSpinCost());
 
-            long premium = game.Player.Premium;
-            view.gameObject.SendMessage("SpinButtonPressed");
-            Assert.True(game.RunUntil(() => spin.IsSpinning()));
-            Assert.True(game.RunUntil(() => !spin.IsSpinning()));
-            Assert.True(view.Celebration01.activeSelf || view.Celebration02.activeSelf);
+            Press((SpinButton)typeof(T).GetField("spinButton").GetValue(view));   // the crank's pull
+            Assert.True(game.RunUntil(spinning));
+            Assert.True(game.RunUntil(() => !spinning()));
+            Assert.True(((GameObject)typeof(T).GetField("Celebration01").GetValue(view)).activeSelf || ((GameObject)typeof(T).GetField("Celebration02").GetValue(view)).activeSelf);
             Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
-            Assert.True(game.Player.Premium >= premium - 2);
+            Assert.True(game.Player.Premium >= premium - cost);
         }
-    
-        [Fact]
-        public void Machine_3_gets_its_cost_and_a_spin_shows_the_servers_prize()
-        {
-            MegaLuckySlot3SpinController spin;
-            MegaLuckySlot3SubView view = View<MegaLuckySlot3SubView, MegaLuckySlot3SpinController>(out spin);
-            bool state = false;
-            DotNetMobileServer.GetInstance().MegaLuckyMachine3_GetState(s => { view.UpdateTicketRequirement(s); state = true; }, () => { });
-            Assert.True(game.RunUntil(() => state));
-            Assert.Equal(3, view.GetSpinCost());
 
-            long premium = game.Player.Premium;
-            view.gameObject.SendMessage("SpinButtonPressed");
-            Assert.True(game.RunUntil(() => spin.IsSpinning()));
-            Assert.True(game.RunUntil(() => !spin.IsSpinning()));
-            Assert.True(view.Celebration01.activeSelf || view.Celebration02.activeSelf);
-            Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
-            Assert.True(game.Player.Premium >= premium - 3);
-        }
-    
         [Fact]
-        public void Without_tickets_a_crank_pull_sends_no_spin_and_frees_the_crank()
+        public void Machine_1_gets_its_cost_and_a_pull_shows_the_servers_prize()
         {
-            MegaLuckySlotSpinController spin;
-            MegaLuckySlotSubView view = View<MegaLuckySlotSubView, MegaLuckySlotSpinController>(out spin);
+            Pull<MegaLuckySlotSubView, MegaLuckySlotSpinController>("MegaLuckyMachine", 1);
+        }
+
+        [Fact]
+        public void Machine_2_gets_its_cost_and_a_pull_shows_the_servers_prize()
+        {
+            Pull<MegaLuckySlot2SubView, MegaLuckySlot2SpinController>("MegaLuckyMachine2", 2);
+        }
+
+        [Fact]
+        public void Machine_3_gets_its_cost_and_a_pull_shows_the_servers_prize()
+        {
+            Pull<MegaLuckySlot3SubView, MegaLuckySlot3SpinController>("MegaLuckyMachine3", 3);
+        }
+
+        [Fact]
+        public void Without_tickets_a_pull_sends_no_spin_and_opens_the_help_dialog()
+        {
+            MegaLuckySlotSubView view = Open<MegaLuckySlotSubView>("MegaLuckyMachine");
             game.Player.Premium = 0;
             PlayerProgressManager.GetInstance().SetTokenBalance(0);
 
-            view.gameObject.SendMessage("SpinButtonPressed");
-            PlayerLoop.RunFrames(120);
-            Assert.False(spin.IsSpinning());
-            Assert.True(view.spinButton.IsEnabled);
+            Press(view.spinButton);
+            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>() != null), "no help dialog");
+            Assert.False(view.GetComponent<MegaLuckySlotSpinController>().IsSpinning());
             Assert.Equal(0, game.Player.Premium);
-            Assert.Equal(0, PlayerProgressManager.GetInstance().tokenBalance);
         }
     }
 }

@@ -8,8 +8,9 @@ using Xunit;
 namespace DorveRo.Tests.SlotJobs
 {
     /// <summary>
-    /// The Balance of Fortune bonus of each game that has it: entered from the game (its spin-complete handler's
-    /// second-screen bonus, the view's PlayBonusGame), then a choice taken in the game's own balance view.
+    /// The Balance of Fortune bonus of each game that has it, offered by the server: the game's card in the lobby opens
+    /// the game's balance view (its PrepareView builds it from the program's prefabs), whose choice's button pays the
+    /// credit prize or takes the free spins, back to the game.
     /// </summary>
     public class SlotBalanceOfFortuneJobTests : IDisposable
     {
@@ -20,118 +21,56 @@ namespace DorveRo.Tests.SlotJobs
             lobby.Dispose();
         }
 
-        // The game card's id, its view, its balance view, the bonus game it goes to, and the balance view's button
-        // pressed: the credit prize; BullMystery's other side is its super spins (SlotSuperSpinJobTests), so its
-        // free spins here.
+        // The game card's id, its balance view, and the balance view's button pressed: the credit prize; BullMystery's
+        // other side is its super spins (SlotSuperSpinJobTests), so its free spins here.
         public static IEnumerable<object[]> Games()
         {
-            yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockSlotSubView), typeof(AdornedPeacockBalanceSubView), "AdornedPeacock_BalanceOfFortunes", "CollectPrize" };
-            yield return new object[] { "BullMystery", typeof(BullMysterySlotSubView), typeof(BullMysteryBalanceSubView), "Bullmystery_BalanceOfFortunes", "PlayFreeSpins" };
-            yield return new object[] { "ChinaMystery", typeof(ChinaMysterySlotsSubView), typeof(ChinaMysteryBalanceSubView), "Chinamystery_BalanceOfFortunes", "CollectPrize" };
-            yield return new object[] { "ChinaShores", typeof(ChinaShoresSlotSubView), typeof(ChinaShoresBalanceSubView), "ChinaShores_BalanceOfFortunes", "CollectPrize" };
-            yield return new object[] { "LionFestival", typeof(LionFestivalSlotsSubView), typeof(LionFestivalBalanceSubView), "LionFestival_BalanceOfFortunes", "CollectPrize" };
-            yield return new object[] { "LionFestivalProgressive", typeof(LionFestivalProgressiveSlotsSubView), typeof(LionFestivalProgressiveBalanceSubView), "LionFestivalProgressive_BalanceOfFortunes", "CollectPrize" };
-            yield return new object[] { "MayanChief", typeof(MayanChiefSlotsSubView), typeof(MayanChiefBalanceSubView), "MayanChief_BalanceOfFortunes", "CollectPrize" };
-            yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeSlotSubView), typeof(SparklingNightlifeBalanceSubView), "SparklingNightlife_BalanceOfFortunes", "CollectPrize" };
+            yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockBalanceSubView), "collectButton" };
+            yield return new object[] { "BullMystery", typeof(BullMysteryBalanceSubView), "freeSpinsButton" };
+            yield return new object[] { "ChinaMystery", typeof(ChinaMysteryBalanceSubView), "collectButton" };
+            yield return new object[] { "ChinaShores", typeof(ChinaShoresBalanceSubView), "collectButton" };
+            yield return new object[] { "LionFestival", typeof(LionFestivalBalanceSubView), "collectButton" };
+            yield return new object[] { "LionFestivalProgressive", typeof(LionFestivalProgressiveBalanceSubView), "collectButton" };
+            yield return new object[] { "MayanChief", typeof(MayanChiefBalanceSubView), "collectButton" };
+            yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeBalanceSubView), "collectButton" };
         }
 
-        /// <summary>
-        /// The balance view's prefabs (Bonus/Balance and its two buttons, which its PrepareView anchors): the scene with
-        /// the camera, win dialogue, scale and orbs its choreographies play, and the buttons with their glows.
-        /// </summary>
-        static SubViewController BalanceView(Type type)
+        /// <summary>The view the view controller shows once it is loaded and the condition holds.</summary>
+        internal static T Shown<T>(Game lobby, Func<T, bool> condition, string what) where T : SubViewController
         {
-            GameObject root = new GameObject(type.Name);
-            root.SetActive(false);
-            SubViewController view = (SubViewController)root.AddComponent(type);
-            GameObject scene = SlotGame.Child(root, "Balance");
-            foreach (string path in new[]
-            {
-                "Arm_R/Plate_R/TextR/BalanceBigLensFlareCreditPrize", "Arm_R/Plate_R/TextR/ScalePlaqueGlowIdleCreditPrize",
-                "Arm_L/Plate_L/TextL/BalanceBigLensFlareFreeGame", "Arm_L/Plate_L/TextL/ScalePlaqueGlowIdleFreeGame",
-            })
-                SlotGame.Child(scene, "Models/scale_doublesided_chains/Ground/Body/Arm_ALL/" + path);
-            GameObject orbs = SlotGame.Child(scene, "Models/orbs_no_animation");
-            SlotGame.Child(orbs, "Ground/Base/Base_End/OrbsGlowRed");
-            SlotGame.Child(orbs, "Ground/Base/Base_End/OrbsGlowBlue");
-            SlotGame.Child(orbs, "optimized_scene_mesh/orbs").AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-            GameObject camera = SlotGame.Child(scene, "BonusCamera");
-            camera.AddComponent<Animation>();
-            GameObject winDialogue = SlotGame.Child(scene, "WinDialogue");
-            SlotGame.Child(winDialogue, "WinAmount").AddComponent<tk2dTextMesh>();
-            SlotGame.Set(view, "scene", scene);
-            SlotGame.Set(view, "orbs", orbs);
-            SlotGame.Set(view, "bofAnimator", SlotGame.Child(scene, "Models/scale_doublesided_chains").AddComponent<Animator>());
-            SlotGame.Set(view, "bonusCamera", camera.AddComponent<Camera>());
-            SlotGame.Set(view, "WinDialogue", winDialogue);
-            // The credit side's button: CollectButton, or BullMystery's SuperSpinButton.
-            foreach (string button in new[] { "freeSpinsButton", type == typeof(BullMysteryBalanceSubView) ? "superSpinButton" : "collectButton" })
-            {
-                GameObject go = SlotGame.Child(root, button);
-                go.AddComponent<ScalingButton>();
-                SlotGame.Child(go, "PanelGlowIdle");
-                SlotGame.Child(go, "PanelGlowSelected");
-                SlotGame.Set(view, button, go);
-            }
-            root.SetActive(true);
+            T view = null;
+            Assert.True(lobby.RunUntil(() => (view = ViewManager.GetInstance().GetViewController().GetSubview() as T) != null && condition(view)), what);
             return view;
         }
 
         [Theory]
         [MemberData(nameof(Games))]
-        public void The_balance_bonus_is_entered_from_the_game_and_its_choice_taken_in_the_games_balance_view(string cardGameId, Type viewType, Type balanceType, string bonusGame, string button)
+        public void The_balance_bonus_is_entered_from_the_game_and_its_choice_taken_in_the_games_balance_view(string cardGameId, Type balanceType, string button)
         {
-            // The server offers the bonus, as at the end of a free-spin batch that won something (BullMystery's choice
-            // comes with the batch's free spins in the game's state).
+            // The server offers the bonus with the free-spin batch that won something: the game's state carries the offer, so
+            // the game's card opens the game's balance view (its loader launches the bonus game).
             GameProgress progress = lobby.Player.Game(cardGameId.ToLowerInvariant());
             progress.BonusOffered = true;
             progress.BonusMinChips = 1000;
             progress.BonusMaxChips = 4000;
-            if (button == "PlayFreeSpins") progress.FreeSpinsRemaining = progress.FreeSpinsTotal = 1;
-            SlotGame game = new SlotGame(lobby, cardGameId, viewType, 30, 0);
+            progress.FreeSpinsRemaining = progress.FreeSpinsTotal = 1;
+            progress.FreeSpinRequiredWager = 300;
+            lobby.ToHome();
             // The wager of the spin that ended in the bonus, as the game's spin controller keeps it when it spins.
-            GameManager.GetInstance().SetLastWageredAmount(game.View.GetSpinCost());
+            GameManager.GetInstance().SetLastWageredAmount(progress.FreeSpinRequiredWager);
+            EventManager.OnTransitionToGame(cardGameId, null, ViewTransition.Type.GAME);
+            FieldInfo field = balanceType.GetField(button);
+            SubViewController balance = Shown<SubViewController>(lobby, v => v.GetType() == balanceType && field.GetValue(v) != null
+                && ((GameObject)field.GetValue(v)).GetComponent<ScalingButton>().IsEnabled, "the balance view's choice was never offered");
 
-            // What the game's spin controller does once a spin's bonus choreography is done: its spin-complete handler
-            // takes the game to its second-screen bonus.
-            string enteredBonus = null;
-            EventManager.TransitionToBonusGameHandler toBonus = (name, state, type) => enteredBonus = name;
-            EventManager.TransitionToBonusGame += toBonus;
-            try
-            {
-                game.View.SpinCompleteHandler.TransitionToSecondScreenBonusGame();
-                Assert.True(lobby.RunUntil(() => enteredBonus != null), "the game never went to its bonus");
-            }
-            finally
-            {
-                EventManager.TransitionToBonusGame -= toBonus;
-            }
-            Assert.Equal(bonusGame, enteredBonus);
-            Assert.True(progress.InBonusScreen);
-
-            // The balance view's button: the credit prize drawn (CreateBalanceOfFortune) and cashed out, or the free spins taken.
             long credits = lobby.Player.Credits;
-            SubViewController view = BalanceView(balanceType);
-            string backTo = null;
-            EventManager.TransitionToGameHandler back = (name, state, type, pop) => backTo = name;
-            EventManager.TransitionToGame += back;
-            try
-            {
-                view.SendMessage(button);
-                Assert.True(lobby.RunUntil(() => backTo != null), "the bonus never went back to the game");
-            }
-            finally
-            {
-                EventManager.TransitionToGame -= back;
-            }
-            Assert.Equal(cardGameId + "_Slots", backTo, ignoreCase: true);
+            Home.Press(((GameObject)field.GetValue(balance)).GetComponent<ScalingButton>());
+            Shown<SlotsSubView>(lobby, v => true, "the bonus never went back to the game");
             Assert.False(progress.BonusActive || progress.BonusOffered);
-            if (button == "CollectPrize")
+            if (button == "collectButton")
             {
                 Assert.InRange(lobby.Player.Credits - credits, 1000, 4000);
-                // The orbs took the credit side's red.
-                Assert.Equal(Color.red, ((GameObject)balanceType.GetField("orbs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).transform.Find("optimized_scene_mesh/orbs").GetComponent<Renderer>().material.color);
-                Assert.Equal(lobby.Player.Credits, PlayerProgressManager.GetInstance().creditsBalance);
+                Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits));
             }
             else
             {

@@ -29,7 +29,20 @@ namespace DorveRo.Tests.SlotJobs
             Assert.True(lobby.RunUntil(() => loaded is SlotsSubView && ((SlotsSpinController)((SlotsSubView)loaded).CurrentSpinController).IsReadyToSpin()), "the game never opened");
             EventManager.SubViewLoaded -= seen;
             var view = (SlotsSubView)loaded;
+            var spins = (SlotsSpinController)view.CurrentSpinController;
             Popsicle popsicle = view.GetPopsicle();
+
+            // Ignored while an auto-spin button is on (pressed again, it stops the auto-spins); spins of a seed that
+            // triggers no free spins, which would hold the auto-spins.
+            lobby.Server.State.Random = new System.Random(20261213);
+            PopsicleButton auto = popsicle.buttons[0];
+            popsicle.OnAutoSpin("10", auto);
+            Assert.True(spins.IsAutoSpinMode());
+            popsicle.OnPays();
+            popsicle.OnAutoSpin("10", auto);
+            Assert.True(lobby.RunUntil(() => !spins.IsAutoSpinMode()), "auto-spin never ended");
+            PlayerLoop.RunFrames(30);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<PaytableDialog>());
 
             popsicle.OnPays();
             PaytableDialog dialog = null;
