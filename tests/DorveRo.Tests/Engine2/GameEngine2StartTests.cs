@@ -1,9 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using GameEngine2;
-using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -24,11 +21,6 @@ namespace DorveRo.Tests.Engine2
             game.Dispose();
         }
 
-        static void Press(GameObject button)
-        {
-            typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button.GetComponent<BaseButton>(), new object[] { true, true });
-        }
-
         [Fact]
         public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
         {
@@ -45,12 +37,12 @@ namespace DorveRo.Tests.Engine2
 
             foreach (bool raise in new[] { false, true })
             {
-                if (raise) Press(betMax);
+                if (raise) Home.Press(betMax.GetComponent<BaseButton>());
                 Assert.Equal(raise ? 500 : 1, WagerController.GetCurrentWagerPerLine());
                 long wager = WagerController.GetCurrentWagerPerLine() * WagerController.GetCostToPlay();
                 long experience = game.Player.Experience;
                 int count = results.Count;
-                Press(spin);
+                Home.Press(spin.GetComponent<BaseButton>());
                 Assert.True(game.RunUntil(() => results.Count > count && states.CurrentState.StateName == "Idle" && states.NextState == null), "no spin came back");
                 Assert.Equal(wager, game.Player.Experience - experience);
                 // The model's total of the answer's line wins (PLW) is the server's payout.

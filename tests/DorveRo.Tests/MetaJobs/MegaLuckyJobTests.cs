@@ -42,11 +42,6 @@ namespace DorveRo.Tests.MetaJobs
             game.Dispose();
         }
 
-        static void Press(BaseButton button)
-        {
-            typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { true, true });
-        }
-
         /// <summary>
         /// The machine opened from the lobby as the top bar's ticket meter and the machines' menu open it; its view (built by
         /// its PrepareView from the machine's bundle) once its opening has freed the crank.
@@ -74,7 +69,7 @@ namespace DorveRo.Tests.MetaJobs
             Func<bool> spinning = () => (bool)typeof(TSpin).GetMethod("IsSpinning").Invoke(spin, null);
             long premium = game.Player.Premium;
 
-            Press((SpinButton)typeof(T).GetField("spinButton").GetValue(view));   // the crank's pull
+            Home.Press((SpinButton)typeof(T).GetField("spinButton").GetValue(view));   // the crank's pull
             Assert.True(game.RunUntil(spinning));
             Assert.True(game.RunUntil(() => !spinning()));
             Assert.True(((GameObject)typeof(T).GetField("Celebration01").GetValue(view)).activeSelf || ((GameObject)typeof(T).GetField("Celebration02").GetValue(view)).activeSelf);
@@ -107,7 +102,7 @@ namespace DorveRo.Tests.MetaJobs
             game.Player.Premium = 0;
             PlayerProgressManager.GetInstance().SetTokenBalance(0);
 
-            Press(view.spinButton);
+            Home.Press(view.spinButton);
             Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>() != null), "no help dialog");
             Assert.False(view.GetComponent<MegaLuckySlotSpinController>().IsSpinning());
             Assert.Equal(0, game.Player.Premium);
