@@ -37,7 +37,7 @@ namespace DorveRo.Host.Prefabs
 
             GameObject help = InBundle(bundle, "Prefabs/Slots/MPF/HelpButton");
             help.AddComponent<BoxCollider>();
-            help.AddComponent<ScalingButton>();
+            help.AddComponent<ScalingButton>().messageName = "ShowPaytable";
             help.AddComponent<HUDItem>();
 
             // The crank: its arm with the paw's glow and rays, the ticket cost's text.

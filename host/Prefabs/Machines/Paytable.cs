@@ -27,12 +27,14 @@ namespace DorveRo.Host.Prefabs
                 SlotPrefabs.Sprite(line, "Rows/Row0/Square" + column);
             line.AddComponent<PaytablePaylineDisplay>().PaylineNumber = SlotPrefabs.Text(line, "Number");
 
-            foreach (string arrow in new[] { "NP-leftButton", "NP-rightButton", "WebLeftButton", "WebRightButton" })
-            {
-                GameObject button = Prefab.Main("prefabs/widgets/" + arrow);
-                button.AddComponent<BoxCollider>();
-                button.AddComponent<ScalingButton>();
-            }
+            // The arrows turn the slider dialog's pages (its LeftButtonPressed / RightButtonPressed).
+            foreach (string side in new[] { "Left", "Right" })
+                foreach (string arrow in new[] { "NP-" + side.ToLowerInvariant() + "Button", "Web" + side + "Button" })
+                {
+                    GameObject button = Prefab.Main("prefabs/widgets/" + arrow);
+                    button.AddComponent<BoxCollider>();
+                    button.AddComponent<ScalingButton>().messageName = side + "ButtonPressed";
+                }
         }
 
         /// <summary>A slider dialog: its body's frame (the mask's parent) and the slider of cards (Body/Cards/anchor/ui).</summary>
