@@ -78,9 +78,7 @@ namespace DorveRo.Tests.Meta
                 "{\"Autospins\":{\"LevelsUnlocked\":[1],\"Values\":[10]},\"LineBets\":{\"LevelsUnlocked\":[1,1],\"Values\":[100,200]}}"));
             var viewport = new GameObject("Viewport");   // as the scene holds it
             new GameObject("Views").transform.parent = viewport.transform;
-            GameObject viewController = PlayerLoop.NewPrefab("ViewController");
-            viewController.AddComponent<ViewController>();
-            PlayerLoop.AddResource("Prefabs/Views/ViewController", viewController);
+            DorveRo.Host.Prefabs.Prefab.RegisterAll();   // the build's prefabs (its view controller)
             SlotsMetaControllers meta = SlotsMetaControllers.GetInstance();
             meta.SetupGameSpecificControllers();
             AdventureQuestController controller = meta.AdventureController;
