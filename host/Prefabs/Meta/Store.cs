@@ -1,6 +1,6 @@
-// The store bundle's dialogs and widgets (served from Resources as Bundles/store/<path>): too few chips for a spin (the low funds
-// offer and the insufficient funds dialog), the single purchase pack, the bonus wheel of a bought bundle and the
-// celebration of bought chips.
+// The store bundle's dialogs and widgets (served from Resources as Bundles/store/<path>): too few chips for a
+// spin (the low funds offer and the insufficient funds dialog), the single purchase pack, the bonus wheel of a
+// bought bundle and the celebration of bought chips.
 using UnityEngine;
 using static DorveRo.Host.Prefabs.ShellPrefabs;
 

@@ -33,13 +33,19 @@ namespace DorveRo.Tests.MetaJobs
             Assert.InRange(packs.GetTimeRemaining().TotalMinutes, 9, 10);
             Assert.DoesNotContain(offer.Product, UniversalIAPManager.GetInstance().GetStorePurchasableProducts());
 
-            // The pack's dialog (the store bundle's) as the top bar's deal button opens it; its buy button, paid by the store.
+            // The pack's dialog (the store bundle's) from the Home view's top bar's deal button; its buy button, paid by the store.
+            game.ToHome();
+            while (DialogManager.GetInstance().activeDialog is SinglePurchasePackDialog shown)   // the Home view's own offer of it, closed
+            {
+                Home.Press(shown.closeButton.GetComponent<BaseButton>());
+                Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != shown));
+            }
             SinglePurchasePackDialog dialog = null;
-            DialogManager.GetInstance().ShowDialogInAssetBundle("store", "prefabs/dialogs/SinglePurchasePackDialog", d => (dialog = (SinglePurchasePackDialog)d).Initialize(offer.Product, "DealButton"));
-            Assert.True(game.RunUntil(() => dialog != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            Home.Press(UnityEngine.Object.FindObjectOfType<SinglePurchaseMeter>().BodyObject.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as SinglePurchasePackDialog) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
             long credits = game.Player.Credits;
             FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
-            dialog.BuyButtonObject.GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Home.Press(dialog.BuyButtonObject.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
             string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(6) }, { "signature", "test-signature" } });
             FakeStore.CompletePurchaseForTest(offer.Product.ProductId, payload);
