@@ -308,11 +308,14 @@ namespace GameServer
                     progress.FreeSpinsTotal = FreeSpinsAwarded;
                     progress.FreeSpinRequiredWager = total;
                     progress.AmountWonInBatch = 0;
+                    // The triggering payline among the spin's line results: line 0, no pay, the first three reels.
+                    plw.AddRange(new long[] { 0, 0, 7 });
                     reelSpinEvents.Add(new
                     {
                         FreeSpinsTriggeredInstant = new object[]
                         {
-                            new { FreeSpins = FreeSpinsAwarded, RequiredWager = total, SampleCompliantFreeSpinWagers = new int[0] },
+                            // The batch, as the games read it: the free spins each triggering payline awards.
+                            new { PaylineIndexToNumFreeSpins = new[] { new[] { 0, FreeSpinsAwarded } }, RequiredWager = total, SampleCompliantFreeSpinWagers = new int[0] },
                         },
                     });
                 }

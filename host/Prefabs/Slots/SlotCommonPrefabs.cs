@@ -32,17 +32,22 @@ namespace DorveRo.Host.Prefabs
             }
         }
 
-        /// <summary>A symbol's blank art: a sprite, hidden until its reel shows it.</summary>
+        /// <summary>A symbol's blank art: a sprite (and its highlight), hidden until its reel shows it.</summary>
         internal static GameObject Symbol(GameObject symbol)
         {
             Sprite(symbol, "");
+            // The highlight a five-of-a-kind celebration turns on and off.
+            Prefab.Child(symbol, "SymbolHighlightEffectCM").SetActive(false);
             symbol.SetActive(false);
             return symbol;
         }
 
-        static PopsicleButton PopsicleButton(GameObject parent, string path)
+        /// <summary>A Popsicle button, whose press sends the message to the target (an auto-spin button to itself).</summary>
+        static PopsicleButton PopsicleButton(GameObject parent, string path, GameObject target, string message)
         {
-            Button<ScalingButton>(parent, path);
+            ScalingButton pressed = Button<ScalingButton>(parent, path);
+            pressed.targetObject = target;
+            pressed.messageName = message;
             GameObject go = Prefab.Child(parent, path);
             Text(go, "label");
             PopsicleButton button = go.AddComponent<PopsicleButton>();
@@ -55,7 +60,9 @@ namespace DorveRo.Host.Prefabs
         {
             Prefab.Add<Slider>(root, "Slider");
             GameObject betting = Prefab.Child(root, "Slider/anchor/ui/Betting");
-            Button<ScalingButton>(betting, "NP-betMaxButton");
+            ScalingButton betMax = Button<ScalingButton>(betting, "NP-betMaxButton");
+            betMax.targetObject = root;
+            betMax.messageName = "OnBetMax";
             Prefab.Add<GradientController>(betting, "NP-betMaxButton/Base/Fill");
             Text(betting, "NP-betMaxButton/offText");
             Text(betting, "NP-betMaxButton/onText");
@@ -66,20 +73,20 @@ namespace DorveRo.Host.Prefabs
             popsicle.message = Text(root, "Slider/anchor/ui/Message");
             popsicle.betLineText = Text(betting, "BetBox/Amount");
             popsicle.slideSymbol = Prefab.Child(root, "SlideSymbol").transform;
-            popsicle.buttons = Enumerable.Range(0, 5).Select(i => PopsicleButton(root, "Slider/anchor/ui/AutoSpin/Auto" + i)).ToArray();
-            popsicle.plusBetButton = PopsicleButton(betting, "Plus");
-            popsicle.minusBetButton = PopsicleButton(betting, "Minus");
+            popsicle.buttons = Enumerable.Range(0, 5).Select(i => PopsicleButton(root, "Slider/anchor/ui/AutoSpin/Auto" + i, null, "OnAutoSpin")).ToArray();
+            foreach (PopsicleButton button in popsicle.buttons) button.GetComponent<ScalingButton>().targetObject = button.gameObject;
+            popsicle.plusBetButton = PopsicleButton(betting, "Plus", root, "OnBetLinePlus");
+            popsicle.minusBetButton = PopsicleButton(betting, "Minus", root, "OnBetLineMinus");
             popsicle.activeColor = new[] { Color.green, Color.green };
             popsicle.lockedColor = new[] { Color.gray, Color.gray };
             popsicle.unlockedColor = new[] { Color.white, Color.white };
             popsicle.LockFill = new GradientController[0];
         }
 
-        /// <summary>The spin button: its three texts and the fill that pulses.</summary>
+        /// <summary>The spin button (a scaling button): its three texts and the fill that pulses.</summary>
         static void SpinButton(GameObject root)
         {
             root.AddComponent<BoxCollider>();
-            root.AddComponent<ScalingButton>();
             Sprite(root, "Fill");
             SpinButton button = root.AddComponent<SpinButton>();
             button.typeText = Text(root, "typeText");

@@ -17,7 +17,7 @@ namespace DorveRo.Host.Prefabs
             Texts(Game<AdornedPeacockSlotSubView>("AdornedPeacock", true, "PEACOCK", "WOMAN", "ZITHER", "BLUELILY", "PEACHLILY", "A", "K", "Q", "J", "TEN", "NINE", "JEWEL"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
             GameObject bull = Game<BullMysterySlotSubView>("BullMystery", true, "FLOWER", "BULL", "TROPHY", "SHOES", "COIN", "HAT", "A", "K", "Q", "J", "TEN", "NINE");
             // Its free-spin count's digits are sprites.
-            foreach (string digit in new[] { "Tens", "Ones" }) Sprite(bull, "FreeSpinsDialog/Banner/FreeSpinsNum/" + digit).gameObject.AddComponent<MeshRenderer>();
+            foreach (string digit in new[] { "Tens", "Ones" }) Sprite(bull, "FreeSpinsDialog/Banner/FreeSpinsNum/" + digit).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
             Prefab.Child(bull, "SuperFreeSpins").SetActive(false);
             GameObject multiplier = GameAsset("BullMystery", "prefabs/Slots/MPF/SuperFreeSpinsMultiplier");
             Text(multiplier, "Text");
@@ -58,6 +58,11 @@ namespace DorveRo.Host.Prefabs
             FullReelSymbols("SolsticeCelebration", "WOMAN");
             Texts(Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
             Inner("SparklingNightlife");
+            // Its gong is a roundel that animates the spins awarded; its free-spins plaque animates too.
+            GameObject sparkling = Registered("SparklingNightlife", "Prefabs/Slots/MPF/SparklingNightlifeGong");
+            sparkling.AddComponent<Animator>();
+            Children(sparkling, "Roundel/SpinsAwarded/5", "Roundel/SpinsAwarded/10", "Roundel/SpinsAwarded/15");
+            Prefab.Child(Registered("SparklingNightlife", "prefabs/Slots/MPF/SparklingNightlifeSlotsBG"), "FreeSpinsDialog").AddComponent<Animator>();
             CopyPasteFrames("SparklingNightlife");
             Game<WildAztecSlotsSubView>("WildAztec", false, "MAN", "STATUE", "STAFF", "NECKLACE", "KNIFE", "A", "K", "Q", "J", "TEN", "NINE", "MASK", "MANWITHMASK");
             Frame("WildAztec", "prefabs/Slots/Reels/StaticBonusFrame");
@@ -88,7 +93,7 @@ namespace DorveRo.Host.Prefabs
         /// <summary>Texts (a free-spin count's digits, with the renderer their fade reads; a win amount) at the paths below the parent.</summary>
         static void Texts(GameObject parent, params string[] paths)
         {
-            foreach (string path in paths) Text(parent, path).gameObject.AddComponent<MeshRenderer>();
+            foreach (string path in paths) Text(parent, path).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         }
 
         /// <summary>

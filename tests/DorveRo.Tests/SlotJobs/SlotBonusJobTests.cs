@@ -22,7 +22,22 @@ namespace DorveRo.Tests.SlotJobs
         // The spin-job games less DragonPhoenix and FlyingFortune, whose spins carry no free-spin trigger.
         public static IEnumerable<object[]> Games()
         {
-            return SlotSpinJobTests.Games().Where(row => (string)row[0] != "DragonPhoenix" && (string)row[0] != "FlyingFortune");
+            yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockSlotSubView), 30, 15 };
+            yield return new object[] { "BullMystery", typeof(BullMysterySlotSubView), 30, 0 };
+            yield return new object[] { "ChinaMystery", typeof(ChinaMysterySlotsSubView), 30, 0 };
+            yield return new object[] { "ChinaShores", typeof(ChinaShoresSlotSubView), 30, 15 };
+            yield return new object[] { "LionFestival", typeof(LionFestivalSlotsSubView), 30, 15 };
+            yield return new object[] { "LionFestivalProgressive", typeof(LionFestivalProgressiveSlotsSubView), 30, 15 };
+            yield return new object[] { "MagnifyingMagic", typeof(MagnifyingMagicSlotSubView), 50, 0 };
+            yield return new object[] { "MaskedBallNights", typeof(MaskedBallNightsSlotsSubView), 30, 15 };
+            yield return new object[] { "MayanChief", typeof(MayanChiefSlotsSubView), 30, 0 };
+            yield return new object[] { "RichesWithDaikoku", typeof(RichesWithDaikokuSlotSubView), 45, 0 };
+            yield return new object[] { "RichesDaikokuProgressive", typeof(RichesDaikokuProgressiveSlotSubView), 45, 0 };
+            yield return new object[] { "RioDreams", typeof(RioDreamsSlotsSubView), 30, 15 };
+            yield return new object[] { "SolsticeCelebration", typeof(SolsticeCelebrationSlotSubView), 45, 0 };
+            yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeSlotSubView), 30, 0 };
+            yield return new object[] { "OpulentPhoenix", typeof(OpulentPhoenixSlotSubView), 30, 0 };
+            yield return new object[] { "WildAztec", typeof(WildAztecSlotsSubView), 30, 15 };
         }
 
         // What the views' BuildMPF and BuildGameView load from their bundles that their free spins use: MagnifyingMagic's

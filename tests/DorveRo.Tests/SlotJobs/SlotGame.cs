@@ -118,6 +118,44 @@ namespace DorveRo.Tests.SlotJobs
             popsicle.RestoreBetline();
         }
 
+        SlotGame(SlotsSubView view)
+        {
+            View = view;
+            MetaData = view.metaData;
+            LaunchedGame = MetaData.GameToLaunch;
+        }
+
+        /// <summary>
+        /// The game opened as its lobby card opens it (the card press's transition to the game): the view controller's
+        /// game transition loads the game's view from the program's prefabs, whose PrepareView builds it; run until
+        /// the game can spin.
+        /// </summary>
+        public static SlotGame Open(Game lobby, string cardGameId)
+        {
+            lobby.ToHome();
+            SlotsSubView view = null;
+            EventManager.SubViewLoadedHandler loaded = subView => view = subView as SlotsSubView;
+            EventManager.SubViewLoaded += loaded;
+            EventManager.OnTransitionToGame(cardGameId, null, ViewTransition.Type.GAME);
+            Assert.True(lobby.RunUntil(() => view != null), cardGameId + ": the game's view never loaded");
+            EventManager.SubViewLoaded -= loaded;
+            SlotGame game = new SlotGame(view);
+            Assert.True(lobby.RunUntil(() => game.SpinEnded), cardGameId + ": the game never got ready to spin " + game.SpinController.IsReadyToSpin() + " " + view.spinButton.messageName + " " + view.spinButton.spinText.text);
+            return game;
+        }
+
+        /// <summary>The spin button's press.</summary>
+        public void Spin()
+        {
+            Home.Press(View.spinButton);
+        }
+
+        /// <summary>No spin under way: the spin controller takes a new spin and the spin button is back.</summary>
+        public bool SpinEnded
+        {
+            get { return SpinController.IsReadyToSpin() && View.spinButton.messageName == "SpinButtonPressed" && View.spinButton.spinText.text == "SPIN"; }
+        }
+
         public Popsicle Popsicle
         {
             get { return View.GetPopsicle(); }

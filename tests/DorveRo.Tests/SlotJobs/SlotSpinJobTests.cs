@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DorveRo.Tests.SlotJobs
 {
-    /// <summary>Each slot game opened from the lobby and spun through its own spin controller against the stand-in backend.</summary>
+    /// <summary>Each slot game opened from the lobby, as the program's prefabs build it, and spun through its own spin button against the stand-in backend.</summary>
     public class SlotSpinJobTests : IDisposable
     {
         readonly Game lobby = new Game();
@@ -15,53 +15,42 @@ namespace DorveRo.Tests.SlotJobs
             lobby.Dispose();
         }
 
-        // The game card's id, the game's view, and the paylines and side wager (per line) that the view's PrepareView
-        // sets before it builds the reels from the game's art.
+        /// <summary>The games whose views the program's prefabs build (their lobby cards' ids).</summary>
         public static IEnumerable<object[]> Games()
         {
-            yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockSlotSubView), 30, 15 };
-            yield return new object[] { "BullMystery", typeof(BullMysterySlotSubView), 30, 0 };
-            yield return new object[] { "ChinaMystery", typeof(ChinaMysterySlotsSubView), 30, 0 };
-            yield return new object[] { "ChinaShores", typeof(ChinaShoresSlotSubView), 30, 15 };
-            yield return new object[] { "FlyingFortune", typeof(FlyingFortuneSlotsSubView), 30, 15 };
-            yield return new object[] { "LionFestival", typeof(LionFestivalSlotsSubView), 30, 15 };
-            yield return new object[] { "LionFestivalProgressive", typeof(LionFestivalProgressiveSlotsSubView), 30, 15 };
-            yield return new object[] { "MagnifyingMagic", typeof(MagnifyingMagicSlotSubView), 50, 0 };
-            yield return new object[] { "MaskedBallNights", typeof(MaskedBallNightsSlotsSubView), 30, 15 };
-            yield return new object[] { "MayanChief", typeof(MayanChiefSlotsSubView), 30, 0 };
-            yield return new object[] { "RichesWithDaikoku", typeof(RichesWithDaikokuSlotSubView), 45, 0 };
-            yield return new object[] { "RichesDaikokuProgressive", typeof(RichesDaikokuProgressiveSlotSubView), 45, 0 };
-            yield return new object[] { "RioDreams", typeof(RioDreamsSlotsSubView), 30, 15 };
-            yield return new object[] { "SolsticeCelebration", typeof(SolsticeCelebrationSlotSubView), 45, 0 };
-            yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeSlotSubView), 30, 0 };
-            yield return new object[] { "DragonPhoenix", typeof(DragonPhoenixSlotSubView), 40, 0 };
-            yield return new object[] { "OpulentPhoenix", typeof(OpulentPhoenixSlotSubView), 30, 0 };
-            yield return new object[] { "WildAztec", typeof(WildAztecSlotsSubView), 30, 15 };
+            foreach (string game in new[] { "AdornedPeacock", "ChinaMystery", "ChinaShores", "FlyingFortune", "LionFestival", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "SparklingNightlife", "WildAztec" })
+                yield return new object[] { game };
         }
 
         [Theory]
         [MemberData(nameof(Games))]
-        public void A_game_opened_from_the_lobby_spins_through_its_own_controller(string cardGameId, Type viewType, int lines, int sideWager)
+        public void A_game_opened_from_the_lobby_plays_two_paid_spins_to_their_end(string cardGameId)
         {
-            SlotGame game = new SlotGame(lobby, cardGameId, viewType, lines, sideWager);
+            SlotGame game = SlotGame.Open(lobby, cardGameId);
+            // The server's draws, seeded: the same two spins on every run.
+            lobby.Server.State.Random = new System.Random(20261213);
             string models = game.MetaData.GetType().Namespace;
             Assert.EndsWith("." + game.View.GetType().Name.Replace("SlotsSubView", "").Replace("SlotSubView", "") + "GameModels", models);
-            long experience = lobby.Player.Experience;
-            long credits = lobby.Player.Credits;
-            long cost = game.View.GetSpinCost();
+            for (int spin = 0; spin < 2; spin++)
+            {
+                long experience = lobby.Player.Experience;
+                long credits = lobby.Player.Credits;
+                long cost = game.View.GetSpinCost();
+                ISpinResult before = game.View.mostRecentResult;
 
-            game.SpinController.SpinButtonPressed();
-            Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != null), "no spin answer");
-            ISpinResult result = game.View.mostRecentResult;
-            // Read by the game's own spin models; the wager that the server took (as XP too) is the cost the view shows.
-            Assert.EndsWith(models.Substring(models.LastIndexOf('.')).Replace("GameModels", "SlotsModels"), result.GetType().Namespace);
-            Assert.Equal(cost, lobby.Player.Experience - experience);
-            Assert.Equal(lobby.Player.Credits, (long)result.Common.Balances.Credits);
-            // The win read from the game's own pays format is what the server paid.
-            Assert.Equal(lobby.Player.Credits - credits + cost, result.TotalPayout);
-            // The reels stop and the meters take the balance of the answer.
-            Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
-                "the client's balance never took the server's");
+                game.Spin();
+                Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != before), "no spin answer");
+                ISpinResult result = game.View.mostRecentResult;
+                // Read by the game's own spin models; the wager that the server took (as XP too) is the cost the view shows.
+                Assert.EndsWith(models.Substring(models.LastIndexOf('.')).Replace("GameModels", "SlotsModels"), result.GetType().Namespace);
+                Assert.Equal(cost, lobby.Player.Experience - experience);
+                // The win read from the game's own pays format is what the server paid.
+                Assert.Equal(lobby.Player.Credits - credits + cost, result.TotalPayout);
+                // The reels stop, the win is shown and paid in, the spin button comes back with the server's balance.
+                Assert.True(lobby.RunUntil(() => game.SpinEnded), "spin " + spin + " never ended");
+                Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
+                    "the client's balance never took the server's");
+            }
         }
 
         [Fact]

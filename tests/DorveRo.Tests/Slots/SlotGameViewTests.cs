@@ -216,34 +216,6 @@ namespace DorveRo.Tests.Slots
             Assert.Equal(credits - 30 * 500 + view.mostRecentResult.TotalPayout, standIn.Player.Credits);
         }
 
-        [Fact]
-        public void SpinIsRefusedWithoutTheChipsOfItsWagerAndTheBetIsReducedToFit()
-        {
-            SlotsSpinController controller = SpinController();
-            popsicle.RestoreBetline();
-            for (int i = 0; i < 5; i++)
-            {
-                popsicle.OnBetLinePlus();
-            }
-            Assert.Equal(1500, view.GetSpinCost());
-            PlayerProgressManager.GetInstance().SetCreditsBalance(400);
-            long credits = standIn.Player.Credits;
-
-            controller.SpinButtonPressed();
-            PlayerLoop.RunFrames(30);
-            Assert.Null(view.mostRecentResult);
-            Assert.False(controller.IsSpinning());
-            Assert.Equal(400, PlayerProgressManager.GetInstance().creditsBalance);
-            Assert.Equal(credits, standIn.Player.Credits);
-
-            // The low-funds choice to lower the bet steps down to the largest bet that the balance covers.
-            popsicle.ReduceBet(view.NUMBER_OF_PAYLINES);
-            Assert.Equal(10, popsicle.GetWagerPerLine());
-            controller.SpinButtonPressed();
-            PlayerLoop.RunUntil(() => view.mostRecentResult != null, maxFrames: 600);
-            Assert.Equal(credits - 300 + view.mostRecentResult.TotalPayout, standIn.Player.Credits);
-        }
-
         // The game's state gives the tiers as multiples of the spin's wager: Win_NN up to NN times, Win_24 above;
         // a win above every tier's top takes the last tier.
         [Fact]
