@@ -25,7 +25,7 @@ namespace DorveRo.Tests.SlotJobs
             SubViewController loaded = null;
             EventManager.SubViewLoadedHandler seen = v => loaded = v;
             EventManager.SubViewLoaded += seen;
-            EventManager.OnTransitionToGame("MayanChief", null, ViewTransition.Type.GAME);
+            EventManager.OnTransitionToGame("MagnifyingMagic", null, ViewTransition.Type.GAME);
             Assert.True(lobby.RunUntil(() => loaded is SlotsSubView && ((SlotsSpinController)((SlotsSubView)loaded).CurrentSpinController).IsReadyToSpin()), "the game never opened");
             EventManager.SubViewLoaded -= seen;
             var view = (SlotsSubView)loaded;
@@ -46,6 +46,7 @@ namespace DorveRo.Tests.SlotJobs
 
             popsicle.OnPays();
             PaytableDialog dialog = null;
+            // MagnifyingMagic: 100 paylines shown 30 a page.
             IPaylineDisplayConfig lines = GameManager.GetInstance().GetMetaData().GetPaylineDisplayConfig();
             int pages = (lines.totalPaylines + lines.paylinesPerPage - 1) / lines.paylinesPerPage;
             Assert.True(lobby.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<PaytableDialog>()) != null && dialog.cards.Count == pages
