@@ -35,7 +35,8 @@ namespace DorveRo.Host.Prefabs
             Game<LionFestivalSlotsSubView>("LionFestival", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
             Game<LionFestivalProgressiveSlotsSubView>("LionFestivalProgressive", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
             Texts(Game<MagnifyingMagicSlotSubView>("MagnifyingMagic", false, "NINE", "TEN", "J", "Q", "K", "A", "WOMAN", "POCKETWATCH", "WANDANDGLOVES", "BOOK", "LOCKANDKEY", "BOTTLE", "DOVE", "WOMANFULLLENGTH_0", "WOMANFULLLENGTH_1", "WOMANFULLLENGTH_2", "WOMANFULLLENGTH_3"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
-            Children(Game<MaskedBallNightsSlotsSubView>("MaskedBallNights", false, "NINE", "CARRIAGE", "J", "DIAMOND", "A", "K", "MASK", "LAMP", "TEN", "WOMAN", "Q", "FAN"), "FSMsg", "smoke_PS");
+            Sprite(Game<MaskedBallNightsSlotsSubView>("MaskedBallNights", false, "NINE", "CARRIAGE", "J", "DIAMOND", "A", "K", "MASK", "LAMP", "TEN", "WOMAN", "Q", "FAN"), "FSMsg");
+            Prefab.Child(Registered("MaskedBallNights", "prefabs/Slots/MPF/MaskedBallNightsSlotsBG"), "smoke_PS");
             GameObject roundel = GameAsset("MaskedBallNights", "Prefabs/Slots/MPF/MaskedBallNightsRoundel");
             roundel.AddComponent<BoxCollider>();
             roundel.AddComponent<ScalingButton>();
@@ -44,6 +45,7 @@ namespace DorveRo.Host.Prefabs
             Children(GameAsset("MaskedBallNights", "Prefabs/FX/gem"), "gemSparkle_FX");
             GameAsset("MaskedBallNights", "Prefabs/FX/crow_PS");
             Game<OpulentPhoenixSlotSubView>("OpulentPhoenix", false, "PHOENIX_0", "PHOENIX_1", "PHOENIX_2", "PHOENIX_3", "PHOENIX_4", "PHOENIX_5", "PHOENIX_6", "WOMAN", "DRAGON", "VASE", "FAN", "HAIRPIN", "A", "K", "Q", "J", "TEN", "NINE", "SUN");
+            Children(Registered("OpulentPhoenix", "prefabs/Slots/MPF/OpulentPhoenixSlotsBG"), "FreeSpinsDialog/5", "FreeSpinsDialog/10", "FreeSpinsDialog/15", "FreeSpinsDialog/20");
             GameObject phoenix = Registered("OpulentPhoenix", "prefabs/Slots/Reels/SlotSymbol");
             Symbol(Prefab.Child(phoenix, "INNER"));
             Children(phoenix, "Frame/Top", "Frame/Middle", "Frame/Bottom");
@@ -65,6 +67,8 @@ namespace DorveRo.Host.Prefabs
             Prefab.Child(Registered("SparklingNightlife", "prefabs/Slots/MPF/SparklingNightlifeSlotsBG"), "FreeSpinsDialog").AddComponent<Animator>();
             CopyPasteFrames("SparklingNightlife");
             Game<WildAztecSlotsSubView>("WildAztec", false, "MAN", "STATUE", "STAFF", "NECKLACE", "KNIFE", "A", "K", "Q", "J", "TEN", "NINE", "MASK", "MANWITHMASK");
+            // Its free-spins plaque (as OpulentPhoenix's) shows a child named after the spins awarded.
+            Children(Registered("WildAztec", "prefabs/Slots/MPF/WildAztecSlotsBG"), "FreeSpinsDialog/5", "FreeSpinsDialog/10", "FreeSpinsDialog/15", "FreeSpinsDialog/20");
             Frame("WildAztec", "prefabs/Slots/Reels/StaticBonusFrame");
             Frame("WildAztec", "prefabs/Slots/Reels/BonusFrame");
         }
