@@ -22,6 +22,19 @@ namespace DorveRo.Tests.MetaJobs
             dialog.transform.Find(button).GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
         }
 
+        /// <summary>
+        /// The player signs in to Facebook: the game links the account (credentials answered) and connects again, its
+        /// loyalty then the server's.
+        /// </summary>
+        internal static void SignIn(Game game)
+        {
+            NetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance as NetworkManager;
+            bool reconnected = false;
+            EventManager.AccountAuthenticated += () => reconnected = network.CredentialsResponse != null;
+            DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.Login();
+            Assert.True(game.RunUntil(() => reconnected && network.IsConnected && PlayerProgressManager.GetInstance().loyaltyBalance == game.Player.Loyalty));
+        }
+
         IAvailableReward Cheapest()
         {
             bool ready = false;
@@ -76,31 +89,8 @@ namespace DorveRo.Tests.MetaJobs
             IAvailableReward reward = Cheapest();
             Assert.NotEmpty(rewards.GetPropertyList());
 
-            // The lobby's top bar with its meters (the "main" bundle's widget), which the purchase and the refund reset and roll up.
-            var nav = new GameObject("TopNav");
-            nav.SetActive(false);
-            TopNavController topNav = nav.AddComponent<TopNavController>();
-            typeof(TopNavController).GetField("backButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(topNav, nav.AddComponent<ScalingSpriteButton>());
-            foreach (System.Type kind in new[] { typeof(LoyaltyMeter), typeof(ChipMeter), typeof(TokenMeter), typeof(XPMeter) })
-            {
-                Meter meter = MegaLuckyJobTests.HudMeter(SlotJobs.SlotGame.Child(nav, kind.Name), kind);
-                if (meter is XPMeter xp)
-                {
-                    foreach (string sprite in new[] { "ProgressBarBG", "ProgressFill/MainFill" }) SlotJobs.SlotGame.Child(meter.gameObject, "Bar/" + sprite).AddComponent<tk2dSlicedSprite>();
-                    SlotJobs.SlotGame.Child(meter.gameObject, "Bar/ProgressFill/RightEndCap").AddComponent<tk2dClippedSprite>();
-                    xp.progressBar = meter.transform.Find("Bar").gameObject.AddComponent<ProgressBarController>();
-                }
-                typeof(TopNavController).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).First(f => f.FieldType == kind).SetValue(topNav, meter);
-            }
-            nav.SetActive(true);
-
-            // The player signs in to Facebook: the game links the account (credentials answered) and connects again,
-            // its loyalty then the server's.
-            NetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance as NetworkManager;
-            bool reconnected = false;
-            EventManager.AccountAuthenticated += () => reconnected = network.CredentialsResponse != null;
-            DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.Login();
-            Assert.True(game.RunUntil(() => reconnected && network.IsConnected && PlayerProgressManager.GetInstance().loyaltyBalance == game.Player.Loyalty));
+            game.ToHome();   // the lobby with its top bar, whose meters the purchase and the refund reset and roll up
+            SignIn(game);
             game.Player.Loyalty = (long)reward.Value + 100;
             PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value + 100);
 
