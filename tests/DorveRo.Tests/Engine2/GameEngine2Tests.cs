@@ -20,7 +20,7 @@ namespace DorveRo.Tests.Engine2
     {
         const string Game = "GoldenLanterns";
         static bool deviceProviderRegistered;
-        readonly StandInServer server = new StandInServer();
+        readonly StandInServer server = DorveRo.Host.Program.NewServer(0, null);   // the backend as the start runs it
         readonly GameEvents events;
         int modelReadyCount;
 
@@ -40,7 +40,6 @@ namespace DorveRo.Tests.Engine2
                 AuthenticationProviderFactory.RegisterProvider(new DeviceAuthenticatonProvider());
                 deviceProviderRegistered = true;
             }
-            server.AddGame(Game);
             server.Start();
             INetworkManager network = NetworkManager.Instance;
             network.ClientVersion = "1.0.0";
