@@ -49,14 +49,13 @@ namespace DorveRo.Host
         }
 
         /// <summary>
-        /// The data assets of the player build that the start reads and no file can hold here (a ScriptableObject
-        /// asset), and the build's prefabs (Prefabs/): the bingo config of the "main" bundle, which the client's bundle manifest
+        /// The build's prefabs and the data assets that no file can hold here (ScriptableObject assets, e.g. the bingo
+        /// config of the "main" bundle), Prefabs/, which the client's bundle manifest
         /// (Resources/Bundles/AssetManifest-Android.json) serves from Resources. Plain defaults.
         /// </summary>
         static void AddBuildAssets()
         {
             Prefabs.Prefab.RegisterAll();
-            PlayerLoop.AddResource("Bundles/main/prefabs/Meta/Bingo/BingoConfig", ScriptableObject.CreateInstance<BingoConfig>());
         }
 
         static GameObject Root(string name)

@@ -11,6 +11,7 @@ namespace DorveRo.Host.Prefabs
             RegisterCommon();
             RegisterGames();
             RegisterBingo();
+            RegisterGamesView();
         }
 
         /// <summary>A blank tk2d sprite of the type at the path (a sprite set, as the art gives it a definition).</summary>

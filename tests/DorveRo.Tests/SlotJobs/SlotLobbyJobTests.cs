@@ -5,8 +5,8 @@ using Xunit;
 namespace DorveRo.Tests.SlotJobs
 {
     /// <summary>
-    /// A game card's press in the lobby (EventManager.OnTransitionToGame, as GamesView.CardPressed raises it) taken by
-    /// the view controller into its game transition, whose loader's GameDataGrabber fetches the game's metadata.
+    /// A game card's press in the lobby's games view (opened by the Home view's GAMES card) taken by the view controller
+    /// into its game transition, whose loader's GameDataGrabber fetches the game's metadata.
     /// </summary>
     public class SlotLobbyJobTests : IDisposable
     {
@@ -20,11 +20,11 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void A_game_card_pressed_in_the_lobby_opens_the_game_with_its_metadata_from_the_server()
         {
-            lobby.ToHome();   // the lobby's Home view, whose games view holds the card
+            lobby.ToHome();
             ViewController views = ViewManager.GetInstance().GetViewController();
             Assert.Null(GameManager.GetInstance().GetMetaData());
 
-            EventManager.OnTransitionToGame("ChinaMystery", null, ViewTransition.Type.GAME);
+            lobby.OpenGame("ChinaMystery");
             Assert.True(views.isTransitioning);
             Assert.True(lobby.RunUntil(() => GameManager.GetInstance().GetMetaData() != null), "no metadata");
 

@@ -58,5 +58,27 @@ namespace DorveRo.Tests
             }
             return (HomeView)Screen;
         }
+
+        /// <summary>
+        /// Opens a game from the Home view as the player does: its GAMES card, then, in the games view, the side
+        /// button until the game's card is on the page shown, and the card. Returns as the game's transition starts.
+        /// </summary>
+        public static void OpenGame(this Game game, string gameId)
+        {
+            Press(Screen.GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == "GAMES").GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => Screen is GamesView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the games view did not open");
+            GamesView games = (GamesView)Screen;
+            SlotsGameCard card = null;
+            Assert.True(game.RunUntil(() => (card = games.GetComponentsInChildren<SlotsGameCard>().FirstOrDefault(c => c.GetGameName() == gameId)) != null && card.prepared), "no card of " + gameId);
+            ScalingButton button = card.GetComponent<ScalingButton>();
+            BaseButton right = games.GetComponentsInChildren<Transform>(true).First(t => t.name == "RightButtonContainer").GetComponentInChildren<BaseButton>(true);
+            while (!games.GetActivePageCards().Contains(card.gameObject))
+            {
+                Assert.True(game.RunUntil(() => games.GetActivePageCards().Any(c => c.GetComponent<ScalingButton>().IsAcceptingInput)), "the games view's page did not settle");
+                Press(right);
+            }
+            Assert.True(game.RunUntil(() => button.IsAcceptingInput), "the card of " + gameId + " takes no press");
+            Press(button);
+        }
     }
 }
