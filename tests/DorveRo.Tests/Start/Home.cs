@@ -61,7 +61,8 @@ namespace DorveRo.Tests
 
         /// <summary>
         /// Opens a game from the Home view as the player does: its GAMES card, then, in the games view, the side
-        /// button until the game's card is on the page shown, and the card. Returns as the game's transition starts.
+        /// button until the game's card is on the page shown, and the card. Returns as the game's transition starts (a
+        /// locked card's press shows its unlock level instead).
         /// </summary>
         public static void OpenGame(this Game game, string gameId)
         {
@@ -72,8 +73,9 @@ namespace DorveRo.Tests
             Assert.True(game.RunUntil(() => (card = games.GetComponentsInChildren<SlotsGameCard>().FirstOrDefault(c => c.GetGameName() == gameId)) != null && card.prepared), "no card of " + gameId);
             ScalingButton button = card.GetComponent<ScalingButton>();
             BaseButton right = games.GetComponentsInChildren<Transform>(true).First(t => t.name == "RightButtonContainer").GetComponentInChildren<BaseButton>(true);
-            while (!games.GetActivePageCards().Contains(card.gameObject))
+            for (int pages = 1; !games.GetActivePageCards().Contains(card.gameObject); pages++)
             {
+                Assert.True(pages < GameManager.GetInstance().GameCardConfigs.Count, "the card of " + gameId + " was not paged to");
                 Assert.True(game.RunUntil(() => games.GetActivePageCards().Any(c => c.GetComponent<ScalingButton>().IsAcceptingInput)), "the games view's page did not settle");
                 Press(right);
             }
