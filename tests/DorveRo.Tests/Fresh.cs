@@ -24,13 +24,15 @@ namespace DorveRo.Tests
             string dir = Path.Combine(Path.GetTempPath(), "dorvero-" + name + "-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             PlayerLoop.PersistentDataPath = dir;
+            UnityEngine.Purchasing.FakeStore.ResetForTest();   // a fresh device's store account
             DropDestroyed();
             return dir;
         }
 
         /// <summary>
-        /// Static references to destroyed objects go, the game's static events let go of the handlers of destroyed
-        /// components (or of their lambdas), and what the player sets once a process is set back.
+        /// Static references to destroyed objects (or to components on no object) go, the game's static events let go
+        /// of the handlers of destroyed components (or of their lambdas), the meta events' handlers go, and what the
+        /// player sets once a process is set back.
         /// </summary>
         public static void DropDestroyed()
         {
@@ -41,14 +43,15 @@ namespace DorveRo.Tests
                     object value;
                     try { value = field.GetValue(null); }
                     catch (Exception) { continue; }
-                    if (value is UnityEngine.Object held && held == null)
-                        field.SetValue(null, null);
+                    if (value is UnityEngine.Object held && (held == null || held is Component part && part.gameObject == null))
+                        field.SetValue(null, null);   // a destroyed object, or a component on none (FxManager's own, made with new)
                     else if (value is Delegate handlers)
                     {
                         Delegate[] kept = handlers.GetInvocationList().Where(h => !OfDestroyed(h.Target)).ToArray();
                         if (kept.Length != handlers.GetInvocationList().Length) field.SetValue(null, Delegate.Combine(kept));
                     }
                 }
+            DorveRo.MyVegas.Mobile.Meta.Events.EventController.RemoveAllEvents();
             typeof(GuiWidgetManager).GetField("s_isDestroyed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             typeof(DorveRo.Helpshift.HelpshiftManager).GetField("isHelpshiftInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             foreach (TraceListener tracer in Trace.Listeners.OfType<DorveRo.UnityTraceListener.UnityTracer>().ToList())

@@ -40,6 +40,7 @@ namespace DorveRo.Tests
         {
             this.scene = scene;
             this.platform = platform;
+            UnityEngine.Purchasing.FakeStore.ResetForTest();   // a fresh device's store account (a restart keeps it)
             Clean();
             events = typeof(Bootstrap).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

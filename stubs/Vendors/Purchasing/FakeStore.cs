@@ -117,6 +117,14 @@ namespace UnityEngine.Purchasing
             return transactionId;
         }
 
+        /// <summary>FOR TESTS ONLY: a fresh device's store: no pending purchase, no initialized store.</summary>
+        public static void ResetForTest()
+        {
+            lock (pending)
+                pending.Clear();
+            current = null;
+        }
+
         /// <summary>The unified receipt Unity IAP gives the game: Store, TransactionID and the store's Payload.</summary>
         internal static string UnifiedReceipt(string store, string transactionId, string payload)
         {

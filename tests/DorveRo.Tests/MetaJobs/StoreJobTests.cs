@@ -90,6 +90,7 @@ namespace DorveRo.Tests.MetaJobs
             DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin spun = null;
             EventManager.SpinPurchaseCompleted += (id, package) => spun = package;
             FieldInfo pendingSpin = typeof(UniversalIAPManager).GetField("onSpinPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            game.Server.State.Random = new System.Random(20261213);   // the server's wheel draw, seeded: a multiplier above 1 (one wedge in ten gains nothing)
             dialog.transform.Find("Body/PreSpin/BuyButton").GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
             Assert.True(game.RunUntil(() => pendingSpin.GetValue(UniversalIAPManager.GetInstance()) != null));
             FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
