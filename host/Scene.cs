@@ -13,10 +13,9 @@ namespace DorveRo.Host
     {
         public static void Build()
         {
-            AddBuildAssets();
-
             GameObject managers = Root("Managers");
             managers.AddComponent<SlotsConfigManager>();
+            AddBuildAssets();   // after the config's manager: a prefab's component may read the config as it is made
             Child(managers, "NativeBridge").AddComponent<NativeBridgeManager>();
             Child(managers, "MetaControllers").AddComponent<SlotsMetaControllers>();
             Child(managers, "EffectsManager").AddComponent<SlotsEffectsManager>();

@@ -11,6 +11,7 @@ namespace DorveRo.Host.Prefabs
         {
             RegisterCoupons();
             RegisterRewards();
+            RegisterRewardsViews();
             RegisterStore();
             RegisterCrossPromo();
             RegisterGifting();

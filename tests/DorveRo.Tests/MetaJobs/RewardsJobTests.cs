@@ -82,20 +82,39 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal("Rewards", DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.LastFacebookConnectLocation);
         }
 
+        /// <summary>The card of the Home view with the title, pressed.</summary>
+        static void PressHomeCard(HomeView home, string title)
+        {
+            Home.Press(home.GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == title).GetComponent<BaseButton>());
+        }
+
         [Fact]
         public void Rewards_are_browsed_redeemed_with_loyalty_kept_in_the_wallet_and_cancelled_with_a_refund()
         {
-            RewardsManager rewards = RewardsManager.GetInstance();
-            IAvailableReward reward = Cheapest();
-            Assert.NotEmpty(rewards.GetPropertyList());
-
-            game.ToHome();   // the lobby with its top bar, whose meters the purchase and the refund reset and roll up
+            HomeView home = game.ToHome();   // the lobby with its top bar, whose meters the purchase and the refund reset and roll up
             SignIn(game);
+
+            // The Home view's rewards card opens the rewards view with the server's partners; a partner's card shows its rewards.
+            PressHomeCard(home, "REWARDS");
+            RewardPropertyCard partner = null;
+            Assert.True(game.RunUntil(() => Home.Screen is RewardsView && (partner = Home.Screen.GetComponentInChildren<RewardPropertyCard>()) != null
+                && partner.GetComponent<BaseButton>().Tag != null && GuiWidgetManager.GetInstance().IsInputEnabled()), "the rewards view showed no partner");
+            int partnerId = ((DorveRo.MyVegas.Mobile.Network.Models.RewardPropertyData)partner.GetComponent<BaseButton>().Tag).Id;
+            Home.Press(partner.GetComponent<BaseButton>());
+            BaseButton pick = null;
+            Assert.True(game.RunUntil(() => GuiWidgetManager.GetInstance().IsInputEnabled() && (pick = Home.Screen.GetComponentsInChildren<RewardPreviewCard>()
+                .Select(c => Home.Button(c, "BuyButton")).Where(b => b.Tag != null).OrderBy(b => ((IAvailableReward)b.Tag).Value).FirstOrDefault()) != null), "the partner showed no rewards");
+            IAvailableReward reward = (IAvailableReward)pick.Tag;
+            Assert.Equal(partnerId, reward.PropertyId);
             game.Player.Loyalty = (long)reward.Value + 100;
             PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value + 100);
 
-            // Terms accepted, Next, the contact form filled in, Buy: the dialog sends the purchase.
-            RewardPurchaseDialogShell dialog = Open(reward, () => { });
+            // The reward's card opens its purchase dialog: terms accepted, Next, the contact form filled in, Buy sends the purchase.
+            Home.Press(pick);
+            RewardPurchaseDialogShell dialog = null;
+            Assert.True(game.RunUntil(() => (dialog = Object.FindObjectOfType<RewardPurchaseDialogShell>()) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            PlayerLoop.RunFrames(2);   // its Start (the buttons' handlers)
+            typeof(CheckboxBase).GetMethod("ToggleCheckbox", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog.GetComponentInChildren<GameObjectCheckbox>(), null);
             Press(dialog, "Body/RewardDescAndTermsOverviewShell/NP-nextButton");
             const string form = "Body/InnerTextScrollArea/Slider/anchor/ui/RewardUserDataEntryContent/";
             foreach (var (field, value) in new[] { ("NP-firstNameInputText", "Ann"), ("NP-lastNameInputText", "Lee"), ("NP-emailInputText", "ann@example.test") })
@@ -106,17 +125,25 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal(100, game.Player.Loyalty);
             Assert.Equal("ann@example.test", RewardsManager.GetInstance().EmailPlayerPref);
 
-            bool walletReady = false;
-            rewards.PurchasedRewardsDataReady += () => walletReady = true;
-            rewards.RequestRewardsWalletFromServer();
-            Assert.True(game.RunUntil(() => walletReady));
-            IPurchasedReward bought = Assert.Single(rewards.Wallet.getSectionByName("REWARDS_WALLET_PENDING").rewards);
+            // The confirmation's wallet button opens the wallet view, the pending reward's card its dialog.
+            BaseButton toWallet = dialog.transform.Find("Body/PurchaseConfirmedShell/NP-walletButton").GetComponent<BaseButton>();
+            Assert.True(game.RunUntil(() => toWallet.gameObject.activeInHierarchy && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            Home.Press(toWallet);
+            RewardPreviewCard held = null;
+            Assert.True(game.RunUntil(() => Home.Screen is RewardsWalletView && (held = Home.Screen.GetComponentInChildren<RewardPreviewCard>()) != null
+                && GuiWidgetManager.GetInstance().IsInputEnabled()), "the wallet view showed no reward");
+            IPurchasedReward bought = (IPurchasedReward)Home.Button(held, "BuyButton").Tag;
             Assert.Equal(reward.Value, bought.Cost);
+            Home.Press(Home.Button(held, "BuyButton"));
+            ViewPurchasedRewardDialog view = null;
+            Assert.True(game.RunUntil(() => (view = Object.FindObjectOfType<ViewPurchasedRewardDialog>()) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
 
-            // The wallet's cancel link opens the cancel dialog with the reward; its OK sends the cancel and takes the refund.
+            // Its cancel link opens the cancel dialog with the reward; its OK sends the cancel and takes the refund.
+            HyperLinkText link = view.transform.Find("Body/InnerTextScrollArea/Slider/anchor/ui/CancelRewardBlock").GetComponentInChildren<HyperLinkText>();
+            Assert.True(link.gameObject.activeInHierarchy);
+            typeof(HyperLinkText).GetMethod("OpenLink", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, null);
             CancelRewardDialog cancel = null;
-            DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/CancelRewardDialog", d => (cancel = d.GetComponent<CancelRewardDialog>()).SetReward(bought), DialogManager.DialogTagEnum.None, null, false);
-            Assert.True(game.RunUntil(() => cancel != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            Assert.True(game.RunUntil(() => (cancel = Object.FindObjectOfType<CancelRewardDialog>()) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
             Press(cancel, "Body/NP-okButton");
             Assert.True(game.RunUntil(() => PlayerProgressManager.GetInstance().loyaltyBalance == 100 + reward.Value));
             Assert.Equal(100 + (long)reward.Value, game.Player.Loyalty);
