@@ -402,7 +402,7 @@ public class BingoController : MonoBehaviour{
 			EventManager.UnlockView += unlockHandler;
 			// This puts the accumulator in the classic view's side bar. The game engine 2 path
 			// anchors it directly instead.
-			view.metaSideBarController.AddSideItem<MetaHUDItem> (Accumulator.gameObject, "bingoAccum", null);
+			view.metaSideBarController.AddSideItem<MetaHUDItem> (Accumulator.gameObject, "bingoAccum", null, false);
 			Accumulator.viewInitComplete = true;
 		}
 		else
