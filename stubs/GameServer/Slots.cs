@@ -333,6 +333,13 @@ namespace GameServer
                 ["WinMultiple"] = 1,
                 ["TransformSymbolIndexRemaps"] = new JArray(),
                 ["TransformSymbolTargetIndex"] = 0,
+                // What the Garvetra games' spin models read besides (none here): symbol transforms, nudges, scatter and sparkle pays.
+                ["TransformSymbolRemaps"] = new JArray(),
+                ["PossibleSparkleTransformSymbolRemaps"] = new JArray(),
+                ["PossibleWildNudge"] = new JArray(),
+                ["PossibleSparkleNudge"] = new JArray(),
+                ["PossibleScatterPayWin"] = new JArray(),
+                ["SparklePLW"] = new JArray(),
                 ["TotalPayout"] = win,
             };
             if (reelSpinEvents.Count > 0)
