@@ -342,10 +342,7 @@ namespace GameServer
                 ["SparklePLW"] = new JArray(),
                 ["TotalPayout"] = win,
             };
-            if (reelSpinEvents.Count > 0)
-            {
-                answer["ReelSpinEvents"] = JToken.FromObject(reelSpinEvents);
-            }
+            answer["ReelSpinEvents"] = JToken.FromObject(reelSpinEvents);
             if (progressive != null)
             {
                 answer["Progressive"] = JToken.FromObject(progressive);

@@ -24,9 +24,16 @@ namespace DorveRo.Host.Prefabs
             Children(multiplier, "8x", "18x", "28x");
             Game<ChinaMysterySlotsSubView>("ChinaMystery", true, "J", "TURTLE", "Q", "K", "MARK", "A", "COIN", "LANTERN", "POT", "TEN", "NINE", "WOMAN");
             Children(Game<ChinaShoresSlotSubView>("ChinaShores", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "BALL", "POT", "TURTLE", "MARK", "PANDA"), "CenterReelHighlight01", "CenterReelHighlight02", "CenterReelHighlight03");
-            Texts(Game<DragonPhoenixSlotSubView>("DragonPhoenix", false, "NINE", "TEN", "J", "Q", "K", "A", "PHOENIX", "MARK", "BASKET", "INGOTS", "TURTLE", "KOI", "DRAGON"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones");
+            string[] dragonPhoenix = { "NINE", "TEN", "J", "Q", "K", "A", "PHOENIX", "MARK", "BASKET", "INGOTS", "TURTLE", "KOI", "DRAGON" };
+            Texts(Game<DragonPhoenixSlotSubView>("DragonPhoenix", false, dragonPhoenix), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones");
+            // A sixth strip (Reel5) for its giant reel.
+            ReelStrips("DragonPhoenix", dragonPhoenix, 6);
             Prefab.Child(Registered("DragonPhoenix", "prefabs/Slots/MPF/DragonPhoenixSlotsBG"), "FireballToss");
-            Symbols(GameAsset("DragonPhoenix", "prefabs/Slots/Reels/GiantSlotSymbol"), "DragonPhoenix").AddComponent<SlotSymbolController>();
+            GameObject giant = Symbols(GameAsset("DragonPhoenix", "prefabs/Slots/Reels/GiantSlotSymbol"), "DragonPhoenix");
+            giant.AddComponent<SlotSymbolController>();
+            // Its large symbols land in front of the reels with their own animation.
+            foreach (GameObject symbol in new[] { Registered("DragonPhoenix", "prefabs/Slots/Reels/SlotSymbol"), giant })
+                foreach (string large in new[] { "PHOENIX", "DRAGON" }) symbol.transform.Find(large).gameObject.AddComponent<Animator>();
             Sprite(GameAsset("DragonPhoenix", "Prefabs/Slots/Reels/Background"), "");
             Children(Game<FlyingFortuneSlotsSubView>("FlyingFortune", false, "DRAGON", "CHARACTER", "LIONHEAD", "COIN", "LANTERN", "FAN", "A", "K", "Q", "J", "TEN", "NINE", "INNER"), "Normal/Dragon/Frame/Head", "Normal/Dragon/DragonFrameHeadEffects");
             Inner("FlyingFortune");
@@ -212,10 +219,10 @@ namespace DorveRo.Host.Prefabs
         }
 
         /// <summary>The game's reel strips (Reelstrips.json, "reeldata"): each reel, base and free spins, over all its symbols.</summary>
-        static void ReelStrips(string game, IEnumerable<string> symbols)
+        static void ReelStrips(string game, IEnumerable<string> symbols, int count = 5)
         {
             string strip = "[" + string.Join(",", symbols.Select(s => "\"" + s + "\"")) + "]";
-            string reels = "{\"Reels\":[" + string.Join(",", Enumerable.Repeat(strip, 5)) + "]}";
+            string reels = "{\"Reels\":[" + string.Join(",", Enumerable.Repeat(strip, count)) + "]}";
             PlayerLoop.AddResource(Bundle(game) + "Reelstrips", new TextAsset("{\"reeldata\":{\"MPFReels\":" + reels + ",\"FSReels\":" + reels + ",\"ReplaceSymbols\":{}}}"));
         }
 
