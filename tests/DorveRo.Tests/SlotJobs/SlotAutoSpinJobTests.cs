@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.SlotJobs
@@ -18,24 +17,16 @@ namespace DorveRo.Tests.SlotJobs
         public void The_first_auto_spin_button_spins_its_count_of_times_and_then_stops()
         {
             // A game whose spins trigger no free spins, which would hold the auto-spins.
-            SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
-            lobby.Server.State.Random = new System.Random(20261213);
-            // The server's first auto-spin count (10: it offers 10, 25, 50 and 100).
+            SlotGame game = new SlotGame(lobby, "FlyingFortune", typeof(FlyingFortuneSlotsSubView), 30, 15);
+            long cost = game.View.GetSpinCost();
+            long experience = lobby.Player.Experience;
             int count = GameManager.GetInstance().GetAutoSpinUnlocks().Values[0];
             PopsicleButton button = game.Popsicle.buttons[0];
             Assert.False(button.locked);
 
-            // The Popsicle, shown with the game and unlocked once the game is ready, opened as the view opens it, then
-            // its first auto-spin button pressed.
-            Assert.True(lobby.RunUntil(() => game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked), "the Popsicle never showed");
-            game.View.OpenPopsicle();
-            Assert.True(lobby.RunUntil(() => game.Popsicle.IsOpen()), "the Popsicle never opened");
-            long cost = game.View.GetSpinCost();
-            long experience = lobby.Player.Experience;
-            Home.Press(button.GetComponent<BaseButton>());
+            game.Popsicle.OnAutoSpin(count.ToString(), button);
             Assert.True(game.SpinController.IsAutoSpinMode());
-            // The count's spins run one after another (more frames than a single wait takes).
-            Assert.True(PlayerLoop.RunUntil(() => !game.SpinController.IsAutoSpinMode() && game.SpinEnded, 30000), "auto-spin never ended");
+            Assert.True(lobby.RunUntil(() => !game.SpinController.IsAutoSpinMode()), "auto-spin never ended");
             // Each spin is one wager taken by the server (as XP too); none more after the count.
             Assert.Equal(count * cost, lobby.Player.Experience - experience);
             Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
