@@ -62,7 +62,10 @@ namespace DorveRo.Host.Prefabs
             FullReelSymbols("RichesWithDaikoku", "SHIP");
             Texts(Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
             FullReelSymbols("RichesDaikokuProgressive", "SHIP");
-            Game<RioDreamsSlotsSubView>("RioDreams", false, "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE", "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4");
+            string[] rioDreams = { "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE" };
+            Game<RioDreamsSlotsSubView>("RioDreams", false, rioDreams.Concat(new[] { "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4" }).ToArray());
+            // Its strips hold the server's symbols; the stacked woman's parts (WOMAN_n) are the view's own.
+            ReelStrips("RioDreams", rioDreams);
             Texts(Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
             FullReelSymbols("SolsticeCelebration", "WOMAN");
             Texts(Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");

@@ -18,7 +18,7 @@ namespace DorveRo.Tests.SlotJobs
         /// <summary>The games whose views the program's prefabs build (their lobby cards' ids).</summary>
         public static IEnumerable<object[]> Games()
         {
-            foreach (string game in new[] { "AdornedPeacock", "ChinaMystery", "ChinaShores", "FlyingFortune", "LionFestival", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "SparklingNightlife", "WildAztec", "MayanChief", "BullMystery", "RichesWithDaikoku", "SolsticeCelebration", "DragonPhoenix" })
+            foreach (string game in new[] { "AdornedPeacock", "ChinaMystery", "ChinaShores", "FlyingFortune", "LionFestival", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "SparklingNightlife", "WildAztec", "MayanChief", "BullMystery", "RichesWithDaikoku", "SolsticeCelebration", "DragonPhoenix", "RioDreams" })
                 yield return new object[] { game };
         }
 
