@@ -86,19 +86,7 @@ namespace DorveRo.Tests.Slots
 
         private static GameObject Child(GameObject parent, string path)
         {
-            GameObject current = parent;
-            foreach (string name in path.Split('/'))
-            {
-                Transform found = current.transform.Find(name);
-                if (found == null)
-                {
-                    GameObject child = new GameObject(name);
-                    child.transform.parent = current.transform;
-                    found = child.transform;
-                }
-                current = found.gameObject;
-            }
-            return current;
+            return DorveRo.Host.Prefabs.Prefab.Child(parent, path);
         }
 
         private static PopsicleButton Button(GameObject parent, string path)
