@@ -1067,7 +1067,7 @@ public abstract class SlotsSubView : SubViewController
             return;
         }
 
-        metaSideBarController.AddSideItem<MetaHUDItem>(accumulatorObj, "AdventureAccumulator");
+        metaSideBarController.AddSideItem<MetaHUDItem>(accumulatorObj, "AdventureAccumulator", null, false);
 
         advControl.NumberOfPayLines = NUMBER_OF_PAYLINES;
         advControl.SideWager = SideWager;

@@ -15,6 +15,7 @@ namespace DorveRo.Host.Prefabs
             RegisterStore();
             RegisterCrossPromo();
             RegisterGifting();
+            RegisterAdventure();
         }
 
         /// <summary>A dialog prefab: its component on the root, looked up after the parts its Awake finds below Body.</summary>

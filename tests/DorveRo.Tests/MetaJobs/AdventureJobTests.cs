@@ -1,4 +1,6 @@
+using System.Linq;
 using DorveRo.Tests.SlotJobs;
+using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
@@ -12,36 +14,69 @@ namespace DorveRo.Tests.MetaJobs
             lobby.Dispose();
         }
 
-        [Fact]
-        public void The_start_opens_the_servers_quest_and_spins_complete_its_first_node()
+        /// <summary>The adventure's progress dialog, once open and its buttons are back (its sequence played).</summary>
+        AdventureQuestProgressDialog ProgressDialog()
         {
-            AdventureQuestController adventure = SlotsMetaControllers.GetInstance().AdventureController;
-            Assert.True(adventure.HasInitialized);
-            AdventureQuest quest = adventure.CurrentAdventure;
+            AdventureQuestProgressDialog dialog = null;
+            Assert.True(lobby.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
+                && dialog.closeButton.activeInHierarchy && dialog.closeButton.GetComponent<BaseButton>().IsAcceptingInput), "the progress dialog did not open");
+            return dialog;
+        }
+
+        static string Text(Component within, string name)
+        {
+            return within.GetComponentsInChildren<tk2dTextMesh>(true).First(t => t.name == name).text;
+        }
+
+        void Close(AdventureQuestProgressDialog dialog)
+        {
+            Home.Press(dialog.closeButton.GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => dialog == null && DialogManager.GetInstance().activeDialog == null), "the progress dialog did not close");
+        }
+
+        [Fact]
+        public void A_game_shows_the_servers_quest_and_spins_complete_and_collect_its_first_node()
+        {
+            AdventureQuest quest = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
             Assert.Equal("StandInAdventure", quest.AdventureId);
-            Assert.Equal("stage0-node0", quest.AdventureProgress.CurrentNodeProgress.NodeId);
-            Assert.Equal(1, adventure.CurrentMinimumBet);
+            Assert.False(quest.HasSeenIntroDialog);
 
-            // The first node wants 10 spins; each answer's Common.AdventureCommon, handed on by the game's spin
-            // controller, moves it (a game whose spins trigger no free spins).
-            SlotGame game = new SlotGame(lobby, "FlyingFortune", typeof(FlyingFortuneSlotsSubView), 30, 15);
-            for (int spin = 1; spin <= 10; spin++)
+            // A new player's first game shows the quest's introduction; the game's side bar holds its accumulator.
+            SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
+            AdventureQuestProgressDialog intro = ProgressDialog();
+            Assert.Equal("STAGE 1 OF 3", Text(intro, "NP-stageDescription"));
+            Assert.Equal("0%", Text(intro, "AmountText"));
+            Assert.Equal("SPIN 10 TIMES BETTING 1+", Text(intro.CharacterRoundel.transform, "dialogText"));
+            Assert.True(quest.HasSeenIntroDialog);
+            Close(intro);
+            AdventureQuestAccumulator accumulator = game.View.GetComponentsInChildren<AdventureQuestAccumulator>(true).Single();
+            Assert.Equal("AdventureAccumulator", accumulator.name);
+            Assert.NotNull(accumulator.GetComponent<MetaHUDItem>());
+
+            // The first node wants 10 spins; the accumulator's press shows how far it has come.
+            for (int spin = 1; spin <= 9; spin++)
             {
-                game.View.mostRecentResult = null;
-                game.SpinController.SpinButtonPressed();
-                Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != null && game.SpinController.IsReadyToSpin()), "spin " + spin);
-                if (spin < 10)
-                {
-                    Assert.Equal(spin, quest.NodeProgress.GoalAccrued);
-                    Assert.False(quest.CreditsToCollect.HasValue);
-                }
+                game.Spin();
+                Assert.True(lobby.RunUntil(() => !game.SpinEnded), "spin " + spin + " did not start");
+                Assert.True(lobby.RunUntil(() => game.SpinEnded), "spin " + spin + " did not end");
             }
+            Home.Press(accumulator.GetComponent<BaseButton>());
+            AdventureQuestProgressDialog progress = ProgressDialog();
+            Assert.Equal("90%", Text(progress, "AmountText"));
+            Close(progress);
 
-            // Completed: the node's credits wait to be collected and the next node is current.
+            // The tenth completes the node: the dialog opens by itself, plays the node's award and moves on to the next.
+            game.Spin();
+            AdventureQuestProgressDialog completed = ProgressDialog();
             Assert.Equal(5000, quest.CreditsToCollect);
-            Assert.Equal(1, quest.AdventureProgress.CurrentNodeIndex);
-            Assert.Equal("stage0-node1", quest.AdventureProgress.CurrentNodeProgress.NodeId);
-            Assert.Equal(5000, quest.ConsumeStagedCredits());
+            Transform nodes = completed.transform.Find("Body/Cards/anchor/ui/Stage_0/Nodes");
+            Assert.True(nodes.Find("Node_0").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Complete"));
+            Assert.True(nodes.Find("Node_1").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Active"));
+            Assert.Equal("GET 3 WINS BETTING 1+", Text(completed.CharacterRoundel.transform, "dialogText"));
+            Assert.Equal("0%", Text(completed, "AmountText"));
+
+            // Its close collects the node's credits (a claim on the chip meter).
+            Close(completed);
             Assert.False(quest.CreditsToCollect.HasValue);
         }
     }
