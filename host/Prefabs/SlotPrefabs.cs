@@ -12,6 +12,7 @@ namespace DorveRo.Host.Prefabs
             RegisterGames();
             RegisterBingo();
             RegisterGamesView();
+            RegisterProgressive();
         }
 
         /// <summary>A blank tk2d sprite of the type at the path (a sprite set, as the art gives it a definition).</summary>

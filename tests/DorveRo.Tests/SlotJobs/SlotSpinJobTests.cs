@@ -18,7 +18,7 @@ namespace DorveRo.Tests.SlotJobs
         /// <summary>The games whose views the program's prefabs build (their lobby cards' ids).</summary>
         public static IEnumerable<object[]> Games()
         {
-            foreach (string game in new[] { "AdornedPeacock", "ChinaMystery", "ChinaShores", "FlyingFortune", "LionFestival", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "SparklingNightlife", "WildAztec", "MayanChief", "BullMystery", "RichesWithDaikoku", "SolsticeCelebration", "DragonPhoenix", "RioDreams" })
+            foreach (string game in new[] { "AdornedPeacock", "ChinaMystery", "ChinaShores", "FlyingFortune", "LionFestival", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "SparklingNightlife", "WildAztec", "MayanChief", "BullMystery", "RichesWithDaikoku", "SolsticeCelebration", "DragonPhoenix", "RioDreams", "LionFestivalProgressive", "RichesDaikokuProgressive" })
                 yield return new object[] { game };
         }
 
@@ -56,14 +56,15 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void Bet_max_spins_a_progressive_game_at_the_levels_top_bet_and_the_jackpot_shown_follows_the_server()
         {
-            SlotGame game = new SlotGame(lobby, "LionFestivalProgressive", typeof(LionFestivalProgressiveSlotsSubView), 30, 15);
+            SlotGame game = SlotGame.Open(lobby, "LionFestivalProgressive");
             var progressive = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
             decimal jackpot = lobby.Server.State.JackpotBalances["LionFestivalProgressive"];
             long experience = lobby.Player.Experience;
+            ISpinResult before = game.View.mostRecentResult;
 
             // The Popsicle's bet max button: the level's top line bet (500 at level 1), then a spin.
-            game.Popsicle.OnBetMax();
-            Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != null), "no spin answer");
+            Home.Press(Home.Button(game.Popsicle, "NP-betMaxButton"));
+            Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != before), "no spin answer");
             Assert.Equal(500, game.Popsicle.GetWagerPerLine());
             Assert.Equal(500 * (30 + 15), lobby.Player.Experience - experience);
 
