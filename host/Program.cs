@@ -43,6 +43,8 @@ namespace DorveRo.Host
             int port;
             int.TryParse(Environment.GetEnvironmentVariable("DORVERO_SERVER_PORT"), out port);
             StandInServer server = NewServer(port, AssetFolder);
+            // The players are kept beside the device's data, so that the next start finds a returning player.
+            server.PlayersFile = Path.Combine(PlayerLoop.PersistentDataPath, "standin-players.json");
             server.Start();
             Environment.SetEnvironmentVariable("DORVERO_BASE_URL", server.BaseUrl);
             Console.WriteLine("Stand-in backend at " + server.BaseUrl);

@@ -80,11 +80,18 @@ namespace GameServer
 
         public bool IsRunning { get { return running; } }
 
+        /// <summary>A file that keeps the players across runs (read by Start, written by Stop); null keeps them in memory only.</summary>
+        public string PlayersFile { get; set; }
+
         public void Start()
         {
             if (running)
             {
                 return;
+            }
+            if (PlayersFile != null && File.Exists(PlayersFile))
+            {
+                JsonConvert.PopulateObject(File.ReadAllText(PlayersFile), State.Players);
             }
             listener = new TcpListener(IPAddress.Loopback, requestedPort);
             listener.Start();
@@ -105,6 +112,13 @@ namespace GameServer
             if (acceptThread != null && acceptThread != Thread.CurrentThread)
             {
                 acceptThread.Join(2000);
+            }
+            if (PlayersFile != null)
+            {
+                lock (gate)
+                {
+                    File.WriteAllText(PlayersFile, JsonConvert.SerializeObject(State.Players));
+                }
             }
         }
 
