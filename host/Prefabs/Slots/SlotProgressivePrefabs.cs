@@ -32,8 +32,12 @@ namespace DorveRo.Host.Prefabs
             Prefab.Set(container, "ContainerActiveEffect", PlayerLoop.NewPrefab("ContainerActiveEffect"));
             Prefab.Set(container, "SpinButtonEffect", PlayerLoop.NewPrefab("SpinButtonEffect"));
             // The glows that it lays on the bet increase button, whose particles it turns on and off.
-            Prefab.Set(container, "betIdleEffect", Prefab.Add<ParticleSystem>(PlayerLoop.NewPrefab("BetIdleEffect"), "Particles").transform.parent.gameObject);
-            Prefab.Set(container, "betActiveEffect", Prefab.Add<ParticleSystem>(PlayerLoop.NewPrefab("BetActiveEffect"), "Particles").transform.parent.gameObject);
+            foreach (string glow in new[] { "betIdleEffect", "betActiveEffect" })
+            {
+                GameObject effect = PlayerLoop.NewPrefab(glow);
+                Prefab.Add<ParticleSystem>(effect, "Particles");
+                Prefab.Set(container, glow, effect);
+            }
             // The game's view shows it as a top item of its side bar.
             banner.AddComponent<HUDItem>();
 
