@@ -224,7 +224,7 @@ public class BingoCardView : MonoBehaviour
         {
             if (DaubTile != null)
             {
-                controller.StartCoroutine(tk2dSpriteUtils.AlphaTweenToTimeIndependent(DaubTile.GetComponentInChildren<tk2dSprite>(), 0f, time));
+                controller.StartCoroutine(tk2dSpriteUtils.AlphaTweenToTimeIndependent(DaubTile.GetComponentInChildren<tk2dSprite>(true), 0f, time));
             }
 
             yield return controller.StartCoroutine(tk2dSpriteUtils.AlphaTweenToTimeIndependent(Number, 0f, time));

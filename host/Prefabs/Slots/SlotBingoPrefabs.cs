@@ -1,6 +1,6 @@
 // The bingo event's art that a slot game's view shows while the event is on (see Prefab.cs): the _games/bingo
 // bundle's asset config with the ball that the reels' symbols carry (BingoBallSubSymbol) and the game's
-// bingo accumulator (BingoAccumulator), which every game's BuildGameView builds.
+// bingo accumulator (BingoAccumulator), which every game's BuildGameView builds, and the dialogs that it opens (Meta/Bingo.cs).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -77,6 +77,7 @@ namespace DorveRo.Host.Prefabs
             accumulator.BingoLogo = Sprite(root, "AccumRoundel/Logo");
             accumulator.AccumArmSprite = Sprite<tk2dSlicedSprite>(root, "AccumArm");
             config.AccumulatorHitEffect = PlayerLoop.NewPrefab("AccumulatorHitEffect");
+            MetaPrefabs.RegisterBingo(config);
         }
     }
 }

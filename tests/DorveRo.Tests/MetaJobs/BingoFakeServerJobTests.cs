@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.Tests.SlotJobs;
 using UnityEngine;
 using Xunit;
 
@@ -29,16 +29,12 @@ namespace DorveRo.Tests.MetaJobs
         {
             BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
             var server = Assert.IsType<BingoFakeServer>(bingo.Server);
-            bool prepared = false;
-            bingo.StartCoroutine(BingoJobTests.Prepared(bingo, "RioDreams", () => prepared = true));
-            Assert.True(game.RunUntil(() => prepared));
+            SlotGame slots = BingoJobTests.Open(game, "RioDreams");
 
-            // A spin with a forced drop puts the fake server's next ball in the hopper.
-            SpinResult result = null;
-            DotNetMobileServer.GetInstance().Slots_Spin("RioDreams", 100, 20, r => result = r, () => { });
-            Assert.True(game.RunUntil(() => result != null));
+            // A spin (through the game's spin button) with a forced drop puts the fake server's next ball in the hopper.
             server.ForceNextBallDrop = true;
-            TriggerCommonDtoEvents.TriggerMetaEvents(result.Common);
+            slots.Spin();
+            Assert.True(game.RunUntil(() => bingo.Hopper.GetHopperCount() == 1));
             List<int> balls = bingo.Hopper.GetNextXBalls(1);
             Assert.Single(balls);
 

@@ -1,11 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
-using DorveRo.Network;
 using DorveRo.Tests.SlotJobs;
 using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
 {
+    /// <summary>Bingo in a game opened from the lobby, played through its accumulator and its progress dialog's buttons.</summary>
     public class BingoJobTests : System.IDisposable
     {
         readonly Game game = new Game();
@@ -15,78 +16,122 @@ namespace DorveRo.Tests.MetaJobs
             game.Dispose();
         }
 
-        [Fact]
-        public void The_start_deals_the_servers_card_spins_drop_balls_and_play_pays_the_bingo()
+        static BingoController Bingo
         {
-            BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
-            GameServer.Player player = game.Player;
-            Assert.True(bingo.IsBingoEventActive);
-            Assert.Equal(5, bingo.Config.BallsToCollectBeforePlaying);
-            for (int i = 0; i < 25; i++)
-                Assert.Equal(i == 12, bingo.Progress.IsBingoSpotMarked(i / 5, i % 5));
+            get { return SlotsMetaControllers.GetInstance().BingoCtrl; }
+        }
 
-            // In a game (one whose spins trigger no free spins): each spin's Common.BingoPerSpinState, handed on by
-            // the game's spin controller, drops one ball into the hopper.
-            SlotGame slots = new SlotGame(game, "FlyingFortune", typeof(FlyingFortuneSlotsSubView), 30, 15);
-            bool prepared = false;
-            bingo.StartCoroutine(Prepared(bingo, slots.View.GameID, () => prepared = true));
-            Assert.True(game.RunUntil(() => prepared));
+        static BingoProgressDialog Dialog
+        {
+            get { return DialogManager.GetInstance().activeDialog as BingoProgressDialog; }
+        }
+
+        /// <summary>
+        /// FlyingFortune (whose spins trigger no free spins) opened from the lobby; a new player's first bingo game
+        /// opens the bingo help over the progress dialog, which its close buttons close.
+        /// </summary>
+        SlotGame Open()
+        {
+            return Open(game, "FlyingFortune");
+        }
+
+        internal static SlotGame Open(Game game, string gameId)
+        {
+            SlotGame slots = SlotGame.Open(game, gameId);
+            BingoProgressDialog dialog = null;
+            // Shown (all its pages out) once it has animated in.
+            Assert.True(game.RunUntil(() => (dialog = Dialog) != null && dialog.HelpDialog != null && dialog.HelpDialog.gameObject.activeInHierarchy
+                && dialog.HelpDialog.cards.All(page => page.activeSelf)), "no bingo help");
+            Assert.Equal("Get " + Bingo.Config.BallsToCollectBeforePlaying + " Bingo \nBalls to play!", dialog.HelpDialog.DynamicPlacementText.text);
+            Home.Press(dialog.HelpCloseButton);
+            Assert.True(game.RunUntil(() => !dialog.HelpDialog.gameObject.activeSelf && dialog.closeButton.activeInHierarchy), "the help did not close");
+            Home.Press(dialog.closeButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => dialog == null && Time.timeScale > 0), "the progress dialog did not close");
+            return slots;
+        }
+
+        /// <summary>Five spins through the spin button, each dropping a ball into the accumulator.</summary>
+        void SpinFiveBalls(SlotGame slots)
+        {
             for (int spin = 1; spin <= 5; spin++)
             {
-                slots.View.mostRecentResult = null;
-                slots.SpinController.SpinButtonPressed();
-                Assert.True(game.RunUntil(() => slots.View.mostRecentResult != null && slots.SpinController.IsReadyToSpin()), "spin " + spin);
-                Assert.Equal(spin, bingo.Hopper.GetHopperCount());
+                ISpinResult before = slots.View.mostRecentResult;
+                slots.Spin();
+                Assert.True(game.RunUntil(() => slots.View.mostRecentResult != before && slots.SpinEnded
+                    && Bingo.Accumulator.descriptionText.text == spin + "/5 Bingo Balls"), "spin " + spin);
+                Assert.Equal(spin, Bingo.Hopper.GetHopperCount());
             }
-            Assert.Equal(5, player.BingoHopper.Count);
+        }
 
-            // The server's hopper made to finish the first column: play daubs it and the prize is credited.
-            player.BingoHopper.Clear();
-            player.BingoHopper.AddRange(player.BingoCard.Take(5));
-            long premium = player.Premium;
-            bool reset = false;
-            bingo.GameReset += () => reset = true;
-            bingo.Server.Play();
-            Assert.True(game.RunUntil(() => reset));
-            Assert.Equal(premium + 25, player.Premium);
-            Assert.Equal(player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
-            Assert.Equal(0, bingo.Hopper.GetHopperCount());
+        /// <summary>The accumulator's press opens the progress dialog with the hopper's balls; its play button plays them.</summary>
+        BingoProgressDialog Play()
+        {
+            Home.Press(Bingo.Accumulator.GetComponent<ScalingButton>());
+            BingoProgressDialog dialog = null;
+            Assert.True(game.RunUntil(() => (dialog = Dialog) != null && dialog.HopperView.PlayButton.IsAcceptingInput), "no progress dialog");
+            Assert.Equal(5, dialog.HopperView.BallSpots.Count(ball => ball.gameObject.activeSelf));
+            Assert.Equal("PLAY", dialog.HopperView.PlayButtonText.text);
+            Home.Press(dialog.HopperView.PlayButton);
+            return dialog;
         }
 
         [Fact]
-        public void A_play_refused_before_the_draw_threshold_and_a_losing_play_keep_the_card_and_pay_nothing()
+        public void The_hopper_fills_from_spins_and_play_then_collect_in_the_progress_dialog_pays_the_bingo_and_deals_a_new_card()
         {
-            BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
-            BingoCardProgress card = bingo.Progress;
-            long premium = game.Player.Premium;
-            bool reset = false;
-            bingo.GameReset += () => reset = true;
-            // Each play is waited for until every request it led to is answered (a reset fetches a new card).
-            INetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance;
-            int sent = 0, answered = 0;
-            network.OnNetworkRequestStarted += () => sent++;
-            network.OnNetworkRequestComplete += () => answered++;
+            GameServer.Player player = game.Player;
+            List<int> column = player.BingoCard.Take(5).ToList();
+            // The server's draws steered to the card's first column (every other number counted as drawn).
+            player.BingoCollected.AddRange(Enumerable.Range(1, 75).Except(column));
+            SlotGame slots = Open();
+            SpinFiveBalls(slots);
+            player.BingoCollected.Clear();
 
-            bingo.Server.Play();   // the server answers 403: no balls yet
-            Assert.True(game.RunUntil(() => answered == sent));
-            Assert.False(AlertManager.GetInstance().IsDialogVisible());   // no network error alert
+            BingoCardProgress card = Bingo.Progress;
+            long premium = player.Premium;
+            BingoProgressDialog dialog = Play();
+            Assert.True(game.RunUntil(() => dialog.CollectButton.gameObject.activeInHierarchy && dialog.CollectButton.IsAcceptingInput), "no bingo");
+            Assert.All(Enumerable.Range(0, 5), row => Assert.NotNull(dialog.BingoCard.SpaceLayout[row].DaubEffect));
+            Assert.Equal(premium, player.Premium);
 
-            // Five balls, none of them on the card: the play daubs nothing and completes no bingo.
-            game.Player.BingoHopper.AddRange(Enumerable.Range(1, 75).Where(ball => !game.Player.BingoCard.Contains(ball)).Take(5));
-            bingo.Server.Play();
-            Assert.True(game.RunUntil(() => answered == sent));
-
-            Assert.Equal(2, sent);
-            Assert.False(reset);
-            Assert.Same(card, bingo.Progress);
-            Assert.Equal(premium, game.Player.Premium);
-            Assert.Equal(premium, PlayerProgressManager.GetInstance().tokenBalance);
+            Home.Press(dialog.CollectButton);
+            Assert.True(game.RunUntil(() => dialog.closeButton.activeInHierarchy), "the board was not dealt again");
+            Assert.Equal(premium + 25, player.Premium);
+            Assert.Equal(player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
+            Assert.NotSame(card, Bingo.Progress);
+            Assert.Equal(player.BingoCard[0].ToString(), dialog.BingoCard.NumberLayout[0].text);
+            Assert.Equal(0, Bingo.Hopper.GetHopperCount());
+            Assert.Equal("NEED\n5", dialog.HopperView.PlayButtonText.text);
         }
 
-        internal static System.Collections.IEnumerator Prepared(BingoController bingo, string gameId, System.Action done)
+        [Fact]
+        public void Play_with_too_few_balls_asks_for_more_and_a_losing_play_keeps_the_card_and_pays_nothing()
         {
-            yield return bingo.StartCoroutine(bingo.PrepareBingoControllerForSlotsGameView(gameId));
-            done();
+            GameServer.Player player = game.Player;
+            SlotGame slots = Open();
+            long premium = player.Premium;
+
+            // Play before the draw threshold: the dialog asks for more balls.
+            Home.Press(Bingo.Accumulator.GetComponent<ScalingButton>());
+            BingoProgressDialog dialog = null;
+            Assert.True(game.RunUntil(() => (dialog = Dialog) != null && dialog.HopperView.PlayButton.IsAcceptingInput), "no progress dialog");
+            Home.Press(dialog.HopperView.PlayButton);
+            Assert.True(game.RunUntil(() => dialog.GetMoreBallsDialog.activeSelf), "no prompt");
+            Assert.Equal(" You need 5 more        to play!", dialog.GetMoreBallsText.text);
+            Home.Press(dialog.closeButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => dialog == null && Time.timeScale > 0), "the progress dialog did not close");
+
+            // Five balls, none on the card (the server's draws steered off it): the play daubs nothing.
+            player.BingoCollected.AddRange(player.BingoCard);
+            SpinFiveBalls(slots);
+            player.BingoCollected.Clear();
+            BingoCardProgress card = Bingo.Progress;
+            dialog = Play();
+            Assert.True(game.RunUntil(() => Bingo.Hopper.GetHopperCount() == 0 && dialog.closeButton.activeInHierarchy), "the play did not end");
+            Assert.False(dialog.CollectButton.gameObject.activeInHierarchy);
+            Assert.All(dialog.BingoCard.SpaceLayout, space => Assert.Null(space.DaubEffect));
+            Assert.Same(card, Bingo.Progress);
+            Assert.Equal(premium, player.Premium);
+            Assert.Equal(premium, PlayerProgressManager.GetInstance().tokenBalance);
         }
     }
 }

@@ -19,11 +19,11 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
         }
 
-        /// <summary>The lobby, then MayanChief opened from it.</summary>
+        /// <summary>The lobby, then MayanChief opened from it (a new player's bingo help closed).</summary>
         void Open(Action<GameServer.StandInServer> before = null)
         {
             lobby = new Game(before: before);
-            game = new SlotGame(lobby, "MayanChief", typeof(MayanChiefSlotsSubView), 30, 0);
+            game = BingoJobTests.Open(lobby, "MayanChief");
         }
 
         static void Press(GameObject button)
