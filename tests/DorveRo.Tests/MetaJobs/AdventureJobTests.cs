@@ -42,7 +42,7 @@ namespace DorveRo.Tests.MetaJobs
             Assert.False(quest.HasSeenIntroDialog);
 
             // A new player's first game shows the quest's introduction; the game's side bar holds its accumulator.
-            SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
+            SlotGame game = SlotGame.Open(lobby, "FlyingFortune", typeof(AdventureQuestProgressDialog));
             AdventureQuestProgressDialog intro = ProgressDialog();
             Assert.Equal("STAGE 1 OF 3", Text(intro, "NP-stageDescription"));
             Assert.Equal("0%", Text(intro, "AmountText"));

@@ -37,7 +37,7 @@ namespace DorveRo.Tests.MetaJobs
 
         internal static SlotGame Open(Game game, string gameId)
         {
-            SlotGame slots = SlotGame.Open(game, gameId);
+            SlotGame slots = SlotGame.Open(game, gameId, typeof(BingoProgressDialog));
             BingoProgressDialog dialog = null;
             // Shown (all its pages out) once it has animated in.
             Assert.True(game.RunUntil(() => (dialog = Dialog) != null && dialog.HelpDialog != null && dialog.HelpDialog.gameObject.activeInHierarchy

@@ -132,6 +132,47 @@ namespace DorveRo.Tests.SlotJobs
         /// </summary>
         public static SlotGame Open(Game lobby, string cardGameId)
         {
+            return Open(lobby, cardGameId, null);
+        }
+
+        /// <summary>
+        /// The game opened from its card, with the introductions that a new player's first game shows (the adventure's
+        /// progress dialog, the bingo help) closed through their own close buttons as they come, except a dialog of
+        /// the type <paramref name="keep"/>, which is left open for the caller once it is shown.
+        /// </summary>
+        public static SlotGame Open(Game lobby, string cardGameId, Type keep)
+        {
+            AdventureQuestController adventure = SlotsMetaControllers.GetInstance().AdventureController;
+            BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
+            bool bingoHelp = bingo == null || !bingo.IsBingoEventActiveForGame(cardGameId) || PlayerPrefs.GetInt("BINGO_HELP_FTUE") == 1;
+            SlotGame game = Load(lobby, cardGameId);
+            Assert.True(lobby.RunUntil(() =>
+            {
+                Dialog dialog = DialogManager.GetInstance().activeDialog;
+                BingoProgressDialog bingoDialog = dialog as BingoProgressDialog;
+                if (dialog != null && keep != null && keep.IsInstanceOfType(dialog)) return true;
+                if (bingoDialog != null)
+                {
+                    // The bingo dialog shows the help (a later dialog may take its place before the help is out); the
+                    // help, once all its pages are out, closes through its own close button, then the dialog.
+                    bingoHelp = true;
+                    if (bingoDialog.HelpDialog == null) return false;
+                    if (bingoDialog.HelpDialog.gameObject.activeSelf)
+                    {
+                        if (bingoDialog.HelpDialog.cards.All(page => page.activeSelf)) Home.Press(bingoDialog.HelpCloseButton);
+                        return false;
+                    }
+                }
+                if (dialog != null && dialog.closeButton != null && dialog.closeButton.activeInHierarchy && dialog.closeButton.GetComponent<BaseButton>().IsAcceptingInput)
+                    Home.Press(dialog.closeButton.GetComponent<BaseButton>());
+                return dialog == null && Time.timeScale > 0 && bingoHelp && game.SpinEnded
+                    && (adventure == null || adventure.CurrentAdventure == null || adventure.CurrentAdventure.HasSeenIntroDialog || adventure.CurrentAdventureTimeLeft().TotalSeconds <= 0);
+            }), cardGameId + ": the new player's introductions never came and closed");
+            return game;
+        }
+
+        static SlotGame Load(Game lobby, string cardGameId)
+        {
             lobby.ToHome();
             SlotsSubView view = null;
             EventManager.SubViewLoadedHandler loaded = subView => view = subView as SlotsSubView;
