@@ -41,19 +41,15 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal("StandInAdventure", quest.AdventureId);
             Assert.False(quest.HasSeenIntroDialog);
 
-            // A new player's first game shows the quest's introduction; the game's side bar holds its accumulator.
+            // A new player's first game shows the quest's introduction (which the game's opening closes); the game's side
+            // bar holds its accumulator.
             SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
-            AdventureQuestProgressDialog intro = ProgressDialog();
-            Assert.Equal("STAGE 1 OF 3", Text(intro, "NP-stageDescription"));
-            Assert.Equal("0%", Text(intro, "AmountText"));
-            Assert.Equal("SPIN 10 TIMES BETTING 1+", Text(intro.CharacterRoundel.transform, "dialogText"));
             Assert.True(quest.HasSeenIntroDialog);
-            Close(intro);
             AdventureQuestAccumulator accumulator = game.View.GetComponentsInChildren<AdventureQuestAccumulator>(true).Single();
             Assert.Equal("AdventureAccumulator", accumulator.name);
             Assert.NotNull(accumulator.GetComponent<MetaHUDItem>());
 
-            // The first node wants 10 spins; the accumulator's press shows how far it has come.
+            // The first node wants 10 spins; the accumulator's press shows how far it has come, and so does its node's.
             for (int spin = 1; spin <= 9; spin++)
             {
                 game.Spin();
@@ -62,21 +58,74 @@ namespace DorveRo.Tests.MetaJobs
             }
             Home.Press(accumulator.GetComponent<BaseButton>());
             AdventureQuestProgressDialog progress = ProgressDialog();
+            Assert.Equal("STAGE 1 OF 3", Text(progress, "NP-stageDescription"));
+            Assert.Equal("SPIN 10 TIMES BETTING 1+", Text(progress.CharacterRoundel.transform, "dialogText"));
             Assert.Equal("90%", Text(progress, "AmountText"));
+            Home.Press(Node(progress, 0, 0).GetComponent<BaseButton>());
+            Assert.Equal("10% Remaining", Text(Node(progress, 0, 0), "dialogText"));
             Close(progress);
 
             // The tenth completes the node: the dialog opens by itself, plays the node's award and moves on to the next.
             game.Spin();
             AdventureQuestProgressDialog completed = ProgressDialog();
             Assert.Equal(5000, quest.CreditsToCollect);
-            Transform nodes = completed.transform.Find("Body/Cards/anchor/ui/Stage_0/Nodes");
-            Assert.True(nodes.Find("Node_0").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Complete"));
-            Assert.True(nodes.Find("Node_1").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Active"));
+            Assert.True(Node(completed, 0, 0).GetCurrentAnimatorStateInfo(0).IsName("Complete"));
+            Assert.True(Node(completed, 0, 1).GetCurrentAnimatorStateInfo(0).IsName("Active"));
             Assert.Equal("GET 3 WINS BETTING 1+", Text(completed.CharacterRoundel.transform, "dialogText"));
             Assert.Equal("0%", Text(completed, "AmountText"));
 
-            // Its close collects the node's credits (a claim on the chip meter).
+            // Its close collects the node's credits.
             Close(completed);
+            Assert.False(quest.CreditsToCollect.HasValue);
+        }
+
+        /// <summary>
+        /// FlyingFortune opened by a returning player whom one spin takes through the last node of the stage: the
+        /// server holds him there, and his start reads it.
+        /// </summary>
+        SlotGame OneSpinBeforeTheEndOfStage(int stage)
+        {
+            GameServer.Player player = lobby.Player;
+            player.AdventureStage = stage;
+            player.AdventureNode = 2;
+            player.AdventureAccrued = 9 + 5 * stage;
+            lobby.Restart();
+            return SlotGame.Open(lobby, "FlyingFortune");
+        }
+
+        static Animator Node(AdventureQuestProgressDialog dialog, int stage, int node)
+        {
+            return dialog.transform.Find("Body/Cards/anchor/ui/Stage_" + stage + "/Nodes/Node_" + node).GetComponent<Animator>();
+        }
+
+        [Fact]
+        public void A_stage_completed_moves_the_dialog_on_to_the_next_stage()
+        {
+            SlotGame game = OneSpinBeforeTheEndOfStage(0);
+            AdventureQuest quest = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
+            Assert.True(quest.HasSeenIntroDialog);
+            game.Spin();
+            AdventureQuestProgressDialog dialog = ProgressDialog();
+            Assert.Equal(15000, quest.CreditsToCollect);
+            Assert.Equal("STAGE 2 OF 3", Text(dialog, "NP-stageDescription"));
+            Assert.True(Node(dialog, 0, 2).GetCurrentAnimatorStateInfo(0).IsName("Complete"));
+            Assert.True(Node(dialog, 1, 0).GetCurrentAnimatorStateInfo(0).IsName("Active"));
+            Close(dialog);
+            Assert.False(quest.CreditsToCollect.HasValue);
+        }
+
+        [Fact]
+        public void The_last_stage_completed_completes_the_adventure()
+        {
+            SlotGame game = OneSpinBeforeTheEndOfStage(2);
+            AdventureQuest quest = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
+            game.Spin();
+            AdventureQuestProgressDialog dialog = ProgressDialog();
+            Assert.True(quest.IsComplete);
+            Assert.Equal(45000, quest.CreditsToCollect);
+            Assert.Equal("ADVENTURE COMPLETE", Text(dialog.CharacterRoundel.transform, "dialogText"));
+            Assert.NotNull(dialog.transform.Find("Body/Cards/anchor/ui/Stage_2/Completion_Container"));
+            Close(dialog);
             Assert.False(quest.CreditsToCollect.HasValue);
         }
     }

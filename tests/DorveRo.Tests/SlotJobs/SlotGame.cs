@@ -141,7 +141,20 @@ namespace DorveRo.Tests.SlotJobs
             EventManager.SubViewLoaded -= loaded;
             SlotGame game = new SlotGame(view);
             Assert.True(lobby.RunUntil(() => game.SpinEnded), cardGameId + ": the game never got ready to spin " + game.SpinController.IsReadyToSpin() + " " + view.spinButton.messageName + " " + view.spinButton.spinText.text);
+            CloseAdventureIntroduction(lobby, cardGameId);
             return game;
+        }
+
+        /// <summary>A new player's first game shows the adventure's introduction (its progress dialog): closed by its close button.</summary>
+        public static void CloseAdventureIntroduction(Game lobby, string cardGameId)
+        {
+            AdventureQuest quest = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
+            if (quest == null || quest.IsComplete || quest.HasSeenIntroDialog) return;
+            Dialog intro = null;
+            Assert.True(lobby.RunUntil(() => (intro = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
+                && intro.closeButton.activeInHierarchy && intro.closeButton.GetComponent<BaseButton>().IsAcceptingInput), cardGameId + ": no adventure introduction");
+            Home.Press(intro.closeButton.GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null), cardGameId + ": the adventure introduction did not close");
         }
 
         /// <summary>The spin button's press.</summary>

@@ -28,6 +28,7 @@ namespace DorveRo.Tests.SlotJobs
             EventManager.OnTransitionToGame("MagnifyingMagic", null, ViewTransition.Type.GAME);
             Assert.True(lobby.RunUntil(() => loaded is SlotsSubView && ((SlotsSpinController)((SlotsSubView)loaded).CurrentSpinController).IsReadyToSpin()), "the game never opened");
             EventManager.SubViewLoaded -= seen;
+            SlotGame.CloseAdventureIntroduction(lobby, "MagnifyingMagic");
             var view = (SlotsSubView)loaded;
             var spins = (SlotsSpinController)view.CurrentSpinController;
             Popsicle popsicle = view.GetPopsicle();

@@ -31,6 +31,7 @@ namespace DorveRo.Tests.SlotJobs
             Home.Press(balance.superSpinButton.GetComponent<ScalingButton>());
             // Back in the game, the view's state makes the free-spin controller current; its opening plays the super spins.
             BullMysterySlotSubView game = SlotBalanceOfFortuneJobTests.Shown<BullMysterySlotSubView>(lobby, v => true, "the bonus never went back to the game");
+            SlotGame.CloseAdventureIntroduction(lobby, "BullMystery");
             Assert.True(lobby.RunUntil(() => progress.SuperSpinsRemaining > 0 && progress.SuperSpinsRemaining < 5), "no super spin was played");
             Assert.IsType<BullMysteryFreeSpinController>(game.CurrentSpinController);
             Assert.Equal(experience, lobby.Player.Experience);
