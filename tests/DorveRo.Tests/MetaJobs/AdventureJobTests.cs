@@ -80,8 +80,8 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         /// <summary>
-        /// FlyingFortune opened by a returning player whom one spin takes through the last node of the stage: the
-        /// server holds him there, and his start reads it.
+        /// FlyingFortune opened by a returning player whom one spin takes through the last node of the stage (the
+        /// server holds him there, and his start reads it), the bingo help that his first game shows closed.
         /// </summary>
         SlotGame OneSpinBeforeTheEndOfStage(int stage)
         {
@@ -90,7 +90,7 @@ namespace DorveRo.Tests.MetaJobs
             player.AdventureNode = 2;
             player.AdventureAccrued = 9 + 5 * stage;
             lobby.Restart();
-            return SlotGame.Open(lobby, "FlyingFortune");
+            return BingoJobTests.Open(lobby, "FlyingFortune");
         }
 
         static Animator Node(AdventureQuestProgressDialog dialog, int stage, int node)

@@ -37,6 +37,8 @@ namespace DorveRo.Tests.MetaJobs
 
         internal static SlotGame Open(Game game, string gameId)
         {
+            // A player who has seen the adventure's introduction: shown over the bingo help, its close would close all.
+            SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure.SetSeenIntro(true);
             SlotGame slots = SlotGame.Open(game, gameId);
             BingoProgressDialog dialog = null;
             // Shown (all its pages out) once it has animated in.
