@@ -18,6 +18,7 @@ namespace DorveRo.Host.Prefabs
             AdventureQuestUIConfig config = ScriptableObject.CreateInstance<AdventureQuestUIConfig>();
             config.StageConfigs = new[] { new AdventureQuestUIStageConfig(), new AdventureQuestUIStageConfig(), new AdventureQuestUIStageConfig() };
             config.DialogLogoAndText = new StageRoundelUIConfig();
+            config.AccumulatorImage.Image.Image = new Sprite();   // the accumulator's symbol (blank)
             PlayerLoop.AddResource("Bundles/_quests/standinadventure/questUIConfig", config);
 
             // A node of a stage's path: its Animator plays its state (Active, Complete, CompleteLoop); its image's
