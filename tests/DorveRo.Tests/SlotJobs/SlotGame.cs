@@ -185,6 +185,18 @@ namespace DorveRo.Tests.SlotJobs
             return game;
         }
 
+        /// <summary>A new player's first game shows the adventure's introduction (its progress dialog): closed by its close button.</summary>
+        public static void CloseAdventureIntroduction(Game lobby, string cardGameId)
+        {
+            AdventureQuest quest = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
+            if (quest == null || quest.IsComplete || quest.HasSeenIntroDialog) return;
+            Dialog intro = null;
+            Assert.True(lobby.RunUntil(() => (intro = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
+                && intro.closeButton.activeInHierarchy && intro.closeButton.GetComponent<BaseButton>().IsAcceptingInput), cardGameId + ": no adventure introduction");
+            Home.Press(intro.closeButton.GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null), cardGameId + ": the adventure introduction did not close");
+        }
+
         /// <summary>The spin button's press.</summary>
         public void Spin()
         {
