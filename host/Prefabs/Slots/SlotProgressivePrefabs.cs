@@ -1,8 +1,9 @@
 // The progressive jackpot's prefabs (see Prefab.cs), which the progressive games (LionFestivalProgressive,
 // RichesDaikokuProgressive) load beside their views: the main bundle's jackpot banner that the game's view
-// anchors at its top (ProgressivePlatform/ProgressiveContainerNew) and the jackpot symbol that shows on a reel
-// (ProgressivePlatform/ProgressiveSubsymbol); and each game's progressive data (_menus/_progressive/<game>), whose
-// jackpot level (_menus/_progressive/_progressivelevels/<level>) gives the banner its plate, end caps and gem.
+// anchors at its top (ProgressivePlatform/ProgressiveContainerNew), with the celebration of a jackpot win that it
+// lays beside itself, and the jackpot symbol that shows on a reel (ProgressivePlatform/ProgressiveSubsymbol); and
+// each game's progressive data (_menus/_progressive/<game>), whose jackpot level
+// (_menus/_progressive/_progressivelevels/<level>) gives the banner its plate, end caps and gem.
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Meta.Progressive;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
@@ -40,6 +41,24 @@ namespace DorveRo.Host.Prefabs
             }
             // The game's view shows it as a top item of its side bar.
             banner.AddComponent<HUDItem>();
+
+            // The jackpot win's celebration, which the banner lays beside itself: the effect (its alpha mask fades in),
+            // the input blocker, the banner that drops in (its base sprite with the level's end caps on its edges, the
+            // amount, the collect button) and the animator that holds the jackpot's letters.
+            GameObject celebration = PlayerLoop.NewPrefab("WinCelebration");
+            ProgressiveWinCelebration win = celebration.AddComponent<ProgressiveWinCelebration>();
+            win.effect = PlayerLoop.NewPrefab("WinCelebrationEffect");
+            Sprite(win.effect, "NP-alphaMask");
+            win.InputBlocker = Prefab.Child(celebration, "InputBlocker");
+            win.BaseObject = Prefab.Child(celebration, "BaseObject");
+            win.BaseSprite = Sprite<tk2dSlicedSprite>(win.BaseObject, "BaseSprite").gameObject;
+            win.BaseSprite.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            Children(win.BaseSprite, "LeftEdge", "RightEdge");
+            win.numberText = Text(win.BaseObject, "Text");
+            win.CollectButton = Button<ScalingButton>(win.BaseObject, "CollectButton");
+            win.JackpotAnimator = Prefab.Child(celebration, "JackpotAnimator");
+            win.JackpotLetters = Prefab.Child(win.JackpotAnimator, "Letters/JackpotLetters");
+            Prefab.Set(container, "WinCelebration", win);
 
             // The jackpot symbol: its frame (inner and top sliced sprites), four corner gems, the effects above and
             // below, the jackpot's text and the letters that spell it.

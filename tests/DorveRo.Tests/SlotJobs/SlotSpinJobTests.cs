@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using DorveRo.MyVegas.Mobile.Meta.Progressive;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +17,18 @@ namespace DorveRo.Tests.SlotJobs
             lobby.Dispose();
         }
 
+        /// <summary>
+        /// The game opened from its lobby card, once its opening has shown the side bar's items (the jackpot banner, the
+        /// bingo accumulator) and unlocked the Popsicle, as its opening's end does before the player can spin.
+        /// </summary>
+        SlotGame Open(string cardGameId)
+        {
+            SlotGame game = SlotGame.Open(lobby, cardGameId);
+            // The opening locks the Popsicle as the view appears, shows the side bar's items and the Popsicle, then unlocks it.
+            Assert.True(lobby.RunUntil(() => game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked), cardGameId + ": the game's opening never ended");
+            return game;
+        }
+
         /// <summary>The games whose views the program's prefabs build (their lobby cards' ids).</summary>
         public static IEnumerable<object[]> Games()
         {
@@ -26,7 +40,7 @@ namespace DorveRo.Tests.SlotJobs
         [MemberData(nameof(Games))]
         public void A_game_opened_from_the_lobby_plays_two_paid_spins_to_their_end(string cardGameId)
         {
-            SlotGame game = SlotGame.Open(lobby, cardGameId);
+            SlotGame game = Open(cardGameId);
             // The server's draws, seeded: the same two spins on every run.
             lobby.Server.State.Random = new System.Random(20261213);
             string models = game.MetaData.GetType().Namespace;
@@ -56,7 +70,7 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void Bet_max_spins_a_progressive_game_at_the_levels_top_bet_and_the_jackpot_shown_follows_the_server()
         {
-            SlotGame game = SlotGame.Open(lobby, "LionFestivalProgressive");
+            SlotGame game = Open("LionFestivalProgressive");
             var progressive = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
             decimal jackpot = lobby.Server.State.JackpotBalances["LionFestivalProgressive"];
             long experience = lobby.Player.Experience;
@@ -73,6 +87,42 @@ namespace DorveRo.Tests.SlotJobs
             Assert.True(now == jackpot + 150m || now == 1000000m, "jackpot " + now);
             Assert.True(lobby.RunUntil(() => progressive.getProgressiveActualValue("LionFestivalProgressive") == (long)now),
                 "the game shows " + progressive.getProgressiveActualValue("LionFestivalProgressive"));
+        }
+
+        [Fact]
+        public void A_jackpot_won_on_a_spin_is_celebrated_until_collected_paid_and_restarted_from_its_seed()
+        {
+            lobby.Server.State.JackpotBalances["LionFestivalProgressive"] = 2000000m;
+            SlotGame game = Open("LionFestivalProgressive");
+            var progressive = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
+            ProgressiveContainerController banner = progressive.getProgressiveContainer();
+            ProgressiveWinCelebration celebration = banner.WinCelebrationInst;
+            decimal jackpot = lobby.Server.State.JackpotBalances["LionFestivalProgressive"];
+            long credits = lobby.Player.Credits;
+            long cost = game.View.GetSpinCost();
+            // The server's draws, seeded: this spin shows the jackpot symbol on all five reels (and no line win).
+            lobby.Server.State.Random = new System.Random(373);
+
+            game.Spin();
+            // The celebration shows the jackpot that the server paid on top of the spin's wager.
+            Assert.True(lobby.RunUntil(() => celebration.InputBlocker.activeSelf && celebration.CollectButton.IsAcceptingInput), "no jackpot celebration");
+            long paid = lobby.Player.Credits - credits + cost;
+            Assert.InRange(paid, (long)jackpot, (long)jackpot + cost);
+            Assert.Equal(paid, long.Parse(celebration.numberText.text, NumberStyles.AllowThousands));
+            Assert.Equal(1000000m, lobby.Server.State.JackpotBalances["LionFestivalProgressive"]);
+            // It blocks the game past the spin's end, until its collect button is pressed.
+            Assert.True(lobby.RunUntil(() => game.SpinEnded), "the spin never ended");
+            Assert.True(celebration.InputBlocker.activeSelf, "the celebration left before its collect");
+
+            // Its collect button: the celebration hides and unlocks the game, with the server's balance.
+            Home.Press(celebration.CollectButton);
+            Assert.True(lobby.RunUntil(() => !celebration.InputBlocker.activeSelf), "the celebration never hid");
+            Assert.True(game.SpinEnded && game.View.spinButton.IsEnabled && !game.Popsicle.isLocked, "the game stayed locked");
+            Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
+                "the client's balance never took the server's");
+            // The jackpot restarts from its seed, and the banner shows it (within the count-up's bounds).
+            Assert.Equal(1000000, progressive.getProgressiveActualValue("LionFestivalProgressive"));
+            Assert.InRange(long.Parse(banner.textObject.text, NumberStyles.AllowThousands), 950000, 1050000);
         }
     }
 }
