@@ -18,14 +18,19 @@ namespace DorveRo.Tests.SlotJobs
         }
 
         /// <summary>
-        /// The game opened from its lobby card, once its opening has shown the side bar's items (the jackpot banner, the
-        /// bingo accumulator) and unlocked the Popsicle, as its opening's end does before the player can spin.
+        /// The game opened from its lobby card, once its opening has ended: its side bar's items and Popsicle shown, the
+        /// Popsicle unlocked, and what a new player's first game opens with (the bingo help, the adventure's introduction
+        /// over it) closed by the introduction's close button, which dismisses both.
         /// </summary>
         SlotGame Open(string cardGameId)
         {
             SlotGame game = SlotGame.Open(lobby, cardGameId);
-            // The opening locks the Popsicle as the view appears, shows the side bar's items and the Popsicle, then unlocks it.
-            Assert.True(lobby.RunUntil(() => game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked), cardGameId + ": the game's opening never ended");
+            AdventureQuestProgressDialog intro = null;
+            Assert.True(lobby.RunUntil(() => (intro = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
+                && intro.closeButton.activeInHierarchy && intro.closeButton.GetComponent<BaseButton>().IsAcceptingInput), cardGameId + ": no adventure introduction");
+            Home.Press(intro.closeButton.GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null && Time.timeScale > 0
+                && game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked), cardGameId + ": the game's opening never ended");
             return game;
         }
 
