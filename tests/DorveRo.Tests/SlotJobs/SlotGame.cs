@@ -138,7 +138,8 @@ namespace DorveRo.Tests.SlotJobs
         /// <summary>
         /// The game opened from its card, with the introductions that a new player's first game shows (the adventure's
         /// progress dialog, the bingo help) closed through their own close buttons as they come, except a dialog of
-        /// the type <paramref name="keep"/>, which is left open for the caller once it is shown.
+        /// the type <paramref name="keep"/>, which is left open for the caller once it is shown; run until the game's
+        /// opening has ended.
         /// </summary>
         public static SlotGame Open(Game lobby, string cardGameId, Type keep)
         {
@@ -165,7 +166,8 @@ namespace DorveRo.Tests.SlotJobs
                 }
                 if (dialog != null && dialog.closeButton != null && dialog.closeButton.activeInHierarchy && dialog.closeButton.GetComponent<BaseButton>().IsAcceptingInput)
                     Home.Press(dialog.closeButton.GetComponent<BaseButton>());
-                return dialog == null && Time.timeScale > 0 && bingoHelp && game.SpinEnded
+                // The opening ends with its side bar's Popsicle shown and unlocked.
+                return dialog == null && Time.timeScale > 0 && bingoHelp && game.SpinEnded && game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked
                     && (adventure == null || adventure.CurrentAdventure == null || adventure.CurrentAdventure.HasSeenIntroDialog || adventure.CurrentAdventureTimeLeft().TotalSeconds <= 0);
             }), cardGameId + ": the new player's introductions never came and closed");
             return game;

@@ -17,23 +17,6 @@ namespace DorveRo.Tests.SlotJobs
             lobby.Dispose();
         }
 
-        /// <summary>
-        /// The game opened from its lobby card, once its opening has ended: its side bar's items and Popsicle shown, the
-        /// Popsicle unlocked, and what a new player's first game opens with (the bingo help, the adventure's introduction
-        /// over it) closed by the introduction's close button, which dismisses both.
-        /// </summary>
-        SlotGame Open(string cardGameId)
-        {
-            SlotGame game = SlotGame.Open(lobby, cardGameId);
-            AdventureQuestProgressDialog intro = null;
-            Assert.True(lobby.RunUntil(() => (intro = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
-                && intro.closeButton.activeInHierarchy && intro.closeButton.GetComponent<BaseButton>().IsAcceptingInput), cardGameId + ": no adventure introduction");
-            Home.Press(intro.closeButton.GetComponent<BaseButton>());
-            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null && Time.timeScale > 0
-                && game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked), cardGameId + ": the game's opening never ended");
-            return game;
-        }
-
         /// <summary>The games whose views the program's prefabs build (their lobby cards' ids).</summary>
         public static IEnumerable<object[]> Games()
         {
@@ -45,7 +28,7 @@ namespace DorveRo.Tests.SlotJobs
         [MemberData(nameof(Games))]
         public void A_game_opened_from_the_lobby_plays_two_paid_spins_to_their_end(string cardGameId)
         {
-            SlotGame game = Open(cardGameId);
+            SlotGame game = SlotGame.Open(lobby, cardGameId);
             // The server's draws, seeded: the same two spins on every run.
             lobby.Server.State.Random = new System.Random(20261213);
             string models = game.MetaData.GetType().Namespace;
@@ -75,7 +58,7 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void Bet_max_spins_a_progressive_game_at_the_levels_top_bet_and_the_jackpot_shown_follows_the_server()
         {
-            SlotGame game = Open("LionFestivalProgressive");
+            SlotGame game = SlotGame.Open(lobby, "LionFestivalProgressive");
             var progressive = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
             decimal jackpot = lobby.Server.State.JackpotBalances["LionFestivalProgressive"];
             long experience = lobby.Player.Experience;
@@ -98,7 +81,7 @@ namespace DorveRo.Tests.SlotJobs
         public void A_jackpot_won_on_a_spin_is_celebrated_until_collected_paid_and_restarted_from_its_seed()
         {
             lobby.Server.State.JackpotBalances["LionFestivalProgressive"] = 2000000m;
-            SlotGame game = Open("LionFestivalProgressive");
+            SlotGame game = SlotGame.Open(lobby, "LionFestivalProgressive");
             var progressive = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
             ProgressiveContainerController banner = progressive.getProgressiveContainer();
             ProgressiveWinCelebration celebration = banner.WinCelebrationInst;
