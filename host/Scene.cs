@@ -24,7 +24,12 @@ namespace DorveRo.Host
 
             GameObject viewport = Root("Viewport");
             Child(viewport, "Views");
-            Camera(viewport, "MainCamera").tag = "MainCamera";
+            // The main camera, by which the widgets take touches: a 2D camera in front of the UI, a unit a pixel.
+            GameObject main = Camera(viewport, "MainCamera");
+            main.tag = "MainCamera";
+            main.transform.position = new Vector3(0f, 0f, -10f);
+            main.GetComponent<UnityEngine.Camera>().orthographic = true;
+            main.GetComponent<UnityEngine.Camera>().orthographicSize = Screen.height / 2f;
             Camera(viewport, "SubViewCamera");
             Camera(viewport, "DialogCamera");
             Camera(viewport, "BackgroundCamera");

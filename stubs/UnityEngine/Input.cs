@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (Input, Touch, KeyCode, LocationService, TouchScreenKeyboard): part of the
-// stand-in, not Unity's code. There is no input device: no touches, no buttons, no keys.
+// stand-in, not Unity's code. There is no input device: no buttons, no keys; the touches are those that
+// PlayerLoop.Touches holds (none unless a test puts a finger there).
 using System;
 
 namespace UnityEngine
@@ -43,14 +44,18 @@ namespace UnityEngine
         static readonly LocationService s_Location = new LocationService();
 
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
+        public static int touchCount { get { return PlayerLoop.Touches.Count; } }
+        public static Touch[] touches { get { return PlayerLoop.Touches.ToArray(); } }
         public static bool multiTouchEnabled { get; set; } = true;
         public static string inputString { get { return string.Empty; } }
         public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
         public static LocationService location { get { return s_Location; } }
 
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= PlayerLoop.Touches.Count) throw new ArgumentException("Index out of bounds.");
+            return PlayerLoop.Touches[index];
+        }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }

@@ -33,6 +33,8 @@
 //                        PersistentDataPath/device-id (a fresh data folder is a fresh device)
 //   HasQuit              true once Application.Quit has ended the loop
 //   OpenedURLs           the URLs given to Application.OpenURL, in order (cleared by Reset)
+//   Touches              the fingers on the screen (Input.touchCount / GetTouch); none unless a test puts
+//                        one there (cleared by Reset)
 //   ConsoleLog           true (default): Debug.Log* write to stdout/stderr (Application.logMessageReceived
 //                        is raised either way)
 using System;
@@ -64,6 +66,7 @@ namespace UnityEngine
         public static bool HasQuit { get; private set; }
         public static bool ConsoleLog { get; set; } = true;
         public static readonly List<string> OpenedURLs = new List<string>();
+        public static readonly List<Touch> Touches = new List<Touch>();
 
         public static string PersistentDataPath
         {
@@ -220,6 +223,7 @@ namespace UnityEngine
             HasQuit = false;
             PlayerPrefs.Unload();
             OpenedURLs.Clear();
+            Touches.Clear();
             s_Resources.Clear();
         }
 

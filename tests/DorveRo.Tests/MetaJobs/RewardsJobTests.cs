@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using DorveRo.MyVegas.Rewards;
 using DorveRo.Network;
 using UnityEngine;
@@ -35,49 +34,33 @@ namespace DorveRo.Tests.MetaJobs
             Assert.True(game.RunUntil(() => reconnected && network.IsConnected && PlayerProgressManager.GetInstance().loyaltyBalance == game.Player.Loyalty));
         }
 
-        IAvailableReward Cheapest()
+        /// <summary>A finger put down on the widget and lifted over it (at its collider's centre, as its camera sees it).</summary>
+        internal static void Touch(GuiWidgetBase widget)
         {
-            bool ready = false;
-            RewardsManager.GetInstance().RewardsViewDataReady += () => ready = true;
-            RewardsManager.GetInstance().FetchRewardsData(null, false);
-            Assert.True(game.RunUntil(() => ready));
-            return RewardsManager.GetInstance().GetRewardsListSortedByPrice().OrderBy(r => r.Value).First();
-        }
-
-        /// <summary>The reward picked in the rewards view: its details asked, its purchase dialog (the "main" bundle's) shown, its terms accepted.</summary>
-        RewardPurchaseDialogShell Open(IAvailableReward reward, System.Action cleared)
-        {
-            IAvailableRewardDetails details = null;
-            DotNetMobileServer.GetInstance().Rewards_GetDetailsForReward(reward.Id, d => details = d, () => { });
-            Assert.True(game.RunUntil(() => details != null));
-            RewardPurchaseDialogShell dialog = null;
-            DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Rewards/RewardPurchaseDialogShell", d => (dialog = (RewardPurchaseDialogShell)d).SetSelectedRewardDetails(reward, details, cleared));
-            Assert.True(game.RunUntil(() => dialog != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
-            PlayerLoop.RunFrames(2);   // its Start (the buttons' handlers)
-            typeof(CheckboxBase).GetMethod("ToggleCheckbox", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog.GetComponentInChildren<GameObjectCheckbox>(), null);
-            return dialog;
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+            {
+                Vector2 at = widget.viewCamera.WorldToScreenPoint(widget.GetComponent<Collider>().bounds.center);
+                PlayerLoop.Touches.Add(new UnityEngine.Touch { fingerId = 1, position = at, phase = phase });
+                PlayerLoop.RunFrame();
+                PlayerLoop.Touches.Clear();
+            }
         }
 
         [Fact]
         public void Buy_with_too_little_loyalty_shows_the_insufficient_loyalty_dialog_before_anything_else()
         {
-            IAvailableReward reward = Cheapest();
-            bool cleared = false;
-            RewardPurchaseDialogShell dialog = Open(reward, () => cleared = true);
+            IAvailableReward reward = null;
+            RewardPurchaseDialogShell dialog = PickCheapestReward(game.ToHome(), r => reward = r);
             BaseButton buy = dialog.transform.Find("Body/RewardPurchaseShell/BuyButton").GetComponent<BaseButton>();
 
             PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value - 1);
-            buy.ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Home.Press(buy);
             Assert.True(game.RunUntil(() => Object.FindObjectOfType<InsufficientLoyaltyDialog>() != null));
-            Assert.True(cleared);
 
             // Exactly enough loyalty passes the client's check, on to the Facebook login the purchase needs.
-            cleared = false;
             PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value);
-            buy.ChangeState(BaseButton.ButtonStateEnum.Up);
-            buy.ChangeState(BaseButton.ButtonStateEnum.Pressed);
+            Home.Press(buy);
             PlayerLoop.RunFrames(5);
-            Assert.False(cleared);
             Assert.Single(Object.FindObjectsOfType<InsufficientLoyaltyDialog>());
             Assert.Equal("Rewards", DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.LastFacebookConnectLocation);
         }
@@ -88,13 +71,13 @@ namespace DorveRo.Tests.MetaJobs
             Home.Press(home.GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == title).GetComponent<BaseButton>());
         }
 
-        [Fact]
-        public void Rewards_are_browsed_redeemed_with_loyalty_kept_in_the_wallet_and_cancelled_with_a_refund()
+        /// <summary>
+        /// The Home view's rewards card opens the rewards view with the server's partners; a partner's card shows its
+        /// rewards; the cheapest one's card (before its press, <paramref name="picked"/>) opens its purchase dialog, whose
+        /// terms are accepted with a touch of their checkbox.
+        /// </summary>
+        RewardPurchaseDialogShell PickCheapestReward(HomeView home, System.Action<IAvailableReward> picked)
         {
-            HomeView home = game.ToHome();   // the lobby with its top bar, whose meters the purchase and the refund reset and roll up
-            SignIn(game);
-
-            // The Home view's rewards card opens the rewards view with the server's partners; a partner's card shows its rewards.
             PressHomeCard(home, "REWARDS");
             RewardPropertyCard partner = null;
             Assert.True(game.RunUntil(() => Home.Screen is RewardsView && (partner = Home.Screen.GetComponentInChildren<RewardPropertyCard>()) != null
@@ -104,17 +87,35 @@ namespace DorveRo.Tests.MetaJobs
             BaseButton pick = null;
             Assert.True(game.RunUntil(() => GuiWidgetManager.GetInstance().IsInputEnabled() && (pick = Home.Screen.GetComponentsInChildren<RewardPreviewCard>()
                 .Select(c => Home.Button(c, "BuyButton")).Where(b => b.Tag != null).OrderBy(b => ((IAvailableReward)b.Tag).Value).FirstOrDefault()) != null), "the partner showed no rewards");
-            IAvailableReward reward = (IAvailableReward)pick.Tag;
-            Assert.Equal(partnerId, reward.PropertyId);
-            game.Player.Loyalty = (long)reward.Value + 100;
-            PlayerProgressManager.GetInstance().SetLoyaltyBalance(reward.Value + 100);
+            Assert.Equal(partnerId, ((IAvailableReward)pick.Tag).PropertyId);
+            picked((IAvailableReward)pick.Tag);
 
-            // The reward's card opens its purchase dialog: terms accepted, Next, the contact form filled in, Buy sends the purchase.
             Home.Press(pick);
             RewardPurchaseDialogShell dialog = null;
-            Assert.True(game.RunUntil(() => (dialog = Object.FindObjectOfType<RewardPurchaseDialogShell>()) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
-            PlayerLoop.RunFrames(2);   // its Start (the buttons' handlers)
-            typeof(CheckboxBase).GetMethod("ToggleCheckbox", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog.GetComponentInChildren<GameObjectCheckbox>(), null);
+            // Shown once its opening has paused the game and grown to its size.
+            Assert.True(game.RunUntil(() => (dialog = Object.FindObjectOfType<RewardPurchaseDialogShell>()) != null && Time.timeScale == 0
+                && dialog.BodyObject.transform.localScale == Vector3.one && GuiWidgetManager.GetInstance().IsInputEnabled()), "the reward's dialog was not shown");
+            GameObjectCheckbox terms = dialog.GetComponentInChildren<GameObjectCheckbox>();
+            Touch(terms);
+            Assert.True(terms.IsChecked);
+            return dialog;
+        }
+
+        [Fact]
+        public void Rewards_are_browsed_redeemed_with_loyalty_kept_in_the_wallet_and_cancelled_with_a_refund()
+        {
+            HomeView home = game.ToHome();   // the lobby with its top bar, whose meters the purchase and the refund reset and roll up
+            SignIn(game);
+
+            // The Home view's rewards card, a partner's card, the cheapest reward's card: its purchase dialog, the terms
+            // accepted; Next, the contact form filled in, Buy sends the purchase.
+            IAvailableReward reward = null;
+            RewardPurchaseDialogShell dialog = PickCheapestReward(home, r =>
+            {
+                reward = r;
+                game.Player.Loyalty = (long)r.Value + 100;
+                PlayerProgressManager.GetInstance().SetLoyaltyBalance(r.Value + 100);
+            });
             Press(dialog, "Body/RewardDescAndTermsOverviewShell/NP-nextButton");
             const string form = "Body/InnerTextScrollArea/Slider/anchor/ui/RewardUserDataEntryContent/";
             foreach (var (field, value) in new[] { ("NP-firstNameInputText", "Ann"), ("NP-lastNameInputText", "Lee"), ("NP-emailInputText", "ann@example.test") })
@@ -140,8 +141,9 @@ namespace DorveRo.Tests.MetaJobs
 
             // Its cancel link opens the cancel dialog with the reward; its OK sends the cancel and takes the refund.
             HyperLinkText link = view.transform.Find("Body/InnerTextScrollArea/Slider/anchor/ui/CancelRewardBlock").GetComponentInChildren<HyperLinkText>();
-            Assert.True(link.gameObject.activeInHierarchy);
-            typeof(HyperLinkText).GetMethod("OpenLink", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, null);
+            // Shown once its opening has paused the game and shown its scrolling text (the link moves with the text's scroll).
+            Assert.True(game.RunUntil(() => Time.timeScale == 0 && link.gameObject.activeInHierarchy), "the cancel link was not shown");
+            Touch(link);
             CancelRewardDialog cancel = null;
             Assert.True(game.RunUntil(() => (cancel = Object.FindObjectOfType<CancelRewardDialog>()) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
             Press(cancel, "Body/NP-okButton");
