@@ -3,7 +3,7 @@
 // described with their id as title and no price (the game then keeps its server prices).
 // Only a test's own call can make a purchase paid: FakeStore.CompletePurchaseForTest(productId); nothing in
 // the stand-in or the game's start calls it. Called while the game's purchase of that product waits for its
-// answer (the same frame as InitiatePurchase), it answers that purchase as paid instead. A paid purchase
+// answer (the same frame as InitiatePurchase; AwaitsAnswerForTest tells), it answers that purchase as paid instead. A paid purchase
 // stays pending (its receipt comes back with the products on the next initialization) until the game
 // confirms it.
 using System;
@@ -115,6 +115,15 @@ namespace UnityEngine.Purchasing
             store.inFlight.Remove(productId);
             store.callback.OnPurchaseSucceeded(productId, payload, transactionId);
             return transactionId;
+        }
+
+        /// <summary>
+        /// FOR TESTS ONLY: the game's purchase of productId waits for the store's answer (which
+        /// CompletePurchaseForTest may then give as paid).
+        /// </summary>
+        public static bool AwaitsAnswerForTest(string productId)
+        {
+            return current != null && current.inFlight.Contains(productId);
         }
 
         /// <summary>FOR TESTS ONLY: a fresh device's store: no pending purchase, no initialized store.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using DorveRo.Network;
@@ -47,9 +46,8 @@ namespace DorveRo.Tests.MetaJobs
             IapProduct product = UniversalIAPManager.GetInstance().GetStorePurchasableProducts().First(p => p.ProductId.EndsWith(".2"));
 
             // A bundle bought and paid; its celebration's OK opens the gift dialog (the server turned gifting on at the start).
-            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
             IAPPurchaser.BuyCredits(product);
-            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            Assert.True(game.RunUntil(() => FakeStore.AwaitsAnswerForTest(product.ProductId)));
             FakeStore.CompletePurchaseForTest(product.ProductId, MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(2) }, { "signature", "test-signature" } }));
             SuccessfulChipPurchaseDialog celebration = null;
             Assert.True(game.RunUntil(() => (celebration = DialogManager.GetInstance().activeDialog as SuccessfulChipPurchaseDialog) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));

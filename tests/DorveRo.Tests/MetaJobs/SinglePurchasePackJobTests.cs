@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using DorveRo.Network;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -44,9 +43,8 @@ namespace DorveRo.Tests.MetaJobs
             Home.Press(UnityEngine.Object.FindObjectOfType<SinglePurchaseMeter>().BodyObject.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as SinglePurchasePackDialog) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
             long credits = game.Player.Credits;
-            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
             Home.Press(dialog.BuyButtonObject.GetComponent<BaseButton>());
-            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            Assert.True(game.RunUntil(() => FakeStore.AwaitsAnswerForTest(offer.Product.ProductId)));
             string payload = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(6) }, { "signature", "test-signature" } });
             FakeStore.CompletePurchaseForTest(offer.Product.ProductId, payload);
 

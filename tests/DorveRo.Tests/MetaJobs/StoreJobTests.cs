@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DorveRo.Network;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -78,21 +77,20 @@ namespace DorveRo.Tests.MetaJobs
         {
             IapProduct product = OpenStore().First(p => p.ProductId.EndsWith(".3"));
             long credits = game.Player.Credits;
-            FieldInfo pending = typeof(UniversalIAPManager).GetField("onPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
             IAPPurchaser.BuyCredits(product);
-            Assert.True(game.RunUntil(() => pending.GetValue(UniversalIAPManager.GetInstance()) != null));
+            Assert.True(game.RunUntil(() => FakeStore.AwaitsAnswerForTest(product.ProductId)));
             FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
 
             // The bonus wheel dialog (the store bundle's) that the paid bundle opens; its buy button, paid by the store.
             BonusPurchaseDialog dialog = null;
-            Assert.True(game.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as BonusPurchaseDialog) != null && !(bool)typeof(BonusPurchaseDialog).GetField("NotReady", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)));   // its wheel built
+            Assert.True(game.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as BonusPurchaseDialog) != null
+                && dialog.transform.Find("Body/PreSpin/maxMultiplierText").GetComponent<tk2dTextMesh>().text?.EndsWith("x") == true));   // its wheel built, its top multiplier shown
             Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
             DorveRo.MyVegas.Mobile.Network.Models.PurchasePackageSpin spun = null;
             EventManager.SpinPurchaseCompleted += (id, package) => spun = package;
-            FieldInfo pendingSpin = typeof(UniversalIAPManager).GetField("onSpinPurchaseSuccess", BindingFlags.NonPublic | BindingFlags.Instance);
             game.Server.State.Random = new System.Random(20261213);   // the server's wheel draw, seeded: a multiplier above 1 (one wedge in ten gains nothing)
-            dialog.transform.Find("Body/PreSpin/BuyButton").GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Pressed);
-            Assert.True(game.RunUntil(() => pendingSpin.GetValue(UniversalIAPManager.GetInstance()) != null));
+            Home.Press(dialog.transform.Find("Body/PreSpin/BuyButton").GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => FakeStore.AwaitsAnswerForTest(product.ProductId)));
             FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
             Assert.True(game.RunUntil(() => spun != null));
             Assert.True(spun.PurchaseWheelResult.SpinMultiplier >= 1);
