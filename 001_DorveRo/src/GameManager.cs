@@ -278,8 +278,8 @@ public class GameManager : GameManagerBase
     public string GetSpinWinningLevel(decimal amount, bool useWager = true)
     {
         // With useWager set, the win is turned into a multiple of the last wager, for example 500
-        // on a 50 wager gives 10. The last wager must be non-zero, or decimal division throws.
-        decimal winningValue = useWager ? amount / GetLastWageredAmount() : amount;
+        // on a 50 wager gives 10; before any wager (a bonus opened before a spin) the win is taken as it is.
+        decimal winningValue = useWager && GetLastWageredAmount() != 0 ? amount / GetLastWageredAmount() : amount;
         var slotsState = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)metaData.GetState("SlotsState");
         if (slotsState != null)
         {

@@ -309,7 +309,16 @@ public class SettingsDialog : Dialog
 		if (profilePic != null)
 		{
 			profilePic.gameObject.SetActive(true);
-			profilePic.SetPlayerFacebookInfo(DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.CurrentUser, PlayerProgressManagerBase.GetInstance().currentLevel);
+			// The first login's user info is still being fetched: the default image, as SetupInitialButtonStates shows.
+			if (DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.CurrentUser != null)
+			{
+				profilePic.SetPlayerFacebookInfo(DorveRo.Social.Singleton<IFacebookManager, FacebookManager>.Instance.CurrentUser, PlayerProgressManagerBase.GetInstance().currentLevel);
+			}
+			else
+			{
+				profilePic.PlayerLevel = PlayerProgressManagerBase.GetInstance().currentLevel;
+				profilePic.ShowDefaultUserImage();
+			}
 		}
 	}
 	

@@ -74,8 +74,14 @@ namespace DorveRo.Tests.Login
             ScalingToggleButton toggle = Part<ScalingToggleButton>(settings, "Facebook/ToggleButton");
             Assert.True(toggle.IsButtonActive);   // "Login" offered
 
+            // The login's handlers throw nothing (the dialog's profile picture takes the user info only once it is fetched).
+            var thrown = new List<string>();
+            Application.LogCallback log = (message, stack, type) => { if (message.Contains("Exception")) thrown.Add(message); };
+            Application.logMessageReceived += log;
             Home.Press(toggle);
             Assert.True(game.RunUntil(() => player.FacebookToken != null && player.AccessToken != token), "the player was not linked");
+            Application.logMessageReceived -= log;
+            Assert.Empty(thrown);
             Assert.Equal(1, logins);
             Assert.False(toggle.IsButtonActive);
             Assert.True(toggle.IsEnabled);

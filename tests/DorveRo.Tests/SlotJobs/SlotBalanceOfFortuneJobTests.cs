@@ -56,8 +56,6 @@ namespace DorveRo.Tests.SlotJobs
             progress.FreeSpinsRemaining = progress.FreeSpinsTotal = 1;
             progress.FreeSpinRequiredWager = 300;
             lobby.ToHome();
-            // The wager of the spin that ended in the bonus, as the game's spin controller keeps it when it spins.
-            GameManager.GetInstance().SetLastWageredAmount(progress.FreeSpinRequiredWager);
             EventManager.OnTransitionToGame(cardGameId, null, ViewTransition.Type.GAME);
             FieldInfo field = balanceType.GetField(button);
             SubViewController balance = Shown<SubViewController>(lobby, v => v.GetType() == balanceType && field.GetValue(v) != null
