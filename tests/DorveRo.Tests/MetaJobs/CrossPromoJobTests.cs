@@ -16,7 +16,8 @@ namespace DorveRo.Tests.MetaJobs
 
         public CrossPromoJobTests()
         {
-            game = new Game(AssetsWithCrossPromo());
+            // A player in the cross-promo lobby group: the Home view's MORE GAMES card opens the cross-promo view.
+            game = new Game(AssetsWithCrossPromo(), server => server.State.Promos.Add(new { Id = "CrossPromoMenuCard", Group = "CrossPromoLobby" }));
         }
 
         public void Dispose()
@@ -55,8 +56,10 @@ namespace DorveRo.Tests.MetaJobs
             var data = (CrossPromoMenuCardData)Resources.Load("Bundles/_menus/_crosspromo/PopSlots/crosspromomenucarddata");
             data.AndroidURL = StoreUrl;   // the card data the build holds for the game
 
-            // The cross-promo view opened: one card (the hidden one is left out), its art read from the card's bundle.
-            EventManager.OnTransitionToMenu("CrossPromo");
+            // The cross-promo view opened by the Home view's MORE GAMES card: one card (the hidden one is left out), its
+            // art read from the card's bundle.
+            HomeView home = game.ToHome();
+            Home.Press(home.GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == "MORE GAMES").GetComponent<BaseButton>());
             CrossPromoMenuCard card = null;
             Assert.True(game.RunUntil(() => (card = UnityEngine.Object.FindObjectOfType<CrossPromoMenuCard>()) != null && card.cardData != null));
             Assert.Single(UnityEngine.Object.FindObjectsOfType<CrossPromoMenuCard>());
