@@ -287,6 +287,7 @@ namespace GameServer
 
             var reelSpinEvents = new List<object>();
             object bonusOffer = null;
+            object scatter = null;
             if (free)
             {
                 progress.AmountWonInBatch += win;
@@ -310,6 +311,8 @@ namespace GameServer
                     progress.AmountWonInBatch = 0;
                     // The triggering payline among the spin's line results: line 0, no pay, the first three reels.
                     plw.AddRange(new long[] { 0, 0, 7 });
+                    // The same three cells (reel, row: the middle row) as the scatter that the games' bonus symbols show.
+                    scatter = new[] { new { Chips = 0, ReelRowsContributing = new[] { new[] { 0, 1 }, new[] { 1, 1 }, new[] { 2, 1 } } } };
                     reelSpinEvents.Add(new
                     {
                         FreeSpinsTriggeredInstant = new object[]
@@ -338,6 +341,10 @@ namespace GameServer
             if (reelSpinEvents.Count > 0)
             {
                 answer["ReelSpinEvents"] = JToken.FromObject(reelSpinEvents);
+            }
+            if (scatter != null)
+            {
+                answer["PossibleScatterPayWin"] = JToken.FromObject(scatter);
             }
             if (progressive != null)
             {

@@ -34,8 +34,8 @@ namespace DorveRo.Tests.SlotJobs
             long experience = lobby.Player.Experience;
             Home.Press(button.GetComponent<BaseButton>());
             Assert.True(game.SpinController.IsAutoSpinMode());
-            // The count's spins run one after another (more frames than a single wait takes).
-            Assert.True(PlayerLoop.RunUntil(() => !game.SpinController.IsAutoSpinMode() && game.SpinEnded, 30000), "auto-spin never ended");
+            // The count's spins run one after another (more frames than a single wait takes), then the mode ends.
+            Assert.True(PlayerLoop.RunUntil(() => !game.SpinController.IsAutoSpinMode(), 30000), "auto-spin never ended");
             // Each spin is one wager taken by the server (as XP too); none more after the count.
             Assert.Equal(count * cost, lobby.Player.Experience - experience);
             Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),

@@ -20,7 +20,7 @@ namespace DorveRo.Tests.SlotJobs
         public readonly IGameModelsMetaData MetaData;
         public string LaunchedGame { get; private set; }
 
-        public SlotGame(Game lobby, string cardGameId, Type viewType, int lines, int sideWager, Action<SlotGame> buildReels = null)
+        public SlotGame(Game lobby, string cardGameId, Type viewType, int lines, int sideWager)
         {
             // GameLoader.StartLoader: the grabber asks for the base game's data; its answer names the game to launch.
             string launched = null;
@@ -52,18 +52,6 @@ namespace DorveRo.Tests.SlotJobs
             popsicle.parentView = View;
             Set(View, "popsicle", popsicle);
             Set(View, "slotReels", new SlotReel[0]);
-            // What BuildMPF / BuildSlotReels make from the art that a spin start reads: DragonPhoenix's fireball
-            // toss (under the MPF), OpulentPhoenix's topper per reel (none, as there are no reels here).
-            DragonPhoenixSlotSubView dragonPhoenix = View as DragonPhoenixSlotSubView;
-            if (dragonPhoenix != null)
-            {
-                dragonPhoenix.FireballToss = Child(View.mpf, "FireballToss");
-            }
-            OpulentPhoenixSlotSubView opulentPhoenix = View as OpulentPhoenixSlotSubView;
-            if (opulentPhoenix != null)
-            {
-                opulentPhoenix.toppers = new GameObject[0];
-            }
             root.SetActive(true);
             PlayerLoop.RunFrames(1);
 
@@ -76,38 +64,6 @@ namespace DorveRo.Tests.SlotJobs
             var reels = new Dictionary<string, object> { { "Reels", strips } };
             Set(View, "ReelStrips", new ReelStripContainer(new Dictionary<string, object>
                 { { "MPFReels", reels }, { "FSReels", reels }, { "ReplaceSymbols", new Dictionary<string, string>() } }, state.SymbolsAtIndexPosition));
-            WildAztecSlotsSubView wildAztec = View as WildAztecSlotsSubView;
-            if (wildAztec != null)
-            {
-                // WildAztec's BuildSlotReels: five reels and the copy-paste reel (reel 4's twin on reel 4's strip), each
-                // laid out by CreateReel from the SlotSymbol prefab (a child per symbol; the spin start sets the game's
-                // spinning symbols) and framed by CreateFrame from the frame prefab of the game's bundle (its four
-                // effects), which Resources serves here.
-                typeof(SlotsSubView).GetMethod("FindSymbolGroupIndices", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(View, new object[] { state });
-                View.viewAnchors = Child(root, "ViewAnchors").AddComponent<NinePointAnchor>();
-                GameObject symbol = PlayerLoop.NewPrefab("SlotSymbol");
-                foreach (string name in state.SymbolsAtIndexPosition) Child(symbol, name);
-                symbol.AddComponent<SlotSymbolController>();
-                GameObject frame = PlayerLoop.NewPrefab("BonusFrame");
-                foreach (string effect in new[] { "NormalModeIdle", "NormalModeCopyPaste", "FreeSpinModeIdle", "FreeSpinModeCopyPaste" }) Child(frame, "FrameEffects/" + effect);
-                PlayerLoop.AddResource("Bundles/main/WildAztec/BonusFrame", frame);
-                WildAztecSlotReel[] aztecReels = Enumerable.Range(0, 6).Select(i => Child(root, "SlotReel-" + i).AddComponent<WildAztecSlotReel>()).ToArray();
-                for (int i = 0; i < aztecReels.Length; i++)
-                {
-                    int reel = Math.Min(i, 4);
-                    aztecReels[i].CreateReel(View, symbol, state.SymbolsAtIndexPosition.ToList(), View.getVisibleSymbolsPerReel(), reel, View.SymbolHeight(),
-                        state.SymbolsAtIndexPosition.ToArray(), state.ReelsBySymbolIndex[reel]);
-                    View.StartCoroutine(aztecReels[i].CreateFrame("main", "WildAztec/BonusFrame", Vector3.zero));
-                }
-                Assert.True(lobby.RunUntil(() => aztecReels.All(r => r.GetComponentsInChildren<Transform>(true).Any(t => t.name == "FrameEffects"))));
-                PlayerLoop.RemoveResource("Bundles/main/WildAztec/BonusFrame");
-                Set(View, "slotReels", aztecReels.Take(5).ToArray<SlotReel>());
-                View.AssignReelStrips(ReelStripType.MPF_REELS);
-                wildAztec.copyPasteReel = aztecReels[5];
-                wildAztec.copyPasteReel.SetReelStrip(aztecReels[4].reelStrip);
-            }
-            // BuildGameView's reels (a test that gives the game its art builds them here), before the spin controllers.
-            if (buildReels != null) buildReels(this);
             View.InitializeSpinControllers(state);
             View.ActivateSpinControllers();
             View.SubSymbolAllocator = root.AddComponent<SlotSubSymbolAllocator>();
