@@ -41,7 +41,11 @@ namespace DorveRo.Host.Prefabs
             Children(GameAsset("FlyingFortune", "Prefabs/Slots/Reels/TallDragon"), "SymbolStack");
             Game<LionFestivalSlotsSubView>("LionFestival", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
             Game<LionFestivalProgressiveSlotsSubView>("LionFestivalProgressive", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
-            Texts(Game<MagnifyingMagicSlotSubView>("MagnifyingMagic", false, "NINE", "TEN", "J", "Q", "K", "A", "WOMAN", "POCKETWATCH", "WANDANDGLOVES", "BOOK", "LOCKANDKEY", "BOTTLE", "DOVE", "WOMANFULLLENGTH_0", "WOMANFULLLENGTH_1", "WOMANFULLLENGTH_2", "WOMANFULLLENGTH_3"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            GameObject magic = Game<MagnifyingMagicSlotSubView>("MagnifyingMagic", false, "NINE", "TEN", "J", "Q", "K", "A", "WOMAN", "POCKETWATCH", "WANDANDGLOVES", "BOOK", "LOCKANDKEY", "BOTTLE", "DOVE", "WOMANFULLLENGTH_0", "WOMANFULLLENGTH_1", "WOMANFULLLENGTH_2", "WOMANFULLLENGTH_3");
+            Texts(magic, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            // Its free spins' topper: a symbol a spin, lit while its spin is to come, blacked out once it has vanished.
+            foreach (string symbol in new[] { "9", "10", "J", "Q", "K", "A", "BOTTLE", "LOCKANDKEY", "BOOK", "WANDANDGLOVES", "POCKETWATCH", "WOMAN" })
+                Children(magic, "FreeSpins/Topper/" + symbol + "/BlackSquare", "FreeSpins/Topper/" + symbol + "/Active");
             Sprite(Game<MaskedBallNightsSlotsSubView>("MaskedBallNights", false, "NINE", "CARRIAGE", "J", "DIAMOND", "A", "K", "MASK", "LAMP", "TEN", "WOMAN", "Q", "FAN"), "FSMsg");
             Prefab.Child(Registered("MaskedBallNights", "prefabs/Slots/MPF/MaskedBallNightsSlotsBG"), "smoke_PS");
             GameObject roundel = GameAsset("MaskedBallNights", "Prefabs/Slots/MPF/MaskedBallNightsRoundel");
