@@ -19,15 +19,14 @@ namespace DorveRo.Tests.SlotJobs
         {
             // A game whose spins trigger no free spins, which would hold the auto-spins.
             SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
+            game.CloseAdventureIntro(lobby);
             lobby.Server.State.Random = new System.Random(20261213);
             // The server's first auto-spin count (5: it offers 5, 10, 25, 50 and 100).
             int count = GameManager.GetInstance().GetAutoSpinUnlocks().Values[0];
             PopsicleButton button = game.Popsicle.buttons[0];
             Assert.False(button.locked);
 
-            // The Popsicle, shown with the game and unlocked once the game is ready, opened as the view opens it, then
-            // its first auto-spin button pressed.
-            Assert.True(lobby.RunUntil(() => game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked), "the Popsicle never showed");
+            // The Popsicle (unlocked by the game's opening) opened as the view opens it, then its first auto-spin button pressed.
             game.View.OpenPopsicle();
             Assert.True(lobby.RunUntil(() => game.Popsicle.IsOpen()), "the Popsicle never opened");
             long cost = game.View.GetSpinCost();

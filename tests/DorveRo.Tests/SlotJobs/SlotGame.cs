@@ -128,7 +128,7 @@ namespace DorveRo.Tests.SlotJobs
         /// <summary>
         /// The game opened as its lobby card opens it (the card press's transition to the game): the view controller's
         /// game transition loads the game's view from the program's prefabs, whose PrepareView builds it; run until
-        /// the game can spin.
+        /// the game can spin (its opening has ended).
         /// </summary>
         public static SlotGame Open(Game lobby, string cardGameId)
         {
@@ -140,8 +140,22 @@ namespace DorveRo.Tests.SlotJobs
             Assert.True(lobby.RunUntil(() => view != null), cardGameId + ": the game's view never loaded");
             EventManager.SubViewLoaded -= loaded;
             SlotGame game = new SlotGame(view);
-            Assert.True(lobby.RunUntil(() => game.SpinEnded), cardGameId + ": the game never got ready to spin " + game.SpinController.IsReadyToSpin() + " " + view.spinButton.messageName + " " + view.spinButton.spinText.text);
+            // Its opening sets the bet (RestoreBetline), shows the spin button and ends by unlocking the Popsicle.
+            Assert.True(lobby.RunUntil(() => game.SpinEnded && view.spinButton.GetComponent<HUDItem>().isShown() && !game.Popsicle.isLocked), cardGameId + ": the game never got ready to spin " + game.SpinController.IsReadyToSpin() + " " + view.spinButton.messageName + " " + view.spinButton.spinText.text);
             return game;
+        }
+
+        /// <summary>
+        /// A new player's first game shows the adventure's introduction (its progress dialog) as it opens, which holds the
+        /// game's spins until the player closes it: closed by its close button.
+        /// </summary>
+        public void CloseAdventureIntro(Game lobby)
+        {
+            AdventureQuestProgressDialog intro = null;
+            Assert.True(lobby.RunUntil(() => (intro = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
+                && intro.closeButton.activeInHierarchy && intro.closeButton.GetComponent<BaseButton>().IsAcceptingInput), "no adventure introduction");
+            Home.Press(intro.closeButton.GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null), "the adventure introduction did not close");
         }
 
         /// <summary>The spin button's press.</summary>
