@@ -19,7 +19,6 @@ namespace DorveRo.Tests.SlotJobs
         {
             // A game whose spins trigger no free spins, which would hold the auto-spins.
             SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
-            game.CloseAdventureIntro(lobby);
             lobby.Server.State.Random = new System.Random(20261213);
             // The server's first auto-spin count (5: it offers 5, 10, 25, 50 and 100).
             int count = GameManager.GetInstance().GetAutoSpinUnlocks().Values[0];

@@ -32,7 +32,6 @@ namespace DorveRo.Tests.SlotJobs
         public void A_free_spin_trigger_plays_its_whole_batch_in_the_games_free_spin_controller_at_no_cost(string cardGameId)
         {
             SlotGame game = SlotGame.Open(lobby, cardGameId);
-            game.CloseAdventureIntro(lobby);
             Type freeSpinController = game.View.GetType().Assembly.GetType(cardGameId + "FreeSpinController");
             lobby.Server.State.Random = new System.Random(2);
             // Paid spins through the spin button until the server awards free spins.

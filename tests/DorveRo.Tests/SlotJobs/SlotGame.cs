@@ -165,7 +165,8 @@ namespace DorveRo.Tests.SlotJobs
                 }
                 if (dialog != null && dialog.closeButton != null && dialog.closeButton.activeInHierarchy && dialog.closeButton.GetComponent<BaseButton>().IsAcceptingInput)
                     Home.Press(dialog.closeButton.GetComponent<BaseButton>());
-                return dialog == null && Time.timeScale > 0 && bingoHelp && game.SpinEnded
+                // The game's opening sets the bet (RestoreBetline), shows the spin button and ends by unlocking the Popsicle.
+                return dialog == null && Time.timeScale > 0 && bingoHelp && game.SpinEnded && game.View.spinButton.GetComponent<HUDItem>().isShown() && !game.Popsicle.isLocked
                     && (adventure == null || adventure.CurrentAdventure == null || adventure.CurrentAdventure.HasSeenIntroDialog || adventure.CurrentAdventureTimeLeft().TotalSeconds <= 0);
             }), cardGameId + ": the new player's introductions never came and closed");
             return game;
@@ -181,22 +182,8 @@ namespace DorveRo.Tests.SlotJobs
             Assert.True(lobby.RunUntil(() => view != null), cardGameId + ": the game's view never loaded");
             EventManager.SubViewLoaded -= loaded;
             SlotGame game = new SlotGame(view);
-            // Its opening sets the bet (RestoreBetline), shows the spin button and ends by unlocking the Popsicle.
-            Assert.True(lobby.RunUntil(() => game.SpinEnded && view.spinButton.GetComponent<HUDItem>().isShown() && !game.Popsicle.isLocked), cardGameId + ": the game never got ready to spin " + game.SpinController.IsReadyToSpin() + " " + view.spinButton.messageName + " " + view.spinButton.spinText.text);
+            Assert.True(lobby.RunUntil(() => game.SpinEnded), cardGameId + ": the game never got ready to spin " + game.SpinController.IsReadyToSpin() + " " + view.spinButton.messageName + " " + view.spinButton.spinText.text);
             return game;
-        }
-
-        /// <summary>
-        /// A new player's first game shows the adventure's introduction (its progress dialog) as it opens, which holds the
-        /// game's spins until the player closes it: closed by its close button.
-        /// </summary>
-        public void CloseAdventureIntro(Game lobby)
-        {
-            AdventureQuestProgressDialog intro = null;
-            Assert.True(lobby.RunUntil(() => (intro = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
-                && intro.closeButton.activeInHierarchy && intro.closeButton.GetComponent<BaseButton>().IsAcceptingInput), "no adventure introduction");
-            Home.Press(intro.closeButton.GetComponent<BaseButton>());
-            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null), "the adventure introduction did not close");
         }
 
         /// <summary>The spin button's press.</summary>
