@@ -128,7 +128,7 @@ namespace DorveRo.Tests.SlotJobs
         /// <summary>
         /// The game opened as its lobby card opens it (the card press's transition to the game): the view controller's
         /// game transition loads the game's view from the program's prefabs, whose PrepareView builds it; run until
-        /// the game can spin.
+        /// the game can spin (its opening has ended).
         /// </summary>
         public static SlotGame Open(Game lobby, string cardGameId)
         {
@@ -166,8 +166,9 @@ namespace DorveRo.Tests.SlotJobs
                 }
                 if (dialog != null && dialog.closeButton != null && dialog.closeButton.activeInHierarchy && dialog.closeButton.GetComponent<BaseButton>().IsAcceptingInput)
                     Home.Press(dialog.closeButton.GetComponent<BaseButton>());
-                // The opening ends with its side bar's Popsicle shown and unlocked.
-                return dialog == null && Time.timeScale > 0 && bingoHelp && game.SpinEnded && game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked
+                // The game's opening sets the bet (RestoreBetline), shows the spin button and ends by unlocking the Popsicle.
+                return dialog == null && Time.timeScale > 0 && bingoHelp && game.SpinEnded && game.View.spinButton.GetComponent<HUDItem>().isShown()
+                    && game.Popsicle.gameObject.activeInHierarchy && !game.Popsicle.isLocked
                     && (adventure == null || adventure.CurrentAdventure == null || adventure.CurrentAdventure.HasSeenIntroDialog || adventure.CurrentAdventureTimeLeft().TotalSeconds <= 0);
             }), cardGameId + ": the new player's introductions never came and closed");
             return game;
