@@ -43,6 +43,8 @@ namespace DorveRo.Host.Prefabs
             Prefab.Child(dialog, "Body/NP-frame");
             Prefab.Add<BoxCollider>(dialog, "Body/Cards/collider");
             Prefab.Child(dialog, "Body/Cards/anchor/ui");
+            // The close button that the dialog's Awake finds by name and closes it through.
+            SlotPrefabs.Button<ScalingButton>(dialog, "Body/NP-closeButton");
             T component = dialog.AddComponent<T>();
             component.slider = Prefab.Add<Slider>(dialog, "Body/Cards");
             return component;

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,25 +15,6 @@ namespace DorveRo.Tests.MetaJobs
         public MegaLuckyJobTests()
         {
             game.ToHome();
-        }
-
-        /// <summary>The HUD's chip meter, as its prefab holds it.</summary>
-        internal static void HudChipMeter()
-        {
-            var meter = new GameObject("ChipMeter");
-            meter.SetActive(false);
-            HudMeter(meter, typeof(ChipMeter));
-            meter.SetActive(true);
-        }
-
-        /// <summary>A meter of the HUD's top bar: its roll-up text, the target its win effects fly to, its button.</summary>
-        internal static Meter HudMeter(GameObject go, Type kind)
-        {
-            var meter = (Meter)go.AddComponent(kind);
-            meter.meterRollUp = go.AddComponent<RollUpTextField>();
-            meter.meterBezierTarget = SlotJobs.SlotGame.Child(go, "BezierTarget");
-            typeof(Meter).GetField("meterButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(meter, go.AddComponent<ScalingButton>());
-            return meter;
         }
 
         public void Dispose()
@@ -55,8 +35,10 @@ namespace DorveRo.Tests.MetaJobs
             Assert.True(game.RunUntil(() => loaded is T && ((SpinButton)typeof(T).GetField("spinButton").GetValue(loaded)).IsEnabled), machine + " never opened");
             EventManager.SubViewLoaded -= seen;
             // A first visit's help, which holds the game's time while it shows, closed.
-            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>() != null), "no first visit's help");
-            DialogManager.GetInstance().DismissDialog();
+            MegaLuckyHelpDialog help = null;
+            Assert.True(game.RunUntil(() => (help = UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>()) != null
+                && help.closeButton.activeInHierarchy && help.closeButton.GetComponent<BaseButton>().IsAcceptingInput), "no first visit's help");
+            Home.Press(help.closeButton.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>() == null));
             return (T)loaded;
         }
