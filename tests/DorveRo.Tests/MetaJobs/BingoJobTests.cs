@@ -65,12 +65,19 @@ namespace DorveRo.Tests.MetaJobs
             }
         }
 
-        /// <summary>The accumulator's press opens the progress dialog with the hopper's balls; its play button plays them.</summary>
-        BingoProgressDialog Play()
+        /// <summary>The accumulator's press opens the progress dialog.</summary>
+        BingoProgressDialog ShowProgress()
         {
             Home.Press(Bingo.Accumulator.GetComponent<ScalingButton>());
             BingoProgressDialog dialog = null;
             Assert.True(game.RunUntil(() => (dialog = Dialog) != null && dialog.HopperView.PlayButton.IsAcceptingInput), "no progress dialog");
+            return dialog;
+        }
+
+        /// <summary>The progress dialog shows the hopper's balls; its play button plays them.</summary>
+        BingoProgressDialog Play()
+        {
+            BingoProgressDialog dialog = ShowProgress();
             Assert.Equal(5, dialog.HopperView.BallSpots.Count(ball => ball.gameObject.activeSelf));
             Assert.Equal("PLAY", dialog.HopperView.PlayButtonText.text);
             Home.Press(dialog.HopperView.PlayButton);
@@ -113,9 +120,7 @@ namespace DorveRo.Tests.MetaJobs
             long premium = player.Premium;
 
             // Play before the draw threshold: the dialog asks for more balls.
-            Home.Press(Bingo.Accumulator.GetComponent<ScalingButton>());
-            BingoProgressDialog dialog = null;
-            Assert.True(game.RunUntil(() => (dialog = Dialog) != null && dialog.HopperView.PlayButton.IsAcceptingInput), "no progress dialog");
+            BingoProgressDialog dialog = ShowProgress();
             Home.Press(dialog.HopperView.PlayButton);
             Assert.True(game.RunUntil(() => dialog.GetMoreBallsDialog.activeSelf), "no prompt");
             Assert.Equal(" You need 5 more        to play!", dialog.GetMoreBallsText.text);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using DorveRo.Network;
 using DorveRo.Tests.SlotJobs;
 using UnityEngine;
@@ -19,16 +18,16 @@ namespace DorveRo.Tests.MetaJobs
             PlayerLoop.Platform = RuntimePlatform.LinuxPlayer;
         }
 
-        /// <summary>The lobby, then MayanChief opened from it (a new player's bingo help closed).</summary>
+        /// <summary>The lobby, then MayanChief opened from it.</summary>
         void Open(Action<GameServer.StandInServer> before = null)
         {
             lobby = new Game(before: before);
-            game = BingoJobTests.Open(lobby, "MayanChief");
+            game = SlotGame.Open(lobby, "MayanChief");
         }
 
         static void Press(GameObject button)
         {
-            typeof(BaseButton).GetMethod("ButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button.GetComponent<ScalingButton>(), new object[] { true, true });
+            Home.Press(button.GetComponent<ScalingButton>());
         }
 
         [Fact]
@@ -42,7 +41,7 @@ namespace DorveRo.Tests.MetaJobs
             Assert.True(game.View.GetSpinCost() > minimum);
             PlayerProgressManager.GetInstance().SetCreditsBalance(minimum);   // the player has lost down to a minimum bet's spin
 
-            game.SpinController.SpinButtonPressed();
+            game.Spin();
             InsufficientFundsDialog dialog = null;
             Assert.True(lobby.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as InsufficientFundsDialog) != null), "no funds dialog");
             PlayerLoop.RunFrames(60);
@@ -70,7 +69,7 @@ namespace DorveRo.Tests.MetaJobs
             IapProduct largest = UniversalIAPManager.GetInstance().GetStorePurchasableProducts().Last(p => p.ProductType.Equals(IapProductProductTypes.CREDITS));
 
             PlayerProgressManager.GetInstance().SetCreditsBalance(game.View.GetSpinCost() - 1);
-            game.SpinController.SpinButtonPressed();
+            game.Spin();
             LowFundsDialog dialog = null;
             Assert.True(lobby.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as LowFundsDialog) != null && dialog.TotalBundleCost.text == largest.FormattedPrice), "no bundle offered");
             Assert.Equal(Util.formatNumber(largest.CreditsTotal), dialog.TotalBundleAmount.text);
