@@ -215,7 +215,7 @@ namespace GameServer
             return new
             {
                 Games = ServerState.GameNames.ToList(),
-                Autospins = new List<int> { 10, 25, 50, 100 },
+                Autospins = new List<int> { 5, 10, 25, 50, 100 },
                 LineBets = ServerState.LineBets.Where(b => b <= MaxLineBet).Select(b => (decimal)b).ToList(),
             };
         }

@@ -287,6 +287,7 @@ namespace GameServer
 
             var reelSpinEvents = new List<object>();
             object bonusOffer = null;
+            object scatter = null;
             if (free)
             {
                 progress.AmountWonInBatch += win;
@@ -310,6 +311,8 @@ namespace GameServer
                     progress.AmountWonInBatch = 0;
                     // The triggering payline among the spin's line results: line 0, no pay, the first three reels.
                     plw.AddRange(new long[] { 0, 0, 7 });
+                    // The same three cells (reel, row: the middle row) as the scatter that the games' bonus symbols show.
+                    scatter = new[] { new { Chips = 0, ReelRowsContributing = new[] { new[] { 0, 1 }, new[] { 1, 1 }, new[] { 2, 1 } } } };
                     reelSpinEvents.Add(new
                     {
                         FreeSpinsTriggeredInstant = new object[]
@@ -333,12 +336,12 @@ namespace GameServer
                 ["WinMultiple"] = 1,
                 ["TransformSymbolIndexRemaps"] = new JArray(),
                 ["TransformSymbolTargetIndex"] = 0,
-                // What the Garvetra games' spin models read besides (none here): symbol transforms, nudges, scatter and sparkle pays.
+                // What the Garvetra games' spin models read besides (none here but a free-spin trigger's scatter): symbol transforms, nudges, scatter and sparkle pays.
                 ["TransformSymbolRemaps"] = new JArray(),
                 ["PossibleSparkleTransformSymbolRemaps"] = new JArray(),
                 ["PossibleWildNudge"] = new JArray(),
                 ["PossibleSparkleNudge"] = new JArray(),
-                ["PossibleScatterPayWin"] = new JArray(),
+                ["PossibleScatterPayWin"] = scatter == null ? new JArray() : JToken.FromObject(scatter),
                 ["SparklePLW"] = new JArray(),
                 ["TotalPayout"] = win,
             };
