@@ -16,6 +16,7 @@ namespace DorveRo.Host.Prefabs
             RegisterCrossPromo();
             RegisterGifting();
             RegisterAdventure();
+            RegisterLevelUp();
         }
 
         /// <summary>A dialog prefab: its component on the root, looked up after the parts its Awake finds below Body.</summary>

@@ -1,41 +1,59 @@
 using System;
+using DorveRo.Tests.SlotJobs;
 using UnityEngine;
 using Xunit;
-using SpinResult = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult;
 
 namespace DorveRo.Tests.Bonus
 {
-    /// <summary>Level-up, loyalty meter, double XP and double MLM from the Common of the stand-in backend's answers.</summary>
+    /// <summary>Level-up, loyalty meter, double XP and double MLM from a game's spins, opened from the lobby as a player opens it.</summary>
     public class LevelUpTests : IDisposable
     {
         readonly Game lobby = new Game();
 
         public void Dispose() { lobby.Dispose(); }
 
-        /// <summary>A spin of 30 lines and the side wager (45 times the line bet), its Common handed on as a game's spin controller does.</summary>
-        SpinResult Spin(long wagerPerLine)
+        /// <summary>The game's spin button pressed; runs until the server has answered.</summary>
+        void Spin(SlotGame game)
         {
-            SpinResult result = null;
-            DotNetMobileServer.GetInstance().Slots_Spin("ChinaShores", wagerPerLine, 30, r => result = r, () => { });
-            Assert.True(lobby.RunUntil(() => result != null));
-            TriggerCommonDtoEvents.TriggerAllEvents(result.Common);
-            return result;
+            ISpinResult before = game.View.mostRecentResult;
+            game.Spin();
+            Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != before), "no spin answer");
         }
 
         [Fact]
-        public void A_spin_that_crosses_a_level_levels_up_pays_the_award_queues_the_level_up_dialog_and_fills_the_loyalty_meter()
+        public void A_spin_that_crosses_a_level_shows_the_level_up_dialog_whose_collect_pays_the_award_and_fills_the_loyalty_meter()
         {
+            SlotGame game = SlotGame.Open(lobby, "ChinaShores");
             lobby.Player.Experience = GameServer.Player.ExperienceBegin(3) - 100;   // (level 2's dialog is turned off by the config)
-            EventManager.OnSuppressPopup(true);   // popups held (as while a wheel is showing)
+            // The Popsicle's plus button until a spin earns the 100 XP that the level lacks.
+            while (game.View.GetSpinCost() < 100) Home.Press(game.Popsicle.plusBetButton.GetComponent<BaseButton>());
 
-            Spin(500);
+            Spin(game);
+            // The reels stop and the spin's end waits while the popups held during the spin show.
+            LevelUpDialog dialog = null;
+            Assert.True(lobby.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as LevelUpDialog) != null
+                && dialog.okButton.GetComponent<BaseButton>().IsAcceptingInput), "no level-up dialog");
 
             Assert.Equal(3, lobby.Player.Level);
             Assert.Equal(3, PlayerProgressManager.GetInstance().currentLevel);
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
             Assert.Equal(lobby.Player.Loyalty, (long)PlayerProgressManager.GetInstance().loyaltyBalance);
-            Assert.True(GlobalEventManager.GetInstance().SupressedEventsPending());   // the level-up dialog waits its turn
-            Assert.Equal(45m, PlayerProgressManager.GetInstance().loyaltyAccumulatorBalance.BananaFillPercent);   // 22500 of 50000
+            Assert.Equal(Math.Round(100m * lobby.Player.LoyaltyMeter / GameServer.Player.LoyaltyMeterFull, 2), PlayerProgressManager.GetInstance().loyaltyAccumulatorBalance.BananaFillPercent);
+            Transform body = dialog.BodyObject.transform;
+            Assert.Equal("3", body.Find("VIPIcon/LevelText").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("30,000\nCHIPS", body.Find("InnerContentArea/ChipAward/ChipAmountText").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("15\nLOYALTY", body.Find("InnerContentArea/LoyaltyAward/LoyaltyAmountText").GetComponent<tk2dTextMesh>().text);
+            Assert.False(body.Find("InnerContentArea/TokenAward").gameObject.activeSelf);
+
+            // Until it is collected, the award is held back from the top bar's meters.
+            Assert.True(ChipMeter.instance.meterRollUp.GetRollupTarget() <= lobby.Player.Credits - 30000);
+            Assert.Equal(lobby.Player.Loyalty - 15, LoyaltyMeter.instance.meterRollUp.GetRollupTarget());
+
+            Home.Press(dialog.okButton.GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null && game.SpinEnded), "the level-up dialog did not close and let the spin end");
+            // The award's chips and loyalty fly to the top bar's meters, which then show the server's balances.
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits
+                && LoyaltyMeter.instance.meterRollUp.displayedValue == lobby.Player.Loyalty), "the award was not paid in");
         }
 
         [Fact]
@@ -51,9 +69,11 @@ namespace DorveRo.Tests.Bonus
             Assert.Equal(DoubleMLMController.ActiveStates.Running, DorveRo.Network.Singleton<DoubleMLMController>.Instance.State);
             Assert.False(DorveRo.Network.Singleton<DoubleMLMController>.Instance.MeterHasPriority);
 
+            SlotGame game = SlotGame.Open(lobby, "ChinaShores");
             long experience = lobby.Player.Experience;
-            Spin(100);
-            Assert.Equal(experience + 2 * 4500, lobby.Player.Experience);
+            Spin(game);
+            Assert.True(lobby.RunUntil(() => game.SpinEnded), "the spin never ended");
+            Assert.Equal(experience + 2 * game.View.GetSpinCost(), lobby.Player.Experience);
             Assert.Equal(lobby.Player.Experience, (long)PlayerProgressManager.GetInstance().experienceBalance);
         }
     }
