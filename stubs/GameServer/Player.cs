@@ -188,7 +188,8 @@ namespace GameServer
 
         public object Common(ServerState server)
         {
-            decimal fill = Math.Round(100m * LoyaltyMeter / LoyaltyMeterFull, 2);
+            // The meter's fill as the client reads it: a fraction of the full meter (0.45 for 45%).
+            decimal fill = Math.Round((decimal)LoyaltyMeter / LoyaltyMeterFull, 4);
             return new
             {
                 Balances = Balances(),

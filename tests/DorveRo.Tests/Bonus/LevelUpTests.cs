@@ -15,6 +15,7 @@ namespace DorveRo.Tests.Bonus
         /// <summary>The game's spin button pressed; runs until the server has answered.</summary>
         void Spin(SlotGame game)
         {
+            lobby.Server.State.Random = new System.Random(20261213);   // the server's draws, seeded: the same spin on every run
             ISpinResult before = game.View.mostRecentResult;
             game.Spin();
             Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != before), "no spin answer");
@@ -25,8 +26,8 @@ namespace DorveRo.Tests.Bonus
         {
             SlotGame game = SlotGame.Open(lobby, "ChinaShores");
             lobby.Player.Experience = GameServer.Player.ExperienceBegin(3) - 100;   // (level 2's dialog is turned off by the config)
-            // The Popsicle's plus button until a spin earns the 100 XP that the level lacks.
-            while (game.View.GetSpinCost() < 100) Home.Press(game.Popsicle.plusBetButton.GetComponent<BaseButton>());
+            // The Popsicle's plus button up to the level's top line bet (500): a spin of 22500 with the side wager.
+            while (!game.Popsicle.plusBetButton.locked) Home.Press(game.Popsicle.plusBetButton.GetComponent<BaseButton>());
 
             Spin(game);
             // The reels stop and the spin's end waits while the popups held during the spin show.
@@ -38,7 +39,9 @@ namespace DorveRo.Tests.Bonus
             Assert.Equal(3, PlayerProgressManager.GetInstance().currentLevel);
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
             Assert.Equal(lobby.Player.Loyalty, (long)PlayerProgressManager.GetInstance().loyaltyBalance);
-            Assert.Equal(Math.Round(100m * lobby.Player.LoyaltyMeter / GameServer.Player.LoyaltyMeterFull, 2), PlayerProgressManager.GetInstance().loyaltyAccumulatorBalance.BananaFillPercent);
+            // The game's loyalty meter fills by the wager: 22500 of 50000.
+            Assert.Equal(22500, lobby.Player.LoyaltyMeter);
+            Assert.True(lobby.RunUntil(() => UnityEngine.Object.FindObjectOfType<LoyaltyBarAccumulator>().CurrentAccumulation == 45), "the loyalty meter was not filled");
             Transform body = dialog.BodyObject.transform;
             Assert.Equal("3", body.Find("VIPIcon/LevelText").GetComponent<tk2dTextMesh>().text);
             Assert.Equal("30,000\nCHIPS", body.Find("InnerContentArea/ChipAward/ChipAmountText").GetComponent<tk2dTextMesh>().text);
