@@ -13,6 +13,8 @@ namespace DorveRo.Host.Prefabs
             Popsicle(Prefab.Main("prefabs/popsicle/Popsicle"));
             SpinButton(Prefab.Main("Prefabs/Widgets/SpinButton"));
             Prefab.Add<ParticleSystem>(Prefab.Main("prefabs/widgets/SpinButtonIdleEffect"), "Sparkles");
+            // The burst that each spin's press puts over the spin button (SlotsEffectsManager): a blank effect.
+            Prefab.Main("prefabs/widgets/SpinButtonBurstEffect");
             LoyaltyAccumulator();
 
             foreach (string symbol in new[] { "J", "Q", "K", "A", "TEN", "NINE" })
