@@ -67,7 +67,8 @@ namespace DorveRo.Host.Prefabs
             Texts(Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
             FullReelSymbols("RichesDaikokuProgressive", "SHIP");
             string[] rioDreams = { "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE" };
-            Game<RioDreamsSlotsSubView>("RioDreams", false, rioDreams.Concat(new[] { "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4" }).ToArray());
+            // Its free-spins plaque shows the child of its count named after the spins awarded.
+            Children(Game<RioDreamsSlotsSubView>("RioDreams", false, rioDreams.Concat(new[] { "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4" }).ToArray()), "FreeSpinsDialog/FreeSpinsNum/10");
             // Its strips hold the server's symbols; the stacked woman's parts (WOMAN_n) are the view's own.
             ReelStrips("RioDreams", rioDreams);
             Texts(Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
