@@ -1060,7 +1060,7 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
 
 				// Same wrap rule as the sparkle cycle, with two additions. It also stops after one
 				// pass if a bonus game is next or a sparkle happened this spin.
-				if (this.SpinCompleteHandler.willEnterBonusGame == false && this.SparkleHappened == false && !(this.CurrentSpinController.IsFreeSpinMode()) && (!(this.CurrentSpinController.IsAutoSpinMode()) || this.CurrentSpinController.WillExitAutoSpinMode())
+				if (!((RichesWithDaikokuSpinCompleteHandler)this.SpinCompleteHandler).BonusTriggered(spinResult) && this.SparkleHappened == false && !(this.CurrentSpinController.IsFreeSpinMode()) && (!(this.CurrentSpinController.IsAutoSpinMode()) || this.CurrentSpinController.WillExitAutoSpinMode())
                     || celebrationsPlaying)
 				{
 					plwIndex %= spinResult.PLW.Length;

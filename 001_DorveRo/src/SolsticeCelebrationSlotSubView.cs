@@ -1117,7 +1117,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 					loopedOnce = plwIndex >= spinResult.PLW.Length;
 				}
 				// Loop if forever cycle - in case there are no scatters
-				if( ! this.SpinCompleteHandler.willEnterBonusGame && ! SparkleHappened &&
+				if( ! ((SolsticeCelebrationSpinCompleteHandler)this.SpinCompleteHandler).BonusTriggered(spinResult) && ! SparkleHappened &&
 				   ! CurrentSpinController.IsFreeSpinMode() && (! CurrentSpinController.IsAutoSpinMode() || CurrentSpinController.WillExitAutoSpinMode()) ||
 				   celebrationsPlaying)
 				{

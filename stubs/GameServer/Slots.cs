@@ -18,6 +18,12 @@ namespace GameServer
         /// <summary>Games whose spin answers cannot carry a free-spin trigger event.</summary>
         private static readonly HashSet<string> NoFreeSpinTrigger = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "dragonphoenix", "flyingfortune" };
 
+        /// <summary>Games whose free spins are triggered by a scatter (PossibleScatterPayWin), not by a payline among the PLW.</summary>
+        private static readonly HashSet<string> ScatterFreeSpinTrigger = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "magnifyingmagic", "maskedballnights", "opulentphoenix", "richesdaikoku", "richeswithdaikoku", "richesdaikokuprogressive", "riodreams", "solsticecelebration", "wildaztec",
+        };
+
         private readonly Router router;
 
         public Slots(Router router)
@@ -309,8 +315,11 @@ namespace GameServer
                     progress.FreeSpinsTotal = FreeSpinsAwarded;
                     progress.FreeSpinRequiredWager = total;
                     progress.AmountWonInBatch = 0;
-                    // The triggering payline among the spin's line results: line 0, no pay, the first three reels.
-                    plw.AddRange(new long[] { 0, 0, 7 });
+                    // The triggering payline among the spin's line results (line 0, no pay, the first three reels), in the games that a payline triggers.
+                    if (!ScatterFreeSpinTrigger.Contains(game))
+                    {
+                        plw.AddRange(new long[] { 0, 0, 7 });
+                    }
                     // The same three cells (reel, row: the middle row) as the scatter that the games' bonus symbols show.
                     scatter = new[] { new { Chips = 0, ReelRowsContributing = new[] { new[] { 0, 1 }, new[] { 1, 1 }, new[] { 2, 1 } } } };
                     reelSpinEvents.Add(new
