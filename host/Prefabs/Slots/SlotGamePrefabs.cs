@@ -64,6 +64,8 @@ namespace DorveRo.Host.Prefabs
             GameAsset("OpulentPhoenix", "prefabs/Slots/Reels/PhoenixTopper").AddComponent<Animator>();
             Texts(Game<RichesWithDaikokuSlotSubView>("RichesWithDaikoku", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
             FullReelSymbols("RichesWithDaikoku", "SHIP");
+            // Its free spins' winning MAN plays the full-reel symbol's sun transition.
+            Prefab.Add<Animator>(Registered("RichesWithDaikoku", "FX/FullReelSymbol"), "MAN/SymbolTransition");
             Texts(Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
             FullReelSymbols("RichesDaikokuProgressive", "SHIP");
             string[] rioDreams = { "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE" };
