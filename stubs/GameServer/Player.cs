@@ -216,7 +216,7 @@ namespace GameServer
             return new
             {
                 Games = ServerState.GameNames.ToList(),
-                Autospins = new List<int> { 5, 10, 25, 50, 100 },
+                Autospins = ServerState.AutoSpins.ToList(),
                 LineBets = ServerState.LineBets.Where(b => b <= MaxLineBet).Select(b => (decimal)b).ToList(),
             };
         }

@@ -398,7 +398,7 @@ namespace GameServer
                 Unlockables = new
                 {
                     Games = new { LevelsUnlocked = ServerState.GameNames.Select(name => 1).ToList(), Values = ServerState.GameNames.ToList() },
-                    Autospins = new { LevelsUnlocked = new List<int> { 1, 2, 3, 4, 5 }, Values = new List<int> { 5, 10, 25, 50, 100 } },
+                    Autospins = new { LevelsUnlocked = Enumerable.Range(1, ServerState.AutoSpins.Length).ToList(), Values = ServerState.AutoSpins.ToList() },
                     LineBets = new { LevelsUnlocked = ServerState.LineBets.Select(b => (int)Math.Max(1, b / 500)).ToList(), Values = ServerState.LineBets.ToList() },
                     SuperLuckyMachineLevelUnlocked = 5,
                 },

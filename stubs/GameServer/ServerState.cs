@@ -29,6 +29,9 @@ namespace GameServer
 
         public static readonly long[] LineBets = { 1, 2, 5, 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000 };
 
+        /// <summary>The auto-spin counts, one a Popsicle button; the n-th unlocks at level n.</summary>
+        public static readonly int[] AutoSpins = { 5, 10, 25, 50, 100 };
+
         public readonly List<Player> Players = new List<Player>();
         /// <summary>The server's draws (reel stops, wins, free-spin triggers...); a test may seed it.</summary>
         public Random Random = new Random();
