@@ -1,4 +1,4 @@
-// The store bundle's dialogs and widgets (served from Resources as Bundles/store/<path>): too few chips for a
+// The store bundle's dialogs and widgets (served from Resources as Bundles/store/<path>): the store, too few chips for a
 // spin (the low funds offer and the insufficient funds dialog), the single purchase pack, the bonus wheel of a
 // bought bundle and the celebration of bought chips.
 using UnityEngine;
@@ -33,12 +33,20 @@ namespace DorveRo.Host.Prefabs
             Dialog<InsufficientFundsDialog>(insufficient, new string[0], new[] { "NP-closeButton", "Base/NP-visitStoreButton", "Base/NP-askFriends", "Base/NP-actionButton" })
                 .currencyStacks = Prefab.Child(insufficient, "CurrencyStacks");
 
+            // The store (the chip meter's buy, the Home view's STORE card): its list of the server's bundles fills
+            // ContentRoot/ItemList once the app store has answered.
+            GameObject store = Store("prefabs/Dialogs/StoreDialog");
+            Prefab.Child(store, "Body/Base/StoreEffectPlacement");
+            Text(store, "Body/ContentRoot/SaleText");
+            Prefab.Add<StoreItemList>(store, "Body/ContentRoot/ItemList");
+            Prefab.Set(Dialog<StoreDialog>(store, new string[0], new[] { "NP-closeButton" }), "LPBonusBadge", Prefab.Child(store, "Body/ContentRoot/LPBonusBadge"));
+
             // The store's item of a bundle (its buy button and credit texts) and the decorations it is framed in.
             GameObject item = Store("prefabs/Widgets/StoreItem");
             Button(item, "BuyButton");
             foreach (string text in new[] { "BaseCredits", "BonusCreditsPercent", "CreditsTotal" })
                 Text(item, text);
-            foreach (string decoration in new[] { "BasicContainer", "BonusSpinIcon", "DoubleXPIcon", "TripleXPIcon" })
+            foreach (string decoration in new[] { "BasicContainer", "BestValueContainer", "MostPopularContainer", "BonusSpinIcon", "DoubleXPIcon", "TripleXPIcon" })
                 Store("prefabs/Widgets/" + decoration);
 
             GameObject pack = Store("prefabs/dialogs/SinglePurchasePackDialog");
@@ -52,7 +60,9 @@ namespace DorveRo.Host.Prefabs
             packDialog.PackageBonusTextObject = Text(pack, "Body/BonusText").gameObject;
 
             GameObject success = Store("prefabs/Dialogs/SuccessfulChipPurchaseDialog");
-            Prefab.Child(success, "Body/NP-ChipStack");
+            // Its chip stack's chips fly to the top bar's chip meter as it closes (their hit there rolls the meter up).
+            Sprite(success, "Body/NP-ChipStack/Chip");
+            Prefab.Main("prefabs/widgets/Doober_Hit_Single");
             Dialog<SuccessfulChipPurchaseDialog>(success, new[] { "DynamicText" }, new[] { "NP-okButton" });
 
             // The bonus wheel of a bought bundle: before the spin its buy button, after it the summary; its wheel

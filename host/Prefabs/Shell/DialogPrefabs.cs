@@ -1,5 +1,5 @@
 // The alerts and dialogs of the account jobs (see Prefab.cs): the generic dialog and alert, the waiting alert,
-// the connection error and account reset dialogs, the settings dialog, the Facebook benefits and device-synced
+// the connection error and account reset dialogs, the settings dialog and its help, the Facebook benefits and device-synced
 // dialogs; and the touch and chip doober effects their buttons and claims show.
 using UnityEngine;
 
@@ -43,6 +43,11 @@ namespace DorveRo.Host.Prefabs
             Text(settings, "Body/Groups/Info/infoText");
             MetaPrefabs.ProfilePicture(settings, "Body/Groups/Facebook/ProfilePicture");
             Generic<SettingsDialog>(settings);
+            // Settings' Help: its fan page, FAQ, privacy and terms buttons, and its close button.
+            GameObject help = Prefab.Main("prefabs/Dialogs/HelpDialog");
+            HelpDialog helpDialog = Generic<HelpDialog>(help);
+            foreach (string link in new[] { "fanPageBtn", "faqBtn", "privacyBtn", "termsBtn" })
+                Prefab.Set(helpDialog, link, Button<ScalingButton>(help, "Body/" + link));
 
             Prefab.Main("prefabs/widgets/Under_Finger_Sparkle_01");
             Prefab.Main("prefabs/widgets/HourlyBonusEffect");
@@ -76,9 +81,10 @@ namespace DorveRo.Host.Prefabs
             Sprite(dialog, "NP-alphaMask");
             Text(dialog, "Body/NP-titleText");
             Text(dialog, "Body/NP-messageText");
-            Button<ScalingButton>(dialog, "Body/NP-okButton");
-            Button<ScalingButton>(dialog, "Body/NP-cancelButton");
-            Button<ScalingButton>(dialog, "Body/NP-closeButton");
+            // OK and cancel side by side below (one alone is centred by the dialog), close at the top right corner.
+            Button<ScalingButton>(dialog, "Body/NP-okButton").transform.localPosition = new Vector3(-150f, -150f, 0f);
+            Button<ScalingButton>(dialog, "Body/NP-cancelButton").transform.localPosition = new Vector3(150f, -150f, 0f);
+            Button<ScalingButton>(dialog, "Body/NP-closeButton").transform.localPosition = new Vector3(300f, 200f, 0f);
             return dialog.AddComponent<T>();
         }
     }

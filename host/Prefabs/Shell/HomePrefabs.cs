@@ -23,6 +23,9 @@ namespace DorveRo.Host.Prefabs
             GameObject sides = Prefab.Main("prefabs/widgets/CardSliderSideButtons");
             Button<ScalingButton>(sides, "RightButtonContainer/Button");
             Button<ScalingButton>(sides, "LeftButtonContainer/Button");
+            // at the screen's sides, clear of the cards
+            Prefab.Child(sides, "RightButtonContainer").transform.localPosition = new Vector3(900f, 0f, 0f);
+            Prefab.Child(sides, "LeftButtonContainer").transform.localPosition = new Vector3(-900f, 0f, 0f);
 
             GameObject indicator = Prefab.Main("prefabs/widgets/CardSliderPageIndicator");
             tk2dTextMesh activeDot = Text(indicator, "ActiveDot");

@@ -81,6 +81,10 @@ namespace DorveRo.Host.Prefabs
             xpMeter.levelMesh = Text(xp, "Level");
             xpMeter.vipIcon = Sprite(xp, "VipIcon");
             Prefab.Set(topNav, "xpMeter", xpMeter);
+            // The meters side by side along the bar (each takes its own touches).
+            string[] meters = { "XPMeter", "ChipMeter", "LoyaltyMeter", "TokenMeter" };
+            for (int i = 0; i < meters.Length; i++)
+                Prefab.Child(nav, meters[i]).transform.localPosition = new Vector3(-600f + 400f * i, 0f, 0f);
 
             GameObject single = Prefab.Child(nav, "SinglePurchaseMeter");
             SinglePurchaseMeter firstPayer = single.AddComponent<SinglePurchaseMeter>();
