@@ -41,6 +41,9 @@ namespace DorveRo.Host.Prefabs
             Button<ScalingButton>(settings, "Body/Groups/Help/Button");
             Button<ScalingButton>(settings, "Body/Groups/Recover/Button");
             Text(settings, "Body/Groups/Info/infoText");
+            string[] rows = { "Music", "Sound", "Facebook", "Help", "Recover", "Info" };   // one below the other
+            for (int i = 0; i < rows.Length; i++)
+                Prefab.Child(settings, "Body/Groups/" + rows[i]).transform.localPosition = new Vector3(0f, 200f - 100f * i, 0f);
             MetaPrefabs.ProfilePicture(settings, "Body/Groups/Facebook/ProfilePicture");
             Generic<SettingsDialog>(settings);
             // Settings' Help: its fan page, FAQ, privacy and terms buttons, and its close button.
