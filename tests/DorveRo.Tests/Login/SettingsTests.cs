@@ -26,13 +26,6 @@ namespace DorveRo.Tests.Login
             return DialogManager.GetInstance().activeDialog;
         }
 
-        /// <summary>A finger on the button, once it is on screen and takes input.</summary>
-        static void Touch(Game game, BaseButton button)
-        {
-            Assert.True(game.RunUntil(() => button.gameObject.activeInHierarchy && button.IsAcceptingInput && GuiWidgetManager.GetInstance().IsInputEnabled()), button.name + " takes no input");
-            MetaJobs.RewardsJobTests.Touch(button);
-        }
-
         static T Part<T>(Dialog settings, string path) where T : Component
         {
             return settings.transform.Find("Body/Groups/" + path).GetComponent<T>();
@@ -67,10 +60,10 @@ namespace DorveRo.Tests.Login
             Assert.Equal(0, PlayerPrefs.GetInt("PlayerPrefs_MusicOn", 1));
 
             // Help opens the help dialog; its own close button closes it (and the settings below it: a close closes all).
-            Touch(game, Part<ScalingButton>(settings, "Help/Button"));
+            MetaJobs.StoreJobTests.Tap(game, Part<ScalingButton>(settings, "Help/Button"));
             HelpDialog help = null;
             Assert.True(game.RunUntil(() => (help = DialogManager.GetInstance().activeDialog as HelpDialog) != null), "no help dialog");
-            Touch(game, help.closeButton.GetComponent<BaseButton>());
+            MetaJobs.StoreJobTests.Tap(game, help.closeButton.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => help == null && settings == null && DialogManager.GetInstance().activeDialog == null), "the help dialog did not close");
         }
 

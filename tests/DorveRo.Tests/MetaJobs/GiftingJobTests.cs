@@ -39,14 +39,17 @@ namespace DorveRo.Tests.MetaJobs
         [Fact]
         public void After_a_purchase_the_gift_dialog_sends_chips_to_the_picked_friend_as_an_app_request_and_confirms_it()
         {
+            game.ToHome();
             RewardsJobTests.SignIn(game);
-            bool listed = false;
-            UniversalIAPManager.GetInstance().GetAppStoreInfo(() => listed = true);
-            Assert.True(game.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
-            IapProduct product = UniversalIAPManager.GetInstance().GetStorePurchasableProducts().First(p => p.ProductId.EndsWith(".2"));
+            Dialog synced = null;   // the first link's news, its OK
+            Assert.True(game.RunUntil(() => (synced = DialogManager.GetInstance().activeDialog) != null && synced.name.StartsWith("FacebookDeviceSyncedDialog")));
+            StoreJobTests.Tap(game, synced.okButton.GetComponent<BaseButton>());
 
-            // A bundle bought and paid; its celebration's OK opens the gift dialog (the server turned gifting on at the start).
-            IAPPurchaser.BuyCredits(product);
+            // A bundle bought in the store (the chip meter's buy) and paid; its celebration's OK opens the gift dialog (the
+            // server turned gifting on at the start).
+            StoreDialog store = StoreJobTests.OpenStoreDialog(game, UnityEngine.Object.FindObjectOfType<ChipMeter>().transform.Find("Button").GetComponent<BaseButton>());
+            IapProduct product = (IapProduct)StoreJobTests.BuyButton(store, ".2").Tag;
+            StoreJobTests.Tap(game, StoreJobTests.BuyButton(store, ".2"));
             Assert.True(game.RunUntil(() => FakeStore.AwaitsAnswerForTest(product.ProductId)));
             FakeStore.CompletePurchaseForTest(product.ProductId, MiniJSON.Json.Serialize(new Dictionary<string, object> { { "json", GameServer.StandInServer.PaidReceiptForTest(2) }, { "signature", "test-signature" } }));
             SuccessfulChipPurchaseDialog celebration = null;

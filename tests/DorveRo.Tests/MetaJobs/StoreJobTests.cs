@@ -26,24 +26,24 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         /// <summary>A finger on the button, once it is on screen and takes input.</summary>
-        void Tap(BaseButton button)
+        internal static void Tap(Game game, BaseButton button)
         {
             Assert.True(game.RunUntil(() => button.gameObject.activeInHierarchy && button.IsAcceptingInput && GuiWidgetManager.GetInstance().IsInputEnabled()), button.name + " takes no input");
             RewardsJobTests.Touch(button);
         }
 
         /// <summary>The store dialog opened by a finger on the button given (the chip meter's, the Home view's STORE card), its list of bundles filled.</summary>
-        StoreDialog OpenStoreDialog(BaseButton button)
+        internal static StoreDialog OpenStoreDialog(Game game, BaseButton button)
         {
-            Tap(button);
+            Tap(game, button);
             StoreDialog store = null;
             Assert.True(game.RunUntil(() => (store = DialogManager.GetInstance().activeDialog as StoreDialog) != null
-                && store.GetComponentsInChildren<ScalingButton>().Any(b => b.Tag is IapProduct) && GuiWidgetManager.GetInstance().IsInputEnabled()), "the store did not list its bundles");
+                && store.GetComponentsInChildren<ScalingButton>().Any(b => b.Tag is IapProduct) && GuiWidgetManager.GetInstance().IsInputEnabled()), "the store did not list its bundles (shown: " + DialogManager.GetInstance().activeDialog + ")");
             return store;
         }
 
         /// <summary>The buy button of the store's bundle whose product id ends so.</summary>
-        static ScalingButton BuyButton(StoreDialog store, string productIdEnd)
+        internal static ScalingButton BuyButton(StoreDialog store, string productIdEnd)
         {
             return store.GetComponentsInChildren<ScalingButton>().Single(b => b.Tag is IapProduct p && p.ProductId.EndsWith(productIdEnd));
         }
@@ -52,7 +52,7 @@ namespace DorveRo.Tests.MetaJobs
         public void The_chip_meters_buy_opens_the_stores_bundles_whose_buy_is_unpaid_by_default_and_paid_credits_the_bundle_and_offers_the_gift()
         {
             game.ToHome();
-            StoreDialog store = OpenStoreDialog(UnityEngine.Object.FindObjectOfType<ChipMeter>().transform.Find("Button").GetComponent<BaseButton>());
+            StoreDialog store = OpenStoreDialog(game, UnityEngine.Object.FindObjectOfType<ChipMeter>().transform.Find("Button").GetComponent<BaseButton>());
             List<IapProduct> products = UniversalIAPManager.GetInstance().GetStorePurchasableProducts();
             Assert.Equal(products.Count(p => p.ProductType == IapProductProductTypes.CREDITS), store.GetComponentsInChildren<ScalingButton>().Count(b => b.Tag is IapProduct));
             Assert.EndsWith(".offer.9", UniversalIAPManager.GetInstance().GetSingleOfferProduct().ProductId);   // the single offer, from Purchase/bundles/offer, not in the list
@@ -61,24 +61,24 @@ namespace DorveRo.Tests.MetaJobs
             // Unpaid (the store stand-in's answer): an alert, no chips.
             long credits = game.Player.Credits;
             decimal clientCredits = PlayerProgressManager.GetInstance().creditsBalance;
-            Tap(BuyButton(store, ".2"));
+            Tap(game, BuyButton(store, ".2"));
             Alert alert = null;
             Assert.True(game.RunUntil(() => (alert = AlertManager.GetInstance().activeDialog as Alert) != null && !(alert is WaitingAlert)));
             PlayerLoop.RunFrames(30);
             Assert.Equal(credits, game.Player.Credits);
             Assert.Equal(clientCredits, PlayerProgressManager.GetInstance().creditsBalance);
-            Tap(alert.okButton.GetComponent<BaseButton>());
+            Tap(game, alert.okButton.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => AlertManager.GetInstance().activeDialog == null));
 
             // Paid (the test's own call): the bundle credited, the top bar's meter at the server's chips, then the gift offer.
             Assert.Same(store, DialogManager.GetInstance().activeDialog);
-            Tap(BuyButton(store, ".2"));
+            Tap(game, BuyButton(store, ".2"));
             Assert.True(game.RunUntil(() => FakeStore.AwaitsAnswerForTest(product.ProductId)));
             FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(2));
             SuccessfulChipPurchaseDialog celebration = null;
             Assert.True(game.RunUntil(() => (celebration = DialogManager.GetInstance().activeDialog as SuccessfulChipPurchaseDialog) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
             Assert.Equal(credits + product.CreditsTotal, game.Player.Credits);
-            Tap(celebration.okButton.GetComponent<BaseButton>());
+            Tap(game, celebration.okButton.GetComponent<BaseButton>());
             RollUpTextField meter = UnityEngine.Object.FindObjectOfType<ChipMeter>().meterRollUp;
             Assert.True(game.RunUntil(() => meter.displayedValue == game.Player.Credits), "the chip meter does not show the server's chips");
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is DorveRo.MyVegas.Mobile.Meta.Social.Views.SendGiftDialog), "no gift offer");
@@ -117,10 +117,10 @@ namespace DorveRo.Tests.MetaJobs
         public void A_paid_bundle_opens_the_bonus_wheel_whose_buy_button_buys_the_spin_that_the_server_spins_and_OK_credits()
         {
             // The store from the Home view's STORE card; its bundle with a bonus spin, bought and paid.
-            StoreDialog store = OpenStoreDialog(game.ToHome().GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == "STORE").GetComponent<BaseButton>());
+            StoreDialog store = OpenStoreDialog(game, game.ToHome().GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == "STORE").GetComponent<BaseButton>());
             IapProduct product = (IapProduct)BuyButton(store, ".3").Tag;
             long credits = game.Player.Credits;
-            Tap(BuyButton(store, ".3"));
+            Tap(game, BuyButton(store, ".3"));
             Assert.True(game.RunUntil(() => FakeStore.AwaitsAnswerForTest(product.ProductId)));
             FakeStore.CompletePurchaseForTest(product.ProductId, PaidPayload(3));
 
