@@ -63,8 +63,7 @@ public class BingoCardView : MonoBehaviour
         public BingoBoardPosition Space;
 
         /// <summary>
-        /// Centre cell (2,2) is the free spot, so its number text is hidden. Note IsBingoSpotMarked
-        /// takes row before column.
+        /// Centre cell (2,2) is the free spot, so its number text is hidden.
         /// </summary>
         public BingoBoardSpace(BingoController ctrl, tk2dTextMesh textMesh, int column, int row)
         {
@@ -80,7 +79,7 @@ public class BingoCardView : MonoBehaviour
                 textMesh.gameObject.SetActive(false);
             }
 
-            bool daubSpot = ctrl.Progress.IsBingoSpotMarked(row, column);
+            bool daubSpot = ctrl.Progress.IsBingoSpotMarked(column, row);
             Color numColor = this.defaultColor;
 
             if (daubSpot)

@@ -114,7 +114,8 @@ namespace GameServer
                 Common = player.Common(State),
                 GameToLaunch = name,
                 SymbolsAtIndexPosition = ServerState.Symbols(game),
-                ReelsBySymbolIndex = reels,
+                // The rows on view at the last stops, as each view builds its reels from them (some games count their rows by them).
+                ReelsBySymbolIndex = Window(reels, stops),
                 FinalReelsBySymbolIndex = Window(reels, stops),
                 ValidPaylineWagers = ServerState.LineBets.Where(b => b <= player.MaxLineBet).ToArray(),
                 WinCelebrationThresholds = new { Entries = CelebrationLevels(game) },

@@ -112,11 +112,15 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal("NEED\n5", dialog.HopperView.PlayButtonText.text);
         }
 
+        /// <summary>
+        /// In DragonPhoenix (whose reels show the ball on a spin's own rows), the accumulator counts each ball; the
+        /// card, reopened after a play, shows that play's daubs where they were.
+        /// </summary>
         [Fact]
-        public void Play_with_too_few_balls_asks_for_more_and_a_losing_play_keeps_the_card_and_pays_nothing()
+        public void Play_with_too_few_balls_asks_for_more_and_a_losing_play_keeps_the_card_with_its_daubs_and_pays_nothing()
         {
             GameServer.Player player = game.Player;
-            SlotGame slots = Open();
+            SlotGame slots = Open(game, "DragonPhoenix");
             long premium = player.Premium;
 
             // Play before the draw threshold: the dialog asks for more balls.
@@ -127,18 +131,27 @@ namespace DorveRo.Tests.MetaJobs
             Home.Press(dialog.closeButton.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => dialog == null && Time.timeScale > 0), "the progress dialog did not close");
 
-            // Five balls, none on the card (the server's draws steered off it): the play daubs nothing.
-            player.BingoCollected.AddRange(player.BingoCard);
+            // Five balls, two on the card on no line (column 0 row 1, column 3 row 0; the card's numbers go by column)
+            // and three off it (the server's draws steered to them): the play daubs those two.
+            int[] daubed = { 1, 15 };
+            List<int> drawn = daubed.Select(i => player.BingoCard[i]).Concat(Enumerable.Range(1, 75).Except(player.BingoCard).Take(3)).ToList();
+            player.BingoCollected.AddRange(Enumerable.Range(1, 75).Except(drawn));
             SpinFiveBalls(slots);
             player.BingoCollected.Clear();
             BingoCardProgress card = Bingo.Progress;
             dialog = Play();
             Assert.True(game.RunUntil(() => Bingo.Hopper.GetHopperCount() == 0 && dialog.closeButton.activeInHierarchy), "the play did not end");
             Assert.False(dialog.CollectButton.gameObject.activeInHierarchy);
-            Assert.All(dialog.BingoCard.SpaceLayout, space => Assert.Null(space.DaubEffect));
+            Assert.Equal(daubed, Enumerable.Range(0, 25).Where(i => dialog.BingoCard.SpaceLayout[i].DaubEffect != null));
             Assert.Same(card, Bingo.Progress);
             Assert.Equal(premium, player.Premium);
             Assert.Equal(premium, PlayerProgressManager.GetInstance().tokenBalance);
+
+            // Closed and reopened through the accumulator: the card shows the daubs in place (with the free centre).
+            Home.Press(dialog.closeButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => dialog == null && Time.timeScale > 0), "the progress dialog did not close");
+            dialog = ShowProgress();
+            Assert.Equal(new[] { 1, 12, 15 }, Enumerable.Range(0, 25).Where(i => dialog.BingoCard.SpaceLayout[i].DaubTile != null));
         }
     }
 }
