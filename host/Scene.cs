@@ -24,10 +24,11 @@ namespace DorveRo.Host
 
             GameObject viewport = Root("Viewport");
             Child(viewport, "Views");
-            // The main camera, by which the widgets take touches: a 2D camera in front of the UI, a unit a pixel.
+            // The main camera, by which the widgets take touches: a 2D camera in front of the UI (a view's HUD items lie
+            // down to z -300, as its Popsicle), a unit a pixel.
             GameObject main = Camera(viewport, "MainCamera");
             main.tag = "MainCamera";
-            main.transform.position = new Vector3(0f, 0f, -10f);
+            main.transform.position = new Vector3(0f, 0f, -1000f);
             main.GetComponent<UnityEngine.Camera>().orthographic = true;
             main.GetComponent<UnityEngine.Camera>().orthographicSize = Screen.height / 2f;
             Camera(viewport, "SubViewCamera");

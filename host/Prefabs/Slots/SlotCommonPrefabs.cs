@@ -57,10 +57,16 @@ namespace DorveRo.Host.Prefabs
             return button;
         }
 
-        /// <summary>The bet panel: its slider, bet box, bet max, the auto-spin buttons, plus and minus.</summary>
+        /// <summary>The bet panel: its slider (dragged up by its grip), bet box, bet max, pays, the auto-spin buttons, plus and minus.</summary>
         static void Popsicle(GameObject root)
         {
-            Prefab.Add<Slider>(root, "Slider");
+            // The grip, above the panel's buttons, with the slider's collider over it: a finger put on it and moved up
+            // (popThreshold) opens the panel.
+            Slider slider = ShellPrefabs.Slider(root, "Slider");
+            slider.horizontalEnabled = false;
+            BoxCollider grip = slider.transform.Find("collider").GetComponent<BoxCollider>();
+            grip.transform.localPosition = new Vector3(0f, 100f, 0f);
+            grip.size = new Vector3(200f, 60f, 10f);
             GameObject betting = Prefab.Child(root, "Slider/anchor/ui/Betting");
             ScalingButton betMax = Button<ScalingButton>(betting, "NP-betMaxButton");
             betMax.targetObject = root;
@@ -70,8 +76,14 @@ namespace DorveRo.Host.Prefabs
             Text(betting, "NP-betMaxButton/onText");
             Text(betting, "BetBox/Text");
 
+            ScalingButton pays = Button<ScalingButton>(root, "Slider/anchor/ui/NP-paysButton");
+            pays.targetObject = root;
+            pays.messageName = "OnPays";
+
             Popsicle popsicle = root.AddComponent<Popsicle>();
             popsicle.gripSprite = Sprite(root, "Grip");
+            popsicle.gripSprite.transform.localPosition = grip.transform.localPosition;
+            popsicle.popThreshold = 30f;
             popsicle.message = Text(root, "Slider/anchor/ui/Message");
             popsicle.betLineText = Text(betting, "BetBox/Amount");
             popsicle.slideSymbol = Prefab.Child(root, "SlideSymbol").transform;

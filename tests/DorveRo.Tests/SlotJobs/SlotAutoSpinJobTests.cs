@@ -25,9 +25,8 @@ namespace DorveRo.Tests.SlotJobs
             PopsicleButton button = game.Popsicle.buttons[0];
             Assert.False(button.locked);
 
-            // The Popsicle (unlocked by the game's opening) opened as the view opens it, then its first auto-spin button pressed.
-            game.View.OpenPopsicle();
-            Assert.True(lobby.RunUntil(() => game.Popsicle.IsOpen()), "the Popsicle never opened");
+            // The Popsicle (unlocked by the game's opening) dragged open by its grip, then its first auto-spin button pressed.
+            game.DragPopsicleOpen(lobby);
             long cost = game.View.GetSpinCost();
             long experience = lobby.Player.Experience;
             Home.Press(button.GetComponent<BaseButton>());
@@ -36,8 +35,8 @@ namespace DorveRo.Tests.SlotJobs
             Assert.True(PlayerLoop.RunUntil(() => !game.SpinController.IsAutoSpinMode(), 30000), "auto-spin never ended");
             // Each spin is one wager taken by the server (as XP too); none more after the count.
             Assert.Equal(count * cost, lobby.Player.Experience - experience);
-            Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
-                "the client's balance never took the server's");
+            Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits
+                && ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "the top bar's meter never showed the server's balance");
         }
     }
 }

@@ -108,6 +108,23 @@ namespace DorveRo.Tests.SlotJobs
             Home.Press(View.spinButton);
         }
 
+        /// <summary>
+        /// The Popsicle opened by a finger: put down on its grip (its slider's collider, where the main camera shows it
+        /// on screen), moved up and lifted.
+        /// </summary>
+        public void DragPopsicleOpen(Game lobby)
+        {
+            Vector2 at = CameraManager.GetInstance().ActiveCamera().WorldToScreenPoint(Popsicle.slider.SliderCollider.bounds.center);
+            Assert.True(at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height, "the grip is off screen: " + at);
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+            {
+                PlayerLoop.Touches.Add(new Touch { fingerId = 1, position = new Vector2(at.x, at.y + (phase == TouchPhase.Began ? 0f : 40f)), phase = phase });
+                PlayerLoop.RunFrame();
+                PlayerLoop.Touches.Clear();
+            }
+            Assert.True(lobby.RunUntil(() => Popsicle.IsOpen()), "the Popsicle never opened");
+        }
+
         /// <summary>No spin under way: the spin controller takes a new spin and the spin button is back.</summary>
         public bool SpinEnded
         {

@@ -21,33 +21,24 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void The_pays_button_opens_the_games_paytable_whose_dialog_lays_a_card_per_page_of_paylines()
         {
-            lobby.ToHome();
-            SubViewController loaded = null;
-            EventManager.SubViewLoadedHandler seen = v => loaded = v;
-            EventManager.SubViewLoaded += seen;
-            EventManager.OnTransitionToGame("MagnifyingMagic", null, ViewTransition.Type.GAME);
-            Assert.True(lobby.RunUntil(() => loaded is SlotsSubView && ((SlotsSpinController)((SlotsSubView)loaded).CurrentSpinController).IsReadyToSpin()), "the game never opened");
-            EventManager.SubViewLoaded -= seen;
-            SlotGame.CloseAdventureIntroduction(lobby, "MagnifyingMagic");
-            var view = (SlotsSubView)loaded;
-            var spins = (SlotsSpinController)view.CurrentSpinController;
-            Popsicle popsicle = view.GetPopsicle();
+            SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
+            Popsicle popsicle = game.Popsicle;
+            BaseButton pays = Home.Button(popsicle, "NP-paysButton");
 
-            // Ignored while an auto-spin button is on (pressed again, it stops the auto-spins); spins of a seed that
-            // triggers no free spins, which would hold the auto-spins.
-            lobby.Server.State.Random = new System.Random(20261213);
-            PopsicleButton auto = popsicle.buttons[0];
-            popsicle.OnAutoSpin("10", auto);
-            Assert.True(spins.IsAutoSpinMode());
-            popsicle.OnPays();
-            popsicle.OnAutoSpin("10", auto);
-            Assert.True(lobby.RunUntil(() => !spins.IsAutoSpinMode()), "auto-spin never ended");
+            // Ignored while an auto-spin button is on: pressed as the Popsicle closes after an auto-spin button's press
+            // (FlyingFortune: its spins trigger no free spins, which would hold the auto-spins).
+            game.DragPopsicleOpen(lobby);
+            Home.Press(popsicle.buttons[0].GetComponent<BaseButton>());
+            Assert.True(game.SpinController.IsAutoSpinMode());
+            Home.Press(pays);
+            Assert.True(lobby.RunUntil(() => !game.SpinController.IsAutoSpinMode() && game.SpinEnded), "auto-spin never ended");
             PlayerLoop.RunFrames(30);
             Assert.Null(UnityEngine.Object.FindObjectOfType<PaytableDialog>());
 
-            popsicle.OnPays();
+            game.DragPopsicleOpen(lobby);
+            Home.Press(pays);
             PaytableDialog dialog = null;
-            // MagnifyingMagic: 100 paylines shown 30 a page.
+            // The game's paylines, a page of them a card.
             IPaylineDisplayConfig lines = GameManager.GetInstance().GetMetaData().GetPaylineDisplayConfig();
             int pages = (lines.totalPaylines + lines.paylinesPerPage - 1) / lines.paylinesPerPage;
             Assert.True(lobby.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<PaytableDialog>()) != null && dialog.cards.Count == pages
