@@ -25,7 +25,7 @@ namespace DorveRo.Host
             GameObject viewport = Root("Viewport");
             Child(viewport, "Views");
             // The main camera, by which the widgets take touches: a 2D camera in front of the UI (the views' top bar
-            // at z -200, the dialogs and alerts before it), a unit a pixel.
+            // at z -200, a view's Popsicle at z -300, the dialogs and alerts before them), a unit a pixel.
             GameObject main = Camera(viewport, "MainCamera");
             main.tag = "MainCamera";
             main.transform.position = new Vector3(0f, 0f, -1000f);
