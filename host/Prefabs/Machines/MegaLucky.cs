@@ -1,6 +1,7 @@
 // The Mega Lucky Machines' prefabs, one set in each machine's bundle (_games/megaluckymachine{,2,3}): the subview
 // its loader pushes, and what its PrepareView loads (MPF, reel symbol, help button, crank) and its no-ticket pull
-// opens (the help dialog).
+// opens (the help dialog); the main bundle's menu of the machines (the Home view's BONUS card opens it), its card,
+// and a chip win's medium celebration (an explosion and the win's text).
 using System;
 using UnityEngine;
 
@@ -13,12 +14,22 @@ namespace DorveRo.Host.Prefabs
             MegaLucky("MegaLuckyMachine", typeof(MegaLuckySlotSubView));
             MegaLucky("MegaLuckyMachine2", typeof(MegaLuckySlot2SubView));
             MegaLucky("MegaLuckyMachine3", typeof(MegaLuckySlot3SubView));
+
+            // The menu: a card a machine of the lite config, with its ticket cost.
+            SlotPrefabs.CardsView<MegaLuckyMenuView>("prefabs/subviews/MegaLuckyView");
+            MegaLuckyGameCard card = SlotPrefabs.GameCard<MegaLuckyGameCard>("prefabs/Menus/MegaLucky/MegaLuckyGameCard");
+            Prefab.Set(card, "ticketObject", Prefab.Child(card.gameObject, "Ticket"));
+            Prefab.Set(card, "ticketCostText", SlotPrefabs.Text(card.gameObject, "Ticket/Cost"));
+
+            Prefab.Main("prefabs/widgets/ChipExplosionMedium");
+            Prefab.Main("prefabs/widgets/ChipWinMedium").AddComponent<tk2dTextMesh>();
         }
 
         static void MegaLucky(string game, Type view)
         {
             string bundle = "_games/" + game.ToLowerInvariant();
             InBundle(bundle, "prefabs/subviews/" + game).AddComponent(view);
+            SlotPrefabs.CardData(game);
 
             // The MPF: its fade, the two celebrations (shown by a win) and the symbols' highlight.
             GameObject mpf = InBundle(bundle, "prefabs/Slots/MPF/MegaLuckySlotSlotsBG");
@@ -27,12 +38,12 @@ namespace DorveRo.Host.Prefabs
             Prefab.Child(mpf, "Celebrate/MegaLuckyCelebration02").SetActive(false);
             Prefab.Add<Animator>(mpf, "Celebrate/SymbolsHighlight");
 
-            // A reel's symbol: a child a symbol the reels show and the three backgrounds.
+            // A reel's symbol: a child a symbol the reels show and the three backgrounds, hidden until the symbol shows one.
             GameObject symbol = InBundle(bundle, "prefabs/Slots/Reels/SlotSymbol");
             foreach (string name in new[] { "CHIPS", "CHIPSTACK", "XP", "XPSTACK", "TICKET", "TICKETSTACK" })
-                SlotPrefabs.Sprite(symbol, name);
+                SlotPrefabs.Sprite(symbol, name).gameObject.SetActive(false);
             foreach (string name in new[] { "BG00", "BG01", "BG02" })
-                Prefab.Child(symbol, name);
+                Prefab.Child(symbol, name).SetActive(false);
             symbol.AddComponent<MegaLuckySlotSymbolController>();
 
             GameObject help = InBundle(bundle, "Prefabs/Slots/MPF/HelpButton");

@@ -14,31 +14,49 @@ namespace DorveRo.Host.Prefabs
             "MayanChief", "AdornedPeacock", "BullMystery", "ChinaMystery", "ChinaShores", "DragonPhoenix", "FlyingFortune",
             "LionFestival", "LionFestivalProgressive", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix",
             "RichesWithDaikoku", "RichesDaikokuProgressive", "RioDreams", "SolsticeCelebration", "SparklingNightlife", "WildAztec",
+            "GoldenLanterns",
         };
 
         static void RegisterGamesView()
         {
-            GameObject view = Prefab.Main("prefabs/subviews/GamesView");
-            GamesView games = view.AddComponent<GamesView>();
-            games.m_slider = ShellPrefabs.Slider(view, "Slider");
-            games.m_paginateCards = true;
+            CardsView<GamesView>("prefabs/subviews/GamesView");
+            GameCard<SlotsGameCard>("prefabs/Menus/Games/SlotsGameCard");
+            foreach (string game in CardGames)
+                CardData(game);
 
+            BingoConfig bingo = ScriptableObject.CreateInstance<BingoConfig>();
+            bingo.BingoGameCardDecoration = PlayerLoop.NewPrefab("BingoGameCardDecoration");
+            PlayerLoop.AddResource("Bundles/main/prefabs/Meta/Bingo/BingoConfig", bingo);
+        }
+
+        /// <summary>A view of the main bundle whose slider pages its cards.</summary>
+        internal static T CardsView<T>(string path) where T : CardSliderView
+        {
+            GameObject view = Prefab.Main(path);
+            T cards = view.AddComponent<T>();
+            cards.m_slider = ShellPrefabs.Slider(view, "Slider");
+            cards.m_paginateCards = true;
+            return cards;
+        }
+
+        /// <summary>A game card of the main bundle.</summary>
+        internal static T GameCard<T>(string path) where T : SlotsGameCard
+        {
             // Its Awake finds Top, Bottom and Title; a launch hides them (HideAllButBackface).
-            GameObject card = Prefab.Main("prefabs/Menus/Games/SlotsGameCard");
+            GameObject card = Prefab.Main(path);
             Children(card, "Top", "Bottom");
             Text(card, "Title");
             // A progressive game's card shows its jackpot here.
             Text(card, "Top/ProgressiveSnipe/JackpotCounter");
             card.AddComponent<BoxCollider>();
             card.AddComponent<ScalingButton>();
-            card.AddComponent<SlotsGameCard>();
+            return card.AddComponent<T>();
+        }
 
-            foreach (string game in CardGames)
-                PlayerLoop.AddResource("Bundles/_menus/_games/" + game.ToLower() + "/slotsgamecarddata", ScriptableObject.CreateInstance<SlotsGameCardData>());
-
-            BingoConfig bingo = ScriptableObject.CreateInstance<BingoConfig>();
-            bingo.BingoGameCardDecoration = PlayerLoop.NewPrefab("BingoGameCardDecoration");
-            PlayerLoop.AddResource("Bundles/main/prefabs/Meta/Bingo/BingoConfig", bingo);
+        /// <summary>A game's card bundle (_menus/_games/&lt;game&gt;): its card data, art blank.</summary>
+        internal static void CardData(string game)
+        {
+            PlayerLoop.AddResource("Bundles/_menus/_games/" + game.ToLower() + "/slotsgamecarddata", ScriptableObject.CreateInstance<SlotsGameCardData>());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,17 +24,20 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         /// <summary>
-        /// The machine opened from the lobby as the top bar's ticket meter and the machines' menu open it; its view (built by
-        /// its PrepareView from the machine's bundle) once its opening has freed the crank.
+        /// The machine opened from the lobby as the player opens it: the Home view's BONUS card, then the machine's card
+        /// in the Mega Lucky menu (the lite config's cards); its view (built by its PrepareView from the machine's bundle)
+        /// once its opening has freed the crank.
         /// </summary>
         T Open<T>(string machine) where T : SubViewController
         {
-            SubViewController loaded = null;
-            EventManager.SubViewLoadedHandler seen = v => loaded = v;
-            EventManager.SubViewLoaded += seen;
-            EventManager.OnTransitionToMegaLuckyMachine(machine, ViewTransition.Type.MEGALUCKYMACHINE);
-            Assert.True(game.RunUntil(() => loaded is T && ((SpinButton)typeof(T).GetField("spinButton").GetValue(loaded)).IsEnabled), machine + " never opened");
-            EventManager.SubViewLoaded -= seen;
+            Home.Press(Home.Screen.GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == "BONUS").GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => Home.Screen is MegaLuckyMenuView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the Mega Lucky menu did not open");
+            MegaLuckyGameCard card = null;
+            Assert.True(game.RunUntil(() => (card = Home.Screen.GetComponentsInChildren<MegaLuckyGameCard>().FirstOrDefault(c => c.GetGameName() == machine)) != null
+                && card.prepared && card.GetComponent<ScalingButton>().IsAcceptingInput && card.GetComponent<BoxCollider>().enabled), "no card of " + machine);
+            Home.Press(card.GetComponent<ScalingButton>());
+            Assert.True(game.RunUntil(() => Home.Screen is T && typeof(T).GetField("spinButton").GetValue(Home.Screen) is SpinButton crank && crank.IsEnabled), machine + " never opened");
+            SubViewController loaded = Home.Screen;
             // A first visit's help, which holds the game's time while it shows, closed.
             MegaLuckyHelpDialog help = null;
             Assert.True(game.RunUntil(() => (help = UnityEngine.Object.FindObjectOfType<MegaLuckyHelpDialog>()) != null
@@ -51,12 +55,22 @@ namespace DorveRo.Tests.MetaJobs
             Func<bool> spinning = () => (bool)typeof(TSpin).GetMethod("IsSpinning").Invoke(spin, null);
             long premium = game.Player.Premium;
 
-            Home.Press((SpinButton)typeof(T).GetField("spinButton").GetValue(view));   // the crank's pull
+            long credits = game.Player.Credits;
+            game.Server.State.Random = new System.Random(1);   // draws a chip award
+            var button = (SpinButton)typeof(T).GetField("spinButton").GetValue(view);
+            Home.Press(button);   // the crank's pull
             Assert.True(game.RunUntil(spinning));
             Assert.True(game.RunUntil(() => !spinning()));
             Assert.True(((GameObject)typeof(T).GetField("Celebration01").GetValue(view)).activeSelf || ((GameObject)typeof(T).GetField("Celebration02").GetValue(view)).activeSelf);
             Assert.Equal(game.Player.Premium, PlayerProgressManager.GetInstance().tokenBalance);
             Assert.True(game.Player.Premium >= premium - cost);
+            // Each reel's symbol shows one of its six prizes.
+            Assert.All(view.GetComponentsInChildren<MegaLuckySlotSymbolController>(), s => Assert.Single(
+                new[] { "CHIPS", "CHIPSTACK", "XP", "XPSTACK", "TICKET", "TICKETSTACK" }, n => s.transform.Find(n).gameObject.activeSelf));
+            Assert.True(game.Player.Credits > credits);
+            // The chip award (the server's draw seeded for one) flies to the top bar, and the crank takes the next pull.
+            Assert.True(game.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits), "the chips never reached the top bar");
+            Assert.True(game.RunUntil(() => button.IsEnabled), "the crank was not given back");
         }
 
         [Fact]
