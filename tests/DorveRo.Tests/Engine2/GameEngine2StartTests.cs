@@ -8,9 +8,9 @@ using Xunit;
 namespace DorveRo.Tests.Engine2
 {
     /// <summary>
-    /// A GameEngine2 game from the host's start: the lobby's game card (EventManager.OnTransitionToGame) taken by the
-    /// view controller's game transition into GE2GameManager.TransitionToGame for the shipped GoldenLanterns, whose
-    /// definition's strategies drive the view's spin and bet-max buttons.
+    /// A GameEngine2 game from the host's start: the games view's card of the shipped GoldenLanterns taken by the view
+    /// controller's game transition into GE2GameManager.TransitionToGame, whose definition's strategies drive the view's
+    /// spin and bet-max buttons and hand the answer's balances to the top bar.
     /// </summary>
     public class GameEngine2StartTests : IDisposable
     {
@@ -25,7 +25,7 @@ namespace DorveRo.Tests.Engine2
         public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
         {
             game.ToHome();   // the lobby's Home view, whose games view holds the card
-            EventManager.OnTransitionToGame("GoldenLanterns", null, ViewTransition.Type.GAME);
+            game.OpenGame("GoldenLanterns");
             // The base-game stage's art loaded, its strategies made from the definition, its state machine idle.
             StateMachine states = null;
             Assert.True(game.RunUntil(() => (states = UnityEngine.Object.FindObjectOfType<StateMachine>()) != null && states.CurrentState != null
@@ -49,6 +49,10 @@ namespace DorveRo.Tests.Engine2
                 long payout = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("TotalPayout", 0);
                 Assert.True(payout > 0);
                 Assert.Equal((long)((JObject)results[count])["TotalPayout"], payout);
+                // The answer's balances are the client's; the top bar took the wager from the balance that the last
+                // answer gave (this game's definition holds no win celebration to roll the win in).
+                Assert.Equal(game.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
+                Assert.Equal(game.Player.Credits - payout, ChipMeter.instance.meterRollUp.GetRollupTarget());
             }
         }
     }
