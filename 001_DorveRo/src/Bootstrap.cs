@@ -1021,6 +1021,11 @@ public class Bootstrap : MonoBehaviour {
                             ShowDialogInAssetBundle("main", "prefabs/Dialogs/FacebookDeviceSyncedDialog", (d)=> {
 
                             d.SetDismissedCallback(() => EventManager.OnUnlockView());
+                            // Its OK pays in the award held back above; its chips fly to the meter.
+                            d.SetOkCallback((d2) => {
+                                PlayerProgressManager.GetInstance().UpdateBalances(creditsAwarded, 0, 0, 0);
+                                EffectsManager.GetInstance().SpawnChipDoobers(new Vector3[] { d2.okButton.transform.position }, 5);
+                            });
                         }, DialogManager.DialogTagEnum.FacebookLogin);
                     });
 

@@ -22,7 +22,7 @@ namespace DorveRo.Host.Prefabs
             Dialog<MobileCouponDialog>(coupon, new[] { "CouponDescText" }, new[] { "NP-redeemBtn", "NP-closeButton" });
 
             GameObject success = Prefab.Main("prefabs/Dialogs/CouponRedeemedSuccessfullyDialog");
-            Prefab.Child(success, "Body/ChipStack");
+            Prefab.Add<ChipStack>(success, "Body/ChipStack");
             Prefab.Child(success, "Body/LoyaltyStack");
             Dialog<CouponRedeemedSuccessfullyDialog>(success, new[] { "NP-titleText", "NP-messageText", "ChipText", "LoyaltyText" }, new[] { "NP-okButton" });
             foreach (string effect in new[] { "StarBurst", "ShiningStar", "ChipPurchaseEffect" })

@@ -58,7 +58,7 @@ namespace DorveRo.Host.Prefabs
             ticket.AddComponent<tk2dSprite>().SetSprite("blank");
             ticket.AddComponent<TokenFlyObject>();
             tokens.AddComponent<TokenChipsFlyV2>().TicketPrefab = ticket;
-            foreach (string effect in new[] { "HourlyBonusTokenExplosion", "TokenDooberHit", "TokenMeterEffect", "HourlyBonusChipExplosion" })
+            foreach (string effect in new[] { "HourlyBonusTokenExplosion", "TokenDooberHit", "TokenMeterEffect" })
                 Prefab.Main("prefabs/widgets/" + effect);
             Prefab.Main("prefabs/widgets/HourlyBonusTokenWin").AddComponent<tk2dTextMesh>();
             Prefab.Main("prefabs/widgets/HourlyBonusChipWin").AddComponent<tk2dTextMesh>();

@@ -48,8 +48,12 @@ namespace DorveRo.Tests.Bonus
             Assert.True(lobby.Player.Credits > credits);
             Assert.Equal(credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
 
+            // The dialog shows its chip effect (its chip stack, which its close flies to the meter).
+            Assert.True(lobby.RunUntil(() => GameObject.Find("ChipEffect") != null && success.okButton.GetComponent<BaseButton>().IsAcceptingInput));
             PressOk(success);
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
+            // The dialog's chip stack flies to the top bar's meter.
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "the top bar's meter does not show the server's chips");
         }
     
         [Fact]

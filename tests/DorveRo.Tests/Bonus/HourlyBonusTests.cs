@@ -41,6 +41,8 @@ namespace DorveRo.Tests.Bonus
             Assert.InRange(TimedBonusManager.GetInstance().SecondsToHourlyBonus(), 3590, 3610);
             Assert.False(ticker.CanAwardBonus());
             Assert.False(ticker.collectButton.activeSelf);
+            // The widget's chip effect carries the collected chips to the top bar's meter.
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "the top bar's meter does not show the server's chips");
         }
 
         [Fact]

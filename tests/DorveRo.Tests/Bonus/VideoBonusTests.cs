@@ -36,6 +36,8 @@ namespace DorveRo.Tests.Bonus
             Assert.Equal(clientCredits + UniversalAdManager.Instance.RewardingChipAmount, PlayerProgressManager.GetInstance().creditsBalance);
             Assert.False(UniversalAdManager.Instance.CanShowVideoAd());   // the next video waits for the server's timer
             Assert.InRange(TimedBonusManager.GetInstance().SecondsToVideoAdBonus(), 29 * 60, 30 * 60 + 10);
+            // The bonus celebration's chips fly to the top bar's meter.
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "the top bar's meter does not show the server's chips");
         }
     }
 }

@@ -43,6 +43,9 @@ namespace DorveRo.Tests.Login
             Assert.Equal(credits + 50000, player.Credits);
             Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
+            // The synced dialog pays the award in: the top bar's meter shows the server's chips.
+            Assert.True(game.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == player.Credits
+                && PlayerProgressManager.GetInstance().creditsBalance == player.Credits), "the top bar's meter does not show the server's chips");
 
             // The next start on the device is the linked player's, by the Facebook session the device kept.
             token = player.AccessToken;
