@@ -79,7 +79,7 @@ namespace DorveRo.Host.Prefabs
             XPMeter xpMeter = Meter<XPMeter>(nav, "XPMeter");
             xpMeter.progressBar = bar;
             xpMeter.levelMesh = Text(xp, "Level");
-            xpMeter.vipIcon = Sprite(xp, "VipIcon");
+            xpMeter.vipIcon = Sprite(xp, "VIPIcon");
             Prefab.Set(topNav, "xpMeter", xpMeter);
 
             GameObject single = Prefab.Child(nav, "SinglePurchaseMeter");

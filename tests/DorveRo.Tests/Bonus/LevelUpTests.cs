@@ -60,6 +60,21 @@ namespace DorveRo.Tests.Bonus
         }
 
         [Fact]
+        public void A_level_whose_dialog_the_config_turns_off_pays_its_award_into_the_chip_meter_and_spins_the_XP_meters_badge()
+        {
+            SlotGame game = SlotGame.Open(lobby, "ChinaShores");
+            lobby.Player.Experience = GameServer.Player.ExperienceBegin(2) - 1;
+
+            Spin(game);
+            // No dialog: the XP meter's VIP badge spins, shows the level-up effect and the new level.
+            Assert.True(lobby.RunUntil(() => XPMeter.instance.transform.Find("Level_Up_Effect(Clone)") != null), "no level-up effect at the XP meter");
+            Assert.Null(DialogManager.GetInstance().activeDialog);
+            Assert.Equal(2, lobby.Player.Level);
+            Assert.Equal(2, PlayerProgressManager.GetInstance().currentLevel);
+            Assert.True(lobby.RunUntil(() => game.SpinEnded && ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "the award was not paid in");
+        }
+
+        [Fact]
         public void The_startups_double_XP_time_runs_the_double_XP_meter_and_gives_the_double_MLM_meter_no_priority_and_the_spin_earns_double()
         {
             Assert.Equal(DoubleXPController.ActiveStates.Disabled, DorveRo.Network.Singleton<DoubleXPController>.Instance.State);

@@ -36,6 +36,8 @@ namespace DorveRo.Tests.Start
             EventManager.TransitionToMenuHandler seen = (menu, clear) => asked = menu;
             EventManager.TransitionToMenu += seen;
             HomeCardV2 card = home.GetComponentsInChildren<HomeCardV2>().Single(c => c.transform.Find("Title").GetComponent<tk2dTextMesh>().text == "GAMES");
+            // A new player's tutorial points at the card (its shroud and the card's effect) once he idles.
+            Assert.True(game.RunUntil(() => card.transform.Find("TutorialCardEffect(Clone)") != null), "the tutorial did not point at the games card");
             Home.Press(card.GetComponent<BaseButton>());
             EventManager.TransitionToMenu -= seen;
 
