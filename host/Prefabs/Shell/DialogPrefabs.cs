@@ -16,10 +16,12 @@ namespace DorveRo.Host.Prefabs
             Text(waiting, "Body/NP-messageText");
             waiting.AddComponent<WaitingAlert>();
 
-            Generic<ConnectionErrorDialog>(Prefab.Main("prefabs/Dialogs/ConnectionErrorDialog"));
+            GameObject connection = Generic<ConnectionErrorDialog>(Prefab.Main("prefabs/Dialogs/ConnectionErrorDialog")).gameObject;
+            connection.transform.Find("Body/NP-titleText").GetComponent<tk2dTextMesh>().text = "CONNECTION ERROR";
+            connection.transform.Find("Body/NP-messageText").GetComponent<tk2dTextMesh>().text = "We could not reach the game server.\nPlease check your connection and try again.";
             GameObject reset = Prefab.Main("prefabs/Dialogs/AccountResetDialog");
-            Text(reset, "Body/NP-titleText");
-            Text(reset, "Body/NP-messageText");
+            Text(reset, "Body/NP-titleText").text = "ACCOUNT ERROR";
+            Text(reset, "Body/NP-messageText").text = "We could not load your account.\nTry again, or reset your account to start over.\n\nYour account support code:";
             foreach (string handler in new[] { "RetryButtonPressed", "ResetAccountButtonPressed" })
             {
                 ScalingButton button = Button<ScalingButton>(reset, "Body/" + handler.Replace("Pressed", ""));

@@ -1,5 +1,6 @@
 // The prefabs the start opens before the lobby shows: the menu background, the view controller, the menu and
-// game transitions and the nine-point anchors that every view lays itself out on (see Prefab.cs).
+// game transitions and the nine-point anchors that every view lays itself out on (see Prefab.cs); the texts'
+// settings asset (Languages/LocalizationSettings).
 using UnityEngine;
 
 namespace DorveRo.Host.Prefabs
@@ -45,6 +46,11 @@ namespace DorveRo.Host.Prefabs
             nine.lowerLeft = Prefab.Add<tk2dCameraAnchor>(anchors, "LowerLeft");
             nine.lowerCenter = Prefab.Add<tk2dCameraAnchor>(anchors, "LowerCenter");
             nine.lowerRight = Prefab.Add<tk2dCameraAnchor>(anchors, "LowerRight");
+
+            // The texts' settings: English, one sheet (Resources/Languages/EN_Sheet1.xml).
+            LocalizationSettings languages = ScriptableObject.CreateInstance<LocalizationSettings>();
+            languages.sheetTitles = new[] { "Sheet1" };
+            PlayerLoop.AddResource("Languages/LocalizationSettings", languages);
         }
     }
 }

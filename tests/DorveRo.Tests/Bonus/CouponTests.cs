@@ -58,6 +58,9 @@ namespace DorveRo.Tests.Bonus
             Dialog error = Redeem("FREE-CHIPS");
             Assert.Equal("CouponErrorDialog(Clone)", error.name);
             Assert.Equal(1, CouponManager.GetInstance().CurrentCouponErrors);
+            // The texts of its keys (DIALOG_COUPON_ERROR3_TITLE, DIALOG_COUPON_INVALID), in English.
+            Assert.Equal("INVALID COUPON", error.titleText.GetComponent<tk2dTextMesh>().text);
+            Assert.StartsWith("That coupon code is not valid.", error.GetMessage());
 
             foreach (string code in new[] { "NOSUCHCODE", "OLDCHIPS", "FREE_CHIPS", "FREE CHIPS" })
             {
