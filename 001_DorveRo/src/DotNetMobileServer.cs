@@ -113,6 +113,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
     private DorveRo.MyVegas.Mobile.Network.Controllers.AssetManifestController AssetManifest;
     private DorveRo.MyVegas.Mobile.Network.Controllers.VideoBonusController VideoBonus;
     private DorveRo.MyVegas.Mobile.Network.Controllers.CouponController Coupon;
+    private DorveRo.MyVegas.Mobile.Network.Controllers.GiftController Gift;
     private DorveRo.MyVegas.Mobile.Network.Controllers.DailyBonusController DailyBonus;
     private DorveRo.MyVegas.Mobile.Network.Controllers.DailyBonusChestController DailyBonusChest;
     private DorveRo.MyVegas.Mobile.Network.Controllers.HourlyBonusController HourlyBonus;
@@ -236,6 +237,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer
 
         VideoBonus = new VideoBonusController(endpointsIndex.GetPath("VideoBonus"));
         Coupon = new CouponController(endpointsIndex.GetPath("Coupon"));
+        Gift = new DorveRo.MyVegas.Mobile.Network.Controllers.GiftController(endpointsIndex.GetPath("Gift"));
         DailyBonus = new DailyBonusController(endpointsIndex.GetPath("DailyBonus"));
         HourlyBonus = new HourlyBonusController(endpointsIndex.GetPath("HourlyBonus"));
         Purchase = new PurchaseController(endpointsIndex.GetPath("Purchase"));
@@ -736,6 +738,27 @@ public class DotNetMobileServer : Manager, IAdBonusServer
                 {
                     CouponRedemptionErrorResponse errorResponse = transaction.GetResponse<CouponRedemptionErrorResponse>();
                     return failureCallback(errorResponse);
+                }
+
+                return false;
+            }));
+    }
+
+    /// <summary>
+    /// Collects a friend's gift: its chips are paid in on the server; a gift gone (collected, or
+    /// made by no purchase) answers 403, handed to the failure callback.
+    /// </summary>
+    public void Gift_Claim(GiftingDataInfo gift, Action<DorveRo.Network.Models.Balances> successCallback, Action failureCallback)
+    {
+        StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(
+            () => Gift.Claim(gift),
+            transaction => { successCallback(((Transaction<DorveRo.Network.Models.Balances>) transaction).Response); },
+            transaction =>
+            {
+                if (transaction.ErrorCode == 403)
+                {
+                    failureCallback();
+                    return true;
                 }
 
                 return false;

@@ -163,6 +163,17 @@ public class MainMenu : PopSlideItem
 			openOffset -= BUTTON_OFFSET;
 		}
 
+		// Messages Button
+		child = transform.Find("Slider/anchor/ui/MessagesButton");
+		if (child != null) {
+			button = child.GetComponent<ScalingButton>();
+			button.ButtonPressedEvent += OnViewMessages;
+
+			child.localPosition = buttonOffset;
+			buttonOffset += BUTTON_OFFSET;
+			openOffset -= BUTTON_OFFSET;
+		}
+
 		EventManager.LockView 	+= Lock;
 		EventManager.UnlockView += Unlock;
 	}

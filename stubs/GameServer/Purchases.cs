@@ -52,6 +52,31 @@ namespace GameServer
             });
         }
 
+        /// <summary>
+        /// gift/claim (POST {GiftingToken}): pays the chips of a gift that a purchase made (the token a friend's
+        /// app request carries) to the player who collects it, once; answers Balances. A token that no purchase
+        /// made or that was collected: 403.
+        /// </summary>
+        public Response Gift(Request request)
+        {
+            return router.Authenticated(request, player =>
+            {
+                var token = request.Field("GiftingToken");
+                long credits;
+                if (request.Segments.Length < 2 || !request.Segments[1].Equals("claim", StringComparison.OrdinalIgnoreCase))
+                {
+                    return Router.NotFound(request);
+                }
+                if (token == null || !State.Gifts.TryGetValue((string)token, out credits))
+                {
+                    return Response.Error(403, "No such gift, or it was collected");
+                }
+                State.Gifts.Remove((string)token);
+                player.Add("Credits", credits, "Purchase");   // a friend's purchase made it (the client reads no other reason for it)
+                return Response.Ok(player.Balances());
+            });
+        }
+
         /// <summary>purchase/bundles/store|offer|all (GET): StoreBundles {Store}, OfferBundles {Offer}, AllPurchaseBundles {Store, Offer}.</summary>
         private static Response Bundles(Request request)
         {
@@ -194,6 +219,8 @@ namespace GameServer
                 spinToken = State.NewToken();
                 player.PendingPurchaseSpin = new PurchaseSpinRecord { BaseCredits = bundle.BaseCredits, Token = spinToken };
             }
+            string giftToken = State.NewToken();
+            State.Gifts[giftToken] = bundle.BaseCredits / 10;
             return Response.Ok(new
             {
                 Balances = player.Balances(),
@@ -202,7 +229,7 @@ namespace GameServer
                 BaseCredits = bundle.BaseCredits,
                 BonusCreditsPercent = bundle.BonusPercent,
                 USDAmount = bundle.Usd,
-                GiftInfo = new { GiftingToken = State.NewToken(), CreditsValue = bundle.BaseCredits / 10 },
+                GiftInfo = new { GiftingToken = giftToken, CreditsValue = State.Gifts[giftToken] },
                 PurchaseSpinInfo = spinToken == null ? null : new { SpinToken = spinToken, Wedges = SpinMultipliers.Select(m => new { WedgeType = "Credits", Value = m }).ToList() },
                 VipValueTotal = bundle.Usd,
                 ExperienceMultiplierUntil = player.ExperienceMultiplierUntil,

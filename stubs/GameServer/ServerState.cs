@@ -46,6 +46,9 @@ namespace GameServer
         /// <summary>Coupon codes past their end.</summary>
         public readonly HashSet<string> ExpiredCoupons = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "OLDCHIPS" };
 
+        /// <summary>Gifts that purchases made and no friend has collected yet: gifting token -> credits. Tests may add their own.</summary>
+        public readonly Dictionary<string, long> Gifts = new Dictionary<string, long>();
+
         /// <summary>Store receipts already turned into chips (a receipt pays once).</summary>
         public readonly HashSet<string> ProcessedReceipts = new HashSet<string>();
 

@@ -1,5 +1,6 @@
 // The gift dialog a purchase opens: the friends list (a horizontal slider of friend cells, each with its profile
-// picture), the send button, and the confirm dialog it links (shown after a gift goes out).
+// picture), the send button, and the confirm dialog it links (shown after a gift goes out); the side menu's
+// messages button and the messages dialog it opens (the gifts friends sent, each with its collect button).
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using UnityEngine;
@@ -46,6 +47,24 @@ namespace DorveRo.Host.Prefabs
             gift.sliderItem = cell;
             gift.sliderList = list;
             gift.confirmDialog = confirm;
+
+            // The side menu's messages button (in the shell's MainMenu prefab; its menu's Awake hooks it up).
+            GameObject menu = ((GameObject)Resources.Load("Bundles/main/prefabs/widgets/MainMenu")).transform.Find("MenuUI").gameObject;
+            Button(menu, "Slider/anchor/ui/MessagesButton");
+
+            GameObject giftRow = PlayerLoop.NewPrefab("InboxGiftItem");
+            Text(giftRow, "NameText");
+            Text(giftRow, "ChipAmountText");
+            Button(giftRow, "CollectButton");
+            GameObject inbox = Prefab.Main("prefabs/Dialogs/Meta/Inbox/InboxDialog");
+            Text(inbox, "Body/NP-titleText").text = "MESSAGES";
+            Text(inbox, "Body/EmptyText").text = "You have no messages.";
+            InboxDialog inboxDialog = Dialog<InboxDialog>(inbox, new string[0], new[] { "NP-closeButton" });
+            inbox.transform.Find("Body/NP-closeButton").localPosition = new Vector3(400f, 300f, 0f);   // the top right corner, clear of the list
+            inboxDialog.giftItem = giftRow;
+            inboxDialog.giftList = Prefab.Child(inbox, "Body/GiftList");
+            inboxDialog.giftList.transform.localPosition = new Vector3(0f, 0f, -1f);   // in front of the view behind the dialog
+            inboxDialog.emptyText = inbox.transform.Find("Body/EmptyText").gameObject;
         }
 
         /// <summary>A profile picture (ProfilePicController) with the ring, level placard, default image and image plane its Awake finds.</summary>

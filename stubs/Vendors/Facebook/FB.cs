@@ -5,10 +5,16 @@
 //   (Application.persistentDataPath) and read back at Init, as the SDK keeps its access token;
 // - Graph API calls answer on the next frame from the local user: "me" (id, name), "me/permissions",
 //   "me/friends" (the friends named by the environment variable DORVERO_FB_FRIENDS, "id:Name,id:Name";
-//   none when unset), a user id (id, name), batch requests (one {"code":200,"body":...} per entry), other
-//   list edges an empty "data" list, anything else an empty object; without a session an OAuth error;
+//   none when unset), "me/apprequests" (the held app requests sent to the local user), a user id (id,
+//   name), batch requests (one {"code":200,"body":...} per entry), other list edges an empty "data" list,
+//   anything else an empty object; a DELETE of a request id removes that request; without a session an
+//   OAuth error;
 // - AppRequest answers a new request id and the recipients (cancelled when no recipient is given, as the
 //   friend picker would be closed);
+// - the app requests are held as Facebook holds them, in the data folder (facebook-apprequests.json, a JSON
+//   list of Graph apprequest nodes: id, from {id, name}, to {id, name}, message, data, created_time): those
+//   the local user sends (one a recipient) and those that friends send to the local user, which their apps
+//   put there;
 // - Canvas.Pay never charges: the payment dialog answers cancelled;
 // - app events and purchases are logged as records (VendorStandIns.VendorLog, "Facebook").
 using System;
@@ -26,6 +32,7 @@ namespace Facebook.Unity
         private const string UserIdKey = "FacebookStandIn.UserId";
         private const string PluginObjectName = "UnityFacebookSDKPlugin";
         private const string SessionFile = "facebook-session.json";
+        private const string RequestsFile = "facebook-apprequests.json";
         private static int nextRequest = 1;
 
         private FB() { }
@@ -112,6 +119,24 @@ namespace Facebook.Unity
                 answer["to"] = recipients.Cast<object>().ToList();
             }
             VendorLog.Record("Facebook", "AppRequest title=" + title + " message=" + message + " data=" + data + " to=" + string.Join(",", recipients.ToArray()));
+            AccessToken session = AccessToken.CurrentAccessToken;
+            if (recipients.Count > 0 && session != null)
+            {
+                List<object> held = HeldRequests();
+                foreach (string id in recipients)
+                {
+                    string name;
+                    Friends().TryGetValue(id, out name);
+                    held.Add(new Dictionary<string, object>
+                    {
+                        { "id", answer["request"] + "_" + id },
+                        { "from", new Dictionary<string, object> { { "id", session.UserId }, { "name", "Player " + session.UserId } } },
+                        { "to", new Dictionary<string, object> { { "id", id }, { "name", name ?? "Friend " + id } } },
+                        { "message", message }, { "data", data }, { "created_time", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss+0000", CultureInfo.InvariantCulture) },
+                    });
+                }
+                KeepRequests(held);
+            }
             string raw = MiniJSON.Json.Serialize(answer);
             VendorDispatcher.Post(() =>
             {
@@ -229,7 +254,10 @@ namespace Facebook.Unity
         private static string NodeAnswer(string path, HttpMethod method, AccessToken session)
         {
             if (method == HttpMethod.DELETE)
+            {
+                KeepRequests(HeldRequests().Where(r => !path.Equals(RequestField(r, null, "id"))).ToList());
                 return "{\"success\":true}";
+            }
             if (path == "me" || path == session.UserId)
             {
                 var me = new Dictionary<string, object>();
@@ -246,6 +274,11 @@ namespace Facebook.Unity
                     { "data", data },
                     { "summary", new Dictionary<string, object> { { "total_count", (long)data.Count } } },
                 });
+            }
+            if (path == "me/apprequests")
+            {
+                var data = HeldRequests().Where(r => session.UserId.Equals(RequestField(r, "to", "id"))).ToList();
+                return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "data", data } });
             }
             if (path == "me/permissions")
             {
@@ -265,6 +298,28 @@ namespace Facebook.Unity
                 return MiniJSON.Json.Serialize(node);
             }
             return "{}";
+        }
+
+        /// <summary>The held app requests (Graph apprequest nodes); none when the file is missing.</summary>
+        private static List<object> HeldRequests()
+        {
+            string file = Path.Combine(Application.persistentDataPath, RequestsFile);
+            return (File.Exists(file) ? MiniJSON.Json.Deserialize(File.ReadAllText(file)) as List<object> : null) ?? new List<object>();
+        }
+
+        private static void KeepRequests(List<object> requests)
+        {
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, RequestsFile), MiniJSON.Json.Serialize(requests));
+        }
+
+        /// <summary>A field of a request node, or of its part ("from", "to"), as text; null when missing.</summary>
+        private static string RequestField(object request, string part, string field)
+        {
+            var node = request as IDictionary<string, object>;
+            object value = null;
+            if (node != null && part != null && node.TryGetValue(part, out value))
+                node = value as IDictionary<string, object>;
+            return node != null && node.TryGetValue(field, out value) && value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : null;
         }
 
         /// <summary>The local user's friends: DORVERO_FB_FRIENDS = "id:Name,id:Name" (id to name).</summary>
@@ -304,7 +359,9 @@ namespace Facebook.Unity
                 string p = relative;
                 int q = p.IndexOf('?');
                 if (q >= 0) p = p.Substring(0, q);
-                string body = m == HttpMethod.DELETE ? "true" : NodeAnswer(p.Trim('/'), m, session);
+                string body = NodeAnswer(p.Trim('/'), m, session);
+                if (m == HttpMethod.DELETE)
+                    body = "true";
                 answers.Add(new Dictionary<string, object> { { "code", 200L }, { "headers", new List<object>() }, { "body", body } });
             }
             return MiniJSON.Json.Serialize(answers);

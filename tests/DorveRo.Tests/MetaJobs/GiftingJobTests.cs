@@ -5,13 +5,18 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using DorveRo.Network;
+using DorveRo.Social;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
 {
-    /// <summary>Gifting chips to a friend: the gift dialog a purchase opens, a friend picked, the gift sent as a Facebook app request.</summary>
+    /// <summary>
+    /// Gifting chips to a friend: the gift dialog a purchase opens, a friend picked, the gift sent as a Facebook app request;
+    /// and a gift a friend sent, collected from the side menu's messages.
+    /// </summary>
     public class GiftingJobTests : IDisposable
     {
         readonly Game game;
@@ -70,6 +75,46 @@ namespace DorveRo.Tests.MetaJobs
             string requests = File.ReadAllText(Path.Combine(PlayerLoop.PersistentDataPath, "vendor-records", "Facebook.log"));
             Assert.Contains("AppRequest", requests);
             Assert.Contains("to=1002", requests);
+        }
+
+        [Fact]
+        public void A_gift_a_friend_sent_is_collected_from_the_side_menus_messages_and_its_chips_reach_the_top_bar()
+        {
+            game.ToHome();
+            RewardsJobTests.SignIn(game);
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.name.StartsWith("FacebookDeviceSyncedDialog")));
+            Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
+            // Ann's purchase made a gift on the server; her app request, which carries it, is held for the player by Facebook.
+            game.Server.State.Gifts["ann-gift"] = 5000;
+            string gift = JsonConvert.SerializeObject(new FBRequestData(FBRequestData.FBAppRequestPlatform.facebook, FBRequestData.FBAppRequestType.gift,
+                JsonConvert.SerializeObject(new GiftingDataInfo("ann-gift", 5000))));
+            string held = Path.Combine(PlayerLoop.PersistentDataPath, "facebook-apprequests.json");
+            File.WriteAllText(held, JsonConvert.SerializeObject(new[] { new Dictionary<string, object>
+            {
+                { "id", "7001_" + Facebook.Unity.AccessToken.CurrentAccessToken.UserId },
+                { "from", new { id = "1001", name = "Ann Lee" } },
+                { "to", new { id = Facebook.Unity.AccessToken.CurrentAccessToken.UserId, name = "Me" } },
+                { "message", "Ann Lee sent you a gift of 5000!" }, { "data", gift }, { "created_time", DateTime.UtcNow.ToString("o") },
+            } }));
+            long credits = game.Player.Credits;
+
+            // The side menu's messages button lists Ann's gift; its collect pays it in.
+            Home.Press(Home.Button(UnityEngine.Object.FindObjectOfType<MainMenu>(), "MessagesButton"));
+            InboxDialog inbox = null;
+            Assert.True(game.RunUntil(() => (inbox = DialogManager.GetInstance().activeDialog as InboxDialog) != null && inbox.giftList.transform.childCount == 1));
+            Transform row = inbox.giftList.transform.GetChild(0);
+            Assert.Equal("Ann Lee", row.Find("NameText").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("5,000", row.Find("ChipAmountText").GetComponent<tk2dTextMesh>().text);
+            Assert.False(inbox.emptyText.activeSelf);
+            BaseButton collect = row.Find("CollectButton").GetComponent<BaseButton>();
+            // Shown once its opening has grown it to its size.
+            Assert.True(game.RunUntil(() => Time.timeScale == 0 && inbox.BodyObject.transform.localScale == Vector3.one && GuiWidgetManager.GetInstance().IsInputEnabled() && collect.IsAcceptingInput));
+            RewardsJobTests.Touch(collect);
+            Assert.True(game.RunUntil(() => inbox.emptyText.activeSelf && ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits), "the gift's chips did not reach the top bar");
+            Assert.Equal(credits + 5000, game.Player.Credits);
+            Assert.Empty(game.Server.State.Gifts);
+            Assert.True(game.RunUntil(() => !File.ReadAllText(held).Contains("Ann Lee")), "the collected request was not answered");
         }
     }
 }

@@ -262,6 +262,7 @@ namespace DorveRo.Social
 					}
 					// Total is recomputed as kept plus pruned, since pruning replaced the list.
 					Trace.TraceInformation("[FBAppRequestManager] -RetrieveFBAppRequests finished - gift Requests Pruned: " + numPrunedRequests + " of " + (this.giftRequests.Count + numPrunedRequests));
+					DorveRo.MyVegas.Mobile.Meta.Events.EventController.TriggerEvent(DorveRo.MyVegas.Mobile.Meta.Events.GiftingEvents.receivedGift, this.giftRequests);
 				}
 				else
 				{
@@ -278,7 +279,31 @@ namespace DorveRo.Social
 
 		internal void RetrieveFBAppRequests(string accessToken)
 		{
+			// The requests of an earlier retrieval are read again, not kept twice (a second copy would be pruned and deleted).
+			this.ClearData();
 			FB.API ("me/apprequests", Facebook.Unity.HttpMethod.GET, FBAppRequestResponseCallback, new Dictionary<string, string>() { {"access_token", accessToken} });
+		}
+
+		/// <summary>
+		/// The gift a gift request carries: the GiftingDataInfo of the sender's purchase.
+		/// </summary>
+		public static GiftingDataInfo GiftOf(FBAppRequest giftRequest)
+		{
+			return JsonConvert.DeserializeObject<GiftingDataInfo>(giftRequest.RequestData.Data);
+		}
+
+		/// <summary>
+		/// Collects the gift of a request on the server; once its chips are paid in, the request is
+		/// answered (deleted from Facebook) and the handler gets the balances.
+		/// </summary>
+		internal void CollectGift(FBAppRequest giftRequest, Action<DorveRo.Network.Models.Balances> collectedHandler)
+		{
+			DotNetMobileServer.GetInstance().Gift_Claim(GiftOf(giftRequest), balances =>
+				{
+					this.ResolveRequests(new List<FBAppRequest> { giftRequest });
+					collectedHandler(balances);
+				},
+				() => Trace.TraceError("[FBAppRequestManager] - CollectGift: the gift from " + giftRequest.FromName + " was refused"));
 		}
 
 		private void FBAppRequestResponseCallback(IGraphResult result)

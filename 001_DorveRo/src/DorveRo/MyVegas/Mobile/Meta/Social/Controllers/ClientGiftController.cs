@@ -83,6 +83,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers
                     appRequestController.SendGiftEventCallback(giftData, friendInfo, friendLevel);
                 });
             EventController.OnEvent("GetSuggestedFriends", GetSuggestedFriends);
+            EventController.OnEvent<List<FBAppRequest>>("ReceivedGiftInbox", ShowInbox);
             EventController.OnEvent("GetFBAppRequests", () =>
             {
                 if (FB.IsLoggedIn)
@@ -122,6 +123,28 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers
                     JsonConvert.SerializeObject(new Dictionary<string, object> { { "Friends", friends } }));
                 EventController.TriggerEvent("SuggestedFriendsReceived", giftingFriends);
             }, new Dictionary<string, string>() { { "access_token", AccessToken.CurrentAccessToken.TokenString } });
+        }
+
+        /* Shows the gifts that friends sent (their app requests) in the messages dialog; a gift's
+         * collect pays its chips in and brings the top bar's chip meter to the server's balance.
+         */
+        private void ShowInbox(List<FBAppRequest> giftRequests)
+        {
+            DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/Meta/Inbox/InboxDialog",
+                (Dialog d) =>
+                {
+                    InboxDialog inbox = d as InboxDialog;
+                    if (inbox != null)
+                    {
+                        inbox.ShowGifts(giftRequests, (FBAppRequest giftRequest, System.Action collected) =>
+                            appRequestController.CollectGift(giftRequest, (DorveRo.Network.Models.Balances balances) =>
+                            {
+                                PlayerProgressManager.GetInstance().UpdateBalances(balances);
+                                EventManager.OnUpdateChipDisplay(true, true);
+                                collected();
+                            }));
+                    }
+                }, DialogManager.DialogTagEnum.None, null, false);
         }
 
         /* Call back when send gift to facebook id returns success, now
