@@ -32,7 +32,7 @@ namespace DorveRo.Host.Prefabs
             xp.AddComponent<XpIconsFly>();
             foreach (string effect in new[] { "ExpExplosion", "ExpDooberHit", "ExpMeterEffect" })
                 Prefab.Main("prefabs/widgets/" + effect);
-            Prefab.Main("prefabs/widgets/ChipWinMedium").AddComponent<tk2dTextMesh>();
+            // Its text, ChipWinMedium, is the slot chip win's (Machines/MegaLucky.cs).
 
             Prefab.Main("prefabs/tutorial/TutorialCardEffect");
             Prefab.Main("prefabs/widgets/Level_Up_Effect");

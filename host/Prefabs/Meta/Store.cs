@@ -60,9 +60,9 @@ namespace DorveRo.Host.Prefabs
             packDialog.PackageBonusTextObject = Text(pack, "Body/BonusText").gameObject;
 
             GameObject success = Store("prefabs/Dialogs/SuccessfulChipPurchaseDialog");
-            // Its chip stack's chips fly to the top bar's chip meter as it closes (their hit there rolls the meter up).
+            // Its chip stack's chips fly to the top bar's chip meter as it closes (their hit there, Awards.cs's
+            // Doober_Hit_Single, rolls the meter up).
             Sprite(success, "Body/NP-ChipStack/Chip");
-            Prefab.Main("prefabs/widgets/Doober_Hit_Single");
             Dialog<SuccessfulChipPurchaseDialog>(success, new[] { "DynamicText" }, new[] { "NP-okButton" });
 
             // The bonus wheel of a bought bundle: before the spin its buy button, after it the summary; its wheel
