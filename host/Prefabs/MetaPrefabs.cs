@@ -17,6 +17,7 @@ namespace DorveRo.Host.Prefabs
             RegisterGifting();
             RegisterAdventure();
             RegisterLevelUp();
+            RegisterPromos();
         }
 
         /// <summary>A dialog prefab: its component on the root, looked up after the parts its Awake finds below Body.</summary>

@@ -40,7 +40,12 @@ namespace DorveRo.Host.Prefabs
             watch.messageName = "OnPress";
             video.AddComponent<VideoAdButtonController>();
 
-            Prefab.Main("prefabs/widgets/PromoBanner").AddComponent<PromoBanner>();
+            // The bottom banner: its store view (the served banner art is put there) with the store button, and
+            // the promo view it hides as the art loads.
+            GameObject banner = Prefab.Main("prefabs/widgets/PromoBanner");
+            Button<ScalingButton>(banner, "StoreView/StoreBtn");
+            Prefab.Child(banner, "PromoView");
+            banner.AddComponent<PromoBanner>();
 
             GameObject tip = Prefab.New("Prefabs/Widgets/Tooltip");
             GameObject down = Prefab.Child(tip, "DownPointer"), up = Prefab.Child(tip, "UpPointer");

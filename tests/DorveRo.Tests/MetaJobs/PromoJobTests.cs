@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using DorveRo.Host;
+using DorveRo.Analytics;
 using DorveRo.LiteConfig;
 using FlatBuffers;
+using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
@@ -22,7 +24,12 @@ namespace DorveRo.Tests.MetaJobs
             game.Dispose();
         }
 
-        /// <summary>The backend's assets with a lite config that names an event blocker, a timed promotion and a bottom banner for promo SALE.</summary>
+        const string TargetGame = "SparklingNightlife";
+
+        /// <summary>
+        /// The backend's assets with a lite config that names an event blocker (its call to action a game), a timed
+        /// promotion and a bottom banner for promo SALE, and the art of the banner and the blocker in its content folder.
+        /// </summary>
         static string AssetsWithPromos()
         {
             string folder = Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName());
@@ -41,7 +48,8 @@ namespace DorveRo.Tests.MetaJobs
             var timed = TimedPromotion.CreateTimedPromotion(builder, builder.CreateString("SALE"), TimedPromotion.CreateGroupsVector(builder, timedGroups));
             var bannerGroup = BottomBannerGroup.CreateBottomBannerGroup(builder, builder.CreateString("B"), builder.CreateString("banner_sale"), 0, builder.CreateString("banner_sale_asset"));
             var banner = BottomBanner.CreateBottomBanner(builder, builder.CreateString("SALE"), BottomBanner.CreateGroupsVector(builder, new[] { bannerGroup }));
-            var eventGroup = EventGroup.CreateEventGroup(builder, builder.CreateString("B"), builder.CreateString("event_sale"));
+            var eventGroup = EventGroup.CreateEventGroup(builder, builder.CreateString("B"), builder.CreateString("event_sale"), builder.CreateString("Big sale"),
+                builder.CreateString("Today only"), builder.CreateString("Play now"), CallToActionId.Game, builder.CreateString(TargetGame), 0, builder.CreateString("event_sale_art"));
             var blocker = EventBlocker.CreateEventBlocker(builder, builder.CreateString("SALE"), 1, EventBlocker.CreateGroupsVector(builder, new[] { eventGroup }));
             VectorOffset blockerVector = GarvetraDataModel.CreateEventBlockersVector(builder, new[] { blocker });
             VectorOffset timedVector = GarvetraDataModel.CreateTimedPromotionsVector(builder, new[] { timed });
@@ -54,20 +62,53 @@ namespace DorveRo.Tests.MetaJobs
             GarvetraDataModel.FinishGarvetraDataModelBuffer(builder, GarvetraDataModel.EndGarvetraDataModel(builder));
             string config = Directory.GetFiles(folder, "config.bin", SearchOption.AllDirectories).Single();
             File.WriteAllBytes(config, builder.SizedByteArray());
+            // A blank 3x2 PNG as each promo's art.
+            string content = Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(config)), "content")).FullName;
+            foreach (string art in new[] { "banner_sale_asset", "event_sale_art" })
+                File.WriteAllBytes(Path.Combine(content, art), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAYAAACddGYaAAAAC0lEQVR4nGNgwAUAABoAAbw84EEAAAAASUVORK5CYII="));
             return folder;
         }
 
         [Fact]
-        public void The_downloaded_config_and_the_players_promo_group_start_the_event_and_timed_promos_and_the_bottom_banner()
+        public void The_players_promo_group_shows_the_bottom_banner_with_its_art_whose_store_button_opens_the_sales_store_and_the_event_blocker_whose_button_opens_its_game()
         {
             PromoManager promos = PromoManager.GetInstance();
-            PromotionGroup group = promos.timedPromoController.GetActiveTimedPromoGroup();
-            Assert.Equal("store_sale", group.BundleId);
+            Assert.Equal("store_sale", promos.timedPromoController.GetActiveTimedPromoGroup().BundleId);
             Assert.InRange(promos.timedPromoController.GetTimeRemainingInPromotion().TotalMinutes, 115, 120);
             Assert.Equal(ConfigManager.Config.GetBundleForStore("store_sale"), promos.timedPromoController.GetBundle());
-            Assert.Equal("banner_sale_asset", promos.bottomBannerController.CurrentPromoBanner);
-            Assert.Equal("B", Assert.Single(promos.eventPromoController.GetActiveEventPromotion()).Group.GroupId);
-            Assert.Equal(ConfigManager.Config.GetBundleForPromoBlocker("event_sale"), promos.eventPromoController.GetBundle());
+
+            // The Home view's bottom banner shows the served art in its store view; its store button asks for the store.
+            game.ToHome();
+            PromoBanner banner = null;
+            Transform art = null;
+            Assert.True(game.RunUntil(() => (banner = UnityEngine.Object.FindObjectOfType<PromoBanner>()) != null
+                && (art = banner.transform.Find("StoreView/BannerPromoImage")) != null && art.gameObject.activeInHierarchy), "the banner shows no art");
+            Assert.Equal(3, art.GetComponent<Renderer>().material.mainTexture.width);
+            BaseButton store = banner.transform.Find("StoreView/StoreBtn").GetComponent<BaseButton>();
+            Assert.True(store.gameObject.activeInHierarchy && store.IsAcceptingInput);
+            AnalyticsConfig.LastStoreViewSource = null;
+            Home.Press(store);
+            Assert.Equal("Home_PromoBanner", AnalyticsConfig.LastStoreViewSource);
+
+            // The next start's Home view (its Facebook blocker declined before) opens with the event blocker: the
+            // group's texts and art; its button takes the player to the games view, on the page of its game.
+            game.Restart();
+            game.ToHome(declineBlockers: false);
+            EventBlockerDialog blocker = null;
+            Assert.True(game.RunUntil(() => (blocker = DialogManager.GetInstance().activeDialog as EventBlockerDialog) != null
+                && blocker.BodyObject.transform.Find("CallToActionButton").GetComponent<BaseButton>().IsAcceptingInput), "no event blocker");
+            Transform body = blocker.BodyObject.transform;
+            Assert.Equal("BIG SALE", body.Find("DialogTitle").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("TODAY ONLY", body.Find("DialogSubtitle").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("Play now", body.Find("CallToActionButton/Text").GetComponent<tk2dTextMesh>().text);
+            Transform image = body.Find("InnerTextBackground/eventBlockerPromoImage");
+            Assert.True(image.gameObject.activeInHierarchy);
+            Assert.Equal(2, image.GetComponent<Renderer>().material.mainTexture.height);
+
+            Home.Press(body.Find("CallToActionButton").GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => Home.Screen is GamesView games && !ViewManager.GetInstance().GetViewController().isTransitioning
+                && games.GetActivePageCards().Any(c => c.GetComponent<SlotsGameCard>().GetGameName() == TargetGame)), "the blocker's button did not open its game's page");
+            Assert.Null(DialogManager.GetInstance().activeDialog);
         }
     }
 }
