@@ -24,10 +24,8 @@ namespace DorveRo.Tests.MetaJobs
             game.Dispose();
         }
 
-        const string TargetGame = "SparklingNightlife";
-
         /// <summary>
-        /// The backend's assets with a lite config that names an event blocker (its call to action a game), a timed
+        /// The backend's assets with a lite config that names an event blocker (its call to action the rewards), a timed
         /// promotion and a bottom banner for promo SALE, and the art of the banner and the blocker in its content folder.
         /// </summary>
         static string AssetsWithPromos()
@@ -49,7 +47,7 @@ namespace DorveRo.Tests.MetaJobs
             var bannerGroup = BottomBannerGroup.CreateBottomBannerGroup(builder, builder.CreateString("B"), builder.CreateString("banner_sale"), 0, builder.CreateString("banner_sale_asset"));
             var banner = BottomBanner.CreateBottomBanner(builder, builder.CreateString("SALE"), BottomBanner.CreateGroupsVector(builder, new[] { bannerGroup }));
             var eventGroup = EventGroup.CreateEventGroup(builder, builder.CreateString("B"), builder.CreateString("event_sale"), builder.CreateString("Big sale"),
-                builder.CreateString("Today only"), builder.CreateString("Play now"), CallToActionId.Game, builder.CreateString(TargetGame), 0, builder.CreateString("event_sale_art"));
+                builder.CreateString("Today only"), builder.CreateString("See rewards"), CallToActionId.Rewards, default(StringOffset), 0, builder.CreateString("event_sale_art"));
             var blocker = EventBlocker.CreateEventBlocker(builder, builder.CreateString("SALE"), 1, EventBlocker.CreateGroupsVector(builder, new[] { eventGroup }));
             VectorOffset blockerVector = GarvetraDataModel.CreateEventBlockersVector(builder, new[] { blocker });
             VectorOffset timedVector = GarvetraDataModel.CreateTimedPromotionsVector(builder, new[] { timed });
@@ -70,7 +68,7 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         [Fact]
-        public void The_players_promo_group_shows_the_bottom_banner_with_its_art_whose_store_button_opens_the_sales_store_and_the_event_blocker_whose_button_opens_its_game()
+        public void The_players_promo_group_shows_the_bottom_banner_with_its_art_whose_store_button_opens_the_sales_store_and_the_event_blocker_whose_button_opens_the_rewards()
         {
             PromoManager promos = PromoManager.GetInstance();
             Assert.Equal("store_sale", promos.timedPromoController.GetActiveTimedPromoGroup().BundleId);
@@ -91,7 +89,7 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Equal("Home_PromoBanner", AnalyticsConfig.LastStoreViewSource);
 
             // The next start's Home view (its Facebook blocker declined before) opens with the event blocker: the
-            // group's texts and art; its button takes the player to the games view, on the page of its game.
+            // group's texts and art; its button takes the player to the rewards.
             game.Restart();
             game.ToHome(declineBlockers: false);
             EventBlockerDialog blocker = null;
@@ -100,14 +98,13 @@ namespace DorveRo.Tests.MetaJobs
             Transform body = blocker.BodyObject.transform;
             Assert.Equal("BIG SALE", body.Find("DialogTitle").GetComponent<tk2dTextMesh>().text);
             Assert.Equal("TODAY ONLY", body.Find("DialogSubtitle").GetComponent<tk2dTextMesh>().text);
-            Assert.Equal("Play now", body.Find("CallToActionButton/Text").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("See rewards", body.Find("CallToActionButton/Text").GetComponent<tk2dTextMesh>().text);
             Transform image = body.Find("InnerTextBackground/eventBlockerPromoImage");
             Assert.True(image.gameObject.activeInHierarchy);
             Assert.Equal(2, image.GetComponent<Renderer>().material.mainTexture.height);
 
             Home.Press(body.Find("CallToActionButton").GetComponent<BaseButton>());
-            Assert.True(game.RunUntil(() => Home.Screen is GamesView games && !ViewManager.GetInstance().GetViewController().isTransitioning
-                && games.GetActivePageCards().Any(c => c.GetComponent<SlotsGameCard>().GetGameName() == TargetGame)), "the blocker's button did not open its game's page");
+            Assert.True(game.RunUntil(() => Home.Screen is SlotsRewardsView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the blocker's button did not open the rewards");
             Assert.Null(DialogManager.GetInstance().activeDialog);
         }
     }
