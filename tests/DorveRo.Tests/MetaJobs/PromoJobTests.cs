@@ -4,6 +4,7 @@ using System.Linq;
 using DorveRo.Host;
 using DorveRo.Analytics;
 using DorveRo.LiteConfig;
+using DorveRo.Tests.SlotJobs;
 using FlatBuffers;
 using UnityEngine;
 using Xunit;
@@ -25,7 +26,7 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         /// <summary>
-        /// The backend's assets with a lite config that names an event blocker (its call to action the rewards), a timed
+        /// The backend's assets with a lite config that names an event blocker (its call to action the rewards, shown once a day), a timed
         /// promotion and a bottom banner for promo SALE, and the art of the banner and the blocker in its content folder.
         /// </summary>
         static string AssetsWithPromos()
@@ -47,7 +48,7 @@ namespace DorveRo.Tests.MetaJobs
             var bannerGroup = BottomBannerGroup.CreateBottomBannerGroup(builder, builder.CreateString("B"), builder.CreateString("banner_sale"), 0, builder.CreateString("banner_sale_asset"));
             var banner = BottomBanner.CreateBottomBanner(builder, builder.CreateString("SALE"), BottomBanner.CreateGroupsVector(builder, new[] { bannerGroup }));
             var eventGroup = EventGroup.CreateEventGroup(builder, builder.CreateString("B"), builder.CreateString("event_sale"), builder.CreateString("Big sale"),
-                builder.CreateString("Today only"), builder.CreateString("See rewards"), CallToActionId.Rewards, default(StringOffset), 0, builder.CreateString("event_sale_art"));
+                builder.CreateString("Today only"), builder.CreateString("See rewards"), CallToActionId.Rewards, default(StringOffset), 24, builder.CreateString("event_sale_art"));
             var blocker = EventBlocker.CreateEventBlocker(builder, builder.CreateString("SALE"), 1, EventBlocker.CreateGroupsVector(builder, new[] { eventGroup }));
             VectorOffset blockerVector = GarvetraDataModel.CreateEventBlockersVector(builder, new[] { blocker });
             VectorOffset timedVector = GarvetraDataModel.CreateTimedPromotionsVector(builder, new[] { timed });
@@ -68,25 +69,24 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         [Fact]
-        public void The_players_promo_group_shows_the_bottom_banner_with_its_art_whose_store_button_opens_the_sales_store_and_the_event_blocker_whose_button_opens_the_rewards()
+        public void The_players_promo_group_shows_the_sales_countdown_the_event_blocker_whose_button_opens_the_rewards_and_the_bottom_banner_with_its_art_whose_button_asks_for_the_store()
         {
             PromoManager promos = PromoManager.GetInstance();
-            Assert.Equal("store_sale", promos.timedPromoController.GetActiveTimedPromoGroup().BundleId);
-            Assert.InRange(promos.timedPromoController.GetTimeRemainingInPromotion().TotalMinutes, 115, 120);
             Assert.Equal(ConfigManager.Config.GetBundleForStore("store_sale"), promos.timedPromoController.GetBundle());
 
-            // The Home view's bottom banner shows the served art in its store view; its store button asks for the store.
-            game.ToHome();
-            PromoBanner banner = null;
-            Transform art = null;
-            Assert.True(game.RunUntil(() => (banner = UnityEngine.Object.FindObjectOfType<PromoBanner>()) != null
-                && (art = banner.transform.Find("StoreView/BannerPromoImage")) != null && art.gameObject.activeInHierarchy), "the banner shows no art");
-            Assert.Equal(3, art.GetComponent<Renderer>().material.mainTexture.width);
-            BaseButton store = banner.transform.Find("StoreView/StoreBtn").GetComponent<BaseButton>();
-            Assert.True(store.gameObject.activeInHierarchy && store.IsAcceptingInput);
-            AnalyticsConfig.LastStoreViewSource = null;
-            Home.Press(store);
-            Assert.Equal("Home_PromoBanner", AnalyticsConfig.LastStoreViewSource);
+            // The timed sale: a spin the balance can't pay opens the insufficient funds dialog, whose store button
+            // shows the sale's time left (two hours from the start) and takes the player to the store.
+            SlotGame slot = SlotGame.Open(game, "ChinaShores");
+            PlayerProgressManager.GetInstance().SetCreditsBalance(slot.View.GetSpinCost() - 1);
+            slot.Spin();
+            InsufficientFundsDialog funds = null;
+            Assert.True(game.RunUntil(() => (funds = DialogManager.GetInstance().activeDialog as InsufficientFundsDialog) != null
+                && funds.BodyObject.transform.Find("Base/NP-visitStoreButton").GetComponent<BaseButton>().IsAcceptingInput), "no funds dialog");
+            Transform visitStore = funds.BodyObject.transform.Find("Base/NP-visitStoreButton");
+            Transform countdown = visitStore.Find("TimerAlertBanner/AlertCountText");
+            Assert.True(game.RunUntil(() => countdown.gameObject.activeInHierarchy && countdown.GetComponent<tk2dTextMesh>().text.StartsWith("01:5")), "the sale's countdown is not shown");
+            Home.Press(visitStore.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => funds == null), "the store button did not close the dialog for the store");
 
             // The next start's Home view (its Facebook blocker declined before) opens with the event blocker: the
             // group's texts and art; its button takes the player to the rewards.
@@ -102,10 +102,24 @@ namespace DorveRo.Tests.MetaJobs
             Transform image = body.Find("InnerTextBackground/eventBlockerPromoImage");
             Assert.True(image.gameObject.activeInHierarchy);
             Assert.Equal(2, image.GetComponent<Renderer>().material.mainTexture.height);
-
             Home.Press(body.Find("CallToActionButton").GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => Home.Screen is SlotsRewardsView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the blocker's button did not open the rewards");
             Assert.Null(DialogManager.GetInstance().activeDialog);
+
+            // The next start's Home view (the blocker not again within its day) shows the bottom banner with the served
+            // art in its store view; its store button asks for the store.
+            game.Restart();
+            game.ToHome();
+            Assert.Null(DialogManager.GetInstance().activeDialog);
+            PromoBanner banner = null;
+            Transform art = null;
+            Assert.True(game.RunUntil(() => (banner = UnityEngine.Object.FindObjectOfType<PromoBanner>()) != null
+                && (art = banner.transform.Find("StoreView/BannerPromoImage")) != null && art.gameObject.activeInHierarchy), "the banner shows no art");
+            Assert.Equal(3, art.GetComponent<Renderer>().material.mainTexture.width);
+            BaseButton store = banner.transform.Find("StoreView/StoreBtn").GetComponent<BaseButton>();
+            Assert.True(game.RunUntil(() => store.gameObject.activeInHierarchy && store.IsAcceptingInput), "the banner's store button takes no press");
+            Home.Press(store);
+            Assert.Equal("Home_PromoBanner", AnalyticsConfig.LastStoreViewSource);
         }
     }
 }
