@@ -82,11 +82,11 @@ namespace DorveRo.Tests.Bonus
             // The top bar's running meter, tapped, shows the double XP message, which its OK closes.
             DoubleXPMeter meter = UnityEngine.Object.FindObjectOfType<DoubleXPMeter>();
             BaseButton running = meter.RunningBodyObject.GetComponent<BaseButton>();
-            Assert.True(lobby.RunUntil(() => meter.RunningBodyObject.activeInHierarchy && running.IsAcceptingInput), "the running meter takes no tap");
+            Assert.True(lobby.RunUntil(() => meter.RunningBodyObject.activeInHierarchy && running.IsAcceptingInput && GuiWidgetManager.GetInstance().IsInputEnabled()), "the running meter takes no tap");
             Home.Press(running);
             Dialog message = null;
             Assert.True(lobby.RunUntil(() => (message = DialogManager.GetInstance().activeDialog) != null && message.name.StartsWith("DoubleXPMessageDialog")
-                && message.okButton.GetComponent<BaseButton>().IsAcceptingInput), "no double XP message");
+                && message.okButton.GetComponent<BaseButton>().IsAcceptingInput && GuiWidgetManager.GetInstance().IsInputEnabled()), "no double XP message");
             Home.Press(message.okButton.GetComponent<BaseButton>());
             Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog == null), "the double XP message did not close");
         }

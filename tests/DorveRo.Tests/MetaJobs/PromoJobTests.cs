@@ -68,33 +68,38 @@ namespace DorveRo.Tests.MetaJobs
             return folder;
         }
 
-        [Fact]
-        public void The_players_promo_group_shows_the_sales_countdown_the_event_blocker_whose_button_opens_the_rewards_and_the_bottom_banner_with_its_art_whose_button_asks_for_the_store()
+        /// <summary>The button takes a finger's press: shown, its own input on and the screen's input not held.</summary>
+        bool Pressable(Transform button)
         {
-            PromoManager promos = PromoManager.GetInstance();
-            Assert.Equal(ConfigManager.Config.GetBundleForStore("store_sale"), promos.timedPromoController.GetBundle());
+            return button.gameObject.activeInHierarchy && button.GetComponent<BaseButton>().IsAcceptingInput && GuiWidgetManager.GetInstance().IsInputEnabled();
+        }
 
-            // The timed sale: a spin the balance can't pay opens the insufficient funds dialog, whose store button
-            // shows the sale's time left (two hours from the start) and takes the player to the store.
-            SlotGame slot = SlotGame.Open(game, "ChinaShores");
-            PlayerProgressManager.GetInstance().SetCreditsBalance(slot.View.GetSpinCost() - 1);
-            slot.Spin();
-            InsufficientFundsDialog funds = null;
-            Assert.True(game.RunUntil(() => (funds = DialogManager.GetInstance().activeDialog as InsufficientFundsDialog) != null
-                && funds.BodyObject.transform.Find("Base/NP-visitStoreButton").GetComponent<BaseButton>().IsAcceptingInput), "no funds dialog");
-            Transform visitStore = funds.BodyObject.transform.Find("Base/NP-visitStoreButton");
-            Transform countdown = visitStore.Find("TimerAlertBanner/AlertCountText");
-            Assert.True(game.RunUntil(() => countdown.gameObject.activeInHierarchy && countdown.GetComponent<tk2dTextMesh>().text.StartsWith("01:5")), "the sale's countdown is not shown");
-            Home.Press(visitStore.GetComponent<BaseButton>());
-            Assert.True(game.RunUntil(() => funds == null), "the store button did not close the dialog for the store");
+        [Fact]
+        public void The_players_promo_group_shows_the_bottom_banner_with_its_art_the_event_blocker_whose_button_opens_the_rewards_and_the_sales_countdown_on_the_way_to_the_store()
+        {
+            Assert.Equal(ConfigManager.Config.GetBundleForStore("store_sale"), PromoManager.GetInstance().timedPromoController.GetBundle());
+
+            // The Home view's bottom banner shows the served art in its store view; its store button asks for the store.
+            game.ToHome();
+            PromoBanner banner = null;
+            Transform art = null;
+            Assert.True(game.RunUntil(() => (banner = UnityEngine.Object.FindObjectOfType<PromoBanner>()) != null
+                && (art = banner.transform.Find("StoreView/BannerPromoImage")) != null && art.gameObject.activeInHierarchy), "the banner shows no art");
+            Assert.Equal(3, art.GetComponent<Renderer>().material.mainTexture.width);
+            Transform store = banner.transform.Find("StoreView/StoreBtn");
+            Assert.True(game.RunUntil(() => Pressable(store)), "the banner's store button takes no press");
+            AnalyticsConfig.LastStoreViewSource = null;
+            Home.Press(store.GetComponent<BaseButton>());
+            Assert.Equal("Home_PromoBanner", AnalyticsConfig.LastStoreViewSource);
 
             // The next start's Home view (its Facebook blocker declined before) opens with the event blocker: the
             // group's texts and art; its button takes the player to the rewards.
+            game.Player.Credits = 1;   // the player has lost his chips
             game.Restart();
             game.ToHome(declineBlockers: false);
             EventBlockerDialog blocker = null;
             Assert.True(game.RunUntil(() => (blocker = DialogManager.GetInstance().activeDialog as EventBlockerDialog) != null
-                && blocker.BodyObject.transform.Find("CallToActionButton").GetComponent<BaseButton>().IsAcceptingInput), "no event blocker");
+                && Pressable(blocker.BodyObject.transform.Find("CallToActionButton"))), "no event blocker");
             Transform body = blocker.BodyObject.transform;
             Assert.Equal("BIG SALE", body.Find("DialogTitle").GetComponent<tk2dTextMesh>().text);
             Assert.Equal("TODAY ONLY", body.Find("DialogSubtitle").GetComponent<tk2dTextMesh>().text);
@@ -106,20 +111,20 @@ namespace DorveRo.Tests.MetaJobs
             Assert.True(game.RunUntil(() => Home.Screen is SlotsRewardsView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the blocker's button did not open the rewards");
             Assert.Null(DialogManager.GetInstance().activeDialog);
 
-            // The next start's Home view (the blocker not again within its day) shows the bottom banner with the served
-            // art in its store view; its store button asks for the store.
+            // The timed sale, on the next start (the blocker not again within its day): a spin the balance can't pay
+            // opens the insufficient funds dialog, whose store button shows the sale's time left (two hours from the
+            // start) and closes it for the store.
             game.Restart();
-            game.ToHome();
-            Assert.Null(DialogManager.GetInstance().activeDialog);
-            PromoBanner banner = null;
-            Transform art = null;
-            Assert.True(game.RunUntil(() => (banner = UnityEngine.Object.FindObjectOfType<PromoBanner>()) != null
-                && (art = banner.transform.Find("StoreView/BannerPromoImage")) != null && art.gameObject.activeInHierarchy), "the banner shows no art");
-            Assert.Equal(3, art.GetComponent<Renderer>().material.mainTexture.width);
-            BaseButton store = banner.transform.Find("StoreView/StoreBtn").GetComponent<BaseButton>();
-            Assert.True(game.RunUntil(() => store.gameObject.activeInHierarchy && store.IsAcceptingInput), "the banner's store button takes no press");
-            Home.Press(store);
-            Assert.Equal("Home_PromoBanner", AnalyticsConfig.LastStoreViewSource);
+            SlotGame slot = SlotGame.Open(game, "ChinaShores");
+            slot.Spin();
+            InsufficientFundsDialog funds = null;
+            Assert.True(game.RunUntil(() => (funds = DialogManager.GetInstance().activeDialog as InsufficientFundsDialog) != null), "no funds dialog");
+            Transform visitStore = funds.BodyObject.transform.Find("Base/NP-visitStoreButton");
+            Transform countdown = visitStore.Find("TimerAlertBanner/AlertCountText");
+            Assert.True(game.RunUntil(() => countdown.gameObject.activeInHierarchy && countdown.GetComponent<tk2dTextMesh>().text.StartsWith("01:5") && Pressable(visitStore)), "the sale's countdown is not shown");
+            Home.Press(visitStore.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => funds == null), "the store button did not close the dialog for the store");
+            Assert.Equal(1, game.Player.Credits);
         }
     }
 }
