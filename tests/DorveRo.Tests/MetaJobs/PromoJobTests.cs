@@ -26,8 +26,9 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         /// <summary>
-        /// The backend's assets with a lite config that names an event blocker (its call to action the rewards, shown once a day), a timed
-        /// promotion and a bottom banner for promo SALE, and the art of the banner and the blocker in its content folder.
+        /// The backend's assets with a lite config that names an event blocker (its call to action the rewards, shown
+        /// once a day), a timed promotion and a bottom banner for promo SALE, and the art of the banner and the blocker
+        /// in its content folder.
         /// </summary>
         static string AssetsWithPromos()
         {
@@ -69,7 +70,7 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         /// <summary>The button takes a finger's press: shown, its own input on and the screen's input not held.</summary>
-        bool Pressable(Transform button)
+        static bool Pressable(Transform button)
         {
             return button.gameObject.activeInHierarchy && button.GetComponent<BaseButton>().IsAcceptingInput && GuiWidgetManager.GetInstance().IsInputEnabled();
         }
