@@ -18,6 +18,7 @@ namespace DorveRo.Host.Prefabs
             RegisterAdventure();
             RegisterLevelUp();
             RegisterAwards();
+            RegisterPromos();
         }
 
         /// <summary>A dialog prefab: its component on the root, looked up after the parts its Awake finds below Body.</summary>

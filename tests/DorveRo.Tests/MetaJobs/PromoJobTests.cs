@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using DorveRo.Host;
+using DorveRo.Analytics;
 using DorveRo.LiteConfig;
+using DorveRo.Tests.SlotJobs;
 using FlatBuffers;
+using UnityEngine;
 using Xunit;
 
 namespace DorveRo.Tests.MetaJobs
@@ -22,7 +25,11 @@ namespace DorveRo.Tests.MetaJobs
             game.Dispose();
         }
 
-        /// <summary>The backend's assets with a lite config that names an event blocker, a timed promotion and a bottom banner for promo SALE.</summary>
+        /// <summary>
+        /// The backend's assets with a lite config that names an event blocker (its call to action the rewards, shown
+        /// once a day), a timed promotion and a bottom banner for promo SALE, and the art of the banner and the blocker
+        /// in its content folder.
+        /// </summary>
         static string AssetsWithPromos()
         {
             string folder = Path.Combine(Path.GetTempPath(), "dorvero-tests", Path.GetRandomFileName());
@@ -41,7 +48,8 @@ namespace DorveRo.Tests.MetaJobs
             var timed = TimedPromotion.CreateTimedPromotion(builder, builder.CreateString("SALE"), TimedPromotion.CreateGroupsVector(builder, timedGroups));
             var bannerGroup = BottomBannerGroup.CreateBottomBannerGroup(builder, builder.CreateString("B"), builder.CreateString("banner_sale"), 0, builder.CreateString("banner_sale_asset"));
             var banner = BottomBanner.CreateBottomBanner(builder, builder.CreateString("SALE"), BottomBanner.CreateGroupsVector(builder, new[] { bannerGroup }));
-            var eventGroup = EventGroup.CreateEventGroup(builder, builder.CreateString("B"), builder.CreateString("event_sale"));
+            var eventGroup = EventGroup.CreateEventGroup(builder, builder.CreateString("B"), builder.CreateString("event_sale"), builder.CreateString("Big sale"),
+                builder.CreateString("Today only"), builder.CreateString("See rewards"), CallToActionId.Rewards, default(StringOffset), 24, builder.CreateString("event_sale_art"));
             var blocker = EventBlocker.CreateEventBlocker(builder, builder.CreateString("SALE"), 1, EventBlocker.CreateGroupsVector(builder, new[] { eventGroup }));
             VectorOffset blockerVector = GarvetraDataModel.CreateEventBlockersVector(builder, new[] { blocker });
             VectorOffset timedVector = GarvetraDataModel.CreateTimedPromotionsVector(builder, new[] { timed });
@@ -54,20 +62,70 @@ namespace DorveRo.Tests.MetaJobs
             GarvetraDataModel.FinishGarvetraDataModelBuffer(builder, GarvetraDataModel.EndGarvetraDataModel(builder));
             string config = Directory.GetFiles(folder, "config.bin", SearchOption.AllDirectories).Single();
             File.WriteAllBytes(config, builder.SizedByteArray());
+            // A blank 3x2 PNG as each promo's art.
+            string content = Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(config)), "content")).FullName;
+            foreach (string art in new[] { "banner_sale_asset", "event_sale_art" })
+                File.WriteAllBytes(Path.Combine(content, art), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAYAAACddGYaAAAAC0lEQVR4nGNgwAUAABoAAbw84EEAAAAASUVORK5CYII="));
             return folder;
         }
 
-        [Fact]
-        public void The_downloaded_config_and_the_players_promo_group_start_the_event_and_timed_promos_and_the_bottom_banner()
+        /// <summary>The button takes a finger's press: shown, its own input on and the screen's input not held.</summary>
+        static bool Pressable(Transform button)
         {
-            PromoManager promos = PromoManager.GetInstance();
-            PromotionGroup group = promos.timedPromoController.GetActiveTimedPromoGroup();
-            Assert.Equal("store_sale", group.BundleId);
-            Assert.InRange(promos.timedPromoController.GetTimeRemainingInPromotion().TotalMinutes, 115, 120);
-            Assert.Equal(ConfigManager.Config.GetBundleForStore("store_sale"), promos.timedPromoController.GetBundle());
-            Assert.Equal("banner_sale_asset", promos.bottomBannerController.CurrentPromoBanner);
-            Assert.Equal("B", Assert.Single(promos.eventPromoController.GetActiveEventPromotion()).Group.GroupId);
-            Assert.Equal(ConfigManager.Config.GetBundleForPromoBlocker("event_sale"), promos.eventPromoController.GetBundle());
+            return button.gameObject.activeInHierarchy && button.GetComponent<BaseButton>().IsAcceptingInput && GuiWidgetManager.GetInstance().IsInputEnabled();
+        }
+
+        [Fact]
+        public void The_players_promo_group_shows_the_bottom_banner_with_its_art_the_event_blocker_whose_button_opens_the_rewards_and_the_sales_countdown_on_the_way_to_the_store()
+        {
+            Assert.Equal(ConfigManager.Config.GetBundleForStore("store_sale"), PromoManager.GetInstance().timedPromoController.GetBundle());
+
+            // The Home view's bottom banner shows the served art in its store view; its store button asks for the store.
+            game.ToHome();
+            PromoBanner banner = null;
+            Transform art = null;
+            Assert.True(game.RunUntil(() => (banner = UnityEngine.Object.FindObjectOfType<PromoBanner>()) != null
+                && (art = banner.transform.Find("StoreView/BannerPromoImage")) != null && art.gameObject.activeInHierarchy), "the banner shows no art");
+            Assert.Equal(3, art.GetComponent<Renderer>().material.mainTexture.width);
+            Transform store = banner.transform.Find("StoreView/StoreBtn");
+            Assert.True(game.RunUntil(() => Pressable(store)), "the banner's store button takes no press");
+            AnalyticsConfig.LastStoreViewSource = null;
+            Home.Press(store.GetComponent<BaseButton>());
+            Assert.Equal("Home_PromoBanner", AnalyticsConfig.LastStoreViewSource);
+
+            // The next start's Home view (its Facebook blocker declined before) opens with the event blocker: the
+            // group's texts and art; its button takes the player to the rewards.
+            game.Player.Credits = 1;   // the player has lost his chips
+            game.Restart();
+            game.ToHome(declineBlockers: false);
+            EventBlockerDialog blocker = null;
+            Assert.True(game.RunUntil(() => (blocker = DialogManager.GetInstance().activeDialog as EventBlockerDialog) != null
+                && Pressable(blocker.BodyObject.transform.Find("CallToActionButton"))), "no event blocker");
+            Transform body = blocker.BodyObject.transform;
+            Assert.Equal("BIG SALE", body.Find("DialogTitle").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("TODAY ONLY", body.Find("DialogSubtitle").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("See rewards", body.Find("CallToActionButton/Text").GetComponent<tk2dTextMesh>().text);
+            Transform image = body.Find("InnerTextBackground/eventBlockerPromoImage");
+            Assert.True(image.gameObject.activeInHierarchy);
+            Assert.Equal(2, image.GetComponent<Renderer>().material.mainTexture.height);
+            Home.Press(body.Find("CallToActionButton").GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => Home.Screen is SlotsRewardsView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the blocker's button did not open the rewards");
+            Assert.Null(DialogManager.GetInstance().activeDialog);
+
+            // The timed sale, on the next start (the blocker not again within its day): a spin the balance can't pay
+            // opens the insufficient funds dialog, whose store button shows the sale's time left (two hours from the
+            // start) and closes it for the store.
+            game.Restart();
+            SlotGame slot = SlotGame.Open(game, "ChinaShores");
+            slot.Spin();
+            InsufficientFundsDialog funds = null;
+            Assert.True(game.RunUntil(() => (funds = DialogManager.GetInstance().activeDialog as InsufficientFundsDialog) != null), "no funds dialog");
+            Transform visitStore = funds.BodyObject.transform.Find("Base/NP-visitStoreButton");
+            Transform countdown = visitStore.Find("TimerAlertBanner/AlertCountText");
+            Assert.True(game.RunUntil(() => countdown.gameObject.activeInHierarchy && countdown.GetComponent<tk2dTextMesh>().text.StartsWith("01:5") && Pressable(visitStore)), "the sale's countdown is not shown");
+            Home.Press(visitStore.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => funds == null), "the store button did not close the dialog for the store");
+            Assert.Equal(1, game.Player.Credits);
         }
     }
 }
