@@ -243,6 +243,8 @@ namespace GameServer
         public decimal BonusMoneyLeft;
         public int BonusBasisFreeSpins;
         public int[] LastReelIndex;
+        /// <summary>OpulentPhoenix: the reels whose phoenix is awake in the free-spin batch.</summary>
+        public bool[] PhoenixEnables;
     }
 
     public sealed class DailyWheelResult

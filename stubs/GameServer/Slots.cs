@@ -15,6 +15,9 @@ namespace GameServer
         private const int Rows = 3;
         private const int FreeSpinsAwarded = 10;
 
+        /// <summary>The multipliers of a super spin's win (BullMystery's super spins show 8x, 18x, 28x).</summary>
+        private static readonly int[] SuperWinMultipliers = { 8, 18, 28 };
+
         /// <summary>Games whose spin answers cannot carry a free-spin trigger event.</summary>
         private static readonly HashSet<string> NoFreeSpinTrigger = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "dragonphoenix", "flyingfortune" };
 
@@ -193,6 +196,7 @@ namespace GameServer
             bool free = so.Contains(2) || Numbers(request.Field("FSRT")).Length > 0;
             long total;
             long perLine;
+            bool super = false;
             if (free)
             {
                 if (progress.FreeSpinsRemaining <= 0 && progress.SuperSpinsRemaining <= 0)
@@ -204,6 +208,7 @@ namespace GameServer
                 if (progress.SuperSpinsRemaining > 0)
                 {
                     progress.SuperSpinsRemaining--;
+                    super = true;
                 }
                 else
                 {
@@ -245,6 +250,7 @@ namespace GameServer
             var reels = State.Reels(game);
             var stops = reels.Select(r => State.Random.Next(r.Length)).ToArray();
             var plw = new List<long>();
+            var superWinMultiplier = new List<int>();
             long win = 0;
             // About one spin in three carries a line win: the stops of the first reels are moved to
             // real positions of those reels that show reel 0's symbol on payline 0 (middle row) or
@@ -271,6 +277,11 @@ namespace GameServer
                 {
                     long pays = (matched == 3 ? 5 : matched == 4 ? 25 : 100) * (1 + symbol / 3);
                     win = perLine * pays;
+                    if (super)
+                    {
+                        superWinMultiplier.Add(SuperWinMultipliers[State.Random.Next(SuperWinMultipliers.Length)]);
+                        win *= superWinMultiplier[0];
+                    }
                     if (string.Equals(game, "DragonPhoenix", StringComparison.OrdinalIgnoreCase))
                     {
                         // DragonPhoenix's pays: win, reel count, then the row of the win on each of those reels.
@@ -355,9 +366,14 @@ namespace GameServer
                 ["TotalPayout"] = win,
             };
             answer["ReelSpinEvents"] = JToken.FromObject(reelSpinEvents);
+            answer["SuperWinMultiplier"] = JToken.FromObject(superWinMultiplier);
             if (progressive != null)
             {
                 answer["Progressive"] = JToken.FromObject(progressive);
+            }
+            if (string.Equals(game, "OpulentPhoenix", StringComparison.OrdinalIgnoreCase))
+            {
+                answer["PhoenixFeature"] = JToken.FromObject(PhoenixFeature(progress, game, window, free));
             }
             if (bonusOffer != null)
             {
@@ -392,6 +408,27 @@ namespace GameServer
                 onWin.Add(new { JackpotWinAmount = jackpot });
             }
             return new object[] { new { Active = new object[] { new { PerReelRowNumbersContainingSymbols = rows, OnWin = onWin } } } };
+        }
+
+        /// <summary>
+        /// OpulentPhoenix's phoenixes: in free spins a reel that shows a SUN wakes its phoenix, which stays awake to
+        /// the batch's end; a paid spin has none. Answered as {PhoenixEnables: [a flag a reel], Active}.
+        /// </summary>
+        private static object PhoenixFeature(GameProgress progress, string game, int[][] window, bool free)
+        {
+            int sun = Array.IndexOf(ServerState.Symbols(game), "SUN");
+            if (!free || progress.PhoenixEnables == null || progress.PhoenixEnables.Length != window.Length)
+            {
+                progress.PhoenixEnables = new bool[window.Length];
+            }
+            if (free)
+            {
+                for (int reel = 0; reel < window.Length; reel++)
+                {
+                    progress.PhoenixEnables[reel] |= window[reel].Contains(sun);
+                }
+            }
+            return new { PhoenixEnables = progress.PhoenixEnables, Active = progress.PhoenixEnables.Contains(true) };
         }
 
         /// <summary>The visible symbols (3 rows) of each reel from its stop.</summary>

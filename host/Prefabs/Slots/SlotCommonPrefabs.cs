@@ -15,6 +15,8 @@ namespace DorveRo.Host.Prefabs
             Prefab.Add<ParticleSystem>(Prefab.Main("prefabs/widgets/SpinButtonIdleEffect"), "Sparkles");
             // The burst that each spin's press puts over the spin button (SlotsEffectsManager): a blank effect.
             Prefab.Main("prefabs/widgets/SpinButtonBurstEffect");
+            // The effect that free spins put on the spin button (FreeSpinEffectsController): a blank effect.
+            Prefab.Main("prefabs/widgets/FreeSpinButtonEffect");
             LoyaltyAccumulator();
 
             foreach (string symbol in new[] { "J", "Q", "K", "A", "TEN", "NINE" })
@@ -32,6 +34,8 @@ namespace DorveRo.Host.Prefabs
             {
                 Prefab.New(common + fx);
             }
+            // The coin that a gong's free-spin award flies to the gong.
+            Sprite(Prefab.New(common + "Prefabs/Slots/MPF/CMDoober"), "").gameObject.AddComponent<GarvetraGongDooberFlyScript>();
         }
 
         /// <summary>A symbol's blank art: a sprite (and its highlight), hidden until its reel shows it.</summary>

@@ -41,12 +41,19 @@ namespace DorveRo.Host.Prefabs
             Children(GameAsset("FlyingFortune", "Prefabs/Slots/Reels/TallDragon"), "SymbolStack");
             Game<LionFestivalSlotsSubView>("LionFestival", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
             Game<LionFestivalProgressiveSlotsSubView>("LionFestivalProgressive", true, "J", "Q", "K", "A", "TEN", "NINE", "LANTERN", "GOLDCOIN", "PAGODA", "FIRECRACKER", "DRUM", "LIONHEAD");
+            // Their wild and free-spin symbols hold their art in a Symbol child, which a win's fade hides.
+            foreach (string game in new[] { "LionFestival", "LionFestivalProgressive" })
+                foreach (string symbol in new[] { "LIONHEAD", "PAGODA" }) Sprite(Registered(game, "prefabs/Slots/Reels/SlotSymbol"), symbol + "/Symbol");
             GameObject magic = Game<MagnifyingMagicSlotSubView>("MagnifyingMagic", false, "NINE", "TEN", "J", "Q", "K", "A", "WOMAN", "POCKETWATCH", "WANDANDGLOVES", "BOOK", "LOCKANDKEY", "BOTTLE", "DOVE", "WOMANFULLLENGTH_0", "WOMANFULLLENGTH_1", "WOMANFULLLENGTH_2", "WOMANFULLLENGTH_3");
             Texts(magic, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
             // Its free spins' topper: a symbol a spin, lit while its spin is to come, blacked out once it has vanished.
             foreach (string symbol in new[] { "9", "10", "J", "Q", "K", "A", "BOTTLE", "LOCKANDKEY", "BOOK", "WANDANDGLOVES", "POCKETWATCH", "WOMAN" })
                 Children(magic, "FreeSpins/Topper/" + symbol + "/BlackSquare", "FreeSpins/Topper/" + symbol + "/Active");
             Sprite(Game<MaskedBallNightsSlotsSubView>("MaskedBallNights", false, "NINE", "CARRIAGE", "J", "DIAMOND", "A", "K", "MASK", "LAMP", "TEN", "WOMAN", "Q", "FAN"), "FSMsg");
+            // Its symbols' sparkle, lit on the scatter's symbols of a free-spin trigger.
+            foreach (Transform symbol in Registered("MaskedBallNights", "prefabs/Slots/Reels/SlotSymbol").transform) Prefab.Child(symbol.gameObject, "gemSparkle_FX").SetActive(false);
+            // Its DIAMOND's gem, which spins while the DIAMOND celebrates.
+            Prefab.Add<Animator>(Registered("MaskedBallNights", "prefabs/Slots/Reels/SlotSymbol"), "DIAMOND/gem").gameObject.SetActive(false);
             Prefab.Child(Registered("MaskedBallNights", "prefabs/Slots/MPF/MaskedBallNightsSlotsBG"), "smoke_PS");
             GameObject roundel = GameAsset("MaskedBallNights", "Prefabs/Slots/MPF/MaskedBallNightsRoundel");
             roundel.AddComponent<BoxCollider>();
@@ -62,18 +69,28 @@ namespace DorveRo.Host.Prefabs
             Children(phoenix, "Frame/Top", "Frame/Middle", "Frame/Bottom");
             Prefab.Child(phoenix, "Frame").SetActive(false);
             GameAsset("OpulentPhoenix", "prefabs/Slots/Reels/PhoenixTopper").AddComponent<Animator>();
-            Texts(Game<RichesWithDaikokuSlotSubView>("RichesWithDaikoku", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            GameAsset("OpulentPhoenix", "prefabs/Effects/FiveOfAKindEffect");
+            GameObject richesWithDaikoku = Game<RichesWithDaikokuSlotSubView>("RichesWithDaikoku", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN");
+            Texts(richesWithDaikoku, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            // Its free-spins plaque shows the child of its count named after the spins awarded.
+            Children(richesWithDaikoku, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
             FullReelSymbols("RichesWithDaikoku", "SHIP");
             // Its free spins' winning MAN plays the full-reel symbol's sun transition.
             Prefab.Add<Animator>(Registered("RichesWithDaikoku", "FX/FullReelSymbol"), "MAN/SymbolTransition");
-            Texts(Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            GameObject richesDaikokuProgressive = Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN");
+            Texts(richesDaikokuProgressive, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            // Its free-spins plaque shows the child of its count named after the spins awarded.
+            Children(richesDaikokuProgressive, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
             FullReelSymbols("RichesDaikokuProgressive", "SHIP");
             string[] rioDreams = { "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE" };
             // Its free-spins plaque shows the child of its count named after the spins awarded.
             Children(Game<RioDreamsSlotsSubView>("RioDreams", false, rioDreams.Concat(new[] { "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4" }).ToArray()), "FreeSpinsDialog/FreeSpinsNum/10");
             // Its strips hold the server's symbols; the stacked woman's parts (WOMAN_n) are the view's own.
             ReelStrips("RioDreams", rioDreams);
-            Texts(Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN"), "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            GameObject solsticeCelebration = Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN");
+            Texts(solsticeCelebration, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            // Its free-spins plaque shows the child of its count named after the spins awarded.
+            Children(solsticeCelebration, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
             FullReelSymbols("SolsticeCelebration", "WOMAN");
             Texts(Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
             Inner("SparklingNightlife");

@@ -23,7 +23,7 @@ namespace DorveRo.Tests.SlotJobs
 
         public static IEnumerable<object[]> Games()
         {
-            foreach (string game in new[] { "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "RichesWithDaikoku", "RioDreams", "SolsticeCelebration", "WildAztec" })
+            foreach (string game in new[] { "ChinaShores", "LionFestival", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "RichesWithDaikoku", "RioDreams", "SolsticeCelebration", "WildAztec" })
                 yield return new object[] { game };
         }
 
@@ -34,6 +34,10 @@ namespace DorveRo.Tests.SlotJobs
             SlotGame game = SlotGame.Open(lobby, cardGameId);
             Type freeSpinController = game.View.GetType().Assembly.GetType(cardGameId + "FreeSpinController");
             lobby.Server.State.Random = new System.Random(2);
+            // The game's handlers throw nothing on the way (a coroutine that throws ends its part of the choreography).
+            var thrown = new List<string>();
+            Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
+            Application.logMessageReceived += log;
             // Paid spins through the spin button until the server awards free spins.
             GameProgress progress = null;
             for (int i = 0; i < 100 && progress == null; i++)
@@ -53,8 +57,10 @@ namespace DorveRo.Tests.SlotJobs
             Assert.True(PlayerLoop.RunUntil(() => progress.FreeSpinsRemaining == 0 && game.View.CurrentSpinController is SlotsSpinController && game.SpinEnded, 30000),
                 "the free spins stopped with " + progress.FreeSpinsRemaining + " left");
             Assert.Equal(experience, lobby.Player.Experience);
-            Assert.True(lobby.RunUntil(() => PlayerProgressManager.GetInstance().creditsBalance == lobby.Player.Credits),
-                "the client's balance never took the server's");
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits),
+                "the top bar's meter shows " + ChipMeter.instance.meterRollUp.displayedValue + ", not the server's " + lobby.Player.Credits);
+            Application.logMessageReceived -= log;
+            Assert.Empty(thrown);
         }
     }
 }

@@ -34,6 +34,7 @@ namespace DorveRo.Tests.SlotJobs
             SlotGame.CloseAdventureIntroduction(lobby, "BullMystery");
             Assert.True(lobby.RunUntil(() => progress.SuperSpinsRemaining > 0 && progress.SuperSpinsRemaining < 5), "no super spin was played");
             Assert.IsType<BullMysteryFreeSpinController>(game.CurrentSpinController);
+            Assert.True(PlayerLoop.RunUntil(() => progress.SuperSpinsRemaining == 0, 30000), "the super spins stopped with " + progress.SuperSpinsRemaining + " left");
             Assert.Equal(experience, lobby.Player.Experience);
         }
     }
