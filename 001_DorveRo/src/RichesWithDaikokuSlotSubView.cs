@@ -754,9 +754,9 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
             yield break;
         }
 
-        // The sparkle total adds the normal TotalPayout to the sparkle payouts. For example, 100 +
-        // 40 + 60 = 200.
-        long normalPaylines = spinResult.TotalPayout;
+        // The sparkle total adds the first scatter win's chips to the sparkle payouts (the normal
+        // lines had their own flyoff).
+        long normalPaylines = spinResult.PossibleScatterPayWin.Length > 0 ? spinResult.PossibleScatterPayWin[0].Chips : 0;
         for (int i = 0; i < PLW.Length; i += 3) {
             normalPaylines += PLW[i + 1];
         }

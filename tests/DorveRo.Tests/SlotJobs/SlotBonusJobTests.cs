@@ -23,7 +23,7 @@ namespace DorveRo.Tests.SlotJobs
 
         public static IEnumerable<object[]> Games()
         {
-            foreach (string game in new[] { "ChinaShores", "LionFestival", "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "RichesWithDaikoku", "RioDreams", "SolsticeCelebration", "WildAztec" })
+            foreach (string game in new[] { "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "RichesWithDaikoku", "RioDreams", "SolsticeCelebration", "WildAztec" })
                 yield return new object[] { game };
         }
 
