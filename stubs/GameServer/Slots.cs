@@ -71,7 +71,9 @@ namespace GameServer
                         progress.InBonusScreen = true;
                         return Response.Ok(new { Common = player.Common(State) });
                     case "clearinbscreen":
+                        // The offer's free spins taken: the bonus is cleared.
                         progress.InBonusScreen = false;
+                        progress.BonusOffered = false;
                         return Response.Ok(new { Common = player.Common(State) });
                     case "createbalanceoffortune":
                         return CreateBalanceOfFortune(player, progress);
@@ -326,6 +328,15 @@ namespace GameServer
                     progress.FreeSpinsTotal = FreeSpinsAwarded;
                     progress.FreeSpinRequiredWager = total;
                     progress.AmountWonInBatch = 0;
+                    // The games with a Balance of Fortune offer it with the batch: the free spins, or a credit prize
+                    // between half and twice the batch's wagers.
+                    if (ServerState.BalanceOfFortuneGames.Contains(game))
+                    {
+                        progress.BonusOffered = true;
+                        progress.BonusMinChips = total * FreeSpinsAwarded / 2;
+                        progress.BonusMaxChips = total * FreeSpinsAwarded * 2;
+                        bonusOffer = BonusOffer(progress, game);
+                    }
                     // The triggering payline among the spin's line results (line 0, no pay, the first three reels), in the games that a payline triggers.
                     if (!ScatterFreeSpinTrigger.Contains(game))
                     {

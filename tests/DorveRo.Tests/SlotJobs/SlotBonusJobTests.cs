@@ -16,8 +16,19 @@ namespace DorveRo.Tests.SlotJobs
     {
         readonly Game lobby = new Game();
 
+        /// <summary>What the game's handlers threw (a coroutine that throws ends its part of the choreography).</summary>
+        readonly List<string> thrown = new List<string>();
+        readonly Application.LogCallback log;
+
+        public SlotBonusJobTests()
+        {
+            log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
+            Application.logMessageReceived += log;
+        }
+
         public void Dispose()
         {
+            Application.logMessageReceived -= log;
             lobby.Dispose();
         }
 
@@ -32,13 +43,51 @@ namespace DorveRo.Tests.SlotJobs
         public void A_free_spin_trigger_plays_its_whole_batch_in_the_games_free_spin_controller_at_no_cost(string cardGameId)
         {
             SlotGame game = SlotGame.Open(lobby, cardGameId);
-            Type freeSpinController = game.View.GetType().Assembly.GetType(cardGameId + "FreeSpinController");
+            GameProgress progress = Trigger(game);
+            long experience = lobby.Player.Experience;
+
+            // The reels stop and the game's own choreography takes it into its free-spin controller.
+            Type freeSpinController = FreeSpinController(game);
+            Assert.True(lobby.RunUntil(() => freeSpinController.IsInstanceOfType(game.View.CurrentSpinController)), "no free spins");
+            PlaysTheBatch(game, progress, experience);
+        }
+
+        /// <summary>The games whose trigger offers the batch or a credit prize in their balance view (the choice's button).</summary>
+        public static IEnumerable<object[]> BalanceGames()
+        {
+            yield return new object[] { "ChinaShores", typeof(ChinaShoresBalanceSubView) };
+            yield return new object[] { "LionFestival", typeof(LionFestivalBalanceSubView) };
+        }
+
+        [Theory]
+        [MemberData(nameof(BalanceGames))]
+        public void A_free_spin_trigger_offers_the_batch_in_the_balance_view_whose_free_spins_button_plays_it_in_the_game(string cardGameId, Type balanceType)
+        {
+            SlotGame game = SlotGame.Open(lobby, cardGameId);
+            Type freeSpinController = FreeSpinController(game);
+            GameProgress progress = Trigger(game);
+            long experience = lobby.Player.Experience;
+
+            // The reels stop and the game's choreography takes the trigger to its balance view, whose free-spins button
+            // takes the batch back to the game, into its free-spin controller.
+            SubViewController balance = SlotBalanceOfFortuneJobTests.Shown<SubViewController>(lobby, v => v.GetType() == balanceType
+                && ((GameObject)balanceType.GetField("freeSpinsButton").GetValue(v)) != null
+                && ((GameObject)balanceType.GetField("freeSpinsButton").GetValue(v)).GetComponent<ScalingButton>().IsEnabled, "the balance view never offered the free spins");
+            Home.Press(((GameObject)balanceType.GetField("freeSpinsButton").GetValue(balance)).GetComponent<ScalingButton>());
+            SlotsSubView view = SlotBalanceOfFortuneJobTests.Shown<SlotsSubView>(lobby, v => freeSpinController.IsInstanceOfType(v.CurrentSpinController), "no free spins");
+            Assert.False(progress.BonusOffered);
+            PlaysTheBatch(new SlotGame(view), progress, experience);
+        }
+
+        static Type FreeSpinController(SlotGame game)
+        {
+            return game.View.GetType().Assembly.GetType(game.View.GetType().Name.Replace("SlotsSubView", "").Replace("SlotSubView", "") + "FreeSpinController");
+        }
+
+        /// <summary>Paid spins through the spin button until the server (seeded) awards free spins: the game's batch.</summary>
+        GameProgress Trigger(SlotGame game)
+        {
             lobby.Server.State.Random = new System.Random(2);
-            // The game's handlers throw nothing on the way (a coroutine that throws ends its part of the choreography).
-            var thrown = new List<string>();
-            Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
-            Application.logMessageReceived += log;
-            // Paid spins through the spin button until the server awards free spins.
             GameProgress progress = null;
             for (int i = 0; i < 100 && progress == null; i++)
             {
@@ -49,17 +98,20 @@ namespace DorveRo.Tests.SlotJobs
                 if (progress == null) Assert.True(lobby.RunUntil(() => game.SpinEnded), "spin " + i + " never ended");
             }
             Assert.NotNull(progress);
-            long experience = lobby.Player.Experience;
+            return progress;
+        }
 
-            // The reels stop and the game's own choreography takes it into its free-spin controller, which plays the
-            // batch through Slots_FreeSpin, and back to its spin controller.
-            Assert.True(lobby.RunUntil(() => freeSpinController.IsInstanceOfType(game.View.CurrentSpinController)), "no free spins");
+        /// <summary>
+        /// The free-spin controller plays the batch through Slots_FreeSpin at no cost and hands back to the spin controller;
+        /// the top bar's meter ends on the server's balance, and nothing threw on the way.
+        /// </summary>
+        void PlaysTheBatch(SlotGame game, GameProgress progress, long experience)
+        {
             Assert.True(PlayerLoop.RunUntil(() => progress.FreeSpinsRemaining == 0 && game.View.CurrentSpinController is SlotsSpinController && game.SpinEnded, 30000),
                 "the free spins stopped with " + progress.FreeSpinsRemaining + " left");
             Assert.Equal(experience, lobby.Player.Experience);
             Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits),
                 "the top bar's meter shows " + ChipMeter.instance.meterRollUp.displayedValue + ", not the server's " + lobby.Player.Credits);
-            Application.logMessageReceived -= log;
             Assert.Empty(thrown);
         }
     }

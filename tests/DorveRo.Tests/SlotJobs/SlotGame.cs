@@ -20,7 +20,7 @@ namespace DorveRo.Tests.SlotJobs
         public readonly IGameModelsMetaData MetaData;
         public string LaunchedGame { get; private set; }
 
-        SlotGame(SlotsSubView view)
+        internal SlotGame(SlotsSubView view)
         {
             View = view;
             MetaData = view.metaData;
