@@ -8,9 +8,9 @@ using Xunit;
 namespace DorveRo.Tests.SlotJobs
 {
     /// <summary>
-    /// Free spins of each game opened from the lobby whose trigger plays them in the game (the games with a Balance of
-    /// Fortune go to its view: SlotBalanceOfFortuneJobTests): the game's spin-complete handler takes the server's
-    /// trigger into its free-spin controller, which plays the whole batch at no cost.
+    /// Free spins of each game opened from the lobby and spun through its spin button until the server triggers them:
+    /// the game's spin-complete handler takes the trigger into its free-spin controller (in the games with a Balance of
+    /// Fortune, through their balance view's free-spins button), which plays the whole batch at no cost.
     /// </summary>
     public class SlotBonusJobTests : IDisposable
     {

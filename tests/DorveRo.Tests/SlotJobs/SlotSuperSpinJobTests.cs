@@ -36,6 +36,8 @@ namespace DorveRo.Tests.SlotJobs
             Assert.IsType<BullMysteryFreeSpinController>(game.CurrentSpinController);
             Assert.True(PlayerLoop.RunUntil(() => progress.SuperSpinsRemaining == 0, 30000), "the super spins stopped with " + progress.SuperSpinsRemaining + " left");
             Assert.Equal(experience, lobby.Player.Experience);
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits),
+                "the top bar's meter shows " + ChipMeter.instance.meterRollUp.displayedValue + ", not the server's " + lobby.Player.Credits);
         }
     }
 }
