@@ -34,7 +34,10 @@ namespace DorveRo.Tests.SlotJobs
             SlotGame.CloseAdventureIntroduction(lobby, "BullMystery");
             Assert.True(lobby.RunUntil(() => progress.SuperSpinsRemaining > 0 && progress.SuperSpinsRemaining < 5), "no super spin was played");
             Assert.IsType<BullMysteryFreeSpinController>(game.CurrentSpinController);
+            Assert.True(PlayerLoop.RunUntil(() => progress.SuperSpinsRemaining == 0, 30000), "the super spins stopped with " + progress.SuperSpinsRemaining + " left");
             Assert.Equal(experience, lobby.Player.Experience);
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits),
+                "the top bar's meter shows " + ChipMeter.instance.meterRollUp.displayedValue + ", not the server's " + lobby.Player.Credits);
         }
     }
 }
