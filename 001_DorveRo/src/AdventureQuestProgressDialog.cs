@@ -158,9 +158,9 @@ public class AdventureQuestProgressDialog : SliderDialog
 			HideUI();
 			if (nodeIndexIsValidAndGreaterThanZero && !adventureIsComplete)
 			{
-				// Both branches start the same node-completion sequence. This one first lowers the
-				// target to the reported node progress, so the animation starts from the node that
-				// was actually finished.
+				// Both branches start the node-completion sequence of the node actually finished: the
+				// reported node progress's, or the one before the current node when a later spin has
+				// already moved the reported progress on to the current node.
 				if (Adventure.NodeProgress.NodeIndex < nodeIndex.Value)
 				{
 					Trace.TraceInformation("NodeIndex is nullable and Greater Than Adventure.NodeProgres.NodeIndex");
@@ -172,7 +172,7 @@ public class AdventureQuestProgressDialog : SliderDialog
 				{
                     Trace.TraceInformation("NodeIndex is nullable and less than or equal to Adventure.NodeProgres.NodeIndex");
                     Trace.TraceInformation("NodeIndex {0} Adventure.NodeProgres.NodeIndex {1}", nodeIndex.Value, Adventure.NodeProgress.NodeIndex);
-				    _animationCoroutine = PlayNodeCompletion(nodeIndex);
+				    _animationCoroutine = PlayNodeCompletion(nodeIndex - 1);
 				}
 			}
 			else if ((nodeIndexIsValidAndGreaterThanZero && adventureIsComplete) || (!nodeIndexIsValidAndGreaterThanZero && adventureIsComplete))
@@ -1379,7 +1379,7 @@ public class AdventureQuestProgressDialog : SliderDialog
 	{
 		if (transform != null)
 		{
-			var dialog = findObjectOrSelf(transform.root, DIALOG_NAME);
+			var dialog = findObjectOrSelf(transform, DIALOG_NAME);
 			if (dialog != null)
 			{
 				var movingParts = new List<Transform>();

@@ -14,8 +14,6 @@ namespace GameServer
         private const int BingoHopperMax = 30;
         private const int BingosToComplete = 1;
         private const decimal BingoPrize = 25m;
-        private const int AdventureStages = 3;
-        private const int AdventureNodes = 3;
 
         private static readonly string[] MachineSymbols = { "SingleSingleSingle", "StackSingleSingle", "StackStackSingle", "StackStackStack" };
         private static readonly int[] MachineMultipliers = { 1, 2, 5, 20 };
@@ -193,9 +191,9 @@ namespace GameServer
             return node % 2 == 0 ? "DoSpins" : "Wins";
         }
 
-        private static long GoalTarget(int stage, int node)
+        private long GoalTarget(int stage, int node)
         {
-            return node % 2 == 0 ? 10 + 5 * stage : 3 + stage;
+            return State.AdventureGoals[stage][node];
         }
 
         /// <summary>AdventureStateDTO: where the player stands in the one adventure the stand-in runs.</summary>
@@ -209,9 +207,9 @@ namespace GameServer
                 PossibleStageState = player.AdventureComplete ? null : new
                 {
                     CurrentStageIndex = player.AdventureStage,
-                    StageCount = AdventureStages,
+                    StageCount = State.AdventureGoals.Length,
                     CurrentNodeIndex = player.AdventureNode,
-                    StageNodeCount = AdventureNodes,
+                    StageNodeCount = State.AdventureGoals[player.AdventureStage].Length,
                     CurrentNodeState = new
                     {
                         Id = "stage" + player.AdventureStage + "-node" + player.AdventureNode,
@@ -223,7 +221,7 @@ namespace GameServer
             };
         }
 
-        private static object NodeProgress(Player player)
+        private object NodeProgress(Player player)
         {
             long target = GoalTarget(player.AdventureStage, player.AdventureNode);
             return new { Complete = player.AdventureAccrued >= target, GoalAccrued = Math.Min(player.AdventureAccrued, target), GoalTarget = target };
@@ -249,13 +247,13 @@ namespace GameServer
             {
                 long credits = 5000L * (player.AdventureStage + 1) * (player.AdventureNode + 1);
                 player.Add("Credits", credits, "Adventure");
-                bool stageComplete = player.AdventureNode + 1 >= AdventureNodes;
+                bool stageComplete = player.AdventureNode + 1 >= State.AdventureGoals[player.AdventureStage].Length;
                 player.AdventureAccrued = 0;
                 player.AdventureNode = stageComplete ? 0 : player.AdventureNode + 1;
                 if (stageComplete)
                 {
                     player.AdventureStage++;
-                    player.AdventureComplete = player.AdventureStage >= AdventureStages;
+                    player.AdventureComplete = player.AdventureStage >= State.AdventureGoals.Length;
                 }
                 collect = new
                 {

@@ -32,6 +32,12 @@ namespace GameServer
         /// <summary>The auto-spin counts, one a Popsicle button; the n-th unlocks at level n.</summary>
         public static readonly int[] AutoSpins = { 5, 10, 25, 50, 100 };
 
+        /// <summary>
+        /// The one adventure quest the stand-in runs, its stages and nodes: a stage a row, a node its goal's target
+        /// (even nodes count spins, odd nodes wins). A test may set its own before the players sign in.
+        /// </summary>
+        public long[][] AdventureGoals = { new long[] { 10, 3, 10 }, new long[] { 15, 4, 15 }, new long[] { 20, 5, 20 } };
+
         public readonly List<Player> Players = new List<Player>();
         /// <summary>The server's draws (reel stops, wins, free-spin triggers...); a test may seed it.</summary>
         public Random Random = new Random();
