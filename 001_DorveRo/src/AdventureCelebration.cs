@@ -91,12 +91,13 @@ public class AdventureCelebration : MonoBehaviour
     protected virtual CelebrationEffect GetStandardChipDoober(decimal amount, Vector3 spawnPosition)
     {
         SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_hourly_bonus_chip_win, .5f, 0.0f, false);
-        // Registers a claim on the chip meter for the amount; the decimal is cast to int, so
-        // fractions are dropped and values beyond int range overflow.
+        // The award is already in the balance that the chip meter takes at each spin (a spin may
+        // start before the award is collected), so the doobers claim nothing (int.MinValue) and
+        // roll the meter up to the balance as they land; the amount is cast to int.
         EffectsManager.GetInstance().SpawnChipDoobersWithClaim(new Vector3[]
         {
             spawnPosition,
-        }, (int)amount, ChipMeter.instance.AddClaim((int)amount));
+        }, (int)amount, int.MinValue);
         return null;
     }
 

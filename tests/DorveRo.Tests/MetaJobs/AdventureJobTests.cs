@@ -23,7 +23,7 @@ namespace DorveRo.Tests.MetaJobs
             return dialog;
         }
 
-        static string Text(Component within, string name)
+        internal static string Text(Component within, string name)
         {
             return within.GetComponentsInChildren<tk2dTextMesh>(true).First(t => t.name == name).text;
         }
@@ -97,7 +97,7 @@ namespace DorveRo.Tests.MetaJobs
             return BingoJobTests.Open(lobby, "FlyingFortune");
         }
 
-        static Animator Node(AdventureQuestProgressDialog dialog, int stage, int node)
+        internal static Animator Node(AdventureQuestProgressDialog dialog, int stage, int node)
         {
             return dialog.transform.Find("Body/Cards/anchor/ui/Stage_" + stage + "/Nodes/Node_" + node).GetComponent<Animator>();
         }
@@ -131,6 +131,83 @@ namespace DorveRo.Tests.MetaJobs
             Assert.NotNull(dialog.transform.Find("Body/Cards/anchor/ui/Stage_2/Completion_Container"));
             Close(dialog);
             Assert.False(quest.CreditsToCollect.HasValue);
+        }
+    }
+
+    /// <summary>
+    /// The program's adventure (its quest bundle's three stages, each of the three nodes of its node path) played against the
+    /// stand-in's quest of the same shape, whose targets are made short: 3 spins, 3 wins, 3 spins a stage.
+    /// </summary>
+    public class AdventurePlayJobTests : System.IDisposable
+    {
+        readonly Game lobby = new Game(before: server => server.State.AdventureGoals = new[] { new long[] { 3, 3, 3 }, new long[] { 3, 3, 3 }, new long[] { 3, 3, 3 } });
+
+        public void Dispose()
+        {
+            lobby.Dispose();
+        }
+
+        /// <summary>The spins pressed, and those whose showing has ended (the game's spin-complete event).</summary>
+        int pressed, shown;
+
+        /// <summary>
+        /// The spin button pressed again as soon as it takes a press after the last spin was shown (its win, if any, shown to
+        /// its end), until a node's completion opens the progress dialog (as it loads, the press may come first) and its
+        /// sequence gives back the close button.
+        /// </summary>
+        AdventureQuestProgressDialog SpinToTheProgressDialog(SlotGame game)
+        {
+            AdventureQuestProgressDialog dialog = null;
+            for (int spin = 0; dialog == null; spin++)
+            {
+                Assert.True(spin < 60, "no node was completed");
+                Assert.True(lobby.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
+                    ? dialog.closeButton.activeInHierarchy && dialog.closeButton.GetComponent<BaseButton>().IsAcceptingInput
+                    : DialogManager.GetInstance().activeDialog == null && shown == pressed && game.SpinEnded && game.View.spinButton.IsAcceptingInput),
+                    "the game took no spin and showed no dialog");
+                if (dialog == null)
+                {
+                    game.Spin();
+                    pressed++;
+                    Assert.True(lobby.RunUntil(() => !game.SpinEnded), "the spin did not start");
+                }
+            }
+            return dialog;
+        }
+
+        [Fact]
+        public void Spins_complete_every_node_and_stage_to_the_adventures_end_each_award_collected_onto_the_top_bar()
+        {
+            AdventureQuest quest = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
+            SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
+            SlotsEventManager.SpinComplete += freeSpin => shown++;
+            for (int stage = 0; stage < 3; stage++)
+            {
+                for (int node = 0; node < 3; node++)
+                {
+                    // The dialog plays the node just finished and moves on to the next node, the next stage's first or the end.
+                    AdventureQuestProgressDialog dialog = SpinToTheProgressDialog(game);
+                    Assert.Equal(5000L * (stage + 1) * (node + 1), quest.CreditsToCollect);
+                    Assert.True(AdventureJobTests.Node(dialog, stage, node).GetCurrentAnimatorStateInfo(0).IsName("Complete"));
+                    if (stage == 2 && node == 2)
+                    {
+                        Assert.True(quest.IsComplete);
+                        Assert.Equal("ADVENTURE COMPLETE", AdventureJobTests.Text(dialog.CharacterRoundel.transform, "dialogText"));
+                        Assert.NotNull(dialog.transform.Find("Body/Cards/anchor/ui/Stage_2/Completion_Container"));
+                    }
+                    else
+                    {
+                        Assert.True(AdventureJobTests.Node(dialog, node < 2 ? stage : stage + 1, node < 2 ? node + 1 : 0).GetCurrentAnimatorStateInfo(0).IsName("Active"));
+                        Assert.Equal("STAGE " + (node < 2 ? stage + 1 : stage + 2) + " OF 3", AdventureJobTests.Text(dialog, "NP-stageDescription"));
+                    }
+
+                    // Its close collects the award: the chips fly to the top bar's meter, which shows the server's chips.
+                    Home.Press(dialog.closeButton.GetComponent<BaseButton>());
+                    Assert.True(lobby.RunUntil(() => dialog == null && !quest.CreditsToCollect.HasValue), "the progress dialog did not close");
+                    Assert.True(lobby.RunUntil(() => game.SpinEnded && ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "the award was not paid in");
+                }
+            }
+            Assert.True(lobby.Player.AdventureComplete);
         }
     }
 }
