@@ -147,28 +147,31 @@ namespace DorveRo.Tests.MetaJobs
             lobby.Dispose();
         }
 
-        /// <summary>The spins pressed, and those whose showing has ended (the game's spin-complete event).</summary>
-        int pressed, shown;
+        /// <summary>The game's spin-complete events (a spin's showing, its win's too, at its end) since the spin button's last press.</summary>
+        int shownSincePress = 1;
 
         /// <summary>
-        /// The spin button pressed again as soon as it takes a press after the last spin was shown (its win, if any, shown to
-        /// its end), until a node's completion opens the progress dialog (as it loads, the press may come first) and its
-        /// sequence gives back the close button.
+        /// The spin button pressed as soon as it takes a press after the last spin was shown to its end, until a node's
+        /// completion opens the progress dialog and its sequence gives back the close button; the spin that completes a
+        /// node is followed at once by one more (a quick finger's, while its win is still shown, which then never ends its
+        /// showing), which the server counts for the next node before the dialog opens.
         /// </summary>
-        AdventureQuestProgressDialog SpinToTheProgressDialog(SlotGame game)
+        AdventureQuestProgressDialog SpinToTheProgressDialog(SlotGame game, AdventureQuest quest)
         {
             AdventureQuestProgressDialog dialog = null;
+            bool hurried = false;
             for (int spin = 0; dialog == null; spin++)
             {
                 Assert.True(spin < 60, "no node was completed");
                 Assert.True(lobby.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as AdventureQuestProgressDialog) != null
                     ? dialog.closeButton.activeInHierarchy && dialog.closeButton.GetComponent<BaseButton>().IsAcceptingInput
-                    : DialogManager.GetInstance().activeDialog == null && shown == pressed && game.SpinEnded && game.View.spinButton.IsAcceptingInput),
-                    "the game took no spin and showed no dialog");
+                    : DialogManager.GetInstance().activeDialog == null && game.SpinEnded && game.View.spinButton.IsAcceptingInput
+                        && (shownSincePress > 0 || quest.CreditsToCollect.HasValue && !hurried)), "the game took no spin and showed no dialog");
                 if (dialog == null)
                 {
+                    hurried = quest.CreditsToCollect.HasValue;
+                    shownSincePress = 0;
                     game.Spin();
-                    pressed++;
                     Assert.True(lobby.RunUntil(() => !game.SpinEnded), "the spin did not start");
                 }
             }
@@ -180,13 +183,13 @@ namespace DorveRo.Tests.MetaJobs
         {
             AdventureQuest quest = SlotsMetaControllers.GetInstance().AdventureController.CurrentAdventure;
             SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
-            SlotsEventManager.SpinComplete += freeSpin => shown++;
+            SlotsEventManager.SpinComplete += freeSpin => shownSincePress++;
             for (int stage = 0; stage < 3; stage++)
             {
                 for (int node = 0; node < 3; node++)
                 {
                     // The dialog plays the node just finished and moves on to the next node, the next stage's first or the end.
-                    AdventureQuestProgressDialog dialog = SpinToTheProgressDialog(game);
+                    AdventureQuestProgressDialog dialog = SpinToTheProgressDialog(game, quest);
                     Assert.Equal(5000L * (stage + 1) * (node + 1), quest.CreditsToCollect);
                     Assert.True(AdventureJobTests.Node(dialog, stage, node).GetCurrentAnimatorStateInfo(0).IsName("Complete"));
                     if (stage == 2 && node == 2)
