@@ -55,7 +55,7 @@ namespace DorveRo.Host
         public static StandInServer NewServer(int port, string assetFolder)
         {
             StandInServer server = new StandInServer(port, assetFolder);
-            server.AddGame("GoldenLanterns");
+            server.AddGame("GoldenLanterns", 25);   // its definition's 25 paylines, no side wager
             return server;
         }
 

@@ -98,15 +98,17 @@ namespace GameServer
         /// <summary>
         /// The levels that the game's win celebration reads, each up to a multiple of the wager: Win_01 to Win_24
         /// (Win_NN up to NN times, Win_24 above) in the games listed here, SMALL, MEDIUM, HUGE and EPIC in a
-        /// GameEngine2 game.
+        /// GameEngine2 game, whose client compares the win over the line bet with each Max over the cost to play:
+        /// its multiples are sent times that cost squared.
         /// </summary>
-        private static object[] CelebrationLevels(string game)
+        private object[] CelebrationLevels(string game)
         {
             if (ServerState.GameNames.Contains(game, StringComparer.OrdinalIgnoreCase))
             {
                 return Enumerable.Range(1, 24).Select(n => (object)new { Max = n < 24 ? (long)n : 1000000000L, Level = "Win_" + n.ToString("00") }).ToArray();
             }
-            return new object[] { new { Max = 2L, Level = "SMALL" }, new { Max = 5L, Level = "MEDIUM" }, new { Max = 15L, Level = "HUGE" }, new { Max = 1000000000L, Level = "EPIC" } };
+            long cost = router.Server.ExtraGameCosts.TryGetValue(game, out long c) ? c * c : 1;
+            return new object[] { new { Max = 2L * cost, Level = "SMALL" }, new { Max = 5L * cost, Level = "MEDIUM" }, new { Max = 15L * cost, Level = "HUGE" }, new { Max = 1000000000L * cost, Level = "EPIC" } };
         }
 
         private object StateAnswer(Player player, string game, string name)
@@ -378,6 +380,13 @@ namespace GameServer
                 ["TotalPayout"] = win,
             };
             answer["ReelSpinEvents"] = JToken.FromObject(reelSpinEvents);
+            if (!ServerState.GameNames.Contains(game, StringComparer.OrdinalIgnoreCase))
+            {
+                // A GameEngine2 game's spin metadata, which its model drops before each answer: symbols, wagers, celebration levels.
+                answer["SymbolsAtIndexPosition"] = JToken.FromObject(ServerState.Symbols(game));
+                answer["ValidPaylineWagers"] = JToken.FromObject(ServerState.LineBets.Where(b => b <= player.MaxLineBet).ToArray());
+                answer["WinCelebrationThresholds"] = JToken.FromObject(new { Entries = CelebrationLevels(game) });
+            }
             answer["SuperWinMultiplier"] = JToken.FromObject(superWinMultiplier);
             if (progressive != null)
             {

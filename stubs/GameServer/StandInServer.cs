@@ -40,9 +40,10 @@ namespace GameServer
 
         /// <summary>
         /// Adds a game id to the index's Games map (served like the others at games/&lt;id&gt;), e.g. a
-        /// GameEngine2 game's EndpointKey from its configuration.
+        /// GameEngine2 game's EndpointKey from its configuration, with its cost to play (its paylines and side
+        /// wager), by which its client scales the win celebration's thresholds.
         /// </summary>
-        public void AddGame(string gameId)
+        public void AddGame(string gameId, long costToPlay = 1)
         {
             lock (gate)
             {
@@ -50,10 +51,13 @@ namespace GameServer
                 {
                     ExtraGames.Add(gameId);
                 }
+                ExtraGameCosts[gameId] = costToPlay;
             }
         }
 
         internal readonly List<string> ExtraGames = new List<string>();
+
+        internal readonly Dictionary<string, long> ExtraGameCosts = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// When set (e.g. "2.0"), a request whose X-Client-Version is older answers 403 with

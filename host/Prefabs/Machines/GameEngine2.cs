@@ -1,6 +1,6 @@
 // The GameEngine2 prefabs: the view every GE2 game opens in (main prefabs/GameEngine2/SubView, a GenericView) and
 // GoldenLanterns' art that its definition's base-game stage loads (Bundles/definitions/goldenlanterns.json): the
-// spin button and the bet-max button that its strategies find by their tags.
+// spin button and the bet-max button that its strategies find by their tags, and its win celebration's effects.
 using GameEngine2;
 using UnityEngine;
 
@@ -26,6 +26,11 @@ namespace DorveRo.Host.Prefabs
             SlotPrefabs.Text(betMax, "onText");
             betMax.AddComponent<BoxCollider>();
             Tag(betMax, "BetMaxButton");
+
+            // Its win celebration's small tier (the medium tier's are the Mega Lucky Machines'): an explosion and
+            // the win's text, whose child ChipWinAmount shows the amount.
+            Prefab.Main("prefabs/widgets/ChipExplosionSmall");
+            SlotPrefabs.Text(Prefab.Main("prefabs/widgets/ChipWinSmall"), "ChipWinAmount");
         }
 
         /// <summary>The tag a strategy of the definition finds the object by (its "Tags").</summary>

@@ -22,7 +22,9 @@ namespace DorveRo.Host.Prefabs
             Prefab.Set(card, "ticketCostText", SlotPrefabs.Text(card.gameObject, "Ticket/Cost"));
 
             Prefab.Main("prefabs/widgets/ChipExplosionMedium");
-            Prefab.Main("prefabs/widgets/ChipWinMedium").AddComponent<tk2dTextMesh>();
+            GameObject win = Prefab.Main("prefabs/widgets/ChipWinMedium");
+            win.AddComponent<tk2dTextMesh>();
+            SlotPrefabs.Text(win, "ChipWinAmount");   // the amount's text, as a GameEngine2 win celebration finds it
         }
 
         static void MegaLucky(string game, Type view)

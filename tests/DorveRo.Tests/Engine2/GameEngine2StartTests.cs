@@ -10,14 +10,25 @@ namespace DorveRo.Tests.Engine2
     /// <summary>
     /// A GameEngine2 game from the host's start: the games view's card of the shipped GoldenLanterns taken by the view
     /// controller's game transition into GE2GameManager.TransitionToGame, whose definition's strategies drive the view's
-    /// spin and bet-max buttons and hand the answer's balances to the top bar.
+    /// spin and bet-max buttons, hand the answer's balances to the top bar and celebrate a win into its chip meter.
     /// </summary>
     public class GameEngine2StartTests : IDisposable
     {
         readonly Game game = new Game();
 
+        /// <summary>What the game's handlers threw (a coroutine that throws ends its part of the sequence).</summary>
+        readonly List<string> thrown = new List<string>();
+        readonly Application.LogCallback log;
+
+        public GameEngine2StartTests()
+        {
+            log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
+            Application.logMessageReceived += log;
+        }
+
         public void Dispose()
         {
+            Application.logMessageReceived -= log;
             game.Dispose();
         }
 
@@ -49,11 +60,13 @@ namespace DorveRo.Tests.Engine2
                 long payout = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("TotalPayout", 0);
                 Assert.True(payout > 0);
                 Assert.Equal((long)((JObject)results[count])["TotalPayout"], payout);
-                // The answer's balances are the client's; the top bar took the wager from the balance that the last
-                // answer gave (this game's definition holds no win celebration to roll the win in).
+                // The answer's balances are the client's; the win's celebration, over when the game is idle, has
+                // rolled the top bar's chip meter to them.
                 Assert.Equal(game.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
-                Assert.Equal(game.Player.Credits - payout, ChipMeter.instance.meterRollUp.GetRollupTarget());
+                Assert.True(game.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits),
+                    "the top bar's meter shows " + ChipMeter.instance.meterRollUp.displayedValue + ", not the server's " + game.Player.Credits);
             }
+            Assert.Empty(thrown);
         }
     }
 }
