@@ -27,10 +27,19 @@ namespace DorveRo.Host.Prefabs
             betMax.AddComponent<BoxCollider>();
             Tag(betMax, "BetMaxButton");
 
-            // Its win celebration's small tier (the medium tier's are the Mega Lucky Machines'): an explosion and
-            // the win's text, whose child ChipWinAmount shows the amount.
-            Prefab.Main("prefabs/widgets/ChipExplosionSmall");
-            SlotPrefabs.Text(Prefab.Main("prefabs/widgets/ChipWinSmall"), "ChipWinAmount");
+            // Its win celebration (WinCelebrationStrategy), each tier an explosion and the win's text, whose child
+            // ChipWinAmount shows the amount (the medium tier's are the Mega Lucky Machines'); the huge and epic
+            // tiers' chip waterfall (its emitter's rate set) and collider, the epic tier's fireworks and pulsing amount.
+            foreach (string tier in new[] { "Small", "Huge", "Epic" })
+            {
+                Prefab.Main("prefabs/widgets/ChipExplosion" + tier);
+                tk2dTextMesh amount = SlotPrefabs.Text(Prefab.Main("prefabs/widgets/ChipWin" + tier), "ChipWinAmount");
+                if (tier == "Epic")
+                    amount.gameObject.AddComponent<PulseScale>();
+            }
+            Prefab.Add<ParticleEmitter>(Prefab.Main("prefabs/widgets/ChipWinWaterfall"), "Chips");
+            Prefab.Main("prefabs/widgets/Doober_Collider");
+            Prefab.Main("prefabs/widgets/ChipWinEpicFireWorks");
         }
 
         /// <summary>The tag a strategy of the definition finds the object by (its "Tags").</summary>
