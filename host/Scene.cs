@@ -31,6 +31,10 @@ namespace DorveRo.Host
             main.transform.position = new Vector3(0f, 0f, -1000f);
             main.GetComponent<UnityEngine.Camera>().orthographic = true;
             main.GetComponent<UnityEngine.Camera>().orthographicSize = Screen.height / 2f;
+            // Its 2D camera (the screen's own size), which the views' camera anchors (AutoAnchor) take.
+            tk2dCamera main2d = main.AddComponent<tk2dCamera>();
+            main2d.nativeResolutionWidth = Screen.width;
+            main2d.nativeResolutionHeight = Screen.height;
             Camera(viewport, "SubViewCamera");
             Camera(viewport, "DialogCamera");
             Camera(viewport, "BackgroundCamera");

@@ -45,6 +45,11 @@ namespace DorveRo.Host.Prefabs
             nine.middleRight = Prefab.Add<tk2dCameraAnchor>(anchors, "MiddleRight");
             nine.lowerLeft = Prefab.Add<tk2dCameraAnchor>(anchors, "LowerLeft");
             nine.lowerCenter = Prefab.Add<tk2dCameraAnchor>(anchors, "LowerCenter");
+            // The lower centre (a game's Popsicle, the daily bonus wheel's spin button, the bottom banner) keeps to the
+            // main camera's lower centre (its AutoAnchor gives it the camera), whatever the view's offset; the other
+            // anchors, with no camera, stay at the view's origin.
+            nine.lowerCenter.AnchorPoint = tk2dBaseSprite.Anchor.LowerCenter;
+            nine.lowerCenter.gameObject.AddComponent<AutoAnchor>();
             nine.lowerRight = Prefab.Add<tk2dCameraAnchor>(anchors, "LowerRight");
 
             // The texts' settings: English, one sheet (Resources/Languages/EN_Sheet1.xml).

@@ -21,12 +21,14 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void The_pays_button_opens_the_games_paytable_whose_dialog_lays_a_card_per_page_of_paylines()
         {
-            SlotGame game = SlotGame.Open(lobby, "FlyingFortune");
+            // MagnifyingMagic: its view stands 626 above the screen's centre, its Popsicle at the screen's lower centre.
+            SlotGame game = SlotGame.Open(lobby, "MagnifyingMagic");
             Popsicle popsicle = game.Popsicle;
             BaseButton pays = Home.Button(popsicle, "NP-paysButton");
 
             // Ignored while an auto-spin button is on: pressed as the Popsicle closes after an auto-spin button's press
-            // (FlyingFortune: its spins trigger no free spins, which would hold the auto-spins).
+            // (spins of a seed that triggers no free spins, which would hold the auto-spins).
+            lobby.Server.State.Random = new System.Random(20261213);
             game.DragPopsicleOpen(lobby);
             Home.Press(popsicle.buttons[0].GetComponent<BaseButton>());
             Assert.True(game.SpinController.IsAutoSpinMode());
