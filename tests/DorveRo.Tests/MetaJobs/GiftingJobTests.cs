@@ -103,7 +103,7 @@ namespace DorveRo.Tests.MetaJobs
             long credits = game.Player.Credits;
 
             // The side menu's messages button lists Ann's gift; its collect pays it in.
-            Home.Press(Home.Button(UnityEngine.Object.FindObjectOfType<MainMenu>(), "MessagesButton"));
+            game.TapSideMenu("MessagesButton");
             InboxDialog inbox = null;
             Assert.True(game.RunUntil(() => (inbox = DialogManager.GetInstance().activeDialog as InboxDialog) != null && inbox.giftList.transform.childCount == 1));
             Transform row = inbox.giftList.transform.GetChild(0);

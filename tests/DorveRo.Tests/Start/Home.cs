@@ -25,6 +25,30 @@ namespace DorveRo.Tests
         }
 
         /// <summary>
+        /// Opens the Home view's side menu as a finger does (put on its grip, the slider's collider, and moved up past
+        /// its pop threshold), then a finger on the menu's button of that name once the menu is open.
+        /// </summary>
+        public static void TapSideMenu(this Game game, string buttonName)
+        {
+            MainMenu menu = Object.FindObjectOfType<MainMenu>();
+            Camera camera = CameraManager.GetInstance().ActiveCamera();
+            Vector2 at = camera.WorldToScreenPoint(menu.slider.SliderCollider.bounds.center);
+            Assert.True(at.x >= 0 && at.x <= UnityEngine.Screen.width && at.y >= 0 && at.y <= UnityEngine.Screen.height, "the side menu's grip is off screen: " + at);
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+            {
+                PlayerLoop.Touches.Add(new Touch { fingerId = 1, position = new Vector2(at.x, at.y + (phase == TouchPhase.Began ? 0f : 40f)), phase = phase });
+                PlayerLoop.RunFrame();
+                PlayerLoop.Touches.Clear();
+            }
+            // Open: moved up, and its slider free again (frozen while it opens or closes).
+            Assert.True(game.RunUntil(() => menu.transform.localPosition.y > 0f && menu.slider.IsSlideable()), "the side menu never opened");
+            BaseButton button = Button(menu, buttonName);
+            at = camera.WorldToScreenPoint(button.GetComponent<Collider>().bounds.center);
+            Assert.True(at.x >= 0 && at.x <= UnityEngine.Screen.width && at.y >= 0 && at.y <= UnityEngine.Screen.height, "the side menu's " + buttonName + " is off screen: " + at);
+            MetaJobs.StoreJobTests.Tap(game, button);
+        }
+
+        /// <summary>
         /// Runs the start to its first screen; a due daily bonus's wheel is spun and its win collected (its spin and
         /// OK buttons), which takes the player Home. The blockers that the Home view opens with (a new player's Facebook
         /// benefits) are declined (their cancel button), and the Home view returned once its opening has finished;
