@@ -16,6 +16,9 @@ namespace DorveRo.Host.Prefabs
             ScalingButton couponButton = Button(menu, "Slider/anchor/ui/CouponButton");
             couponButton.targetObject = menu;
             couponButton.messageName = "OnCouponButtonPressed";
+            // The menu's Awake stacks its other buttons down from the grip (Facebook, settings, messages, a step of 188
+            // each from -232) but not this one: it is saved one step below the messages button, on screen as the menu opens.
+            couponButton.transform.localPosition = new Vector3(0f, -796f, 0f);
 
             GameObject coupon = Prefab.Main("prefabs/Dialogs/MobileCouponDialog");
             Field(coupon, "Body/NP-couponCode");

@@ -21,7 +21,7 @@ namespace DorveRo.Tests.Bonus
         /// <summary>The Home view's side menu's coupon button, a code typed, the dialog's Redeem button.</summary>
         Dialog Redeem(string code)
         {
-            Home.Press(Home.Button(UnityEngine.Object.FindObjectOfType<MainMenu>(), "CouponButton"));
+            lobby.TapSideMenu("CouponButton");
             return Submit(code);
         }
 
