@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -71,6 +72,28 @@ namespace DorveRo.Tests.MetaJobs
             // The chip award (the server's draw seeded for one) flies to the top bar, and the crank takes the next pull.
             Assert.True(game.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits), "the chips never reached the top bar");
             Assert.True(game.RunUntil(() => button.IsEnabled), "the crank was not given back");
+
+            // An XP award (the server's draw seeded for one): the reels show XP, its icons (Xp_Return) fly to the top bar's
+            // XP meter, which then shows the server's experience; nothing thrown on the way.
+            var thrown = new List<string>();
+            Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
+            Application.logMessageReceived += log;
+            long experience = game.Player.Experience;
+            game.Server.State.Random = new System.Random(3);   // draws an XP award
+            Home.Press(button);   // the crank's pull
+            Assert.True(game.RunUntil(spinning));
+            Assert.True(game.RunUntil(() => !spinning()));
+            Assert.True(game.Player.Experience > experience);
+            Assert.All(view.GetComponentsInChildren<MegaLuckySlotReel>(), reel => Assert.Contains(reel.GetComponentsInChildren<MegaLuckySlotSymbolController>(),
+                s => s.transform.Find("XP").gameObject.activeSelf || s.transform.Find("XPSTACK").gameObject.activeSelf));
+            XpIconsFly icons = null;
+            Assert.True(game.RunUntil(() => (icons = UnityEngine.Object.FindObjectOfType<XpIconsFly>()) != null), "no XP award effect");
+            Assert.True(game.RunUntil(() => icons == null), "the XP award effect never ended");
+            Application.logMessageReceived -= log;
+            Assert.Equal(game.Player.Experience, (long)PlayerProgressManager.GetInstance().experienceBalance);
+            long begin = GameServer.Player.ExperienceBegin(game.Player.Level), end = GameServer.Player.ExperienceBegin(game.Player.Level + 1);
+            Assert.True(game.RunUntil(() => XPMeter.instance.meterRollUp.displayedValue == 100 * (game.Player.Experience - begin) / (end - begin)), "the XP meter does not show the server's experience");
+            Assert.Empty(thrown);
         }
 
         [Fact]
