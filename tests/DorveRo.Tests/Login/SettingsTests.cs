@@ -20,7 +20,7 @@ namespace DorveRo.Tests.Login
         static Dialog OpenSettings(Game game)
         {
             game.ToHome();
-            Home.Press(Home.Button(UnityEngine.Object.FindObjectOfType<MainMenu>(), "SettingsButton"));
+            game.TapSideMenu("SettingsButton");
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is SettingsDialog));
             PlayerLoop.RunFrames(5);
             return DialogManager.GetInstance().activeDialog;
