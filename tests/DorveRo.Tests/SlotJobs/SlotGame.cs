@@ -114,14 +114,7 @@ namespace DorveRo.Tests.SlotJobs
         /// </summary>
         public void DragPopsicleOpen(Game lobby)
         {
-            Vector2 at = CameraManager.GetInstance().ActiveCamera().WorldToScreenPoint(Popsicle.slider.SliderCollider.bounds.center);
-            Assert.True(at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height, "the grip is off screen: " + at);
-            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
-            {
-                PlayerLoop.Touches.Add(new Touch { fingerId = 1, position = new Vector2(at.x, at.y + (phase == TouchPhase.Began ? 0f : 40f)), phase = phase });
-                PlayerLoop.RunFrame();
-                PlayerLoop.Touches.Clear();
-            }
+            Home.DragUp(Popsicle.slider, "the grip");
             Assert.True(lobby.RunUntil(() => Popsicle.IsOpen()), "the Popsicle never opened");
         }
 

@@ -31,21 +31,31 @@ namespace DorveRo.Tests
         public static void TapSideMenu(this Game game, string buttonName)
         {
             MainMenu menu = Object.FindObjectOfType<MainMenu>();
-            Camera camera = CameraManager.GetInstance().ActiveCamera();
-            Vector2 at = camera.WorldToScreenPoint(menu.slider.SliderCollider.bounds.center);
-            Assert.True(at.x >= 0 && at.x <= UnityEngine.Screen.width && at.y >= 0 && at.y <= UnityEngine.Screen.height, "the side menu's grip is off screen: " + at);
+            DragUp(menu.slider, "the side menu's grip");
+            // Open: moved up, and its slider free again (frozen while it opens or closes).
+            Assert.True(game.RunUntil(() => menu.transform.localPosition.y > 0f && menu.slider.IsSlideable()), "the side menu never opened");
+            BaseButton button = Button(menu, buttonName);
+            OnScreen(button.GetComponent<Collider>(), "the side menu's " + buttonName);
+            MetaJobs.StoreJobTests.Tap(game, button);
+        }
+
+        /// <summary>A finger put on the slider's grip (its collider, on screen), moved up and lifted.</summary>
+        public static void DragUp(Slider slider, string what)
+        {
+            Vector2 at = OnScreen(slider.SliderCollider, what);
             foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
             {
                 PlayerLoop.Touches.Add(new Touch { fingerId = 1, position = new Vector2(at.x, at.y + (phase == TouchPhase.Began ? 0f : 40f)), phase = phase });
                 PlayerLoop.RunFrame();
                 PlayerLoop.Touches.Clear();
             }
-            // Open: moved up, and its slider free again (frozen while it opens or closes).
-            Assert.True(game.RunUntil(() => menu.transform.localPosition.y > 0f && menu.slider.IsSlideable()), "the side menu never opened");
-            BaseButton button = Button(menu, buttonName);
-            at = camera.WorldToScreenPoint(button.GetComponent<Collider>().bounds.center);
-            Assert.True(at.x >= 0 && at.x <= UnityEngine.Screen.width && at.y >= 0 && at.y <= UnityEngine.Screen.height, "the side menu's " + buttonName + " is off screen: " + at);
-            MetaJobs.StoreJobTests.Tap(game, button);
+        }
+
+        static Vector2 OnScreen(Collider collider, string what)
+        {
+            Vector2 at = CameraManager.GetInstance().ActiveCamera().WorldToScreenPoint(collider.bounds.center);
+            Assert.True(at.x >= 0 && at.x <= UnityEngine.Screen.width && at.y >= 0 && at.y <= UnityEngine.Screen.height, what + " is off screen: " + at);
+            return at;
         }
 
         /// <summary>
