@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine (Input, Touch, KeyCode, LocationService, TouchScreenKeyboard): part of the
 // stand-in, not Unity's code. There is no input device: no buttons, no keys; the touches are those that
-// PlayerLoop.Touches holds (none unless a test puts a finger there).
+// PlayerLoop.Touches holds (none unless a test puts a finger there). As on a phone, the first touch is also
+// the mouse's left button (down while it lasts, its press on its first frame, its release on its last).
 using System;
 
 namespace UnityEngine
@@ -43,7 +44,9 @@ namespace UnityEngine
     {
         static readonly LocationService s_Location = new LocationService();
 
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        static Vector3 s_MousePosition;
+
+        public static Vector3 mousePosition { get { if (touchCount > 0) s_MousePosition = GetTouch(0).position; return s_MousePosition; } }
         public static int touchCount { get { return PlayerLoop.Touches.Count; } }
         public static Touch[] touches { get { return PlayerLoop.Touches.ToArray(); } }
         public static bool multiTouchEnabled { get; set; } = true;
@@ -56,9 +59,9 @@ namespace UnityEngine
             if (index < 0 || index >= PlayerLoop.Touches.Count) throw new ArgumentException("Index out of bounds.");
             return PlayerLoop.Touches[index];
         }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && touchCount > 0 && GetTouch(0).phase != TouchPhase.Ended && GetTouch(0).phase != TouchPhase.Canceled; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && touchCount > 0 && GetTouch(0).phase == TouchPhase.Began; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && touchCount > 0 && (GetTouch(0).phase == TouchPhase.Ended || GetTouch(0).phase == TouchPhase.Canceled); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
     }

@@ -59,7 +59,7 @@ namespace DorveRo.Tests.MetaJobs
             long credits = game.Player.Credits;
             game.Server.State.Random = new System.Random(1);   // draws a chip award
             var button = (SpinButton)typeof(T).GetField("spinButton").GetValue(view);
-            Home.Press(button);   // the crank's pull
+            StoreJobTests.Tap(game, button);   // the crank's pull, by a finger
             Assert.True(game.RunUntil(spinning));
             Assert.True(game.RunUntil(() => !spinning()));
             Assert.True(((GameObject)typeof(T).GetField("Celebration01").GetValue(view)).activeSelf || ((GameObject)typeof(T).GetField("Celebration02").GetValue(view)).activeSelf);
@@ -80,7 +80,7 @@ namespace DorveRo.Tests.MetaJobs
             Application.logMessageReceived += log;
             long experience = game.Player.Experience;
             game.Server.State.Random = new System.Random(3);   // draws an XP award
-            Home.Press(button);   // the crank's pull
+            StoreJobTests.Tap(game, button);   // the crank's pull, by a finger
             Assert.True(game.RunUntil(spinning));
             Assert.True(game.RunUntil(() => !spinning()));
             Assert.True(game.Player.Experience > experience);
