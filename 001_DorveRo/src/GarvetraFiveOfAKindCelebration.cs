@@ -77,12 +77,13 @@ public class GarvetraFiveOfAKindCelebration : IManagedFx {
 
 			string baseSymbol = m_symbolsAtIndexPosition[firstReelSymbolIndex];
 
-			// Each line must match on every reel it covers; the first mismatch clears tempList so
+			// Each line must match on every reel it covers, its symbol there on the stopped reel (a reel
+			// spinning again holds none at a row); the first mismatch clears tempList so
 			// a partial run is never highlighted.
 			for (int j = 0; j < lineIndexes.Count; j++) 
 			{
 				int symbolIndex = m_ReelsBySymbolIndex[j][lineIndexes[j]];
-				if(!CheckNext(baseSymbol, m_symbolsAtIndexPosition[symbolIndex])){
+				if(!CheckNext(baseSymbol, m_symbolsAtIndexPosition[symbolIndex]) || m_slotReels[j].getSymbolByLocation(lineIndexes[j]) == null){
 					tempList.Clear();
 					break;
 				}

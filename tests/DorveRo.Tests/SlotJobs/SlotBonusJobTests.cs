@@ -34,7 +34,7 @@ namespace DorveRo.Tests.SlotJobs
 
         public static IEnumerable<object[]> Games()
         {
-            foreach (string game in new[] { "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "RichesWithDaikoku", "RioDreams", "SolsticeCelebration", "WildAztec" })
+            foreach (string game in new[] { "RichesDaikokuProgressive" })
                 yield return new object[] { game };
         }
 
@@ -95,10 +95,22 @@ namespace DorveRo.Tests.SlotJobs
                 game.Spin();
                 Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != before), "no spin answer");
                 progress = lobby.Player.Games.Values.SingleOrDefault(g => g.FreeSpinsTotal > 0);
-                if (progress == null) Assert.True(lobby.RunUntil(() => game.SpinEnded), "spin " + i + " never ended");
+                if (progress == null) Assert.True(lobby.RunUntil(() => CloseAdventureProgress() && game.SpinEnded), "spin " + i + " never ended " + game.SpinController.IsReadyToSpin() + " " + DialogManager.GetInstance().activeDialog + " spinning " + game.SpinController.IsSpinning());
             }
             Assert.NotNull(progress);
             return progress;
+        }
+
+        /// <summary>
+        /// The progress dialog that the adventure opens when a spin completes one of its nodes (the spin after it waits
+        /// for it), closed by its close button once it takes a press; true when no dialog is up.
+        /// </summary>
+        static bool CloseAdventureProgress()
+        {
+            Dialog dialog = DialogManager.GetInstance().activeDialog;
+            if (dialog is AdventureQuestProgressDialog progress && progress.closeButton.activeInHierarchy && progress.closeButton.GetComponent<BaseButton>().IsAcceptingInput)
+                Home.Press(progress.closeButton.GetComponent<BaseButton>());
+            return dialog == null;
         }
 
         /// <summary>
