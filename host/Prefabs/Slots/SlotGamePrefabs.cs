@@ -82,6 +82,7 @@ namespace DorveRo.Host.Prefabs
             // Its free-spins plaque shows the child of its count named after the spins awarded.
             Children(richesDaikokuProgressive, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
             FullReelSymbols("RichesDaikokuProgressive", "SHIP");
+            Prefab.Add<Animator>(Registered("RichesDaikokuProgressive", "FX/FullReelSymbol"), "MAN/SymbolTransition");
             string[] rioDreams = { "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE" };
             // Its free-spins plaque shows the child of its count named after the spins awarded.
             Children(Game<RioDreamsSlotsSubView>("RioDreams", false, rioDreams.Concat(new[] { "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4" }).ToArray()), "FreeSpinsDialog/FreeSpinsNum/10");

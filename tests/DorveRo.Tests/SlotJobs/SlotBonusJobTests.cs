@@ -34,7 +34,7 @@ namespace DorveRo.Tests.SlotJobs
 
         public static IEnumerable<object[]> Games()
         {
-            foreach (string game in new[] { "RichesDaikokuProgressive" })
+            foreach (string game in new[] { "MagnifyingMagic", "MaskedBallNights", "OpulentPhoenix", "RichesDaikokuProgressive", "RichesWithDaikoku", "RioDreams", "SolsticeCelebration", "WildAztec" })
                 yield return new object[] { game };
         }
 
@@ -95,7 +95,7 @@ namespace DorveRo.Tests.SlotJobs
                 game.Spin();
                 Assert.True(lobby.RunUntil(() => game.View.mostRecentResult != before), "no spin answer");
                 progress = lobby.Player.Games.Values.SingleOrDefault(g => g.FreeSpinsTotal > 0);
-                if (progress == null) Assert.True(lobby.RunUntil(() => CloseAdventureProgress() && game.SpinEnded), "spin " + i + " never ended " + game.SpinController.IsReadyToSpin() + " " + DialogManager.GetInstance().activeDialog + " spinning " + game.SpinController.IsSpinning());
+                if (progress == null) Assert.True(lobby.RunUntil(() => CloseAdventureProgress() && game.SpinEnded), "spin " + i + " never ended");
             }
             Assert.NotNull(progress);
             return progress;
@@ -103,14 +103,14 @@ namespace DorveRo.Tests.SlotJobs
 
         /// <summary>
         /// The progress dialog that the adventure opens when a spin completes one of its nodes (the spin after it waits
-        /// for it), closed by its close button once it takes a press; true when no dialog is up.
+        /// for it), closed by its close button once it takes a press; true when it is not up.
         /// </summary>
         static bool CloseAdventureProgress()
         {
             Dialog dialog = DialogManager.GetInstance().activeDialog;
             if (dialog is AdventureQuestProgressDialog progress && progress.closeButton.activeInHierarchy && progress.closeButton.GetComponent<BaseButton>().IsAcceptingInput)
                 Home.Press(progress.closeButton.GetComponent<BaseButton>());
-            return dialog == null;
+            return !(dialog is AdventureQuestProgressDialog);
         }
 
         /// <summary>
