@@ -57,6 +57,7 @@ namespace DorveRo.Tests.SlotJobs
         {
             yield return new object[] { "ChinaShores", typeof(ChinaShoresBalanceSubView) };
             yield return new object[] { "LionFestival", typeof(LionFestivalBalanceSubView) };
+            yield return new object[] { "MayanChief", typeof(MayanChiefBalanceSubView) };
         }
 
         [Theory]
