@@ -116,14 +116,15 @@ namespace GameServer
             var progress = player.Game(game);
             var reels = State.Reels(game);
             var stops = progress.LastReelIndex ?? reels.Select(r => 0).ToArray();
+            // The rows on view at the last stops, as each view builds its reels from them (some games count their rows by them).
+            var window = Window(reels, stops);
             return new
             {
                 Common = player.Common(State),
                 GameToLaunch = name,
                 SymbolsAtIndexPosition = ServerState.Symbols(game),
-                // The rows on view at the last stops, as each view builds its reels from them (some games count their rows by them).
-                ReelsBySymbolIndex = Window(reels, stops),
-                FinalReelsBySymbolIndex = Window(reels, stops),
+                ReelsBySymbolIndex = window,
+                FinalReelsBySymbolIndex = window,
                 ValidPaylineWagers = ServerState.LineBets.Where(b => b <= player.MaxLineBet).ToArray(),
                 WinCelebrationThresholds = new { Entries = CelebrationLevels(game) },
                 FreeSpinState = FreeSpinState(progress, game),
@@ -175,6 +176,15 @@ namespace GameServer
                     AmountWonInBatchSoFar = progress.AmountWonInBatch,
                 },
             };
+        }
+
+        /// <summary>Offers the Balance of Fortune, its credit prize between half and twice the amount; its BalanceOfFortuneAvailable entries.</summary>
+        private static object[] OfferBonus(GameProgress progress, string game, long amount)
+        {
+            progress.BonusOffered = true;
+            progress.BonusMinChips = amount / 2;
+            progress.BonusMaxChips = amount * 2;
+            return BonusOffer(progress, game);
         }
 
         /// <summary>BalanceOfFortuneAvailable entries while a bonus is offered (BullMystery's carry its free/super spins choice).</summary>
@@ -315,10 +325,7 @@ namespace GameServer
                 progress.AmountWonInBatch += win;
                 if (progress.FreeSpinsRemaining == 0 && progress.SuperSpinsRemaining == 0 && !progress.BonusActive && ServerState.BalanceOfFortuneGames.Contains(game) && progress.AmountWonInBatch > 0)
                 {
-                    progress.BonusOffered = true;
-                    progress.BonusMinChips = progress.AmountWonInBatch / 2;
-                    progress.BonusMaxChips = progress.AmountWonInBatch * 2;
-                    bonusOffer = BonusOffer(progress, game);
+                    bonusOffer = OfferBonus(progress, game, progress.AmountWonInBatch);
                 }
             }
             else
@@ -335,10 +342,7 @@ namespace GameServer
                     // between half and twice the batch's wagers.
                     if (ServerState.BalanceOfFortuneGames.Contains(game))
                     {
-                        progress.BonusOffered = true;
-                        progress.BonusMinChips = total * FreeSpinsAwarded / 2;
-                        progress.BonusMaxChips = total * FreeSpinsAwarded * 2;
-                        bonusOffer = BonusOffer(progress, game);
+                        bonusOffer = OfferBonus(progress, game, total * FreeSpinsAwarded);
                     }
                     // The triggering payline among the spin's line results (line 0, no pay, the first three reels), in the games that a payline triggers.
                     if (!ScatterFreeSpinTrigger.Contains(game))

@@ -70,28 +70,20 @@ namespace DorveRo.Host.Prefabs
             Prefab.Child(phoenix, "Frame").SetActive(false);
             GameAsset("OpulentPhoenix", "prefabs/Slots/Reels/PhoenixTopper").AddComponent<Animator>();
             GameAsset("OpulentPhoenix", "prefabs/Effects/FiveOfAKindEffect");
-            GameObject richesWithDaikoku = Game<RichesWithDaikokuSlotSubView>("RichesWithDaikoku", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN");
-            Texts(richesWithDaikoku, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
-            // Its free-spins plaque shows the child of its count named after the spins awarded.
-            Children(richesWithDaikoku, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
-            FullReelSymbols("RichesWithDaikoku", "SHIP");
-            // Its free spins' winning MAN plays the full-reel symbol's sun transition.
-            Prefab.Add<Animator>(Registered("RichesWithDaikoku", "FX/FullReelSymbol"), "MAN/SymbolTransition");
-            GameObject richesDaikokuProgressive = Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN");
-            Texts(richesDaikokuProgressive, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
-            // Its free-spins plaque shows the child of its count named after the spins awarded.
-            Children(richesDaikokuProgressive, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
-            FullReelSymbols("RichesDaikokuProgressive", "SHIP");
-            Prefab.Add<Animator>(Registered("RichesDaikokuProgressive", "FX/FullReelSymbol"), "MAN/SymbolTransition");
+            FreeSpinsPlaque(Game<RichesWithDaikokuSlotSubView>("RichesWithDaikoku", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"));
+            FreeSpinsPlaque(Game<RichesDaikokuProgressiveSlotSubView>("RichesDaikokuProgressive", false, "NINE", "TEN", "J", "Q", "K", "A", "FAN", "GAVEL", "CAT", "TREASURE", "MAN"));
+            foreach (string game in new[] { "RichesWithDaikoku", "RichesDaikokuProgressive" })
+            {
+                FullReelSymbols(game, "SHIP");
+                // Its free spins' winning MAN plays the full-reel symbol's sun transition.
+                Prefab.Add<Animator>(Registered(game, "FX/FullReelSymbol"), "MAN/SymbolTransition");
+            }
             string[] rioDreams = { "WOMAN", "HAT", "NECKLACE", "DRUMS", "SHAKERS", "JEWEL", "A_INNER", "K_INNER", "Q_INNER", "J_INNER", "TEN_INNER", "NINE_INNER", "WOMAN_INNER", "SHAKERS_INNER", "DRUMS_INNER", "NECKLACE_INNER", "HAT_INNER", "A", "K", "Q", "J", "TEN", "NINE" };
             // Its free-spins plaque shows the child of its count named after the spins awarded.
             Children(Game<RioDreamsSlotsSubView>("RioDreams", false, rioDreams.Concat(new[] { "WOMAN_0", "WOMAN_1", "WOMAN_2", "WOMAN_3", "WOMAN_4" }).ToArray()), "FreeSpinsDialog/FreeSpinsNum/10");
             // Its strips hold the server's symbols; the stacked woman's parts (WOMAN_n) are the view's own.
             ReelStrips("RioDreams", rioDreams);
-            GameObject solsticeCelebration = Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN");
-            Texts(solsticeCelebration, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
-            // Its free-spins plaque shows the child of its count named after the spins awarded.
-            Children(solsticeCelebration, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
+            FreeSpinsPlaque(Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN"));
             FullReelSymbols("SolsticeCelebration", "WOMAN");
             Texts(Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
             Inner("SparklingNightlife");
@@ -127,6 +119,16 @@ namespace DorveRo.Host.Prefabs
                 BalanceButton(game);
             }
             return Mpf(game);
+        }
+
+        /// <summary>
+        /// A game view's free-spins dialog: its count's tens and ones and the win's amount, and its plaque's child of
+        /// the count named after the spins awarded, which the plaque shows.
+        /// </summary>
+        static void FreeSpinsPlaque(GameObject view)
+        {
+            Texts(view, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Tens", "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/Ones", "WinDialog/WinAmount");
+            Children(view, "FreeSpinsDialog/DialogAnchor/FreeSpinsNum/10");
         }
 
         /// <summary>Texts (a free-spin count's digits, with the renderer their fade reads; a win amount) at the paths below the parent.</summary>

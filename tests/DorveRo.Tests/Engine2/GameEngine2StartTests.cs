@@ -15,20 +15,11 @@ namespace DorveRo.Tests.Engine2
     public class GameEngine2StartTests : IDisposable
     {
         readonly Game game = new Game();
-
-        /// <summary>What the game's handlers threw (a coroutine that throws ends its part of the sequence).</summary>
-        readonly List<string> thrown = new List<string>();
-        readonly Application.LogCallback log;
-
-        public GameEngine2StartTests()
-        {
-            log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
-            Application.logMessageReceived += log;
-        }
+        readonly Thrown thrown = new Thrown();
 
         public void Dispose()
         {
-            Application.logMessageReceived -= log;
+            thrown.Dispose();
             game.Dispose();
         }
 

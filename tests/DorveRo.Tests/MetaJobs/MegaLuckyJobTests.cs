@@ -75,9 +75,7 @@ namespace DorveRo.Tests.MetaJobs
 
             // An XP award (the server's draw seeded for one): the reels show XP, its icons (Xp_Return) fly to the top bar's
             // XP meter, which then shows the server's experience; nothing thrown on the way.
-            var thrown = new List<string>();
-            Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
-            Application.logMessageReceived += log;
+            var thrown = new Thrown();
             long experience = game.Player.Experience;
             game.Server.State.Random = new System.Random(3);   // draws an XP award
             StoreJobTests.Tap(game, button);   // the crank's pull, by a finger
@@ -89,7 +87,7 @@ namespace DorveRo.Tests.MetaJobs
             XpIconsFly icons = null;
             Assert.True(game.RunUntil(() => (icons = UnityEngine.Object.FindObjectOfType<XpIconsFly>()) != null), "no XP award effect");
             Assert.True(game.RunUntil(() => icons == null), "the XP award effect never ended");
-            Application.logMessageReceived -= log;
+            thrown.Dispose();
             Assert.Equal(game.Player.Experience, (long)PlayerProgressManager.GetInstance().experienceBalance);
             long begin = GameServer.Player.ExperienceBegin(game.Player.Level), end = GameServer.Player.ExperienceBegin(game.Player.Level + 1);
             Assert.True(game.RunUntil(() => XPMeter.instance.meterRollUp.displayedValue == 100 * (game.Player.Experience - begin) / (end - begin)), "the XP meter does not show the server's experience");

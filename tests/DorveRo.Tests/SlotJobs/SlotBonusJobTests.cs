@@ -15,20 +15,11 @@ namespace DorveRo.Tests.SlotJobs
     public class SlotBonusJobTests : IDisposable
     {
         readonly Game lobby = new Game();
-
-        /// <summary>What the game's handlers threw (a coroutine that throws ends its part of the choreography).</summary>
-        readonly List<string> thrown = new List<string>();
-        readonly Application.LogCallback log;
-
-        public SlotBonusJobTests()
-        {
-            log = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
-            Application.logMessageReceived += log;
-        }
+        readonly Thrown thrown = new Thrown();
 
         public void Dispose()
         {
-            Application.logMessageReceived -= log;
+            thrown.Dispose();
             lobby.Dispose();
         }
 
