@@ -38,6 +38,16 @@ public class CouponRedeemedSuccessfullyDialog : Dialog
 
     public override void OnAnimateInComplete()
     {
+        CreateChipEffect();
+        base.OnAnimateInComplete();
+    }
+
+    /// <summary>
+    /// Builds the chip effect, which the close flies to the meter. Runs once the dialog has
+    /// animated in, or as it animates out when OK came before that.
+    /// </summary>
+    private void CreateChipEffect()
+    {
         // Chip effects are built only when chips were set; a loyalty-only reward skips them.
         if (numChips > 0)
         {
@@ -66,14 +76,14 @@ public class CouponRedeemedSuccessfullyDialog : Dialog
             // Move chip effects to other layer than dialog to set camera culling masks correctly.
             CameraUtils.SetLayerRecursively(chipEffectRoot, 13);
         }
-
-        base.OnAnimateInComplete();
     }
 
     protected override IEnumerator coAnimateOut()
     {
         // Passing false to PauseGameTime here, before the exit animation runs.
         TimeManager.GetInstance().PauseGameTime(false);
+        if (effect == null)
+            CreateChipEffect();
         if (bodyTransform != null)
         {
             GoTween tween = bodyTransform.scaleTo(ConfigManager.Config.DIALOG_SCALE_INTERVAL, Vector3.zero);

@@ -85,6 +85,11 @@ public class Dialog : MonoBehaviour
 	protected bool okButtonTapped;
 
 	/// <summary>
+	/// Set once the dialog starts to close, so an animate-in still running does not complete.
+	/// </summary>
+	protected bool isDeactivated;
+
+	/// <summary>
 	/// When false, OK runs its callback but leaves the dialog open.
 	/// </summary>
 	protected bool isOkButtonDismissing = true;
@@ -349,7 +354,8 @@ public class Dialog : MonoBehaviour
 			yield return StartCoroutine(tween.waitForCompletion());
 		}
 		
-		OnAnimateInComplete();
+		if (!isDeactivated)
+			OnAnimateInComplete();
 	}
 
 	/// <summary>
@@ -757,8 +763,10 @@ public class Dialog : MonoBehaviour
 	public virtual void OnDeactivated(bool animateOut)
 	{
 		GuiWidgetManager.GetInstance().EnableInput(false);
-		// Stopping the animate-in coroutine here keeps a late OnAnimateInComplete from re-enabling
-		// input or pausing time after the dialog starts to close.
+		// The stop ends only the outer coAnimateIn, not the animate-in it started; isDeactivated
+		// keeps that from calling OnAnimateInComplete (re-enabling input or pausing time) after
+		// the dialog starts to close.
+		isDeactivated = true;
 		StopCoroutine("coAnimateIn");
 			
 		if (shouldAnimateOut)
@@ -900,7 +908,8 @@ public class Dialog : MonoBehaviour
         // If input is enabled, we can animate out
         if (forceIfInputDisabled == true || GuiWidgetManager.GetInstance().IsInputEnabled())
         {
-			// Stopping the animate-in here keeps it from completing after the close has begun.
+			// Stopping the animate-in here (and isDeactivated, set as DismissAllDialogs deactivates
+			// the dialog) keeps it from completing after the close has begun.
 			StopCoroutine("coAnimateIn");
 			
 			// sound effect

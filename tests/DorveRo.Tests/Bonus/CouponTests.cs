@@ -54,6 +54,13 @@ namespace DorveRo.Tests.Bonus
             Assert.Equal(lobby.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
             // The dialog's chip stack flies to the top bar's meter.
             Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "the top bar's meter does not show the server's chips");
+
+            // OK pressed as soon as it takes a press, while the dialog still grows: the chips still fly, and game time runs.
+            success = Redeem("WELCOME");
+            MetaJobs.StoreJobTests.Tap(lobby, success.okButton.GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits), "an early OK's chips do not reach the meter");
+            Assert.True(lobby.RunUntil(() => success == null), "the dialog stays");
+            Assert.NotEqual(0, Time.timeScale);
         }
     
         [Fact]
