@@ -1,5 +1,6 @@
 // The gift dialog a purchase opens: the friends list (a horizontal slider of friend cells, each with its profile
-// picture), the send button, and the confirm dialog it links (shown after a gift goes out); the side menu's
+// picture), the send button, the confirm dialog it links (shown after a gift goes out) and the connect dialog it
+// links (shown in its place to a player not signed in to Facebook); the side menu's
 // messages button and the messages dialog it opens (the gifts friends sent, each with its collect button).
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
@@ -22,6 +23,16 @@ namespace DorveRo.Host.Prefabs
             Prefab.Set(confirmDialog, "picController", confirmPicture);
             Prefab.Set(confirmDialog, "chipAmountTextMesh", confirmChips);
             Prefab.Set(confirmDialog, "playerNameTextMesh", confirmName);
+
+            // The connect dialog: the gift's chips and the button that signs in to Facebook; its class internal to the game.
+            GameObject connect = PlayerLoop.NewPrefab("SendGiftNotConnectedDialog");
+            tk2dTextMesh connectChips = Text(connect, "Body/ChipAmountText");
+            ScalingButton connectButton = Button(connect, "Body/ConnectButton");
+            connectButton.transform.localPosition = new Vector3(0f, -150f, 0f);   // below the chips
+            Button(connect, "Body/NP-closeButton").transform.localPosition = new Vector3(400f, 300f, 0f);   // the top right corner
+            Component connectDialog = connect.AddComponent(typeof(SendGiftDialog).Assembly.GetType("DorveRo.MyVegas.Mobile.Meta.Social.Views.SendGiftNotConnectedDialog"));
+            Prefab.Set(connectDialog, "ConnectToFacebookButton", connectButton);
+            Prefab.Set(connectDialog, "chipAmountTextMesh", connectChips);
 
             // A friend cell of the list (the slider's template).
             GameObject cell = PlayerLoop.NewPrefab("ChooseFriendsHorizCell");
@@ -47,6 +58,7 @@ namespace DorveRo.Host.Prefabs
             gift.sliderItem = cell;
             gift.sliderList = list;
             gift.confirmDialog = confirm;
+            gift.facebookConnectDialog = connect;
 
             // The side menu's messages button (in the shell's MainMenu prefab; its menu's Awake hooks it up).
             GameObject menu = ((GameObject)Resources.Load("Bundles/main/prefabs/widgets/MainMenu")).transform.Find("MenuUI").gameObject;

@@ -14,6 +14,7 @@ namespace DorveRo.Tests.MetaJobs
         public void Dispose()
         {
             game.Dispose();
+            Facebook.Unity.FB.LogOut();   // the SDK's session outlives the game; the next test starts signed out
         }
 
         List<IapProduct> OpenStore()
@@ -49,7 +50,7 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         [Fact]
-        public void The_chip_meters_buy_opens_the_stores_bundles_whose_buy_is_unpaid_by_default_and_paid_credits_the_bundle_and_offers_the_gift()
+        public void The_chip_meters_buy_opens_the_stores_bundles_whose_buy_is_unpaid_by_default_and_paid_credits_the_bundle_and_offers_the_gift_whose_connect_signs_in_to_Facebook()
         {
             game.ToHome();
             StoreDialog store = OpenStoreDialog(game, UnityEngine.Object.FindObjectOfType<ChipMeter>().transform.Find("Button").GetComponent<BaseButton>());
@@ -81,7 +82,19 @@ namespace DorveRo.Tests.MetaJobs
             Tap(game, celebration.okButton.GetComponent<BaseButton>());
             RollUpTextField meter = UnityEngine.Object.FindObjectOfType<ChipMeter>().meterRollUp;
             Assert.True(game.RunUntil(() => meter.displayedValue == game.Player.Credits), "the chip meter does not show the server's chips");
-            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog is DorveRo.MyVegas.Mobile.Meta.Social.Views.SendGiftDialog), "no gift offer");
+
+            // The player is not on Facebook: the offer is the connect dialog with the gift's chips (the gift dialog hidden
+            // beneath it); its connect signs in and takes both away.
+            Dialog connect = null;
+            string chips = game.Server.State.Gifts.Values.Single().ToString("#,##0");
+            Assert.True(game.RunUntil(() => (connect = DialogManager.GetInstance().activeDialog) != null && connect.GetType().Name == "SendGiftNotConnectedDialog"
+                && connect.BodyObject.transform.localScale == Vector3.one && connect.transform.Find("Body/ChipAmountText").GetComponent<tk2dTextMesh>().text == chips), "no gift offer");
+            var gift = connect.transform.parent.GetComponentsInChildren<DorveRo.MyVegas.Mobile.Meta.Social.Views.SendGiftDialog>(true).Single();
+            Tap(game, connect.transform.Find("Body/ConnectButton").GetComponent<BaseButton>());
+            NetworkManager network = DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance as NetworkManager;
+            Assert.True(game.RunUntil(() => DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.IsLoggedIn
+                && network.CredentialsResponse != null && network.IsConnected), "not signed in to Facebook");
+            Assert.False(DialogManager.GetInstance().IsDialogInList(gift) || DialogManager.GetInstance().IsDialogInList(connect), "the gift offer is left open");
         }
     
         [Fact]
