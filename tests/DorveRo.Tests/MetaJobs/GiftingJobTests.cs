@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using DorveRo.Network;
@@ -80,14 +81,17 @@ namespace DorveRo.Tests.MetaJobs
             Assert.Contains("to=1002", requests);
         }
 
-        [Fact]
-        public void A_gift_a_friend_sent_is_collected_from_the_side_menus_messages_and_its_chips_reach_the_top_bar()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]   // collected already on another device: the server refuses it, and it leaves the messages all the same
+        public void A_gift_a_friend_sent_is_collected_from_the_side_menus_messages_once_and_its_chips_reach_the_top_bar(bool collectedElsewhere)
         {
             game.ToHome();
             RewardsJobTests.SignIn(game);
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.name.StartsWith("FacebookDeviceSyncedDialog")));
             Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
-            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
+            // The link's award rolled into the top bar's meter (it stands still while the messages are open).
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null && ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits));
             // Ann's purchase made a gift on the server; her app request, which carries it, is held for the player by Facebook.
             game.Server.State.Gifts["ann-gift"] = 5000;
             string gift = JsonConvert.SerializeObject(new FBRequestData(FBRequestData.FBAppRequestPlatform.facebook, FBRequestData.FBAppRequestType.gift,
@@ -100,7 +104,18 @@ namespace DorveRo.Tests.MetaJobs
                 { "to", new { id = Facebook.Unity.AccessToken.CurrentAccessToken.UserId, name = "Me" } },
                 { "message", "Ann Lee sent you a gift of 5000!" }, { "data", gift }, { "created_time", DateTime.UtcNow.ToString("o") },
             } }));
-            long credits = game.Player.Credits;
+            GameServer.Player me = game.Player;
+            if (collectedElsewhere)
+            {
+                // Another device's client: its account made (users/device), then the gift claimed with it (gift/claim).
+                using (var http = new HttpClient { BaseAddress = new Uri(game.Server.BaseUrl) })
+                {
+                    var account = Newtonsoft.Json.Linq.JObject.Parse(http.PostAsync("users/device", new StringContent("{\"DeviceId\":\"other-phone\"}")).Result.Content.ReadAsStringAsync().Result);
+                    http.DefaultRequestHeaders.Add("Authorization", "Device " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(account["Id"] + ":" + account["Password"])));
+                    Assert.True(http.PostAsync("gift/claim", new StringContent("{\"GiftingToken\":\"ann-gift\"}")).Result.IsSuccessStatusCode);
+                }
+            }
+            long credits = me.Credits;
 
             // The side menu's messages button lists Ann's gift; its collect pays it in.
             game.TapSideMenu("MessagesButton");
@@ -114,10 +129,18 @@ namespace DorveRo.Tests.MetaJobs
             // Shown once its opening has grown it to its size.
             Assert.True(game.RunUntil(() => Time.timeScale == 0 && inbox.BodyObject.transform.localScale == Vector3.one && GuiWidgetManager.GetInstance().IsInputEnabled() && collect.IsAcceptingInput));
             RewardsJobTests.Touch(collect);
-            Assert.True(game.RunUntil(() => inbox.emptyText.activeSelf && ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits), "the gift's chips did not reach the top bar");
-            Assert.Equal(credits + 5000, game.Player.Credits);
+            Assert.True(game.RunUntil(() => inbox.emptyText.activeSelf && ChipMeter.instance.meterRollUp.displayedValue == me.Credits), "the gift did not leave the list, or its chips the top bar");
+            Assert.Equal(credits + (collectedElsewhere ? 0 : 5000), me.Credits);
             Assert.Empty(game.Server.State.Gifts);
-            Assert.True(game.RunUntil(() => !File.ReadAllText(held).Contains("Ann Lee")), "the collected request was not answered");
+            Assert.True(game.RunUntil(() => !File.ReadAllText(held).Contains("Ann Lee")), "the request was not answered");
+
+            // The messages opened again list it no more.
+            RewardsJobTests.Touch(inbox.closeButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
+            game.TapSideMenu("MessagesButton");
+            Assert.True(game.RunUntil(() => (inbox = DialogManager.GetInstance().activeDialog as InboxDialog) != null && GuiWidgetManager.GetInstance().IsInputEnabled()));
+            Assert.True(inbox.emptyText.activeSelf);
+            Assert.Equal(0, inbox.giftList.transform.childCount);
         }
     }
 }

@@ -294,16 +294,22 @@ namespace DorveRo.Social
 
 		/// <summary>
 		/// Collects the gift of a request on the server; once its chips are paid in, the request is
-		/// answered (deleted from Facebook) and the handler gets the balances.
+		/// answered (deleted from Facebook) and the handler gets the balances. A gift the server
+		/// refuses (collected already, e.g. on another device) is answered too, and the refused handler runs.
 		/// </summary>
-		internal void CollectGift(FBAppRequest giftRequest, Action<DorveRo.Network.Models.Balances> collectedHandler)
+		internal void CollectGift(FBAppRequest giftRequest, Action<DorveRo.Network.Models.Balances> collectedHandler, Action refusedHandler)
 		{
 			DotNetMobileServer.GetInstance().Gift_Claim(GiftOf(giftRequest), balances =>
 				{
 					this.ResolveRequests(new List<FBAppRequest> { giftRequest });
 					collectedHandler(balances);
 				},
-				() => Trace.TraceError("[FBAppRequestManager] - CollectGift: the gift from " + giftRequest.FromName + " was refused"));
+				() =>
+				{
+					Trace.TraceError("[FBAppRequestManager] - CollectGift: the gift from " + giftRequest.FromName + " was refused");
+					this.ResolveRequests(new List<FBAppRequest> { giftRequest });
+					refusedHandler();
+				});
 		}
 
 		private void FBAppRequestResponseCallback(IGraphResult result)

@@ -126,7 +126,8 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers
         }
 
         /* Shows the gifts that friends sent (their app requests) in the messages dialog; a gift's
-         * collect pays its chips in and brings the top bar's chip meter to the server's balance.
+         * collect pays its chips in and brings the top bar's chip meter to the server's balance; a gift
+         * the server refuses (collected already) just leaves the list.
          */
         private void ShowInbox(List<FBAppRequest> giftRequests)
         {
@@ -142,7 +143,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers
                                 PlayerProgressManager.GetInstance().UpdateBalances(balances);
                                 EventManager.OnUpdateChipDisplay(true, true);
                                 collected();
-                            }));
+                            }, collected));
                     }
                 }, DialogManager.DialogTagEnum.None, null, false);
         }

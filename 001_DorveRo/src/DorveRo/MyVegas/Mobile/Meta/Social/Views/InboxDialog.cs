@@ -24,7 +24,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 
         /// <summary>
         /// Lists the gifts; a collect button's press hands its gift to the collect action, which
-        /// calls back once the gift has been collected.
+        /// calls back once the gift has been collected (or refused, as collected already).
         /// </summary>
         public void ShowGifts(List<FBAppRequest> giftRequests, Action<FBAppRequest, Action> collect)
         {
