@@ -41,7 +41,9 @@ namespace DorveRo.Tests.Login
             Assert.Same(player, game.Player);   // the new startup found the linked player by its Facebook token
             Assert.Equal(Facebook.AccessToken, player.FacebookToken);
             Assert.Equal(credits + 50000, player.Credits);
-            Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
+            // A finger taps its OK once its opening has grown it to its size (game time paused).
+            Assert.True(game.RunUntil(() => Time.timeScale == 0));
+            MetaJobs.StoreJobTests.Tap(game, DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
             // The synced dialog pays the award in: the top bar's meter shows the server's chips.
             Assert.True(game.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == player.Credits

@@ -47,9 +47,10 @@ namespace DorveRo.Tests.MetaJobs
         {
             game.ToHome();
             RewardsJobTests.SignIn(game);
-            Dialog synced = null;   // the first link's news, its OK
-            Assert.True(game.RunUntil(() => (synced = DialogManager.GetInstance().activeDialog) != null && synced.name.StartsWith("FacebookDeviceSyncedDialog")));
+            Dialog synced = null;   // the first link's news, its OK (tapped once it has opened: game time paused)
+            Assert.True(game.RunUntil(() => (synced = DialogManager.GetInstance().activeDialog) != null && synced.name.StartsWith("FacebookDeviceSyncedDialog") && Time.timeScale == 0));
             StoreJobTests.Tap(game, synced.okButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
 
             // A bundle bought in the store (the chip meter's buy) and paid; its celebration's OK opens the gift dialog (the
             // server turned gifting on at the start).
@@ -88,8 +89,8 @@ namespace DorveRo.Tests.MetaJobs
         {
             game.ToHome();
             RewardsJobTests.SignIn(game);
-            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.name.StartsWith("FacebookDeviceSyncedDialog")));
-            Home.Press(DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.name.StartsWith("FacebookDeviceSyncedDialog") && Time.timeScale == 0));
+            StoreJobTests.Tap(game, DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
             // The link's award rolled into the top bar's meter (it stands still while the messages are open).
             Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null && ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits));
             // Ann's purchase made a gift on the server; her app request, which carries it, is held for the player by Facebook.
