@@ -98,6 +98,10 @@ namespace DorveRo.Host.Prefabs
             Children(Registered("WildAztec", "prefabs/Slots/MPF/WildAztecSlotsBG"), "FreeSpinsDialog/5", "FreeSpinsDialog/10", "FreeSpinsDialog/15", "FreeSpinsDialog/20");
             Frame("WildAztec", "prefabs/Slots/Reels/StaticBonusFrame");
             Frame("WildAztec", "prefabs/Slots/Reels/BonusFrame");
+            // The highlight that a five-of-a-kind celebration lights on a reel's symbol (its art has its own, which
+            // FlyingFortune's lights first): added last, so no loop above over a symbol's children takes it for a symbol.
+            foreach (GameObject symbol in CardGames.Select(game => Registered(game, "prefabs/Slots/Reels/SlotSymbol")).Where(symbol => symbol != null))
+                Prefab.Child(symbol, "SymbolHighlightEffectCM").SetActive(false);
         }
 
         /// <summary>

@@ -43,12 +43,12 @@ namespace DorveRo.Tests.SlotJobs
         /// the type <paramref name="keep"/>, which is left open for the caller once it is shown; run until the game's
         /// opening has ended.
         /// </summary>
-        public static SlotGame Open(Game lobby, string cardGameId, Type keep)
+        public static SlotGame Open(Game lobby, string cardGameId, Type keep, bool fromGamesView = false)
         {
             AdventureQuestController adventure = SlotsMetaControllers.GetInstance().AdventureController;
             BingoController bingo = SlotsMetaControllers.GetInstance().BingoCtrl;
             bool bingoHelp = bingo == null || !bingo.IsBingoEventActiveForGame(cardGameId) || PlayerPrefs.GetInt("BINGO_HELP_FTUE") == 1;
-            SlotGame game = Load(lobby, cardGameId);
+            SlotGame game = Load(lobby, cardGameId, fromGamesView);
             Assert.True(lobby.RunUntil(() =>
             {
                 Dialog dialog = DialogManager.GetInstance().activeDialog;
@@ -76,13 +76,15 @@ namespace DorveRo.Tests.SlotJobs
             return game;
         }
 
-        static SlotGame Load(Game lobby, string cardGameId)
+        /// <summary>The game's view loaded by its card's transition, or, <paramref name="fromGamesView"/>, by its card pressed in the games view.</summary>
+        static SlotGame Load(Game lobby, string cardGameId, bool fromGamesView)
         {
             lobby.ToHome();
             SlotsSubView view = null;
             EventManager.SubViewLoadedHandler loaded = subView => view = subView as SlotsSubView;
             EventManager.SubViewLoaded += loaded;
-            EventManager.OnTransitionToGame(cardGameId, null, ViewTransition.Type.GAME);
+            if (fromGamesView) lobby.OpenGame(cardGameId);
+            else EventManager.OnTransitionToGame(cardGameId, null, ViewTransition.Type.GAME);
             Assert.True(lobby.RunUntil(() => view != null), cardGameId + ": the game's view never loaded");
             EventManager.SubViewLoaded -= loaded;
             SlotGame game = new SlotGame(view);

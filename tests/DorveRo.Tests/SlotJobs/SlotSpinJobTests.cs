@@ -11,9 +11,11 @@ namespace DorveRo.Tests.SlotJobs
     public class SlotSpinJobTests : IDisposable
     {
         readonly Game lobby = new Game();
+        readonly Thrown thrown = new Thrown();
 
         public void Dispose()
         {
+            thrown.Dispose();
             lobby.Dispose();
         }
 
@@ -111,6 +113,30 @@ namespace DorveRo.Tests.SlotJobs
             // The jackpot restarts from its seed, and the banner shows it (within the count-up's bounds).
             Assert.Equal(1000000, progressive.getProgressiveActualValue("LionFestivalProgressive"));
             Assert.InRange(long.Parse(banner.textObject.text, NumberStyles.AllowThousands), 950000, 1050000);
+        }
+
+        /// <summary>
+        /// A game opened from the games view, whose first spin (the server's draws seeded) is a five of a kind of one of
+        /// its majors (DragonPhoenix: a MARK or wild on every reel): its celebration (effect, then the highlight on the
+        /// symbols) runs to its end with nothing thrown, and the top bar's back button then takes the player back to the
+        /// games view.
+        /// </summary>
+        [Theory]
+        [InlineData("DragonPhoenix", 186)]
+        [InlineData("ChinaMystery", 226)]
+        [InlineData("RichesWithDaikoku", 194)]
+        public void A_five_of_a_kind_is_celebrated_to_its_end_and_the_top_bars_back_button_then_leaves_for_the_games_view(string cardGameId, int seed)
+        {
+            SlotGame game = SlotGame.Open(lobby, cardGameId, null, true);
+            lobby.Server.State.Random = new System.Random(seed);
+
+            MetaJobs.StoreJobTests.Tap(lobby, game.View.spinButton);
+            Assert.True(lobby.RunUntil(() => GameObject.Find("FiveOfAKindEffect(Clone)") != null), "no five-of-a-kind celebration");
+            Assert.True(lobby.RunUntil(() => GameObject.Find("FiveOfAKindEffect(Clone)") == null && game.SpinEnded), "the celebration never ended");
+            Assert.Empty(thrown);
+
+            MetaJobs.StoreJobTests.Tap(lobby, TopNavController.instance.transform.Find("BackButton/Button").GetComponent<BaseButton>());
+            Assert.True(lobby.RunUntil(() => Home.Screen is GamesView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the back button left the player in the game");
         }
     }
 }
