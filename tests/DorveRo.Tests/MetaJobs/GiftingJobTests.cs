@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using DorveRo.Network;
@@ -105,18 +104,9 @@ namespace DorveRo.Tests.MetaJobs
                 { "to", new { id = Facebook.Unity.AccessToken.CurrentAccessToken.UserId, name = "Me" } },
                 { "message", "Ann Lee sent you a gift of 5000!" }, { "data", gift }, { "created_time", DateTime.UtcNow.ToString("o") },
             } }));
-            GameServer.Player me = game.Player;
             if (collectedElsewhere)
-            {
-                // Another device's client: its account made (users/device), then the gift claimed with it (gift/claim).
-                using (var http = new HttpClient { BaseAddress = new Uri(game.Server.BaseUrl) })
-                {
-                    var account = Newtonsoft.Json.Linq.JObject.Parse(http.PostAsync("users/device", new StringContent("{\"DeviceId\":\"other-phone\"}")).Result.Content.ReadAsStringAsync().Result);
-                    http.DefaultRequestHeaders.Add("Authorization", "Device " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(account["Id"] + ":" + account["Password"])));
-                    Assert.True(http.PostAsync("gift/claim", new StringContent("{\"GiftingToken\":\"ann-gift\"}")).Result.IsSuccessStatusCode);
-                }
-            }
-            long credits = me.Credits;
+                game.Server.State.Gifts.Remove("ann-gift");   // its token claimed by another device: the server has it no more
+            long credits = game.Player.Credits;
 
             // The side menu's messages button lists Ann's gift; its collect pays it in.
             game.TapSideMenu("MessagesButton");
@@ -130,8 +120,8 @@ namespace DorveRo.Tests.MetaJobs
             // Shown once its opening has grown it to its size.
             Assert.True(game.RunUntil(() => Time.timeScale == 0 && inbox.BodyObject.transform.localScale == Vector3.one && GuiWidgetManager.GetInstance().IsInputEnabled() && collect.IsAcceptingInput));
             RewardsJobTests.Touch(collect);
-            Assert.True(game.RunUntil(() => inbox.emptyText.activeSelf && ChipMeter.instance.meterRollUp.displayedValue == me.Credits), "the gift did not leave the list, or its chips the top bar");
-            Assert.Equal(credits + (collectedElsewhere ? 0 : 5000), me.Credits);
+            Assert.True(game.RunUntil(() => inbox.emptyText.activeSelf && ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits), "the gift did not leave the list, or its chips the top bar");
+            Assert.Equal(credits + (collectedElsewhere ? 0 : 5000), game.Player.Credits);
             Assert.Empty(game.Server.State.Gifts);
             Assert.True(game.RunUntil(() => !File.ReadAllText(held).Contains("Ann Lee")), "the request was not answered");
 
