@@ -371,7 +371,8 @@ namespace GameServer
                 ["FinalReelsBySymbolIndex"] = JToken.FromObject(window),
                 ["ReelsBySymbolAuxInfo"] = JToken.FromObject(window.Select(column => column.Select(s => 0).ToArray()).ToArray()),
                 ["PLW"] = JToken.FromObject(plw),
-                ["WinMultiple"] = 1,
+                // The spin's win over its wager (a free spin's: its batch's required wager).
+                ["WinMultiple"] = (decimal)win / total,
                 ["TransformSymbolIndexRemaps"] = new JArray(),
                 ["TransformSymbolTargetIndex"] = 0,
                 // What the Garvetra games' spin models read besides (none here but a free-spin trigger's scatter): symbol transforms, nudges, scatter and sparkle pays.
