@@ -14,7 +14,13 @@ namespace DorveRo.Host.Prefabs
         static void RegisterGames()
         {
             MayanChief();
-            Texts(Game<AdornedPeacockSlotSubView>("AdornedPeacock", true, "PEACOCK", "WOMAN", "ZITHER", "BLUELILY", "PEACHLILY", "A", "K", "Q", "J", "TEN", "NINE", "JEWEL"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
+            GameObject peacock = Game<AdornedPeacockSlotSubView>("AdornedPeacock", true, "PEACOCK", "WOMAN", "ZITHER", "BLUELILY", "PEACHLILY", "A", "K", "Q", "J", "TEN", "NINE", "JEWEL");
+            // Its free-spins plaque animates; its count's digits are a child per digit, of which it shows the one named after it.
+            Prefab.Child(peacock, "FreeSpinsDialog").AddComponent<Animator>();
+            foreach (string digit in new[] { "Hundreds", "Tens", "Ones" })
+                for (int n = 0; n < 10; n++) Prefab.Child(peacock, "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/" + digit + "/" + n);
+            // Its free-spin symbols play their own animation on a trigger's line.
+            foreach (string symbol in new[] { "PEACOCK", "JEWEL" }) Prefab.Add<Animator>(Registered("AdornedPeacock", "prefabs/Slots/Reels/SlotSymbol"), symbol);
             GameObject bull = Game<BullMysterySlotSubView>("BullMystery", true, "FLOWER", "BULL", "TROPHY", "SHOES", "COIN", "HAT", "A", "K", "Q", "J", "TEN", "NINE");
             // Its free-spin count's digits are sprites.
             foreach (string digit in new[] { "Tens", "Ones" }) Sprite(bull, "FreeSpinsDialog/Banner/FreeSpinsNum/" + digit).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);

@@ -39,13 +39,16 @@ namespace DorveRo.Tests.SlotJobs
 
             // The reels stop and the game's own choreography takes it into its free-spin controller.
             Type freeSpinController = FreeSpinController(game);
-            Assert.True(lobby.RunUntil(() => freeSpinController.IsInstanceOfType(game.View.CurrentSpinController)), "no free spins");
+            Assert.True(lobby.RunUntil(() => CloseAdventureProgress() && freeSpinController.IsInstanceOfType(game.View.CurrentSpinController)), "no free spins");
             PlaysTheBatch(game, progress, experience);
         }
 
         /// <summary>The games whose trigger offers the batch or a credit prize in their balance view (the choice's button).</summary>
         public static IEnumerable<object[]> BalanceGames()
         {
+            yield return new object[] { "AdornedPeacock", typeof(AdornedPeacockBalanceSubView) };
+            yield return new object[] { "BullMystery", typeof(BullMysteryBalanceSubView) };
+            yield return new object[] { "ChinaMystery", typeof(ChinaMysteryBalanceSubView) };
             yield return new object[] { "ChinaShores", typeof(ChinaShoresBalanceSubView) };
             yield return new object[] { "LionFestival", typeof(LionFestivalBalanceSubView) };
             yield return new object[] { "MayanChief", typeof(MayanChiefBalanceSubView) };
@@ -62,7 +65,7 @@ namespace DorveRo.Tests.SlotJobs
 
             // The reels stop and the game's choreography takes the trigger to its balance view, whose free-spins button
             // takes the batch back to the game, into its free-spin controller.
-            SubViewController balance = SlotBalanceOfFortuneJobTests.Shown<SubViewController>(lobby, v => v.GetType() == balanceType
+            SubViewController balance = SlotBalanceOfFortuneJobTests.Shown<SubViewController>(lobby, v => CloseAdventureProgress() && v.GetType() == balanceType
                 && ((GameObject)balanceType.GetField("freeSpinsButton").GetValue(v)) != null
                 && ((GameObject)balanceType.GetField("freeSpinsButton").GetValue(v)).GetComponent<ScalingButton>().IsEnabled, "the balance view never offered the free spins");
             Home.Press(((GameObject)balanceType.GetField("freeSpinsButton").GetValue(balance)).GetComponent<ScalingButton>());
@@ -94,8 +97,8 @@ namespace DorveRo.Tests.SlotJobs
         }
 
         /// <summary>
-        /// The progress dialog that the adventure opens when a spin completes one of its nodes (the spin after it waits
-        /// for it), closed by its close button once it takes a press; true when it is not up.
+        /// The progress dialog that the adventure opens when a spin completes one of its nodes (the spin after it, and a
+        /// trigger's way to its free spins, wait for it), closed by its close button once it takes a press; true when it is not up.
         /// </summary>
         static bool CloseAdventureProgress()
         {
