@@ -91,7 +91,10 @@ namespace DorveRo.Host.Prefabs
             ReelStrips("RioDreams", rioDreams);
             FreeSpinsPlaque(Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN"));
             FullReelSymbols("SolsticeCelebration", "WOMAN");
-            Texts(Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER"), "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Hundreds", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Tens", "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/Ones");
+            GameObject nightlife = Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER");
+            // Its free-spin count's digits are a child per digit, of which it shows the one named after it.
+            foreach (string digit in new[] { "Hundreds", "Tens", "Ones" })
+                for (int n = 0; n < 10; n++) Prefab.Child(nightlife, "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/" + digit + "/" + n);
             Inner("SparklingNightlife");
             // Its gong is a roundel that animates the spins awarded; its free-spins plaque animates too.
             GameObject sparkling = Registered("SparklingNightlife", "Prefabs/Slots/MPF/SparklingNightlifeGong");

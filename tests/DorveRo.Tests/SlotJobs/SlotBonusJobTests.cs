@@ -51,7 +51,9 @@ namespace DorveRo.Tests.SlotJobs
             yield return new object[] { "ChinaMystery", typeof(ChinaMysteryBalanceSubView) };
             yield return new object[] { "ChinaShores", typeof(ChinaShoresBalanceSubView) };
             yield return new object[] { "LionFestival", typeof(LionFestivalBalanceSubView) };
+            yield return new object[] { "LionFestivalProgressive", typeof(LionFestivalProgressiveBalanceSubView) };
             yield return new object[] { "MayanChief", typeof(MayanChiefBalanceSubView) };
+            yield return new object[] { "SparklingNightlife", typeof(SparklingNightlifeBalanceSubView) };
         }
 
         [Theory]
