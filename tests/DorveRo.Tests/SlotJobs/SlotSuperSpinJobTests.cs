@@ -18,6 +18,9 @@ namespace DorveRo.Tests.SlotJobs
         [Fact]
         public void Super_spins_chosen_in_the_balance_bonus_are_played_through_the_free_spin_controller_at_no_cost()
         {
+            // Seed 18: the third super spin wins 140 and the last 900 (30 times the batch's wager of 30), whose top-tier
+            // celebration (Win_24) plays about 62 s before it rolls the win into the top bar's meter.
+            lobby.Server.State.Random = new System.Random(18);
             // The server offers the choice with the free-spin batch that won something; the game's card opens its balance view.
             GameProgress progress = lobby.Player.Game("bullmystery");
             progress.BonusOffered = true;
@@ -36,7 +39,8 @@ namespace DorveRo.Tests.SlotJobs
             Assert.IsType<BullMysteryFreeSpinController>(game.CurrentSpinController);
             Assert.True(PlayerLoop.RunUntil(() => progress.SuperSpinsRemaining == 0, 30000), "the super spins stopped with " + progress.SuperSpinsRemaining + " left");
             Assert.Equal(experience, lobby.Player.Experience);
-            Assert.True(lobby.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits),
+            // A win's celebration claims its chips for the meter when it ends (a top-tier one after about a minute).
+            Assert.True(PlayerLoop.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == lobby.Player.Credits, 30000),
                 "the top bar's meter shows " + ChipMeter.instance.meterRollUp.displayedValue + ", not the server's " + lobby.Player.Credits);
         }
     }
