@@ -15,10 +15,9 @@ namespace DorveRo.Host.Prefabs
         {
             MayanChief();
             GameObject peacock = Game<AdornedPeacockSlotSubView>("AdornedPeacock", true, "PEACOCK", "WOMAN", "ZITHER", "BLUELILY", "PEACHLILY", "A", "K", "Q", "J", "TEN", "NINE", "JEWEL");
-            // Its free-spins plaque animates; its count's digits are a child per digit, of which it shows the one named after it.
+            // Its free-spins plaque animates.
             Prefab.Child(peacock, "FreeSpinsDialog").AddComponent<Animator>();
-            foreach (string digit in new[] { "Hundreds", "Tens", "Ones" })
-                for (int n = 0; n < 10; n++) Prefab.Child(peacock, "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/" + digit + "/" + n);
+            FreeSpinsDigits(peacock);
             // Its free-spin symbols play their own animation on a trigger's line.
             foreach (string symbol in new[] { "PEACOCK", "JEWEL" }) Prefab.Add<Animator>(Registered("AdornedPeacock", "prefabs/Slots/Reels/SlotSymbol"), symbol);
             GameObject bull = Game<BullMysterySlotSubView>("BullMystery", true, "FLOWER", "BULL", "TROPHY", "SHOES", "COIN", "HAT", "A", "K", "Q", "J", "TEN", "NINE");
@@ -91,10 +90,7 @@ namespace DorveRo.Host.Prefabs
             ReelStrips("RioDreams", rioDreams);
             FreeSpinsPlaque(Game<SolsticeCelebrationSlotSubView>("SolsticeCelebration", false, "NINE", "TEN", "J", "Q", "K", "A", "SUN", "GEM", "HORSE", "BUTTERFLY", "FLOWER", "WOMAN"));
             FullReelSymbols("SolsticeCelebration", "WOMAN");
-            GameObject nightlife = Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER");
-            // Its free-spin count's digits are a child per digit, of which it shows the one named after it.
-            foreach (string digit in new[] { "Hundreds", "Tens", "Ones" })
-                for (int n = 0; n < 10; n++) Prefab.Child(nightlife, "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/" + digit + "/" + n);
+            FreeSpinsDigits(Game<SparklingNightlifeSlotSubView>("SparklingNightlife", true, "DOLLAR", "GOLD", "ROULETTE", "DICE", "CARDS", "A", "K", "Q", "J", "TEN", "NINE", "DIAMOND", "WOMAN", "INNER"));
             Inner("SparklingNightlife");
             // Its gong is a roundel that animates the spins awarded; its free-spins plaque animates too.
             GameObject sparkling = Registered("SparklingNightlife", "Prefabs/Slots/MPF/SparklingNightlifeGong");
@@ -148,6 +144,13 @@ namespace DorveRo.Host.Prefabs
         static void Texts(GameObject parent, params string[] paths)
         {
             foreach (string path in paths) Text(parent, path).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+        }
+
+        /// <summary>The free-spins plaque's count as a child per digit under its Hundreds, Tens and Ones, of which the game shows the one named after the digit.</summary>
+        static void FreeSpinsDigits(GameObject view)
+        {
+            foreach (string place in new[] { "Hundreds", "Tens", "Ones" })
+                for (int n = 0; n < 10; n++) Prefab.Child(view, "FreeSpinsDialog/FreeSpinsBanner/FreeSpinsNum/" + place + "/" + n);
         }
 
         /// <summary>

@@ -11,11 +11,9 @@ namespace DorveRo.Tests.SlotJobs
     public class SlotSpinJobTests : IDisposable
     {
         readonly Game lobby = new Game();
-        readonly Thrown thrown = new Thrown();
 
         public void Dispose()
         {
-            thrown.Dispose();
             lobby.Dispose();
         }
 
