@@ -731,7 +731,10 @@ public class OnTapAndDragPlayEffectAtMouseLocation : MonoBehaviour
 				if(tr != null)
 				{
 					// hold cached value of trail life, zero it so it doesn't render this particular frame to obviate the ensuing snapping that occurs problem
-					trailLengthHolder 	= tr.time;
+					if (tr.time > 0.0f)
+					{
+						trailLengthHolder 	= tr.time;
+					}
 					// Zeroing the trail time for the press frame drops old trail points. This
 					// stops a line being drawn from the previous release position to the new press
 					// point.
