@@ -36,10 +36,10 @@ public class AdventureQuest : IDisposable
 	private AdventureAnalyticsTracker _tracker;
 
 	/// <summary>
-	/// Static, so once any quest finishes loading, every instance reports ready, including ones
-	/// that never loaded. Nothing shown here resets it.
+	/// Per instance, so a quest reports ready only after its own assets have loaded.
+	/// Nothing shown here resets it.
 	/// </summary>
-	private static bool _assetsAreReadyForView;
+	private bool _assetsAreReadyForView;
 
 	public int previousAmountTriggered;
 
@@ -511,17 +511,16 @@ public class AdventureQuest : IDisposable
 		// above int.MaxValue. NodeProgress must be non-null here.
 		int num = Convert.ToInt32(NodeProgress.GoalTarget);
 		// Milestone step: target 20 with frequency 0.25 gives a step of 5. Convert.ToInt32 rounds
-		// to even, so target 6 with 0.25 (1.5) gives 2. A step of 0 makes num4 infinite and the
-		// loop never ends.
+		// to even, so target 6 with 0.25 (1.5) gives 2. A step of 0 skips the milestone loop.
 		int num2 = Convert.ToInt32((float)num * UIConfig.TriggerAccumulatorBarFrequency);
 		int num3 = Convert.ToInt32(NodeProgress.GoalAccrued);
 		if (currentAccumulation != -1 && currentAccumulation == num3)
 		{
 			return false;
 		}
-		// Targets below 5 skip milestones; the bar shows whenever the accrued total has grown past
-		// the caller's last value.
-		if (NodeProgress.GoalTarget >= 5)
+		// Targets below 5, or a step of 0, skip milestones; the bar shows whenever the accrued
+		// total has grown past the caller's last value.
+		if (NodeProgress.GoalTarget >= 5 && num2 > 0)
 		{
 			// Number of milestones: 20 / 5 = 4, so i runs 0..3, checking thresholds 0, 5, 10, 15.
 			float num4 = (float)num / (float)num2;
