@@ -455,7 +455,10 @@ public class AdventureQuestAccumulator : BaseAccumulator
                 
             AccumulationTotal = hasNodeProgress ? Convert.ToInt32(currentAdventure.AdventureProgress.CurrentNodeProgress.GoalTarget) : 1;
 
-            setupAccumulatorWithAdventureConfig(currentAdventure.UIConfig);
+            if (currentAdventure.UIConfig != null)
+            {
+                setupAccumulatorWithAdventureConfig(currentAdventure.UIConfig);
+            }
 
             // The symbol is set up in a coroutine, because the UI config and assets may arrive
             // after this call.
@@ -487,7 +490,9 @@ public class AdventureQuestAccumulator : BaseAccumulator
         // The value is rounded to one decimal place by the {0:0.#} format. Anything from 99.9 up
         // to just under 100 is held at 99.9, so an unfinished goal never reads 100%. For example,
         // 99.96 shows "99.9% Completed!" and 42.36 shows "42.4% Completed!".
-        float meterPercent = ((float)currentAdventure.AdventureProgress.CurrentNodeProgress.GoalAccrued / (float)currentAdventure.AdventureProgress.CurrentNodeProgress.GoalTarget) * 100f;
+        float meterPercent = currentAdventure.AdventureProgress.CurrentNodeProgress != null
+            ? ((float)currentAdventure.AdventureProgress.CurrentNodeProgress.GoalAccrued / (float)currentAdventure.AdventureProgress.CurrentNodeProgress.GoalTarget) * 100f
+            : 0f;
         const float NINETY_NINE_POINT_NINE_INDICATOR = 99.9f;
 
         if (meterPercent >= NINETY_NINE_POINT_NINE_INDICATOR && meterPercent < 100f)
@@ -622,11 +627,17 @@ public class AdventureQuestAccumulator : BaseAccumulator
     /// </summary>
     protected virtual IEnumerator SetUpAccumulatorForAdventure()
     {
+        bool configPending = currentAdventure.UIConfig == null;
         //Have to wait here because asset download is delayed
         while ((currentAdventure.UIConfig == null) && (!currentAdventure.AssetsReadyForView))
         {
             // Waits until either a UI config exists or the assets report they are ready.
             yield return null;
+        }
+
+        if (configPending && currentAdventure.UIConfig != null)
+        {
+            setupAccumulatorWithAdventureConfig(currentAdventure.UIConfig);
         }
 
         if (currentAdventure.UIConfig != null && currentAdventure.UIConfig.AccumulatorImage.Image.Image != null)
