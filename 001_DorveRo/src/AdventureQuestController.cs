@@ -67,7 +67,7 @@ public class AdventureQuestController:IDisposable {
 	/// </summary>
 	public long CurrentBet {
 		get {return GetCurrentBet();}
-		set {CurrentBet = value;}
+		set { }
 	}
 
 	public int CurrentMinimumBet {
@@ -183,7 +183,9 @@ public class AdventureQuestController:IDisposable {
 
 		Trace.TraceInformation ("Completion Dialog closed");
 		// Now reset the created adventure accumulator
-		AdventureAccumulator.ResetAdventureAccumulator ();
+		if (AdventureAccumulator != null) {
+			AdventureAccumulator.ResetAdventureAccumulator ();
+		}
 
 		// Cleared so the accumulator bar counts trigger intervals again from zero for the next
 		// node.
@@ -374,9 +376,9 @@ public class AdventureQuestController:IDisposable {
 
 			//we do this here sothe sprites are loaded
 			int amountBeforeTriggering = System.Convert.ToInt32(CurrentAdventure.NodeProgress.GoalTarget * CurrentAdventure.UIConfig.TriggerAccumulatorBarFrequency);
-			// If amountBeforeTriggering is 0, this float division gives infinity or NaN and the
-			// loop below is unbounded or skipped.
-			float numberOfIntervals = (float)CurrentAdventure.NodeProgress.GoalTarget /(float) amountBeforeTriggering;
+			// If amountBeforeTriggering is 0 or less, no intervals are counted and the loop below
+			// is skipped.
+			float numberOfIntervals = amountBeforeTriggering > 0 ? (float)CurrentAdventure.NodeProgress.GoalTarget /(float) amountBeforeTriggering : 0f;
 
 			//since the node controls the frame rate, we will get how many times to show the bar (based off points!)
 			CurrentAdventure.previousAmountTriggered = 0;
