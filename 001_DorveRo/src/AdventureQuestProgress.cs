@@ -135,15 +135,23 @@ public class AdventureQuestProgress
 
 		public void UpdateAdventureState(AdventureStateDTO state)
 		{
-			// Stage state is applied only while something listens for stage completion; otherwise
-			// this update is skipped.
-			if (state.PossibleStageState != null && OnStageComplete != null)
+			// Stage state is applied on every update; the stage completion event is raised only
+			// when something listens for it.
+			if (state.PossibleStageState != null)
 			{
-				if ( _stageIndex != state.PossibleStageState.CurrentStageIndex)
+				if ( _stageIndex != state.PossibleStageState.CurrentStageIndex && OnStageComplete != null)
 				{
 					OnStageComplete();
 				}
 				UpdateStageState(state.PossibleStageState);
+			}
+
+			if (state.Complete)
+			{
+				_totalStages = -1;
+				_totalNodesInCurrentStage = -1;
+				_stageIndex = -1;
+				_nodeIndex = -1;
 			}
 		}
 
