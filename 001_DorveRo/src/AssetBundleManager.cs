@@ -413,6 +413,11 @@ public class AssetBundleManager : Manager
 			bundleLoadFail = DidBundleLoadFail(bundleName);
 			isBundleLoaded = IsBundleLoaded(bundleName);
 			isBundleCached = IsBundleCached(bundleName);
+			// A download-only request may have cached the bundle without loading it.
+			if(loadAfterDownload && isBundleCached && !isBundleLoaded)
+			{
+				LoadBundleIfRequired(bundleName, persistent, bypassLoadQueue);
+			}
 			elapsedTime = TimeManager.GetInstance().RealTime - startTime;
 			isTimedOut = elapsedTime > timeout;
 		}
@@ -443,12 +448,13 @@ public class AssetBundleManager : Manager
 	private IEnumerator WaitForBundlesInternal(List<string> bundleNames, bool loadAfterDownload, bool persistent, bool bypassLoadQueue, System.Action<int> progressCallback, System.Action<bool> loadedCallback, float timeout = DEFAULT_BUNDLE_LOAD_TIMEOUT) {
 		//broke this out so that it can be called anywhere in the code without adding to the queue if not needed
 		yield return null;
-		if(!AreBundlesDownloading(bundleNames)) {
-			if(!AreBundlesCached(bundleNames)) {
-				StartBundleDownloadsIfRequired(bundleNames, loadAfterDownload, persistent, bypassLoadQueue);
-			} else {
+		if(!AreBundlesCached(bundleNames)) {
+			StartBundleDownloadsIfRequired(bundleNames, loadAfterDownload, persistent, bypassLoadQueue);
+			if(loadAfterDownload) {
 				LoadBundlesIfRequired(bundleNames, persistent, bypassLoadQueue);
 			}
+		} else {
+			LoadBundlesIfRequired(bundleNames, persistent, bypassLoadQueue);
 		}
 
 		int progress = 0;
