@@ -443,12 +443,13 @@ public class BaseAccumulator : MonoBehaviour
 
 		// When the target equals the current fill, fillDiff is zero and the step divides by zero.
 		float fillDiff = Math.Abs(fillAmount - currentMeterFill);
+		float startFill = currentMeterFill;
     	float currentLerp = 0;
     	float newFill = 0;
 
    		while (currentLerp < 1) 
    		{
-   			newFill = Mathf.Lerp(currentMeterFill, fillAmount, (currentLerp));
+   			newFill = Mathf.Lerp(startFill, fillAmount, (currentLerp));
      		currentLerp += Time.deltaTime * meterFillRate / fillDiff;
      		
      		// Adjust angle of wedge in accordance with time
@@ -456,9 +457,8 @@ public class BaseAccumulator : MonoBehaviour
 		    yield return null;
 		}
 		    
-    	// Stores the last lerped value, which is the value from before the final step rather than
-    	// exactly fillAmount.
-    	currentMeterFill = newFill;
+    	// Snaps to the exact target so the meter ends at fillAmount.
+    	setMeterFill(fillAmount);
 	}
 
 	protected virtual void setMeterFill(float fillAmount)
