@@ -485,9 +485,8 @@ public class BingoProgressDialog : Dialog
                             -1); // Move the winning space back down on the Z axis
             }
 
-            // This destroys the component only; the effect's GameObject remains under the
-            // WinnerText parent.
-            UnityEngine.Object.DestroyImmediate(winEffect);
+            // This destroys the effect's GameObject placed under the WinnerText parent.
+            UnityEngine.Object.DestroyImmediate(winEffect.gameObject);
             this.HopperView.DestroyBallsInMotion();
             this.HopperView.StopAllCoroutines();
             StartCoroutine(this.coPostDooberReset());
@@ -671,9 +670,10 @@ public class BingoProgressDialog : Dialog
     /// <param name="btn">the collect button</param>
     private void CollectButtonPressed(BaseButton btn)
     {
-        // The handler removes itself, so it fires only once per press. resetReady is not cleared
-        // in this file once it has been set.
+        // The handler removes itself, so it fires only once per press. resetReady is cleared
+        // here so each round waits for its own server reset.
         this.celebrationEnded = true;
+        this.resetReady = false;
 
         BingoController.GameResetHandler handler = null;
         handler = delegate ()
