@@ -129,18 +129,18 @@ public class BingoServer : IBingoServer {
     EstimatedPrizeAmount = spinState.EstimatedPremiumAward;
     // Only growth counts: a hopper the same size or smaller, such as after a reset, adds no balls.
     if (spinState.HopperContent != null && CurrentHopper.Count < spinState.HopperContent.Count) {
-      // Balls still queued are subtracted, e.g. hopper 4 to 7 with 1 queued logs 2.
-      int newBallCount = spinState.HopperContent.Count - (NewBalls.Count + CurrentHopper.Count);
+      // Balls still queued are already in the old hopper, e.g. hopper 4 to 7 with 1 queued logs 3.
+      int newBallCount = spinState.HopperContent.Count - CurrentHopper.Count;
       var analytics = DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance;
       var ballsEvent = ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Bingo_ReelWin);
       var parameters = new System.Collections.Generic.Dictionary<string, string>();
       parameters.Add("st2", controller.currentActiveGame);
       parameters.Add("v", newBallCount.ToString());
       analytics.LogEventWithParameters(ballsEvent, parameters, null);
-      while (NewBalls.Count + CurrentHopper.Count < spinState.HopperContent.Count) {
-        // Entries are taken by position past the old hopper and queue, so the server must append
+      for (int i = CurrentHopper.Count; i < spinState.HopperContent.Count; i++) {
+        // Entries are taken by position past the old hopper, so the server must append
         // new balls at the end without reordering earlier ones.
-        NewBalls.Enqueue(spinState.HopperContent[NewBalls.Count + CurrentHopper.Count]);
+        NewBalls.Enqueue(spinState.HopperContent[i]);
       }
       CurrentHopper = spinState.HopperContent;
     }
