@@ -29,7 +29,9 @@ public class BlinkText : MonoBehaviour
             // Each state lasts half a period. A Frequency of 2 gives a threshold of 0.25 s.
             if (this.timer >= 1.0f / (2.0f * Frequency))
             {
-                text.gameObject.SetActive(!text.gameObject.activeInHierarchy);
+                Renderer textRenderer = text.GetComponent<Renderer>();
+                textRenderer.enabled = !textRenderer.enabled;
+                this.timer = 0.0f;
             }
         }
 
@@ -40,6 +42,11 @@ public class BlinkText : MonoBehaviour
         if(text != null)
         {
             text.gameObject.SetActive(true); // Make sure the game object is active now that we have been destroyed in case anyone else is using it later on.
+            Renderer textRenderer = text.GetComponent<Renderer>();
+            if (textRenderer != null)
+            {
+                textRenderer.enabled = true;
+            }
         }
     }
 }
