@@ -387,9 +387,9 @@ public class BonusGameTransition : ViewTransition
         if (lastBonusGameWinnings >= GameManagerBase.GetInstance().GetLastWageredAmount() * 6 && DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.IsLoggedIn && DorveRo.Social.Singleton<DorveRo.Social.IFacebookManager, DorveRo.Social.FacebookManager>.Instance.IsLoggedIn)
         {
           shouldShowShareButton = true;
-          // The buttons are looked up and shown only when ShareRoot was already assigned;
+          // The buttons are looked up and shown only when the shareRoot child exists;
           // otherwise the flag is set with no prompt made visible.
-          if (ShareRoot != null)
+          if (transform.Find("DialogBubble/shareRoot") != null)
           {
             ShareButton = transform.Find("DialogBubble/shareRoot/ShareButton").gameObject;
             CancelButton = transform.Find("DialogBubble/shareRoot/CancelButton").gameObject;
