@@ -580,7 +580,10 @@ public class Bootstrap : MonoBehaviour {
            SlotsMetaControllers.GetInstance().BingoCtrl.StartupInfoShowsNoBingoEvent(); 
         }
 
-        SlotsMetaControllers.GetInstance().AdventureController.SetStartTimeDelta(System.TimeSpan.Zero);        
+        if (SlotsMetaControllers.GetInstance().AdventureController != null)
+        {
+            SlotsMetaControllers.GetInstance().AdventureController.SetStartTimeDelta(System.TimeSpan.Zero);
+        }
         
         // initialize the cached data
         DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.Init(DataNetworkControllers, () => {});
@@ -676,6 +679,7 @@ public class Bootstrap : MonoBehaviour {
         
         while (couponManager == null) {
             yield return new WaitForEndOfFrame();
+            couponManager = CouponManager.GetInstance();
         }
 
         couponManager.RedeempCoupon(couponCode, null, CouponManager.CouponSourceTyp.Other, data);
