@@ -23,7 +23,11 @@ public class BounceScript : MonoBehaviour
             {
                 originalScale = transform.localScale;
             }
-            int defaultLayer = gameObject.layer;
+            if (activeBounces == 0)
+            {
+                defaultLayer = gameObject.layer;
+            }
+            activeBounces++;
             CameraUtils.SetLayerRecursively(gameObject, newLayer);
             transform.Translate(offset);
             lastTime = Time.time;
@@ -36,13 +40,29 @@ public class BounceScript : MonoBehaviour
             scale1.easeType = GoEaseType.Linear;
             // The extra 0.2 s covers the shrink tween started just before.
             yield return new WaitForSeconds(shownTime + 0.2f);
-            CameraUtils.SetLayerRecursively(gameObject, defaultLayer);
+            activeBounces--;
+            if (activeBounces == 0)
+            {
+                CameraUtils.SetLayerRecursively(gameObject, defaultLayer);
+            }
             transform.Translate(-offset);
         }
         transform.localScale = originalScale;
     }
 
+    void OnDisable()
+    {
+        // Disabling stops the bounces before they restore the layer, so it is restored here.
+        if (activeBounces > 0)
+        {
+            activeBounces = 0;
+            CameraUtils.SetLayerRecursively(gameObject, defaultLayer);
+        }
+    }
+
 
     float lastTime;
+    int defaultLayer;
+    int activeBounces;
     Vector3 originalScale = Vector3.zero;
 }
