@@ -9,6 +9,12 @@ public class CameraAspectRatioInheritor : MonoBehaviour
 	private float mainHeight;
 	private float mainWidth;
 	private float ratio = 1f;
+	private float baseZ;
+
+	private void Awake()
+	{
+		baseZ = transform.localPosition.z;
+	}
 
 	/// <summary>
 	/// Adjusts the field of view and depth to the main tk2d camera's target aspect ratio.
@@ -29,7 +35,7 @@ public class CameraAspectRatioInheritor : MonoBehaviour
 		transform.GetComponent<Camera>().fieldOfView = newFOV;
 		// The camera moves back by the squared reducer over 1.65, about 216 units for 16:9, to
 		// make up for the narrower view.
-		float newZ = transform.localPosition.z - FOVReducer * FOVReducer / 1.65f;
+		float newZ = baseZ - FOVReducer * FOVReducer / 1.65f;
 		Vector3 newPos = new Vector3(transform.localPosition.x, transform.localPosition.y, newZ);
 		transform.localPosition = newPos;
 	}
