@@ -64,6 +64,7 @@ public class CancelRewardDialog : Dialog
                     }
                     else
                     {
+                        base.OnOk();
                         DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/dialogs/GenericError",
                             (x) =>
                             {
