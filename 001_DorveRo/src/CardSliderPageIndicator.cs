@@ -114,8 +114,8 @@ public class CardSliderPageIndicator : MonoBehaviour
                     inactiveDot.transform.SetParent(this.inactiveDotsObject.transform, false);
                     inactiveDot.transform.localPosition = new Vector3(xOffset, 0f, 0f);
                     PageIndicatorButton pageIndicatorButton = inactiveDot.GetComponent<PageIndicatorButton>();
-                    // This is the 1-based dot number, one per indicator.
-                    pageIndicatorButton.page = i + 1;
+                    // This is the 1-based first page covered by this dot, one per indicator.
+                    pageIndicatorButton.page = i * this.pagesPerIndicator + 1;
                     pageIndicatorButton.buttonPressed += buttonPressed;
                     xOffset += ConfigManager.Config.PAGE_DOT_INDICATOR_SPACING;
                 }
