@@ -197,6 +197,11 @@ public class CardSliderView : SubViewController
 	 */
 	protected void CheckSliderButtonsActive()
 	{
+		if(m_pageIndicator == null || leftButtonContainer == null || rightButtonContainer == null)
+		{
+			return;
+		}
+		
 		if(m_pageIndicator.AtMinPage())
 		{
 			leftButtonContainer.SetActive(false);
@@ -952,13 +957,12 @@ public class CardSliderView : SubViewController
 		if (m_specificCardConfigs.ContainsKey(configIndex))
 		{
 			CardConfig cardConfig = m_specificCardConfigs[configIndex];
-			// The override checks the default config's fields, not the specific one's, so a
-			// specific config can replace the default's bundle and path with null.
-			if (m_defaultCardConfig.BundleName != null)
+			// A specific config overrides the default's bundle and path only where it sets them.
+			if (cardConfig.BundleName != null)
 			{
 				bundleName = cardConfig.BundleName;
 			}
-			if (m_defaultCardConfig.AssetPath != null)
+			if (cardConfig.AssetPath != null)
 			{
 				assetPath = cardConfig.AssetPath;
 			}
