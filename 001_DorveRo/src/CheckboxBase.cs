@@ -190,6 +190,8 @@ public class CheckboxBase : GuiWidgetBase
     /// </summary>
     public void SetCheckboxEnabled(bool isEnabled)
     {
+        m_isEnabled = isEnabled;
+
         if (true == isEnabled)
         {
             IsAcceptingInput = true;
@@ -217,8 +219,7 @@ public class CheckboxBase : GuiWidgetBase
     [SerializeField]
     private AudioClip checkboxUncheckedSound;
     /// <summary>
-    /// Nothing shown here ever changes this, so IsEnabled stays true even after
-    /// SetCheckboxEnabled(false).
+    /// Set by SetCheckboxEnabled and reported by IsEnabled.
     /// </summary>
     private bool m_isEnabled = true;
 
