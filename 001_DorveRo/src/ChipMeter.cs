@@ -75,6 +75,14 @@ public class ChipMeter : Meter
 		}
 	}
 
+	new public void OnDestroy()
+	{
+		base.OnDestroy();
+		EventManager.UpdateChipDisplay -= OnRollUpChip;
+		EventManager.ClaimChips -= OnClaimChips;
+		DisplayStoreEvent -= DisplayStore;
+	}
+
 
 	public void OnUpdateChipDisplay () {
 		
