@@ -80,8 +80,15 @@ public class ChipStackFly : MonoBehaviour
         {
             // Scale falls linearly with flight time. At 0.2 s it is 1 - 2.5 * 0.2 = 0.5, and at
             // FLY_TIME it is 0.25.
-            transform.localScale = Vector3.one * (1 - SHRINK_FACTOR * (timeFlying));
-            transform.Translate(speed * Time.deltaTime);
+            transform.localScale = Vector3.one * (1 - SHRINK_FACTOR * Mathf.Min(timeFlying, FLY_TIME));
+            if (timeFlying < FLY_TIME)
+            {
+                transform.Translate(speed * Time.deltaTime);
+            }
+            else
+            {
+                transform.position = destination;
+            }
         }
 
         // Arrival is handled only once both prefabs have loaded.
