@@ -97,9 +97,7 @@ public class Coas : MonoBehaviour
 		DestroyObject(stick);
 		DestroyObject(carrot);
 
-		StopCoroutine("PiggyMoveBackward");
-		StopCoroutine("PiggyMoveForward");
-		StopCoroutine("PiggyChaseTheStick");
+		StopAllCoroutines();
 	}
 	
 	private void Update ()
@@ -234,10 +232,7 @@ public class Coas : MonoBehaviour
 
 	public void PushDirection()
 	{
-		StopCoroutine("PiggyChaseTheStick");
-		StopCoroutine("coAdjustDirection");
-		StopCoroutine("PiggyMoveForward");
-		StopCoroutine("PiggyMoveBackward");
+		StopAllCoroutines();
 		StartCoroutine(coPushDirection());
 	}
 
