@@ -43,8 +43,8 @@ public abstract class CommonConfig
 	public const int LAYER_MASK_MENU = 1024;                // LAYER_INDEX_MENU = 10
 	public const int LAYER_MASK_MENU_TABLES = 2048;         // LAYER_INDEX_MENU_TABLES = 11
 	public const int LAYER_MASK_SLIDER = 4096;              // LAYER_INDEX_SLIDER = 12
-	public const int LAYER_MASK_DIALOG = 4096;              // LAYER_INDEX_DIALOG = 13
-	public const int LAYER_MASK_DIALOG_MASK = 4096;         // LAYER_INDEX_DIALOG_MASK = 14
+	public const int LAYER_MASK_DIALOG = 8192;              // LAYER_INDEX_DIALOG = 13
+	public const int LAYER_MASK_DIALOG_MASK = 16384;        // LAYER_INDEX_DIALOG_MASK = 14
 
 	/// <summary>
 	/// The camera sits at z = -400. A lower z is nearer the camera and draws in front, so alerts at
@@ -395,7 +395,7 @@ public abstract class CommonConfig
 		Effects = LAYER_INDEX_EFFECTS,
 		TopUI = LAYER_INDEX_TOPUI,
 		Reels_BG = LAYER_INDEX_REELS_BG,
-		DialogEffects = 22,
+		DialogEffects = LAYER_INDEX_DIALOGEFFECTS,
 	}
 
 	public enum CommonGameTypes
