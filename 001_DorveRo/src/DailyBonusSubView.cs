@@ -724,7 +724,7 @@ public class DailyBonusSubView : WheelBonusSubView {
 
     
     private void updateTotal() {
-        tk2dTextMeshUtils.SetText(TotalText, Util.formatNumber(_cBonus));
+        tk2dTextMeshUtils.SetText(TotalText, Util.formatNumber((long)state.BonusWheelResult.SpinResultsValue + _cBonus));
     }
     protected override void callAddGlowEffect(GameObject spinGO) {           
         EffectsManager.GetInstance().AddGlowEffectToButton(spinGO, SlotsConfig.BUNDLE_DAILY_BONUS, "prefabs/effects/SpinButtonIdleEffect");
