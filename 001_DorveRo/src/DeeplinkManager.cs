@@ -255,6 +255,13 @@ public class DeeplinkManager : Manager
 			{
 				// get substring right after the key
 				ret = url.Substring(keyIndex + key.Length);
+
+				// cut off any query string, fragment or further path
+				int endIndex = ret.IndexOfAny(new char[] { '?', '#', '/' });
+				if (endIndex >= 0)
+				{
+					ret = ret.Substring(0, endIndex);
+				}
 			}
 		}
 
