@@ -213,8 +213,9 @@ public static class Device
 
 		PSLog.Log("Checking Android version: " + uaString);
 
-		string wildCardString = uaString.Split('.')[1];
-		uaString = uaString.Split('.')[0];
+		string[] dotParts = uaString.Split('.');
+		string wildCardString = dotParts.Length > 1 ? dotParts[1] : "0";
+		uaString = dotParts[0];
 
 		string[] androidVersion = uaString.Split(' ');
 		uaString = androidVersion[androidVersion.Length -1];
