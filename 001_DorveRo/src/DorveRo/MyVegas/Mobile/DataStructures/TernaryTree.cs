@@ -38,7 +38,7 @@ namespace DorveRo.MyVegas.Mobile.DataStructures
         public bool Contains(string key)
         {
             TernaryTreeNode<T> temp = Get(root, key);
-            return temp != null;
+            return temp != null && temp.val != null;
         }
 
         //returns a list of all keys - strings created via DFS search is used to generate permutations for all keys in the dictionary. 
@@ -220,8 +220,8 @@ namespace DorveRo.MyVegas.Mobile.DataStructures
             while (current != null)
             {
 
-                // Lookup compares one-character strings under the current culture, ignoring case.
-                result = string.Compare(currentChar, current.c.ToString(), System.StringComparison.CurrentCultureIgnoreCase);
+                // Lookup compares one-character strings by raw char code, matching insertion.
+                result = string.CompareOrdinal(currentChar, current.c.ToString());
 
                 if (result < 0)
                     current = current.left;
