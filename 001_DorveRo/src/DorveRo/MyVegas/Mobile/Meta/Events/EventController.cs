@@ -127,7 +127,8 @@ namespace DorveRo.MyVegas.Mobile.Meta.Events
                     if (!m_RegisteredEventObjects.ContainsKey(tempEventID))
                         continue;
                     m_RegisteredEventObjects.Remove(tempEventID);
-                    m_startEventID = Mathf.Max(0, m_startEventID -= 1);
+                    if (tempEventID == m_startEventID)
+                        m_startEventID = Mathf.Max(0, m_startEventID -= 1);
                 }
                 // The key is removed even if none of its IDs still had an object.
                 m_RegisteredEvents.Remove(eventName);
