@@ -35,6 +35,9 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		private bool														Activated;
 		private long														Amount;
 		private bool														collectPressed;
+		private bool														hiding;
+		private Coroutine													showRoutine;
+		private Coroutine													hideRoutine;
 		
 		public void initilize()
 		{
@@ -233,15 +236,29 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			}
 
 			//Staring CoShow
-			StopCoroutine("coHideWinCelebration");
-			StartCoroutine(coShowWinCelebration());
+			if (hideRoutine != null)
+			{
+				StopCoroutine(hideRoutine);
+				hiding = false;
+				collectPressed = false;
+				CollectButton.SetButtonEnabled(true);
+				CollectButton.ColorButtonDeactivated(false);
+			}
+			showRoutine = StartCoroutine(coShowWinCelebration());
 		}
 	
 		public void hideWinCelebration()
 		{
 			//Starting CoHide
-			StopCoroutine("coShowWinCelebration");
-			StartCoroutine(coHideWinCelebration());
+			if (hiding)
+			{
+				return;
+			}
+			if (showRoutine != null)
+			{
+				StopCoroutine(showRoutine);
+			}
+			hideRoutine = StartCoroutine(coHideWinCelebration());
 		}
 
 		protected IEnumerator coShowWinCelebration()
@@ -279,6 +296,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			// events twice.
 			if (Activated)
 			{
+				hiding = true;
 				// Hiding before collect still counts the win as collected.
 				processWin();
 				
@@ -309,9 +327,10 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 					gameObject.GetComponent<HUDItem>().Show();
 				}
 				
-				// The flags and button reset only at the very end, so a new show cannot start
-				// halfway through a hide.
+				// The flags and button reset only at the very end; a new show stops any hide
+				// still running.
 				Activated = false;
+				hiding = false;
 				collectPressed = false;
 				CollectButton.SetButtonEnabled(true);
 				CollectButton.ColorButtonDeactivated(false);
