@@ -81,7 +81,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
         {
             string processedName = string.Empty;
             char[] cSeparator = { ' ' };
-            string[] frindNames = name.Split(cSeparator);
+            string[] frindNames = name.Split(cSeparator, StringSplitOptions.RemoveEmptyEntries);
             if (frindNames.Length > 1)
             {
                 foreach (string n in frindNames)
@@ -94,7 +94,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
                     }
                     else
                     {
-                        // An empty last word, from a trailing or double space, throws here.
+                        // Empty words are dropped by the split, so the last word has a first letter.
                         processedName += n[0] + ".";
                     }
                 }
