@@ -36,6 +36,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryGameM
       this.Common = common;
       this.SlotsState = slotsState;
       this.GameToLaunch = ConfigManager.Config.GetGameName("Chinamystery", CommonConfig.CommonGameTypes.Slots);
+      this.BalanceState = new ChinaMysteryBonusModels.State("Chinamystery_BalanceOfFortunes", new Dictionary<string, object>());
       GameManager.GetInstance().SetMetaData(this);
       // Runs after SetMetaData because ActivateAndInitBonus reads the metadata through
       // GameManager.
