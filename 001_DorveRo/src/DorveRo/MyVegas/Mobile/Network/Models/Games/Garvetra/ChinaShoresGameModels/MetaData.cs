@@ -119,12 +119,11 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresGameMo
 			this.Common = common;
 			this.SlotsState = slotsState;
 			this.GameToLaunch = ConfigManager.Config.GetGameName ("ChinaShores", CommonConfig.CommonGameTypes.Slots);
-
+			this.BalanceState = new ChinaShoresBonusModels.State("ChinaShores_BalanceOfFortunes", new Dictionary<string, object>());
 
 			GameManager.GetInstance().SetMetaData(this);
 
-			// BalanceState is not set by this constructor, so a BalanceOfFortune bonus found here
-			// reaches a null BalanceState.
+			// BalanceState is set above so a BalanceOfFortune bonus found here has a state to read.
 			this.SlotsState.CheckBonusGame (BonusModelUpdater.ActivateAndInitBonus);
 		} // Created for recovery
 
