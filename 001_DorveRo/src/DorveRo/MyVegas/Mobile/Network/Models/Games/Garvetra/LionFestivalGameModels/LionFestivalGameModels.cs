@@ -65,6 +65,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalGameM
             Common = common;
             SlotsState = slotsState;
             GameToLaunch = ConfigManager.Config.GetGameName("LionFestival", CommonConfig.CommonGameTypes.Slots);
+            BalanceState = new LionFestivalBonusModels.State("LionFestival_BalanceOfFortunes", new Dictionary<string, object>());
             GameManager.GetInstance().SetMetaData(this);
             SlotsState.CheckBonusGame(new Action<string, IDictionary<string, object>>(BonusModelUpdater.ActivateAndInitBonus));
         }
