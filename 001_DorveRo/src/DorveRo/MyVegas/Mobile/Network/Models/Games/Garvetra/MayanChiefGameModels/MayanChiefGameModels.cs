@@ -58,6 +58,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefGameMod
             Common = common;
             SlotsState = slotsState;
             GameToLaunch = ConfigManager.Config.GetGameName("MayanChief", global::CommonConfig.CommonGameTypes.Slots);
+            BalanceState = new MayanChiefBonusModels.State("MayanChief_BalanceOfFortunes", new Dictionary<string, object>());
             GameManager.GetInstance().SetMetaData(this);
             SlotsState.CheckBonusGame((type, data) => BonusModelUpdater.ActivateAndInitBonus(type, data));
         }
