@@ -23,8 +23,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlif
 			switch(bonusGameType)
 			{
 				case "BalanceOfFortune":
-					// Requires BalanceState to be set already. Of the shown constructors, only
-					// FromDictionary assigns it.
+					// Requires BalanceState to be set already. FromDictionary and the game-to-launch
+					// constructor assign it.
 					md.GameToLaunch = md.BalanceState.Type ;
 					break;
 				default:
@@ -59,6 +59,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlif
 
             // Overrides the gameToLaunch argument passed to the base constructor.
             GameToLaunch = ConfigManager.Config.GetGameName("SparklingNightlife", CommonConfig.CommonGameTypes.Slots);
+            BalanceState = new Garvetra.SparklingNightlifeBonusModels.State("SparklingNightlife_BalanceOfFortunes", new Dictionary<string, object>());
 	        // The metadata must be registered before CheckBonusGame, because ActivateAndInitBonus
 	        // reads it back from GameManager.
 	        GameManager.GetInstance().SetMetaData(this);
