@@ -13,14 +13,13 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
     public sealed class FreeSpinState
     {
         [JsonConstructor]
-        public FreeSpinState(long amountWonInBatchSoFar, int numRemainingFreeSpins, int[] originalTotalFreeSpins, long requiredWager, int[] sampleCompliantFreeSpinWagers, IEnumerable<string> selection)
+        public FreeSpinState(long amountWonInBatchSoFar, int numRemainingFreeSpins, int[] originalTotalFreeSpins, long requiredWager, int[] sampleCompliantFreeSpinWagers, [JsonConverter(typeof(SelectionConverter))] IEnumerable<string> selection)
         {
             OriginalTotalFreeSpins = originalTotalFreeSpins;
             NumRemainingFreeSpins = numRemainingFreeSpins;
             RequiredWager = requiredWager;
-            // Only the last selection is kept. An empty sequence gives null, and a null sequence
-            // throws.
-            Selection = selection.LastOrDefault();
+            // Only the last selection is kept. An empty or null sequence gives null.
+            Selection = selection == null ? null : selection.LastOrDefault();
             SampleCompliantFreeSpinWagers = sampleCompliantFreeSpinWagers;
             AmountWonInBatchSoFar = amountWonInBatchSoFar;
 
@@ -101,5 +100,31 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
 
         [JsonProperty]
         public int parsedWagers { get; private set; }
+
+        private sealed class SelectionConverter : JsonConverter
+        {
+            public override bool CanConvert(System.Type objectType)
+            {
+                return true;
+            }
+
+            public override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null)
+                {
+                    return null;
+                }
+                if (reader.TokenType == JsonToken.String)
+                {
+                    return new[] { (string)reader.Value };
+                }
+                return serializer.Deserialize<List<string>>(reader);
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                serializer.Serialize(writer, value);
+            }
+        }
     }
 }
