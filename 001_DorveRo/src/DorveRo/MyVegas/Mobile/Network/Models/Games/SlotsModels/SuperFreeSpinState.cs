@@ -61,11 +61,11 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
                 Selection = dictionary.GetString("Selection");
             }
             parsedWagers = 0;
-            // Sums only the odd indices, unlike SuperFreeSpinPackage, which sums them all.
-            // Example: [10,2,20,3] gives 5. An odd length reads past the end and throws.
-            for (int i = 0; i < SampleCompliantFreeSpinWagers.Length; i = i + 2)
+            // Sums every entry, as SuperFreeSpinPackage does.
+            // Example: [10,2,20,3] gives 35.
+            for (int i = 0; i < SampleCompliantFreeSpinWagers.Length; i++)
             {
-                parsedWagers += SampleCompliantFreeSpinWagers[i + 1];
+                parsedWagers += SampleCompliantFreeSpinWagers[i];
             }
         }
 
