@@ -115,10 +115,11 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 		}
 
 		/// <summary>
-		/// Unlike the array overload, this one does not clear symbolIndices, and every OnWin entry
+		/// Like the array overload, this one clears symbolIndices first, but every OnWin entry
 		/// with an amount is queued, not just the first.
 		/// </summary>
 		public override void setSpinResult(object progressiveObject) {
+			symbolIndices.Clear();
 			if (progressiveObject is GameEngine2.ModelStrategies.ProgressiveInternal) {
 				base.setSpinResult (progressiveObject);
 				var progressiveModel = (GameEngine2.ModelStrategies.ProgressiveInternal)progressiveObject;
@@ -193,7 +194,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive {
 				}
 					
 				GameObject parent = view.InstantiateAndAnchorPrefab (ctrl.gameObject, NinePointAnchor.Location.UpperCenter, new Vector3(0,-227,-180));
-				yield return StartCoroutine (parent.GetComponent<SlotsProgressiveContainerController> ().initilize (gameId, false));
+				yield return StartCoroutine (parent.GetComponent<SlotsProgressiveContainerController> ().initilize (gameId, inGame));
 				this.setProgressiveContainer(parent.GetComponent<SlotsProgressiveContainerController>());
 			}
 		}
