@@ -83,12 +83,11 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 			if(spriteHeight != 0)
 			{
 				this.spriteHeight = spriteHeight;
-				// From here spriteHeight holds the extra height over 80. When width was also
-				// given, the width delta is applied again below.
+				// From here spriteHeight holds the extra height over 80. The width is left as is.
 				spriteHeight -= 80;
 
-				innerSprite.dimensions = new Vector2(innerSprite.dimensions.x + spriteWidth, innerSprite.dimensions.y + spriteHeight);
-				topSprite.dimensions = new Vector2(topSprite.dimensions.x + spriteWidth, topSprite.dimensions.y + spriteHeight);
+				innerSprite.dimensions = new Vector2(innerSprite.dimensions.x, innerSprite.dimensions.y + spriteHeight);
+				topSprite.dimensions = new Vector2(topSprite.dimensions.x, topSprite.dimensions.y + spriteHeight);
 				// The top and bottom effects each move out by half the extra height, keeping the
 				// frame centered.
 				TopEffect.transform.localPosition = new Vector3(TopEffect.transform.localPosition.x, TopEffect.transform.localPosition.y + (spriteHeight/2), TopEffect.transform.localPosition.z);
