@@ -12,7 +12,7 @@ namespace DorveRo.Network.Models.Games
         public int PaylineIndex { get; set; }
 
         // Wager Per Payline, NOT WAGER PER BET!!!!!
-        private int Wager { get; set; }
+        public int Wager { get; set; }
 
         public string CurrencyType { get; set; }
     }
