@@ -209,9 +209,8 @@ namespace DorveRo.Social
 		{
 			this.giftRequests.Sort(delegate(FBAppRequest lhs, FBAppRequest rhs) 
 			{ 
-				// Compares calendar date only and never returns 0, so same-day requests have no
-				// stable order.
-				return ((lhs.RequestDateTime.Date <= rhs.RequestDateTime.Date) ? -1 : 1);
+				// Compares calendar date only, so same-day requests have no stable order.
+				return lhs.RequestDateTime.Date.CompareTo(rhs.RequestDateTime.Date);
 			});
 		}
 
@@ -244,7 +243,8 @@ namespace DorveRo.Social
 							continue;
 						}
 
-						if (newRequest.RequestData.RequestType == FBRequestData.FBAppRequestType.gift)
+						if (newRequest.RequestData.RequestType == FBRequestData.FBAppRequestType.gift
+							&& !this.giftRequests.Any(r => r.RequestId.ToString() == newRequest.RequestId.ToString()))
 						{
 							this.giftRequests.Add(newRequest);
 						}
