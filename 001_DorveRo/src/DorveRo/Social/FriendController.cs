@@ -52,24 +52,18 @@ namespace DorveRo.Social
         }
 
         /// <summary>
-        /// Runs on another thread, so readers may see the lists half filled; check
-        /// facebookFriendsReady before use.
+        /// Runs on another thread; the lists are built aside and swapped in when complete.
+        /// Check facebookFriendsReady before use.
         /// </summary>
         private void ParseFacebookFriends(IDictionary<string, object> facebookData)
         {
             // Kick off this data to be parsed in a parallel thread, shouldnt be required unless a user has over 1000 friends  //
             Action callback = () =>
             {
-                if (facebookFriends == null)
-                {
-                    facebookFriends = new Dictionary<long, IFacebookUser>();
-                }
-                else
-                {
-                    // Earlier results are cleared so a repeated fetch replaces the friend list
-                    // rather than adding to it.
-                    this.ClearControllerData();
-                }
+                // New collections are built so a repeated fetch replaces the friend list
+                // rather than adding to it.
+                Dictionary<long, IFacebookUser> parsedFriends = new Dictionary<long, IFacebookUser>();
+                List<IFacebookUser> parsedFriendsPlayingApp = new List<IFacebookUser>();
 
                 if (facebookData.ContainsKey("data"))// PARSE FRIENDS
                 {
@@ -81,23 +75,26 @@ namespace DorveRo.Social
 
                         // Dictionary.Add throws on a repeated id, which aborts the rest of the
                         // parse and leaves facebookFriendsReady unchanged.
-                        facebookFriends.Add(friend.UserId, friend);
+                        parsedFriends.Add(friend.UserId, friend);
 
                         // Every returned friend is added; the friends edge lists only friends who
                         // also use the app.
-                        facebookFriendsPlayingApp.Add(friend);
+                        parsedFriendsPlayingApp.Add(friend);
                     }
 
-                    // Both properties now point to the same list, so sorting here also reorders
-                    // FacebookFriendsPlayingApp.
-                    sortedFacebookFriends = facebookFriendsPlayingApp;
-                    sortedFacebookFriends.Sort((userA, userB) =>
+                    parsedFriendsPlayingApp.Sort((userA, userB) =>
                     {
                         return string.Compare(userA.Name, userB.Name);
                     });
 
                     // The tree is never cleared, so words from earlier fetches remain searchable.
-                    PopulateFriendSearchTree(facebookFriendsPlayingApp);
+                    PopulateFriendSearchTree(parsedFriendsPlayingApp);
+
+                    facebookFriends = parsedFriends;
+                    facebookFriendsPlayingApp = parsedFriendsPlayingApp;
+                    // Both properties now point to the same list, so the sort above also orders
+                    // FacebookFriendsPlayingApp.
+                    sortedFacebookFriends = parsedFriendsPlayingApp;
 
                     facebookFriendsReady = true;
                 }
