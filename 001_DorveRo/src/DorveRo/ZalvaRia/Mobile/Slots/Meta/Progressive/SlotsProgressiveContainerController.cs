@@ -50,8 +50,7 @@ namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 			this.betIncreaseButton = betIncreaseButton;
 
 			// SpinButtonEffectInst exists only when both the button and the prefab are set;
-			// spinButtonEffectsOn and spinButtonEffectsOff dereference it whenever spinButton is
-			// set.
+			// spinButtonEffectsOn and spinButtonEffectsOff toggle it only when it exists.
 			if(this.spinButton != null && SpinButtonEffect){
 				SpinButtonEffectInst = (GameObject)GameObject.Instantiate(SpinButtonEffect);
 				SpinButtonEffectInst.transform.parent = spinButton.transform;
@@ -162,14 +161,18 @@ namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive {
 		protected void spinButtonEffectsOn(){
 			if(spinButton != null){
 				spinButton.SetDefaultColor(new Color(250/255f, 175/255f, 25/255f));
-				SpinButtonEffectInst.SetActive(true);
+				if(SpinButtonEffectInst != null){
+					SpinButtonEffectInst.SetActive(true);
+				}
 			}
 		}
 
 		protected void spinButtonEffectsOff(){
 			if(spinButton != null){
 				spinButton.SetDefaultColor(new Color(126/255f, 255/255f, 0/255f));
-				SpinButtonEffectInst.SetActive(false);
+				if(SpinButtonEffectInst != null){
+					SpinButtonEffectInst.SetActive(false);
+				}
 			}
 		}
 
