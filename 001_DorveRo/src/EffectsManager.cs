@@ -52,9 +52,9 @@ public abstract class EffectsManager : Manager
 		{
 			return t;
 		}
-		else if(t.gameObject.GetComponent<T>())
+		else if(instance != null && instance.gameObject.GetComponent<T>())
 		{
-			return (t.gameObject.GetComponent<T>());
+			return (instance.gameObject.GetComponent<T>());
 		}
 		else
 		{
