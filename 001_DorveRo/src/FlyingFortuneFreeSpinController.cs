@@ -310,7 +310,7 @@ public class FlyingFortuneFreeSpinController : MonoBehaviour, ISpinController
 	
 	public void SendFreeSpinRequest()
 	{
-		StartCoroutine(SoundManager.GetInstance().FadeSoundEffect(SoundList.WildAztec_BgmFg, 0.5f, 1f));
+		SubView.coroutainer.StartCoroutine(SoundManager.GetInstance().FadeSoundEffect(SoundList.WildAztec_BgmFg, 0.5f, 1f));
 		SubView.DisableSkip();
 
 		SubView.Retriggering = false;
