@@ -197,7 +197,11 @@ public class FlyingFortuneSlotReel : SlotReel
 				// symbols, and every controller in between consumes exactly one queued result.
 				// visibleSymbolIndices must therefore hold symbolControllers.Length - 2 entries.
 				if (i == 0 || i == symbolControllers.Length - 1) {
-					sc.SetSymbol(reelStrip.FetchNext(), -1, reelIndex, false, 0f);
+					if (reelStrip != null) {
+						sc.SetSymbol(reelStrip.FetchNext(), -1, reelIndex, false, 0f);
+					} else {
+						sc.SetFakeSymbol(ref AvailableSpinningSymbols, false, 0f);
+					}
 				} else {
 					int symbolIndex = symbolQueue.Dequeue();
 					sc.SetSymbol(symbolIndex, symbolQueue.Count, reelIndex, false, 0f);
