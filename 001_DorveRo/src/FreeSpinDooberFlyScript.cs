@@ -168,6 +168,7 @@ public class FreeSpinDooberFlyScript : MonoBehaviour
 			}
 			// Deactivating stops LateUpdate, so the lifeTime check above cannot run again once the
 			// flight ends.
+			UnityEngine.Object.Destroy(gameObject, Mathf.Max(0f, lifeTime - (Time.time - startTime - startDelay)));
 			gameObject.SetActive(false);	
 			if (currentPopsicle != null)
 			{
