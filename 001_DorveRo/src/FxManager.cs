@@ -35,8 +35,8 @@ public class FxManager : MonoBehaviour
 	
 	private static FxManager m_instance = null;
 	/// <summary>
-	/// new on a MonoBehaviour gives an object with no GameObject, so SpawnFX would fail on
-	/// transform; the constructor also makes the newest instance win.
+	/// Made on a GameObject of its own when none exists, so SpawnFX has a transform; the
+	/// constructor also makes the newest instance win.
 	/// </summary>
 	public static FxManager Instance
 	{
@@ -44,7 +44,7 @@ public class FxManager : MonoBehaviour
 		{
 			if (m_instance == null)
 			{
-				m_instance = new FxManager();
+				m_instance = new GameObject("FxManager").AddComponent<FxManager>();
 			}
 			return m_instance;
 		}
