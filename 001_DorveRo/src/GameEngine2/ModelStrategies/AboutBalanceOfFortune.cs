@@ -13,8 +13,8 @@ namespace GameEngine2.ModelStrategies
 		public AboutBalanceOfFortuneData processedData = new AboutBalanceOfFortuneData();
 
 		/// <summary>
-		/// processedData is reset to an empty object on each call; the copy built into data is not
-		/// stored anywhere.
+		/// processedData is reset to an empty object on each call and then receives the copy built
+		/// into data.
 		/// </summary>
 		public override void processData()
 		{
@@ -26,6 +26,7 @@ namespace GameEngine2.ModelStrategies
 				data.FreeSpins = AboutBalanceOfFortune.FreeSpins;
 				data.SuperSpins = AboutBalanceOfFortune.SuperSpins;
 			}
+			processedData = data;
 		}
 
 		#endregion
