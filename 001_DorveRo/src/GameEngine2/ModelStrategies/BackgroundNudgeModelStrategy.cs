@@ -18,7 +18,7 @@ namespace GameEngine2.ModelStrategies
 		public List<BackgroundNudgeData> processedData = new List<BackgroundNudgeData>();
 
 		/// <summary>
-		/// Only the first reel list of each direction is copied, and into a local that is not added
+		/// Only the first reel list of each direction is copied, into a single entry that is added
 		/// to processedData. Both lists must be non-null here.
 		/// </summary>
 		public override void processData()
@@ -34,6 +34,7 @@ namespace GameEngine2.ModelStrategies
 			{
 			    data.ReelsBySymbolIndexBelowData = ReelsBySymbolIndexBelow.First();
 			}
+			processedData.Add(data);
 		}
 
 		/// <summary>
