@@ -18,13 +18,14 @@ namespace GameEngine2.ModelStrategies
 		/// </summary>
 		public override void processData ()
 		{	
-			// The list is emptied on every call, and nothing is added back afterwards.
+			// The list is emptied on every call before the new entry is added.
 			processedMultipliers.Clear();
 			SingleFreyasMagicMultiplierModelStrategy freyaData = new SingleFreyasMagicMultiplierModelStrategy();
 			
 			
 			if(PossibleMultipliers.Count >= 1){
 				freyaData.PossibleMultipliers = PossibleMultipliers.First();
+				processedMultipliers.Add(freyaData);
 			}			
 		}
 	}
