@@ -23,6 +23,7 @@ namespace GameEngine2.ModelStrategies
 			{
 				mysteryData.Multipliers = MysteryChoice.Multipliers;
 				mysteryData.FreeSpins = MysteryChoice.FreeSpins;
+				processedMysteryChoice = mysteryData;
 			}
 		}
 	}
