@@ -21,9 +21,9 @@ namespace GameEngine2.ModelStrategies
 		/// </summary>
 		public override void processData ()
 		{	
-			// Only processedMultipliers is cleared; processedMultiplierTierss keeps whatever it
-			// held before.
+			// Both lists are emptied on every call before the new entries are added.
 			processedMultipliers.Clear();
+			processedMultiplierTierss.Clear();
 			SingleMultiplierModelStrategy multData = new SingleMultiplierModelStrategy();
 			SingleMultiplierTierModelStrategy tierQuantities = new SingleMultiplierTierModelStrategy();
 			
@@ -40,6 +40,9 @@ namespace GameEngine2.ModelStrategies
 			if(PossibleMultiplierTiers.Length >= 1){
 				tierQuantities.PossibleMultiplierTiers = PossibleMultiplierTiers[0];
 			}
+
+			processedMultipliers.Add(multData);
+			processedMultiplierTierss.Add(tierQuantities);
 			
 		}
 	}
