@@ -16,7 +16,7 @@ namespace GameEngine2.ModelStrategies
 		public List<TransformSymbolRemapsData> processedData = new List<TransformSymbolRemapsData>();
 
 		/// <summary>
-		/// The remap list is kept by reference rather than copied, into a local not added to
+		/// The remap list is kept by reference rather than copied, into a data object added to
 		/// processedData; TransformSymbolRemaps must be non-null.
 		/// </summary>
 		public override void processData()
@@ -27,6 +27,7 @@ namespace GameEngine2.ModelStrategies
 			if (TransformSymbolRemaps.Count > 0)
 			{
 			    data.TransformSymbolRemapsList = TransformSymbolRemaps;
+			    processedData.Add(data);
 			}
 		}
 
