@@ -18,7 +18,7 @@ namespace GameEngine2.NetworkStrategies
 
         private void Handle_GET_METADATA(object eventData)
         {
-            GetMetaData(null);
+            StartCoroutine(GetMetaData(null));
         }
 
         private void Handle_ON_DESTROY(object eventData)
