@@ -1264,7 +1264,7 @@ namespace GameEngine2.Strategies
 
 				// On an actual bet change, the new bet is compared against the minimum directly. A
 				// minimum of -1 then always counts as met. When the bet is unchanged, a minimum of
-				// -1 dims the meter instead.
+				// -1 also counts as met.
 				if (currentBet != adventureController.CurrentBet)
 				{
 					currentBet = adventureController.CurrentBet;
@@ -1285,7 +1285,7 @@ namespace GameEngine2.Strategies
 					}
 					else
 					{
-						ToggleColorState(false);
+						ToggleColorState(true);
 					}
 					
 				}
