@@ -73,9 +73,12 @@ namespace GameEngine2.Strategies
 		{			
 			foreach (KeyValuePair<GameObject, Animator> animator in animators)
 			{
-				// Objects without an Animator hold a null value here, which this loop does not
-				// skip.
-				animator.Value.Play(IdleAnimationName);
+				// Objects without an Animator hold a null value here, which this loop
+				// skips.
+				if (animator.Value != null)
+				{
+					animator.Value.Play(IdleAnimationName);
+				}
 			}
 		}
 		
