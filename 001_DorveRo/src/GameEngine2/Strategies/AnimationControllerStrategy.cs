@@ -19,14 +19,19 @@ public class AnimationControllerStrategy : AAnimationControllerStrategy
 	protected String animationCompleteEventName="_AnimationCompleted";
 
 	/// <summary>
-	/// Looks on the object first and then its children; returns early only when both the single
-	/// object and the list are missing.
+	/// Looks on the object first and then its children; returns early when the single object is
+	/// missing, and logs an error only when the list is missing as well.
 	/// </summary>
 	public override IEnumerator Init ()
 	{
 		if(AnimationObject==null && AnimationObjectList==null)
 		{
 			PSLog.LogError("[Init]Animation Object has no reference.");
+			yield break;
+		}
+		
+		if(AnimationObject==null)
+		{
 			yield break;
 		}
 		
@@ -122,6 +127,7 @@ public class AnimationControllerStrategy : AAnimationControllerStrategy
 			animationName = param[0];
 		}
 
+		animator.enabled = true;
 		animator.Play(animationName, 0);
 		
 		// Finishes only after the completion event for this clip, or at once without an event
