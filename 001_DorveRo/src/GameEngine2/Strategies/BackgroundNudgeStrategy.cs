@@ -245,6 +245,7 @@ namespace GameEngine2.Strategies {
             // The holder is anchored to symbol 1 when nudging by one and to symbol 0 otherwise, so
             // the stacks move with that symbol's transform.
             GameObject ParentGameobject= new GameObject();
+            TransformSymbolsToCleanUp.Add(ParentGameobject);
 
             if (amount == 1)
             {
@@ -289,6 +290,7 @@ namespace GameEngine2.Strategies {
         {
             List<GameObject> FakeSymbols = new List<GameObject>();
             GameObject ParentGameobject = new GameObject();
+            TransformSymbolsToCleanUp.Add(ParentGameobject);
 
             if (amount == 1)
             {
@@ -368,8 +370,8 @@ namespace GameEngine2.Strategies {
 
         public override void CleanUp()
         {
-            // Only the triple chips are destroyed here. The fake chip stacks stay under their
-            // symbols.
+            // The triple chips and the fake chip stack holders, with their stacks, are destroyed
+            // here.
             foreach (GameObject go in TransformSymbolsToCleanUp)
             {
                 GameObject.Destroy(go);
