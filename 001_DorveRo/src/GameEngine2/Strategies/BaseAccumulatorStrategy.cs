@@ -443,7 +443,7 @@ namespace GameEngine2.Strategies
                 yield return null;
             }
 
-            this.currentMeterFill = newFill;
+            this.SetMeterFillAmount(fillAmount);
         }
 
         /// <summary>
