@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Collections;
+using System.Globalization;
 using GameEngine2;
 using UnityEngine;
 
@@ -45,7 +46,7 @@ namespace GameEngine2.Strategies
 			float waitParam = 0.1f; // default to quick waits
 			if(stringParams.Length > 0)
 			{
-				waitParam = float.Parse(stringParams[0]);
+				waitParam = float.Parse(stringParams[0], CultureInfo.InvariantCulture);
 			}
 			yield return new WaitForSeconds(waitParam);
 		}
