@@ -42,12 +42,15 @@ namespace GameEngine2.Strategies
 
         public override IEnumerator Accumulate()
         {
-            yield return this.StartCoroutine(this.BingoCtrl.Accumulator.Accumulate());
+            if (this.BingoCtrl != null && this.BingoCtrl.Accumulator != null)
+            {
+                yield return this.StartCoroutine(this.BingoCtrl.Accumulator.Accumulate());
+            }
         }
 
         public override IEnumerator CloseTray()
         {
-            if (this.BingoCtrl.Accumulator != null)
+            if (this.BingoCtrl != null && this.BingoCtrl.Accumulator != null)
             {
                 yield return this.StartCoroutine(this.BingoCtrl.Accumulator.hideBar());
             }
@@ -63,7 +66,7 @@ namespace GameEngine2.Strategies
 
         public override void Lock()
         {
-            if (this.BingoCtrl.Accumulator != null)
+            if (this.BingoCtrl != null && this.BingoCtrl.Accumulator != null)
             {
                 this.BingoCtrl.Accumulator.OnLockView(true);
             }
@@ -71,7 +74,7 @@ namespace GameEngine2.Strategies
 
         public override void Unlock()
         {
-            if (this.BingoCtrl.Accumulator != null)
+            if (this.BingoCtrl != null && this.BingoCtrl.Accumulator != null)
             {
                 this.BingoCtrl.Accumulator.OnUnlockView();
             }
@@ -105,12 +108,15 @@ namespace GameEngine2.Strategies
 
         public IEnumerator ProcessSpinEnd()
         {
-            yield return this.StartCoroutine(this.ReelCtrl.ProcessEndOfGE2Spin());
+            if (this.ReelCtrl != null)
+            {
+                yield return this.StartCoroutine(this.ReelCtrl.ProcessEndOfGE2Spin());
+            }
         }
 
         public void ViewInitComplete()
         {
-            if (this.BingoCtrl.Accumulator != null)
+            if (this.BingoCtrl != null && this.BingoCtrl.Accumulator != null)
             {
                 this.BingoCtrl.Accumulator.viewInitComplete = true;
             }
