@@ -140,7 +140,7 @@ namespace GameEngine2.Strategies
 
         /// <summary>
         /// Each entry in reelRowsContributing is {reel, row}. The check inside the loop looks at
-        /// the contributing symbol, not the visible one. So either every visible symbol on that
+        /// the contributing symbol, not the visible one. So either every visible wild on that
         /// reel is collected (when the contributing symbol's name contains BonusSymbolName) or none
         /// is.
         /// </summary>
@@ -162,7 +162,10 @@ namespace GameEngine2.Strategies
                         break;
                     }
 
-                    tmpList.Add(symbol);
+                    if (symbol.CurrentSymbolName.Contains(BonusSymbolName))
+                    {
+                        tmpList.Add(symbol);
+                    }
                 }
                 // A reel that appears in more than one contributing entry adds its symbols again,
                 // so the list can hold duplicates.
