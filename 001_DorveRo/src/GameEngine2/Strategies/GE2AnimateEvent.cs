@@ -18,7 +18,7 @@ namespace GameEngine2.Strategies
         #region public properties
 
         /// <summary>
-        /// Guards Init so handlers are registered only once per instance. clearInit does not reset
+        /// Guards Init so handlers are registered only once per instance. clearInit resets
         /// it.
         /// </summary>
         private bool hasInit = false;
@@ -152,6 +152,11 @@ namespace GameEngine2.Strategies
             {
                 gameManagerInstance.Events.UnRegisterAll(this);
             }
+
+            if (buttonEvent != null)
+            {
+                buttonEvent.ButtonPressedEvent -= HandleButtonEvent;
+            }
         }
 
         public void clearInit()
@@ -162,6 +167,13 @@ namespace GameEngine2.Strategies
             {
                 gameManagerInstance.Events.UnRegisterAll(this);
             }
+
+            if (buttonEvent != null)
+            {
+                buttonEvent.ButtonPressedEvent -= HandleButtonEvent;
+            }
+
+            hasInit = false;
         }
         #endregion public methods
 
@@ -289,11 +301,11 @@ namespace GameEngine2.Strategies
 
         public void HandleWinCelebrationEvent(System.Object data)
         {
-            // Fires for every win level except the configured one. The data must be a string, or
+            // Fires only for the configured win level. The data must be a string, or
             // the cast throws.
             string levelEvent = (string)data;
             
-            if (levelEvent != winEventLevel.ToString())
+            if (levelEvent == winEventLevel.ToString())
             {
                 HandleEvent(data);
             }
