@@ -183,9 +183,9 @@ namespace GameEngine2.Strategies
             if (writableModelHelper != null && gameModelHelper != null)
             {
                 int currentRound = writableModelHelper.GetCurrentRound();
-                // The round maximum is read from the game model, not the writable one raised by
-                // extra-pick awards, so those awards do not move this round's limit.
-                int maxPicks = gameModelHelper.GetMaxPicks(currentRound);
+                // The round maximum is read from the writable model, because extra-pick awards
+                // raise it during play.
+                int maxPicks = writableModelHelper.GetMaxPicks(currentRound);
                 int picksComplete = writableModelHelper.GetPicksComplete(currentRound);
 
                 return maxPicks > 0 ? picksComplete >= maxPicks : false;
