@@ -229,19 +229,19 @@ namespace GameEngine2.Strategies
 		{
 			// Missing parameters leave a wait of 0. For example, ["0.5"] gives 0.5 before the
 			// reveal and 0 after, and ["0.5","1"] gives 0.5 and 1. Convert.ToSingle uses the
-			// current culture and throws FormatException on text that is not a number.
+			// invariant culture and throws FormatException on text that is not a number.
 			waitBeforeReveal = 0.0f;
 			waitAfterReveal = 0.0f;
 			if(stringParams != null)
 			{
 				if(stringParams.Length > 0)
 				{
-					waitBeforeReveal = Convert.ToSingle(stringParams[0]);
+					waitBeforeReveal = Convert.ToSingle(stringParams[0], System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				if(stringParams.Length > 1)
 				{
-					waitAfterReveal = Convert.ToSingle(stringParams[1]);
+					waitAfterReveal = Convert.ToSingle(stringParams[1], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -449,6 +449,7 @@ namespace GameEngine2.Strategies
 				
 				if(alreadyQueued == false)
 				{
+					this.queuedPicks.Add(new QueuedPick(name, displayPosition));
 					AGE2PickSymbol ps = (PickSymbolManager as IGE2PickSymbolManager).GetPickSymbol(displayPosition);
 					if(ps != null)
 					{
