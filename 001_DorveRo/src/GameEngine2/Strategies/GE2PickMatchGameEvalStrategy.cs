@@ -87,12 +87,13 @@ namespace GameEngine2.Strategies
                 int matchesComplete = EvaluateMatchesComplete();
 
                 // Current round.
+                int previousMatchesComplete = (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).GetMatchesComplete(currentRound);
                 (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).SetMatchesComplete(currentRound, matchesComplete);
                 (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).SetMatchesRemaining(
                     (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).GetMatchesRequired(currentRound) - matchesComplete);
 
                 // Game.
-                int totalMatches = (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).GetTotalMatchesComplete() + matchesComplete;
+                int totalMatches = (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).GetTotalMatchesComplete() - previousMatchesComplete + matchesComplete;
                 (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).SetTotalMatchesComplete(totalMatches);
 
                 (WritableModelHelper as IGE2PickMatchGameHelperWritableModel).SetTotalMatchesRemaining
