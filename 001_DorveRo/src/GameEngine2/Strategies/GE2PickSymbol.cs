@@ -216,8 +216,8 @@ namespace GameEngine2.Strategies
 
 		#region [MethodDescription("AP:Number Formatting String M", "Value greater than this to be formatted with M")]
 		/// <summary>
-		/// Threshold for the M suffix, parsed the same way as the K threshold. It is also read for
-		/// the G threshold.
+		/// Threshold for the M suffix, parsed the same way as the K threshold. The G threshold
+		/// keeps its default.
 		/// </summary>
 		public string FormatStringMinM { get; set; }
 		#endregion
@@ -357,7 +357,7 @@ namespace GameEngine2.Strategies
 							// must hold whole numbers within int range.
 							long minNumForKFormatting = (this.FormatStringMinK != null && this.FormatStringMinK.Length > 0) ? Convert.ToInt32(this.FormatStringMinK) : 10000;
 							long minNumForMFormatting = (this.FormatStringMinM != null && this.FormatStringMinM.Length > 0) ? Convert.ToInt32(this.FormatStringMinM) : 1000000;
-							long minNumForGFormatting = (this.FormatStringMinM != null && this.FormatStringMinM.Length > 0) ? Convert.ToInt32(this.FormatStringMinM) : 100000000;
+							long minNumForGFormatting = 100000000;
 
 							bool punctuateConcatValue = false;
 
