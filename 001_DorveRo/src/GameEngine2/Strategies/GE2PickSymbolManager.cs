@@ -251,7 +251,7 @@ namespace GameEngine2.Strategies
 		{
 			if (pickDefinitions == null || pickDefinitions.Length <= 0) {
 				Trace.TraceError("GE2PickSymbolManager.RevealAllSelected, Invalid pickDefinitions received.");
-				yield return null;
+				yield break;
 			}
 			
 			if (pickHistory != null && pickHistory.Length > 0 && PickSymbols != null && PickSymbols.Count > 0) {
@@ -302,11 +302,11 @@ namespace GameEngine2.Strategies
 		{
 			if (pickDefinitions == null || pickDefinitions.Length <= 0) {
 				Trace.TraceError("GE2PickSymbolManager.RevealAllNotSelected, Invalid pickDefinitions received.");
-				yield return null;
+				yield break;
 			}
 			
 			if (pickHistory == null || pickHistory.Length <= 0 || PickSymbols == null || PickSymbols.Count <= 0) {
-				yield return null;
+				yield break;
 			}
 			
 			List<int> historyList = pickHistory.Select(h => h.DisplayPosition.Value).ToList();
