@@ -142,7 +142,7 @@ namespace GameEngine2.Strategies
         {
             if (MessageObject != null)
             {
-                MessageObject.SetActive(false);
+                MessageObject.SetActive(true);
             }
             yield return null;
         }
