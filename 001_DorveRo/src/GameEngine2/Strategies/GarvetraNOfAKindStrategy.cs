@@ -596,7 +596,7 @@ namespace GameEngine2.Strategies
 
 
 			// Loop through paylines and add reel locations with active masks
-			if (GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null) {
+			if (paylineModel != null && GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null) {
 				// PLW holds three values per winning line: payline index, win amount and reel
 				// mask.
 				long[] payLineWins = paylineModel.PLW;
@@ -684,11 +684,13 @@ namespace GameEngine2.Strategies
 				FadeMusic(this.MinimumMusicVolume);
 
 				// Play a celebration effect
-				int index = UnityEngine.Random.Range(0, this.CelebrationSoundNames.Count);
-				// Random.Range with int bounds excludes the upper bound, so any entry may be
-				// picked; an empty list throws here.
-				soundName = this.CelebrationSoundNames[index];
-				PlaySoundEffect(soundName);
+				if (this.CelebrationSoundNames.Count > 0) {
+					int index = UnityEngine.Random.Range(0, this.CelebrationSoundNames.Count);
+					// Random.Range with int bounds excludes the upper bound, so any entry may be
+					// picked; an empty list plays no celebration sound.
+					soundName = this.CelebrationSoundNames[index];
+					PlaySoundEffect(soundName);
+				}
 
 				// The symbol effects turn on only after the celebration has run for its full
 				// duration.
