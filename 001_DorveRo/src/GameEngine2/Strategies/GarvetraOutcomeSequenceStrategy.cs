@@ -120,7 +120,7 @@ namespace GameEngine2.Strategies
 
             if (garvetraWinCelebrationStrategy != null)
             {
-                while(garvetraWinCelebrationStrategy.IsDoneRollingUp())
+                while(!garvetraWinCelebrationStrategy.IsDoneRollingUp())
                 {
                     yield return null;
                 }
@@ -204,6 +204,7 @@ namespace GameEngine2.Strategies
             // is started afterwards, so those coroutines survive the stop.
             coroutineRunner.StopAllCoroutines();
             isPlaying = false;
+            isInPrecycle = false;
             isCountingUp = false;
 
             if (nOfAKindStrategy != null)
