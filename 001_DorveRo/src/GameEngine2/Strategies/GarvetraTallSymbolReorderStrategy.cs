@@ -163,7 +163,7 @@ namespace GameEngine2.Strategies
 				// Walks upward while the cell still shows a tall part, stopping at row 0 at the
 				// latest, to find where the tall symbol starts.
 				for (topRowIndex = row; topRowIndex > 0 &&
-				        reelStrategy.GetSlotSymbol(topRowIndex).CurrentSymbolName.Contains(TallSymbolName);
+				        reelStrategy.GetSlotSymbol(topRowIndex - 1).CurrentSymbolName.Contains(TallSymbolName);
 				        topRowIndex--) {
 				}
 
