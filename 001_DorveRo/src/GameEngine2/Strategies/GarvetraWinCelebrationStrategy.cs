@@ -429,7 +429,7 @@ namespace GameEngine2.Strategies {
         }
 
         public override bool IsDoneRollingUp() {
-            return isRollingUp;
+            return !isRollingUp;
         }
 	}
 }
