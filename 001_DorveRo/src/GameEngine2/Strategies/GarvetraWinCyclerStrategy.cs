@@ -239,9 +239,9 @@ namespace GameEngine2.Strategies
 			{
 				List<List<int>> parsedPaylines = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
 
-				// Runs whenever the stage has paylines, so PayLineWins must not be null here and
-				// its length must be a multiple of three or GetRange throws.
-				for (i = 0; i < this.PayLineWins.Length; i += 3)
+				// Runs whenever the stage has paylines and PayLineWins is set; its length must
+				// be a multiple of three or GetRange throws.
+				for (i = 0; this.PayLineWins != null && i < this.PayLineWins.Length; i += 3)
 				{
 					long[] winParameters = new List<long>(this.PayLineWins).GetRange(i, 3).ToArray();
 					int paylineIndex = (int)winParameters[0];
@@ -443,9 +443,9 @@ namespace GameEngine2.Strategies
 			{
 				List<List<int>> parsedPaylines = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
 
-				// Same precondition as in HighlightAllWinningSymbols: PayLineWins must be non-null
-				// and a whole number of triples.
-				for (i = 0; i < this.PayLineWins.Length; i += 3)
+				// Same precondition as in HighlightAllWinningSymbols: PayLineWins, when set, must
+				// be a whole number of triples.
+				for (i = 0; this.PayLineWins != null && i < this.PayLineWins.Length; i += 3)
 				{	
 					long[] winParameters = new List<long>(this.PayLineWins).GetRange(i, 3).ToArray();
 
