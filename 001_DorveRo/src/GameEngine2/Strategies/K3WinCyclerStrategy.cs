@@ -314,9 +314,9 @@ namespace GameEngine2.Strategies
                 }
             }
 
-            // PayLineWins is read without a null check here; it must be non-null whenever the
-            // stage defines paylines.
-            if (GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null)
+            // Payline wins are skipped when PayLineWins is null, as when no payline model was
+            // found.
+            if (GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null && PayLineWins != null)
             {
                 List<List<int>> parsedPaylines = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
 
@@ -390,7 +390,7 @@ namespace GameEngine2.Strategies
                 }
             }
 
-            if (GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null)
+            if (GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null && PayLineWins != null)
             {
                 List<List<int>> parsedPaylines = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
 
