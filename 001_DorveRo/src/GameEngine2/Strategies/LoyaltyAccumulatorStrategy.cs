@@ -222,7 +222,7 @@ namespace GameEngine2.Strategies
         {
             CommonModelStrategy commonModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<CommonModelStrategy>();
 
-            if (commonModel != null && commonModel.Common != null) 
+            if (commonModel != null && commonModel.Common != null && commonModel.Common.LoyaltyAccumulator != null) 
             {
                 DorveRo.Network.Models.LoyaltyAccumulator loyaltyModel = commonModel.Common.LoyaltyAccumulator;
                 bool isLoyaltyAvailable = commonModel.Common.IsLoyaltyAvailable;
@@ -403,8 +403,10 @@ namespace GameEngine2.Strategies
                 }
 
                 bool isLoyaltyAvailable = commonModel.Common.IsLoyaltyAvailable;
-                // loyaltyModel stays null when the common model has no accumulator, and it is
-                // dereferenced here without a check.
+                // loyaltyModel stays null when the common model has no accumulator, and the
+                // display values are then left as they are.
+                if (loyaltyModel != null)
+                {
                 currentAccumulation = (int)(((float)loyaltyModel.BananaFillPercent) * 100);
                 fillCoin.SetCoinFill((float)loyaltyModel.FishbowlFillPercent);
                 
@@ -413,6 +415,7 @@ namespace GameEngine2.Strategies
                 SetMeterFillAmount((float)loyaltyModel.BananaFillPercent);
 
                 SetLoyaltyRewardText((int)loyaltyModel.BananaLoyaltyFull);
+                }
 
                 LoyaltyEnabled(isLoyaltyAvailable);
                 ToggleBarEffects(false);
