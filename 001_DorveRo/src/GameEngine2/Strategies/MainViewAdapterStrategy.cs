@@ -74,9 +74,8 @@ namespace GameEngine2.Strategies
     {
       get
       {
-        // List ToString gives the type name, not the items, so the getter does not round-trip with
-        // the setter.
-        return this.visibleHUDItems.ToString();
+        // The items are joined with commas so the getter round-trips with the setter.
+        return string.Join(",", this.visibleHUDItems.ToArray());
       }
 
       set
