@@ -207,6 +207,7 @@ namespace GameEngine2.Strategies
     {
       int gameIndex = 0;
       slotSymbolObjects = new List<GameObject>();
+      List<GameObject> gameSymbolObjects = new List<GameObject>();
       preZPos = 0.0f;
 
       for (int reelIndex = 0; reelIndex < SlotReelStrategies.Count; ++reelIndex)
@@ -220,7 +221,7 @@ namespace GameEngine2.Strategies
 
           if (currentSymbolName.Contains(BonusSymbolName))
           {
-            slotSymbolObjects.Add(slotSymbol.SlotSymbolObject);
+            gameSymbolObjects.Add(slotSymbol.SlotSymbolObject);
           }
         }
 
@@ -229,15 +230,16 @@ namespace GameEngine2.Strategies
         // starts at reel 6.
         if ((reelIndex > 0 && reelIndex % totalReelsPerGame == 0) || reelIndex == (SlotReelStrategies.Count - 1))
         {
-          // Symbols are not cleared between reel sets, so the count below includes bonus symbols
-          // from earlier sets.
+          // Symbols are counted per reel set; highlighted ones are kept for HideBonusHighlight.
           blockingPanels[gameIndex].SetActive(true);
 
-          if (slotSymbolObjects.Count >= MinimumBonusHighlightSymbolCount)
+          if (gameSymbolObjects.Count >= MinimumBonusHighlightSymbolCount)
           {
-            preZPos = slotSymbolObjects[0].transform.localPosition.z;
-            adjustSymbolsDepth(slotSymbolObjects, HighlightingSymbolZ);
+            preZPos = gameSymbolObjects[0].transform.localPosition.z;
+            adjustSymbolsDepth(gameSymbolObjects, HighlightingSymbolZ);
+            slotSymbolObjects.AddRange(gameSymbolObjects);
           }
+          gameSymbolObjects.Clear();
 
           // Set the variables for the next game
           ++gameIndex;
