@@ -152,8 +152,9 @@ namespace GameEngine2.Strategies
 
       int numPaylines = paylineList.Count;
       // Modified this equation to eliminate the "2" height paylines.
-      float yOffsetPerPayline = (paylineId % (numPaylines / maximumNumReels)) *
-        (PaylineSpreadFactor * 100.0f / (numPaylines / maximumNumReels)) - (PaylineSpreadFactor * 50.0f);
+      int paylinesPerRow = Mathf.Max(1, numPaylines / maximumNumReels);
+      float yOffsetPerPayline = (paylineId % paylinesPerRow) *
+        (PaylineSpreadFactor * 100.0f / paylinesPerRow) - (PaylineSpreadFactor * 50.0f);
 
       payline.payLineControlPoints = new List<Vector3>();
       if (paylineList != null && paylineList.Count >= paylineId)
