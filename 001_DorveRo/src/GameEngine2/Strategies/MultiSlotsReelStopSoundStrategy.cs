@@ -30,11 +30,17 @@ namespace GameEngine2.Strategies
 
 			// The first reel of each set restarts the sequence and never plays a stop sound
 			// itself.
-			if (slotReel.ReelIndex % MultiSlotsReelSetUtilityStrategy.TotalReelsPerReelSet() == 0)
+			if (MultiSlotsReelSetUtilityStrategy != null && slotReel.ReelIndex % MultiSlotsReelSetUtilityStrategy.TotalReelsPerReelSet() == 0)
 			{
 				symbolCounter = 0;
 				CurrentSoundConfigurationsIndex = 0;
 				return soundName;
+			}
+
+			int earlierHits = symbolCounter;
+			if (slotReel.SymbolCount(SymbolName) >= 1)
+			{
+				symbolCounter++;
 			}
 
 			if (CurrentSoundConfigurationsIndex > SoundConfigurations.Count - 1)
@@ -50,9 +56,8 @@ namespace GameEngine2.Strategies
 
 			// Needs the symbol on this reel and at least MinimumSymbolCount earlier hits in this
 			// set, e.g. with a minimum of 1 the first matching reel only raises nothing.
-			if (slotReel.SymbolCount(SymbolName) >= 1 && symbolCounter >= config.MinimumSymbolCount)
+			if (slotReel.SymbolCount(SymbolName) >= 1 && earlierHits >= config.MinimumSymbolCount)
 			{
-				symbolCounter++;
 				CurrentSoundConfigurationsIndex++;
 				soundName = config.SoundName;
 			}			
