@@ -282,11 +282,13 @@ namespace GameEngine2.Strategies
 
                 FadeMusic(MinimumMusicVolume);
 
-                // Picks a random celebration sound. If CelebrationSoundNames is empty this throws,
-                // because Count is 0.
-                int index = Random.Range(0, CelebrationSoundNames.Count);
-                soundName = CelebrationSoundNames[index];
-                PlaySoundEffect(soundName);
+                // Picks a random celebration sound. If CelebrationSoundNames is empty no sound
+                // is played.
+                if (CelebrationSoundNames.Count > 0) {
+                    int index = Random.Range(0, CelebrationSoundNames.Count);
+                    soundName = CelebrationSoundNames[index];
+                    PlaySoundEffect(soundName);
+                }
 
                 currentTime = Time.time;
                 targetTime = currentTime + CelebrationEffectDuration;
