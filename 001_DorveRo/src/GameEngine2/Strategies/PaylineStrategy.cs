@@ -128,8 +128,9 @@ namespace GameEngine2.Strategies
             int numberOfParallelPaylines = paylineList.Count;
             // Offsets each line vertically so parallel lines don't overlap. The divisor is integer
             // division: with 20 lines, 5 reels and factor 1, the group size is 4, so ids 0..3 get
-            // -50, -25, 0 and 25. Fewer lines than reels makes the divisor zero.
-            float paylineSpread = paylineId % (numberOfParallelPaylines / maximumNumReels) *(paylineSpreadFactor * 100.0f / (numberOfParallelPaylines / maximumNumReels)) - paylineSpreadFactor * 50.0f;
+            // -50, -25, 0 and 25. Fewer lines than reels uses a group size of 1.
+            int paylineGroupSize = Mathf.Max(1, numberOfParallelPaylines / maximumNumReels);
+            float paylineSpread = paylineId % paylineGroupSize *(paylineSpreadFactor * 100.0f / paylineGroupSize) - paylineSpreadFactor * 50.0f;
 
             payline.payLineControlPoints = new List<Vector3>();
             if (paylineList != null && paylineList.Count >= paylineId)
