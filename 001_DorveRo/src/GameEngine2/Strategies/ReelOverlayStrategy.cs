@@ -66,7 +66,7 @@ namespace GameEngine2.Strategies
 
 		/// <summary>
 		/// Stop spin arrives as an analytics log event. If Run has already finished, resolve now;
-		/// if not, Run resolves when it starts.
+		/// if not, Run resolves when it starts or finishes.
 		/// </summary>
 		protected void Handle_ANALYTICS_LOG_EVENT (object eventData)
 		{
@@ -106,6 +106,11 @@ namespace GameEngine2.Strategies
 			}
 
 			runComplete = true;
+
+			if (!runReelOverlay)
+			{
+				yield return StartCoroutine( Resolve ());
+			}
 		}
 
 		/// <summary>
