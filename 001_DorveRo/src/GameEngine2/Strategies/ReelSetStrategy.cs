@@ -232,7 +232,7 @@ namespace GameEngine2.Strategies
                             }
                             else
                             {
-                                List<int> tmp = spinModel.ReelsBySymbolIndex[i % 5].ToList();
+                                List<int> tmp = spinModel.ReelsBySymbolIndex[i % spinModel.ReelsBySymbolIndex.Count()].ToList();
                             }
                         }
                     }
@@ -690,6 +690,10 @@ namespace GameEngine2.Strategies
             {
                 spinResultPaddingBefore = new int[SlotReelStrategies.Count][];
             }
+            else if (spinResultPaddingBefore.Length < SlotReelStrategies.Count)
+            {
+                Array.Resize(ref spinResultPaddingBefore, SlotReelStrategies.Count);
+            }
             List<List<string>> reelStrips = GE2GameManager.GetInstance().getCurrentStage().MetaData.ReelStrips.GetStrip(activeReelStrip);
             for (int i = 0; i < SlotReelStrategies.Count; i++)
             {
@@ -725,6 +729,10 @@ namespace GameEngine2.Strategies
             if (spinResultPaddingAfter == null)
             {
                 spinResultPaddingAfter = new int[SlotReelStrategies.Count][];
+            }
+            else if (spinResultPaddingAfter.Length < SlotReelStrategies.Count)
+            {
+                Array.Resize(ref spinResultPaddingAfter, SlotReelStrategies.Count);
             }
             List<List<string>> reelStrips = GE2GameManager.GetInstance().getCurrentStage().MetaData.ReelStrips.GetStrip(activeReelStrip);
             for (int i = 0; i < SlotReelStrategies.Count; i++)
