@@ -309,6 +309,7 @@ namespace GameEngine2.Strategies
 			isReelStopped = false;
 
 			IsSpinning = true;
+			spinComplete = false;
             extraMiddleSpinTime = 0;
 
 			MakeLastSlotSymbolFirst();
@@ -553,18 +554,18 @@ namespace GameEngine2.Strategies
 
 			//randomizes the ending time 
 			float internalEndingSpinTime = ConfigurationData.EndingSpinTime * UnityEngine.Random.Range(0.8f, 1.3f);
+			if (SubStrategies != null)
+			{
+				foreach (AReelSpinSubStrategy subStrategy in SubStrategies)
+				{
+					// This runs before the loop, so the sub-strategies' DoSpinEnding starts
+					// once.
+					StartCoroutine(subStrategy.DoSpinEnding(this));
+				}
+			}
+
             while (currentTime < internalEndingSpinTime)
             {
-				if (SubStrategies != null)
-				{
-					foreach (AReelSpinSubStrategy subStrategy in SubStrategies)
-					{
-						// This runs inside the loop, so the sub-strategies' DoSpinEnding starts
-						// again on every frame, not once.
-						StartCoroutine(subStrategy.DoSpinEnding(this));
-					}
-				}
-				
 				/* Time, BeginningValue, ChangeInValue, Duration, Easing */
 				easeSlotSymbols(currentTime, spinningStartYPositions, -SymbolPositionDelta, internalEndingSpinTime, EndingEasing);
 
@@ -755,7 +756,8 @@ namespace GameEngine2.Strategies
                     nudgeRemaining--;
 
                     //update padding list accordingly
-                    reelPaddingBeforeList.RemoveAt(reelPaddingBeforeList.Count - 1);
+                    if (reelPaddingBeforeList.Count > 0)
+                        reelPaddingBeforeList.RemoveAt(reelPaddingBeforeList.Count - 1);
                 }
 
 				//start substrategy coroutines
