@@ -295,6 +295,11 @@ namespace GameEngine2.Strategies
 			float timeToProcess = Timing;
 			foreach (KeyValuePair<GameObject, Vector3> ele in HideList)
 			{
+				if(ele.Key == null)
+				{
+					continue;
+				}
+				
 				TagComponent tag = ele.Key.GetComponent<TagComponent>();
 				if((tag != null) && LockedObjects.Contains(tag.Tag))
 				{
@@ -306,7 +311,7 @@ namespace GameEngine2.Strategies
 				{
 					comp.Hide ();
 				} else {
-					// Moves instantly, with no null check on the key unlike Hide, and still waits
+					// Moves instantly, and still waits
 					// Timing seconds before ending.
 					ele.Key.transform.localPosition += ele.Value * Magnitude;
 				}
