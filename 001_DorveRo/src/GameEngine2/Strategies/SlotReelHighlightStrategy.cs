@@ -37,6 +37,7 @@ namespace GameEngine2.Strategies
 			}
 
 			// The object is spawned at the reel centre that was computed during reel Init.
+			GameObject createdObject = null;
 			yield return GameObjectUtilities.BuildGameObject(HighlightBundleName, 
 			                                                 HighlightPathName, 
 			                                                 delegate(GameObject returnValue)
@@ -44,6 +45,7 @@ namespace GameEngine2.Strategies
 				if(returnValue != null)
 				{
 					highlightObject = returnValue;
+					createdObject = returnValue;
 				}
 			},
 			                                                 null,
@@ -51,15 +53,17 @@ namespace GameEngine2.Strategies
 			                                                 GameObjectUtilities.LAYER.GAME_OBJECTS);
 
 
-			// The highlight is kept for HighlightDisplayDelay seconds and then destroyed. Only one
-			// highlightObject field exists, so overlapping highlights on the same strategy
-			// overwrite each other's reference.
+			// The highlight is kept for HighlightDisplayDelay seconds and then destroyed. Each
+			// coroutine destroys the object it created, while highlightObject holds the latest one.
 			yield return new WaitForSeconds(HighlightDisplayDelay);
 
-			if(highlightObject != null)
+			if(createdObject != null)
 			{
-				GameObject.Destroy(highlightObject);
-				highlightObject = null;
+				GameObject.Destroy(createdObject);
+				if(highlightObject == createdObject)
+				{
+					highlightObject = null;
+				}
 			}
 		}
 
