@@ -269,14 +269,14 @@ namespace GameEngine2.Strategies
 		}
 		
 		/// <summary>
-		/// Starts one slot before the first outcome row and stops one slot before the last.
+		/// Passes indices relative to the first outcome row, one for each outcome row.
 		/// GetSlotSymbol adds BeforeOutcomeSymbolsCount on top of that. With 1 padding row and 3
 		/// outcome rows, the indices passed in are 0 to 2, which map to list slots 1 to 3.
 		/// </summary>
 		public override List<ASlotSymbolStrategy> VisibleSymbols()
 		{
 			List<ASlotSymbolStrategy> returnValue = new List<ASlotSymbolStrategy>();
-			for(int i = BeforeOutcomeSymbolsCount - 1; i < BeforeOutcomeSymbolsCount + OutcomeSymbolsCount - 1; i++)
+			for(int i = 0; i < OutcomeSymbolsCount; i++)
 			{
 				returnValue.Add(GetSlotSymbol(i));
 			}
