@@ -14,6 +14,7 @@ namespace GameEngine2.Strategies
     {
         protected List<List<int>> parsedPaylines;
         protected Coroutine coSymbolHighlight;
+        protected List<List<int>> pendingWinEndLocations;
         protected List<ASlotSymbolStrategy> highlightingSlotSymbols = new List<ASlotSymbolStrategy>();
 
         #region InitLogic
@@ -40,6 +41,7 @@ namespace GameEngine2.Strategies
             List<int> symbolIndecies = parsedPaylines[paylineIndex];
             float accumulatedResolveTime = 0.0f;
             List<List<int>> cachedPaylineList=new List<List<int>>();
+            pendingWinEndLocations = cachedPaylineList;
             for (int reelIndex = 0; reelIndex < symbolIndecies.Count; reelIndex++)
             {
                 if (((paylineMask & (1 << reelIndex)) >> reelIndex) == 1)
@@ -62,6 +64,7 @@ namespace GameEngine2.Strategies
 
             }
             yield return new WaitForSeconds(WaitTime + ResolveSpeed - accumulatedResolveTime);
+            pendingWinEndLocations = null;
             foreach (List<int> gridLocation in cachedPaylineList)
             {
                 GE2.GetInstance().Events.DispatchEvent(AE.SYMBOL_PAYLINE_INACTIVE, gridLocation);
@@ -120,14 +123,23 @@ namespace GameEngine2.Strategies
         }
 
         /// <summary>
-        /// Stopping the coroutine skips its END events and its own cleanup, so every symbol on
-        /// every reel is unhighlighted here.
+        /// Stopping the coroutine skips its END events and its own cleanup, so pending END events
+        /// are sent and every symbol on every reel is unhighlighted here.
         /// </summary>
         public override IEnumerator EndCycleOutcomes()
         {
             if (coSymbolHighlight != null)
             {
                 StopCoroutine(coSymbolHighlight);
+            }
+            if (pendingWinEndLocations != null)
+            {
+                List<List<int>> pendingLocations = pendingWinEndLocations;
+                pendingWinEndLocations = null;
+                foreach (List<int> gridLocation in pendingLocations)
+                {
+                    GE2.GetInstance().Events.DispatchEvent(AE.SYMBOL_PAYLINE_INACTIVE, gridLocation);
+                }
             }
             foreach (ASlotReelStrategy reel in SlotReelStrategies)
             {
