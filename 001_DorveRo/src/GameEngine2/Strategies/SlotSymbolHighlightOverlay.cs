@@ -118,7 +118,7 @@ namespace GameEngine2.Strategies
         }
 
         /// <summary>
-        /// This resets highlights on the reel symbols, not on the overlay symbols added in
+        /// This resets highlights on the reel symbols and on the overlay symbols added in
         /// HighlightPaylineSymbols.
         /// </summary>
         public override IEnumerator EndCycleOutcomes()
@@ -127,6 +127,7 @@ namespace GameEngine2.Strategies
             {
                 StopCoroutine(coPaylineTrace);
             }
+            StopHighlightingSymbols();
             foreach (ASlotReelStrategy reel in SlotReelStrategies)
             {
                 foreach (ASlotSymbolStrategy symbol in reel.SlotSymbolStrategies)
