@@ -665,7 +665,7 @@ namespace GameEngine2.Strategies
                 if (endingAlpha == 0)
                 {
                     GameObjectUtilities.SetAlpha(symbolObject, 1f);
-                    SetSymbolVisibility(CurrentSymbolName, false);
+                    symbolObject.SetActive(false);
                 }
             }
         }
