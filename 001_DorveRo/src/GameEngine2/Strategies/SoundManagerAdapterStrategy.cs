@@ -104,8 +104,8 @@ namespace GameEngine2.Strategies
 				tArr[2] = sed.AfterDelay.ToString();
 				tArr[3] = sed.Replace.ToString().ToLower();
 				tArr[4] = sed.ProvideSource.ToString().ToLower();
-				// The tag at index 5 is left null here, so a looped sound never gets a provided
-				// source even when ProvideSource is set.
+				// The tag at index 5 is passed on so a looped sound can use a provided source.
+				tArr[5] = sed.ProvidedSourceTag == null ? null : sed.ProvidedSourceTag.ToLower();
 				LoopSoundEffect(tArr);
 				break;
 			case SoundEventData.SoundEventHandler.PauseAllSoundEffects:
@@ -378,6 +378,7 @@ namespace GameEngine2.Strategies
 			{
 				List<string> tData = GE2GameManager.GetInstance().getCurrentStage().MetaData.SoundList[soundName];
 				SoundManager.GetInstance().SwitchMusic( tData[0], tData[1]+tData[2], volume, wait, fadein );
+				currentMusicLoopName = string.Empty;
 				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<float>("MusicVolume",volume);
 			}
 			else
