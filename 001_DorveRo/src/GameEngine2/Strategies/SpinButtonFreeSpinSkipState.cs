@@ -233,6 +233,7 @@ namespace GameEngine2.Strategies
       if (end - start <= 0)
         return;
       targetAmount = end;
+      StopIncrement();
       incrementCoroutine = StartCoroutine(Increment(start, end));
     }
 
