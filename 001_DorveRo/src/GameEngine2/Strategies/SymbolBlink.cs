@@ -18,7 +18,8 @@ namespace GameEngine2.Strategies
         protected int blinkCount = 1;
         public int BlinkCount { get { return blinkCount; } set { blinkCount = value; } }
 
-        Coroutine coroutine;
+        // One entry per symbol, since one instance can serve every symbol on the reels.
+        Dictionary<ASlotSymbolStrategy, Coroutine> coroutines = new Dictionary<ASlotSymbolStrategy, Coroutine>();
 
         protected List<string> symbolNames = new List<string>();
         public override List<string> SymbolNames 
@@ -63,13 +64,13 @@ namespace GameEngine2.Strategies
                     {
                         for (int i = 0; i < BlinkCount; i++)
                         {
-                            // This local shadows the field, so BlinkCoroutineCleanup cannot stop
-                            // these fades; only Blink stores into the field.
-                            Coroutine coroutine = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 1f, 0f, true));
-                            yield return coroutine;
+                            // Stored under the symbol so BlinkCoroutineCleanup can stop
+                            // these fades.
+                            coroutines[slotSymbol] = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 1f, 0f, true));
+                            yield return coroutines[slotSymbol];
 
-                            coroutine = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 0f, 1f, true));
-                            yield return coroutine;
+                            coroutines[slotSymbol] = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 0f, 1f, true));
+                            yield return coroutines[slotSymbol];
                         }
                     }
                 }
@@ -99,11 +100,11 @@ namespace GameEngine2.Strategies
             {
                 for (int i = 0; i < BlinkCount; i++ )
                 {
-                    coroutine = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 1f, 0f, true));
-                    yield return coroutine;
+                    coroutines[slotSymbol] = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 1f, 0f, true));
+                    yield return coroutines[slotSymbol];
 
-                    coroutine = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 0f, 1f, true));
-                    yield return coroutine;
+                    coroutines[slotSymbol] = StartCoroutine(GameObjectUtilities.Fade(symbolObject, fadeDuration, 0f, 1f, true));
+                    yield return coroutines[slotSymbol];
                 }
             }
         }
@@ -125,7 +126,8 @@ namespace GameEngine2.Strategies
 
         protected void BlinkCoroutineCleanup(ASlotSymbolStrategy slotSymbol)
         {
-            if (coroutine != null)
+            Coroutine coroutine;
+            if (coroutines.TryGetValue(slotSymbol, out coroutine) && coroutine != null)
             {
                 StopCoroutine(coroutine);
             }
