@@ -89,7 +89,8 @@ namespace GameEngine2.Strategies
             // so both never loop together.
             if (!string.IsNullOrEmpty(this.TargetSymbol) && this.SlotSymbol.CurrentSymbolName == this.TargetSymbol && !string.IsNullOrEmpty(this.AnimateSound2))
             {
-                this.StopSoundEffect(this.AnimateSound1);
+                if (!string.IsNullOrEmpty(this.AnimateSound1))
+                    this.StopSoundEffect(this.AnimateSound1);
                 this.PlaySoundEffect(this.AnimateSound2);
             }
 
