@@ -124,9 +124,9 @@ namespace GameEngine2.Strategies
 			{
 				foreach (string symbolName in this.symbolNames)
 				{
-					// Matches by substring, so a listed name also hits longer names that contain
-					// it.
-					if (symbol.CurrentSymbolName.Contains(symbolName))
+					// Matches by substring; when several listed names are contained, the longest
+					// one is used.
+					if (symbol.CurrentSymbolName.Contains(symbolName) && !this.symbolNames.Any(n => n.Length > symbolName.Length && symbol.CurrentSymbolName.Contains(n)))
 					{
 						// i counts matches across the whole reel, giving "name_0", "name_1" from
 						// top to bottom in visible order.
@@ -141,6 +141,7 @@ namespace GameEngine2.Strategies
 							BottomBorder.transform.localPosition = new Vector3(this.BottomBorderXOffset, this.bottomBorderYOffset, - 1.0f);
 							BottomBorder.SetActive(true);
 						}
+						break;
 					}
 				}
 			}
