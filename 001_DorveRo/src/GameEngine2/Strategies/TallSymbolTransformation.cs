@@ -202,8 +202,10 @@ namespace GameEngine2.Strategies
                     loopingAnimation.transform.localPosition += new Vector3(0, 0, -200);
                 }
             }
-            // The sound is dispatched even when no reel transformed, as long as a name is set.
-            PlaySoundEffect(soundEffect);
+            // The sound is dispatched only when a reel transformed and a name is set.
+            if (transformedWaitFlag) {
+                PlaySoundEffect(soundEffect);
+            }
             // Waits one second only when at least one animation started, so turns without a full
             // wild reel are not delayed.
             if (transformedWaitFlag) {
