@@ -259,10 +259,10 @@ namespace GameEngine2.Strategies
 						}
 					}
 
-					// This sits inside the row loop, so once any row in a column has transformed,
-					// a new effect is created on every later row. Each one plays "Animation" +
+					// This sits inside the row loop but runs only on the last row, so one effect
+					// is created per column with transformed rows. It plays "Animation" +
 					// count + "x", for example "Animation2x".
-					if (transformAmount > 0)
+					if (transformAmount > 0 && symbolTarget == transformSymbolRemapsTmp[column].Count - 1)
 					{
 						GameObject effect = UnityEngine.Object.Instantiate<GameObject>(TagComponent.GetObjectByTag(this.effectTagName));
 						effect.transform.position = this.SlotReelStrategies[column].GetSlotSymbol(transformSymbolTarget).SlotSymbolObject.transform.position;
