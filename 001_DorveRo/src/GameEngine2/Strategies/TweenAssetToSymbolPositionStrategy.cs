@@ -128,11 +128,12 @@ namespace GameEngine2.Strategies
 		{
 			if ( active )
 			{
-				// When there are too few children the method returns without building
-				// tweenObjects, and the indexing that follows in the group helper then fails.
+				// When there are too few children the method leaves tweenObjects empty and
+				// returns, and the group helper then stops.
 				if ( TweenObjectsParent.transform.childCount < count )
 				{
 					PSLog.LogError( "[ActivateTweenGroupObjects] " + TweenObjectsParent.name + " doesn't have enough children to activate within group.", true, false );
+					tweenObjects = new List<GameObject>();
 					return;
 				}
 				
@@ -203,17 +204,16 @@ namespace GameEngine2.Strategies
 		                                     string rowColumnPositionOnly = "",
 		                                     bool triggerCuePointOnComplete = false )
 		{
-			// "row" keeps TweenObject's x and "column" keeps its y. The kept values come from
-			// TweenObject even when a different tweenObject is moving.
+			// "row" keeps the moving tweenObject's x and "column" keeps its y.
 			bool useRowOnly = rowColumnPositionOnly.CompareTo( "row" ) == 0 || rowColumnPositionOnly.CompareTo( "Row" ) == 0 ? true : false;
 			bool useColumnOnly = rowColumnPositionOnly.CompareTo( "column" ) == 0 || rowColumnPositionOnly.CompareTo( "Column" ) == 0 ? true : false;
 			
 			Vector3 toPosition = Vector3.zero;
 			if ( useColumnOnly || useRowOnly )
 			{
-				toPosition = new Vector3( useRowOnly ? TweenObject.transform.localPosition.x : 
+				toPosition = new Vector3( useRowOnly ? tweenObject.transform.localPosition.x : 
 											symbol.SlotSymbolObject.transform.localPosition.x, 
-				                          useColumnOnly ? TweenObject.transform.localPosition.y : 
+				                          useColumnOnly ? tweenObject.transform.localPosition.y : 
 											symbol.SlotSymbolObject.transform.localPosition.y, 
 				                          tweenObject.transform.localPosition.z );
 			}
@@ -389,8 +389,8 @@ namespace GameEngine2.Strategies
 			}
 			
 			// "all" visits every position one after another. Any other value visits only the
-			// first, which throws on an empty list.
-			int length = indexStr.CompareTo( "all" ) == 0 ? symbolIndicies.Count : 1 ;
+			// first, if there is one.
+			int length = indexStr.CompareTo( "all" ) == 0 ? symbolIndicies.Count : Math.Min( 1, symbolIndicies.Count ) ;
 			for ( int i = 0; i < length; i ++ )
 			{
 				yield return StartCoroutine( TweenToReelAndSymbolIndex( TweenObject, symbolIndicies[ i ], rowColPositionOnly, hasCuePoints ) );
@@ -467,6 +467,10 @@ namespace GameEngine2.Strategies
 			// tweensRemainingInGroup is set after activation and before any tween starts, so a
 			// tween that finishes in the same frame cannot end the wait early.
 			ActivateTweenGroupObjects( symbol, true, symbolIndicies.Count );
+			if ( tweenObjects.Count < symbolIndicies.Count )
+			{
+				yield break;
+			}
 			tweensRemainingInGroup = symbolIndicies.Count;
 			for ( int i = 0; i < symbolIndicies.Count; i ++ )
 			{
