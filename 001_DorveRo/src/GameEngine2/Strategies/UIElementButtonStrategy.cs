@@ -42,10 +42,9 @@ namespace GameEngine2.Strategies
 			// A button assigned before Init is kept and only gets the handlers attached.
 			if(ButtonComponent == null) 
 			{
-				// Adds a ScalingButton only when the element has no button at all; if it has a
-				// plain BaseButton, GetComponent<ScalingButton> gives null and the next lines
-				// throw.
-				if(UIElement.GetComponent<ScalingButton>() == null && UIElement.GetComponent<BaseButton>() == null)
+				// Adds a ScalingButton whenever the element has none, even if it already has a
+				// plain BaseButton.
+				if(UIElement.GetComponent<ScalingButton>() == null)
 				{
 					ButtonComponent = UIElement.AddComponent<ScalingButton>();
 				}
