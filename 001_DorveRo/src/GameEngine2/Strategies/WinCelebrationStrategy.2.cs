@@ -1677,10 +1677,13 @@ namespace GameEngine2.Strategies
 							// bound, so the index falls in 0..Count-1. A random entry from the
 							// list plays on top of the per-level sound that the celebration
 							// coroutine plays itself.
-							index = UnityEngine.Random.Range(0, this.SmallWinSoundNames.Count);
-							soundName = this.SmallWinSoundNames[index];
+							if (this.SmallWinSoundNames.Count > 0)
+							{
+								index = UnityEngine.Random.Range(0, this.SmallWinSoundNames.Count);
+								soundName = this.SmallWinSoundNames[index];
 
-							this.PlaySoundEffect(soundName);
+								this.PlaySoundEffect(soundName);
+							}
 
 							// The level coroutine gets the raw total payout, not the per-wager
 							// multiple, because that is the amount shown in the win text and sent
@@ -1689,28 +1692,37 @@ namespace GameEngine2.Strategies
 							break;
 
 						case "MEDIUM":
-							index = UnityEngine.Random.Range(0, this.MediumWinSoundNames.Count);
-							soundName = this.MediumWinSoundNames[index];
+							if (this.MediumWinSoundNames.Count > 0)
+							{
+								index = UnityEngine.Random.Range(0, this.MediumWinSoundNames.Count);
+								soundName = this.MediumWinSoundNames[index];
 
-							this.PlaySoundEffect(soundName);
+								this.PlaySoundEffect(soundName);
+							}
 
 							yield return this.StartCoroutine(this.coShowMediumWin(totalPayout));
 							break;
 
 						case "HUGE":
-							index = UnityEngine.Random.Range(0, this.LargeWinSoundNames.Count);
-							soundName = this.LargeWinSoundNames[index];
+							if (this.LargeWinSoundNames.Count > 0)
+							{
+								index = UnityEngine.Random.Range(0, this.LargeWinSoundNames.Count);
+								soundName = this.LargeWinSoundNames[index];
 
-							this.PlaySoundEffect(soundName);
+								this.PlaySoundEffect(soundName);
+							}
 
 							yield return this.StartCoroutine(this.coShowHugeWin(totalPayout));
 							break;
 
 						case "EPIC":
-							index = UnityEngine.Random.Range(0, this.EpicWinSoundNames.Count);
-							soundName = this.EpicWinSoundNames[index];
+							if (this.EpicWinSoundNames.Count > 0)
+							{
+								index = UnityEngine.Random.Range(0, this.EpicWinSoundNames.Count);
+								soundName = this.EpicWinSoundNames[index];
 
-							this.PlaySoundEffect(soundName);
+								this.PlaySoundEffect(soundName);
+							}
 
 							yield return this.StartCoroutine(this.coShowEpicWin(totalPayout));
 							break;
