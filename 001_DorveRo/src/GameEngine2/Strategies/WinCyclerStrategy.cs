@@ -81,10 +81,9 @@ namespace GameEngine2.Strategies
             if (dataString == "OnSkip")
             {
                 skipPressed = true;
-                // These return enumerators that are not started, so their bodies do not run here;
-                // only the skip flag takes effect.
-                this.HideOutcomes();
-                this.EndCycleOutcomes();
+                // Hiding and ending the cycle run as coroutines alongside the skip flag.
+                this.StartCoroutine(this.HideOutcomes());
+                this.StartCoroutine(this.EndCycleOutcomes());
             }
         }
 
@@ -370,13 +369,13 @@ namespace GameEngine2.Strategies
             //==========
             // Paylines
             //==========
-            if (GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null)
+            if (GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null && PayLineWins != null)
             {
 
                 List<List<int>> parsedPaylines = GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
 
-                // Assumes PayLineWins is non-null with a length that is a multiple of 3 whenever
-                // stage paylines exist.
+                // Assumes PayLineWins has a length that is a multiple of 3 whenever stage
+                // paylines exist.
                 for (i = 0; i < PayLineWins.Length; i += 3)
                 {
                     long[] winParameters = new List<long>(PayLineWins).GetRange(i, 3).ToArray();
@@ -446,9 +445,9 @@ namespace GameEngine2.Strategies
 
             this.isCyclingOutcomes = true;
 
-            // Reloads payline wins by empty model name, separate from the PaylineModelName lookup
-            // in FetchData; a null result keeps the previous value.
-            GameEngine2.ModelStrategies.PaylineModelStrategy paylineModel = GameEngine2.GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<GameEngine2.ModelStrategies.PaylineModelStrategy>(string.Empty, string.Empty, true);
+            // Reloads payline wins by PaylineModelName, as FetchData does; a null result keeps
+            // the previous value.
+            GameEngine2.ModelStrategies.PaylineModelStrategy paylineModel = GameEngine2.GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<GameEngine2.ModelStrategies.PaylineModelStrategy>(this.PaylineModelName, string.Empty, true);
             if ((paylineModel != null) && (paylineModel.PLW != null))
             {
                 this.PayLineWins = paylineModel.PLW;
@@ -707,13 +706,13 @@ namespace GameEngine2.Strategies
             //==========
             // Paylines
             //==========
-            if (GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null)
+            if (GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null && PayLineWins != null)
             {
 
                 List<List<int>> parsedPaylines = GameEngine2.GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
 
-                // Assumes PayLineWins is non-null with a length that is a multiple of 3 whenever
-                // stage paylines exist.
+                // Assumes PayLineWins has a length that is a multiple of 3 whenever stage
+                // paylines exist.
                 for (i = 0; i < PayLineWins.Length; i += 3)
                 {
                     long[] winParameters = new List<long>(PayLineWins).GetRange(i, 3).ToArray();
