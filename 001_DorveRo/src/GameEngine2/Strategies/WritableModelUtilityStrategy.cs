@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using GameEngine2.ModelStrategies;
 
@@ -60,8 +61,8 @@ namespace GameEngine2.Strategies
                 }
                 else if (value is float)
                 {
-                    // float.Parse follows the current culture's decimal separator.
-                    GE2GameManager.GetInstance().GameModel.writableModel.SetElement(relativePath, (float)value + float.Parse(valueToAdd));
+                    // float.Parse uses the invariant culture, so the decimal separator is a dot.
+                    GE2GameManager.GetInstance().GameModel.writableModel.SetElement(relativePath, (float)value + float.Parse(valueToAdd, CultureInfo.InvariantCulture));
                 }
             }
         }
