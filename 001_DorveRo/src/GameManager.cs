@@ -354,7 +354,9 @@ public class GameManager : GameManagerBase
 
                 if (firstCard.GameId != firstSavedCard.GameId)
                 {
-                    playerCardOrder[2] =  firstCard;//since the old card was moved from this position we can replace it with the new card                    
+                    playerCardOrder.Remove(firstCard);//the parsed order already holds the current cards, so both leave their old places
+                    playerCardOrder.Remove(firstSavedCard);
+                    playerCardOrder.Insert(Math.Min(2, playerCardOrder.Count), firstCard);//since the old card was moved from this position we can replace it with the new card
                     // Random.Range with ints excludes the maximum, so the displaced card lands at
                     // an index from 1 to Count-1.
                     playerCardOrder.Insert(UnityEngine.Random.Range(1, playerCardOrder.Count), firstSavedCard);//the old card can be moved to any other position in the row of 3
@@ -391,9 +393,7 @@ public class GameManager : GameManagerBase
                 }
             }
             
-            // This also assumes the coming-soon cards are the trailing entries of the remaining
-            // list.
-            GameCardConfigs.RemoveRange(GameCardConfigs.Count - comingSoonCardCount, comingSoonCardCount);//remove all the comming soon games
+            GameCardConfigs.RemoveAll(x => x.Availability == Availability.ComingSoon);//remove all the comming soon games
 
             // This shuffles what is left after removing the original cards at indexes 2 and 0. Its
             // first card takes index 1.
@@ -447,10 +447,13 @@ public class GameManager : GameManagerBase
         GameCardOrderStates cardOrder = UnityEngine.JsonUtility.FromJson<GameCardOrderStates>(cardOrderString);
         foreach (var o in cardOrder.gameCardOrderStates)
         {
-            parsedOrder.Add(o);
+            var current = GameCards.Find(x => x.GameId == o.GameId);
+            if (current != null && !parsedOrder.Contains(current))
+                parsedOrder.Add(current);
         }
+        parsedOrder.AddRange(GameCards.Where(x => !parsedOrder.Contains(x)).ToList());
         
-        return parsedOrder;
+        return parsedOrder.Where(x => x.Availability != Availability.ComingSoon).Concat(parsedOrder.Where(x => x.Availability == Availability.ComingSoon)).ToList();
     }
 
     public void SaveGameCardOrder()
