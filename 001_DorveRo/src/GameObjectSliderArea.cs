@@ -96,6 +96,8 @@ public abstract class GameObjectSliderArea : MonoBehaviour
 	
 	private Dictionary<string, GameObject> m_cachedCardPrefabDict = new Dictionary<string, GameObject>();
 	
+	private Coroutine m_buildCoroutine;
+	
 	
 	/// <summary>
 	/// Awake needs a Slider, assigned or found on a child named "Slider"; without one, the log call
@@ -127,7 +129,7 @@ public abstract class GameObjectSliderArea : MonoBehaviour
 		
 		if (m_isBuiltOnAwake)
 		{
-			StartCoroutine(coBuildSlider());
+			m_buildCoroutine = StartCoroutine(coBuildSlider());
 		}
 		else
 		{
@@ -137,7 +139,11 @@ public abstract class GameObjectSliderArea : MonoBehaviour
 
 	public void ReloadSliderArea()
 	{
-		StartCoroutine(coBuildSlider());
+		if (null != m_buildCoroutine)
+		{
+			StopCoroutine(m_buildCoroutine);
+		}
+		m_buildCoroutine = StartCoroutine(coBuildSlider());
 	}	
 
 	/// <summary>
@@ -232,7 +238,7 @@ public abstract class GameObjectSliderArea : MonoBehaviour
 							// The lambda captures the loop variable, which still holds this
 							// iteration's value because the coroutine waits for the load to finish
 							// before advancing.
-							m_cachedCardPrefabDict.Add(GetCachedPrefabKeyForIndex(index), loadedObj);
+							m_cachedCardPrefabDict[GetCachedPrefabKeyForIndex(index)] = loadedObj;
 						})
 				);
 				
