@@ -685,9 +685,9 @@ public class GameObjectUtils
 				newLayer--;
 			}
 			
-			// Every sprite child receives layer + 1 whatever its z; only the recursion depth uses
+			// Every sprite child receives newLayer, derived from its z; the recursion also uses
 			// newLayer.
-			bs.SortingOrder = layer + 1;
+			bs.SortingOrder = newLayer;
 			
 			TransformZLayerSort(t, newLayer);
 		}
