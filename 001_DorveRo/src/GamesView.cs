@@ -129,8 +129,8 @@ public class GamesView : GamesViewBase
 		
 		Dictionary<int, CardConfig> specificCardConfigs = new Dictionary<int, CardConfig>();
 
-		// The dictionary key is the index in GameCardConfigs, so hidden or null entries leave gaps
-		// in the keys.
+		// The dictionary key is the index among visible cards, so hidden or null entries leave no
+		// gaps in the keys.
 		for(int cardCounter = 0; cardCounter < GameManager.GetInstance().GameCardConfigs.Count; cardCounter++)
 		{
 			if(GameManager.GetInstance().GameCardConfigs[cardCounter] == null)
@@ -139,9 +139,9 @@ public class GamesView : GamesViewBase
 			}
 			if(GameManager.GetInstance().GameCardConfigs[cardCounter].Availability != DorveRo.LiteConfig.Availability.Hidden)
 			{
-				if(!specificCardConfigs.ContainsKey(cardCounter))
+				if(!specificCardConfigs.ContainsKey(specificCardConfigs.Count))
 				{
-					specificCardConfigs.Add(cardCounter, new CardConfig(null, "prefabs/Menus/Games/SlotsGameCard", CardPressed, GameManager.GetInstance().GameCardConfigs[cardCounter]));
+					specificCardConfigs.Add(specificCardConfigs.Count, new CardConfig(null, "prefabs/Menus/Games/SlotsGameCard", CardPressed, GameManager.GetInstance().GameCardConfigs[cardCounter]));
 				}
 			}
 		}
