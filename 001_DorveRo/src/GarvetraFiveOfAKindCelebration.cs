@@ -149,6 +149,9 @@ public class GarvetraFiveOfAKindCelebration : IManagedFx {
 			
 			foreach (GameObject sym in symbolsInFiveOfAKind)
 			{
+				if(sym.transform.parent.Find("FullReelSymbol(Clone)") && sym.transform.parent.Find("FullReelSymbol(Clone)/SymbolHighlightEffectCM")){
+					sym.transform.parent.Find("FullReelSymbol(Clone)/SymbolHighlightEffectCM").gameObject.SetActive(false);
+				}
 				sym.transform.Find("SymbolHighlightEffectCM").gameObject.SetActive(false);
 			}
 		}
