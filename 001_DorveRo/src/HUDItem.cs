@@ -76,6 +76,10 @@ public class HUDItem : MonoBehaviour {
     public virtual void Show()
     {
 	    // The flags are set before the coroutine starts, so callers see the transition at once.
+	    // Any slide still in progress is cancelled so it cannot deactivate the item later.
+	    StopAllCoroutines();
+	    Go.killAllTweensWithTarget(transform);
+	    transitioningToHide = false;
 	    IsTransitioning = true;
         transitioningToShow = true;
         // The item snaps to its start position before it becomes visible, then tweens to

@@ -49,6 +49,19 @@ public class Go : MonoBehaviour
         return _tweens.Remove(tween);
     }
 
+    /// <summary>Destroys and takes out every tween of target.</summary>
+    public static void killAllTweensWithTarget(object target)
+    {
+        foreach (AbstractGoTween tween in _tweens.ToArray())
+        {
+            if (tween is GoTween goTween && goTween.target == target)
+            {
+                tween.destroy();
+                _tweens.Remove(tween);
+            }
+        }
+    }
+
     private static void step(bool late)
     {
         if (_tweens.Count == 0)
