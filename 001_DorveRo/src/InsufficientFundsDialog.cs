@@ -229,7 +229,7 @@ public class InsufficientFundsDialog : Dialog
                     if (i == 0)
                     {
                         lowFundsCurrentBundle = credits[0];
-                        lowFundsBestValueBundle = credits[1];
+                        lowFundsBestValueBundle = credits.Length > 1 ? credits[1] : null;
                     }
                     else
                     {
@@ -251,10 +251,13 @@ public class InsufficientFundsDialog : Dialog
                 }
                 else if (lowestBundle.Price > credit.Price)
                 {
-                    highestBundle = lowestBundle;
+                    if (highestBundle == null)
+                    {
+                        highestBundle = lowestBundle;
+                    }
                     lowestBundle = credit;
                 }
-                else if (highestBundle == null)
+                else if (highestBundle == null || highestBundle.Price < credit.Price)
                 {
                     highestBundle = credit;
                 }
@@ -276,7 +279,7 @@ public class InsufficientFundsDialog : Dialog
             products.Add(highestBundle);
         }
 
-        if (lowFundsBestValueBundle == null && lowestBundle != null)
+        if (lowFundsBestValueBundle == null && lowestBundle != null && !products.Contains(lowestBundle))
         {
             products.Add(lowestBundle);
         }
