@@ -157,6 +157,8 @@ public class JsonConfigManager : Manager
 		if(definition != null && definition.ContainsKey("@class"))
 		{
 			string className = definition["@class"] as string;
+			if(className == "object")
+				return Type.GetType("System.Object");
 			// Type.GetType returns null if the class name does not resolve.
 			return Type.GetType(className);
 		}
