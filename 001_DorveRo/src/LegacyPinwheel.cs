@@ -192,7 +192,7 @@ public class LegacyPinwheel : MonoBehaviour
         velocity += (targetSpeed - localSpeed) * springK * Time.deltaTime;
 
         // Apply drag.
-        velocity *= 1f - drag * Time.deltaTime;
+        velocity *= Mathf.Max(0f, 1f - drag * Time.deltaTime);
 
         // Clamp speed.
         speed = Mathf.Clamp(speed, minSpeed, maxSpeed);
