@@ -68,9 +68,6 @@ public class LevelUpDialog : Dialog
 
 		tokenAwardObject.SetActive(false);
 
-		// Runs in Awake before SetLevel can be called, so currentLevel is still the -1 it starts
-		// with here.
-		PlayerProgressManagerBase.GetInstance().UpdatePlayerLevel(currentLevel);
 		okCallback = OkButtonPressed;
 	}
 	
@@ -191,6 +188,7 @@ public class LevelUpDialog : Dialog
 	public virtual void SetLevel(int level)
 	{
 		currentLevel = level;
+		PlayerProgressManagerBase.GetInstance().UpdatePlayerLevel(currentLevel);
 		vipIcon.SetLevel(level);
 	}
 
