@@ -86,12 +86,12 @@ public class LinkedElementSlider : Slider
 	
     public FacebookFriendSliderModel GetSelectedFriendModel() {
         if (this.selectedModels != null) {
-             // currentModel is checked against the selected list, not the full model list.
-             if (currentModel < 0 || currentModel >= this.selectedModels.Count) {
-                PSLog.LogWarning("Can't return selected friend model, currentModel: " + currentModel + " is out of range, as we only have: " + selectedModels.Count + " selected models!");
+             // Returns the first entry of the selected list, independent of the scroll position.
+             if (this.selectedModels.Count == 0) {
+                PSLog.LogWarning("Can't return selected friend model, as we have no selected models!");
                 return null;
             }
-            FacebookFriendSliderModel sliderModel = (FacebookFriendSliderModel)this.SelectedModels[currentModel];
+            FacebookFriendSliderModel sliderModel = (FacebookFriendSliderModel)this.SelectedModels[0];
             if (sliderModel != null) {
                 return sliderModel;   
             }
@@ -109,10 +109,18 @@ public class LinkedElementSlider : Slider
     }
 
     public ProfilePicController GetSelectedPicController() {
-        // currentModel indexes the pooled views here, whose count is numVisible + 3, and the cast
-        // assumes the template is a ChooseFriendsHorizCell.
-        ChooseFriendsHorizCell cell = ((ChooseFriendsHorizCell)sliderElementViews[currentModel]);
-        return cell.profilePicController;
+        // currentModel indexes the models here; the pooled view showing that model is returned, and
+        // the cast assumes the template is a ChooseFriendsHorizCell.
+        if (currentModel < 0 || currentModel >= this.sliderElementModels.Count) {
+            return null;
+        }
+        foreach (SliderElementView view in this.sliderElementViews) {
+            if (view.isUsed && view.model == this.sliderElementModels[currentModel]) {
+                ChooseFriendsHorizCell cell = ((ChooseFriendsHorizCell)view);
+                return cell.profilePicController;
+            }
+        }
+        return null;
     }
 
     public void setVisibleSliderElementView(int value, GameObject listParent, int distanceBetween = 0)
