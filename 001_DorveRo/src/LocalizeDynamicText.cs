@@ -28,7 +28,7 @@ public class LocalizeDynamicText : MonoBehaviour
 					{
 						EventManager.OnJackpotValue(textMesh);
 						// Subscribes after the first fill so later jackpot changes redraw the
-						// label; nothing here ever unsubscribes.
+						// label; OnDestroy unsubscribes.
 						EventManager.SetJackpotValueUpdated += OnJackpotValueUpdated;
 						break;
 					}
@@ -47,6 +47,11 @@ public class LocalizeDynamicText : MonoBehaviour
 		{
 			EventManager.OnIAPValuePercentage(textMesh);
 		}
+	}
+	
+	void OnDestroy()
+	{
+		EventManager.SetJackpotValueUpdated -= OnJackpotValueUpdated;
 	}
 	
 	public void OnJackpotValueUpdated()
