@@ -146,7 +146,7 @@ public class LowFundsDialog : Dialog
 
 		// -------- Default to the largest credit coin block
 		IapProduct[] creditProducts = iapProducts.Where(pp => pp.ProductType.Equals(IapProductProductTypes.CREDITS)).ToArray();
-		// Null when there are no credit products, in which case null is added to the list.
+		// Null when there are no credit products, in which case nothing is added to the list.
 		IapProduct largestCredits = creditProducts.LastOrDefault();//comes in sorted by credits ascending
 		// --------
 		List<IPromo> promos = PlayerProgressManagerBase.GetInstance().GetPromoGroups();
@@ -206,7 +206,7 @@ public class LowFundsDialog : Dialog
 				// Credits ascend, so this stops at the first bundle at or above the tracked amount
 				// and offers the one below it; e.g. amounts 1000, 5000, 20000 with 6000 tracked
 				// gives 5000. If none qualifies, the earlier choice stays.
-				if (testValue >= creditProducts[i].BaseCredits)
+				if (creditProducts[i].BaseCredits >= testValue)
 				{
 					if (i == 0)
 					{
@@ -223,7 +223,10 @@ public class LowFundsDialog : Dialog
 
 		}
 
-		products.Add(largestCredits);
+		if (largestCredits != null)
+		{
+			products.Add(largestCredits);
+		}
 	}
 
 	private void ShowAppStoreWaitingIndicator()
@@ -254,6 +257,8 @@ public class LowFundsDialog : Dialog
 			{
 				if (UniversalIAPManager.GetInstance().HasAppStoreInfo())
 				{
+					ShowChipStackPositions();
+					ShowBundleAndButton(true);
 					showPackages();
 				}
 				else
