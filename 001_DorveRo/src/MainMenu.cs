@@ -425,9 +425,9 @@ public class MainMenu : PopSlideItem
 			case "RewardsWallet":
 			case "CrossPromo":
 			case "MegaLucky":
-				return true;
+				return false;
 			default:
-				return FacebookManager.Instance.IsLoggedIn == false;
+				return FacebookManager.Instance.IsLoggedIn;
 		}
 	}
 }
