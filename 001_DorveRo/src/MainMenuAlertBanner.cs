@@ -11,9 +11,9 @@ public class MainMenuAlertBanner : MonoBehaviour
 	
 	public void SetVisible(bool isVisible)
 	{
-		// The comparison uses activeInHierarchy, so a banner hidden by an inactive parent still
-		// gets SetActive(true) called on itself.
-		if(gameObject.activeInHierarchy != isVisible)
+		// The comparison uses activeSelf, so the banner's own active flag is set even while
+		// its parent is inactive.
+		if(gameObject.activeSelf != isVisible)
 		{
 			gameObject.SetActive(isVisible);
 		}
