@@ -675,7 +675,7 @@ public class MaskedBallNightsSlotsSubView : SlotsSubView
 							}
 							mask /= 2;
 						}
-						yield return coroutainer.StartCoroutine(DrawPayline(spinResult.TotalPayout, paylineIndex, paylinePayout, mask, spinResult));
+						yield return coroutainer.StartCoroutine(DrawPayline(spinResult.TotalPayout, paylineIndex, paylinePayout, (int)spinResult.PLW[plwIndex+2], spinResult));
 					}
 					yield return new WaitForSeconds(2);
 				}
