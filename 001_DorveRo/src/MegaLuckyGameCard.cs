@@ -87,8 +87,7 @@ public class MegaLuckyGameCard : SlotsGameCard
 	}
 
 	/// <summary>
-	/// Ready shows the ticket badge but does not rewrite its text, so it keeps whatever cost an
-	/// earlier state wrote.
+	/// Ready shows the ticket badge and writes the configured cost into its text.
 	/// </summary>
 	protected override void ConfigureReady()
 	{
@@ -100,6 +99,7 @@ public class MegaLuckyGameCard : SlotsGameCard
 				if (ticketCostText != null)
 				{
 					ticketObject.SetActive(true);
+					tk2dTextMeshUtils.SetText(ticketCostText, "x" + ticketCost);
 					PSLog.Log("Setting ticket cost ConfigureReady: " + ticketCost);
 				}
 				else
