@@ -139,13 +139,23 @@ public class MegaLuckySlot2SpinController : MonoBehaviour
     protected IEnumerator SendSpinReelsRequest(int wager)
     {
         MegaLuckyMachineSpinResult msr = null;
+        bool failed = false;
         // The result arrives through a callback on another frame; the loop below polls until it is
         // set. A reply of another type leaves msr null.
-        DotNetMobileServer.GetInstance().MegaLuckyMachine2_Spin(wager, x => msr = x as MegaLuckyMachineSpinResult, () => { }); 
+        DotNetMobileServer.GetInstance().MegaLuckyMachine2_Spin(wager, x => { msr = x as MegaLuckyMachineSpinResult; failed = msr == null; }, () => { failed = true; }); 
 
-        while (msr == null)
+        while (msr == null && !failed)
         {
             yield return null;
+        }
+
+        if (msr == null)
+        {
+            SetSpinning(false);
+            EventManager.OnSuppressPopup(false);
+            EventManager.OnUnlockView();
+            SubView.spinButton.SetButtonEnabled(true);
+            yield break;
         }
 
         yield return StartCoroutine(HandleSpinResult(msr));
@@ -344,6 +354,10 @@ public class MegaLuckySlot2SpinController : MonoBehaviour
         if (spinResult.Common.LevelUpEvent != null)
         {
             yield return StartCoroutine(DrainSuppressionQueue());
+        }
+        else
+        {
+            EventManager.OnSuppressPopup(false);
         }
 
         // The button is enabled only after every step above, which keeps the next spin from
