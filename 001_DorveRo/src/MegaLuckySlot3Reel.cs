@@ -235,13 +235,13 @@ public class MegaLuckySlot3Reel : MonoBehaviour
 	
 	public IEnumerator StopSpin(int[] visibleSymbolIndices)
 	{
-		normalSpinning = false;
 		// This waits in case StopSpin is called before Spin, and clearing normalSpinning ends the
 		// SpinReel loop.
 		while(!isSpinning)
 		{
 			yield return null;
 		}
+		normalSpinning = false;
 		yield return StartCoroutine(FinishSpinToVisibleIndices(visibleSymbolIndices));
 	}
 	
@@ -336,18 +336,19 @@ public class MegaLuckySlot3Reel : MonoBehaviour
 	// jiggle the reel up and down, decrease amount on each iteration until it's back to place
 	protected IEnumerator Jiggle(float delta, int amount, float speed)
 	{
+		float jiggleStartY = symbolControllers[0].transform.localPosition.y;
 		yield return StartCoroutine(animateToDelta(delta, speed));
 		
 		float negative = -1;
 		// Steps alternate in sign and shrink by 0.1*delta each time. With delta 15 and amount 5,
-		// the moves are +15, -7.5, +6, -4.5, +3, -1.5, followed by a final +1.5.
+		// the moves are +15, -7.5, +6, -4.5, +3, -1.5, followed by a final move back to the start.
 		for(float i=amount; i>0; i--)
 		{
 			yield return StartCoroutine(animateToDelta(negative * delta * (i*0.1f), speed));
 			negative = -negative;
 		}
-		// amount-(amount-1) is always 1, so the last move is ±0.1*delta.
-		yield return StartCoroutine(animateToDelta(negative * delta * (amount - (amount-1)) * 0.1f, speed));
+		// The last move returns the reel to the height it had before the jiggle.
+		yield return StartCoroutine(animateToDelta(jiggleStartY - symbolControllers[0].transform.localPosition.y, speed));
 	}
 	
 	public virtual void PutSymbolsInFront()
