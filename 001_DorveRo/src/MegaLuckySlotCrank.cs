@@ -90,10 +90,10 @@ public class MegaLuckySlotCrank : SpinButton {
 				// up
 				if (m_curState != BaseButton.ButtonStateEnum.Up) {
 					ChangeState (ButtonStateEnum.Up, true, true);
-					if(!OnlyOne){ 
-						OnlyOne = true;
-						StartCoroutine(CrankCancel());
-					}
+				}
+				if(!OnlyOne && Crank.localRotation != OriginalRotation){ 
+					OnlyOne = true;
+					StartCoroutine(CrankCancel());
 				}
 				ret = false;
 			}
