@@ -87,10 +87,13 @@ public class MenuTransition : ViewTransition
             loadingText.transform.localPosition = new Vector3(0f, loadingText.transform.localPosition.y, loadingText.transform.localPosition.z);
         }
 
-        // Starts collapsed so AnimateIn can scale up from zero; this dereferences loadingText even
-        // when the null check above skipped setup.
+        // Starts collapsed so AnimateIn can scale up from zero; loadingText is scaled only when
+        // it is assigned.
         transform.localScale = Vector3.zero;
-        loadingText.transform.localScale = Vector3.zero;
+        if (loadingText != null)
+        {
+            loadingText.transform.localScale = Vector3.zero;
+        }
     }
 
     /// <summary>
@@ -126,10 +129,13 @@ public class MenuTransition : ViewTransition
         scaleTween.easeType = GoEaseType.BackEaseOut;
         EffectsManager.GetInstance().ForceTweenPlay(scaleTween);
 
-        loadingText.transform.localScale = Vector3.zero;
-        scaleTween = loadingText.transform.scaleTo(LOGO_SCALE_TIME, Vector3.one);
-        scaleTween.easeType = GoEaseType.BackEaseOut;
-        EffectsManager.GetInstance().ForceTweenPlay(scaleTween);   
+        if (loadingText != null)
+        {
+            loadingText.transform.localScale = Vector3.zero;
+            scaleTween = loadingText.transform.scaleTo(LOGO_SCALE_TIME, Vector3.one);
+            scaleTween.easeType = GoEaseType.BackEaseOut;
+            EffectsManager.GetInstance().ForceTweenPlay(scaleTween);   
+        }
     }
 
     private void AnimateOut()
@@ -142,9 +148,12 @@ public class MenuTransition : ViewTransition
         scaleTween.easeType = GoEaseType.BackEaseIn;
         EffectsManager.GetInstance().ForceTweenPlay(scaleTween);
 
-        scaleTween = loadingText.transform.scaleTo(LOGO_SCALE_TIME, Vector3.zero);
-        scaleTween.easeType = GoEaseType.BackEaseIn;
-        EffectsManager.GetInstance().ForceTweenPlay(scaleTween);
+        if (loadingText != null)
+        {
+            scaleTween = loadingText.transform.scaleTo(LOGO_SCALE_TIME, Vector3.zero);
+            scaleTween.easeType = GoEaseType.BackEaseIn;
+            EffectsManager.GetInstance().ForceTweenPlay(scaleTween);
+        }
     }
 
     /// <summary>
