@@ -84,9 +84,9 @@ public class MobileCouponDialog : Dialog
     private void OnTextfieldModified(InputTextfield textfield)
     {
         int currCouponLength = textfield.Text.Length;
-        // Strictly greater, so with the default of 4 a code needs 5 or more characters before
+        // Inclusive, so with the default of 4 a code needs 4 or more characters before
         // Redeem enables.
-        if (currCouponLength > MIN_COUPON_LENGTH)
+        if (currCouponLength >= MIN_COUPON_LENGTH)
         {
             redeemBtn.SetButtonEnabled(true);
 
