@@ -49,11 +49,11 @@ public class NumberUtil
         string fracDenomString = fracDenom.ToString();
 
         // make sure that we show the correct amount of decimals
-        if(fracDenomString.Length >= numDecimals && fracDenomString!="0")
+        if(fracDenomString.Length > 0 && fracDenomString!="0")
         {
           if(ceiling)
           {
-            fracDenomString = Math.Ceiling(fracDenom * (10 * numDecimals)).ToString();
+            fracDenomString = Math.Ceiling(fracDenom * (decimal)Math.Pow(10, numDecimals)).ToString().PadLeft(numDecimals, '0');
             Debug.LogWarning("ceiling: " + denomString + "." + fracDenomString + " base: " + number.ToString());
           }else
           {
