@@ -58,6 +58,7 @@ public class ObjectMovementControl : MonoBehaviour {
 
 	void OnDisable()
 	{
+		StopAllCoroutines();
 		disabled = true;
 		accumilatedTime = 0;
 		deltaTime = 0;
@@ -92,36 +93,47 @@ public class ObjectMovementControl : MonoBehaviour {
 		{
 			yield return StartCoroutine(moveObj(movementDuration1, obj, startLocation1, targetLocation1));
 			startLocation2 = obj.transform.localPosition;
-			// These pauses use WaitForSeconds, which follows scaled game time even when
-			// ignorePause is set.
-			yield return new WaitForSeconds(timeBetweenMovement1);
+			// These pauses follow TimeManager's delta when ignorePause is set, otherwise scaled
+			// game time.
+			yield return StartCoroutine(waitFor(timeBetweenMovement1));
 			yield return StartCoroutine(moveObj(movementDuration2, obj, startLocation2, targetLocation2));
 			startLocation3 = obj.transform.localPosition;
-			yield return new WaitForSeconds(timeBetweenMovement2);
+			yield return StartCoroutine(waitFor(timeBetweenMovement2));
 			yield return StartCoroutine(moveObj(movementDuration3, obj, startLocation3, targetLocation3));
 			startLocation4 = obj.transform.localPosition;
-			yield return new WaitForSeconds(timeBetweenMovement3);
+			yield return StartCoroutine(waitFor(timeBetweenMovement3));
 			yield return StartCoroutine(moveObj(movementDuration4, obj, startLocation4, targetLocation4));
 			startLocation5 = obj.transform.localPosition;
-			yield return new WaitForSeconds(timeBetweenMovement4);
+			yield return StartCoroutine(waitFor(timeBetweenMovement4));
 			yield return StartCoroutine(moveObj(movementDuration5, obj, startLocation5, targetLocation5));
 			startLocation1 = obj.transform.localPosition;
-			yield return new WaitForSeconds(timeBetweenLoops);
+			yield return StartCoroutine(waitFor(timeBetweenLoops));
 		}
 		while(loop);
 	}
 
+	private IEnumerator waitFor(float seconds)
+	{
+		if(!ignorePause)
+		{
+			yield return new WaitForSeconds(seconds);
+			yield break;
+		}
+		float waited = 0;
+		while(waited < seconds)
+		{
+			waited += TimeManager.GetInstance().DeltaTime;
+			yield return null;
+		}
+	}
+
 	/// <summary>
-	/// The frame delta is read once and reused for every frame of this step, so the step length
-	/// follows that one frame's delta.
+	/// The frame delta is read on every frame of this step, and the step ends exactly on its
+	/// target.
 	/// </summary>
 	private IEnumerator moveObj(float movementDuration, GameObject obj, Vector3 startLoc, Vector3 targetLoc)
 	{
 		timeIncrement = 0;
-		if(ignorePause)
-			deltaTime = TimeManager.GetInstance().DeltaTime;
-		else
-			deltaTime = Time.deltaTime;
 		accumilatedTime = 0;
 		
 		
@@ -131,10 +143,15 @@ public class ObjectMovementControl : MonoBehaviour {
 		{
 			timeRatio = accumilatedTime/movementDuration;
 			obj.transform.localPosition = Vector3.Lerp(startLoc, targetLoc, timeRatio);
+			if(ignorePause)
+				deltaTime = TimeManager.GetInstance().DeltaTime;
+			else
+				deltaTime = Time.deltaTime;
 			accumilatedTime += deltaTime;
 			yield return null;
 		}
 		while(accumilatedTime <= movementDuration);
+		obj.transform.localPosition = targetLoc;
 	}
 	
 }
