@@ -110,27 +110,28 @@ public class ObjectScaleControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// One delta is sampled at the start and added every frame; e.g. duration 1 and delta 0.5 give
-	/// ratios 0, 0.5 and 1.
+	/// The frame delta is read on every frame and added; e.g. duration 1 and delta 0.5 give
+	/// ratios 0, 0.5 and 1, and the step ends exactly on its target.
 	/// </summary>
 	private IEnumerator scaleObj(float scalingDuration, GameObject obj, Vector3 startScale, Vector3 targetScale)
 	{
 		timeIncrement = 0;
-		if(ignorePause)
-			deltaTime = TimeManager.GetInstance().DeltaTime;
-		else
-			deltaTime = Time.deltaTime;
 		accumilatedTime = 0;
 		
 		
 		do
 		{
-			timeRatio = accumilatedTime/scalingDuration;
+			timeRatio = scalingDuration > 0 ? accumilatedTime/scalingDuration : 1;
 			obj.transform.localScale = Vector3.Lerp(startScale, targetScale, timeRatio);
+			if(ignorePause)
+				deltaTime = TimeManager.GetInstance().DeltaTime;
+			else
+				deltaTime = Time.deltaTime;
 			accumilatedTime += deltaTime;
 			yield return null;
 		}
 		while(accumilatedTime <= scalingDuration);
+		obj.transform.localScale = targetScale;
 	}
 	
 }
