@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Spawns random objects from objectsToSpawn at a set rate, gives them a Rigidbody motion, optional
@@ -51,6 +52,7 @@ public class ObjectSpawner : MonoBehaviour {
 	private bool disabled = true;
 	//Used when the 'UseWorldSpace' is turned on.
 	private GameObject objHolder;
+	private List<GameObject> spawnedObjects = new List<GameObject>();
 
 	/// <summary>
 	/// A new holder is made on each enable and destroyed on disable; objects parented to it for
@@ -62,9 +64,6 @@ public class ObjectSpawner : MonoBehaviour {
 		objHolder = new GameObject ();
 		objHolder.name = "ObjectHolder";
 		objHolder.transform.localPosition = Vector3.zero;
-		// Runs on every enable, so each enable adds another copy of every attached object to every
-		// spawnable object.
-		addParticles();
 		if(disabled)
 			StartCoroutine(spawnTimer());
 		disabled = false;
@@ -73,6 +72,12 @@ public class ObjectSpawner : MonoBehaviour {
 	void OnDisable()
 	{
 		Destroy (objHolder);
+		foreach(GameObject g in spawnedObjects)
+		{
+			if(g != null)
+				Destroy(g);
+		}
+		spawnedObjects.Clear();
 		disabled = true;
 	}
 	
@@ -182,6 +187,13 @@ public class ObjectSpawner : MonoBehaviour {
 		GameObject obj = objectsToSpawn[spawnObjectIndex];
 
 		GameObject spawnedObj = Instantiate(obj) as GameObject;
+		for(int i = 0; i < attachedObjects.Length; i++)
+		{
+			GameObject attachedObj = Instantiate(attachedObjects[i]) as GameObject;
+			attachedObj.transform.parent = spawnedObj.transform;
+			attachedObj.transform.localPosition = Vector3.zero;
+		}
+		spawnedObjects.Add(spawnedObj);
 
 		// A Rigidbody is added when missing, so the physics settings below always have one to set.
 		if(spawnedObj.GetComponent<Rigidbody>() == null)
@@ -440,6 +452,7 @@ public class ObjectSpawner : MonoBehaviour {
 			if(timer >= t + 0.005f)
 			{
 				StartCoroutine(spawnDeathObject(obj.transform.position));
+				spawnedObjects.Remove(obj);
 				Destroy(obj);
 				timer -= t;
 				break;
