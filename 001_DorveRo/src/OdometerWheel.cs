@@ -68,7 +68,7 @@ public class OdometerWheel : MonoBehaviour
             int cur = (int)System.Math.Truncate(this.CurrentValue);
             int tar = (int)System.Math.Ceiling(targetValue);
             int fullDigitChangesAway = cur - tar;
-            if (fullDigitChangesAway < 0)
+            if (targetValue > this.CurrentValue)
             {
                 fullDigitChangesAway = 10 - (int)System.Math.Ceiling(targetValue);
                 fullDigitChangesAway += (int)System.Math.Truncate(this.CurrentValue);
@@ -97,6 +97,16 @@ public class OdometerWheel : MonoBehaviour
                     NumberReel.transform.localPosition = new Vector3(0, ReelHeight, 0);
                 }
                 yield return StartCoroutine(coAdjustToNextWholeNumber(NumbersPerSecond, goUp));
+            }
+
+            // A fractional target lies in the next lower pair, so swap to it before the last roll.
+            if (targetValue != System.Math.Truncate(targetValue) && NumberReel.transform.localPosition.y == 0)
+            {
+                this.CurrentValue = System.Math.Ceiling(this.CurrentValue - 1);
+                if (this.CurrentValue == -1)
+                    this.CurrentValue = 9;
+                setTextOnReel(this.CurrentValue);
+                NumberReel.transform.localPosition = new Vector3(0, ReelHeight, 0);
             }
 
             yield return StartCoroutine(coAdjustReelToFractionalPart(targetValue, NumbersPerSecond, goUp));
