@@ -38,17 +38,22 @@ namespace DorveRo.Tests.Engine
         {
             var go = new GameObject("Blink");
             go.AddComponent<tk2dTextMesh>();
+            var renderer = go.AddComponent<MeshRenderer>();   // tk2d's text mesh draws through its MeshRenderer
             var blink = go.AddComponent<BlinkText>();
             blink.Frequency = 2f;   // 0.25 s a state
 
             PlayerLoop.RunFor(0.2f);
-            Assert.True(go.activeSelf);
+            Assert.True(renderer.enabled);
             PlayerLoop.RunFor(0.1f);
-            Assert.False(go.activeSelf);
+            Assert.False(renderer.enabled);
+            Assert.True(go.activeSelf);
+            PlayerLoop.RunFor(0.25f);
+            Assert.True(renderer.enabled);
 
+            PlayerLoop.RunFor(0.25f);
             Object.Destroy(blink);
             PlayerLoop.RunFrames(1);
-            Assert.True(go.activeSelf);
+            Assert.True(renderer.enabled);
         }
     }
 }
