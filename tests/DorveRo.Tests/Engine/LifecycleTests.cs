@@ -34,6 +34,23 @@ namespace DorveRo.Tests.Engine
         }
 
         [Fact]
+        public void BounceScript_puts_its_object_back_on_its_layer_after_a_bounce_started_during_the_last_ones_hold()
+        {
+            var go = new GameObject("Bounce");
+            var bounce = go.AddComponent<BounceScript>();
+            PlayerLoop.RunFor(0.6f);
+
+            bounce.Bounce(8, 1.2f, Vector3.zero, 1f);   // up 0.2 s, down 0.2 s, held 1 s
+            PlayerLoop.RunFor(0.6f);
+            bounce.Bounce(8, 1.2f, Vector3.zero, 1f);
+            PlayerLoop.RunFor(0.2f);
+            Assert.Equal(8, go.layer);
+
+            PlayerLoop.RunFor(2f);
+            Assert.Equal(0, go.layer);
+        }
+
+        [Fact]
         public void BlinkText_hides_its_text_after_half_a_period_and_shows_it_again_when_destroyed()
         {
             var go = new GameObject("Blink");
