@@ -51,12 +51,12 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
                 Selection = dictionary.GetString("Selection");
             }
 
-            // Elements are read as pairs and only element i+1 is summed, so [1,10,2,20] gives 30.
-            // An odd length reads past the end and throws.
+            // Elements are read as pairs and only the odd slots are summed, as FreeSpinPackage does,
+            // so [1,10,2,20] gives 30.
             parsedWagers = 0;
-            for (int i = 0; i < SampleCompliantFreeSpinWagers.Length; i += 2)
+            for (int i = 1; i < SampleCompliantFreeSpinWagers.Length; i += 2)
             {
-                parsedWagers += SampleCompliantFreeSpinWagers[i + 1];
+                parsedWagers += SampleCompliantFreeSpinWagers[i];
             }
         }
 
