@@ -67,12 +67,11 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 
 				innerSprite.dimensions = new Vector2(innerSprite.dimensions.x + spriteWidth, innerSprite.dimensions.y);
 				topSprite.dimensions = new Vector2(topSprite.dimensions.x + spriteWidth, topSprite.dimensions.y);
-				// Gems sit 24 units inside each edge. The extra width is added a second time here,
-				// on top of the already widened sprite.
-				TopLeftGem.transform.localPosition = new Vector3(-((topSprite.dimensions.x + spriteWidth)/2) + 24, TopLeftGem.transform.localPosition.y, TopLeftGem.transform.localPosition.z);
-				TopRightGem.transform.localPosition = new Vector3((topSprite.dimensions.x + spriteWidth)/2 - 24, TopRightGem.transform.localPosition.y, TopRightGem.transform.localPosition.z);
-				BottomLeftGem.transform.localPosition = new Vector3(-((topSprite.dimensions.x + spriteWidth)/2) + 24, BottomLeftGem.transform.localPosition.y, BottomLeftGem.transform.localPosition.z);
-				BottomRightGem.transform.localPosition = new Vector3((topSprite.dimensions.x + spriteWidth)/2 - 24, BottomRightGem.transform.localPosition.y, BottomRightGem.transform.localPosition.z);
+				// Gems sit 24 units inside each edge of the widened sprite.
+				TopLeftGem.transform.localPosition = new Vector3(-(topSprite.dimensions.x/2) + 24, TopLeftGem.transform.localPosition.y, TopLeftGem.transform.localPosition.z);
+				TopRightGem.transform.localPosition = new Vector3(topSprite.dimensions.x/2 - 24, TopRightGem.transform.localPosition.y, TopRightGem.transform.localPosition.z);
+				BottomLeftGem.transform.localPosition = new Vector3(-(topSprite.dimensions.x/2) + 24, BottomLeftGem.transform.localPosition.y, BottomLeftGem.transform.localPosition.z);
+				BottomRightGem.transform.localPosition = new Vector3(topSprite.dimensions.x/2 - 24, BottomRightGem.transform.localPosition.y, BottomRightGem.transform.localPosition.z);
 				innerSprite.borderLeft = 0.5f;
 				innerSprite.borderRight = 0.5f;
 				topSprite.borderLeft = 0.5f;
