@@ -194,7 +194,7 @@ public class SparklingNightlifeSlotReel : SlotReel
                 // symbol, or a neighbouring symbol when requested, and never a result index.
                 if (i == 0 || i == symbolControllers.Length - 1)
                 {
-                    int symbol = reelStrip.FetchNext();
+                    int symbol = reelStrip != null ? reelStrip.FetchNext() : -1;
                     if (nonVisibleSymbolsShouldUseAdjacentSymbol)
                     {
                         // If the queue is already empty, the symbol now at location 0 is reused.
@@ -203,7 +203,10 @@ public class SparklingNightlifeSlotReel : SlotReel
                         else
                             symbol = this.getSymbolByLocation(0).GetComponent<SlotSymbolController>().currentSymbolIndex;
                     }
-                    sc.SetSymbol(symbol, -1, reelIndex);
+                    if (symbol != -1)
+                        sc.SetSymbol(symbol, -1, reelIndex);
+                    else
+                        sc.SetFakeSymbol(ref AvailableSpinningSymbols);
                 }
                 else
                 {
