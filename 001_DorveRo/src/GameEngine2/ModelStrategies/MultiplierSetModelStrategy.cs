@@ -12,7 +12,7 @@ namespace GameEngine2.ModelStrategies
         public List<int> MultiplierSet { get; set; }
 
 		/// <summary>
-		/// processedMultiplierSet is replaced with an empty list on every call.
+		/// processedMultiplierSet is replaced on every call, by the received set or an empty list.
 		/// </summary>
 		public override void processData ()
 		{
@@ -24,6 +24,7 @@ namespace GameEngine2.ModelStrategies
 			{
 				multData = MultiplierSet;
 			}
+			processedMultiplierSet = multData;
 			
 			
 		}
