@@ -133,5 +133,29 @@ namespace DorveRo.Tests.MetaJobs
             Assert.True(inbox.emptyText.activeSelf);
             Assert.Equal(0, inbox.giftList.transform.childCount);
         }
+
+        [Fact]
+        public void Gifts_that_many_friends_sent_on_one_day_are_listed_in_the_messages_up_to_the_limit()
+        {
+            game.ToHome();
+            RewardsJobTests.SignIn(game);
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog != null && DialogManager.GetInstance().activeDialog.name.StartsWith("FacebookDeviceSyncedDialog") && Time.timeScale == 0));
+            StoreJobTests.Tap(game, DialogManager.GetInstance().activeDialog.okButton.GetComponent<BaseButton>());
+            Assert.True(game.RunUntil(() => DialogManager.GetInstance().activeDialog == null));
+            // Seventeen friends' gifts, all sent today (more than the sort orders by insertion).
+            string me = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
+            File.WriteAllText(Path.Combine(PlayerLoop.PersistentDataPath, "facebook-apprequests.json"), JsonConvert.SerializeObject(Enumerable.Range(1, 17).Select(i => new Dictionary<string, object>
+            {
+                { "id", (7000 + i) + "_" + me }, { "from", new { id = (2000 + i).ToString(), name = "Friend " + i } }, { "to", new { id = me, name = "Me" } },
+                { "message", "A gift!" }, { "created_time", DateTime.UtcNow.ToString("o") },
+                { "data", JsonConvert.SerializeObject(new FBRequestData(FBRequestData.FBAppRequestPlatform.facebook, FBRequestData.FBAppRequestType.gift,
+                    JsonConvert.SerializeObject(new GiftingDataInfo("gift-" + i, 5000)))) },
+            })));
+
+            game.TapSideMenu("MessagesButton");
+            InboxDialog inbox = null;
+            Assert.True(game.RunUntil(() => (inbox = DialogManager.GetInstance().activeDialog as InboxDialog) != null
+                && inbox.giftList.transform.childCount == FBAppRequestController.FRIEND_GIFT_QUANTITY), "the gifts were not listed");
+        }
     }
 }
