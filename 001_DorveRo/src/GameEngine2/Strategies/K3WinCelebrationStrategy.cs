@@ -398,12 +398,9 @@ namespace GameEngine2.Strategies
 			StopAllCoroutines();
 		}
 
-		/// <summary>
-		/// Returns true while a roll-up is running, despite the method's name.
-		/// </summary>
 		public override bool IsDoneRollingUp()
 		{
-			return isRollingUp;
+			return !isRollingUp;
 		}
 	}
 }
