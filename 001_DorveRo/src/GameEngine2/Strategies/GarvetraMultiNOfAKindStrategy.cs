@@ -81,7 +81,7 @@ namespace GameEngine2.Strategies
 
 			List<string> winningReelRowStrings = new List<string>();
 
-			if( GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null )
+			if( paylineModel != null && GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null )
 			{
 				long[] payLineWins = paylineModel.PLW;
 				List<List<int>> parsedPaylines = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList;
@@ -168,10 +168,13 @@ namespace GameEngine2.Strategies
 				FadeMusic(MinimumMusicVolume);
 				
 				// Range with int bounds excludes the upper bound, so any sound in the list can be
-				// picked; an empty list would make indexing throw.
-				int index = UnityEngine.Random.Range(0, CelebrationSoundNames.Count);
-				soundName = CelebrationSoundNames[index];
-				PlaySoundEffect(soundName);
+				// picked; an empty list plays no celebration sound.
+				if (CelebrationSoundNames.Count > 0)
+				{
+					int index = UnityEngine.Random.Range(0, CelebrationSoundNames.Count);
+					soundName = CelebrationSoundNames[index];
+					PlaySoundEffect(soundName);
+				}
 				
 				yield return new WaitForSeconds(CelebrationEffectDuration);
 
