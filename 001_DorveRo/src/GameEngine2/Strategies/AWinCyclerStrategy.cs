@@ -26,7 +26,7 @@ namespace GameEngine2.Strategies
 			// Null or empty parameters change nothing. Otherwise the same wait time is pushed to
 			// every sub-strategy, so SubStrategies must already be set when this runs.
 			if ((parameters != null) && (parameters.Length > 0)){
-				WaitTime = float.Parse(parameters[0]);
+				WaitTime = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 				foreach (AWinCyclerSubStrategy subStrategy in SubStrategies){
 					subStrategy.SetWaitTime(parameters);
 				}
