@@ -48,7 +48,7 @@ namespace GameEngine2.Strategies
 		{
 			// Null or empty parameters leave WaitTime unchanged.
 			if ((parameters != null) && (parameters.Length > 0)) {
-				WaitTime = float.Parse(parameters [0]);
+				WaitTime = float.Parse(parameters [0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		// abstract
