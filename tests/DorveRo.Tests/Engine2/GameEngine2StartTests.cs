@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using GameEngine2;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -56,6 +58,31 @@ namespace DorveRo.Tests.Engine2
                 Assert.Equal(game.Player.Credits, (long)PlayerProgressManager.GetInstance().creditsBalance);
                 Assert.True(game.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits),
                     "the top bar's meter shows " + ChipMeter.instance.meterRollUp.displayedValue + ", not the server's " + game.Player.Credits);
+            }
+            Assert.Empty(thrown);
+        }
+
+        [Fact]
+        public void GoldenLanterns_whose_init_waits_half_a_second_comes_to_its_idle_state_with_nothing_thrown_on_a_comma_decimal_device()
+        {
+            // The shipped definition with a "wait Base Wait 0.5" before its init reports itself complete, on a device
+            // whose locale writes 0,5.
+            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
+            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition.Replace(
+                "\"call Base InitializationComplete\"", "\"wait Base Wait 0.5\", \"call Base InitializationComplete\"")));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                game.ToHome();
+                game.OpenGame("GoldenLanterns");
+                StateMachine states = null;
+                Assert.True(game.RunUntil(() => (states = UnityEngine.Object.FindObjectOfType<StateMachine>()) != null && states.CurrentState != null
+                    && states.CurrentState.StateName == "Idle"), "the game's view never came to its idle state");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
             Assert.Empty(thrown);
         }
