@@ -28,7 +28,7 @@ namespace GameEngine2.Strategies
 			// Null or empty parameters leave the current duration unchanged; a non-numeric first
 			// entry makes float.Parse throw.
 			if ((parameters != null) && (parameters.Length > 0)){
-				SymbolEffectDuration = float.Parse(parameters[0]);
+				SymbolEffectDuration = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 
