@@ -55,18 +55,15 @@ namespace GameEngine2.Strategies
         {
             float currentTime = 0f;
             float internalEndingSpinTime = ConfigurationData.EndingSpinTime;
+            if (SubStrategies != null)
+            {
+	            foreach (AReelSpinSubStrategy substrategy in SubStrategies)
+	            {
+		            StartCoroutine(substrategy.DoSpinEnding(this));
+	            }
+            }
             while (currentTime < internalEndingSpinTime)
             {
-                // Sub-strategies are started again on every frame of the ending loop, not just
-                // once.
-                if (SubStrategies != null)
-	            {
-		            foreach (AReelSpinSubStrategy substrategy in SubStrategies)
-		            {
-			            StartCoroutine(substrategy.DoSpinEnding(this));
-		            }
-	            }
-
                 easeSlotSymbols(currentTime, spinningStartYPositions, -SymbolPositionDelta, internalEndingSpinTime, EndingEasing);
 
                 float timeDelta = Time.smoothDeltaTime;
