@@ -42,12 +42,17 @@ class SetGameLogoDynamic : MonoBehaviour
 		switch(dynamicType)
 		{
 		case dynamicTypes.eHighestJackpotValue:
-			// Fills the logo at once, then follows later jackpot changes; nothing here
+			// Fills the logo at once, then follows later jackpot changes; OnDestroy
 			// unsubscribes.
 			OnJackpotValueUpdated();
 			EventManager.SetJackpotValueUpdated += OnJackpotValueUpdated;
 			break;
 		}
+	}
+
+	protected void OnDestroy()
+	{
+		EventManager.SetJackpotValueUpdated -= OnJackpotValueUpdated;
 	}
 
 	public void LoadLogo(string gameId)
