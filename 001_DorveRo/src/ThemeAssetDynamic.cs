@@ -46,6 +46,11 @@ class ThemeAssetDynamic : MonoBehaviour
 		}
 	}
 
+	protected void OnDestroy()
+	{
+		EventManager.SetJackpotValueUpdated -= OnJackpotValueUpdated;
+	}
+
 	/**
 	 * Set the theme to highest jackpot value theme or this asset's gameId
 	 */
