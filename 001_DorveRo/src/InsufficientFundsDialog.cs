@@ -224,7 +224,7 @@ public class InsufficientFundsDialog : Dialog
 
             for (var i = 0; i < credits.Length; i++)
             {
-                if (lifeTimeBoughtValue >= credits[i].BaseCredits)
+                if (credits[i].BaseCredits >= lifeTimeBoughtValue)
                 {
                     if (i == 0)
                     {
