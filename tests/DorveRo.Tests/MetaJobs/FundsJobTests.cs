@@ -87,5 +87,24 @@ namespace DorveRo.Tests.MetaJobs
             Assert.True(lobby.RunUntil(() => dialog == null), "the dialog did not close");
             Assert.Null(DialogManager.GetInstance().activeDialog);
         }
+
+        [Fact]
+        public void A_buyer_short_of_a_spin_is_offered_the_bundle_below_the_first_one_that_reaches_the_last_purchase()
+        {
+            Open(server => server.State.Promos.Add(new { Id = "LowFundsPricingTest2", Group = "New" }));
+            PlayerLoop.Platform = RuntimePlatform.Android;
+            bool listed = false;
+            UniversalIAPManager.GetInstance().GetAppStoreInfo(() => listed = true);
+            Assert.True(lobby.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
+            IapProduct[] credits = UniversalIAPManager.GetInstance().GetStorePurchasableProducts().Where(p => p.ProductType.Equals(IapProductProductTypes.CREDITS)).ToArray();
+            // The last purchase lies between the second and third bundles.
+            PlayerPrefs.SetString("LastPurchase", ((credits[1].BaseCredits + credits[2].BaseCredits) / 2).ToString());
+
+            PlayerProgressManager.GetInstance().SetCreditsBalance(game.View.GetSpinCost() - 1);
+            game.Spin();
+            LowFundsDialog dialog = null;
+            Assert.True(lobby.RunUntil(() => (dialog = DialogManager.GetInstance().activeDialog as LowFundsDialog) != null && credits.Any(c => c.FormattedPrice == dialog.TotalBundleCost.text)), "no bundle offered");
+            Assert.Equal(credits[1].FormattedPrice, dialog.TotalBundleCost.text);
+        }
     }
 }
