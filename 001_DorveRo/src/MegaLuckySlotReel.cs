@@ -226,9 +226,6 @@ public class MegaLuckySlotReel : MonoBehaviour
 
     public IEnumerator StopSpin(int[] visibleSymbolIndices)
     {
-        // Cleared before waiting so a SpinReel that starts late still sees the stop request and
-        // exits its loop.
-        normalSpinning = false;
         // this causes reel to wait until it's actually spun
         // sometimes we call stop before reel has spun yet, so
         // wait to launch stopping coroutine (which resets spinning
@@ -237,6 +234,8 @@ public class MegaLuckySlotReel : MonoBehaviour
         {
             yield return null;
         }
+        // Cleared after the wait, as SpinReel sets it again when it starts.
+        normalSpinning = false;
         // FinishSpinToVisibleIndices is what sets isSpinning back to false, so it must not start
         // before Spin has set it to true.
         yield return StartCoroutine(FinishSpinToVisibleIndices(visibleSymbolIndices));
@@ -334,6 +333,7 @@ public class MegaLuckySlotReel : MonoBehaviour
 
     protected IEnumerator Jiggle(float delta, int amount, float speed) 
     {
+        float jiggleStartY = symbolControllers[0].transform.localPosition.y;
         yield return StartCoroutine(animateToDelta(delta, speed));
         float negative = -1;
         for (float i = amount; i > 0; i--) 
@@ -343,9 +343,8 @@ public class MegaLuckySlotReel : MonoBehaviour
             yield return StartCoroutine(animateToDelta(negative * delta * (i * 0.1f), speed));
             negative *= -1;
         }
-        // amount - (amount - 1) is always 1, so the last step moves by a tenth of delta in the
-        // sign left over after the loop.
-        yield return StartCoroutine(animateToDelta(negative * delta * (amount - (amount - 1)) * 0.1f, speed));
+        // The last step returns the reel to the height it had before the jiggle.
+        yield return StartCoroutine(animateToDelta(jiggleStartY - symbolControllers[0].transform.localPosition.y, speed));
     }
 
     public virtual void PutSymbolsInFront()
