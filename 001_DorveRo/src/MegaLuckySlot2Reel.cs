@@ -233,15 +233,15 @@ public class MegaLuckySlot2Reel : MonoBehaviour
 
     public IEnumerator StopSpin(int[] visibleSymbolIndices)
     {
-        // Clearing normalSpinning ends the SpinReel loop on its next frame, before the finishing
-        // spin takes over the symbol positions.
-        this.normalSpinning = false;
         // Waits until Spin has set isSpinning, so a stop asked for before the spin starts still
         // plays out in order.
         while (!this.isSpinning)
         {
             yield return null;
         }
+        // Clearing normalSpinning ends the SpinReel loop on its next frame, before the finishing
+        // spin takes over the symbol positions.
+        this.normalSpinning = false;
         yield return StartCoroutine(this.FinishSpinToVisibleIndices(visibleSymbolIndices));
     }
 
@@ -345,6 +345,7 @@ public class MegaLuckySlot2Reel : MonoBehaviour
 	
     protected IEnumerator Jiggle(float delta, int amount, float speed)
     {
+        float jiggleStartY = this.symbolControllers[0].transform.localPosition.y;
         yield return StartCoroutine(this.animateToDelta(delta, speed));
         float negative = -1;
 
@@ -356,8 +357,8 @@ public class MegaLuckySlot2Reel : MonoBehaviour
             negative = -negative;
             amount--;
         }
-        // With amount at zero this adds one last swing of delta × 0.1.
-        yield return StartCoroutine(this.animateToDelta(negative * delta * ((amount + 1) - amount) * 0.1f, speed));
+        // The last swing returns the reel to the height it had before the jiggle.
+        yield return StartCoroutine(this.animateToDelta(jiggleStartY - this.symbolControllers[0].transform.localPosition.y, speed));
     }
 
     public virtual void PutSymbolsInFront()
