@@ -105,11 +105,18 @@ public class MegaLuckySlotSpinController : MonoBehaviour {
 	/// </summary>
 	protected IEnumerator SendSpinReelsRequest(int wager) {
 		MegaLuckyMachineSpinResult result = null;
-		// The failure callback does nothing, so if the request fails the result stays null and
-		// this coroutine keeps waiting.
-		DotNetMobileServer.GetInstance().MegaLuckyMachine_Spin(wager, x => result = x as MegaLuckyMachineSpinResult, () => { return; }); 
-		while(result == null) {
+		bool failed = false;
+		// A failed request, or a reply of another type, gives the view and the lever back.
+		DotNetMobileServer.GetInstance().MegaLuckyMachine_Spin(wager, x => { result = x as MegaLuckyMachineSpinResult; failed = result == null; }, () => { failed = true; }); 
+		while(result == null && !failed) {
 			yield return null;
+		}
+		if (result == null) {
+			SetSpinning (false);
+			EventManager.OnSuppressPopup(false);
+			EventManager.OnUnlockView();
+			SubView.spinButton.SetButtonEnabled (true);
+			yield break;
 		}
 		yield return this.StartCoroutine(HandleSpinResult(result));
 	}
@@ -236,6 +243,8 @@ public class MegaLuckySlotSpinController : MonoBehaviour {
 		if (spinResult.Common.LevelUpEvent != null) {
 			// drain suppression queue if we need to
 			yield return this.StartCoroutine(DrainSuppressionQueue());
+		} else {
+			EventManager.OnSuppressPopup(false);
 		}
 
 		SubView.spinButton.SetButtonEnabled (true);
