@@ -132,16 +132,26 @@ public class MegaLuckySlot3SpinController : MonoBehaviour
 
     /// <summary>
     /// Sends the wager as the spin request, and the loop yields every frame until result is
-    /// non-null before handing it to HandleSpinResult.
+    /// non-null before handing it to HandleSpinResult, or until the request fails.
     /// </summary>
     protected IEnumerator SendSpinReelsRequest(int wager)
     {
         MegaLuckyMachineSpinResult result = null;
-        DotNetMobileServer.GetInstance().MegaLuckyMachine3_Spin(wager, x => result = x as MegaLuckyMachineSpinResult, () => { });
+        bool failed = false;
+        DotNetMobileServer.GetInstance().MegaLuckyMachine3_Spin(wager, x => { result = x as MegaLuckyMachineSpinResult; failed = result == null; }, () => { failed = true; });
 
-        while (result == null)
+        while (result == null && !failed)
         {
             yield return null;
+        }
+
+        if (result == null)
+        {
+            SetSpinning(false);
+            EventManager.OnSuppressPopup(false);
+            EventManager.OnUnlockView();
+            SubView.spinButton.SetButtonEnabled(true);
+            yield break;
         }
 
         yield return StartCoroutine(HandleSpinResult(result));
@@ -353,6 +363,8 @@ public class MegaLuckySlot3SpinController : MonoBehaviour
            // disabled until that finishes.
            if (spinResult.Common.LevelUpEvent != null)
             yield return StartCoroutine(DrainSuppressionQueue());
+           else
+            EventManager.OnSuppressPopup(false);
         
         SubView.spinButton.SetButtonEnabled(true);
     }
