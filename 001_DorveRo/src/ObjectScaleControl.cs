@@ -58,6 +58,7 @@ public class ObjectScaleControl : MonoBehaviour {
 	
 	void OnDisable()
 	{
+		StopAllCoroutines();
 		disabled = true;
 		accumilatedTime = 0;
 		deltaTime = 0;
@@ -91,22 +92,38 @@ public class ObjectScaleControl : MonoBehaviour {
 		{
 			yield return StartCoroutine(scaleObj(scalingDuration1, obj, startScale1, targetScale1));
 			startScale2 = obj.transform.localScale;
-			// WaitForSeconds follows scaled game time regardless of ignorePause.
-			yield return new WaitForSeconds(timeBetweenScaling1);
+			// These pauses follow TimeManager's delta when ignorePause is set, otherwise scaled
+			// game time.
+			yield return StartCoroutine(waitFor(timeBetweenScaling1));
 			yield return StartCoroutine(scaleObj(scalingDuration2, obj, startScale2, targetScale2));
 			startScale3 = obj.transform.localScale;
-			yield return new WaitForSeconds(timeBetweenScaling2);
+			yield return StartCoroutine(waitFor(timeBetweenScaling2));
 			yield return StartCoroutine(scaleObj(scalingDuration3, obj, startScale3, targetScale3));
 			startScale4 = obj.transform.localScale;
-			yield return new WaitForSeconds(timeBetweenScaling3);
+			yield return StartCoroutine(waitFor(timeBetweenScaling3));
 			yield return StartCoroutine(scaleObj(scalingDuration4, obj, startScale4, targetScale4));
 			startScale5 = obj.transform.localScale;
-			yield return new WaitForSeconds(timeBetweenScaling4);
+			yield return StartCoroutine(waitFor(timeBetweenScaling4));
 			yield return StartCoroutine(scaleObj(scalingDuration5, obj, startScale5, targetScale5));
 			startScale1 = obj.transform.localScale;
-			yield return new WaitForSeconds(timeBetweenLoops);
+			yield return StartCoroutine(waitFor(timeBetweenLoops));
 		}
 		while(loop);
+	}
+
+	private IEnumerator waitFor(float seconds)
+	{
+		if(!ignorePause)
+		{
+			yield return new WaitForSeconds(seconds);
+			yield break;
+		}
+		float waited = 0;
+		while(waited < seconds)
+		{
+			waited += TimeManager.GetInstance().DeltaTime;
+			yield return null;
+		}
 	}
 
 	/// <summary>
