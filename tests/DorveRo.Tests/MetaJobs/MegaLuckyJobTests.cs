@@ -72,6 +72,7 @@ namespace DorveRo.Tests.MetaJobs
             // The chip award (the server's draw seeded for one) flies to the top bar, and the crank takes the next pull.
             Assert.True(game.RunUntil(() => ChipMeter.instance.meterRollUp.displayedValue == game.Player.Credits), "the chips never reached the top bar");
             Assert.True(game.RunUntil(() => button.IsEnabled), "the crank was not given back");
+            Assert.False(GlobalEventManager.GetInstance().PopUpEventsSupressed(), "the pull left popups held back");
 
             // An XP award (the server's draw seeded for one): the reels show XP, its icons (Xp_Return) fly to the top bar's
             // XP meter, which then shows the server's experience; nothing thrown on the way.
