@@ -114,6 +114,15 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         [Fact]
+        public void A_pull_the_server_refuses_gives_the_crank_back()
+        {
+            MegaLuckySlot2SubView view = Open<MegaLuckySlot2SubView>("MegaLuckyMachine2");
+            game.Server.FailNext("megaluckymachine2/spin", 403);
+            StoreJobTests.Tap(game, view.spinButton);
+            Assert.True(game.RunUntil(() => view.spinButton.IsEnabled && !view.GetComponent<MegaLuckySlot2SpinController>().IsSpinning()), "the crank was not given back");
+        }
+
+        [Fact]
         public void Without_tickets_a_pull_sends_no_spin_and_opens_the_help_dialog()
         {
             MegaLuckySlotSubView view = Open<MegaLuckySlotSubView>("MegaLuckyMachine");
