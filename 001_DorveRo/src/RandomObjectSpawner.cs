@@ -30,13 +30,8 @@ public class RandomObjectSpawner : MonoBehaviour {
 	private int numberOfParticleSystems;
 	private float timeIncrement = 0 ;
 
-	/// <summary>
-	/// Runs on every enable, also in edit mode. Each call attaches another copy of every particle
-	/// system to each spawnable object.
-	/// </summary>
 	private void OnEnable () {
 		
-		addParticles() ;
 		// The timer is started only when coming from the disabled state.
 		if(disabled)
 			StartCoroutine(spawnTimer());
@@ -110,6 +105,11 @@ public class RandomObjectSpawner : MonoBehaviour {
 		spawnObjectIndex = Random.Range (0, objectsToSpawn.Length);
 		GameObject spawningObject = objectsToSpawn[spawnObjectIndex];
 		GameObject spawnedObject = Instantiate (spawningObject) as GameObject;
+		for(int i = 0; i < particleSystemsAttachedToObjects.Length ; i++){
+			GameObject spawnedParticleSystem = Instantiate(particleSystemsAttachedToObjects[i]) as GameObject;
+			spawnedParticleSystem.transform.parent = spawnedObject.transform;
+			spawnedParticleSystem.transform.localPosition = Vector3.zero;
+		}
 		Renderer[] spawnedObjectRenderers = spawnedObject.GetComponentsInChildren<Renderer>();
 		//スポーンしたオブジェクトのレンダラー設定
 
