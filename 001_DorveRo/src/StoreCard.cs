@@ -41,13 +41,9 @@ public class StoreCard : MonoBehaviour
 		m_totalChipsTextTranslator = DynamicTranslate.Add(childGameObjectByName, "STORE_CHIPS_TOTAL", new Dictionary<string, string> { { "{0}", "0" } });
 	}
 
-	/// <summary>
-	/// Compares activeInHierarchy, so under an inactive parent SetActive is called again even when
-	/// the object is already active.
-	/// </summary>
 	public void SetBonusLoyaltyVisible(bool isVisible)
 	{
-		if (m_bonusLoyalty.gameObject.activeInHierarchy != isVisible)
+		if (m_bonusLoyalty.gameObject.activeSelf != isVisible)
 		{
 			m_bonusLoyalty.gameObject.SetActive(isVisible);
 		}
@@ -60,7 +56,7 @@ public class StoreCard : MonoBehaviour
 
 	public void SetCornerSnipeBannerVisible(bool isVisible)
 	{
-		if (m_cornerSnipeBanner.gameObject.activeInHierarchy != isVisible)
+		if (m_cornerSnipeBanner.gameObject.activeSelf != isVisible)
 		{
 			m_cornerSnipeBanner.gameObject.SetActive(isVisible);
 		}
@@ -73,7 +69,7 @@ public class StoreCard : MonoBehaviour
 
 	public void SetVipBannerVisible(bool isVisible)
 	{
-		if (m_vipBanner.gameObject.activeInHierarchy != isVisible)
+		if (m_vipBanner.gameObject.activeSelf != isVisible)
 		{
 			m_vipBanner.gameObject.SetActive(isVisible);
 		}
@@ -94,7 +90,7 @@ public class StoreCard : MonoBehaviour
 
 	public void SetCardBurstVisible(bool isVisible)
 	{
-		if (m_cardBurst.gameObject.activeInHierarchy != isVisible)
+		if (m_cardBurst.gameObject.activeSelf != isVisible)
 		{
 			m_cardBurst.gameObject.SetActive(isVisible);
 		}
@@ -121,7 +117,7 @@ public class StoreCard : MonoBehaviour
 
 	public void SetBonusChipTextVisible(bool isVisible)
 	{
-		if (m_baseChipsTextGameObject.activeInHierarchy != isVisible)
+		if (m_baseChipsTextGameObject.activeSelf != isVisible)
 		{
 			m_baseChipsTextGameObject.SetActive(isVisible);
 		}
