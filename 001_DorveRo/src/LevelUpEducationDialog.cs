@@ -205,9 +205,7 @@ public class LevelUpEducationDialog : Dialog
 
 	public void SetLoyaltyAwardVisible(bool isVisible)
 	{
-		// Compares with activeInHierarchy, so with an inactive parent this calls SetActive even
-		// when the object's own flag already matches.
-		if (loyaltyAwardObject.activeInHierarchy != isVisible)
+		if (loyaltyAwardObject.activeSelf != isVisible)
 		{
 			loyaltyAwardObject.SetActive(isVisible);
 		}
@@ -226,7 +224,7 @@ public class LevelUpEducationDialog : Dialog
 
 	public void SetTokenAwardVisible(bool isVisible)
 	{
-		if (tokenAwardObject.activeInHierarchy != isVisible)
+		if (tokenAwardObject.activeSelf != isVisible)
 		{
 			tokenAwardObject.SetActive(isVisible);
 		}
@@ -255,7 +253,7 @@ public class LevelUpEducationDialog : Dialog
 
 	public void SetChipAwardVisible(bool isVisible)
 	{
-		if (chipAwardObject.activeInHierarchy != isVisible)
+		if (chipAwardObject.activeSelf != isVisible)
 		{
 			chipAwardObject.SetActive(isVisible);
 		}
