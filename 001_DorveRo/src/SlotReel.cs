@@ -387,8 +387,6 @@ public class SlotReel : MonoBehaviour
     /// </summary>
     public virtual IEnumerator StopSpin(int[] visibleSymbolIndices, Action<int, List<int>, float> ReelStop)
     {
-        normalSpinning = false;
-
         // StopSpin may be called before the Spin coroutine has begun. Waiting here keeps the stop
         // loop from running before SpinReel sets normalSpinning, which would otherwise keep
         // spinning after the stop.
@@ -396,6 +394,7 @@ public class SlotReel : MonoBehaviour
         {
             yield return null;
         }
+        normalSpinning = false;
 
         yield return StartCoroutine(FinishSpinToVisibleIndices(visibleSymbolIndices, ReelStop));
     }
