@@ -19,16 +19,15 @@ public class GiantSlotReel: SlotReel
 
 	public override IEnumerator StopSpin(int[] visibleSymbolIndices, System.Action<int, List<int>, float> ReelStop)
 	{
-		normalSpinning = false;
-
 		// Waits for isSpinning before finishing, so a stop cannot run before Spin has set up the
 		// reel.
-		StopCoroutine(SpinReelIE);
-
 		while (!isSpinning)
 		{
 			yield return null;
 		}
+
+		normalSpinning = false;
+		StopCoroutine(SpinReelIE);
 
 		yield return StartCoroutine(FinishSpinToVisibleIndices(visibleSymbolIndices, ReelStop));
 	}
