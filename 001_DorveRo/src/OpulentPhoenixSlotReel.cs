@@ -183,9 +183,9 @@ public class OpulentPhoenixSlotReel : SlotReel
 	
 	public IEnumerator StopSpin(int[] visibleSymbolindices, int[] auxSymbolInfo, System.Action<int,List<int>,float> ReelStop)
 	{
-		normalSpinning = false;
-		
         while(!isSpinning) yield return null;
+
+		normalSpinning = false;
 
         yield return FinishSpinToVisibleIndices(visibleSymbolindices, auxSymbolInfo, ReelStop);
 	}
