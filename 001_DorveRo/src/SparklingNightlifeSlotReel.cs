@@ -157,14 +157,13 @@ public class SparklingNightlifeSlotReel : SlotReel
 
     public IEnumerator StopSpin(int[] visibleSymbolIndices, Action<int, List<int>, float> ReelStop, bool immediately, bool putSymbolsInFront, bool nonVisibleSymbolsShouldUseAdjacentSymbol)
     {
-        normalSpinning = false;
-
         // This waits until the reel reports it is spinning, unless the stop is immediate, so a
         // normal stop never runs before the spin has begun.
         while ((!isSpinning) && (!immediately))
         {
             yield return null;
         }
+        normalSpinning = false;
 
         yield return FinishSpinToVisibleIndices(visibleSymbolIndices, ReelStop, immediately, putSymbolsInFront, nonVisibleSymbolsShouldUseAdjacentSymbol);
     }
