@@ -64,6 +64,20 @@ namespace DorveRo.Tests.Bonus
         }
     
         [Fact]
+        public void A_code_of_the_minimum_four_characters_is_redeemed()
+        {
+            lobby.Server.State.Coupons["GIFT"] = 5000;
+            lobby.TapSideMenu("CouponButton");
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog is MobileCouponDialog));
+            Dialog dialog = DialogManager.GetInstance().activeDialog;
+            PlayerLoop.RunFrames(2);
+            dialog.GetComponentInChildren<InputTextfield>().Text = "GIFT";
+            MetaJobs.StoreJobTests.Tap(lobby, Home.Button(dialog, "NP-redeemBtn"));   // by a finger, which a disabled Redeem ignores
+            Assert.True(lobby.RunUntil(() => DialogManager.GetInstance().activeDialog is CouponRedeemedSuccessfullyDialog), "the code was not redeemed");
+            Assert.Contains("GIFT", lobby.Player.RedeemedCoupons);
+        }
+
+        [Fact]
         public void A_malformed_code_is_refused_by_the_client_and_the_fifth_failure_locks_the_coupon_dialog()
         {
             Dialog error = Redeem("FREE-CHIPS");
