@@ -10,12 +10,13 @@ namespace DorveRo.Social
         public int Count { get; private set; }
 
         /// <summary>
-        /// Get returns the last character's node, whether or not values end there.
+        /// Get returns the last character's node, whether or not values end there, so a key is
+        /// contained only where values end.
         /// </summary>
         public bool Contains(string key)
         {
             var item = Get(root, key);
-            return !(item == null);
+            return !(item == null) && item.val != null;
         }
 
         public IEnumerable<string> Keys
@@ -196,7 +197,7 @@ namespace DorveRo.Social
             var parentNode = root;
             while (parentNode != null)
             {
-                compareResult = string.Compare(keyToSearch, parentNode.c.ToString(), StringComparison.CurrentCultureIgnoreCase);
+                compareResult = string.CompareOrdinal(keyToSearch, parentNode.c.ToString());
                 if (compareResult < 0)
                 {
                     parentNode = parentNode.left;
