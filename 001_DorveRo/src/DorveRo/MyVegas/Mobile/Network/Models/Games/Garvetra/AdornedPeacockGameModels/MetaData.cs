@@ -26,7 +26,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockGam
       switch(bonusGameType)
       {
         case "BalanceOfFortune":
-          // If BalanceState was never parsed, this throws. Only FromDictionary sets it.
+          // FromDictionary and the game-to-launch constructor set BalanceState.
           metaData.GameToLaunch = metaData.BalanceState.Type;
           break;
         
@@ -92,6 +92,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockGam
 
       // The game name from config overrides the gameToLaunch passed to the base constructor.
       GameToLaunch = ConfigManager.Config.GetGameName ("AdornedPeacock",CommonGameTypes.Slots);
+      this.BalanceState = new AdornedPeacockBonusModels.State("AdornedPeacock_BalanceOfFortunes", new Dictionary<string, object>());
       // Registration must come before CheckBonusGame, because ActivateAndInitBonus reads the
       // metadata back from GameManager.
       GameManager.GetInstance().SetMetaData(this);
