@@ -112,6 +112,7 @@ new List<int> {1,2,1,0,1},
             SlotsState = slotsState;
 
             GameToLaunch = ConfigManager.Config.GetGameName("LionFestivalProgressive", CommonConfig.CommonGameTypes.Slots);
+            BalanceState = new LionFestivalProgressiveBonusModels.State("LionFestivalProgressive_BalanceOfFortunes", new Dictionary<string, object>());
 
             GameManager.GetInstance().SetMetaData(this);
             SlotsState.CheckBonusGame(BonusModelUpdater.ActivateAndInitBonus);
