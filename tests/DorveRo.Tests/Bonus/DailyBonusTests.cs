@@ -38,6 +38,21 @@ namespace DorveRo.Tests.Bonus
         }
 
         [Fact]
+        public void The_rundown_after_the_spin_totals_the_wheels_prize_and_the_days_in_a_row_bonus()
+        {
+            SpinButton spin = null;
+            Assert.True(lobby.RunUntil(() => Home.Screen is DailyBonusSubView && (spin = Home.Screen.GetComponentInChildren<SpinButton>()) != null && spin.IsEnabled));
+            var view = (DailyBonusSubView)Home.Screen;
+            GameServer.DailyWheelResult result = lobby.Player.UnclaimedDailyBonus;
+            Home.Press(spin);
+
+            // The tally counts the days-in-a-row bonus onto the wheel's prize in the rundown's total.
+            var total = (tk2dTextMesh)SlotJobs.SlotGame.Field(view, "TotalText").GetValue(view);
+            string expected = (result.Value + result.DaysInARowValue).ToString("#,##0");
+            Assert.True(lobby.RunUntil(() => total.text == expected), "the total shows " + total.text + ", not " + expected);
+        }
+
+        [Fact]
         public void A_wheel_spun_but_not_claimed_before_the_game_quit_is_claimed_through_the_recovery_dialog_after_the_restart()
         {
             Assert.True(lobby.RunUntil(() => lobby.Player.UnclaimedDailyBonus != null));   // the start spun it
