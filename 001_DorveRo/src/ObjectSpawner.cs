@@ -187,12 +187,7 @@ public class ObjectSpawner : MonoBehaviour {
 		GameObject obj = objectsToSpawn[spawnObjectIndex];
 
 		GameObject spawnedObj = Instantiate(obj) as GameObject;
-		for(int i = 0; i < attachedObjects.Length; i++)
-		{
-			GameObject attachedObj = Instantiate(attachedObjects[i]) as GameObject;
-			attachedObj.transform.parent = spawnedObj.transform;
-			attachedObj.transform.localPosition = Vector3.zero;
-		}
+		addParticles(spawnedObj);
 		spawnedObjects.Add(spawnedObj);
 
 		// A Rigidbody is added when missing, so the physics settings below always have one to set.
@@ -463,20 +458,16 @@ public class ObjectSpawner : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Attached objects are placed on the spawnable objects themselves, so every later spawn
-	/// carries them.
+	/// Attached objects are placed on each spawned instance, as a prefab asset's transform takes
+	/// no children.
 	/// </summary>
-	public void addParticles()
+	public void addParticles(GameObject spawnedObj)
 	{		
 		for(int i = 0; i < attachedObjects.Length; i++)
 		{
-			foreach(GameObject g in objectsToSpawn)
-			{
-				GameObject attachedObj = Instantiate(attachedObjects[i]) as GameObject;
-				attachedObj.transform.parent = g.transform;
-				attachedObj.transform.localPosition = Vector3.zero;
-
-			}
+			GameObject attachedObj = Instantiate(attachedObjects[i]) as GameObject;
+			attachedObj.transform.parent = spawnedObj.transform;
+			attachedObj.transform.localPosition = Vector3.zero;
 		}		
 	}
 	

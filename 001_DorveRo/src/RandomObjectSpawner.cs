@@ -105,11 +105,7 @@ public class RandomObjectSpawner : MonoBehaviour {
 		spawnObjectIndex = Random.Range (0, objectsToSpawn.Length);
 		GameObject spawningObject = objectsToSpawn[spawnObjectIndex];
 		GameObject spawnedObject = Instantiate (spawningObject) as GameObject;
-		for(int i = 0; i < particleSystemsAttachedToObjects.Length ; i++){
-			GameObject spawnedParticleSystem = Instantiate(particleSystemsAttachedToObjects[i]) as GameObject;
-			spawnedParticleSystem.transform.parent = spawnedObject.transform;
-			spawnedParticleSystem.transform.localPosition = Vector3.zero;
-		}
+		addParticles(spawnedObject);
 		Renderer[] spawnedObjectRenderers = spawnedObject.GetComponentsInChildren<Renderer>();
 		//スポーンしたオブジェクトのレンダラー設定
 
@@ -166,17 +162,14 @@ public class RandomObjectSpawner : MonoBehaviour {
 				
 	}
 		
-	public void addParticles(){
+	public void addParticles(GameObject spawnedObject){
 
 		numberOfParticleSystems = particleSystemsAttachedToObjects.Length ;
 
 		for(int i = 0; i < numberOfParticleSystems ; i++){
-			foreach(GameObject spawnableObjects in objectsToSpawn){
-				
-				GameObject spawnedParticleSystem = Instantiate(particleSystemsAttachedToObjects[i]) as GameObject;
-				spawnedParticleSystem.transform.parent = spawnableObjects.transform;
-				spawnedParticleSystem.transform.localPosition = Vector3.zero;
-			}
+			GameObject spawnedParticleSystem = Instantiate(particleSystemsAttachedToObjects[i]) as GameObject;
+			spawnedParticleSystem.transform.parent = spawnedObject.transform;
+			spawnedParticleSystem.transform.localPosition = Vector3.zero;
 		}
 	}
 }
