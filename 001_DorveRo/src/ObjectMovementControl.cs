@@ -93,38 +93,27 @@ public class ObjectMovementControl : MonoBehaviour {
 		{
 			yield return StartCoroutine(moveObj(movementDuration1, obj, startLocation1, targetLocation1));
 			startLocation2 = obj.transform.localPosition;
-			// These pauses follow TimeManager's delta when ignorePause is set, otherwise scaled
-			// game time.
-			yield return StartCoroutine(waitFor(timeBetweenMovement1));
+			// These pauses follow real time when ignorePause is set, otherwise scaled game time.
+			yield return waitFor(timeBetweenMovement1);
 			yield return StartCoroutine(moveObj(movementDuration2, obj, startLocation2, targetLocation2));
 			startLocation3 = obj.transform.localPosition;
-			yield return StartCoroutine(waitFor(timeBetweenMovement2));
+			yield return waitFor(timeBetweenMovement2);
 			yield return StartCoroutine(moveObj(movementDuration3, obj, startLocation3, targetLocation3));
 			startLocation4 = obj.transform.localPosition;
-			yield return StartCoroutine(waitFor(timeBetweenMovement3));
+			yield return waitFor(timeBetweenMovement3);
 			yield return StartCoroutine(moveObj(movementDuration4, obj, startLocation4, targetLocation4));
 			startLocation5 = obj.transform.localPosition;
-			yield return StartCoroutine(waitFor(timeBetweenMovement4));
+			yield return waitFor(timeBetweenMovement4);
 			yield return StartCoroutine(moveObj(movementDuration5, obj, startLocation5, targetLocation5));
 			startLocation1 = obj.transform.localPosition;
-			yield return StartCoroutine(waitFor(timeBetweenLoops));
+			yield return waitFor(timeBetweenLoops);
 		}
 		while(loop);
 	}
 
-	private IEnumerator waitFor(float seconds)
+	private object waitFor(float seconds)
 	{
-		if(!ignorePause)
-		{
-			yield return new WaitForSeconds(seconds);
-			yield break;
-		}
-		float waited = 0;
-		while(waited < seconds)
-		{
-			waited += TimeManager.GetInstance().DeltaTime;
-			yield return null;
-		}
+		return ignorePause ? (object)TimeManager.GetInstance().WaitForSecondsRealTime(seconds) : new WaitForSeconds(seconds);
 	}
 
 	/// <summary>

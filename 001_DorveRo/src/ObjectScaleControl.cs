@@ -92,38 +92,27 @@ public class ObjectScaleControl : MonoBehaviour {
 		{
 			yield return StartCoroutine(scaleObj(scalingDuration1, obj, startScale1, targetScale1));
 			startScale2 = obj.transform.localScale;
-			// These pauses follow TimeManager's delta when ignorePause is set, otherwise scaled
-			// game time.
-			yield return StartCoroutine(waitFor(timeBetweenScaling1));
+			// These pauses follow real time when ignorePause is set, otherwise scaled game time.
+			yield return waitFor(timeBetweenScaling1);
 			yield return StartCoroutine(scaleObj(scalingDuration2, obj, startScale2, targetScale2));
 			startScale3 = obj.transform.localScale;
-			yield return StartCoroutine(waitFor(timeBetweenScaling2));
+			yield return waitFor(timeBetweenScaling2);
 			yield return StartCoroutine(scaleObj(scalingDuration3, obj, startScale3, targetScale3));
 			startScale4 = obj.transform.localScale;
-			yield return StartCoroutine(waitFor(timeBetweenScaling3));
+			yield return waitFor(timeBetweenScaling3);
 			yield return StartCoroutine(scaleObj(scalingDuration4, obj, startScale4, targetScale4));
 			startScale5 = obj.transform.localScale;
-			yield return StartCoroutine(waitFor(timeBetweenScaling4));
+			yield return waitFor(timeBetweenScaling4);
 			yield return StartCoroutine(scaleObj(scalingDuration5, obj, startScale5, targetScale5));
 			startScale1 = obj.transform.localScale;
-			yield return StartCoroutine(waitFor(timeBetweenLoops));
+			yield return waitFor(timeBetweenLoops);
 		}
 		while(loop);
 	}
 
-	private IEnumerator waitFor(float seconds)
+	private object waitFor(float seconds)
 	{
-		if(!ignorePause)
-		{
-			yield return new WaitForSeconds(seconds);
-			yield break;
-		}
-		float waited = 0;
-		while(waited < seconds)
-		{
-			waited += TimeManager.GetInstance().DeltaTime;
-			yield return null;
-		}
+		return ignorePause ? (object)TimeManager.GetInstance().WaitForSecondsRealTime(seconds) : new WaitForSeconds(seconds);
 	}
 
 	/// <summary>
