@@ -49,16 +49,13 @@ public class Go : MonoBehaviour
         return _tweens.Remove(tween);
     }
 
-    /// <summary>Destroys and takes out every tween of target.</summary>
+    /// <summary>Destroys every tween of target (destroy takes it out of Go).</summary>
     public static void killAllTweensWithTarget(object target)
     {
         foreach (AbstractGoTween tween in _tweens.ToArray())
         {
             if (tween is GoTween goTween && goTween.target == target)
-            {
                 tween.destroy();
-                _tweens.Remove(tween);
-            }
         }
     }
 

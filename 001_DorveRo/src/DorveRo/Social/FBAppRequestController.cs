@@ -244,7 +244,7 @@ namespace DorveRo.Social
 						}
 
 						if (newRequest.RequestData.RequestType == FBRequestData.FBAppRequestType.gift
-							&& !this.giftRequests.Any(r => r.RequestId.ToString() == newRequest.RequestId.ToString()))
+							&& !this.giftRequests.Any(r => r.RequestId == newRequest.RequestId))
 						{
 							this.giftRequests.Add(newRequest);
 						}
