@@ -755,6 +755,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
             int paylineIndex = (int)spinResult.PLW[plwIndex + 0];
             long paylinePayout = (long)spinResult.PLW[plwIndex + 1];
             int mask = (int)spinResult.PLW[plwIndex + 2];
+            int paylineMask = mask;
 
             var slotsPaylines = GameManager.GetInstance().GetMetaData().GetSlotPaylines();
 
@@ -766,8 +767,8 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
                     for (int i = 0; i < payLineYValues.Count; i++)
                     {
                         // Subtracting 1 before halving only clears the low bit that integer
-                        // division already drops; the mask reaches zero after the loop and that
-                        // zero is what DrawPayline receives.
+                        // division already drops; the mask reaches zero after the loop, so
+                        // DrawPayline receives the unshifted copy.
                         if (mask % 2 == 1)
                         {
                             GameObject symbolObj = SlotReels[i].getSymbolByLocation(payLineYValues[i]).GetComponent<SlotSymbolController>().GetActiveSymbol();
@@ -777,7 +778,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
                         }
                         mask = mask / 2;
                     }
-                    yield return coroutainer.StartCoroutine(DrawPayline(spinResult.TotalPayout, paylineIndex, paylinePayout, mask, spinResult));
+                    yield return coroutainer.StartCoroutine(DrawPayline(spinResult.TotalPayout, paylineIndex, paylinePayout, paylineMask, spinResult));
                 }
                 yield return new WaitForSeconds(2f);
             }
