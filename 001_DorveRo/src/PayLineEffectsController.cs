@@ -9,6 +9,7 @@ using System.Collections.Generic;
 public class PayLineEffectsController : EffectsControllerBase {
 	private float highlightDepthOffset = -80;
 	private float nonHighlightDepth;
+	private Dictionary<GameObject, float> nonHighlightDepths = new Dictionary<GameObject, float>();
 	private List<GameObject> highlightedObjs;
 	private List<GameObject> boxObjs;
 	private GameObject paylineMask;
@@ -92,9 +93,12 @@ public class PayLineEffectsController : EffectsControllerBase {
 		
 		ActiveWhenHighlit(objToHighLight, true, suit);
 		highlightedObjs.Add(objToHighLight);
-		// Only the last symbol's depth is kept; DisableAllHighlights puts every symbol back to
-		// that one value.
-		nonHighlightDepth = objToHighLight.transform.localPosition.z;
+		// Each symbol's original depth is kept once; DisableAllHighlights puts each symbol back to
+		// its own value.
+		if (!nonHighlightDepths.ContainsKey(objToHighLight)) {
+			nonHighlightDepths[objToHighLight] = objToHighLight.transform.localPosition.z;
+		}
+		nonHighlightDepth = nonHighlightDepths[objToHighLight];
 		// Shared depth for the blocking panel: one unit behind the latest highlighted symbol.
 		blockingPanelDepth = objToHighLight.transform.position.z - 1;
 		objToHighLight.transform.localPosition = 
@@ -172,13 +176,15 @@ public class PayLineEffectsController : EffectsControllerBase {
 		if (highlightedObjs != null) {
 			foreach (GameObject go in highlightedObjs) {
 				if (go != null) {
+					float depth = nonHighlightDepths.ContainsKey(go) ? nonHighlightDepths[go] : nonHighlightDepth;
 					go.transform.localPosition = new Vector3(go.transform.localPosition.x, 
-						go.transform.localPosition.y, nonHighlightDepth);
+						go.transform.localPosition.y, depth);
 					ActiveWhenHighlit(go, false);
 				}
 			}
 			highlightedObjs.Clear();
 		}
+		nonHighlightDepths.Clear();
 		if (boxObjs != null) {
 			foreach (GameObject go in boxObjs) {
 				if (go != null) {
