@@ -52,6 +52,7 @@ public class PinchZoom
         ViewAnchors = viewAnchors;
 
         centerPoint = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+        GameObject.Destroy(centerPoint);
         // The reassignment replaces the sphere as the pivot; only this empty object is scaled and
         // moved.
         centerPoint = new GameObject("CenterPoint");
