@@ -75,9 +75,8 @@ public class Pinwheel : MonoBehaviour
         
         // Spring pull: velocity gains (target - speed) * springK each second.
         velocity += (targetSpeed - temp) * springK * Time.deltaTime;
-        // Drag * deltaTime of 1 or more zeroes or flips velocity, so large drags rely on small
-        // frames.
-        velocity *= 1 - (drag * Time.deltaTime);
+        // Drag * deltaTime of 1 or more zeroes velocity for that frame.
+        velocity *= Mathf.Max(0f, 1 - (drag * Time.deltaTime));
         
         // speed is held to [minSpeed, maxSpeed], so an outside target counts as reached at the
         // nearest bound.
