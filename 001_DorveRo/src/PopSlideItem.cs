@@ -234,7 +234,7 @@ public class PopSlideItem : MonoBehaviour {
             slider.SetSlideable(false);
             // Ending the drag keeps further drag events from reaching this in the same gesture.
             slider.ForceEndDrag();
-            StartCoroutine(coOpen());
+            StartCoroutine("coOpen");
         }
     }
 
@@ -274,7 +274,7 @@ public class PopSlideItem : MonoBehaviour {
 
         state = State.CLOSED;
 
-        if (lockWhenClosed)
+        if (lockWhenClosed && isLocked)
         {
             slider.SetSlideable(false);
         }
@@ -308,8 +308,7 @@ public class PopSlideItem : MonoBehaviour {
             case State.CLOSING:
                 break;
             case State.OPENING:
-                // StopCoroutine by name does not stop coOpen here, since it was started from an
-                // IEnumerator.
+                // StopCoroutine by name stops coOpen here, since it was started by name.
                 StopCoroutine("coOpen");                
                 StartCoroutine(coClose(false));
                 break;
@@ -369,14 +368,14 @@ public class PopSlideItem : MonoBehaviour {
         case State.OPEN:
             slider.SetSlideable(true);
             break;
-        // A panel still closing restarts its close with locking, even though it was just unlocked.
+        // A panel still closing restarts its close without locking, since it was just unlocked.
         case State.CLOSING:
             if (CloseE != null)
             {
                 StopCoroutine(CloseE);
                 CloseE = null;
             }
-            CloseE = coClose(true);
+            CloseE = coClose(false);
             StartCoroutine(CloseE);
             break;
         }
