@@ -151,9 +151,10 @@ public class ProgressBarController : MonoBehaviour
             }
             else
             {
+                bool wasActive = gradientController.gameObject.activeSelf;
                 gradientController.gameObject.SetActive( true );
                 gradientController.SetGradient( GradientController.Direction.TopToBottom, newColorTop, newColorBottom, false );
-                gradientController.gameObject.SetActive( false );
+                gradientController.gameObject.SetActive( wasActive );
             }
         }
         if ( leftEndCap != null )
@@ -168,9 +169,10 @@ public class ProgressBarController : MonoBehaviour
                 }
                 else
                 {
+                    bool wasActive = gradientController.gameObject.activeSelf;
                     gradientController.gameObject.SetActive( true );
                     gradientController.SetGradient( GradientController.Direction.TopToBottom, newColorTop, newColorBottom, false );
-                    gradientController.gameObject.SetActive( false );
+                    gradientController.gameObject.SetActive( wasActive );
                 }
             }
         }
@@ -184,9 +186,10 @@ public class ProgressBarController : MonoBehaviour
             }
             else
             {
+                bool wasActive = gradientController.gameObject.activeSelf;
                 gradientController.gameObject.SetActive( true );
                 gradientController.SetGradient( GradientController.Direction.TopToBottom, newColorTop, newColorBottom, false );
-                gradientController.gameObject.SetActive( false );
+                gradientController.gameObject.SetActive( wasActive );
             }
         }
     }
@@ -408,7 +411,7 @@ public class ProgressBarController : MonoBehaviour
             {
                 // The clip width runs from 0 down to -0.5 as progress goes from the right cutoff
                 // to 1. A negative width starting at 0.5 reveals the cap's right half.
-                currentEndCapProgressPercentage = ( ( progress - rightEndCapCutoffPercentage ) / leftEndCapCutoffPercentage ) * -0.5f;
+                currentEndCapProgressPercentage = ( ( progress - rightEndCapCutoffPercentage ) / ( 1f - rightEndCapCutoffPercentage ) ) * -0.5f;
             }
             else
             {
