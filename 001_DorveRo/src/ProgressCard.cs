@@ -235,7 +235,9 @@ public abstract class ProgressCard : MenuCardV2 {
     protected virtual void ConfigureCardDownloadRequired() {
         if (!IsDestroyed() && status != Status.CARD_DOWNLOADING) {
             SetLocked(false);
-            progressPanel.SetActive(false);
+            if (progressPanel != null) {
+                progressPanel.SetActive(false);
+            }
             SetSnipeInfo("GAME", "LOADING", string.Empty);
             if (status != Status.CARD_DOWNLOAD_REQUIRED) {
                 status = Status.CARD_DOWNLOAD_REQUIRED;
@@ -248,7 +250,9 @@ public abstract class ProgressCard : MenuCardV2 {
         if (!IsDestroyed()) {
             SetLocked(false);
             tk2dTextMeshUtils.SetText(progressText, string.Empty);
-            progressPanel.SetActive(true);
+            if (progressPanel != null) {
+                progressPanel.SetActive(true);
+            }
             SetSnipeInfo(string.Empty, string.Empty, "Snipe_Load");
             status = Status.CARD_DOWNLOADING;
             // Stopped first so repeated calls never leave two monitors running for the same
@@ -261,7 +265,9 @@ public abstract class ProgressCard : MenuCardV2 {
     protected virtual void ConfigureCardDownloadFailed() {
         if (!IsDestroyed()) {
             SetLocked(false);
-            progressPanel.SetActive(false);
+            if (progressPanel != null) {
+                progressPanel.SetActive(false);
+            }
             SetSnipeInfo("LOAD FAILED", "TRY AGAIN", "Snipe_Load");
             // A failed load falls back to the required state, which keeps the card clickable so a
             // tap retries through StartDownload.
