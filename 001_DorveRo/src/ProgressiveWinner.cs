@@ -67,7 +67,7 @@ public class ProgressiveWinner : MonoBehaviour{
   public virtual void SetName(string name)
   {
     tk2dTextMesh text = GameObjectUtils.GetChildGameObjectByName(gameObject, "Name").GetComponent<tk2dTextMesh>();
-    tk2dTextMeshUtils.SetText(text, string.Empty);
+    tk2dTextMeshUtils.SetText(text, name);
   }
 
   public virtual void SetFacebookUserInfo(IFacebookUser user)
