@@ -54,8 +54,8 @@ public class PromoBanner : MonoBehaviour
 
 	/// <summary>
 	/// Each child view is looked up by name and may be absent, so every view field can stay null
-	/// and later code checks before use. Event handlers are subscribed here and are not removed
-	/// anywhere in this class.
+	/// and later code checks before use. Event handlers are subscribed here and are removed
+	/// in OnDestroy.
 	/// </summary>
 	void Awake()
 	{		
@@ -128,6 +128,15 @@ public class PromoBanner : MonoBehaviour
 		// slides back to it.
 		showingPosition = new Vector3(0.0f, -230.0f, -100);
 		visiblePosition = new Vector3(0.0f, 44.0f, -100);
+	}
+
+	void OnDestroy()
+	{
+		EventManager.IapProductsRecieved -= this.ConfigureStoreView;
+		EventManager.SetIAPValuePercentage -= this.OnSetIAPValueText;
+		EventManager.SetJackpotValue -= this.OnSetJackpotValueText;
+		EventManager.LockView -= this.OnLockView;
+		EventManager.UnlockView -= this.OnUnlockView;
 	}
 
 	private void OnLockView(bool shouldLockBackButton)
