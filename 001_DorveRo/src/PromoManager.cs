@@ -230,9 +230,11 @@ public class PromoManager : Manager
 		languageXmlBytes);
 		
 		XmlReader reader = XmlReader.Create(stream);
+		bool alreadyOnNextNode = false;
 		
-		while (reader.Read())
+		while (alreadyOnNextNode || reader.Read())
 		{
+			alreadyOnNextNode = false;
 			if (reader.NodeType == XmlNodeType.Element && reader.Name == "entry")
 			{
 				string entryTag = reader.GetAttribute("name");
@@ -240,8 +242,9 @@ public class PromoManager : Manager
 				if (entryTag != null)
 				{
 					
-					// Reads past the element, so the next Read continues after this entry.
+					// Reads past the element, leaving the reader on the node after this entry.
 					string entryData = reader.ReadElementContentAsString();
+					alreadyOnNextNode = true;
 					
 					if (entryData != null)
 					{
