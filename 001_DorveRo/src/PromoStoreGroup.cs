@@ -63,7 +63,7 @@ public class PromoStoreGroup : ScriptableObject
 				Transform basePlate = dialog.Find("Body/Base");
 				if (topBG == null) {
 					// Some dialogs have this weird hash.
-					topBG = dialog.Find("NP-backgroundBottom");
+					topBG = dialog.Find("NP-backgroundTop");
 				}
 				if (basePlate == null) {
 					basePlate = dialog.Find("Base");
@@ -201,10 +201,9 @@ public class PromoStoreGroup : ScriptableObject
 			}
 
 			if (effectPlacement != null) {
-				// DestroyImmediate removes the child from the parent at once, so childCount falls
-				// while i rises. With four children, only the ones at 0 and 2 in the original
-				// order are destroyed, and the others stay next to the new effects.
-				for (int i = 0; i < effectPlacement.childCount; i++) {
+				// DestroyImmediate removes the child from the parent at once, so the loop runs
+				// from the last child down and every old effect is destroyed.
+				for (int i = effectPlacement.childCount - 1; i >= 0; i--) {
 					Transform effect = effectPlacement.GetChild(i);
 					GameObject.DestroyImmediate(effect.gameObject);
 				}
@@ -373,8 +372,8 @@ public class PromoStoreGroup : ScriptableObject
 		}
 		
 		if (effectPlacement != null) {
-			// The loop has the same index drift as in apply, so some old effects can survive.
-			for (int i = 0; i < effectPlacement.childCount; i++) {
+			// The loop runs from the last child down, as in apply, so every old effect is removed.
+			for (int i = effectPlacement.childCount - 1; i >= 0; i--) {
 				Transform effect = effectPlacement.GetChild(i);
 				GameObject.DestroyImmediate(effect.gameObject);
 			}
