@@ -181,18 +181,18 @@ public class RatingManager : Manager
             showFrequency = ShowFrequency.None;
         }
 
-        // Versions are compared as strings. Only a build newer than the last rated one opens a
-        // fresh session.
-        if(LastRatedVersion.CompareTo(thisVersion) < 0) //new binary update then reset
+        // Versions are compared part by part as numbers. Only a build newer than the last rated
+        // one opens a fresh session.
+        if(CompareVersions(LastRatedVersion, thisVersion) < 0) //new binary update then reset
         {
             switch(showFrequency)
             {
             case ShowFrequency.OncePerInstall:
-                RatingSessionEnable = LastAskedVersion.CompareTo(thisVersion) < 0;
+                RatingSessionEnable = CompareVersions(LastAskedVersion, thisVersion) < 0;
                 break;
 
             case ShowFrequency.OncePerSession:
-                RatingSessionEnable = LastAskedVersion.CompareTo(thisVersion) < 0;
+                RatingSessionEnable = CompareVersions(LastAskedVersion, thisVersion) < 0;
                 if(!RatingSessionEnable)
                 {
                     // After one Not Now (step 1), OncePerSession gets one more chance on the same
@@ -221,6 +221,25 @@ public class RatingManager : Manager
                 RatingSessionEnable = false;
             }
         }
+    }
+
+    private static int CompareVersions(string a, string b)
+    {
+        string[] pa = (a ?? string.Empty).Split('.');
+        string[] pb = (b ?? string.Empty).Split('.');
+        int count = Math.Max(pa.Length, pb.Length);
+        for(int i = 0; i < count; i++)
+        {
+            string sa = i < pa.Length ? pa[i] : "0";
+            string sb = i < pb.Length ? pb[i] : "0";
+            int na, nb;
+            int result = (int.TryParse(sa, out na) && int.TryParse(sb, out nb)) ? na.CompareTo(nb) : string.CompareOrdinal(sa, sb);
+            if(result != 0)
+            {
+                return result;
+            }
+        }
+        return 0;
     }
 
     public virtual int HoulyPressNeeded
@@ -502,7 +521,7 @@ public class RatingManager : Manager
                     if(interval.Event != null && interval.Event.Equals(x.ToString(), StringComparison.OrdinalIgnoreCase))
                     {
                         RateOnEvent = x;
-                        BaseRecurMinutes = MINUTE_PER_RECURS * interval.Recurs;
+                        BaseRecurMinutes = interval.Recurs == -1 ? -1 : MINUTE_PER_RECURS * interval.Recurs;
                         // Restores the grown interval from the persisted step count.
                         ActualRecurMinutes = BaseRecurMinutes * (int) fibonacciGoldenRatio(RatingStepCount);
                     }
