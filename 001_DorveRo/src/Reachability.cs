@@ -9,7 +9,7 @@ public class Reachability
 	/// </summary>
 	public static bool CanReachInternet()
 	{
-		bool ability = true;
+		bool ability = false;
 
 		if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork || Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork)
 		{
