@@ -150,9 +150,10 @@ public class ReelStrip
             //If StripDataPointer hits null, move it back to tail  
             StripDataPointer = StripData.First;
         }
+        else
+            StripDataPointer = StripDataPointer.Next;
 
-        int symbol = StripDataPointer.Next.Value;
-        StripDataPointer = StripDataPointer.Next;
+        int symbol = StripDataPointer.Value;
         return symbol;
     }
 	
