@@ -93,7 +93,7 @@ public class RemoteLoadManager : Manager
 			
 			foreach(fileLoadInfo i in loadQueue)
 			{
-				if(i.assetPath == assetLocation)
+				if(i.assetId == assetLocation)
 				{
 					foundAssetInLoadList = true;
 				}
@@ -107,7 +107,7 @@ public class RemoteLoadManager : Manager
 				
 				for(int i = 0; i < loadedFiles.Count; ++i)
 				{
-					if(loadedFiles[i].assetPath == assetLocation) loadedIndex = i;
+					if(loadedFiles[i].assetId == assetLocation) loadedIndex = i;
 				}
 				
 				if(loadedIndex != -1)
@@ -156,8 +156,9 @@ public class RemoteLoadManager : Manager
 		}
 		else
 		{
-			// This path exits while the entry is still in loadQueue, so isFileInLoadQueue keeps
-			// returning true for that id.
+			// This path marks the entry failed and removes it from loadQueue, so waiters get null.
+			info.stage = eLoadStage.eFailure;
+			loadQueue.Remove(info);
 			PSLog.LogError ("Could not load file: "+info.assetId, true, false);
 			yield break;
 		}
