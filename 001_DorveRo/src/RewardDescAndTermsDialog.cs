@@ -332,8 +332,12 @@ public class RewardDescAndTermsDialog : Dialog
 		SetMoreInfoText(moreInfoText);
 		SetMoreInfoHyperLink(linkLabel, urlLink);
 		
-		// This assumes Awake has run. Before Awake these fields are null and this line throws,
-		// even though the setters above only store their values.
+		// Before Awake these fields are null, so the setters above only store their values and
+		// Start shows the section later.
+		if (null == m_moreInfoText)
+		{
+			return;
+		}
 		m_moreInfoText.gameObject.SetActive(true);
 		m_moreInfoLink.gameObject.SetActive(true);
 		UpdateSlideAreaLayout();
@@ -512,9 +516,9 @@ public class RewardDescAndTermsDialog : Dialog
 		if (isUnlockedForPlayer)
 		{			
 			m_levelLockInfoObj.SetActive(false);
-			// Enables the button even if the checkbox is not ticked. The next change to the
+			// Enables the button only if the checkbox is ticked. The next change to the
 			// checkbox re-applies ValidateDataInput.
-			m_nextButton.SetButtonEnabled(true);
+			ValidateDataInput();
 			
 			m_acceptTermsObj.SetActive(true);
 		}
