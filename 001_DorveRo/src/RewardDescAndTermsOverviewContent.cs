@@ -118,8 +118,8 @@ public class RewardDescAndTermsOverviewContent : MonoBehaviour
 		
 		// Find out the bottom and top boundary of the slide control. Starting with the origin point of the list collider we calculate its height base on the scaling factor of the game object and half of the size.
 		Vector3 sliderTopPosition = m_parentShellSlider.gameObject.transform.TransformPoint(0.0f, m_parentShellSlider.SliderCollider.center.y + m_parentShellSlider.SliderCollider.size.y / 2.0f, 0.0f);
-		// The visible height is reduced by 100 at the bottom. The comparison below adds 100 back,
-		// so content up to the full collider height does not scroll, but once it does scroll, the
+		// The visible height is reduced by 100 at the bottom. The comparison below and the scroll
+		// range both use the reduced height, so content taller than it scrolls, and the
 		// range is content minus the reduced height. For example, a collider of 400 and content of
 		// 450 give a visible region of 300 and a range of 150.
 		Vector3 sliderBottomPosition = m_parentShellSlider.gameObject.transform.TransformPoint(0.0f, m_parentShellSlider.SliderCollider.center.y - m_parentShellSlider.SliderCollider.size.y / 2.0f + const_SCROLL_BOTTOM_Y_OFFSET, 0.0f);		
@@ -128,7 +128,7 @@ public class RewardDescAndTermsOverviewContent : MonoBehaviour
 		
 		// If the scroll region size is smaller or equal to the visible region of the slider then the slider is not necessary so just disable it.
 		// Otherwise update the slider settings for the new scroll region size, which is the entire body of the text - visible region, set it to slidable.
-		if (scrollingContentScrollRange <= (visibleRegion + const_SCROLL_BOTTOM_Y_OFFSET))
+		if (scrollingContentScrollRange <= visibleRegion)
 		{
 			m_parentShellSlider.SetSlideable(false);
 		}
