@@ -115,13 +115,13 @@ public class RewardPropertyCard : MenuCardDynamic
 
 	protected override IEnumerator coMonitorCardDownload()
 	{
-		// Both callbacks must report success before the card is revealed; a failed download sets
-		// neither flag, so this loop keeps polling and the card is never prepared.
+		// Both downloads must report back before the card is revealed; a failed download still sets
+		// its flag, so the card is prepared without that image.
 		while (!this.bgLoaded || !this.logoLoaded)
 		{
 			yield return new WaitForSeconds(0.25f);
 		}
-		// The placeholder planes are hidden once the real sprites exist.
+		// The placeholder planes are hidden once both downloads have reported back, loaded or failed.
 		this.BGPlane.SetActive(false);
 		this.LogoPlane.SetActive(false);
 		base.StartCoroutine(base.coShowCardLoadedEffects());
@@ -238,6 +238,14 @@ public class RewardPropertyCard : MenuCardDynamic
 	{
 		PSLog.Log("OnRewardPropertyImageFailed: this[" + this + "]", false, false);
 		PSLog.LogError(this, "Error loading property reward image[" + imageUrl + "]: " + error, true, false);
+		if (imageUrl == this.propertyData.PropertyImageUrl)
+		{
+			this.bgLoaded = true;
+		}
+		if (imageUrl == this.propertyData.LogoImageUrl)
+		{
+			this.logoLoaded = true;
+		}
 	}
 
 	public override void Init(string partnerName)
