@@ -734,7 +734,7 @@ public class RewardPurchaseDialogShell : Dialog
 			//check loyalty ( same as for purchase button )
 			if( m_selectedRewardDetails.Value > PlayerProgressManagerBase.GetInstance().loyaltyBalance )
 			{
-				m_clearSelectedRewardCallback( );
+				CallClearSelectedRewardCallback();
 				DialogManager dManager = DialogManager.GetInstance();
 				dManager.ShowDialogInAssetBundle("main", "prefabs/Dialogs/InsufficientLoyaltyDialog");
 			}
@@ -783,7 +783,7 @@ public class RewardPurchaseDialogShell : Dialog
 		if( m_selectedRewardDetails.Value > PlayerProgressManagerBase.GetInstance().loyaltyBalance )
 		{
 			//clear selected
-			m_clearSelectedRewardCallback();
+			CallClearSelectedRewardCallback();
 
 			//insufficient loyalty
 			DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/InsufficientLoyaltyDialog");
