@@ -258,9 +258,9 @@ public class RichesDaikokuProgressiveSlotSubView : SlotsSubView
 
         CurrentSpinController = regular;
 
-        // A saved free-spin state resumes in free-spin mode, and the button shows the remaining
-        // count from the first entry.
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+        // A saved free-spin state with spins remaining resumes in free-spin mode, and the button
+        // shows the remaining count from the first entry.
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
         {
             CurrentSpinController = freespin;
             spinButton.SetTypeText("FREE");
