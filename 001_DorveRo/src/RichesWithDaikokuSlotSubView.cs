@@ -952,8 +952,8 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
                         Total += spinResult.SparklePLW[i + 1];
                     }
 
-                    // Receives whatever mask remains after the bit walk above.
-                    yield return coroutainer.StartCoroutine(DrawPayline(Total, paylineIndex, paylinePayout, mask, spinResult));
+                    // Receives the winning reel mask as read from the result.
+                    yield return coroutainer.StartCoroutine(DrawPayline(Total, paylineIndex, paylinePayout, (int)(spinResult.SparklePLW[plwIndex + 2]), spinResult));
                     yield return new WaitForSeconds(2);
                 }
 
@@ -1039,7 +1039,7 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
                     // drawn.
                     popsicle.SetMessage("Win: " + Util.formatNumber(normalPaylines));
 
-					yield return coroutainer.StartCoroutine(DrawPayline(normalPaylines, paylineIndex, paylinePayout, mask, spinResult));
+					yield return coroutainer.StartCoroutine(DrawPayline(normalPaylines, paylineIndex, paylinePayout, (int)(spinResult.PLW[plwIndex + 2]), spinResult));
                 }
 
                 yield return new WaitForSeconds(2);
