@@ -13,14 +13,15 @@ public class RollUpDownTextField : RollUpTextField
 	
 	public override void SetRollUpTarget(decimal target, bool jumpToValueIfZero = false) {
 			
-		// Captured before currentValue changes, because Update interpolates from this value.
-		startingValue = currentValue;
 		ClearAllClaims();
 		
 		if (jumpToValueIfZero && currentValue == 0) {
 			ForceJumpToValue(target);
 		} else if (rollUpTarget != target) {
 			// New Rollup
+			// Update interpolates from the value shown now, so a roll cut short by a new target
+			// carries on from where it was.
+			startingValue = displayedValue;
 			lerpTime = 0;
 			currentValue = rollUpTarget;
 			rollUpTarget = target;
