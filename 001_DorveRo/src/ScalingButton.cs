@@ -68,7 +68,7 @@ public class ScalingButton : BaseButton
     protected virtual void ScaleButtonUp()
     {
         // Abs keeps a mirrored (negative x) scale from starting the lerp at a negative factor.
-        m_startScale = Math.Abs(transform.localScale.x);
+        m_startScale = Math.Abs(transform.localScale.x / m_defaultScale.x);
         m_endScale = 1.0f;
         // Coroutines cannot run on an inactive object, so in that case the final scale is set at
         // once.
