@@ -82,8 +82,12 @@ public class ScreenUtils
 	{
 		get
 		{
-			// CameraManager.GetInstance() is called here without a null check, unlike in
+			// CameraManager.GetInstance() is null checked here, as in
 			// screenWidth and screenHeight.
+			if(CameraManager.GetInstance() == null)
+			{
+				return 1;
+			}
 			Camera cam = CameraManager.GetInstance().GetMainCamera();
 			
 			if(cam == null)
