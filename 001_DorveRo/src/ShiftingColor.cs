@@ -108,8 +108,9 @@ public class ShiftingColor : MonoBehaviour
 	{
 		adjusting = true;
 		pingpongFlipper = true;
-		// OnDisable stops the coroutines, so restoring the color and the flipper here means the
+		// Stopping the coroutines and restoring the color and the flipper here means the
 		// next enable starts fresh.
+		StopAllCoroutines();
 		mat.SetColor("_TintColor",originalColor);
 	}
 
