@@ -99,6 +99,7 @@ public class ShiftingMotion : MonoBehaviour
 	/// 	OnDisable, re-establish our original starting position
 	void OnDisable()
 	{
+		StopAllCoroutines();
 		adjusting = true;
 		pingpongFlipper = true;
 		obj.transform.localPosition = originalPosition;
