@@ -126,6 +126,7 @@ public class ShiftingRotation : MonoBehaviour
 
 	void OnDisable ()
 	{
+		StopAllCoroutines();
 		adjusting = true;
 		pingpongFlipper = true;
 		// destroy temp offset object when we disable
