@@ -123,6 +123,7 @@ public class ShiftingScale : MonoBehaviour
 
 	void OnDisable()
 	{
+		StopAllCoroutines();
 		adjusting = true;
 		pingpongFlipper = true;
 		// destroy our offset object when we disable
