@@ -202,11 +202,15 @@ public class Slider : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns Vector2.zero when the tracked finger is gone or there are no touches, which is
-    /// always the case with a mouse. Offsets computed from it then equal minus cursorStartPos.
+    /// Returns Vector2.zero when the tracked finger is gone or there are no touches. With a mouse
+    /// it returns the mouse position. Offsets computed from zero equal minus cursorStartPos.
     /// </summary>
     private Vector2 GetCursorPos()
     {
+        if (!Input.multiTouchEnabled)
+        {
+            return colliderCamera.ScreenToWorldPoint(Input.mousePosition);
+        }
         for (int i = 0; i < Input.touchCount; i++)
         {
             Touch cursor = Input.GetTouch(i);
@@ -261,6 +265,11 @@ public class Slider : MonoBehaviour
                 {
                     dragged = true;
                 }
+            }
+
+            if (!dragged && !zoomed && verticalMouseScrollingEnabled && Input.GetAxis("Mouse ScrollWheel") != 0f)
+            {
+                scrolled = true;
             }
         }
 
@@ -375,7 +384,7 @@ public class Slider : MonoBehaviour
             for (int i = 0; i < Input.touchCount; i++)
             {
                 Touch cursor = Input.GetTouch(i);
-                if (cursor.phase == TouchPhase.Ended && cursor.fingerId == fingerId)
+                if ((cursor.phase == TouchPhase.Ended || cursor.phase == TouchPhase.Canceled) && cursor.fingerId == fingerId)
                 {
                     ended = true;
                 }
@@ -794,9 +803,8 @@ public class Slider : MonoBehaviour
             // Unscaled time keeps it running while the game is paused or time-scaled.
             scrollPos += (scrollRate * Time.unscaledDeltaTime);
             SetUIPos(scrollPos);
-            // The end check is made only for positive rates. A negative rate never hits this test
-            // and scrolls until input or a stop call.
-            if (AtBounds(scrollRate.x > 0.0f, scrollRate.y > 0.0f))
+            // The end check is made on every axis that is moving, in either direction.
+            if (AtBounds(scrollRate.x != 0.0f, scrollRate.y != 0.0f))
             {
                 yield break;
             }
