@@ -420,8 +420,8 @@ public class SliderDialog : Dialog
                 }
             }
 
-            // The input check was already done above, so false is passed to the base.
-            base.OnClose(false);
+            // The force flag is passed on so the base honours the same request.
+            base.OnClose(forceIfInputDisabled);
         }
     }
 
