@@ -124,7 +124,7 @@ public class SlotSymbolController : MonoBehaviour
         }
         else if (SubSymbolAllocator != null)
         {
-            SubSymbolAllocator.ShowSubSymbolForLocation(SubSymbols, reelIndex, yPosition, yOffsetProgressive);
+            SubSymbolAllocator.ShowSubSymbolForLocation(SubSymbols, reelIndex, this.yPosition, yOffsetProgressive);
         }
     }
 
