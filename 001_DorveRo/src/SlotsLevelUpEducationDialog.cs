@@ -75,6 +75,7 @@ public class SlotsLevelUpEducationDialog : LevelUpEducationDialog
 		// RefreshGameCard checks for that before touching it.
 		if (gameCardData != null)
 		{
+			gameCard = gameCardObject.GetComponent<ProgressCard>();
 			gameCard.Init(gameCardData);
 			gameCard.DownloadIfRequired();
 		}
