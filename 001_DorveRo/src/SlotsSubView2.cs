@@ -101,6 +101,13 @@ public abstract class SlotsSubView2 : SubViewController
         EventManager.OnLockView(true);
   }
 
+    public override void OnViewWillDisappear()
+    {
+        EventManager.LoyaltyAccumulator -= OnLoyaltyAccumulator;
+        EventManager.PopsicleOpened -= OnPopsicleOpened;
+        base.OnViewWillDisappear();
+    }
+
   protected void AddProgressiveContainerToView()
   {
     GameObject progressive = SlotsMetaControllers.GetInstance().SlotsProgressiveController.getProgressiveContainerGameObject();
