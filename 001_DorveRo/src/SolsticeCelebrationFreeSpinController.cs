@@ -59,6 +59,7 @@ public class SolsticeCelebrationFreeSpinController : MonoBehaviour, ISpinControl
     protected int wrongGameSpinCounter = 0;
 
     private System.Action SkipCoreographyWrapUp;
+    private Coroutine bonusChoreographyRoutine;
     private bool BGMusicOn;
 
     protected static int static_RESUME_AUTOSPIN_COUNT = 0;
@@ -158,12 +159,17 @@ public class SolsticeCelebrationFreeSpinController : MonoBehaviour, ISpinControl
     {
         // Stops every running choreography coroutine, including a pending count-up, before the
         // queued bonus wrap-up runs. The wrap-up is then started fresh, so it is not killed by
-        // this stop.
+        // this stop, and it is waited for before the next request.
         StopAllCoroutines();
+        bonusChoreographyRoutine = null;
         WrapUpSkipChoreography();
         yield return null;
+        if(bonusChoreographyRoutine != null)
+        {
+            yield return bonusChoreographyRoutine;
+        }
 
-        // A skipped retrigger never finishes its count-up, so the count jumps straight to the
+        // The wrap-up waited for above has run the retrigger's count-up; the count is set to the
         // total that HandleBonusResult stored in updatedRemainingFreeSpins.
         if(SubView.Retriggering)
         {
@@ -699,7 +705,7 @@ public class SolsticeCelebrationFreeSpinController : MonoBehaviour, ISpinControl
         // retrigger handling. WrapUpSkipChoreography runs it once and then clears it.
         SkipCoreographyWrapUp = () =>
         {
-            StartCoroutine(BonusChoreography(spinResult));
+            bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
         };
 
         yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
