@@ -160,10 +160,10 @@ public class SoundManager : Manager
 	{
 		if(afterDelay > 0.0f && Time.timeScale > 0.0f)
 		{
-			// WaitForSeconds runs on scaled time, so the delay is divided by timeScale to keep it
-			// in real seconds. Example: 2 s at timeScale 0.5 waits 4 scaled seconds. When
+			// WaitForSeconds runs on scaled time, so the delay is multiplied by timeScale to keep it
+			// in real seconds. Example: 2 s at timeScale 0.5 waits 1 scaled second. When
 			// timeScale is 0 the delay is skipped entirely.
-			yield return new WaitForSeconds(afterDelay / Time.timeScale);
+			yield return new WaitForSeconds(afterDelay * Time.timeScale);
 		}
 		if(fadeInDuration != 0f) {
 			//remember fade value
@@ -184,7 +184,7 @@ public class SoundManager : Manager
 	{
 		if(afterDelay > 0.0f && Time.timeScale > 0.0f)
 		{
-			yield return new WaitForSeconds(afterDelay / Time.timeScale);
+			yield return new WaitForSeconds(afterDelay * Time.timeScale);
 		}
 		if (fadeInDuration != 0f)
 		{
@@ -213,7 +213,7 @@ public class SoundManager : Manager
 		
 		if(afterDelay > 0.0f && Time.timeScale > 0.0f)
 		{
-			yield return new WaitForSeconds(afterDelay / Time.timeScale);
+			yield return new WaitForSeconds(afterDelay * Time.timeScale);
 		}
 		
 		AssetBundleManager.GetAssetFromBundle<AudioClip>(bundleName, musicPath, delegate(AudioClip musicClip)
@@ -503,11 +503,12 @@ public class SoundManager : Manager
 		bool proceed = true;
 		// Looping duplicates are detected by clip name. IsLoopingSoundEffectAlreadyPlaying returns
 		// false while sound is disabled, so this check never blocks then.
-		if(loop == true && effectPath != null && IsLoopingSoundEffectAlreadyPlaying(effectPath))
+		string effectName = effectPath != null ? effectPath.Substring(effectPath.LastIndexOf('/') + 1) : null;
+		if(loop == true && effectName != null && IsLoopingSoundEffectAlreadyPlaying(effectName))
 		{
 			if(replace == true)
 			{
-				StopLoopingSoundEffect(effectPath);
+				StopLoopingSoundEffect(effectName);
 			}
 			else
 			{
