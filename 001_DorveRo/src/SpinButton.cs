@@ -130,14 +130,20 @@ public class SpinButton : SpinButtonBase
             
             // This lerps from the colour reached so far with a growing factor, so the fade speeds
             // up toward the end. At 60 fps it takes about 60 frames to reach lerpVal 1.
-            buttonFillSprite.color = Color.Lerp(buttonFillSprite.color, target, lerpVal);
+            if (buttonFillSprite != null)
+            {
+                buttonFillSprite.color = Color.Lerp(buttonFillSprite.color, target, lerpVal);
+            }
             yield return new WaitForEndOfFrame();
             lerpVal += Time.deltaTime / COLOR_INTERVAL;
         }
 
         // The colour snaps exactly to the target. currentColor only changes here, so during a fade
         // GetColor and checkButtonColor still report the old colour.
-        buttonFillSprite.color = target;
+        if (buttonFillSprite != null)
+        {
+            buttonFillSprite.color = target;
+        }
         currentColor = target;
 	} 
     public override void SetTypeText(string text)
