@@ -76,6 +76,10 @@ public class SplineCurveCubic : MonoBehaviour {
 		Gizmos.color = Color.magenta;
 
         // This depends on Generate having filled nodes and controlPoints.
+        if (nodes == null || controlPoints == null)
+        {
+            return;
+        }
         for (int i = 0; i < (nodes.Count - 1); i++)
         {
             // The points are passed as start node, end node, then the two control points.
