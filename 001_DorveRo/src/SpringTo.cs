@@ -17,6 +17,7 @@ public abstract class SpringTo : MonoBehaviour
     private const int VELOCITY_ACCUM_FRAMES = 10;
 
     private bool isSpringing;
+    private Coroutine springCoroutine;
     private Action completionCallback;
     private Vector3 toggleOnValue;
     private Vector3 toggleOffValue;
@@ -34,10 +35,12 @@ public abstract class SpringTo : MonoBehaviour
 
     private void StartSpring()
     {
-        // Stopping by name does not stop a coroutine started from an IEnumerator, so an earlier
-        // spring may keep running alongside.
-        StopCoroutine("SpringCoroutine");
-        StartCoroutine(SpringCoroutine());
+        // Stops any earlier spring so only one runs at a time.
+        if (springCoroutine != null)
+        {
+            StopCoroutine(springCoroutine);
+        }
+        springCoroutine = StartCoroutine(SpringCoroutine());
 
         OnSpringStart();
     }
