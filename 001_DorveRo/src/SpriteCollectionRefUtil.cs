@@ -126,11 +126,13 @@ public class SpriteCollectionRefUtil
             {
                 foreach (tk2dSpriteFromTexturePlaceholder stPl in stPls)
                 {
-                    // A texture missing from the list leaves stRef null and Create receives a null
-                    // dereference.
+                    // A placeholder whose texture is absent is left in place.
                     SpriteFromTextureReference stRef = stRefs.FirstOrDefault(x => x.SpriteTexture.name.Equals(stPl.SpriteFromTextureName));
-                    tk2dSpriteFromTexture spr = stPl.gameObject.AddComponent<tk2dSpriteFromTexture>();
-                    spr.Create(stPl.spriteCollectionSize, stRef.SpriteTexture, stPl.anchor);
+                    if (null != stRef)
+                    {
+                        tk2dSpriteFromTexture spr = stPl.gameObject.AddComponent<tk2dSpriteFromTexture>();
+                        spr.Create(stPl.spriteCollectionSize, stRef.SpriteTexture, stPl.anchor);
+                    }
                 }
             }
         }
