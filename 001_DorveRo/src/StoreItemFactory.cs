@@ -73,7 +73,7 @@ public class StoreItemFactory
 		}
 
 		GameObject doubleXPContainer;
-		if (item.productDetail.ExperienceMultiplierDuration != null && decorationContainers.TryGetValue ((int)DorveRo.Network.IapProductDecorationTypes.DOUBLE_XP, out doubleXPContainer))
+		if (spinDecoration == null && item.productDetail.ExperienceMultiplierDuration != null && decorationContainers.TryGetValue ((int)DorveRo.Network.IapProductDecorationTypes.DOUBLE_XP, out doubleXPContainer))
 		{
 			doubleXPDecoration = SpriteCollectionRefUtil.InstantiateWithPlaceholders(doubleXPContainer, spriteDataRefs);	
 		}
