@@ -207,9 +207,9 @@ public class SuccessfulChipPurchaseDialog : Dialog
 		System.Nullable<System.DateTime> experienceMultiplierUntil = this.experienceMultiplierUntil;
         if (experienceMultiplierUntil != null)
 		{
-			// Uses effect's position, so this throws if the chip stack was not found when the
-			// dialog animated in.
-			base.StartCoroutine(DorveRo.Network.Singleton<DoubleXPController>.Instance.CreateDoubleXPReward((System.DateTime)this.experienceMultiplierUntil, this.effect.transform.position));
+			// Uses effect's position, or the dialog's position if the chip stack was not found
+			// when the dialog animated in.
+			base.StartCoroutine(DorveRo.Network.Singleton<DoubleXPController>.Instance.CreateDoubleXPReward((System.DateTime)this.experienceMultiplierUntil, this.effect != null ? this.effect.transform.position : base.transform.position));
 		}
 	}
 
