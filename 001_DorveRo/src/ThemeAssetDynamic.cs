@@ -149,7 +149,7 @@ class ThemeAssetDynamic : MonoBehaviour
 
 
 					Transform LogoObj = baseSprite.gameObject.transform.FindChild("Logo");
-					if(LogoObj != null && gameCor.Value.getJackpotLevel().JTexGamesMenu != null)
+					if(LogoObj != null && gameCor.Value.LogoTexture != null)
 					{
 						//Get rid of the old logo
 						Transform previousLogo = LogoObj.transform.FindChild("Logo");
