@@ -23,13 +23,16 @@ public abstract class TieredController : MonoBehaviour
         // Grab & unwrap bundle & viewPrefab
         GameObject viewPrefab = null;
 
-        // If the bundle load returns no prefab, the method stops without logging, and the entry
-        // already pushed stays on the stack.
+        // If the bundle load returns no prefab, the method stops without logging and removes the
+        // entry already pushed from the stack.
         Coroutine<GameObject> coGetView = AssetBundleManager.GetAssetFromBundle<GameObject>(bundleName, subViewPath, true, false, false);
         yield return coGetView.coroutine;
         viewPrefab = coGetView.Value;
 
         if ( viewPrefab == null ) {
+            if (SubViewCurrentlyLoaded(bundleName, subViewPath)) {
+                subViewStack.Pop();
+            }
             yield break;
         }
 
