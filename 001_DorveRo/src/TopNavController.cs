@@ -26,6 +26,8 @@ public class TopNavController : MonoBehaviour
 	private DoubleMLMMeter doubleMLMMeter;
 	private Vector3 hidingPosition;
 	private Vector3 visiblePosition;
+	private Coroutine hideCoroutine;
+	private GoTween hideTween;
 	public Action<object> BackButtonOverrideDelegate;
 	object backButtonOverrideEventData;
 
@@ -218,6 +220,8 @@ public class TopNavController : MonoBehaviour
 
 	public void Show()
 	{
+		if (hideCoroutine != null) { StopCoroutine(hideCoroutine); hideCoroutine = null; }
+		if (hideTween != null) { hideTween.destroy(); hideTween = null; }
 		shown = true;
 		// Starting at the hidden position makes every Show slide in from above, even if the bar
 		// was already visible.
@@ -234,7 +238,7 @@ public class TopNavController : MonoBehaviour
 		// An inactive object cannot run coroutines, so Hide is skipped, and its callback is not
 		// called, when already hidden.
 		if(gameObject.activeSelf) {
-			StartCoroutine(coHide(callback));
+			hideCoroutine = StartCoroutine(coHide(callback));
 		}
 	}
 
@@ -242,6 +246,7 @@ public class TopNavController : MonoBehaviour
 	{
 		// play the hide animation
 		GoTween t = transform.localPositionTo(ConfigManager.Config.MasterAnimationTuner(POSITION_INTERVAL), hidingPosition);
+		hideTween = t;
 		t.easeType = GoEaseType.BackEaseIn;
         yield return StartCoroutine(t.waitForCompletion());
 
