@@ -300,7 +300,7 @@ public class TweenWithEase : MonoBehaviour {
 					//DO NOTHING, CAN'T TWEEN IF NOT HAVING SPRITE RENDERER
 				} else {
 					Tweens.Add(new TweenData(transform.GetChild(i)));
-					editTween(i);
+					editTween(Tweens.Count - 1);
 				}
 			}
 			initialized = true;
@@ -392,16 +392,16 @@ public class TweenWithEase : MonoBehaviour {
 
 		if(initialized == true) {
 			childCount = transform.childCount;
-			// Any change in child count throws away all tweens and rebuilds them from current
+			// Any change in sprite child count throws away all tweens and rebuilds them from current
 			// child poses, losing edited values.
-			if(childCount != Tweens.Count) {
+			if(transform.Cast<Transform>().Count(c => c.GetComponent<SpriteRenderer>() != null) != Tweens.Count) {
 				Tweens.Clear();
 				for(int i = 0; i < transform.childCount; i++) {
 					if(transform.GetChild(i).transform.GetComponent<SpriteRenderer>() == null) {
 						//DO NOTHING, CAN'T TWEEN IF NOT HAVING SPRITE RENDERER
 					} else {
 						Tweens.Add(new TweenData(transform.GetChild(i)));
-						editTween(i);
+						editTween(Tweens.Count - 1);
 					}
 				}
 			}
@@ -414,7 +414,7 @@ public class TweenWithEase : MonoBehaviour {
 						globalTimer = td.startTime;
 						td.RunTween(globalTimer);
 					} else if(editingEndValues) {
-						globalTimer = td.totalDuration - td.startTime;
+						globalTimer = td.totalDuration;
 						td.RunTween(globalTimer);
 					} else {
 						td.RunTween(globalTimer);
