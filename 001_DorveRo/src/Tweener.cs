@@ -8,7 +8,11 @@ public class Tweener
 	public IEnumerator MoveTo(GameObject moveSubject, Vector3 targetLocation, float time = 1, OnComplete completeCallback = null)
 	{
 		float timeAccumulated = 0;
-		// With time zero or less the loop is skipped and the callback runs at once.
+		// With time zero or less the position is set at once, the loop is skipped and the callback runs at once.
+		if(time <= 0)
+		{
+			moveSubject.transform.localPosition = targetLocation;
+		}
 		while(timeAccumulated < time)
 		{
 			// Lerps from the current position, not the start, so motion eases out and may not
@@ -28,6 +32,10 @@ public class Tweener
 	public IEnumerator ScaleTo(GameObject scaleSubject, Vector3 targetScale, float time = 1, OnComplete completeCallback = null)
 	{
 		float timeAccumulated = 0;
+		if(time <= 0)
+		{
+			scaleSubject.transform.localScale = targetScale;
+		}
 		while(timeAccumulated < time)
 		{
 			// Same easing from the current scale; waiting on fixed updates while adding
