@@ -55,7 +55,7 @@ public static class UnitySpriteUtils
             }
 
         }
-        sprite.color = new Color(origColor.r, origColor.g, origColor.b, targetAlpha);
+        sprite.color = new Color(origColor.r, origColor.g, origColor.b, targetAlpha / 255f);
 
         if (callback != null)
         {
