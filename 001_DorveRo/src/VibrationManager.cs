@@ -33,7 +33,7 @@ public class VibrationManager : Manager
 		else
 		{
 			PlayerPrefs.SetInt("PlayerPrefs_VibrationOn", 1);
-        	vibrationEnabled = false;
+        	vibrationEnabled = true;
         	
 		}
 		
