@@ -376,7 +376,7 @@ public class ViewManager : Manager {
             currentLoader = gameLoader;
         }));
 
-        ((MenuLoader)currentLoader).StartLoader(
+        ((GameLoader)currentLoader).StartLoader(gameName, null, false,
             () =>
             {
                 if (completionCallback != null)
@@ -386,10 +386,14 @@ public class ViewManager : Manager {
                 CurrentGame = gameName;
 
             },
-            () =>
+            (validatedGameName, validatedGameState) =>
             {
                 DestroyBackground();
                 DestroyDefaultMenuLoader();
+                if (readyToLoadCallback != null)
+                {
+                    readyToLoadCallback(validatedGameName, validatedGameState);
+                }
             },
             () =>
             {
