@@ -159,6 +159,10 @@ public class ViewPurchasedRewardDialog : Dialog
         {
             cancelRewardBlock.SetActive(false);
         }
+        if (urlInfoBlock != null)
+        {
+            urlInfoBlock.SetActive(false);
+        }
 
         // Status precedence is refunded, then canceled, then expired, then redeemed, then active.
         // Exactly one of the four status blocks is added, and the other three are hidden.
@@ -325,6 +329,7 @@ public class ViewPurchasedRewardDialog : Dialog
             // Otherwise it is hidden so it does not leave an empty gap.
             if (!string.IsNullOrEmpty(reward.LinkUrl) && !string.IsNullOrEmpty(reward.LinkLabel) && !string.IsNullOrEmpty(reward.LinkDescription) && urlInfoBlock != null)
             {
+                urlInfoBlock.SetActive(true);
                 URLTextBlock urlblock = new URLTextBlock(urlInfoBlock);
                 urlblock.SetURL(reward.LinkLabel, reward.LinkUrl);
                 urlblock.Set("URL Description", reward.LinkDescription);
