@@ -46,7 +46,7 @@ public abstract class ViewTransition : MonoBehaviour
 
     private IEnumerator coStartTransition()
     {
-        SetState(State.IDLE);
+        SetState(State.PREPARINGTOLOAD);
 
         yield return StartCoroutine(PrepareToLoad());
 
@@ -198,10 +198,12 @@ public abstract class ViewTransition : MonoBehaviour
 		// mark LOADED so coWaitForLoad ends it later.
 		switch(GetState())
 		{
-			// When still IDLE the sequence is stopped and the caller is released through its
+			// When still IDLE or preparing the sequence is stopped and the caller is released through its
 			// callbacks without any animation.
 			case State.IDLE:
+			case State.PREPARINGTOLOAD:
 				StopCoroutine("coStartTransition");
+				SetState(State.IDLE);
 				if (readyToLoadCallback != null)
 				{
 					readyToLoadCallback();
