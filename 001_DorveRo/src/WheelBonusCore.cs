@@ -220,6 +220,8 @@ public abstract class WheelBonusCore : MonoBehaviour {
 	protected virtual IEnumerator SpinHelper()
 	{
 		isSpinning = true;
+		// Cleared so a stop request waits for this spin's ramp to finish.
+		rotationalVelocity = 0f;
 
 		// offsetAngle is the starting z and currentAngle restarts at 0, so the tween target is
 		// just rampUpTargetAngle. From z 4.5 with the default 90, the wheel ends the ramp at 94.5.
