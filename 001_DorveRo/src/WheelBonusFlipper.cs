@@ -63,7 +63,7 @@ public class WheelBonusFlipper : MonoBehaviour
 	}
 	private float rotateBackValue()
 	{
-		return ((transform.localEulerAngles.z / flippeMaxAngle) * -degreesBetweenNotches) - 0.01f;
+		return ((Mathf.DeltaAngle(0f, transform.localEulerAngles.z) / flippeMaxAngle) * -degreesBetweenNotches) - 0.01f;
 	}
 	
 	protected virtual void UpdateFlipper()

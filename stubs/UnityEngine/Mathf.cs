@@ -79,6 +79,13 @@ namespace UnityEngine
             return a + delta * Clamp01(t);
         }
 
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            if (delta > 180f) delta -= 360f;
+            return delta;
+        }
+
         public static float SmoothStep(float from, float to, float t)
         {
             t = Clamp01(t);
