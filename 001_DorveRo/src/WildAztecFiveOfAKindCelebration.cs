@@ -89,6 +89,7 @@ public class WildAztecFiveOfAKindCelebration : GarvetraFiveOfAKindCelebration
 					}
 				}
 				symbolsInFiveOfAKind.AddRange(fiveOfAKindSymbols);
+				fiveOfAKindSymbols.Clear();
 			}
 			index = index + 3;
 		}
