@@ -772,7 +772,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 		SpawnChipDoobers(new Vector3[]{
 			new Vector3(ScreenUtils.ScreenCenterPosition.x - ScreenUtils.WorldWidth * 0.20f, (ScreenUtils.ScreenCenterPosition.y - ScreenUtils.WorldHeight * 0.45f), doober_Z),
 			new Vector3(ScreenUtils.ScreenCenterPosition.x + ScreenUtils.WorldWidth * 0.20f, (ScreenUtils.ScreenCenterPosition.y - ScreenUtils.WorldHeight * 0.45f), doober_Z)
-		}, 10);
+		}, 10, claimId);
 		
 		yield return StartCoroutine(coWinHideText(text));
 		yield return new WaitForSeconds(0.6f);
