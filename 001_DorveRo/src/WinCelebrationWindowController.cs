@@ -91,7 +91,6 @@ public class WinCelebrationWindowController : MonoBehaviour
 		{
 			string firstPart = formattedTotalWinString.Substring(0,3);
 			string secondPart = formattedTotalWinString.Substring (3, formattedTotalWinString.Length - 3);
-			secondPart = secondPart.Replace ( '1', '2' );
 			formattedTotalWinString = firstPart + secondPart;
 		}
 		try{
