@@ -57,7 +57,7 @@ public class tk2dSpriteColorControl : MonoBehaviour
 		deltaTime = 0;
 		timeRatio = 0; 
 		timeIncrement = 0;
-		if (resetImageColorAfterwards)
+		if (resetImageColorAfterwards && sprite != null)
 		{
 			sprite.color = startColor1;
 		}
@@ -75,6 +75,10 @@ public class tk2dSpriteColorControl : MonoBehaviour
 				break;
 			}
 			yield return null;
+		}
+		if (sprite == null)
+		{
+			yield break;
 		}
 		yield return StartCoroutine(spriteColorChange(animDuration1, sprite, startColor1, targetColor1));
 		// The second fade begins from the colour the first one ended on.
@@ -104,6 +108,7 @@ public class tk2dSpriteColorControl : MonoBehaviour
 			sprite.color = Color.Lerp(startColor, targetColor, timeRatio);
 			accumilatedTime += deltaTime;
 			yield return null;
+			deltaTime = ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 		} while (accumilatedTime <= animDuration); 
 		sprite.color = targetColor;
 	}
