@@ -104,6 +104,7 @@ public class tk2dTextMeshColorControl : MonoBehaviour
 			mesh.color = Color.Lerp(startColor, targetColor, timeRatio);
 			accumilatedTime += deltaTime;
 			yield return null;
+			deltaTime = ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 		} while (accumilatedTime <= animDuration); 
 		mesh.color = targetColor;
 	}
