@@ -103,6 +103,7 @@ public class tk2dTiledSpriteGrowthControl : MonoBehaviour
 			// Vector2.Lerp clamps the ratio to 1, so the last step never overshoots
 			// targetDimension. No exact final assignment follows the loop.
 			sprite.dimensions = Vector2.Lerp(startDimension, targetDimension, timeRatio);
+			deltaTime = ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 			accumilatedTime += deltaTime;
 			yield return null;
 		} while (accumilatedTime <= animDuration); 
