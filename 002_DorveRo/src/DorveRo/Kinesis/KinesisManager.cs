@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Diagnostics;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -341,7 +342,7 @@ namespace DorveRo.Kinesis {
             if (value == null) {
                 builder.Append("\"\"");
             } else if (IsNumber(value)) {
-                builder.Append(value);
+                builder.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
             } else {
                 KinesisManager.AppendQuotedEscaped(value.ToString(), builder);
             }
