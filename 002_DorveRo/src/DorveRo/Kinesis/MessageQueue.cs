@@ -122,7 +122,7 @@ namespace DorveRo.Kinesis {
 
         /// <summary>
         /// Keeps the front (newest) records and cuts back to a newline so whole records are dropped
-        /// from the end. With 15 characters and maxSize 10, the first 9 characters are kept.
+        /// from the end. With 15 characters and maxSize 10, at most the first 10 characters are kept.
         /// </summary>
         private string Trim(string records, int maxSize) {
             if (string.IsNullOrEmpty(records)) {
@@ -138,12 +138,12 @@ namespace DorveRo.Kinesis {
             while (length >= maxSize) {
                 length--;
 
-                while (length > 0 && records[length] != '\n') {
+                while (length >= 0 && records[length] != '\n') {
                     length--;
                 }
             }
 
-            return records.Substring(0, length);
+            return records.Substring(0, length + 1);
         }
 
         #endregion
