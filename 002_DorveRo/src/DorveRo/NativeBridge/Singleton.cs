@@ -24,7 +24,7 @@ namespace DorveRo.NativeBridge
                 var GO = GameObject.Find("Managers/NativeBridge");
                 if (null != GO)
                 {
-                    instance = GO.GetComponent<NativeBridgeManager>();
+                    return GO.GetComponent<NativeBridgeManager>();
                 }
             }
             return instance;
