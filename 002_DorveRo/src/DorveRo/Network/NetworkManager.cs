@@ -35,10 +35,12 @@ namespace DorveRo.Network
         private WWW ActiveRequest{ get; set;}
 
 		/// <summary>
-		/// Set when the active request is cancelled; the next finished PerformRequest consumes it
-		/// and skips both callbacks.
+		/// Set while a cancelled request has not finished; that request's PerformRequest consumes
+		/// it and skips both callbacks.
 		/// </summary>
 		private bool isRequestCancelled = false;
+		private readonly HashSet<Transaction> cancelledTransactions = new HashSet<Transaction>();
+		private Transaction activeTransaction;
         private IAuthenticationProvider AuthenticationProvider{ get; set;}
         private HeartbeatManager HeartbeatManager;
         public event Action OnFatalFailure;
@@ -196,8 +198,8 @@ namespace DorveRo.Network
         public CredentialsPreviewBase CredentialsPreview { get; private set;}
 
         /// <summary>
-        /// Device info is best effort: no recovery, and a failure only marks the load status as
-        /// Error.
+        /// Device info is best effort: no recovery, and a failure with an error code only marks the
+        /// load status as Error.
         /// </summary>
         private void UploadDeviceInfo()
         {
@@ -214,8 +216,8 @@ namespace DorveRo.Network
             (Transaction transaction) => {
 					LogLoadEvent("AppLoad_DeviceInfo");
                     connectionStatus = ConnectionFlowStatus.Error;
-                    // Returning false lets PerformRequest apply its generic failure handling.
-                    return false;
+                    // With no answer the generic handling retries once the network is back.
+                    return transaction.ErrorCode != null;
                 },false));
         }
 
@@ -285,7 +287,7 @@ namespace DorveRo.Network
                     }
                     return true;
                 }
-                if (onFail != null) { onFail(); }
+                if (onFail != null && (errorCode != null || OnNetworkError == null)) { onFail(); }
                 return false;
             }));
 
@@ -534,8 +536,8 @@ namespace DorveRo.Network
             AddRequest(transaction);
             yield return StartCoroutine(transaction.Await());
 
-			if (isRequestCancelled == true) {
-				isRequestCancelled = false;
+			if (isRequestCancelled == true && cancelledTransactions.Remove(transaction)) {
+				isRequestCancelled = cancelledTransactions.Count > 0;
 				Trace.Write (authenticationType + " transaction[" + transaction.RequestBuilder.Uri + "] was cancelled by user", "remotelog/error");
 
 			} else if (transaction.Success) {
@@ -582,9 +584,13 @@ namespace DorveRo.Network
                 }
 
                 // Short-circuits: the caller's failureCallback is not run for session-blocking
-                // errors, and returning true from it suppresses all further handling.
-                if (!CheckForSessionBlockingErrors(transaction)
-                    && !failureCallback(transaction))
+                // errors (their dialog restarts the session or quits, so the queue waits), and
+                // returning true from it suppresses all further handling.
+                if (CheckForSessionBlockingErrors(transaction))
+                {
+                    yield break;
+                }
+                if (!failureCallback(transaction))
                 {
                     if (transaction.ErrorCode == 403)
                     {
@@ -593,6 +599,7 @@ namespace DorveRo.Network
                         if (emitsFatalFailure)
                         {
                             FatalFailure();
+                            yield break;
                         }
                     }
 					else if (transaction.ErrorCode == null)
@@ -635,6 +642,9 @@ namespace DorveRo.Network
 									}}, 
 									allowRecovery));
 							});
+							// The retry's AddRequest starts the queue again; requests queued behind this one
+							// wait for it instead of failing offline too (the error dialog keeps one retry).
+							yield break;
 						}
 					}
                     else
@@ -707,10 +717,12 @@ namespace DorveRo.Network
                             if (emitsFatalFailure)
                             {
                                 FatalFailure();
+                                yield break;
                             }
                         }
                     }
                 }
+                ProcessRequestQueue();
             }
         }
 
@@ -750,6 +762,7 @@ namespace DorveRo.Network
             {
                 ActiveRequest = null;
 				isRequestCancelled = true;
+				cancelledTransactions.Add(activeTransaction);
             }
 
         }
@@ -828,6 +841,7 @@ namespace DorveRo.Network
 
 
             var transaction = RequestQueue.Dequeue();
+            activeTransaction = transaction;
             var requestBuilder = transaction.RequestBuilder;
 
             // Request paths are resolved against RootUrl, so relative endpoint paths from the
