@@ -65,9 +65,12 @@ namespace GameEngine2
                         if (externalLoadedConfig != null)
                         {
 
-                            // Reads loadedConfig.Models without a null check, so a root config
-                            // with no Models throws when an external has some.
-                            if (externalLoadedConfig.Models != null)
+                            // A root config with no Models adopts the external's Models as is.
+                            if (externalLoadedConfig.Models != null && loadedConfig.Models == null)
+                            {
+                                loadedConfig.Models = externalLoadedConfig.Models;
+                            }
+                            else if (externalLoadedConfig.Models != null)
                             {
                                 if (externalLoadedConfig.Models.ModelStrategies != null)
                                 {
