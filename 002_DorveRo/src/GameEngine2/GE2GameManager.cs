@@ -154,6 +154,7 @@ namespace GameEngine2
 			// first bet. Other negative indices throw on lineBets[index].
 			int returnNum = -1;
 			List<MetaInfoUnlock> lineBets = GetLineBetUnlocks();
+			if (lineBets == null) return returnNum;
 
 			if( index == -1 )
 			{
