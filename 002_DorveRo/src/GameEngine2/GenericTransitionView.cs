@@ -189,8 +189,8 @@ namespace GameEngine2 {
 				stateMachine = null;
 			}
 			
-			parsedStrategies.Clear();
-			parsedSequences.Clear();
+			if (parsedStrategies != null) parsedStrategies.Clear();
+			if (parsedSequences != null) parsedSequences.Clear();
 			
 			Transform strategyNode = this.gameObject.transform.FindChild("StrategyNode");
 			if (strategyNode != null)
