@@ -17,7 +17,7 @@ namespace GameEngine2 {
 		
 		/// <summary>
 		/// Runs a sequence in order: eWait steps block until their coroutine ends, eCall steps run
-		/// alongside and are counted, and the sequence ends only once every counted step has
+		/// alongside, and the sequence ends only once every one of its own call steps has
 		/// finished.
 		/// </summary>
 		public IEnumerator coProcessSequence(SequenceViewModel sequence)
@@ -25,10 +25,13 @@ namespace GameEngine2 {
 			//If any previous processing sequence has an unhandled error, we stop all processing of subsequent sequences.
 			if (NetworkController.GetInstance().lastEventDidFail) yield break;
 			
-			//clear the dict so we don't keep items in memory that shouldnt
-			coRoutinesStarted.Clear();
-			ElementsToProcess = 0;
-			ElementsProcessed = 0;
+			if (ElementsProcessed >= ElementsToProcess)
+			{
+				//clear the dict so we don't keep items in memory that shouldnt
+				coRoutinesStarted.Clear();
+				ElementsToProcess = 0;
+				ElementsProcessed = 0;
+			}
 
 			foreach (var sequenceElement in sequence.sequenceList)
 			{
@@ -37,6 +40,7 @@ namespace GameEngine2 {
 			}
 
 			int internalCount = 0;
+			var pendingCalls = new List<SingleSequenceViewModel>();
 			
 			foreach (SingleSequenceViewModel sequenceElement in sequence.sequenceList)
 			{
@@ -49,9 +53,9 @@ namespace GameEngine2 {
 						var newCoroutine = sequenceElement.callMethod();
 						if (newCoroutine != null)
 						{
-							// The counter increases inside the started coroutine, which runs
-							// synchronously up to its first yield, so it is counted before the
-							// final wait loop.
+							// Listed here, so the final wait loop waits on this sequence's own
+							// call steps, not on those of another sequence still running.
+							pendingCalls.Add(sequenceElement);
 							StartCoroutine(coAssureCoroutinesComplete(new KeyValuePair<SingleSequenceViewModel, Coroutine>(sequenceElement, newCoroutine)));
 						}
 						internalCount++;
@@ -73,7 +77,7 @@ namespace GameEngine2 {
 			}
 			
 			//handle waiting for any events that are not yielded.
-			while (ElementsProcessed < ElementsToProcess)
+			while (pendingCalls.Exists(e => !e.isCompleted))
 			{
 				//check if it failed before we started the next method
 				if (NetworkController.GetInstance().lastEventDidFail) yield break;
