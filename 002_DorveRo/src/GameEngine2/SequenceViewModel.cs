@@ -51,7 +51,7 @@ namespace GameEngine2
 			}
 			else
 			{
-				paramList = new object[0];
+				paramList = new object[] { new string[0] };
 			}
 
 			Type delegateType = null;
