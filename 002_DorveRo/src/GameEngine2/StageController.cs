@@ -169,14 +169,19 @@ namespace GameEngine2
                         {
                             parseSingleInheritedStage(parentStage);
                             parseSingleStageRunCommands(parentStage, GameConfiguration.Stages);
-                            // The arguments here are (parent, child), so sounds in the parent's
-                            // SoundList are copied into the child's, filling only keys the child
-                            // lacks.
-                            parseSingleStageMetaData(parentStage, stage);
                         }
+                        // The arguments here are (parent, child), so sounds in the parent's
+                        // SoundList are copied into the child's, filling only keys the child
+                        // lacks.
+                        parseSingleStageMetaData(parentStage, stage);
+                        parentStage.parsingStage = StageConfig.ParsingStage.eParsingComplete;
 
                         if (parentStage.Strategies != null)
                         {
+                            if (stage.Strategies == null)
+                            {
+                                stage.Strategies = new Dictionary<string, StrategyConfig>();
+                            }
                             foreach (KeyValuePair<string, StrategyConfig> keyValPair in parentStage.Strategies)
                             {
                                 // Child entries win: a strategy key the child already defines is
