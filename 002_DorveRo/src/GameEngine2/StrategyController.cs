@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -217,13 +218,13 @@ namespace GameEngine2
                                         float valY = 0;
                                         float valZ = 0;
                                         if (eachVector.Length > 0) {
-                                            valX = float.Parse(eachVector[0]);
+                                            valX = float.Parse(eachVector[0], CultureInfo.InvariantCulture);
                                         }
                                         if (eachVector.Length > 1) {
-                                            valY = float.Parse(eachVector[1]);
+                                            valY = float.Parse(eachVector[1], CultureInfo.InvariantCulture);
                                         }
                                         if (eachVector.Length > 2) {
-                                            valZ = float.Parse(eachVector[2]);
+                                            valZ = float.Parse(eachVector[2], CultureInfo.InvariantCulture);
                                         }
                                         Vector3 val = new Vector3(valX, valY, valZ);
                                         ((IList)genericListInstance).Add(val);
@@ -240,15 +241,15 @@ namespace GameEngine2
                                         float valB = 0;
                                         if (eachColor.Length > 0)
                                         {
-                                            valR = float.Parse(eachColor[0]);
+                                            valR = float.Parse(eachColor[0], CultureInfo.InvariantCulture);
                                         }
                                         if (eachColor.Length > 1)
                                         {
-                                            valG = float.Parse(eachColor[1]);
+                                            valG = float.Parse(eachColor[1], CultureInfo.InvariantCulture);
                                         }
                                         if (eachColor.Length > 2)
                                         {
-                                            valB = float.Parse(eachColor[2]);
+                                            valB = float.Parse(eachColor[2], CultureInfo.InvariantCulture);
                                         }
                                         Color val = new Color(valR / 255, valG / 255, valB / 255);
                                         ((IList)genericListInstance).Add(val);
@@ -286,13 +287,13 @@ namespace GameEngine2
                                         float valY = 0;
                                         float valZ = 0;
                                         if(eachVector.Length > 0 ){
-                                            valX = float.Parse(eachVector[0]);
+                                            valX = float.Parse(eachVector[0], CultureInfo.InvariantCulture);
                                         }
                                         if (eachVector.Length > 1) {
-                                            valY = float.Parse(eachVector[1]);
+                                            valY = float.Parse(eachVector[1], CultureInfo.InvariantCulture);
                                         }
                                         if (eachVector.Length > 2) {
-                                            valZ = float.Parse(eachVector[2]);
+                                            valZ = float.Parse(eachVector[2], CultureInfo.InvariantCulture);
                                         }
                                         Vector3 val = new Vector3(valX, valY, valZ);
                                         pInfo.SetValue(ViewStrategy, val, null);
@@ -307,15 +308,15 @@ namespace GameEngine2
                                         float valB = 0;
                                         if (eachColor.Length > 0)
                                         {
-                                            valR = float.Parse(eachColor[0]);
+                                            valR = float.Parse(eachColor[0], CultureInfo.InvariantCulture);
                                         }
                                         if (eachColor.Length > 1)
                                         {
-                                            valG = float.Parse(eachColor[1]);
+                                            valG = float.Parse(eachColor[1], CultureInfo.InvariantCulture);
                                         }
                                         if (eachColor.Length > 2)
                                         {
-                                            valB = float.Parse(eachColor[2]);
+                                            valB = float.Parse(eachColor[2], CultureInfo.InvariantCulture);
                                         }
                                         Color val = new Color(valR / 255, valG / 255, valB / 255);
                                         pInfo.SetValue(ViewStrategy, val, null);
