@@ -269,9 +269,10 @@ namespace GameEngine2
                 // Now lets make sure we have access to that value via player level.  
 
                 bool wagerFound = false;
+                i = 0;
                 // Clamping may have replaced the value. It must still exist in the unlock list,
-                // otherwise the index falls back to 0. A match returns the original index, not the
-                // index of the clamped value.
+                // otherwise the index falls back to 0. A match returns the index of the matched
+                // value.
                 foreach (MetaInfoUnlock lineBetInfo in lineBetList)
                 {
                     if (lineBetInfo.value == lineBetValue)
@@ -291,7 +292,7 @@ namespace GameEngine2
                 }
                 else
                 {
-                    return index;
+                    return i;
                 }
 
             }
