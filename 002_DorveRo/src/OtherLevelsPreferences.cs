@@ -50,6 +50,9 @@ public string bundle_id;
 
 	private static OtherLevelsPreferences ResourceLoad() {
 	    TextAsset textAsset = Resources.Load(ConfigPath) as TextAsset;
+	    if (textAsset == null) {
+	        return new OtherLevelsPreferences();
+	    }
 	    XmlSerializer serializer = new XmlSerializer(typeof(OtherLevelsPreferences));
 	    OtherLevelsPreferences settings = (OtherLevelsPreferences)serializer.Deserialize(new StringReader(textAsset.text));
 	    return settings;
