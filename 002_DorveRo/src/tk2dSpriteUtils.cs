@@ -29,8 +29,8 @@ public class tk2dSpriteUtils {
             // Alpha is stepped as an integer from 0 to 255. For example, an alpha of 0.5 becomes
             // (int)127.5 = 127.
             int alpha = (int)(origColor.a * 255);
-            if (alpha < targetAlpha) {
-                while (alpha <= targetAlpha) {
+            if (alpha < targetAlpha * 255f) {
+                while (alpha <= targetAlpha * 255f) {
                     // Mathf.Min keeps the upward steps from going past 255.
                     sprite.color = new Color(origColor.r, origColor.g, origColor.b, Mathf.Min(alpha, 255) / 255f);
                     if (Time.timeScale > 0) {
@@ -44,11 +44,11 @@ public class tk2dSpriteUtils {
                     // giving 0, 51, 102 and so on.
                     alpha += (int)(255f / fadeIntervals);
                 }
-            } else if(alpha > targetAlpha) {
-                while (alpha >= targetAlpha) {
+            } else if(alpha > targetAlpha * 255f) {
+                while (alpha >= targetAlpha * 255f) {
                     // Mathf.Max clamps the last downward step so the alpha never drops below
                     // targetAlpha.
-                    sprite.color = new Color(origColor.r, origColor.g, origColor.b, Mathf.Max(alpha, targetAlpha) / 255f);
+                    sprite.color = new Color(origColor.r, origColor.g, origColor.b, Mathf.Max(alpha, targetAlpha * 255f) / 255f);
                     if (Time.timeScale > 0) {
                         yield return new WaitForSeconds((fadeTime / fadeIntervals) * Time.timeScale);
                     }
@@ -318,6 +318,7 @@ public class tk2dSpriteUtils {
         }
 
         text.color = new Color(text.color.r, text.color.g, text.color.b, alpha);
+        text.Commit();
     }
 
     /// <summary>
