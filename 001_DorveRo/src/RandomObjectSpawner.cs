@@ -29,17 +29,21 @@ public class RandomObjectSpawner : MonoBehaviour {
 	private int spawnObjectIndex;
 	private int numberOfParticleSystems;
 	private float timeIncrement = 0 ;
+	private Coroutine spawnCoroutine ;
 
 	private void OnEnable () {
 		
 		// The timer is started only when coming from the disabled state.
 		if(disabled)
-			StartCoroutine(spawnTimer());
+			spawnCoroutine = StartCoroutine(spawnTimer());
 		disabled = false ;
 
 	}
 	private void OnDisable () {
 
+		// Disabling the component alone doesn't stop its coroutines; OnEnable starts the timer again.
+		if(spawnCoroutine != null)
+			StopCoroutine(spawnCoroutine);
 		disabled = true ;
 	}
 	private IEnumerator spawnTimer(){
@@ -132,6 +136,12 @@ public class RandomObjectSpawner : MonoBehaviour {
 	
 		//パーティクルのDestroyもちゃんとやらないとネ（泣 
 		Destroy (spawnedObject, (lifeTime + 0.5f) );
+		// The fades' material copies are not destroyed with the object.
+		if(fadeInTime > 0 || fadeOutTime > 0){
+			foreach(Renderer mat in spawnedObjectRenderers){
+				Destroy (mat.material, (lifeTime + 0.5f) );
+			}
+		}
 		
 	}
 	//フェードアウト処理
