@@ -12,6 +12,7 @@ class SetGameLogoDynamic : MonoBehaviour
 #region Private Variables
 
 	private IEnumerator coLoadLogoIE;
+	private GameObject currentGameLogo;
 #endregion
 
 #region Public Variables
@@ -82,7 +83,12 @@ class SetGameLogoDynamic : MonoBehaviour
 
 		// The container is still created and parented when the asset fails to load, just with no
 		// sprite.
+		if(currentGameLogo != null)
+		{
+			Destroy(currentGameLogo);
+		}
 		GameObject gameLogo = new GameObject();
+		currentGameLogo = gameLogo;
 		gameLogo.name = "GameLogo";
 		gameLogo.transform.localScale = Vector3.one;
 
