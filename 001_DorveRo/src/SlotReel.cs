@@ -424,10 +424,11 @@ public class SlotReel : MonoBehaviour
                     newY += reelHeight;
 
                     int index = 0;
-                    // Result symbols are placed only while the strip's next entry has a name
-                    // ending in something other than a digit. Names ending in a digit are treated
-                    // as pieces of a multi-part symbol, and the strip keeps feeding them.
-                    if (symbolQueue.Count > 0 && !int.TryParse(IndexedSymbols[reelStrip.PeekNext()].Substring(IndexedSymbols[reelStrip.PeekNext()].Length - 1, 1), out index))
+                    // Without a strip result symbols are placed at once; otherwise only while the
+                    // strip's next entry has a name ending in something other than a digit. Names
+                    // ending in a digit are treated as pieces of a multi-part symbol, and the strip
+                    // keeps feeding them.
+                    if (symbolQueue.Count > 0 && (null == reelStrip || !int.TryParse(IndexedSymbols[reelStrip.PeekNext()].Substring(IndexedSymbols[reelStrip.PeekNext()].Length - 1, 1), out index)))
                     {
                         int peekVal = 0;
 
