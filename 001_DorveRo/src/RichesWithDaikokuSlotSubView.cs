@@ -268,9 +268,9 @@ public class RichesWithDaikokuSlotSubView : SlotsSubView {
 
         // modifications for state recovery into freespins
         this.CurrentSpinController = nsSpinCtrl;
-        // A recovered state that holds any free-spin entry resumes in free spins. The button then
-        // shows the remaining count from entry 0.
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0) {
+        // A recovered state whose free-spin entry has spins remaining resumes in free spins. The
+        // button then shows the remaining count from entry 0.
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0) {
             this.CurrentSpinController = bgfsSpinCtrl;
             spinButton.SetTypeText("FREE");
             spinButton.SetSpinText("SPINS");
