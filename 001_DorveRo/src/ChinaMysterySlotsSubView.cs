@@ -237,9 +237,9 @@ public class ChinaMysterySlotsSubView : SlotsSubView
         ChinaMysteryFreeSpinController freeController = AddSpinController<ChinaMysteryFreeSpinController>(slotsState);
         CurrentSpinController = baseController;
 
-        // A saved free-spin state means the game resumes in free-spin mode. The spin button shows
-        // the remaining count taken from the first entry.
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+        // A saved free-spin state with spins remaining means the game resumes in free-spin mode.
+        // The spin button shows the remaining count taken from the first entry.
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
         {
             CurrentSpinController = freeController;
             spinButton.SetTypeText("FREE");
