@@ -267,7 +267,7 @@ public class BullMysterySlotSubView : SlotsSubView
 		CurrentSpinController = mainController;
 		// Super free spins are checked last, so when both states are present they decide the
 		// controller and the button text.
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0) {
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0) {
 			CurrentSpinController = freeController;
 			spinButton.SetTypeText("FREE");
 			spinButton.SetSpinText("SPINS");
