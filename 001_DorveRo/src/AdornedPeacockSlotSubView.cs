@@ -266,9 +266,9 @@ public class AdornedPeacockSlotSubView : SlotsSubView
 		
 		CurrentSpinController		= normalController;
 		
-		// A non-empty FreeSpinState on load resumes free-spin mode and shows the remaining count
-		// on the button.
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+		// A FreeSpinState with spins remaining on load resumes free-spin mode and shows the
+		// remaining count on the button.
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
 		{
 			CurrentSpinController	= freeSpinController;
 			spinButton.SetTypeText("FREE");
