@@ -286,9 +286,9 @@ public class MaskedBallNightsSlotsSubView : SlotsSubView
 		
 		CurrentSpinController = spinController;
 
-		// A saved free-spin state resumes in free-spin mode, with the button showing the spins
-		// that remain.
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+		// A saved free-spin state with spins remaining resumes in free-spin mode, with the button
+		// showing the spins that remain.
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
 		{
 			CurrentSpinController = freeSpinController;
 			spinButton.SetTypeText("FREE");
