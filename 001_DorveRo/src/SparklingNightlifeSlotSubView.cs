@@ -411,7 +411,7 @@ public class SparklingNightlifeSlotSubView : SlotsSubView
 
         // A session restored mid free spins starts on the free-spin controller, and the spin
         // button shows the remaining count.
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
         {
             this.CurrentSpinController = freeSpinController;
             this.spinButton.SetTypeText("FREE");
