@@ -356,9 +356,9 @@ public class RioDreamsSlotsSubView : SlotsSubView
         CurrentSpinController = normalSpin;
         
 
-		// A non-empty free-spin state resumes the game in free-spin mode. Only the first entry's
-		// remaining count is shown.
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0){
+		// A free-spin state with spins remaining resumes the game in free-spin mode. Only the
+		// first entry's remaining count is shown.
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0){
 			CurrentSpinController = freeSpin;
             
             spinButton.SetTypeText("FREE");
