@@ -217,10 +217,10 @@ public class LionFestivalProgressiveSlotsSubView : LionFestivalSlotsSubView
 		LionFestivalProgressiveSlotsSpinController normal = AddSpinController<LionFestivalProgressiveSlotsSpinController>(slotsState);
 		LionFestivalProgressiveFreeSpinController freeSpins = AddSpinController<LionFestivalProgressiveFreeSpinController>(slotsState);
 
-		// The normal controller is the default. Any saved free-spin state switches to the
-		// free-spin controller and shows the remaining count taken from the first entry.
+		// The normal controller is the default. A saved free-spin state with spins remaining
+		// switches to the free-spin controller and shows the remaining count from the first entry.
 		CurrentSpinController = normal;
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
 		{
 			CurrentSpinController = freeSpins;
 			spinButton.SetTypeText("FREE");
