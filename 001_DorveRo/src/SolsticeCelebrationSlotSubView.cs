@@ -224,10 +224,10 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 		var freeSpinController = AddSpinController<SolsticeCelebrationFreeSpinController>(slotsState);  
 		CurrentSpinController = regularSpinController;
 
-		// Restored free-spin state starts the view on the free-spin controller, and the spin
-		// button shows the remaining count. The spin button must already exist, which is why
-		// CreateSpinButton runs before this.
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0) 
+		// Restored free-spin state with spins remaining starts the view on the free-spin
+		// controller, and the spin button shows the remaining count. The spin button must already
+		// exist, which is why CreateSpinButton runs before this.
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0) 
 		{
 			CurrentSpinController = freeSpinController;
 			spinButton.SetTypeText("FREE");
