@@ -274,7 +274,7 @@ public class ChinaShoresSlotSubView : SlotsSubView {
 
 		// set the current controller based on if we are in free spins or not after initializing the spinControllers
 		CurrentSpinController = baseController;
-		if ( (slotsState.FreeSpinState != null) && (slotsState.FreeSpinState.Length != 0))
+		if ( (slotsState.FreeSpinState != null) && (slotsState.FreeSpinState.Length != 0) && (slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0))
 		{
 			CurrentSpinController = freeSpinController;
 			spinButton.SetTypeText("FREE");
