@@ -152,7 +152,7 @@ public class FlyingFortuneSlotsSubView : SlotsSubView
 		FlyingFortuneSlotsSpinController bscSpinController = this.AddSpinController<FlyingFortuneSlotsSpinController>(slotsState);
 		FlyingFortuneFreeSpinController bfsSpinController = this.AddSpinController<FlyingFortuneFreeSpinController>(slotsState);
 		CurrentSpinController = bscSpinController;
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
 		{
 			CurrentSpinController = bfsSpinController;
 			spinButton.SetTypeText("FREE");
