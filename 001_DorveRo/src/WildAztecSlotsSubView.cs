@@ -234,7 +234,7 @@ public class WildAztecSlotsSubView : SlotsSubView
 
         // When saved free spins remain, the game resumes in the free-spin controller and the
         // button shows the remaining count instead of the normal spin label.
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0)
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
         {
             CurrentSpinController = freeSpinController;
             spinButton.SetTypeText("FREE");
