@@ -297,7 +297,7 @@ public class LionFestivalSlotsSubView : SlotsSubView
 
         CurrentSpinController = normSpinController;
         
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0)//if there's freespins left, we're in freespin mode.
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)//if there's freespins left, we're in freespin mode.
         {
             CurrentSpinController = freeSpinController;
             spinButton.SetTypeText("FREE");
