@@ -245,9 +245,9 @@ public class MayanChiefSlotsSubView : SlotsSubView
 		MayanChiefSlotsSpinController mayanChiefSlotsSpinController = AddSpinController<MayanChiefSlotsSpinController>(slotsState);
 		MayanChiefFreeSpinController mayanChiefFreeSpinController = AddSpinController<MayanChiefFreeSpinController>(slotsState);
 		CurrentSpinController = mayanChiefSlotsSpinController;
-		// A saved free-spin state resumes in free-spin mode, and the button shows the remaining
-		// count from the first entry.
-		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0)
+		// A saved free-spin state with spins remaining resumes in free-spin mode, and the button
+		// shows the remaining count from the first entry.
+		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
 		{
 			CurrentSpinController = mayanChiefFreeSpinController;
 			spinButton.SetTypeText("FREE");
