@@ -251,7 +251,7 @@ public class MagnifyingMagicSlotSubView : SlotsSubView
 
         CurrentSpinController = regular_mode_ctrlr;
 
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0)
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
         {
             CurrentSpinController = free_mode_ctrlr;
             spinButton.SetTypeText("FREE");
