@@ -71,6 +71,7 @@ public class ObjectSpawner : MonoBehaviour {
 	
 	void OnDisable()
 	{
+		StopAllCoroutines();
 		Destroy (objHolder);
 		foreach(GameObject g in spawnedObjects)
 		{
