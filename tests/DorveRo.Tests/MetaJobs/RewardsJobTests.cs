@@ -102,6 +102,17 @@ namespace DorveRo.Tests.MetaJobs
         }
 
         [Fact]
+        public void Every_partner_card_gets_its_partner_though_the_partner_images_fail_to_load()
+        {
+            // The stand-in serves no partner art, so each card's image downloads fail; the cards are built one after
+            // another, each once the one before it is prepared.
+            PressHomeCard(game.ToHome(), "REWARDS");
+            RewardPropertyCard[] partners = null;
+            Assert.True(game.RunUntil(() => Home.Screen is RewardsView && (partners = Home.Screen.GetComponentsInChildren<RewardPropertyCard>()).Length == 2
+                && partners.All(p => p.prepared && p.GetComponent<BaseButton>().Tag != null)), "a partner card was never prepared");
+        }
+
+        [Fact]
         public void Rewards_are_browsed_redeemed_with_loyalty_kept_in_the_wallet_and_cancelled_with_a_refund()
         {
             HomeView home = game.ToHome();   // the lobby with its top bar, whose meters the purchase and the refund reset and roll up
