@@ -159,6 +159,7 @@ public class MaskedBallNightsFreeSpinController : MonoBehaviour, ISpinController
 
 	
 	Action SkipCoreographyWrapUp;
+	Coroutine bonusChoreographyRoutine;
 	
 	void WrapUpSkipChoreography()
 	{
@@ -175,10 +176,15 @@ public class MaskedBallNightsFreeSpinController : MonoBehaviour, ISpinController
 		// count-up. The wrap-up delegate below then replays the bonus handling, so a retrigger
 		// earned on this spin is still applied.
 		StopAllCoroutines();
+		bonusChoreographyRoutine = null;
 		
 		WrapUpSkipChoreography();
 		
 		yield return null;
+		if (bonusChoreographyRoutine != null)
+		{
+			yield return bonusChoreographyRoutine;
+		}
 		
 		if (SubView.Retriggering)
 		{
@@ -187,9 +193,9 @@ public class MaskedBallNightsFreeSpinController : MonoBehaviour, ISpinController
 				StopCoroutine(RollUpSpinsIE);
 			}
 
-			// A skip during a retrigger stops the count-up part way. The target total was stored
-			// in updatedRemainingFreeSpins when the retrigger was handled, so the counter and
-			// button jump straight to it.
+			// The wrap-up waited for above has run the retrigger's count-up. The target total was
+			// stored in updatedRemainingFreeSpins when the retrigger was handled, so the counter and
+			// button are set to it.
 			remainingFreeSpinCount = updatedRemainingFreeSpins;
 			UpdateRemainingFreeSpins(remainingFreeSpinCount);
 		}
@@ -627,7 +633,7 @@ public class MaskedBallNightsFreeSpinController : MonoBehaviour, ISpinController
 		// never runs twice from this spin.
 		SkipCoreographyWrapUp = delegate
 		{
-			StartCoroutine(BonusChoreography(spinResult));
+			bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
 		};
 		
 		yield return StartCoroutine(BonusSymbolsCelebration(spinResult));
