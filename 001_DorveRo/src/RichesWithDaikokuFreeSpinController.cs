@@ -71,6 +71,7 @@ public class RichesWithDaikokuFreeSpinController : MonoBehaviour, ISpinControlle
 	protected const int WRONG_GAME_SPIN_THRESHOLD = 5;
 	
 	private System.Action SkipCoreographyWrapUp;
+	private Coroutine bonusChoreographyRoutine;
 	private bool BGMusicOn;
 	
 	public RichesWithDaikokuFreeSpinController()
@@ -180,8 +181,13 @@ public class RichesWithDaikokuFreeSpinController : MonoBehaviour, ISpinControlle
 		// pending bonus choreography is then run through WrapUpSkipChoreography so a triggered
 		// bonus is not lost.
 		StopAllCoroutines();
+		bonusChoreographyRoutine = null;
 		WrapUpSkipChoreography();
 		yield return null;
+		if(bonusChoreographyRoutine != null)
+		{
+			yield return bonusChoreographyRoutine;
+		}
 		//if retriggering stop the roll up
 		if(SubView.Retriggering)
 		{
@@ -190,7 +196,7 @@ public class RichesWithDaikokuFreeSpinController : MonoBehaviour, ISpinControlle
 				StopCoroutine(RollUpSpinsIE);
 			}
 
-			// A skip mid-retrigger stops the roll-up, so the count is forced to the total computed
+			// The wrap-up waited for above has run the roll-up; the count is set to the total computed
 			// in HandleBonusResult; SendFreeSpinRequest resets updatedRemainingFreeSpins to 0, so
 			// this only holds between a retrigger and the next request.
 			remainingFreeSpinCount = updatedRemainingFreeSpins;
@@ -696,7 +702,7 @@ public class RichesWithDaikokuFreeSpinController : MonoBehaviour, ISpinControlle
 		// cleared on line 672 once the animations finish normally.
 		SkipCoreographyWrapUp = delegate ()
 		{
-			StartCoroutine(BonusChoreography(spinResult));
+			bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
 		};
 
 		yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
