@@ -65,6 +65,7 @@ public class MagnifyingMagicFreeSpinController : MonoBehaviour, ISpinController
     protected int wrongGameSpinCounter;
     private IEnumerator RollUpSpinsIE;
     private Action SkipCoreographyWrapUp;
+    private Coroutine bonusChoreographyRoutine;
     public int freeSpinSymbolsAccumulated { get; private set; }
     public float VariableReelStopTime { get; set; }
 
@@ -176,10 +177,15 @@ public class MagnifyingMagicFreeSpinController : MonoBehaviour, ISpinController
     public IEnumerator SkipCoreography()
     {
         StopAllCoroutines();
+        bonusChoreographyRoutine = null;
         WrapUpSkipChoreography();
         yield return null;
+        if (bonusChoreographyRoutine != null)
+        {
+            yield return bonusChoreographyRoutine;
+        }
 
-        // A skipped retrigger roll-up would leave the count part-way; jump straight to the total
+        // The wrap-up waited for above has run the retrigger roll-up; the count is set to the total
         // worked out in HandleBonusResult.
         if (SubView.Retriggering)
         {
@@ -673,7 +679,7 @@ public class MagnifyingMagicFreeSpinController : MonoBehaviour, ISpinController
         SetSpinning(false);
         // Kept so a skip still runs the bonus handling this result needs; it is cleared after
         // running, so it runs at most once.
-        SkipCoreographyWrapUp = () => StartCoroutine(BonusChoreography(spinResult));
+        SkipCoreographyWrapUp = () => bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
 
         yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
         yield return StartCoroutine(SubView.SpinCompleteHandler.HandleBonusEvents(spinResult));
