@@ -167,6 +167,7 @@ public class FlyingFortuneFreeSpinController : MonoBehaviour, ISpinController
 
 	  
 	private Action SkipCoreographyWrapUp;
+	private Coroutine bonusChoreographyRoutine;
 	private void WrapUpSkipChoreography()
 	{
 		if (SkipCoreographyWrapUp != null)
@@ -182,8 +183,13 @@ public class FlyingFortuneFreeSpinController : MonoBehaviour, ISpinController
 		// bonus choreography held in SkipCoreographyWrapUp runs here, and the next step is picked
 		// by hand from the remaining count.
 		StopAllCoroutines();
+		bonusChoreographyRoutine = null;
 		WrapUpSkipChoreography();
 		yield return null;
+		if (bonusChoreographyRoutine != null)
+		{
+			yield return bonusChoreographyRoutine;
+		}
 		
 		if (SubView.Retriggering)
 		{
@@ -191,7 +197,7 @@ public class FlyingFortuneFreeSpinController : MonoBehaviour, ISpinController
 			{
 				StopCoroutine(RollUpSpinsIE);
 			}
-			// A skip during a retrigger stops the count-up partway, so the count jumps straight to
+			// The wrap-up waited for above has run the retrigger's count-up; the count is set to
 			// the total that HandleBonusResult worked out, such as 3 left plus 5 won giving 8.
 			remainingFreeSpinCount = updatedRemainingFreeSpins;
             UpdateRemainingFreeSpins(remainingFreeSpinCount);
@@ -620,7 +626,7 @@ public class FlyingFortuneFreeSpinController : MonoBehaviour, ISpinController
 		// If a skip comes before the bonus events finish, this action replays them;
 		// WrapUpSkipChoreography clears it once the normal path gets past them, so they run only
 		// once.
-		SkipCoreographyWrapUp = () => StartCoroutine(BonusChoreography(spinResult));
+		SkipCoreographyWrapUp = () => bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
 
 		yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
 		yield return StartCoroutine(SubView.SpinCompleteHandler.HandleBonusEvents(spinResult));
