@@ -81,6 +81,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 	IEnumerator RollUpSpinsIE;
 
 	System.Action skipCoreographyWrapUp;
+	Coroutine bonusChoreographyRoutine;
 
 	bool bgBusicAlreadyOn;
 
@@ -170,10 +171,15 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 	{
 		//interrupt the coroutine started in DisplaySpinResults
 		StopAllCoroutines();
+		bonusChoreographyRoutine = null;
 
 		WrapUpSkipChoreography();
 
 		yield return null;
+		if(bonusChoreographyRoutine != null)
+		{
+			yield return bonusChoreographyRoutine;
+		}
 		
 		// On a retrigger, HandleBonusResult set updatedRemainingFreeSpins to the old count plus
 		// the awarded spins before the roll-up began, so copying it here gives the same final
@@ -711,7 +717,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 		// Stored so that a skip, or the normal end after the sparkle wins, runs the bonus handling
 		// through WrapUpSkipChoreography.
 		skipCoreographyWrapUp = () => {
-			StartCoroutine(BonusChoreography(spinResult));	
+			bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));	
 		};
 
 		yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
