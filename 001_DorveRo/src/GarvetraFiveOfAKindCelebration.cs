@@ -98,6 +98,7 @@ public class GarvetraFiveOfAKindCelebration : IManagedFx {
 			}
 			// The same symbol can be added twice when two winning lines share a position.
 			symbolsInFiveOfAKind.AddRange(tempList);
+			tempList.Clear();
 		}
 	}
 
