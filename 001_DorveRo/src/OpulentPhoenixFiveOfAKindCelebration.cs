@@ -73,9 +73,8 @@ public class OpulentPhoenixFiveOfAKindCelebration : GarvetraFiveOfAKindCelebrati
                     tempSymbolsInFiveOfAKind.Add(m_slotReels[count].getSymbolByLocation(payLineList[count]));
                 }
 
-                // The list is never cleared after a fully matched line, so a later matching line
-                // adds that line's symbols again. The result can contain repeats.
                 symbolsInFiveOfAKind.AddRange(tempSymbolsInFiveOfAKind);
+                tempSymbolsInFiveOfAKind.Clear();
             }
         }
     }
