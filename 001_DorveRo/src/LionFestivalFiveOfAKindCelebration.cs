@@ -75,9 +75,8 @@ public class LionFestivalFiveOfAKindCelebration : GarvetraFiveOfAKindCelebration
                     }
                     symbolsInFiveOfAKindTmp.Add(m_slotReels[reelIndex].getSymbolByLocation(yPos));
                 }
-                // The temporary list is not cleared after a full match, so each matched line's
-                // symbols stay in it when the next line is checked.
                 symbolsInFiveOfAKind.AddRange(symbolsInFiveOfAKindTmp);
+                symbolsInFiveOfAKindTmp.Clear();
             }
             i = i + 3;
         }
