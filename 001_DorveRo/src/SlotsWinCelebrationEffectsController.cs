@@ -662,7 +662,7 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 		yield return new WaitForSeconds(2.0f);
 		
 		SpawnChipDoobers(new[]{new Vector3(ScreenUtils.ScreenCenterPosition.x - ScreenUtils.WorldWidth * .2f, ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * .45f), 886f), 
-			new Vector3(ScreenUtils.ScreenCenterPosition.x + ScreenUtils.WorldWidth * .2f, ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * .45f), 886f)}, 10, int.MinValue, 24);
+			new Vector3(ScreenUtils.ScreenCenterPosition.x + ScreenUtils.WorldWidth * .2f, ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * .45f), 886f)}, 10, claimId, 24);
 		yield return StartCoroutine(coWinHideText(text));
 		yield return new WaitForSeconds (.6f);
 		GameObject.Destroy(text);
