@@ -208,6 +208,46 @@ namespace DorveRo.Tests.Platform
         }
 
         [Fact]
+        public void StartupWithNoAnswer_KeepsTheSavedAccountForTheRetry()
+        {
+            Login();
+            string account = PlayerPrefs.GetString("DeviceAccountId");
+            Action retry = null;
+            network.OnNetworkError += r => retry = r;
+            StartUpInfo startup = null;
+
+            // The network drops once the index has answered, so the startup request gets no answer.
+            network.Connect<StartUpInfo>(index => { DotNetMobileServer.GetInstance().InitializeDynamicEndpointControllers(index); server.Stop(); }, s => startup = s);
+            PlayerLoop.RunUntil(() => retry != null, 600);
+            server.Start();
+            network.RootUrl = new Uri(server.BaseUrl);
+            retry();
+            Assert.True(PlayerLoop.RunUntil(() => startup != null, 600));
+
+            // The next launch logs in to the same account.
+            Assert.Equal(account, PlayerPrefs.GetString("DeviceAccountId"));
+            Assert.Single(server.State.Players);
+        }
+
+        [Fact]
+        public void AHandledFailure_LetsTheRequestQueuedBehindItGo()
+        {
+            Login();
+            // A request answered in full first, so no earlier request's end starts the queue.
+            GetBalances();
+            var balances = new DorveRo.MyVegas.Mobile.Network.Controllers.BalancesController("balances");
+            int failed = 0;
+            Balances queued = null;
+            server.FailNext("balances", 500);
+
+            Perform(() => balances.GetBalances(), null, t => { failed++; return true; });
+            Perform(() => balances.GetBalances(), t => queued = ((Transaction<Balances>)t).Response, t => true);
+
+            Assert.True(PlayerLoop.RunUntil(() => queued != null, 600));
+            Assert.Equal(1, failed);
+        }
+
+        [Fact]
         public void ServerError_RecoversThroughStartupAndRetries()
         {
             Login();
