@@ -58,7 +58,7 @@ public class tk2dTextMeshColorControl : MonoBehaviour
 		timeRatio = 0; 
 		timeIncrement = 0;
 		// Restores the colour captured at enable time, before any fade.
-		if (resetImageColorAfterwards)
+		if (resetImageColorAfterwards && mesh != null)
 		{
 			mesh.color = startColor1;
 		}
@@ -76,6 +76,10 @@ public class tk2dTextMeshColorControl : MonoBehaviour
 				break;
 			}
 			yield return null;
+		}
+		if (mesh == null)
+		{
+			yield break;
 		}
 		yield return StartCoroutine(meshColorChange(animDuration1, mesh, startColor1, targetColor1));
 		// Captured after the first fade, so the second fade continues from targetColor1.
