@@ -36,8 +36,7 @@ public class tk2dTiledSpriteGrowthControl : MonoBehaviour
 		}
 		else
 		{
-			// Without a tk2dTiledSprite the start size is zero. OnDisable still expects the sprite
-			// to exist.
+			// Without a tk2dTiledSprite the start size is zero.
 			startDimension1 = new Vector2(0,0);
 		}
 		// disabled starts true and is set again by OnDisable, so each enable starts at most one
@@ -58,7 +57,7 @@ public class tk2dTiledSpriteGrowthControl : MonoBehaviour
 		timeRatio = 0; 
 		timeIncrement = 0;
 		// Here resetImageColorAfterwards restores the dimensions read at enable, not a colour.
-		if (resetImageColorAfterwards)
+		if (resetImageColorAfterwards && sprite != null)
 		{
 			sprite.dimensions = startDimension1;
 		}
@@ -76,6 +75,10 @@ public class tk2dTiledSpriteGrowthControl : MonoBehaviour
 				break;
 			}
 			yield return null;
+		}
+		if (sprite == null)
+		{
+			yield break;
 		}
 		yield return StartCoroutine(tiledSpriteGrowth(animDuration1, sprite, startDimension1, targetDimension1));
 		// Read after the first growth, so the second one starts from where the first stopped.
