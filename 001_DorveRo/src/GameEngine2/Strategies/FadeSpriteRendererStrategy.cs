@@ -23,17 +23,17 @@ namespace GameEngine2.Strategies
             
             if ( parameters.Length > 0 )
             {
-                from = float.Parse( parameters[0] );
+                from = float.Parse( parameters[0], System.Globalization.CultureInfo.InvariantCulture );
             }
             
             if ( parameters.Length > 1 )
             {
-                to = float.Parse( parameters[1] );
+                to = float.Parse( parameters[1], System.Globalization.CultureInfo.InvariantCulture );
             }
             
             if ( parameters.Length > 2 )
             {
-                duration = float.Parse( parameters[2] );
+                duration = float.Parse( parameters[2], System.Globalization.CultureInfo.InvariantCulture );
             }
 
             SpriteRenderer sprite = FadeObject.GetComponent<SpriteRenderer>();
