@@ -24,17 +24,17 @@ namespace GameEngine2.Strategies
 			
 			if (valueToParseSplit.Length > 0)
 			{
-				scale.x = float.Parse(valueToParseSplit[0]);
-				scale.y = float.Parse(valueToParseSplit[0]);
+				scale.x = float.Parse(valueToParseSplit[0], System.Globalization.CultureInfo.InvariantCulture);
+				scale.y = float.Parse(valueToParseSplit[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (valueToParseSplit.Length > 1)
 			{
-				scale.y = float.Parse(valueToParseSplit[1]);
+				scale.y = float.Parse(valueToParseSplit[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (valueToParseSplit.Length > 2)
 			{
-				scale.z = float.Parse(valueToParseSplit[2]);
+				scale.z = float.Parse(valueToParseSplit[2], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			return scale;
@@ -50,15 +50,15 @@ namespace GameEngine2.Strategies
 			
 			if (valueToParseSplit.Length > 0)
 			{
-				posiiton.x = float.Parse(valueToParseSplit[0]);
+				posiiton.x = float.Parse(valueToParseSplit[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (valueToParseSplit.Length > 1)
 			{
-				posiiton.y = float.Parse(valueToParseSplit[1]);
+				posiiton.y = float.Parse(valueToParseSplit[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (valueToParseSplit.Length > 2)
 			{
-				posiiton.z = float.Parse(valueToParseSplit[2]);
+				posiiton.z = float.Parse(valueToParseSplit[2], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			return posiiton;
@@ -183,7 +183,7 @@ namespace GameEngine2.Strategies
 			float alpha = 0f;
 			if (parameters.Length > 0)
 			{
-				alpha = float.Parse(parameters[0]);
+				alpha = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			StartingIndex = 0;
@@ -232,19 +232,19 @@ namespace GameEngine2.Strategies
 			float duration = 0f;
 			if (parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			float startingAlpha = 0f;
 			if (parameters.Length > 1)
 			{
-				startingAlpha = float.Parse(parameters[1]);
+				startingAlpha = float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			float endingAlpha = 1f;
 			if (parameters.Length > 2)
 			{
-				endingAlpha = float.Parse(parameters[2]);
+				endingAlpha = float.Parse(parameters[2], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			StartingIndex = 0;
@@ -335,7 +335,7 @@ namespace GameEngine2.Strategies
 			float duration = 0f;
 			if (parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			Vector3 fromScale = new Vector3(0f, 0f, 1f);
@@ -447,7 +447,7 @@ namespace GameEngine2.Strategies
 			float duration = 0f;
 			if (parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			Vector3 fromPosition = new Vector3(0f, 0f, 0f);
