@@ -87,8 +87,8 @@ namespace GameEngine2.Strategies
 			{
 			case SoundEventData.SoundEventHandler.PlaySoundEffect:
 				tArr[0] = sed.SoundName;
-				tArr[1] = sed.Volume.ToString();
-				tArr[2] = sed.AfterDelay.ToString();
+				tArr[1] = sed.Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				tArr[2] = sed.AfterDelay.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				// Booleans are lowercased because the receiving methods compare against the
 				// literal "true".
 				tArr[3] = sed.Replace.ToString().ToLower();
@@ -100,8 +100,8 @@ namespace GameEngine2.Strategies
 				break;
 			case SoundEventData.SoundEventHandler.LoopSoundEffect:
 				tArr[0] = sed.SoundName;
-				tArr[1] = sed.Volume.ToString();
-				tArr[2] = sed.AfterDelay.ToString();
+				tArr[1] = sed.Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				tArr[2] = sed.AfterDelay.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				tArr[3] = sed.Replace.ToString().ToLower();
 				tArr[4] = sed.ProvideSource.ToString().ToLower();
 				// The tag at index 5 is passed on so a looped sound can use a provided source.
@@ -127,27 +127,27 @@ namespace GameEngine2.Strategies
 				break;
 			case SoundEventData.SoundEventHandler.SwitchMusic:
 				tArr[0] = sed.SoundName;
-				tArr[1] = sed.Volume.ToString();
-				tArr[2] = sed.AfterDelay.ToString();
-				tArr[3] = sed.FadeInDuration.ToString();
+				tArr[1] = sed.Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				tArr[2] = sed.AfterDelay.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				tArr[3] = sed.FadeInDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				SwitchMusic(tArr);
 				break;
             case SoundEventData.SoundEventHandler.SwitchMusicLoop:
                 tArr[0] = sed.SoundName;
-                tArr[1] = sed.Volume.ToString();
-                tArr[2] = sed.AfterDelay.ToString();
-                tArr[3] = sed.FadeInDuration.ToString();
+                tArr[1] = sed.Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                tArr[2] = sed.AfterDelay.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                tArr[3] = sed.FadeInDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 SwitchMusicLoop(tArr);
                 break;
 
 			case SoundEventData.SoundEventHandler.PlayMusic:
-				tArr[0] = sed.AfterDelay.ToString();
-				tArr[1] = sed.FadeInDuration.ToString();
+				tArr[0] = sed.AfterDelay.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				tArr[1] = sed.FadeInDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				PlayMusic(tArr);
 				break;
 			case SoundEventData.SoundEventHandler.PlayMusicOnce:
-				tArr[0] = sed.AfterDelay.ToString();
-				tArr[1] = sed.FadeInDuration.ToString();
+				tArr[0] = sed.AfterDelay.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				tArr[1] = sed.FadeInDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				PlayMusicOnce(tArr);
 				break;
 			case SoundEventData.SoundEventHandler.ClearMusicName:
@@ -163,15 +163,15 @@ namespace GameEngine2.Strategies
 				ResumeMusic();
 				break;
 			case SoundEventData.SoundEventHandler.FadeMusic:
-				tArr[0] = sed.Volume.ToString();
-				tArr[1] = sed.FadeOutDuration.ToString();
+				tArr[0] = sed.Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				tArr[1] = sed.FadeOutDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				FadeMusic(tArr);
 				break;
 			case SoundEventData.SoundEventHandler.ToggleMusic:
 				ToggleMusic();
 				break;
 			case SoundEventData.SoundEventHandler.PanStereo:
-                tArr[0] = sed.PanValue.ToString();
+                tArr[0] = sed.PanValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				tArr[5] = sed.ProvidedSourceTag.ToLower();
                 PanStereo(tArr);
                 break;
@@ -199,14 +199,14 @@ namespace GameEngine2.Strategies
 
             if (parameters.Length > 1)
 			{
-				// float.Parse uses the current culture, matching the ToString used by
+				// float.Parse uses the invariant culture, matching the ToString used by
 				// Handle_SOUND_EVENT.
-				volume = float.Parse(parameters[1]);
+				volume = float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 2)
 			{
-				wait = float.Parse(parameters[2]);
+				wait = float.Parse(parameters[2], System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			if (parameters.Length > 3)
@@ -258,12 +258,12 @@ namespace GameEngine2.Strategies
 
             if (parameters.Length > 1)
 			{
-				volume= float.Parse(parameters[1]);
+				volume= float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 2)
 			{
-				wait= float.Parse(parameters[2]);
+				wait= float.Parse(parameters[2], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 3)
@@ -360,17 +360,17 @@ namespace GameEngine2.Strategies
 			
 			if (parameters.Length > 1)
 			{
-				volume= float.Parse(parameters[1]);
+				volume= float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 2)
 			{
-				wait= float.Parse(parameters[2]);
+				wait= float.Parse(parameters[2], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 3)
 			{
-				fadein= float.Parse(parameters[3]);
+				fadein= float.Parse(parameters[3], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			
@@ -401,17 +401,17 @@ namespace GameEngine2.Strategies
 
             if (parameters.Length > 1)
             {
-                volume = float.Parse(parameters[1]);
+                volume = float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (parameters.Length > 2)
             {
-                wait = float.Parse(parameters[2]);
+                wait = float.Parse(parameters[2], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (parameters.Length > 3)
             {
-                fadein = float.Parse(parameters[3]);
+                fadein = float.Parse(parameters[3], System.Globalization.CultureInfo.InvariantCulture);
             }
 
 
@@ -439,12 +439,12 @@ namespace GameEngine2.Strategies
 			
 			if (parameters.Length > 0)
 			{
-				wait= float.Parse(parameters[0]);
+				wait= float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 1)
 			{
-				fadein= float.Parse(parameters[1]);
+				fadein= float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			SoundManager.GetInstance().PlayMusic(wait, fadein);
 		}
@@ -456,12 +456,12 @@ namespace GameEngine2.Strategies
 			
 			if (parameters.Length > 0)
 			{
-				wait= float.Parse(parameters[0]);
+				wait= float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 1)
 			{
-				fadein= float.Parse(parameters[1]);
+				fadein= float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			SoundManager.GetInstance().PlayMusicOnce(wait, fadein);
 		}
@@ -500,12 +500,12 @@ namespace GameEngine2.Strategies
 			
 			if (parameters.Length > 0)
 			{
-				targetVolume= float.Parse(parameters[0]);
+				targetVolume= float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if (parameters.Length > 1)
 			{
-				fadeOut= float.Parse(parameters[1]);
+				fadeOut= float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			SoundManager.GetInstance().FadeMusic(targetVolume, fadeOut);
@@ -528,7 +528,7 @@ namespace GameEngine2.Strategies
 			
 			if (parameters.Length > 0)
             {
-                panVal = float.Parse(parameters[0]);
+                panVal = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (parameters.Length > 5)
