@@ -417,7 +417,7 @@ namespace GameEngine2.Strategies
 			float duration = 0;
 			if(parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			foreach(ASlotSymbolStrategy slotSymbol in slotSymbolStrategies)
