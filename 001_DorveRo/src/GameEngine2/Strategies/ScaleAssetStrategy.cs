@@ -47,7 +47,7 @@ namespace GameEngine2.Strategies
 			float ScaleTo = 1.0f;
 			if(stringParams.Length > 0)
 			{
-				ScaleTo = float.Parse(stringParams[0]);
+				ScaleTo = float.Parse(stringParams[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			foreach(var gba in ScaleAssets)
@@ -68,17 +68,17 @@ namespace GameEngine2.Strategies
 			
 			if(stringParams.Length > 0)
 			{
-				TweenTime = float.Parse(stringParams[0]);
+				TweenTime = float.Parse(stringParams[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if(stringParams.Length > 1)
 			{
-				scaleTo = float.Parse(stringParams[1]);
+				scaleTo = float.Parse(stringParams[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if(stringParams.Length > 2)
 			{
-				scaleFrom = float.Parse(stringParams[2]);
+				scaleFrom = float.Parse(stringParams[2], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if(stringParams.Length > 3)
