@@ -94,7 +94,7 @@ namespace GameEngine2.Strategies
 			
 			if(stringParams.Length > 0)
 			{
-				TweenTime = float.Parse(stringParams[0]);
+				TweenTime = float.Parse(stringParams[0], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if(stringParams.Length > 1)
