@@ -626,7 +626,7 @@ namespace GameEngine2.Strategies
         }
 
         /// <summary>
-        /// First parameter, if present, is the fade duration in seconds, parsed with the current
+        /// First parameter, if present, is the fade duration in seconds, parsed with the invariant
         /// culture; every reel fades at once and this coroutine just waits that long.
         /// </summary>
         override public IEnumerator Fade(string[] parameters)
@@ -634,7 +634,7 @@ namespace GameEngine2.Strategies
             float duration = 0f;
             if (parameters.Length > 0)
             {
-                duration = float.Parse(parameters[0]);
+                duration = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
             }
             foreach (ASlotReelStrategy slotReel in slotReelStrategies)
             {
