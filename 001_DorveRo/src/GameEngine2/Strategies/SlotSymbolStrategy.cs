@@ -629,19 +629,19 @@ namespace GameEngine2.Strategies
             float duration = 0;
             if (parameters.Length > 0)
             {
-                duration = float.Parse(parameters[0]);
+                duration = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             float startingAlpha = 0f;
             if (parameters.Length > 1)
             {
-                startingAlpha = float.Parse(parameters[1]);
+                startingAlpha = float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             float endingAlpha = 1f;
             if (parameters.Length > 2)
             {
-                endingAlpha = float.Parse(parameters[2]);
+                endingAlpha = float.Parse(parameters[2], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             GameObject symbolObject = null;
