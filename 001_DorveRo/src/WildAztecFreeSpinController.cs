@@ -54,6 +54,7 @@ public class WildAztecFreeSpinController : MonoBehaviour, ISpinController
     protected bool suppressionQueueDrained;
     IEnumerator RollUpSpinsIE;
     System.Action SkipCoreographyWrapUp;
+    Coroutine bonusChoreographyRoutine;
     protected int wrongGameSpinCounter;
     static protected int static_RESUME_AUTOSPIN_COUNT = 0;
     bool BGMusicOn = false;
@@ -137,10 +138,15 @@ public class WildAztecFreeSpinController : MonoBehaviour, ISpinController
         // StopAllCoroutines also stops the pending result chain, so the next request or the end of
         // the round must be started again below. Otherwise the bonus would stall.
         StopAllCoroutines();
-        // Runs the deferred bonus choreography that DisplaySpinResults stored, so a retrigger from
-        // the skipped spin is still applied before the count is checked.
+        bonusChoreographyRoutine = null;
+        // Runs the deferred bonus choreography that DisplaySpinResults stored, and waits for it, so
+        // a retrigger from the skipped spin is applied before the count is checked.
         WrapUpSkipChoreography();
         yield return null;
+        if (bonusChoreographyRoutine != null)
+        {
+            yield return bonusChoreographyRoutine;
+        }
         if (SubView.Retriggering)
         {
             if (RollUpSpinsIE != null)
@@ -148,8 +154,7 @@ public class WildAztecFreeSpinController : MonoBehaviour, ISpinController
                 StopCoroutine(RollUpSpinsIE);
             }
             // A retrigger spotted in HandleBonusResult leaves its new total in
-            // updatedRemainingFreeSpins; a skip stops the roll-up before it finishes, so the final
-            // count is copied in here. Without this the extra spins would be lost.
+            // updatedRemainingFreeSpins, so the final count is copied in here.
             remainingFreeSpinCount = updatedRemainingFreeSpins;
 
             UpdateRemainingFreeSpins(remainingFreeSpinCount);
@@ -569,7 +574,7 @@ public class WildAztecFreeSpinController : MonoBehaviour, ISpinController
         // so the choreography runs at most once per result.
         SkipCoreographyWrapUp = () =>
         {
-            StartCoroutine(BonusChoreography(spinResult));
+            bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
         };
 
         yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
