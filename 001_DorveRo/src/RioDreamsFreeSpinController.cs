@@ -77,6 +77,7 @@ public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 	/// partially-completed spin. See <see cref="WrapUpSkipChoreography"/>.
 	/// </summary>
 	private Action SkipCoreographyWrapUp;
+	private Coroutine bonusChoreographyRoutine;
 	
 	public IEnumerator PlayOpeningAnimation()
 	{
@@ -184,13 +185,17 @@ public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 		// StopAllCoroutines also halts any running result handler, so the next request or the end
 		// of the round must be started again here, or free spins would stall.
 		StopAllCoroutines();
+		bonusChoreographyRoutine = null;
 		// The wrap-up has to run after the halt but before anything else, because it starts the
-		// bonus choreography that the halted coroutines would otherwise have reached.
+		// bonus choreography that the halted coroutines would otherwise have reached; it is waited for.
 		WrapUpSkipChoreography();
 		yield return null;
+		if(bonusChoreographyRoutine != null)
+		{
+			yield return bonusChoreographyRoutine;
+		}
 		
-		// When a retrigger count-up is cut short, the count jumps straight to the total that
-		// HandleBonusResult worked out, so skipped roll-up ticks are not lost.
+		// On a retrigger the count is set to the total that HandleBonusResult worked out.
 		if(SubView.Retriggering)
 		{
 			if(RollUpSpinsIE != null)
@@ -697,7 +702,7 @@ public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 		
 		// This is set before the bonus animations run, so a skip at any later point still finishes
 		// bonus handling through WrapUpSkipChoreography.
-		SkipCoreographyWrapUp = () => StartCoroutine(BonusChoreography(spinResult));
+		SkipCoreographyWrapUp = () => bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
 
 		yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
 		yield return StartCoroutine(SubView.SpinCompleteHandler.HandleBonusEvents(spinResult));
