@@ -110,6 +110,7 @@ public class OpulentPhoenixFreeSpinController : MonoBehaviour, ISpinController
 	private IEnumerator RollUpSpinsIE;
 
 	private Action SkipCoreographyWrapUp;
+	private Coroutine bonusChoreographyRoutine;
 
 	private bool BGMusicOn;
 
@@ -205,18 +206,22 @@ public class OpulentPhoenixFreeSpinController : MonoBehaviour, ISpinController
 	public IEnumerator SkipCoreography()
 	{
 		// Stopping everything first means the wrap-up below starts BonusChoreography fresh. It is
-		// not cut off by this stop.
+		// not cut off by this stop, and it is waited for.
 		StopAllCoroutines();
+		bonusChoreographyRoutine = null;
 		WrapUpSkipChoreography();
 		yield return null;
+		if (bonusChoreographyRoutine != null)
+		{
+			yield return bonusChoreographyRoutine;
+		}
 		if (SubView.Retriggering)
 		{
 			if (RollUpSpinsIE != null)
 			{
 				StopCoroutine(RollUpSpinsIE);
 			}
-			// A skip can stop RollUpSpinsRemaining before its count finishes. The total worked out
-			// in HandleBonusResult is applied here so no retriggered spins are lost.
+			// The total worked out in HandleBonusResult is applied here so no retriggered spins are lost.
 			remainingFreeSpinCount = updatedRemainingFreeSpins;
 			UpdateRemainingFreeSpins(remainingFreeSpinCount);
 		}
@@ -601,7 +606,7 @@ public class OpulentPhoenixFreeSpinController : MonoBehaviour, ISpinController
 		// handling, and the call at the end of this method clears it so it runs once.
 		SkipCoreographyWrapUp = delegate
 		{
-			StartCoroutine(BonusChoreography(spinResult));
+			bonusChoreographyRoutine = StartCoroutine(BonusChoreography(spinResult));
 		};
 		yield return StartCoroutine(SubView.ShowBonusTriggeredAnims(spinResult));
 		yield return StartCoroutine(SubView.SpinCompleteHandler.HandleBonusEvents(spinResult));
