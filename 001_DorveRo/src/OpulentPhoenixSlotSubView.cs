@@ -339,9 +339,9 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
         var freeSpinController = AddSpinController<OpulentPhoenixFreeSpinController>(slotsState);
         CurrentSpinController = normalSpinController;
 
-        // A non-empty FreeSpinState on load means a session resumed mid free spins, so it starts
-        // on the free-spin controller and the button shows the remaining count.
-        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0)
+        // A FreeSpinState with spins remaining on load means a session resumed mid free spins, so
+        // it starts on the free-spin controller and the button shows the remaining count.
+        if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length != 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
         {
             CurrentSpinController = freeSpinController;
             spinButton.SetTypeText("FREE");
