@@ -30,6 +30,18 @@ namespace DorveRo.Tests.MetaJobs
             Home.Press(button.GetComponent<ScalingButton>());
         }
 
+        /// <summary>A player of the low funds pricing group in a game, on the store of a phone (Google Play), its
+        /// bundles listed first; gives the credit bundles.</summary>
+        IapProduct[] OpenLowFundsPricingGroupOnAPhone()
+        {
+            Open(server => server.State.Promos.Add(new { Id = "LowFundsPricingTest2", Group = "New" }));
+            PlayerLoop.Platform = RuntimePlatform.Android;
+            bool listed = false;
+            UniversalIAPManager.GetInstance().GetAppStoreInfo(() => listed = true);
+            Assert.True(lobby.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
+            return UniversalIAPManager.GetInstance().GetStorePurchasableProducts().Where(p => p.ProductType.Equals(IapProductProductTypes.CREDITS)).ToArray();
+        }
+
         [Fact]
         public void A_spin_the_balance_cannot_pay_sends_no_spin_and_the_insufficient_funds_dialogs_reduce_bet_lowers_the_bet_to_the_balance()
         {
@@ -60,13 +72,7 @@ namespace DorveRo.Tests.MetaJobs
         [Fact]
         public void A_player_of_the_low_funds_pricing_group_short_of_a_spin_is_offered_the_largest_bundle_whose_buy_goes_unpaid_and_close_closes()
         {
-            Open(server => server.State.Promos.Add(new { Id = "LowFundsPricingTest2", Group = "New" }));
-            // The store of a phone (Google Play), its bundles listed first.
-            PlayerLoop.Platform = RuntimePlatform.Android;
-            bool listed = false;
-            UniversalIAPManager.GetInstance().GetAppStoreInfo(() => listed = true);
-            Assert.True(lobby.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
-            IapProduct largest = UniversalIAPManager.GetInstance().GetStorePurchasableProducts().Last(p => p.ProductType.Equals(IapProductProductTypes.CREDITS));
+            IapProduct largest = OpenLowFundsPricingGroupOnAPhone().Last();
 
             PlayerProgressManager.GetInstance().SetCreditsBalance(game.View.GetSpinCost() - 1);
             game.Spin();
@@ -91,12 +97,7 @@ namespace DorveRo.Tests.MetaJobs
         [Fact]
         public void A_buyer_short_of_a_spin_is_offered_the_bundle_below_the_first_one_that_reaches_the_last_purchase()
         {
-            Open(server => server.State.Promos.Add(new { Id = "LowFundsPricingTest2", Group = "New" }));
-            PlayerLoop.Platform = RuntimePlatform.Android;
-            bool listed = false;
-            UniversalIAPManager.GetInstance().GetAppStoreInfo(() => listed = true);
-            Assert.True(lobby.RunUntil(() => listed && DorveRo.Purchasing.UnityIAPManager.Instance.IsInitialized()));
-            IapProduct[] credits = UniversalIAPManager.GetInstance().GetStorePurchasableProducts().Where(p => p.ProductType.Equals(IapProductProductTypes.CREDITS)).ToArray();
+            IapProduct[] credits = OpenLowFundsPricingGroupOnAPhone();
             // The last purchase lies between the second and third bundles.
             PlayerPrefs.SetString("LastPurchase", ((credits[1].BaseCredits + credits[2].BaseCredits) / 2).ToString());
 
