@@ -239,7 +239,7 @@ public class SoundManager : Manager
 	{
 		if(delay > 0.0f && Time.timeScale> 0.0f)
 		{
-			yield return new WaitForSeconds(delay / Time.timeScale);
+			yield return new WaitForSeconds(delay * Time.timeScale);
 		}
 		
 		FadeMusic(volume, duration);
