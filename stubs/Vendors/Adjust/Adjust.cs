@@ -1,6 +1,6 @@
 // Stand-in for the Adjust SDK (com.adjust.sdk): events are logged as records (VendorStandIns.VendorLog, "Adjust").
 // start() reports an organic install to the attribution delegate on the next frame. The enums
-// AdjustEnvironment and AdjustLogLevel are the game's own files (002_DorveRo/src/com/adjust/sdk), so this
+// AdjustEnvironment and AdjustLogLevel are the game's own files (src/com/adjust/sdk), so this
 // assembly, which the game references, takes them as System.Enum.
 using System;
 using System.Globalization;

@@ -1,5 +1,5 @@
 // Stand-in for GoKit (tweening library): splines. AbstractGoSplineSolver is the base the game's own
-// GoSplineCatmullRomSolver/GoSplineCubicBezierSolver (002_DorveRo/src/GoSplineSolvers.cs) derive from;
+// GoSplineCatmullRomSolver/GoSplineCubicBezierSolver (src/GoSplineSolvers.cs) derive from;
 // buildPath() measures the curve so getPointOnPath(t) moves at constant speed. GoSpline picks a solver from
 // the node count: 2 nodes or useStraightLines = straight lines, 3 = quadratic Bezier, 4 = cubic Bezier,
 // more = Catmull-Rom (first and last node are control points). The two solvers that live in the game's
