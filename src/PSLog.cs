@@ -163,13 +163,13 @@ public static class PSLog
 		System.Diagnostics.StackTrace stackTrace = new System.Diagnostics.StackTrace (2, true);
 
 		int stackIndex = 0;
-		string fileName = "DorvaRix.cs";
+		string fileName = "PSLog.cs";
 		int lineNum = 0;
 		string callingMethod = "NoDebugInfo";
 		// The loop walks outward from the logger's own frames until the first frame whose file is
 		// not this file, so the reported method, file and line belong to the caller; frames
 		// without file info end the search early.
-		while (fileName == "DorvaRix.cs" && stackIndex <= stackTrace.FrameCount) {
+		while (fileName == "PSLog.cs" && stackIndex <= stackTrace.FrameCount) {
 			System.Diagnostics.StackFrame stackFrame = stackTrace.GetFrame (stackIndex);
 			if (stackFrame != null) {
 				fileName = stackFrame.GetFileName ();
