@@ -1,6 +1,5 @@
 using System;using System.Collections;using System.Collections.Generic;using UnityEngine;
 
-/* CLASS-C3012:: OnTapPlayAnim */
 public class OnTapPlayAnim : MonoBehaviour
 {
 	
@@ -93,7 +92,6 @@ public class OnTapPlayAnim : MonoBehaviour
 }
 /* END CLASS */
 
-/* CLASS-C3024:: SymbolHighlightModule */
 public class SymbolHighlightModule : MonoBehaviour
 {
 	#region Inspector
@@ -692,7 +690,6 @@ public class SymbolHighlightModule : MonoBehaviour
 }
 /* END CLASS */
 
-/* CLASS-C3025:: OnTapAndDragPlayEffectAtMouseLocation */
 public class OnTapAndDragPlayEffectAtMouseLocation : MonoBehaviour
 {
 	#region Inspector
@@ -801,7 +798,6 @@ public class OnTapAndDragPlayEffectAtMouseLocation : MonoBehaviour
 }
 /* END CLASS */
 
-/* CLASS-C3026:: OnTapPlayEffect */
 public class OnTapPlayEffect : MonoBehaviour
 {
 	#region Inspector
@@ -906,7 +902,6 @@ public class OnTapPlayEffect : MonoBehaviour
 }
 /* END CLASS */
 
-/* CLASS-C3027:: OnTapPlayEffectAtMouseLocation */
 public class OnTapPlayEffectAtMouseLocation : MonoBehaviour
 {
 	#region Inspector
@@ -1013,7 +1008,6 @@ public class OnTapPlayEffectAtMouseLocation : MonoBehaviour
 }
 /* END CLASS */
 
-/* CLASS-C3028:: OnTapToggleAnim */
 public class OnTapToggleAnim : MonoBehaviour
 {
 	#region Inspector
