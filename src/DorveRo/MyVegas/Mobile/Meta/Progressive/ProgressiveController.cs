@@ -115,7 +115,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 					// cachedBalance is the count-up target and cachedProgressiveValue is the
 					// counter. Both start from the stored values so the count does not begin from
 					// zero.
-					cachedBalance = (decimal)parsedProgressiveData.GameJackpots[currentGameId].Balance;
+					cachedBalance = parsedProgressiveData.GameJackpots[currentGameId].Balance;
 					cachedProgressiveValue = parsedProgressiveData.GameJackpots[currentGameId].DisplayedBalance;
 				}
 				
@@ -202,7 +202,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				    && parsedProgressiveData.GameJackpots != null 
 				    && parsedProgressiveData.GameJackpots.ContainsKey(GameId) )
 				{
-					return (long)parsedProgressiveData.GameJackpots[GameId].Balance;
+					return parsedProgressiveData.GameJackpots[GameId].Balance;
 				}
 				else 
 				{
@@ -272,7 +272,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				    && parsedProgressiveData.GameJackpots != null 
 				    && parsedProgressiveData.GameJackpots.ContainsKey(GameId) )
 				{
-					return (bool)parsedProgressiveData.GameJackpots[GameId].Disabled;
+					return parsedProgressiveData.GameJackpots[GameId].Disabled;
 				}
 				else 
 				{
@@ -298,7 +298,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				{
 					// This is the total bet across all lines. A min line bet of 100 with 30 lines
 					// gives 3,000. numLines is whatever the last game set up.
-					return (long)parsedProgressiveData.GameJackpots[GameId].MinLineBet * (long)numLines;
+					return parsedProgressiveData.GameJackpots[GameId].MinLineBet * numLines;
 				}
 				else 
 				{
@@ -367,7 +367,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			    && parsedProgressiveData.GameJackpots != null 
 			    && parsedProgressiveData.GameJackpots.ContainsKey(currentGameId) )
 			{
-				return parsedProgressiveData.GameJackpots[currentGameId].MinLineBet * (long)numLines;
+				return parsedProgressiveData.GameJackpots[currentGameId].MinLineBet * numLines;
 			}
 			else
 			{
@@ -636,7 +636,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			    && parsedProgressiveData.GameJackpots.ContainsKey(currentGameId))
 			{
 				//Need to update cached balance because it wont hit until the next LateUpdate()
-				cachedBalance = (decimal)parsedProgressiveData.GameJackpots[currentGameId].Balance;
+				cachedBalance = parsedProgressiveData.GameJackpots[currentGameId].Balance;
 
 				//Reset the displayed Balance if it excceds the balance (could happen when displayedbalance is forced to a higher value at low payouts)
 				if (cachedProgressiveValue > cachedBalance)
