@@ -39,7 +39,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive.Models {
 			if (shouldClearWinEvents) {
 				WinEvents.Clear ();
 				foreach (var winEvent in element.WinEvents) {
-					if (winEvent.AmountWon > (long)long.MaxValue) {
+					if (winEvent.AmountWon > long.MaxValue) {
 						winEvent.AmountWon = long.MaxValue;
 					}
 					var eventModel = new ProgressiveWinEventModel (winEvent.FacebookAppScopedId, winEvent.AmountWon.AsLong ());
