@@ -34,7 +34,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
 		{
 		    // The wager array holds the total, the lines and the per-line amount; 20 lines at 50
 		    // gives {1000, 20, 50}, and the last argument is 15 times the per-line wager, 750.
-		    var request = new SpinRequest(new int[]{}, new long[] { payLines * wagerPerLine, payLines, wagerPerLine }, new int[]{}, wagerPerLine * (long)15);
+		    var request = new SpinRequest(new int[]{}, new long[] { payLines * wagerPerLine, payLines, wagerPerLine }, new int[]{}, wagerPerLine * 15);
 			var builder = RequestBuilder.Post<SpinRequest>(GetPath("spin"), request);
 			return new Transaction<SpinResult>(
 				builder,
@@ -50,7 +50,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Controllers.Games.Garvetra
             this_freeSpinTotals.AddRange(freeSpinTotals);
 
             // The last argument here is 10 times the wager.
-            SpinRequest request = new SpinRequest(new int[] { 2 }, new long[] { wager }, this_freeSpinTotals.ToArray(), wager * (long)10);
+            SpinRequest request = new SpinRequest(new int[] { 2 }, new long[] { wager }, this_freeSpinTotals.ToArray(), wager * 10);
             var builder = RequestBuilder.Post<SpinRequest>(GetPath("spin"), request);
             return new Transaction<SpinResult>(
                 builder,
