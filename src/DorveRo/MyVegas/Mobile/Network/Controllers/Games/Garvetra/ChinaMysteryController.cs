@@ -33,7 +33,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra
     {
       // The long values are total wager, line count and per-line wager. For example, 30 lines at
       // 100 per line gives {3000, 30, 100}. The multiply is done in long to avoid int overflow.
-      SpinRequest serializable = new SpinRequest(new int[0], new long[] { (long) payLines * wagerPerLine, (long) payLines, wagerPerLine }, new int[0]);
+      SpinRequest serializable = new SpinRequest(new int[0], new long[] { payLines * wagerPerLine, payLines, wagerPerLine }, new int[0]);
       RequestBuilder builder = RequestBuilder.Post<SpinRequest>(base.GetPath("spin"), serializable);
       return new Transaction<SpinResult>(builder, new Transaction.CustomRecoveryDelegate(DotNetMobileServer.GetInstance().RecoverForSlotGameAction), true);
     }
