@@ -411,8 +411,7 @@ namespace DorveRo.Analytics
         }
         public bool Adjust_HasAttribution()
         {
-            bool hasAttribution = PlayerPrefs.HasKey(PLAYER_PREFS_ADJUST_ATTRIBUTION_AVAILABLE);
-            return hasAttribution;
+            return PlayerPrefs.HasKey(PLAYER_PREFS_ADJUST_ATTRIBUTION_AVAILABLE);
         }
         public void Adjust_SetAttributionValue(AdjustAttributions attribution, string value)
         {
