@@ -147,8 +147,7 @@ namespace DorveRo.NativeBridge
                 {
                     // Non-numeric or empty strings make int.Parse throw. The error is logged and 0
                     // is returned. The base stub gives "0".
-                    int buildNumber = int.Parse(nativeBridge._AppBuildNumberString());
-                    return buildNumber;
+                    return int.Parse(nativeBridge._AppBuildNumberString());
                 }
                 catch (System.Exception ex)
                 {
