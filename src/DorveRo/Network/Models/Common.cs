@@ -22,8 +22,7 @@ namespace DorveRo.Network.Models
 		public static Common FromDictonary(IDictionary<string, object> json)
 		{
 			var jsonStr = JsonConvert.SerializeObject(json);
-			var result = JsonConvert.DeserializeObject<Common>(jsonStr);
-			return result;
+			return JsonConvert.DeserializeObject<Common>(jsonStr);
 		}
 
 		public Balances Balances { get; set; }
