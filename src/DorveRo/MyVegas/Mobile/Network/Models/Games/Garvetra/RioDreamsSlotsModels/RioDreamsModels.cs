@@ -103,8 +103,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RioDreamsSlotsMod
 			dictionary.Add("CLP", CLP);
 			dictionary.Add("FSRT", FSRT);
 			dictionary.Add("SW", SW);
-			Dictionary<string, object> dictionary2 = dictionary;
-			return JSONWrapper.Serialize(dictionary2, JSONWrapper.JSONLibrary.MiniJSON);
+			return JSONWrapper.Serialize(dictionary, JSONWrapper.JSONLibrary.MiniJSON);
 		}
 	}
 
