@@ -199,9 +199,7 @@ namespace DorveRo.Kinesis {
 			}
 
             PSLog.Log("Kinesis Paramaters Available", false, false);
-			int batchSize = BatchSize;
-			int maxStorage = MaxStorage;
-			this.messageQueue = new MessageQueue(batchSize, maxStorage, new PersistentStorage(), this);
+			this.messageQueue = new MessageQueue(BatchSize, MaxStorage, new PersistentStorage(), this);
 			this.streamName = streamName;
 
 			UnityInitializer.AttachToGameObject(gameObject);
