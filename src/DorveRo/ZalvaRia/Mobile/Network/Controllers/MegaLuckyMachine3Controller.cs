@@ -23,16 +23,14 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Controllers
         {
             MegaLuckyMachine3SpinRequest spinRequest = new MegaLuckyMachine3SpinRequest(premiumSpent);
             RequestBuilder request = RequestBuilder.Post(GetPath("spin"), spinRequest);
-            Transaction<MegaLuckyMachineSpinResult> transaction = new Transaction<MegaLuckyMachineSpinResult>(request);
-            return transaction;
+            return new Transaction<MegaLuckyMachineSpinResult>(request);
         }
 
         public Transaction<MegaLuckyMachine3State> GetState()
         {
             // GET with no body, returning the machine's state.
             RequestBuilder request = RequestBuilder.Get(GetPath("getstate"));
-            Transaction<MegaLuckyMachine3State> transaction = new Transaction<MegaLuckyMachine3State>(request);
-            return transaction;
+            return new Transaction<MegaLuckyMachine3State>(request);
         }
     }
 }
