@@ -494,20 +494,20 @@ namespace DorveRo.MyVegas.Mobile.Meta.Events
             }
             // This is the live list held by the dictionary, so removals below change the stored
             // registration directly.
-            List<int> registeredewEvents = m_RegisteredEvents[eventName];
+            List<int> registeredEvents = m_RegisteredEvents[eventName];
             EventObject tempCallObject = null;
             int iID = -1;
             // Walking the list from the end lets RemoveAt drop the current entry without shifting
             // any entry still to be visited. The start index is read once, so handlers registered
             // during this pass land past it and first fire on the next trigger.
-            for (int i = registeredewEvents.Count - 1; i >= 0; i--)
+            for (int i = registeredEvents.Count - 1; i >= 0; i--)
             {
-                iID = registeredewEvents[i];
+                iID = registeredEvents[i];
                 // An ID with no object behind it is pruned from the name's list here, so lists
                 // left behind by removals are trimmed lazily on the next trigger.
                 if (!m_RegisteredEventObjects.ContainsKey(iID))
                 {
-                    registeredewEvents.RemoveAt(i);
+                    registeredEvents.RemoveAt(i);
                     continue;
                 }
                 tempCallObject = m_RegisteredEventObjects[iID];
@@ -521,14 +521,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Events
                     if (!tempCallObject.EventCall(obj1, obj2, obj3, obj4, obj5))
                     {
                         m_RegisteredEventObjects.Remove(iID);
-                        registeredewEvents.RemoveAt(i);
+                        registeredEvents.RemoveAt(i);
                     }
                 }
             }
 
             // An empty list takes its name with it, so GetRegisteredIDs returns null afterwards
             // and a later trigger of the name logs the unregistered error.
-            if (0 == registeredewEvents.Count)
+            if (0 == registeredEvents.Count)
                 m_RegisteredEvents.Remove(eventName);
         }
 
