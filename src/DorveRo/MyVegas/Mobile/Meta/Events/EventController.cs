@@ -60,7 +60,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Events
         }
 
         // Generic Delegates for Cast Through Wrappers
-        public delegate void GenericEventAction<T1, T2, T3, T4, T5>(T1 obj1, T2 ojb2, T3 obj3, T4 obj4, T5 obj5);
+        public delegate void GenericEventAction<T1, T2, T3, T4, T5>(T1 obj1, T2 obj2, T3 obj3, T4 obj4, T5 obj5);
         /// <summary>
         /// Bool-returning counterpart of GenericEventAction, with one typed argument per slot.
         /// </summary>
