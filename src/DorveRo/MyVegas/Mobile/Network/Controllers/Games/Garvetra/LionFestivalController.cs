@@ -47,12 +47,12 @@ namespace DorveRo.MyVegas.Mobile.Network.Controllers.Games.Garvetra
         /// </summary>
         public Transaction<SpinResult> FreeSpin(int payLines, long wager, int freeSpinsRemaining, int[] freeSpinTotals)
         {
-            System.Collections.Generic.List<int> t = new System.Collections.Generic.List<int> { freeSpinsRemaining };
-            t.AddRange(freeSpinTotals);
+            System.Collections.Generic.List<int> totals = new System.Collections.Generic.List<int> { freeSpinsRemaining };
+            totals.AddRange(freeSpinTotals);
 
             // Free spins send a fixed outcome list of {2}, the single wager as CLP, and ten times
             // that wager as SW.
-            SpinRequest dataModel = new SpinRequest(new int[] { 2 }, new long[] { wager }, t.ToArray(), (wager*10));
+            SpinRequest dataModel = new SpinRequest(new int[] { 2 }, new long[] { wager }, totals.ToArray(), (wager*10));
             RequestBuilder builder = RequestBuilder.Post(GetPath("spin"), dataModel);
 
             return new Transaction<SpinResult>(builder, new Transaction.CustomRecoveryDelegate(DotNetMobileServer.GetInstance().RecoverForSlotGameAction));
