@@ -211,7 +211,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				}
 				
 				// Counts the displayed amount down from Amount to 0 over 1.5 seconds.
-				tk2dTextMeshUtils.SetText(numberText, ((long)NumberUtil.LerpValue((decimal)(t / time), (decimal)Amount, 0)).formatNumber());
+				tk2dTextMeshUtils.SetText(numberText, ((long)NumberUtil.LerpValue((decimal)(t / time), Amount, 0)).formatNumber());
 				
 				if (t >= time)
 					break;
