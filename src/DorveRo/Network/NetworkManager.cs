@@ -398,15 +398,15 @@ namespace DorveRo.Network
 			Trace.Write ("start", "perf/Network/CreateAccount");
 
 
-			var registraterProvider = AuthenticationProviderFactory.GetRegistrationProvider();
+			var registrationProvider = AuthenticationProviderFactory.GetRegistrationProvider();
 
-            if (registraterProvider == null)
+            if (registrationProvider == null)
             {
                 // Without any registration provider the connect flow cannot continue.
                 throw new InvalidOperationException("Could not create a new authentication provider. Check the list of registered providers.");
             }
 
-            authProvider = registraterProvider as IAuthenticationProvider;
+            authProvider = registrationProvider as IAuthenticationProvider;
 
             if (authProvider != null)
             {
@@ -416,7 +416,7 @@ namespace DorveRo.Network
             //else do nothing because assuming AuthenticationProvider has already been set in the GetRegistrationProvider method
 
             StartCoroutine(
-                registraterProvider.Register(
+                registrationProvider.Register(
                     Users,
                     () => {
 						LogLoadEvent("AppLoad_Authenticate");
