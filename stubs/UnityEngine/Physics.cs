@@ -38,8 +38,7 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             if (!enabled || !gameObject.activeInHierarchy) return false;
             float distance;
-            Bounds b = bounds;
-            if (!Intersect(ray, b, out distance) || distance > maxDistance) return false;
+            if (!Intersect(ray, bounds, out distance) || distance > maxDistance) return false;
             hitInfo.m_Collider = this;
             hitInfo.distance = distance;
             hitInfo.point = ray.GetPoint(distance);
