@@ -509,51 +509,51 @@ public class AdventureQuest : IDisposable
 		}
 		// GoalTarget and GoalAccrued are narrowed to int; Convert.ToInt32 throws OverflowException
 		// above int.MaxValue. NodeProgress must be non-null here.
-		int num = Convert.ToInt32(NodeProgress.GoalTarget);
+		int goalTarget = Convert.ToInt32(NodeProgress.GoalTarget);
 		// Milestone step: target 20 with frequency 0.25 gives a step of 5. Convert.ToInt32 rounds
 		// to even, so target 6 with 0.25 (1.5) gives 2. A step of 0 skips the milestone loop.
-		int num2 = Convert.ToInt32((float)num * UIConfig.TriggerAccumulatorBarFrequency);
-		int num3 = Convert.ToInt32(NodeProgress.GoalAccrued);
-		if (currentAccumulation != -1 && currentAccumulation == num3)
+		int milestoneStep = Convert.ToInt32((float)goalTarget * UIConfig.TriggerAccumulatorBarFrequency);
+		int goalAccrued = Convert.ToInt32(NodeProgress.GoalAccrued);
+		if (currentAccumulation != -1 && currentAccumulation == goalAccrued)
 		{
 			return false;
 		}
 		// Targets below 5, or a step of 0, skip milestones; the bar shows whenever the accrued
 		// total has grown past the caller's last value.
-		if (NodeProgress.GoalTarget >= 5 && num2 > 0)
+		if (NodeProgress.GoalTarget >= 5 && milestoneStep > 0)
 		{
 			// Number of milestones: 20 / 5 = 4, so i runs 0..3, checking thresholds 0, 5, 10, 15.
-			float num4 = (float)num / (float)num2;
-			int num5 = 0;
-			for (int i = 0; (float)i < num4; i++)
+			float milestoneCount = (float)goalTarget / (float)milestoneStep;
+			int milestoneIndex = 0;
+			for (int i = 0; (float)i < milestoneCount; i++)
 			{
-				int num6 = i * num2;
-				if (currentAccumulation != -1 && num3 > num6)
+				int threshold = i * milestoneStep;
+				if (currentAccumulation != -1 && goalAccrued > threshold)
 				{
-					num5 = i;
+					milestoneIndex = i;
 				}
 			}
 			// If the highest passed milestone was already shown, aim at the next one. With accrued
-			// 12, step 5 and previousAmountTriggered 2, num5 becomes 3 and the milestone is 15, so
+			// 12, step 5 and previousAmountTriggered 2, milestoneIndex becomes 3 and the milestone is 15, so
 			// nothing shows yet.
-			if (previousAmountTriggered >= num5)
+			if (previousAmountTriggered >= milestoneIndex)
 			{
-				num5++;
+				milestoneIndex++;
 			}
-			int num7 = num2 * num5;
-			Trace.TraceInformation("CURRENT MILESTONE {0}", num7);
-			bool flag = currentAccumulation != -1 && num3 >= num7;
-			Trace.TraceInformation("SHOULD PROBABLY ACCUMULATE ? {0}", flag);
+			int milestoneThreshold = milestoneStep * milestoneIndex;
+			Trace.TraceInformation("CURRENT MILESTONE {0}", milestoneThreshold);
+			bool reachedMilestone = currentAccumulation != -1 && goalAccrued >= milestoneThreshold;
+			Trace.TraceInformation("SHOULD PROBABLY ACCUMULATE ? {0}", reachedMilestone);
 			// Shows only when a higher milestone than last time is reached and something has
-			// accrued; storing num5 below stops the same milestone from firing twice.
-			bool flag2 = num3 > 0 && num3 >= num7 && num5 > previousAmountTriggered;
-			if (flag2 && currentAccumulation != -1)
+			// accrued; storing milestoneIndex below stops the same milestone from firing twice.
+			bool shouldAccumulate = goalAccrued > 0 && goalAccrued >= milestoneThreshold && milestoneIndex > previousAmountTriggered;
+			if (shouldAccumulate && currentAccumulation != -1)
 			{
-				previousAmountTriggered = num5;
+				previousAmountTriggered = milestoneIndex;
 			}
-			Trace.TraceInformation("TARGET {0} AMOUNT {1} ACCRUED {2} SHOULD ACCUMULATE ? {3}", num, num2, num3, flag2);
-			return flag2;
+			Trace.TraceInformation("TARGET {0} AMOUNT {1} ACCRUED {2} SHOULD ACCUMULATE ? {3}", goalTarget, milestoneStep, goalAccrued, shouldAccumulate);
+			return shouldAccumulate;
 		}
-		return currentAccumulation != -1 && currentAccumulation < num3;
+		return currentAccumulation != -1 && currentAccumulation < goalAccrued;
 	}
 }
