@@ -1126,28 +1126,28 @@ public class BullMysterySlotSubView : SlotsSubView
 		x8.SetActive(false);
 		x18.SetActive(false);
 		x28.SetActive(false);
-		GameObject tmp = null;
+		GameObject multiplierObject = null;
 		switch (num)
 		{
 			case 8:
-				tmp = x8;
+				multiplierObject = x8;
 				SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.BullMystery_MultSmall, 0.5f, 0);
 				break;
 			case 18: 
-				tmp = x18;
+				multiplierObject = x18;
 				SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.BullMystery_MultSmall, 0.5f, 0);
 				break;
 			case 28:
-				tmp = x28;
+				multiplierObject = x28;
 				SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.BullMystery_MultBig, 0.5f, 0);
 				break;
 			default:
 				Debug.Log("WHAT NUMBER IS THIS?! + " + num);
 				break;
 		}
-		tmp.SetActive(true);
+		multiplierObject.SetActive(true);
 		yield return new WaitForSeconds(3);
-		tmp.SetActive(false);
+		multiplierObject.SetActive(false);
 		MultText.SetActive(true);
 	}
 
