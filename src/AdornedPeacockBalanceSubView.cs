@@ -43,8 +43,7 @@ public class AdornedPeacockBalanceSubView : SubViewController
 
     public override bool IsMainViewHUDItemVisible(MainViewHUDItem.Type type)
     {
-        bool result = false;
-        return result;
+        return false;
     }
 
     public override IEnumerator PrepareView()
