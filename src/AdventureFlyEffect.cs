@@ -9,8 +9,7 @@ public class AdventureFlyEffect : CelebrationEffect
 
     public static AdventureFlyEffect CreateFlyEffect(GameObject parent)
     {
-        AdventureFlyEffect coin = parent.AddComponent<AdventureFlyEffect>();
-        return coin;
+        return parent.AddComponent<AdventureFlyEffect>();
     }
 
     /// <summary>
