@@ -308,8 +308,7 @@ public class AdventureQuestAccumulator : BaseAccumulator
         tk2dBaseSprite r = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Timer/Body/Background").GetComponent<tk2dBaseSprite>();
         // Only an alpha of exactly 1 counts as visible, so a banner that is partway through a fade
         // reads as hidden.
-        bool visible = (r.color.a == 1.0f);
-        return visible;
+        return (r.color.a == 1.0f);
     }
 
     /// <summary>
