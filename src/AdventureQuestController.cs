@@ -288,8 +288,7 @@ public class AdventureQuestController:IDisposable {
 		{
 			// Measured in server time, using the delta captured at start, so a wrong local clock
 			// does not shift the countdown.
-			TimeSpan remainingTime = _currentAdventure.EndDate - DateTime.UtcNow.Add(ServerDeltaTimeAtStart);
-			return remainingTime;
+			return _currentAdventure.EndDate - DateTime.UtcNow.Add(ServerDeltaTimeAtStart);
 		}
 
 		return new TimeSpan();
