@@ -38,8 +38,7 @@ public class BullMysteryBalanceSubView : SubViewController
 
     public override bool IsMainViewHUDItemVisible(MainViewHUDItem.Type type)
     {
-        bool result = false;
-        return result;
+        return false;
     }
 
     public override IEnumerator PrepareView()
