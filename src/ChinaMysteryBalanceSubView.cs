@@ -53,8 +53,7 @@ public class ChinaMysteryBalanceSubView : SubViewController
 
 	public override bool IsMainViewHUDItemVisible(MainViewHUDItem.Type type)
 	{
-		bool isVisible = false;
-		return isVisible;
+		return false;
 	}
 		
 	public override IEnumerator PrepareView()
