@@ -559,8 +559,7 @@ public abstract class CommonConfig
 		}
 
 		string[] splitName = gameName.Split('_');
-		string baseGameName = splitName[0];
-		return baseGameName;
+		return splitName[0];
 	}
 
 	/// <summary>
