@@ -230,7 +230,6 @@ public abstract class CommonNetworkConfig
 
 	public string GetWebPlayerUrl()
 	{
-		string fullScheme = UnityEngine.Application.absoluteURL.ToString();
-		return fullScheme;
+		return UnityEngine.Application.absoluteURL.ToString();
 	}
 }
