@@ -828,8 +828,8 @@ public class AdventureQuestProgressDialog : SliderDialog
 			yMultiplier = yCoinFlip >= 50 ? yMultiplier : yMultiplier*-1;
 		}
 
-		var midpoint = new Vector3(startPoint.x + (xDistance/(float)2)*xMultiplier,
-		                           startPoint.y + (yDistance/(float)2)*yMultiplier, zDistance);
+		var midpoint = new Vector3(startPoint.x + (xDistance/2)*xMultiplier,
+		                           startPoint.y + (yDistance/2)*yMultiplier, zDistance);
 		
 		result.Add(midpoint);
 		return result;
