@@ -483,7 +483,7 @@ public class BaseAccumulator : MonoBehaviour
 		meterWedge.angle = newFill;
 
 		// Set angle of wedge to be in the middle of the meter always on both sides of the compass
-		meterFill.transform.eulerAngles = new Vector3(0f, 0f, 228f + (float)(newFill / 2));
+		meterFill.transform.eulerAngles = new Vector3(0f, 0f, 228f + newFill / 2);
 		
 		meterWedge.Build();
 		
