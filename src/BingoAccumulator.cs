@@ -602,7 +602,7 @@ public class BingoAccumulator : MetaHUDItem
 		BingoBallCount = Controller.Hopper.GetHopperCount();
 		UpdateUIState();
 		SetProgressMeterAndIndicator();
-		BingoPrizeAmountChanged((decimal)Controller.GetCurrentPrizeValue());
+		BingoPrizeAmountChanged(Controller.GetCurrentPrizeValue());
 	}
 
 	public void BingoBetLevel(bool reached, bool playSound=true)
