@@ -68,7 +68,7 @@ public class BingoFakeServer : IBingoServer {
     // Prize estimate, e.g. 10000 bet at 0.01 contribution and ratio 10 gives 10 tickets, plus the
     // default card prize.
     decimal contribution = AccumulatedBet * controller.Config.BetContributionPercentage;
-    return contribution / controller.Config.CreditToTicketRatio + (decimal)controller.Config.DefaultCardPrize;
+    return contribution / controller.Config.CreditToTicketRatio + controller.Config.DefaultCardPrize;
   }
 
   public void Play() {
