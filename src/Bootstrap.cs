@@ -442,8 +442,8 @@ public class Bootstrap : MonoBehaviour {
     private void LoadAdConfig(DorveRo.LiteConfig.VideoAdConfig adConfig) {
         int length = adConfig.VendorsLength;
         global::VideoAdConfig config = new global::VideoAdConfig {
-            TotalDailyCap = (int)adConfig.TotalDailyCap,
-            GraceWaitSecs = (int)adConfig.GraceWaitSecs,
+            TotalDailyCap = adConfig.TotalDailyCap,
+            GraceWaitSecs = adConfig.GraceWaitSecs,
             Vendors = new global::VideoAdVendor[length]
         };
 
@@ -452,9 +452,9 @@ public class Bootstrap : MonoBehaviour {
                 DorveRo.LiteConfig.VideoAdVendor videoAdVendor = adConfig.GetVendors(i);
                 config.Vendors[i] = new global::VideoAdVendor {
                     Name = videoAdVendor.Name,
-                    Priority = (int)videoAdVendor.Priority,
-                    Weight = (int)videoAdVendor.Weight,
-                    Cap = (int)videoAdVendor.Cap
+                    Priority = videoAdVendor.Priority,
+                    Weight = videoAdVendor.Weight,
+                    Cap = videoAdVendor.Cap
                 };
             }
 
