@@ -35,7 +35,7 @@ public class BoxParticles : EffectsControllerScriptBase
             float timeIntoLoop = Time.time - (int)(Time.time / loopTime) * loopTime;
             for (int i = 0; i < controlPoints.Count; i++)
             {
-                float timeOfPoint = (float)(i + 1) * timeBetweenPoints;
+                float timeOfPoint = (i + 1) * timeBetweenPoints;
                 int j = (i + 1) % controlPoints.Count;
                 if (timeIntoLoop > timeOfPoint)
                 {
