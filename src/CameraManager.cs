@@ -186,7 +186,7 @@ public class CameraManager : Manager
                 // Centred and scaled in screen pixels; at 1280x720 this gives position (640, 360,
                 // 25) and scale (1280, 720, 1).
                 fadeColor.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 25);
-                fadeColor.transform.localScale = new Vector3((float)Screen.width, (float)Screen.height, 1);
+                fadeColor.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
             }
             
             tk2dSprite fadeSprite = fadeColor.GetComponent<tk2dSprite>();
