@@ -42,7 +42,7 @@ public class ChipFlyOffController : MonoBehaviour
             }
             // The text fade runs 1.35 times the wait, so it is still partly visible when the
             // object is destroyed.
-            tk2dSpriteUtils.AlphaTweenTo(RewardText, 0f, (float)(3 * ChipFlyInterval + 0.3f) * 1.35f, 0f);
+            tk2dSpriteUtils.AlphaTweenTo(RewardText, 0f, (3 * ChipFlyInterval + 0.3f) * 1.35f, 0f);
             yield return new WaitForSeconds((3 * ChipFlyInterval + 0.3f));
         }
         Destroy(gameObject, 0.25f);
