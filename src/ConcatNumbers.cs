@@ -73,11 +73,11 @@ public class ConcatNumbers
 	{
 		if (num >= 1000000000000)
 		{
-			return ((long)num).ToString ("#,##0,,,,T");
+			return num.ToString ("#,##0,,,,T");
 		}
 		else if (num >= 1000000000)
 		{
-			return ((long)num).ToString ("#,##0,,,B");
+			return num.ToString ("#,##0,,,B");
 		}
 		else if (num >= 1000000)
 		{
@@ -88,12 +88,12 @@ public class ConcatNumbers
 		else if (num >= 100000)
 		{
 			// Each comma right before the suffix scales by 1000: 150,000 gives "150K".
-			return ((long)num).ToString ("#,##0,K");
+			return num.ToString ("#,##0,K");
 		}
 		else
 		{
 			// With the "#,#" pattern, zero formats as an empty string.
-			return ((long)num).ToString ("#,#");
+			return num.ToString ("#,#");
 		}
 	}
 }
