@@ -162,7 +162,7 @@ public class AdornedPeacockSlotSubView : SlotsSubView
 			}
 		}
 		// move sound to the right according to reel index
-		SoundManager.GetInstance().GetComponent<AudioSource>().panStereo = (-0.5f + ((float)index / (float)4)) * 2.0f;
+		SoundManager.GetInstance().GetComponent<AudioSource>().panStereo = (-0.5f + ((float)index / 4)) * 2.0f;
 		SoundManager.GetInstance().PlaySoundEffect(
 			"main",
 			SoundList.garvetra_ReelStop,
