@@ -921,7 +921,7 @@ public class ChinaShoresSlotSubView : SlotsSubView {
 		// by their symbol container objects.
 		var fadingSymbolGos = symbolsFading.Select(x => x.transform.parent.gameObject);
 
-		for (int reel = 0; reel < 5; reel++)
+		for (int reel = 0; reel < NUMBER_OF_REELS; reel++)
 		{
 			for (int symbol = 0; symbol < spinResult.ReelsBySymbolIndex[reel].Count(); symbol++)
 			{
