@@ -439,8 +439,8 @@ public class AdventureQuest : IDisposable
 			adventureQuestProgressDialog.SetDismissedCallback(dismissedCallback);
 			if (checkForAutoDismiss)
 			{
-				AdventureQuestController arg = SlotsMetaControllers.GetInstance().AdventureController;
-				adventureQuestProgressDialog.StartCoroutine(arg.AutoDismissDialog(this));
+				AdventureQuestController adventureController = SlotsMetaControllers.GetInstance().AdventureController;
+				adventureQuestProgressDialog.StartCoroutine(adventureController.AutoDismissDialog(this));
 			}
 		});
 	}
