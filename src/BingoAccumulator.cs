@@ -434,11 +434,11 @@ public class BingoAccumulator : MetaHUDItem
 		// Shows a share of the ball objects proportional to hopper progress. With 5 balls, 20 to
 		// collect and a hopper count of 8, 5/20*8 = 2, so the first 2 balls show. BallList.Count
 		// stands in the numerator, not BingoBallCount.
-		int num = Mathf.CeilToInt((float)BallList.Count / Controller.Config.BallsToCollectBeforePlaying * Controller.Hopper.GetHopperCount());
+		int visibleBallCount = Mathf.CeilToInt((float)BallList.Count / Controller.Config.BallsToCollectBeforePlaying * Controller.Hopper.GetHopperCount());
 
 		for (int i = 0; i < BallList.Count; i++)
 		{
-			BallList[i].SetActive(i < num);
+			BallList[i].SetActive(i < visibleBallCount);
 		}
 	}
 
