@@ -134,7 +134,7 @@ public class AdventureQuestAccumulator : BaseAccumulator
     /// </summary>
     protected void Start()
     {
-        ScalingButton accumulatorScalingButton = (ScalingButton)this.gameObject.GetComponent<ScalingButton>();
+        ScalingButton accumulatorScalingButton = this.gameObject.GetComponent<ScalingButton>();
         if (accumulatorScalingButton)
         {
             accumulatorScalingButton.viewCamera = CameraManager.GetInstance().ActiveCamera();
