@@ -1589,7 +1589,7 @@ public class CardSliderView : SubViewController
 					// _if the card is the last card, wait for the animation in the coroutine before moving on
 					if (card == m_cardList.Last.Value)
 					{
-						yield return StartCoroutine(((AbstractGoTween)tween).waitForCompletion());
+						yield return StartCoroutine(tween.waitForCompletion());
 					}
 					// _if the card isnt the last card in the filtered list, tween in the next one without waiting for it to finish so the animations overlap
 					else
