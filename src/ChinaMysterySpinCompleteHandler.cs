@@ -82,7 +82,7 @@ public class ChinaMysterySpinCompleteHandler : SpinCompleteHandler
         {
           view.Retriggering = true;
           this.TransitionToState(SpinCompleteHandler.SpinState.FREESPIN);
-          yield return (object) this.StartCoroutine(this.SubView.CurrentSpinController.HandleBonusResult(spinResult));
+          yield return this.StartCoroutine(this.SubView.CurrentSpinController.HandleBonusResult(spinResult));
         }
         else
         {
@@ -93,8 +93,8 @@ public class ChinaMysterySpinCompleteHandler : SpinCompleteHandler
           this.m_bonusComponent = bonusComponent;
           view.EnableSkip();
           // The bonus symbols finish cycling before the plaque with the free-spin count is shown.
-          yield return (object) view.coroutainer.StartCoroutine(view.CycleBonusSymbols(spinResult));
-          yield return (object) view.coroutainer.StartCoroutine(view.ShowFSPlaque(fsComponent.FreeSpinsTriggerInstant.NumFreeSpins));
+          yield return view.coroutainer.StartCoroutine(view.CycleBonusSymbols(spinResult));
+          yield return view.coroutainer.StartCoroutine(view.ShowFSPlaque(fsComponent.FreeSpinsTriggerInstant.NumFreeSpins));
         }
       }
     }
