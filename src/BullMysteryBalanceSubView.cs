@@ -48,7 +48,7 @@ public class BullMysteryBalanceSubView : SubViewController
         {
             // The most recent spin result is preferred over stored state, and only the first entry
             // is used; an empty BOFA array throws here.
-            BOFA = ((DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult)(object)meta.SlotsState.LastSpinResult).BOFA[0];
+            BOFA = ((DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.SpinResult)meta.SlotsState.LastSpinResult).BOFA[0];
         }
         else
         {
