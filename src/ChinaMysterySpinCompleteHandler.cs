@@ -20,8 +20,7 @@ public class ChinaMysterySpinCompleteHandler : SpinCompleteHandler
   public override void Initialize(SlotsSubView subview)
   {
     this.SubView = subview;
-    ISpinController currentSpinController = this.SubView.CurrentSpinController;
-    if (!(currentSpinController is ChinaMysteryFreeSpinController))
+    if (!(this.SubView.CurrentSpinController is ChinaMysteryFreeSpinController))
       return;
     this.CurrentSpinState = SpinCompleteHandler.SpinState.FREESPIN;
   }
