@@ -113,29 +113,29 @@ public class ChinaMysterySlotsSubView : SlotsSubView
                     // is 3.
                     for (int i = 0; i < meta.SlotsState.LastSpinResult.PLW.Length; i += 3)
                     {
-                        int index1 = (int)meta.SlotsState.LastSpinResult.PLW[i];
+                        int paylineIndex = (int)meta.SlotsState.LastSpinResult.PLW[i];
                         // Indices above 29 fall outside the 30 paylines this game plays. The whole
                         // sound step is abandoned, including the ordinary reel-stop sound.
-                        if (index1 > 29)
+                        if (paylineIndex > 29)
                         {
-                            PSLog.LogError("Payline Index out of range.  Value: " + index1);
+                            PSLog.LogError("Payline Index out of range.  Value: " + paylineIndex);
                             return;
                         }
-                        int index2 = (int)meta.SlotsState.LastSpinResult.PLW[i + 2];
+                        int mask = (int)meta.SlotsState.LastSpinResult.PLW[i + 2];
                         // Halving the mask once per earlier reel brings this reel's bit to the
                         // lowest position. For example, mask 0b10100 at index 2 becomes 0b101, so
                         // bit 1 is set.
                         for (int j = 0; j < index; j++)
                         {
-                            index2 /= 2;
+                            mask /= 2;
                         }
-                        List<int> curPayline = meta.GetSlotPaylines()[index1];
+                        List<int> curPayline = meta.GetSlotPaylines()[paylineIndex];
                         curPayline = curPayline.Select(x => 2 - x).ToList();
                         // j runs over this reel's visible rows. BonusSymbolInPayline matches it
                         // against the payline's flipped row for this reel.
                         for (int j = 0; j < symbolList.Count; j++)
                         {
-                            if (BonusSymbolInPayline(index, index1, index2, j))
+                            if (BonusSymbolInPayline(index, paylineIndex, mask, j))
                             {
                                 SoundManager.GetInstance().PlaySoundEffect(
                                     ConfigManager.Config.GetBundleForGame(GameID),
