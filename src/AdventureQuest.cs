@@ -369,9 +369,9 @@ public class AdventureQuest : IDisposable
 		SoundManager.GetInstance().CacheSoundEffect("_meta/_adventurequest/adventure", "Defaults/Audio/DefaultAdventure_CelebrationLoop");
 		// Each stage's node positions come from a JSON array of Vector3 under "Paths/". If that
 		// file is missing, the stage keeps its existing NodeConfigs.
-		foreach (AdventureQuestUIStageConfig stageConfig2 in UIConfig.StageConfigs)
+		foreach (AdventureQuestUIStageConfig stageConfig in UIConfig.StageConfigs)
 		{
-			Coroutine<TextAsset> loadedPath = AssetBundleManager.GetAssetFromBundle<TextAsset>("_meta/_adventurequest/adventure", "Paths/" + stageConfig2.NodePath + ".json");
+			Coroutine<TextAsset> loadedPath = AssetBundleManager.GetAssetFromBundle<TextAsset>("_meta/_adventurequest/adventure", "Paths/" + stageConfig.NodePath + ".json");
 			yield return loadedPath.coroutine;
 			if (loadedPath.Value != null)
 			{
@@ -382,7 +382,7 @@ public class AdventureQuest : IDisposable
 				{
 					positions.Add(new CustomUIPosition(pos));
 				}
-				stageConfig2.NodeConfigs = new AdventureQuestUINodeConfig(positions);
+				stageConfig.NodeConfigs = new AdventureQuestUINodeConfig(positions);
 			}
 		}
 		// Only the config, roundel, collection effect and complete effect are required; the other
