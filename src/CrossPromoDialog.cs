@@ -16,10 +16,10 @@ public class CrossPromoDialog : Dialog
 		base.Awake();
 
         // Register the crosspromo ad impression
-        GameObject obj2 = base.transform.Find("Body/urlButton").gameObject;
-        if ((obj2 != null))
+        GameObject urlButtonObject = base.transform.Find("Body/urlButton").gameObject;
+        if ((urlButtonObject != null))
         {
-			this.urlButton = obj2.GetComponent<ScalingButton>();
+			this.urlButton = urlButtonObject.GetComponent<ScalingButton>();
 			this.urlButton.ButtonPressedEvent += this.OnUrlButtonPressed;
         }
         // The view event is logged from Awake, which Unity runs before any Init call is possible,
