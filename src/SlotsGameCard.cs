@@ -38,7 +38,7 @@ public class SlotsGameCard : ProgressCard
         if (initialized && IsProgressiveSlotGame)
         {
             long progressiveValue = MetaControllers.GetInstance().ProgressiveController.getProgressiveValue(this.gameName);
-            if (progressiveCounter != (UnityEngine.Object)null && currentDisplayedProgressiveValue != progressiveValue)
+            if (progressiveCounter != null && currentDisplayedProgressiveValue != progressiveValue)
             {
                 currentDisplayedProgressiveValue = progressiveValue;
                 tk2dTextMeshUtils.SetText(progressiveCounter, Util.formatNumber(currentDisplayedProgressiveValue).ToString());
@@ -70,9 +70,9 @@ public class SlotsGameCard : ProgressCard
         {
             this.IsProgressiveSlotGame = true;
             GameObject childGameObject1 = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Top/ProgressiveSnipe/JackpotCounter");
-            if (childGameObject1 != (UnityEngine.Object)null)
+            if (childGameObject1 != null)
                 this.progressiveCounter = childGameObject1.GetComponent<tk2dTextMesh>();
-            if (this.progressiveCounter != (UnityEngine.Object)null)
+            if (this.progressiveCounter != null)
             {
                 this.progressiveCounter.transform.parent.gameObject.SetActive(true);
                 tk2dTextMeshUtils.SetText(this.progressiveCounter, Util.formatNumber(MetaControllers.GetInstance().ProgressiveController.getProgressiveValue(this.gameName)).ToString());
@@ -90,7 +90,7 @@ public class SlotsGameCard : ProgressCard
         }
         // Returns early unless the icon exists and this game was the last one played, so the icon
         // is only ever switched on here, never off.
-        if (!(this.lastPlayedIcon != (UnityEngine.Object)null) || !(PlayerPrefs.GetString("lastplayedgame", string.Empty) == this.gameName))
+        if (!(this.lastPlayedIcon != null) || !(PlayerPrefs.GetString("lastplayedgame", string.Empty) == this.gameName))
             return;
         if (PlayerPrefs.GetString("lastplayedgame", string.Empty) == this.gameName)
             this.lastPlayedIcon.SetActive(true);
@@ -110,7 +110,7 @@ public class SlotsGameCard : ProgressCard
     /// </summary>
     private void AddTooltip()
     {
-        if (!(this.tooltip == (UnityEngine.Object)null))
+        if (!(this.tooltip == null))
             return;
         GameObject original = (GameObject)Resources.Load("Prefabs/Widgets/Tooltip");
         this.tooltip = ((GameObject)UnityEngine.Object.Instantiate(original, this.gameObject.transform.position, Quaternion.identity)).GetComponent<Tooltip>();
@@ -148,24 +148,24 @@ public class SlotsGameCard : ProgressCard
         this.progressiveCounter.gameObject.transform.parent.gameObject.SetActive(false);
         Coroutine<ProgressiveGameData> gameCor = AssetBundleManager.GetAssetFromBundle<ProgressiveGameData>(str, "progressivegamedata", true, true, false, true);
         yield return gameCor.coroutine;
-        if ((UnityEngine.Object)gameCor.Value != (UnityEngine.Object)null && (UnityEngine.Object)this.progressiveCounter != (UnityEngine.Object)null)
+        if (gameCor.Value != null && this.progressiveCounter != null)
         {
-            if ((UnityEngine.Object)gameCor.Value.getJackpotLevel() == (UnityEngine.Object)null)
+            if (gameCor.Value.getJackpotLevel() == null)
             {
-                yield return (object)this.StartCoroutine(MetaControllers.GetInstance().ProgressiveController.LoadProgressiveData(gameCor.Value));
-                if ((UnityEngine.Object)gameCor.Value.getJackpotLevel() == (UnityEngine.Object)null)
+                yield return this.StartCoroutine(MetaControllers.GetInstance().ProgressiveController.LoadProgressiveData(gameCor.Value));
+                if (gameCor.Value.getJackpotLevel() == null)
                     yield break;
             }
 
             GameObject child1 = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Top/ProgressiveSnipe/Tint");
-            if (child1 != (UnityEngine.Object)null)
+            if (child1 != null)
                 child1.GetComponent<tk2dSprite>().color = MetaControllers.GetInstance().ProgressiveController.progressiveLevelData.LetterColor;
             GameObject child2 = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Top/ProgressiveSnipe/InnerBannerTint");
-            if (child2 != (UnityEngine.Object)null)
+            if (child2 != null)
                 child2.GetComponent<tk2dSlicedSprite>().color = MetaControllers.GetInstance().ProgressiveController.progressiveLevelData.LetterColor;
             this.progressiveCounter.gameObject.transform.parent.gameObject.SetActive(true);
         }
-        yield return (object)null;
+        yield return null;
     }
 
     /// <summary>
@@ -174,10 +174,10 @@ public class SlotsGameCard : ProgressCard
     /// </summary>
     public IEnumerator waitForDownload()
     {
-        yield return (object)null;
+        yield return null;
         this.titleText.gameObject.SetActive(false);
         this.ConfigureCardDownloadRequired();
-        yield return (object)new WaitForSeconds(2f);
+        yield return new WaitForSeconds(2f);
         while (!AssetBundleManager.IsBundleLoaded(this.GetCardBundle()))
         {
             if (AssetBundleManager.IsBundleDownloading(this.GetCardBundle()))
@@ -186,7 +186,7 @@ public class SlotsGameCard : ProgressCard
                 this.ConfigureCardDownloadFailed();
             else
                 this.ConfigureCardDownloadRequired();
-            yield return (object)new WaitForSeconds(2f);
+            yield return new WaitForSeconds(2f);
         }
     }
 
@@ -215,7 +215,7 @@ public class SlotsGameCard : ProgressCard
     /// </summary>
     protected override IEnumerator coMonitorCardDownload()
     {
-        yield return (object)this.StartCoroutine(base.coMonitorCardDownload());
+        yield return this.StartCoroutine(base.coMonitorCardDownload());
         if (!AssetBundleManager.IsBundleLoaded(this.GetCardBundle()))
             yield break;
         this.CreateCardDownloadSprites();
@@ -281,32 +281,32 @@ public class SlotsGameCard : ProgressCard
     /// </summary>
     private IEnumerator coSpriteLoadedCallback()
     {
-        if ((UnityEngine.Object)this.cardData != (UnityEngine.Object)null)
+        if (this.cardData != null)
         {
             if (this.availability == LiteConfig.Availability.ComingSoon)
             {
-                if ((UnityEngine.Object)this.ForgroundGo != (UnityEngine.Object)null)
+                if (this.ForgroundGo != null)
                     this.ForgroundGo.GetComponent<Renderer>().material.shader = Shader.Find("tk2d/BlackAndWhite");
-                if ((UnityEngine.Object)this.BackgroundGo != (UnityEngine.Object)null)
+                if (this.BackgroundGo != null)
                     this.BackgroundGo.GetComponent<Renderer>().material.shader = Shader.Find("tk2d/BlackAndWhite");
-                if ((UnityEngine.Object)this.LogoGo != (UnityEngine.Object)null)
+                if (this.LogoGo != null)
                     this.LogoGo.GetComponent<Renderer>().material.shader = Shader.Find("tk2d/BlackAndWhite");
             }
-            if (this.playAnimation && (double)Time.timeScale >= 0.25)
+            if (this.playAnimation && Time.timeScale >= 0.25)
             {
-                if ((UnityEngine.Object)this.BackgroundGo != (UnityEngine.Object)null)
+                if (this.BackgroundGo != null)
                     this.BackgroundGo.SetActive(false);
-                if ((UnityEngine.Object)this.ForgroundGo != (UnityEngine.Object)null)
+                if (this.ForgroundGo != null)
                     this.ForgroundGo.SetActive(false);
-                if ((UnityEngine.Object)this.LogoGo != (UnityEngine.Object)null)
+                if (this.LogoGo != null)
                     this.LogoGo.SetActive(false);
-                if ((UnityEngine.Object)this.defaultSprite != (UnityEngine.Object)null && (UnityEngine.Object)this.defaultSprite.gameObject != (UnityEngine.Object)null)
+                if (this.defaultSprite != null && this.defaultSprite.gameObject != null)
                     this.defaultSprite.gameObject.SetActive(false);
                 this.StartCoroutine("coShowGamecardLoadedEffects");
             }
             GameCardParallaxer component = this.GetComponent<GameCardParallaxer>();
-            if ((UnityEngine.Object)component != (UnityEngine.Object)null)
-                component.Initialize(!((UnityEngine.Object)this.ForgroundGo == (UnityEngine.Object)null) ? this.ForgroundGo.transform : (Transform)null, !((UnityEngine.Object)this.LogoGo == (UnityEngine.Object)null) ? this.LogoGo.transform : (Transform)null);
+            if (component != null)
+                component.Initialize(!(this.ForgroundGo == null) ? this.ForgroundGo.transform : null, !(this.LogoGo == null) ? this.LogoGo.transform : null);
             // Set only when card data exists. The no-data path in GameCardDataCallback sets it
             // instead.
             this.prepared = true;
@@ -326,13 +326,13 @@ public class SlotsGameCard : ProgressCard
         }
         catch
         {
-            this.cardData = (SlotsGameCardData)null;
+            this.cardData = null;
         }
-        if ((UnityEngine.Object)this.cardData != (UnityEngine.Object)null)
+        if (this.cardData != null)
         {
             // New sprites take the card's layer so the same camera renders them.
             int layer = this.gameObject.layer;
-            if ((UnityEngine.Object)this.cardData.backgroundTexture != (UnityEngine.Object)null)
+            if (this.cardData.backgroundTexture != null)
             {
                 this.BackgroundGo = new GameObject();
                 this.BackgroundGo.layer = layer;
@@ -344,7 +344,7 @@ public class SlotsGameCard : ProgressCard
                 this.BackgroundGo.transform.localRotation = Quaternion.identity;
                 this.BackgroundGo.transform.localScale = this.cardData.backgroundScale;
             }
-            if ((UnityEngine.Object)this.cardData.foregroundTexture != (UnityEngine.Object)null)
+            if (this.cardData.foregroundTexture != null)
             {
                 this.ForgroundGo = new GameObject();
                 this.ForgroundGo.layer = layer;
@@ -356,7 +356,7 @@ public class SlotsGameCard : ProgressCard
                 this.ForgroundGo.transform.localRotation = Quaternion.identity;
                 this.ForgroundGo.transform.localScale = this.cardData.foregroundScale;
             }
-            if ((UnityEngine.Object)this.cardData.LogoTexture != (UnityEngine.Object)null)
+            if (this.cardData.LogoTexture != null)
             {
                 this.LogoGo = new GameObject();
                 this.LogoGo.layer = layer;
@@ -372,7 +372,7 @@ public class SlotsGameCard : ProgressCard
         }
         else
         {
-            if ((UnityEngine.Object)this.gameObject.GetComponent<BoxCollider>() != (UnityEngine.Object)null)
+            if (this.gameObject.GetComponent<BoxCollider>() != null)
                 this.gameObject.GetComponent<BoxCollider>().enabled = false;
             this.prepared = true;
         }
@@ -386,28 +386,28 @@ public class SlotsGameCard : ProgressCard
     {
         GoTween tweenOut = this.transform.scaleTo(showEffectDelay, new Vector3(0.0f, 1f, 1f));
         tweenOut.easeType = GoEaseType.SineIn;
-        yield return (object)this.StartCoroutine(EffectsManager.GetInstance().coForceTweenPlay(tweenOut));
-        if ((UnityEngine.Object)this.defaultSprite != (UnityEngine.Object)null && (UnityEngine.Object)this.defaultSprite.gameObject != (UnityEngine.Object)null)
+        yield return this.StartCoroutine(EffectsManager.GetInstance().coForceTweenPlay(tweenOut));
+        if (this.defaultSprite != null && this.defaultSprite.gameObject != null)
             this.defaultSprite.gameObject.SetActive(false);
-        if ((UnityEngine.Object)this.BackgroundGo != (UnityEngine.Object)null)
+        if (this.BackgroundGo != null)
             this.BackgroundGo.SetActive(true);
-        if ((UnityEngine.Object)this.ForgroundGo != (UnityEngine.Object)null)
+        if (this.ForgroundGo != null)
             this.ForgroundGo.SetActive(true);
-        if ((UnityEngine.Object)this.LogoGo != (UnityEngine.Object)null)
+        if (this.LogoGo != null)
             this.LogoGo.SetActive(true);
         // The locked tint is applied only here, so cards that skip the flip effect do not get it.
         if (this.isLocked)
         {
-            if ((UnityEngine.Object)this.ForgroundGo != (UnityEngine.Object)null)
+            if (this.ForgroundGo != null)
                 this.ForgroundGo.GetComponent<SpriteRenderer>().color = MenuCardV2.COLOR_LOCKED;
-            if ((UnityEngine.Object)this.BackgroundGo != (UnityEngine.Object)null)
+            if (this.BackgroundGo != null)
                 this.BackgroundGo.GetComponent<SpriteRenderer>().color = MenuCardV2.COLOR_LOCKED;
-            if ((UnityEngine.Object)this.LogoGo != (UnityEngine.Object)null)
+            if (this.LogoGo != null)
                 this.LogoGo.GetComponent<SpriteRenderer>().color = MenuCardV2.COLOR_LOCKED;
         }
         GoTween tweenIn = this.transform.scaleTo(showEffectDelay, new Vector3(1f, 1f, 1f));
         tweenIn.easeType = GoEaseType.SineInOut;
-        yield return (object)this.StartCoroutine(EffectsManager.GetInstance().coForceTweenPlay(tweenIn));
+        yield return this.StartCoroutine(EffectsManager.GetInstance().coForceTweenPlay(tweenIn));
     }
 
     /// <summary>
