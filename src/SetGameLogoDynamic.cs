@@ -121,7 +121,7 @@ class SetGameLogoDynamic : MonoBehaviour
 		// container itself stays on layer 16.
 		foreach (Transform child in allChildren)
 		{
-			child.gameObject.layer = (int)0;
+			child.gameObject.layer = 0;
 		}
 		
 		// Parented to the world first and then to LogoGo, and placed at its origin at half size.
