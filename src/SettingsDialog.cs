@@ -243,14 +243,14 @@ public class SettingsDialog : Dialog
 	{
 		if (soundToggleButton != null)
 		{
-			bool isSoundEnabled = ((bool)SoundManager.GetInstance().IsSoundEnabled());
+			bool isSoundEnabled = SoundManager.GetInstance().IsSoundEnabled();
 			soundToggleButton.SetButtonActive(isSoundEnabled, false);
 			soundToggleButton.SetButtonText(((isSoundEnabled) ? "On" : "Off"));
 		}
 		
 		if (musicToggleButton != null)
 		{
-			bool isMusicEnabled = ((bool)SoundManager.GetInstance().IsMusicEnabled());
+			bool isMusicEnabled = SoundManager.GetInstance().IsMusicEnabled();
 			musicToggleButton.SetButtonActive(isMusicEnabled, false);
 			musicToggleButton.SetButtonText(((isMusicEnabled) ? "On" : "Off"));
 		}
