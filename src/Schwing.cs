@@ -127,8 +127,8 @@ public class Schwing : MonoBehaviour
 		mat = schwingObj.GetComponent<Renderer>().material;
 		// mainTexture must be assigned before enabling, since its width and height are read here
 		// without a check.
-		mainTexWidth = (float)mainTexture.width;
-		mainTexHeight = (float)mainTexture.height;
+		mainTexWidth = mainTexture.width;
+		mainTexHeight = mainTexture.height;
 		mat.SetTexture("_MainTex", mainTexture);
 		mat.SetTexture("_SchwingTex", schwingTexture);
 		running = true;
