@@ -472,7 +472,7 @@ public class SolsticeCelebrationFreeSpinController : MonoBehaviour, ISpinControl
     {
         spinButton.SetTypeText("FREE");
         spinButton.SetSpinText("SPINS");
-        spinButton.SetAmount((long)remaining);
+        spinButton.SetAmount(remaining);
         spinButton.spinText.transform.localPosition = new Vector3(-8, 20, -2);
         spinButton.typeText.transform.localPosition = new Vector3(-8, 86, -2);
         // When remaining is zero or less, the label changes to "LAST FREE SPIN" and the text moves
