@@ -527,7 +527,7 @@ public class SparklingNightlifeFreeSpinController : MonoBehaviour, ISpinControll
 		int prevSpins = spins;
 		while (timeElapsed < duration) 
 		{
-			spins = (int)Mathf.Lerp(startingSpins, remainingFreeSpinCount, (float)timeElapsed/(float)duration);
+			spins = (int)Mathf.Lerp(startingSpins, remainingFreeSpinCount, timeElapsed/duration);
 			if (spins != prevSpins) 
 			{
 				prevSpins = spins;
