@@ -163,7 +163,7 @@ public class TokenChipsFly : MonoBehaviour
 					float num = (this.particles[i].startEnergy - this.particles[i].energy) / this.flyTime;
 					// Raising progress to the power 1.2 makes the flight start slowly and speed
 					// up; 0.5 becomes about 0.435.
-					float time = (float)Math.Pow((double)num, 1.2000000476837158);
+					float time = (float)Math.Pow(num, 1.2000000476837158);
 					// For the first tenth of the flight the emitter's own motion is left in place,
 					// and the curve takes over after that.
 					if (num > 0.1f)
