@@ -191,7 +191,7 @@ public class TokenChipsFlyV2 : MonoBehaviour
 				// Each token measures progress from its own Awake time, so tokens spawned later
 				// fly later along the same curve.
 				float num = (Time.unscaledTime - this.TokenList[i].startTime) / this.flyTime;
-				float time = (float)Math.Pow((double)num, 1.2000000476837158);
+				float time = (float)Math.Pow(num, 1.2000000476837158);
 				if (num > 0.1f)
 				{
 					if (num <= 1f && this.cp.Count >= 6)
