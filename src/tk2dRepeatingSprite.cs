@@ -38,12 +38,12 @@ public class tk2dRepeatingSprite : MonoBehaviour
             if (rows == -1)
             {
                 // With a 1080 high viewport and 200 high sprite this rounds to 5 rows.
-                numRows = (int)(Mathf.Round((float)viewport.y/(float)(sprite.GetBounds().extents.y*2)));
+                numRows = (int)(Mathf.Round(viewport.y/(sprite.GetBounds().extents.y*2)));
             }
 
             if (columns == -1)
             {
-                numColumns = (int)(Mathf.Round((float)viewport.x/(float)(sprite.GetBounds().extents.x*2)));
+                numColumns = (int)(Mathf.Round(viewport.x/(sprite.GetBounds().extents.x*2)));
             }
 
             Destroy(sprite.gameObject);
