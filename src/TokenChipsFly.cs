@@ -160,15 +160,15 @@ public class TokenChipsFly : MonoBehaviour
 				{
 					// A particle's progress is its elapsed energy over flyTime, so a particle
 					// 0.625 seconds old gives 0.5.
-					float num = (this.particles[i].startEnergy - this.particles[i].energy) / this.flyTime;
+					float progress = (this.particles[i].startEnergy - this.particles[i].energy) / this.flyTime;
 					// Raising progress to the power 1.2 makes the flight start slowly and speed
 					// up; 0.5 becomes about 0.435.
-					float time = (float)Math.Pow(num, 1.2000000476837158);
+					float time = (float)Math.Pow(progress, 1.2000000476837158);
 					// For the first tenth of the flight the emitter's own motion is left in place,
 					// and the curve takes over after that.
-					if (num > 0.1f)
+					if (progress > 0.1f)
 					{
-						if (num <= 1f && this.cp.Count >= 6)
+						if (progress <= 1f && this.cp.Count >= 6)
 						{
 							this.particles[i].position = BezierCurve.Bezier6(this.cp[0], this.cp[1], this.cp[2], this.cp[3], this.cp[4], this.cp[5], time);
 						}
