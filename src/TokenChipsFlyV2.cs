@@ -190,11 +190,11 @@ public class TokenChipsFlyV2 : MonoBehaviour
 			{
 				// Each token measures progress from its own Awake time, so tokens spawned later
 				// fly later along the same curve.
-				float num = (Time.unscaledTime - this.TokenList[i].startTime) / this.flyTime;
-				float time = (float)Math.Pow(num, 1.2000000476837158);
-				if (num > 0.1f)
+				float progress = (Time.unscaledTime - this.TokenList[i].startTime) / this.flyTime;
+				float time = (float)Math.Pow(progress, 1.2000000476837158);
+				if (progress > 0.1f)
 				{
-					if (num <= 1f && this.cp.Count >= 6)
+					if (progress <= 1f && this.cp.Count >= 6)
 					{
 						this.TokenList[i].transform.position = BezierCurve.Bezier6(this.cp[0], this.cp[1], this.cp[2], this.cp[3], this.cp[4], this.cp[5], time);
 					}
