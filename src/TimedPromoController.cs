@@ -173,16 +173,16 @@ public class TimedPromoController : MonoBehaviour
     public PromotionGroup GetActiveTimedPromoGroup()
     {
         List<IPromo> promos = PlayerProgressManagerBase.GetInstance().GetPromoGroups();
-        var temp = timedPromoModels.Where(x => promos.Any(p => p.Id.Equals(x.PromoId)));
-        var temp2 = temp.SelectMany(tpm => tpm.Groups().Where(tpg => promos.Any(p => p.Group.Equals(tpg.GroupId))));
-        return temp2.Count() > 0 ? temp2.First() : null;
+        var matchingModels = timedPromoModels.Where(x => promos.Any(p => p.Id.Equals(x.PromoId)));
+        var matchingGroups = matchingModels.SelectMany(tpm => tpm.Groups().Where(tpg => promos.Any(p => p.Group.Equals(tpg.GroupId))));
+        return matchingGroups.Count() > 0 ? matchingGroups.First() : null;
     }
 
     public TimedPromotion GetActiveTimedPromoModel()
     {
         List<IPromo> promos = PlayerProgressManagerBase.GetInstance().GetPromoGroups();
-        IEnumerable<TimedPromotion> temp = timedPromoModels.Where(x => promos.Any(p => p.Id.Equals(x.PromoId)));
-        return temp.Count() > 0 ? temp.First() : null;
+        IEnumerable<TimedPromotion> matchingModels = timedPromoModels.Where(x => promos.Any(p => p.Id.Equals(x.PromoId)));
+        return matchingModels.Count() > 0 ? matchingModels.First() : null;
     }
     
     /// <summary>
