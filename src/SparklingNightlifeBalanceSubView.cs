@@ -64,8 +64,7 @@ public class SparklingNightlifeBalanceSubView : SubViewController
 	}
 	public override bool IsMainViewHUDItemVisible(MainViewHUDItem.Type type)
 	{
-		var result = false;
-		return result;
+		return false;
 	}
 
 	public override IEnumerator PrepareView()
