@@ -12,8 +12,7 @@ public class StoreBonusLoyalty : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		GameObject childGameObjectByName = GameObjectUtils.GetChildGameObjectByName(base.gameObject, "LoyaltyValueText");
-		m_bonusLoyaltyAmountText = childGameObjectByName.GetComponent<tk2dTextMesh>();
+		m_bonusLoyaltyAmountText = GameObjectUtils.GetChildGameObjectByName(base.gameObject, "LoyaltyValueText").GetComponent<tk2dTextMesh>();
 	}
 
 	public void SetBonusLoyaltyAmount(int bonusAmount)
