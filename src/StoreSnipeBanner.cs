@@ -9,8 +9,7 @@ public class StoreSnipeBanner : MonoBehaviour
 
 	private void Awake()
 	{
-		GameObject childGameObjectByName = GameObjectUtils.GetChildGameObjectByName(base.gameObject, "Text");
-		m_bannerText = childGameObjectByName.GetComponent<tk2dTextMesh>();
+		m_bannerText = GameObjectUtils.GetChildGameObjectByName(base.gameObject, "Text").GetComponent<tk2dTextMesh>();
 	}
 
 	public void SetBannerText(string text)
