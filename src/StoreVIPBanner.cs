@@ -9,8 +9,7 @@ public class StoreVIPBanner : MonoBehaviour
 
 	private void Awake()
 	{
-		GameObject childGameObjectByName = GameObjectUtils.GetChildGameObjectByName(base.gameObject, "Text");
-		m_vipBannerText = childGameObjectByName.GetComponent<tk2dTextMesh>();
+		m_vipBannerText = GameObjectUtils.GetChildGameObjectByName(base.gameObject, "Text").GetComponent<tk2dTextMesh>();
 	}
 
 	public void SetVipBannerText(string text)
