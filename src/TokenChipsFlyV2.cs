@@ -127,8 +127,7 @@ public class TokenChipsFlyV2 : MonoBehaviour
 			// With the default of 5 spawns, one every 0.3 seconds, the last token leaves about 1.2
 			// seconds after the first.
 			yield return TimeManager.GetInstance().WaitForSecondsRealTime(spawnRate);
-			int counter = Counter;
-			Counter = counter + 1;
+			Counter = Counter + 1;
 		}
 		yield break;
 	}
