@@ -215,8 +215,7 @@ public abstract class TieredController : MonoBehaviour
     {
         // The stack holds SubViewStackData entries, so this cast yields null; Peek also throws on
         // an empty stack.
-        var result = subViewStack.Peek();
-        return result as SubViewController;
+        return subViewStack.Peek() as SubViewController;
     }
 
     public bool IsAnySubViewCurrentlyLoaded() {
