@@ -765,7 +765,7 @@ public abstract class SlotsSubView : SubViewController
 		}
 
         // Build any persistent Slot Meta Category game objects (ex. Adventure accumulator, meta meters, progressive, etc.).
-        yield return StartCoroutine(SlotsMetaControllers.GetInstance().SlotsProgressiveController.CreateProgressiveContainer((View)this, GameID));
+        yield return StartCoroutine(SlotsMetaControllers.GetInstance().SlotsProgressiveController.CreateProgressiveContainer(this, GameID));
         SetupProgressivesForGames();
 
         yield return StartCoroutine(BuildSlotReels(numberOfReels, xOffset, yOffset, slotsState, recoveredReelsBySymbolIndex: recoveredReelsBySymbolIndex, reelXSpacing: reelXSpacing, specificReelYOffsets: specificReelYOffsets));
