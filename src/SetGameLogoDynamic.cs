@@ -112,7 +112,7 @@ class SetGameLogoDynamic : MonoBehaviour
 			MetaControllers.GetInstance().ProgressiveController.progressiveGameData = gameLogoCor.Value;
 		}
 
-		gameLogo.layer = 16; // Loading Screen Cameras Layer
+		gameLogo.layer = (int)Layer.TRANSITION_2D; // Loading Screen Cameras Layer
 		gameLogo.transform.parent = LogoGo.transform.parent;
 		
 		
