@@ -416,7 +416,7 @@ public class WildAztecSlotsSubView : SlotsSubView
 			viewObjects.Add(reelGO);
         }
 
-        (slotReels[4] as WildAztecSlotReel).ShowFrame(WildAztecSlotReel.Frame.Idle);
+        (slotReels[SOURCE_REEL_INDEX] as WildAztecSlotReel).ShowFrame(WildAztecSlotReel.Frame.Idle);
 
         // The copy-paste reel is a sixth reel that shares reel 4's strip and position. It is
         // parked off screen until the feature slides it across.
