@@ -61,7 +61,7 @@ public class SlotsLevelUpDialog : LevelUpDialog
 		// Listen for the deletion of cached AB
 		EventManager.AssetBundleCacheClean += RefreshGameCard;
 
-		// Auto dismiss if we're in auto spin mode (SKY-3111).
+		// Auto dismiss if we're in auto spin mode.
 		SlotsSubView currentView = ViewManager.GetInstance().GetViewController().GetSubview() as SlotsSubView;
 		// While auto spin runs, nobody is there to press Ok. The dialog closes itself after 3.5
 		// seconds of game time so the spins are not blocked.
