@@ -86,7 +86,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 		// The stereo pan moves from left to right across the reels: index 0 gives -1, index 2
 		// gives 0, and index 4 gives 1.
 		SoundManager.GetInstance().GetComponent<AudioSource>().panStereo = (-0.5f + (index * 0.25f)) * 2f;
-		// Sparkle bonus Game PSI-6337
+		// Sparkle bonus Game
 
 		if (index == 0)
 		{
@@ -122,7 +122,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 
 		SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_ReelStop, 0.3f, delayTime, false, false);
 
-		// End Sparkle Bonus Game PSI-6337
+		// End Sparkle Bonus Game
 
 	}
 
@@ -808,7 +808,7 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 			bonusSymbols = GetBonusSymbolsFromOutcome((spinResult as DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrationSlotsModels.SpinResult).PossibleScatterPayWin[0]);
         }
 
-		// added to flash the bonus symbols and play an ambient sound PSI-6223
+		// added to flash the bonus symbols and play an ambient sound
 		if (bonusSymbols != null)
 		{
 			for(int i = 0; i < bonusSymbols.Count(); i++)
@@ -1183,7 +1183,6 @@ public class SolsticeCelebrationSlotSubView : SlotsSubView
 		yield return StartCoroutine(WaitForReelSpinCompletion());
 
 		// Play nudges 
-		//PSI-6231
 		bool PlaySound = true;
 		for (int i = 0; i < slotReels.Length; i++)
 		{
