@@ -232,7 +232,7 @@ public class TokenChipsFlyV2 : MonoBehaviour
 			return;
 		}
 		// int.MinValue means no claim id was set, so only the meter display is refreshed.
-		if (this.claimId == -2147483648)
+		if (this.claimId == int.MinValue)
 		{
 			EventManager.OnUpdateTokenDisplay(true, true);
 		}
