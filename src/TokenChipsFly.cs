@@ -104,9 +104,8 @@ public class TokenChipsFly : MonoBehaviour
 		action(go);
 		// Every child is passed to action twice, once here and once in the recursive call; this
 		// does no harm for an idempotent action such as setting the layer.
-		foreach (object obj in go.transform)
+		foreach (Transform transform in go.transform)
 		{
-			Transform transform = (Transform)obj;
 			action(transform.gameObject);
 			this.ChangeValueInAllChildren(transform.gameObject, action);
 		}
@@ -138,8 +137,7 @@ public class TokenChipsFly : MonoBehaviour
 			}, false, false, false, true);
 			text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, -399f));
 			text.layer = this.layer;
-			tk2dTextMesh tk2dTextMesh = text.GetComponent<tk2dTextMesh>();
-			tk2dTextMeshUtils.SetText(tk2dTextMesh, Util.formatNumber(this.totalWin));
+			tk2dTextMeshUtils.SetText(text.GetComponent<tk2dTextMesh>(), Util.formatNumber(this.totalWin));
 			UnityEngine.Object.Destroy(text, 2f);
 		}
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/TokenDooberHit", delegate(GameObject go)
