@@ -102,9 +102,8 @@ public class TokenChipsFlyV2 : MonoBehaviour
 	public void ChangeValueInAllChildren(GameObject go, Action<GameObject> action)
 	{
 		action(go);
-		foreach (object obj in go.transform)
+		foreach (Transform transform in go.transform)
 		{
-			Transform transform = (Transform)obj;
 			action(transform.gameObject);
 			this.ChangeValueInAllChildren(transform.gameObject, action);
 		}
@@ -154,8 +153,7 @@ public class TokenChipsFlyV2 : MonoBehaviour
 			}, false, false, false, true);
 			text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, -399f));
 			text.layer = this.layer;
-			tk2dTextMesh tk2dTextMesh = text.GetComponent<tk2dTextMesh>();
-			tk2dTextMeshUtils.SetText(tk2dTextMesh, Util.formatNumber(this.totalWin));
+			tk2dTextMeshUtils.SetText(text.GetComponent<tk2dTextMesh>(), Util.formatNumber(this.totalWin));
 			// Destroy delays run on scaled time, so with timeScale at 0 a 2 second delay could
 			// never expire; 0.1 is used instead.
 			if (Time.timeScale != 0f)
