@@ -135,14 +135,14 @@ public class TokenChipsFlyV2 : MonoBehaviour
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/HourlyBonusTokenExplosion", delegate(GameObject go)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(go);
-			gameObject.transform.position = base.transform.position;
-			gameObject.transform.parent = ScreenUtils.GetSubview();
-			this.ChangeValueInAllChildren(gameObject, delegate(GameObject x)
+			GameObject explosion = UnityEngine.Object.Instantiate<GameObject>(go);
+			explosion.transform.position = base.transform.position;
+			explosion.transform.parent = ScreenUtils.GetSubview();
+			this.ChangeValueInAllChildren(explosion, delegate(GameObject x)
 			{
 				x.layer = this.layer;
 			});
-			UnityEngine.Object.Destroy(gameObject, 5f);
+			UnityEngine.Object.Destroy(explosion, 5f);
 		}, false, false, false, true);
 		if (this.totalWin > 0L)
 		{
@@ -206,14 +206,14 @@ public class TokenChipsFlyV2 : MonoBehaviour
 			if (Time.unscaledTime - this.startTime > this.flyTime + 0.2f && !this.hasCreatedHitEffect)
 			{
 				this.Claim();
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.tokenDooberPrefab);
-				gameObject.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Token);
-				gameObject.transform.parent = ScreenUtils.GetSubview();
-				UnityEngine.Object.Destroy(gameObject, 5f);
-				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.meterEffectPrefab);
-				gameObject2.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Token);
-				gameObject2.transform.parent = ScreenUtils.GetSubview();
-				UnityEngine.Object.Destroy(gameObject2, 5f);
+				GameObject dooberHit = UnityEngine.Object.Instantiate<GameObject>(this.tokenDooberPrefab);
+				dooberHit.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Token);
+				dooberHit.transform.parent = ScreenUtils.GetSubview();
+				UnityEngine.Object.Destroy(dooberHit, 5f);
+				GameObject meterEffect = UnityEngine.Object.Instantiate<GameObject>(this.meterEffectPrefab);
+				meterEffect.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Token);
+				meterEffect.transform.parent = ScreenUtils.GetSubview();
+				UnityEngine.Object.Destroy(meterEffect, 5f);
 				this.hasCreatedHitEffect = true;
 			}
 			yield return null;
