@@ -73,8 +73,8 @@ public class TokenChipsFlyV2 : MonoBehaviour
 		// Unlike TokenChipsFly, the z offset of 2 is relative to the current depth, not absolute.
 		float z = base.transform.position.z + 2f;
 		base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y, z);
-		Vector3 vector = Vector3.right * (this.Destination - base.transform.position).x;
-		Vector3 vector2 = Vector3.up * (this.Destination - base.transform.position).y;
+		Vector3 horizontalOffset = Vector3.right * (this.Destination - base.transform.position).x;
+		Vector3 verticalOffset = Vector3.up * (this.Destination - base.transform.position).y;
 		this.cp = new List<Vector3>();
 		for (int i = 0; i < 6; i++)
 		{
@@ -82,19 +82,19 @@ public class TokenChipsFlyV2 : MonoBehaviour
 		}
 		if ((this.Destination - base.transform.position).x < 0f)
 		{
-			this.cp[1] += vector * 0.21875f + vector2 * 0.7625f;
-			this.cp[2] += vector * 0.5f + vector2 * 0.55f;
-			this.cp[3] += vector * 0.78125f + vector2 * 0.1625f;
-			this.cp[4] += vector * 1.4125f + vector2 * 0.3125f;
-			this.cp[5] += vector + vector2;
+			this.cp[1] += horizontalOffset * 0.21875f + verticalOffset * 0.7625f;
+			this.cp[2] += horizontalOffset * 0.5f + verticalOffset * 0.55f;
+			this.cp[3] += horizontalOffset * 0.78125f + verticalOffset * 0.1625f;
+			this.cp[4] += horizontalOffset * 1.4125f + verticalOffset * 0.3125f;
+			this.cp[5] += horizontalOffset + verticalOffset;
 		}
 		else
 		{
-			this.cp[1] += Vector3.right * 900f + vector2 * 0.1625f;
-			this.cp[2] += Vector3.right * 900f + vector2 * 0.3125f;
-			this.cp[3] += Vector3.right * -1000f + vector2 * 0.55f;
-			this.cp[4] += Vector3.right * -700f + vector2 * 0.7625f;
-			this.cp[5] += vector + vector2;
+			this.cp[1] += Vector3.right * 900f + verticalOffset * 0.1625f;
+			this.cp[2] += Vector3.right * 900f + verticalOffset * 0.3125f;
+			this.cp[3] += Vector3.right * -1000f + verticalOffset * 0.55f;
+			this.cp[4] += Vector3.right * -700f + verticalOffset * 0.7625f;
+			this.cp[5] += horizontalOffset + verticalOffset;
 		}
 		base.StartCoroutine(this.CoUpdate());
 	}
