@@ -55,13 +55,13 @@ public class SmallEffectsController : EffectsControllerBase
 			tokenChipsFlyComponent.transform.parent = ScreenUtils.GetSubview();
 			tokenChipsFlyComponent.transform.position = pos + Vector3.right * 0 - Vector3.up * 10;
 			// Caps the particle count at 5; e.g. totalWin 12 gives 5 particles, 3 gives 3.
-			long i = totalWin > 5 ? 5 : totalWin;
+			long particleCount = totalWin > 5 ? 5 : totalWin;
 
 			ParticleEmitter particleEmitter = tokenChipsFlyComponent.GetComponent<ParticleEmitter>();
 			if (null != particleEmitter)
 			{
 				// if we've earnd more than five chips, no need to make more particles in the lady reward chip emitter.
-				particleEmitter.minEmission = particleEmitter.maxEmission = (int)i;
+				particleEmitter.minEmission = particleEmitter.maxEmission = (int)particleCount;
 			}
 		});
 
