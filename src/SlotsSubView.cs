@@ -179,9 +179,9 @@ public abstract class SlotsSubView : SubViewController
 		ReelStrips.LoadReelStripType(rtype);
 		for (int i = 0; i < slotReels.Length; i++)
 		{
-			ReelStrip c = ReelStrips.GetStripByName("Reel" + i.ToString());
-			slotReels[i].SetReelStrip(c);
-			c.SetSingles(SingularSymbolIndices);
+			ReelStrip reelStrip = ReelStrips.GetStripByName("Reel" + i.ToString());
+			slotReels[i].SetReelStrip(reelStrip);
+			reelStrip.SetSingles(SingularSymbolIndices);
 		}
 	}
 
