@@ -234,13 +234,12 @@ public class GlobalEventManager : Manager
 					"prefabs/Dialogs/LevelUpDialog",
 					delegate (Dialog levelupDialog)
 					{
-						int levelRepAM6483 = newLevel;
 						(levelupDialog as LevelUpDialog).SetLevel(newLevel);
 						(levelupDialog as LevelUpDialog).SetChipAwardAmountText((int)chipAmount);
 						(levelupDialog as LevelUpDialog).SetLoyaltyAwardAmountText((int)loyaltyAmount);
 						(levelupDialog as LevelUpDialog).SetTokenAwardAmountText((int)tokenAmount);
 						(levelupDialog as LevelUpDialog).SetDismissedCallback(continueCallback);
-						LogLevelUpEvent(levelRepAM6483, chipAmount, loyaltyAmount, tokenAmount);
+						LogLevelUpEvent(newLevel, chipAmount, loyaltyAmount, tokenAmount);
 					},
 					DialogManager.DialogTagEnum.None, null, false);
 			};
