@@ -20,7 +20,7 @@ public class DoubleMLMDialog : Dialog
 	{
         var analytics = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
         var ev = ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.MarketingBlocker_View);
-        var p1 = new Dictionary<string, string>()
+        var parameters = new Dictionary<string, string>()
         {
             { "st1", "Marketing Blocker" },
             { "st2", "LevelUpDoubleMLM" }
@@ -28,17 +28,17 @@ public class DoubleMLMDialog : Dialog
 
         // Rebuilds the remaining time from its parts, so anything under a second is dropped. Hours
         // are written as the total, e.g. 1 day 2 hours becomes "26:MM:SS".
-        var c1 = new TimeSpan(DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Days,
+        var timeRemaining = new TimeSpan(DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Days,
            DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Hours,
             DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Minutes,
             DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Seconds);
 
-        var p2 = new Dictionary<string, string>()
+        var jsonParameters = new Dictionary<string, string>()
         {
-            { "DoubleMLMEndDateTime", string.Format("{0:00}:{1:00}:{2:00}", (int)c1.TotalHours, c1.Minutes, c1.Seconds) }
+            { "DoubleMLMEndDateTime", string.Format("{0:00}:{1:00}:{2:00}", (int)timeRemaining.TotalHours, timeRemaining.Minutes, timeRemaining.Seconds) }
         };
 
-        analytics.LogEventWithParameters(ev, p1, p2);
+        analytics.LogEventWithParameters(ev, parameters, jsonParameters);
 
         // The timer must be created before base.Awake runs.
         if (ValidateGameObject(timerTextObject))
@@ -85,23 +85,23 @@ public class DoubleMLMDialog : Dialog
     {
         var analytics = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
         var ev = ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.MarketingBlocker_Close);
-        var p1 = new Dictionary<string, string>()
+        var parameters = new Dictionary<string, string>()
         {
             { "st1", "Marketing Blocker" },
             { "st2", "LevelUpDoubleMLM" }
         };
 
-        var c1 = new TimeSpan(DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Days,
+        var timeRemaining = new TimeSpan(DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Days,
            DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Hours,
             DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Minutes,
             DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Seconds);
 
-        var p2 = new Dictionary<string, string>()
+        var jsonParameters = new Dictionary<string, string>()
         {
-            { "DoubleMLMEndDateTime", string.Format("{0:00}:{1:00}:{2:00}", (int)c1.TotalHours, c1.Minutes, c1.Seconds) }
+            { "DoubleMLMEndDateTime", string.Format("{0:00}:{1:00}:{2:00}", (int)timeRemaining.TotalHours, timeRemaining.Minutes, timeRemaining.Seconds) }
         };
 
-        analytics.LogEventWithParameters(ev, p1, p2);
+        analytics.LogEventWithParameters(ev, parameters, jsonParameters);
 
         base.OnClose(false);
     }
@@ -113,23 +113,23 @@ public class DoubleMLMDialog : Dialog
     {
         var analytics = DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance;
         var ev = ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.MarketingBlocker_Close);
-        var p1 = new Dictionary<string, string>()
+        var parameters = new Dictionary<string, string>()
         {
             { "st1", "Marketing Blocker" },
             { "st2", "LevelUpDoubleMLM" }
         };
 
-        var c1 = new TimeSpan(DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Days,
+        var timeRemaining = new TimeSpan(DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Days,
            DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Hours,
             DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Minutes,
             DorveRo.Network.Singleton<DoubleMLMController>.Instance.GetTimeRemaining().Seconds);
 
-        var p2 = new Dictionary<string, string>()
+        var jsonParameters = new Dictionary<string, string>()
         {
-            { "DoubleMLMEndDateTime", string.Format("{0:00}:{1:00}:{2:00}", (int)c1.TotalHours, c1.Minutes, c1.Seconds) }
+            { "DoubleMLMEndDateTime", string.Format("{0:00}:{1:00}:{2:00}", (int)timeRemaining.TotalHours, timeRemaining.Minutes, timeRemaining.Seconds) }
         };
 
-        analytics.LogEventWithParameters(ev, p1, p2);
+        analytics.LogEventWithParameters(ev, parameters, jsonParameters);
 
         base.OnOk();
     }
