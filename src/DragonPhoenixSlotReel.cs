@@ -8,8 +8,8 @@ public class DragonPhoenixSlotReel : SlotReel {
         normalSpinning = true;
         foreach (SlotSymbolController sc in symbolControllers) {
             sc.GetActiveSymbol().layer = 9;
-            foreach (Transform VARIABLE in sc.GetActiveSymbol().GetComponentsInChildren<Transform>(true)) {
-                VARIABLE.gameObject.layer = 9;
+            foreach (Transform child in sc.GetActiveSymbol().GetComponentsInChildren<Transform>(true)) {
+                child.gameObject.layer = 9;
             }
             sc.transform.localPosition = new Vector3(sc.transform.localPosition.x, sc.transform.localPosition.y, OriginalZPos);
         }
@@ -43,8 +43,8 @@ public class DragonPhoenixSlotReel : SlotReel {
                     if (sc.GetActiveSymbol().name == SYMBOL_NAME) {
                         sc.GetActiveSymbol().layer = 15;
                         sc.GetActiveSymbol().GetComponent<Animator>().Play("Landing");
-                        foreach (Transform VARIABLE in sc.GetActiveSymbol().GetComponentsInChildren<Transform>(true)) {
-                            VARIABLE.gameObject.layer = 15;
+                        foreach (Transform child in sc.GetActiveSymbol().GetComponentsInChildren<Transform>(true)) {
+                            child.gameObject.layer = 15;
                         }
                         sc.transform.localPosition = new Vector3(sc.transform.localPosition.x, sc.transform.localPosition.y, -50);
                     }
