@@ -198,7 +198,6 @@ public class EffectsRumbleCamera : MonoBehaviour
 	{
 		// Each axis is drawn independently in [-amount, amount], so intensity 10 can move a camera
 		// up to about 17.3 units diagonally.
-		Vector3 rand = new Vector3(UnityEngine.Random.Range(-amount, amount), UnityEngine.Random.Range(-amount, amount), UnityEngine.Random.Range(-amount, amount));
-		return rand;
+		return new Vector3(UnityEngine.Random.Range(-amount, amount), UnityEngine.Random.Range(-amount, amount), UnityEngine.Random.Range(-amount, amount));
 	}
 }
