@@ -195,8 +195,7 @@ public class GameSidebarController : MonoBehaviour {
     {
         var matches = (from it in sideItems where it.gameObject.GetComponent<T>() != null 
                        select  it.gameObject.GetComponent<T>());
-        T val = matches.FirstOrDefault();
-        return val;
+        return matches.FirstOrDefault();
 
     }
 }
