@@ -53,8 +53,7 @@ public class LionFestivalProgressiveBalanceSubView : SubViewController
     /// </summary>
     public override bool IsMainViewHUDItemVisible(MainViewHUDItem.Type type)
     {
-        bool shouldShow = false;
-        return shouldShow;
+        return false;
     }
 
     public override IEnumerator PrepareView()
