@@ -463,11 +463,11 @@ public class DragonPhoenixSlotSubView : SlotsSubView
 			swGo.transform.parent = this.viewAnchors.middleCenter.transform;
 			if (specificReelYOffsets != null)
 			{
-				swGo.transform.localPosition = new Vector3((float)reelIndex * reelXSpacing + xOffset, yOffset + specificReelYOffsets[reelIndex], 0f);
+				swGo.transform.localPosition = new Vector3(reelIndex * reelXSpacing + xOffset, yOffset + specificReelYOffsets[reelIndex], 0f);
 			}
 			else
 			{
-				swGo.transform.localPosition = new Vector3((float)reelIndex * reelXSpacing + xOffset, yOffset, 0f);
+				swGo.transform.localPosition = new Vector3(reelIndex * reelXSpacing + xOffset, yOffset, 0f);
 			}
 			DragonPhoenixSlotReel slotReel = swGo.AddComponent<DragonPhoenixSlotReel>();
 			slotReel.SetReelStripReadIndexStart(this.Offset_ReelResultIndex);
