@@ -176,7 +176,7 @@ public class FlyingFortuneSlotsSubView : SlotsSubView
 	{
 		// Cost per spin is the line wager times the 30 paylines plus the same wager times
 		// SideWager. With a wager of 100 and SideWager 15 that is 3000 + 1500 = 4500.
-		return popsicle.GetWagerPerLine() * NUMBER_OF_PAYLINES + popsicle.GetWagerPerLine() * (long)SideWager;
+		return popsicle.GetWagerPerLine() * NUMBER_OF_PAYLINES + popsicle.GetWagerPerLine() * SideWager;
 	}
 
 	public override void ShowPaytable()
@@ -303,7 +303,7 @@ public class FlyingFortuneSlotsSubView : SlotsSubView
 		{
 			GameObject swGo = new GameObject("SlotReel-" + reelIndex);
 			swGo.transform.parent = viewAnchors.middleCenter.transform;
-			swGo.transform.localPosition = new Vector3(xOffset + ((float)reelIndex * reelSpacing), yOffset, 0f);
+			swGo.transform.localPosition = new Vector3(xOffset + (reelIndex * reelSpacing), yOffset, 0f);
 			FlyingFortuneSlotReel sr = swGo.AddComponent<FlyingFortuneSlotReel>();
 			// Each reel gets its result read offset before CreateReel, which builds the reel from
 			// reelSymbols.
