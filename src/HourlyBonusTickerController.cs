@@ -143,7 +143,7 @@ public class HourlyBonusTickerController : MonoBehaviour
         // Drop is proportional to time left: with the 240 minute default, 120 minutes gives
         // 120/240*175 = 87 units below origin. If maxCollectTimeInMinutes is 0 the division yields
         // infinity or NaN.
-        int diff = (int)((float)minutes / maxCollectTimeInMinutes * 175f);
+        int diff = (int)(minutes / maxCollectTimeInMinutes * 175f);
         return new Vector3(chipStack.transform.localPosition.x, chipStackOriginY - diff, chipStack.transform.localPosition.z);
     }
 
