@@ -438,7 +438,7 @@ public class GameObjectUtils
 		float height = (rightTop.y - leftBot.y);
 		// WorldToScreenPoint has y up from the bottom; flipping gives a GUI-style rect with y down
 		// from the top. E.g. Screen.height 800, bottom at 100, height 50 gives y 650.
-		return new Rect(leftBot.x, (float)Screen.height - leftBot.y - height, (rightTop.x - leftBot.x), height);
+		return new Rect(leftBot.x, Screen.height - leftBot.y - height, (rightTop.x - leftBot.x), height);
 	}
 
 	public static Bounds GetObjectScreenRenderBounds(GameObject objectToSize)
