@@ -25,6 +25,6 @@ public class GenericLeanplumDialog : Dialog
 		byte[] imageData = File.Exists(dataOrPath) ? File.ReadAllBytes(dataOrPath) : Convert.FromBase64String(dataOrPath);
 		Texture2D tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 		tex.LoadImage(imageData);
-		backgroundImage.sprite = Sprite.Create(tex, new Rect(0f, 0f, (float)tex.width, (float)tex.height), new Vector2(0.5f, 0.5f), 0.5f);
+		backgroundImage.sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), 0.5f);
 	}
 }
