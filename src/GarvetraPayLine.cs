@@ -76,7 +76,7 @@ public class GarvetraPayLine : MonoBehaviour, IPayLine{
 			float case1 = payLineSymbolIndicies[j];
 			float case2 = payLineSymbolIndicies[j+1];
 			int dif = (int)(case2-case1);
-			float heightOffset = 0.5f*(float)dif;
+			float heightOffset = 0.5f*dif;
 			GameObject seg = GameObject.Instantiate (linePrefab) as GameObject;
 			seg.transform.parent = slotsSubView.viewAnchors.middleCenter.transform;
 			segments.Add(seg);
@@ -96,7 +96,7 @@ public class GarvetraPayLine : MonoBehaviour, IPayLine{
 
 			// X places the segment between reels j and j+1 about the centre; Y starts at row j and
 			// shifts half the delta so the segment is centred on its slope.
-			seg.transform.localPosition = new Vector3( ((j+1)*symbolWidth)-(((float)payLineSymbolIndicies.Count)*symbolWidth/2.0f), 
+			seg.transform.localPosition = new Vector3( ((j+1)*symbolWidth)-(payLineSymbolIndicies.Count*symbolWidth/2.0f), 
 			                                   1.0f*payLineSymbolIndicies[j]*symbolHeight + reelsCenterOffsetToScreenCenter - symbolHeight + symbolHeight*heightOffset,
 			                                   -65.0f );
 		}
