@@ -147,7 +147,7 @@ public class LinkedElementSlider : Slider
                     // size 50 the views land at -50, -150, -250.
                     curVertPos -= (int)this.sliderElementViews.Last().getElementSize().y;
 
-                    goView.transform.localPosition = new Vector3(0, (float)curVertPos);
+                    goView.transform.localPosition = new Vector3(0, curVertPos);
                     goView.transform.localScale = Vector3.one;
                     curVertPos -= (int)this.sliderElementViews.Last().getElementSize().y + distanceBetween;
                 }
@@ -159,7 +159,7 @@ public class LinkedElementSlider : Slider
                     // direction; for size 50 the views land at 50, 150, 250.
                     curHorizPos += (int)this.sliderElementViews.Last().getElementSize().x;
 
-                    goView.transform.localPosition = new Vector3((float)curHorizPos, 0);
+                    goView.transform.localPosition = new Vector3(curHorizPos, 0);
                     goView.transform.localScale = Vector3.one;
                     curHorizPos += (int)this.sliderElementViews.Last().getElementSize().x + distanceBetween;
                 }
