@@ -480,7 +480,7 @@ public class LionFestivalProgressiveFreeSpinController : MonoBehaviour, ISpinCon
 	private IEnumerator RollUpSpinsRemaining(int freespins)
 	{
 		float timeElapsed = 0f;
-		float duration = 0.12f * (float)freespins;
+		float duration = 0.12f * freespins;
 		int startingSpins = remainingFreeSpinCount;
 		int spins = startingSpins;
 		// The real count is raised before the animation starts, so stopping the roll-up partway
