@@ -92,7 +92,7 @@ public class LionFestivalDooberFlyScript : MonoBehaviour
     {
       // Alternates the scale above and below 1 with shrinking size (1.06, 0.95, 1.04, 0.97, 1.02,
       // 0.99), then resets to exactly 1.
-      target.transform.scaleTo(0.05f, i % 2 == 0 ? 1.06f - 0.01f * (float) i : 0.94f + 0.01f * (float) i);
+      target.transform.scaleTo(0.05f, i % 2 == 0 ? 1.06f - 0.01f * i : 0.94f + 0.01f * i);
       yield return (object) new WaitForSeconds(0.05f);
     }
     target.transform.localScale = Vector3.one;
