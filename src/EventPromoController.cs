@@ -262,7 +262,7 @@ public class EventPromoController : MonoBehaviour
         {
             // Stores the shown model's priority, or 0 when the just-recorded show made no group
             // available anymore.
-            PlayerPrefs.SetInt("MarketingBlockerInt", (int)ap[0].Model.Priority);
+            PlayerPrefs.SetInt("MarketingBlockerInt", ap[0].Model.Priority);
         }
         else
         {
