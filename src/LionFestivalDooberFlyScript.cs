@@ -17,7 +17,7 @@ public class LionFestivalDooberFlyScript : MonoBehaviour
   /// </summary>
   public void InitParams(GameObject target, Vector3 offset, GameObject meterBurstPrefab, Popsicle popsicle = null)
   {
-    if ((Object) popsicle != (Object) null)
+    if (popsicle != null)
     {
       this.CurrentPopsicle = popsicle;
       this.CurrentPopsicle.waitForSpin = true;
@@ -38,17 +38,17 @@ public class LionFestivalDooberFlyScript : MonoBehaviour
     // Aims 105 right and 25 below the target at the target's depth; the 0.75 s delay runs before
     // the 0.2 s move.
     newPosition = new Vector3(newPosition.x + 105f, newPosition.y - 25f, target.transform.position.z);
-    yield return (object) new WaitForSeconds(0.75f);
+    yield return new WaitForSeconds(0.75f);
     float angleZ = 0.0f;
     float deltaT = 0.0f;
-    while ((double) elapsedTime < (double) time)
+    while (elapsedTime < time)
     {
       deltaT = elapsedTime / time;
       this.transform.position = Vector3.Lerp(startingPos, newPosition, deltaT);
       angleZ = Mathf.Lerp(0.0f, 360f, deltaT);
       this.transform.rotation = Quaternion.Euler(0.0f, 0.0f, angleZ);
       elapsedTime += Time.deltaTime;
-      yield return (object) null;
+      yield return null;
     }
     SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_Gong, 0.5f, 0.0f);
     this.StartCoroutine(this.GongShakeFX(target));
@@ -57,32 +57,32 @@ public class LionFestivalDooberFlyScript : MonoBehaviour
     this.MeterBurstPrefabInstant = Object.Instantiate<GameObject>(meterBurstPrefab);
     this.MeterBurstPrefabInstant.transform.parent = target.transform;
     this.MeterBurstPrefabInstant.transform.localPosition = Vector3.zero;
-    yield return (object) null;
+    yield return null;
     // Snaps to the end point and a full turn because the lerp loop stops before deltaT reaches 1.
     this.transform.position = newPosition;
     this.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 360f);
     this.transform.localPositionTo(1f, this.transform.localPosition + Vector3.down * 165f);
     this.StartCoroutine(this.RotateFinal(1f));
-    this.StartCoroutine((IEnumerator) tk2dSpriteUtils.AlphaTweenTo((tk2dBaseSprite) this.GetComponent<tk2dSprite>(), 0.0f, 1f));
+    this.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(this.GetComponent<tk2dSprite>(), 0.0f, 1f));
   }
 
   public void CleanUp()
   {
-    if (!(bool) (Object) this.MeterBurstPrefab)
+    if (!this.MeterBurstPrefab)
       return;
-    Object.Destroy((Object) this.MeterBurstPrefabInstant);
+    Object.Destroy(this.MeterBurstPrefabInstant);
   }
 
   private IEnumerator RotateFinal(float time)
   {
     float angleZ = 0.0f;
     float deltaT = 0.0f;
-    for (float elapsedTime = 0.0f; (double) elapsedTime < (double) time; elapsedTime += Time.deltaTime)
+    for (float elapsedTime = 0.0f; elapsedTime < time; elapsedTime += Time.deltaTime)
     {
       deltaT = elapsedTime / time;
       angleZ = Mathf.Lerp(350f, -120f, deltaT);
       this.transform.rotation = Quaternion.Euler(0.0f, 0.0f, angleZ);
-      yield return (object) null;
+      yield return null;
     }
   }
 
@@ -93,9 +93,9 @@ public class LionFestivalDooberFlyScript : MonoBehaviour
       // Alternates the scale above and below 1 with shrinking size (1.06, 0.95, 1.04, 0.97, 1.02,
       // 0.99), then resets to exactly 1.
       target.transform.scaleTo(0.05f, i % 2 == 0 ? 1.06f - 0.01f * i : 0.94f + 0.01f * i);
-      yield return (object) new WaitForSeconds(0.05f);
+      yield return new WaitForSeconds(0.05f);
     }
     target.transform.localScale = Vector3.one;
-    yield return (object) null;
+    yield return null;
   }
 }
