@@ -66,7 +66,7 @@ public class LionFestivalBalanceSubView : SubViewController
     this.bofa = meta.SlotsState.LastSpinResult == null ? meta.SlotsState.BOFA[0] : ((LionFestivalSpinResult) meta.SlotsState.LastSpinResult).BOFA[0];
     // Each yield waits for its asset callback, so by the next load the scene, camera and bofa are
     // set; both buttons are created disabled and hidden until the opening animation ends.
-    yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
+    yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/Balance", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
       this.scene = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter);
       this.bonusCamera = this.scene.transform.Find("BonusCamera").GetComponent<Camera>();
@@ -77,7 +77,7 @@ public class LionFestivalBalanceSubView : SubViewController
       this.orbs = this.scene.transform.Find("Models/orbs_no_animation").gameObject;
       this.rotateOrbsRoutine = this.StartCoroutine(this.RotateOrbsOnBase());
     }));
-    yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
+    yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/FreeSpinsButton", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
       this.freeSpinsButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(-300f, 306f, 0.0f));
       ScalingButton component = this.freeSpinsButton.GetComponent<ScalingButton>();
@@ -86,7 +86,7 @@ public class LionFestivalBalanceSubView : SubViewController
       this.freeSpinsButton.transform.Find("FSAvailable").GetComponent<tk2dTextMesh>().text = this.Freespins.ToString();
       this.freeSpinsButton.SetActive(false);
     }));
-    yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
+    yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("BalanceOfFortunes"), "Bonus/CollectButton", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
       this.collectButton = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(300f, 306f, 0.0f));
       ScalingButton component = this.collectButton.GetComponent<ScalingButton>();
@@ -98,7 +98,7 @@ public class LionFestivalBalanceSubView : SubViewController
       this.collectButton.transform.Find("Max").GetComponent<tk2dTextMesh>().text = this.bofa.MaxChips.ToString();
       this.collectButton.SetActive(false);
     }));
-    yield return (object) this.StartCoroutine(this.Base_ViewController_PrepareView());
+    yield return this.StartCoroutine(this.Base_ViewController_PrepareView());
   }
 
   public override IEnumerator PlayOpeningAnimation()
@@ -125,7 +125,7 @@ public class LionFestivalBalanceSubView : SubViewController
       SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalTrans1, 0.5f, 0.0f);
       SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalBGM_Intro, 0.5f, 4f);
       SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalBGM_Loop, 0.5f, 6.3f, true);
-      yield return (object) new WaitForSeconds(6.5f);
+      yield return new WaitForSeconds(6.5f);
       this.freeSpinsButton.SetActive(true);
       this.collectButton.SetActive(true);
       this.collectButton.GetComponent<ScalingButton>().SetButtonEnabled(true);
@@ -138,16 +138,16 @@ public class LionFestivalBalanceSubView : SubViewController
       // Jumps the camera animation to 7.5 s after one frame so the skip path lands where the
       // normal intro ends, then collects automatically.
       this.bonusCamera.GetComponent<Animation>().Play("cameraAnim02");
-      yield return (object) null;
+      yield return null;
       this.bonusCamera.GetComponent<Animation>()["cameraAnim02"].time = 7.5f;
-      yield return (object) new WaitForSeconds(2f);
+      yield return new WaitForSeconds(2f);
       this.CollectPrize();
     }
   }
 
   private IEnumerator ShowFireworkCelebration()
   {
-    yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
+    yield return AssetBundleManager.GetAssetFromBundle<GameObject>(SlotsConfig.BUNDLE_COMMON_GARVETRA, "FX/GarvetraFireworksCelebration01", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
     {
       GameObject pmFireworksInstance = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter);
       this.viewObjects.Add(pmFireworksInstance);
@@ -156,7 +156,7 @@ public class LionFestivalBalanceSubView : SubViewController
     SoundManager.GetInstance().PlaySoundEffect("main", "audio/" + this.soundToStop, 0.5f, 0.0f);
     // Waits 55.644 s before stopping the sound, unless ExitBonusGame stops it first through
     // soundToStop.
-    yield return (object) new WaitForSeconds(55.644f);
+    yield return new WaitForSeconds(55.644f);
     SoundManager.GetInstance().StopLoopingSoundEffect(this.soundToStop);
   }
 
@@ -169,7 +169,7 @@ public class LionFestivalBalanceSubView : SubViewController
       // Quaternion.Euler accepts angles past 360.
       angle += 15f * Time.deltaTime % 360f;
       this.orbs.transform.rotation = Quaternion.Euler(new Vector3(0.0f, -angle, 0.0f));
-      yield return (object) null;
+      yield return null;
     }
   }
 
@@ -191,7 +191,7 @@ public class LionFestivalBalanceSubView : SubViewController
     this.scene.transform.Find("Models/scale_doublesided_chains/Ground/Body/Arm_ALL/Arm_R/Plate_R/TextR/ScalePlaqueGlowIdleCreditPrize").gameObject.SetActive(false);
     this.scene.transform.Find("Models/scale_doublesided_chains/Ground/Body/Arm_ALL/Arm_L/Plate_L/TextL/BalanceBigLensFlareFreeGame").gameObject.SetActive(true);
     this.scene.transform.Find("Models/orbs_no_animation/Ground/Base/Base_End/OrbsGlowBlue").gameObject.SetActive(true);
-    yield return (object) new WaitForSeconds(4f);
+    yield return new WaitForSeconds(4f);
     // Clears the balance offer on the server, and only on its callback goes back to the slot with
     // the current slot state so the free spins carry over.
     DotNetMobileServer.GetInstance().LionFestival_BalanceOfFortune_Clear((Action) (() =>
@@ -222,7 +222,7 @@ public class LionFestivalBalanceSubView : SubViewController
     float elapsedTime = 0.0f;
     float dt = 0.0f;
     float duration = 1f;
-    while ((double) elapsedTime < (double) duration)
+    while (elapsedTime < duration)
     {
       elapsedTime += Time.deltaTime;
       dt = elapsedTime / duration;
@@ -230,7 +230,7 @@ public class LionFestivalBalanceSubView : SubViewController
       updatedColor.g = Mathf.Lerp(startingColor.g, finalColor.g, dt);
       updatedColor.b = Mathf.Lerp(startingColor.b, finalColor.b, dt);
       OrbsToColor.GetComponent<Renderer>().material.color = updatedColor;
-      yield return (object) null;
+      yield return null;
     }
     OrbsToColor.GetComponent<Renderer>().material.color = finalColor;
   }
@@ -243,9 +243,9 @@ public class LionFestivalBalanceSubView : SubViewController
     this.scene.transform.Find("Models/scale_doublesided_chains/Ground/Body/Arm_ALL/Arm_L/Plate_L/TextL/ScalePlaqueGlowIdleFreeGame").gameObject.SetActive(false);
     this.scene.transform.Find("Models/scale_doublesided_chains/Ground/Body/Arm_ALL/Arm_R/Plate_R/TextR/ScalePlaqueGlowIdleCreditPrize").gameObject.SetActive(false);
     this.scene.transform.Find("Models/orbs_no_animation/Ground/Base/Base_End/OrbsGlowRed").gameObject.SetActive(true);
-    yield return (object) new WaitForSeconds(3.5f);
+    yield return new WaitForSeconds(3.5f);
     SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalSweep, 0.5f, 0.0f);
-    yield return (object) new WaitForSeconds(0.5f);
+    yield return new WaitForSeconds(0.5f);
     this.HideButtons();
     this.bonusCamera.GetComponent<Animation>().Play("cameraZoomInLeft");
     // On the skip path the amount is already known from the offer, so no first claim is made.
@@ -253,14 +253,14 @@ public class LionFestivalBalanceSubView : SubViewController
       this.StartCoroutine(this.FinalAmountAnticipation(this.bofa.MoneyLeft));
     else
       DotNetMobileServer.GetInstance().LionFestival_BalanceOfFortune_Claim(false, (Action<BalanceClaimResult>) (response => this.StartCoroutine(this.FinalAmountAnticipation(response.MoneyLeft))), (Action) (() => {}));
-    yield return (object) null;
+    yield return null;
   }
 
   private IEnumerator FinalAmountAnticipation(decimal amount)
   {
-    yield return (object) new WaitForSeconds(1f);
+    yield return new WaitForSeconds(1f);
     this.WinDialogue.SetActive(true);
-    yield return (object) new WaitForSeconds(0.5f);
+    yield return new WaitForSeconds(0.5f);
     GameObject wamoObject = this.WinDialogue.transform.FindChild("WinAmount").gameObject;
     wamoObject.SetActive(true);
     // The "####" format writes no digits for zero, so an amount of 0 gives an empty string.
@@ -268,14 +268,14 @@ public class LionFestivalBalanceSubView : SubViewController
     if (this.SkipToCreditsCollect)
     {
       wamoObject.GetComponent<tk2dTextMesh>().text = amountText;
-      yield return (object) new WaitForSeconds(2f);
+      yield return new WaitForSeconds(2f);
     }
     else
     {
-      yield return (object) this.StartCoroutine(this.FakeAmount(wamoObject.GetComponent<tk2dTextMesh>(), amountText));
+      yield return this.StartCoroutine(this.FakeAmount(wamoObject.GetComponent<tk2dTextMesh>(), amountText));
       if (GameManager.GetInstance().GetSpinWinningLevel(amount, false) == "Win_24")
         this.StartCoroutine(this.ShowFireworkCelebration());
-      yield return (object) new WaitForSeconds(2f);
+      yield return new WaitForSeconds(2f);
     }
     // The claim with true finishes the round; chip display, analytics, clearing free spins and the
     // exit all wait for its response.
@@ -309,7 +309,7 @@ public class LionFestivalBalanceSubView : SubViewController
   private IEnumerator ExitBonusGame()
   {
     EventManager.OnUpdateChipDisplay(true, true);
-    yield return (object) new WaitForSeconds(5f);
+    yield return new WaitForSeconds(5f);
     if (this.soundToStop != null)
       SoundManager.GetInstance().StopSoundEffect(this.soundToStop);
     // Passes null state, unlike the free-spins exit, because the free-spin state was just cleared.
@@ -362,7 +362,7 @@ public class LionFestivalBalanceSubView : SubViewController
     while (stepsTaken < maxChars)
     {
       float delta = currentTime - lastStep;
-      if ((double) delta > (double) step)
+      if (delta > step)
       {
         step = 1f;
         lastStep = currentTime;
@@ -408,14 +408,14 @@ public class LionFestivalBalanceSubView : SubViewController
           SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_BalSweep, 0.5f, 0.0f);
         }
       }
-      if ((double) (currentTime - lastFakeStep) > (double) fakeStep)
+      if (currentTime - lastFakeStep > fakeStep)
       {
         for (int index = 0; index < charsToSet; ++index)
           charValues[index] = UnityEngine.Random.Range(0, 9).ToString()[0];
         text.text = new string(charValues);
         lastFakeStep = currentTime;
       }
-      yield return (object) null;
+      yield return null;
       currentTime = Time.time;
     }
     text.text = new string(charValues);
