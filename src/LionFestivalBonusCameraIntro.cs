@@ -44,7 +44,7 @@ public class LionFestivalBonusCameraIntro : MonoBehaviour
   private IEnumerator TruckInBeginning()
   {
     this.truckInOne = true;
-    yield return (object) new WaitForSeconds(1.5f);
+    yield return new WaitForSeconds(1.5f);
     this.truckInOne = false;
     this.StartCoroutine(this.RotateAroundMid());
   }
@@ -52,7 +52,7 @@ public class LionFestivalBonusCameraIntro : MonoBehaviour
   private IEnumerator RotateAroundMid()
   {
     this.rotateAround = true;
-    yield return (object) new WaitForSeconds(1.5f);
+    yield return new WaitForSeconds(1.5f);
     // Snaps to a fixed pose after the frame-rate-dependent orbit so the second move-in starts from
     // the same place each time.
     this.transform.eulerAngles = new Vector3(-14.47f, 116.565f, 26.565f);
@@ -63,7 +63,7 @@ public class LionFestivalBonusCameraIntro : MonoBehaviour
   private IEnumerator TruckInEnd()
   {
     this.truckInTwo = true;
-    yield return (object) new WaitForSeconds(1.5f);
+    yield return new WaitForSeconds(1.5f);
     this.truckInTwo = false;
   }
 }
