@@ -12,7 +12,7 @@ public class LionFestivalBonusGameTransition : BonusGameTransition
 
   protected override IEnumerator PrepareToLoad()
   {
-    yield return (object) this.StartCoroutine(this.coShowTransition());
+    yield return this.StartCoroutine(this.coShowTransition());
   }
 
   protected override void UpdateShareStatus()
@@ -21,19 +21,19 @@ public class LionFestivalBonusGameTransition : BonusGameTransition
 
   public override IEnumerator coShowTransition()
   {
-    yield return (object) this.StartCoroutine((IEnumerator) tk2dSpriteUtils.AlphaTweenTo((tk2dBaseSprite) this.Shroud.GetComponent<tk2dSprite>(), 1f, 1f));
+    yield return this.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(this.Shroud.GetComponent<tk2dSprite>(), 1f, 1f));
   }
 
   public override IEnumerator coHideTransition()
   {
-    yield return (object) null;
+    yield return null;
     // Destroys the parent so the whole transition object is removed, not just this component.
-    Object.Destroy((Object) this.transform.parent.gameObject);
+    Object.Destroy(this.transform.parent.gameObject);
   }
 
   public override IEnumerator coEndTransition()
   {
-    yield return (object) this.StartCoroutine((IEnumerator) tk2dSpriteUtils.AlphaTweenTo((tk2dBaseSprite) this.Shroud.GetComponent<tk2dSprite>(), 0.0f, 1f));
-    yield return (object) this.StartCoroutine(this.Base_BonusGameTransition_coEndTransition());
+    yield return this.StartCoroutine(tk2dSpriteUtils.AlphaTweenTo(this.Shroud.GetComponent<tk2dSprite>(), 0.0f, 1f));
+    yield return this.StartCoroutine(this.Base_BonusGameTransition_coEndTransition());
   }
 }
