@@ -189,12 +189,12 @@ public class DragonPhoenixSlotSubView : SlotsSubView
 
 	protected override int NumReels()
 	{
-		return 5;
+		return NUMBER_OF_REELS;
 	}
 
 	public override float SymbolHeight()
 	{
-		return 228f;
+		return SYMBOL_HEIGHT;
 	}
 
 	public override void OnSpinStart()
@@ -320,7 +320,7 @@ public class DragonPhoenixSlotSubView : SlotsSubView
 	public override IEnumerator PlayOpeningAnimation()
 	{
 		yield return base.StartCoroutine(this.AnimateMPFToProperScale());
-		yield return new WaitForSeconds(0.25f);
+		yield return new WaitForSeconds(OPENING_ANIMATION_DELAY);
 		yield return base.StartCoroutine(this.Base_SlotsSubView_PlayOpeningAnimation());
 		yield break;
 	}
