@@ -48,7 +48,7 @@ public class GameCardParallaxer : Parallaxer
 	{
 		// The drag is clamped to ±300 and mapped linearly onto ±40, opposite to the drag: a drag
 		// of +150 gives 0.5 - 0.25 = 0.25, so x = -20; any drag past 300 gives the full -40.
-		float x = Mathf.Lerp(-40f, 40f, 0.5f + Mathf.Clamp(0f - dragOffset.x, -300f, 300f) / 600f);
+		float x = Mathf.Lerp(-MAX_PARALLAX_X_OFFSET, MAX_PARALLAX_X_OFFSET, 0.5f + Mathf.Clamp(0f - dragOffset.x, -MAX_PARALLAX_FACTOR, MAX_PARALLAX_FACTOR) / 600f);
 		float y = 0f;
 		if (foreground != null)
 		{
@@ -64,14 +64,14 @@ public class GameCardParallaxer : Parallaxer
 	{
 		// The card moves 20 units and its inner layers 30, with a 0.03 s lag on the layers, so
 		// they overshoot the card; both the distance and the duration scale with durationFactor.
-		GoTweenEffects.JiggleTransform(base.transform, base.transform.localPosition, new Vector3((direction < 0f) ? (0f - 20f * durationFactor) : (20f * durationFactor), 0f, 0f), ConfigManager.Config.MasterAnimationTuner(JIGGLE_DURATION * durationFactor), GoEaseType.ExpoIn, 0f);
+		GoTweenEffects.JiggleTransform(base.transform, base.transform.localPosition, new Vector3((direction < 0f) ? (0f - CARD_JIGGLE_OFFSET * durationFactor) : (CARD_JIGGLE_OFFSET * durationFactor), 0f, 0f), ConfigManager.Config.MasterAnimationTuner(JIGGLE_DURATION * durationFactor), GoEaseType.ExpoIn, 0f);
 		if (foreground != null)
 		{
-			GoTweenEffects.JiggleTransform(foreground, new Vector3(foregroundOriginalPosition.x, foreground.localPosition.y, foreground.localPosition.z), new Vector3((direction < 0f) ? (0f - 30f * durationFactor) : (30f * durationFactor), 0f, 0f), ConfigManager.Config.MasterAnimationTuner(JIGGLE_DURATION * durationFactor), GoEaseType.ExpoIn, 0.03f);
+			GoTweenEffects.JiggleTransform(foreground, new Vector3(foregroundOriginalPosition.x, foreground.localPosition.y, foreground.localPosition.z), new Vector3((direction < 0f) ? (0f - ITEM_JIGGLE_OFFSET * durationFactor) : (ITEM_JIGGLE_OFFSET * durationFactor), 0f, 0f), ConfigManager.Config.MasterAnimationTuner(JIGGLE_DURATION * durationFactor), GoEaseType.ExpoIn, 0.03f);
 		}
 		if (logo != null)
 		{
-			GoTweenEffects.JiggleTransform(logo, new Vector3(logoOriginalPosition.x, logo.localPosition.y, logo.localPosition.z), new Vector3((direction < 0f) ? (0f - 30f * durationFactor) : (30f * durationFactor), 0f, 0f), ConfigManager.Config.MasterAnimationTuner(JIGGLE_DURATION * durationFactor), GoEaseType.ExpoIn, 0.03f);
+			GoTweenEffects.JiggleTransform(logo, new Vector3(logoOriginalPosition.x, logo.localPosition.y, logo.localPosition.z), new Vector3((direction < 0f) ? (0f - ITEM_JIGGLE_OFFSET * durationFactor) : (ITEM_JIGGLE_OFFSET * durationFactor), 0f, 0f), ConfigManager.Config.MasterAnimationTuner(JIGGLE_DURATION * durationFactor), GoEaseType.ExpoIn, 0.03f);
 		}
 	}
 
