@@ -68,9 +68,9 @@ public class FreeSpinController : MonoBehaviour, ISpinController
 	private IEnumerator RollUpSpinsIE;
 	protected Action SkipCoreographyWrapUp;
 
-	protected float reelSpacing = 330f;
-	protected float reelsXOffset = -657f;
-	protected float reelsYOffset = 626f;
+	protected float reelSpacing = REEL_SPACING;
+	protected float reelsXOffset = REELS_X_OFFSET;
+	protected float reelsYOffset = REELS_Y_OFFSET;
 
 	protected static int static_RESUME_AUTOSPIN_COUNT = 0;
 
