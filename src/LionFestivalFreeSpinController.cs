@@ -49,9 +49,9 @@ public class LionFestivalFreeSpinController : MonoBehaviour, ISpinController {
 
 	protected List<int> freeSpinsGiven = new List<int>();
 
-	protected float reelSpacing = 328f;
-	protected float reelsXOffset = -657f;
-	protected float reelsYOffset = 626f;
+	protected float reelSpacing = REEL_SPACING;
+	protected float reelsXOffset = REELS_X_OFFSET;
+	protected float reelsYOffset = REELS_Y_OFFSET;
 
   protected static int static_RESUME_AUTOSPIN_COUNT = 0;
   public float VariableReelStopTime { get; set; }
