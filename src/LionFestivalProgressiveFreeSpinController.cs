@@ -32,11 +32,11 @@ public class LionFestivalProgressiveFreeSpinController : MonoBehaviour, ISpinCon
 
 	protected int NUMBER_OF_PAYLINES = 30;
 
-	protected float reelSpacing = 328f;
+	protected float reelSpacing = REEL_SPACING;
 
-	protected float reelsXOffset = -657f;
+	protected float reelsXOffset = REELS_X_OFFSET;
 
-	protected float reelsYOffset = 626f;
+	protected float reelsYOffset = REELS_Y_OFFSET;
 
 	protected const string PAYLINE_KEY = "payline";
 
