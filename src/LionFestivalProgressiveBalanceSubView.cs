@@ -63,7 +63,7 @@ public class LionFestivalProgressiveBalanceSubView : SubViewController
         // No free spin state means the player has no choice to make, so the view goes straight to
         // collecting the credit prize.
         if(meta.SlotsState.FreeSpinState.Length > 0)
-            Freespins = (int)meta.SlotsState.FreeSpinState[0].NumRemainingFreeSpins;
+            Freespins = meta.SlotsState.FreeSpinState[0].NumRemainingFreeSpins;
         else
             SkipToCreditsCollect = true;
 
