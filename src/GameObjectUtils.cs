@@ -536,23 +536,22 @@ public class GameObjectUtils
 		extents.x = ((rightTop.x - leftBot.x) / 2);			
 		extents.y = ((rightTop.y - leftBot.y) / 2);		
 		
-		Vector3 size = new Vector3(0,0,0);
-		// Despite the name, this holds the world-space centre, e.g. leftBot.x 2 with extent 3
-		// gives centre 5.
-		size.x = (leftBot.x + (extents.x));			
-		size.y = (leftBot.y + (extents.y));		
+		Vector3 center = new Vector3(0,0,0);
+		// The world-space centre, e.g. leftBot.x 2 with extent 3 gives centre 5.
+		center.x = (leftBot.x + (extents.x));			
+		center.y = (leftBot.y + (extents.y));		
 		
 		// The centre is moved into the object's local space and z dropped, since only the 2D
 		// footprint is used.
-		size = objectToSize.transform.InverseTransformPoint(size);
-		size.z = 0;
+		center = objectToSize.transform.InverseTransformPoint(center);
+		center.z = 0;
 		
 		// Extents are divided by local scale only, so a scaled parent above this object is not
 		// accounted for; a zero scale gives infinity.
 		extents.x *= 1.0f / objectToSize.transform.localScale.x;
 		extents.y *= 1.0f / objectToSize.transform.localScale.y;
 		
-		results.center = size;		
+		results.center = center;		
 		results.extents = extents;
 		
 		return results;
