@@ -505,7 +505,7 @@ namespace GameEngine2
                                 if (jsonObject.Type == JTokenType.Object)
                                 {
                                     JObject finalObject = (JObject)jsonObject;
-                                    cachedObjectPaths[cacheKey] = (JObject)finalObject;
+                                    cachedObjectPaths[cacheKey] = finalObject;
                                     return finalObject;
                                 }
 
