@@ -13,7 +13,7 @@ namespace GameEngine2.ModelStrategies
             if (TotalWin.HasValue)
             {
                 // When TotalWin is absent, the value from the previous call is kept.
-                ProcessedTotalWin = (long)TotalWin.Value;
+                ProcessedTotalWin = TotalWin.Value;
             }
             // Each call adds to the stored TotalPayout, so calling again adds the win again.
             long tempTotalPayout = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("TotalPayout", 0);
