@@ -106,7 +106,7 @@ namespace GameEngine2
 			{
 				if (hasParams)
 				{
-					result = (Coroutine)strategyObject.StartCoroutine(cachedMethodInstance.DynamicInvoke(paramList) as IEnumerator);
+					result = strategyObject.StartCoroutine(cachedMethodInstance.DynamicInvoke(paramList) as IEnumerator);
 				} else 
 				{
 					result = strategyObject.StartCoroutine(cachedMethodInstance.DynamicInvoke(new object[0]) as IEnumerator);
