@@ -366,7 +366,7 @@ namespace GameEngine2.Strategies
                         switch (writableModelSaveType)
                         {
                             case writableModelOperations.ADD:
-                                GE2GameManager.GetInstance().GameModel.writableModel.ModifyInt(WritableModelSave, (int)writableModelSaveInt);
+                                GE2GameManager.GetInstance().GameModel.writableModel.ModifyInt(WritableModelSave, writableModelSaveInt);
                                 break;
                             case writableModelOperations.SET:
                                 GE2GameManager.GetInstance().GameModel.writableModel.SetElement(WritableModelSave, writableModelSaveInt);
