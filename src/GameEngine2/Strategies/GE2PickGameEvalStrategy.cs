@@ -312,7 +312,7 @@ namespace GameEngine2.Strategies
 					pickHistory = new PickIndexPair[1];
 					// The request is copied into history so later changes to the pending request
 					// do not change recorded picks.
-					pickHistory[0] = (PickIndexPair)pickRequest.Copy();
+					pickHistory[0] = pickRequest.Copy();
 
 					WritableModelHelper.SetPickHistory(currentRound, ref pickHistory);
 				}
@@ -322,7 +322,7 @@ namespace GameEngine2.Strategies
 					PickIndexPair[] pickHistory2 = new PickIndexPair[pickHistory.Length + 1];
 					System.Array.Copy(pickHistory, pickHistory2, pickHistory.Length);
 
-					pickHistory2[pickHistory.Length] = (PickIndexPair)pickRequest.Copy();
+					pickHistory2[pickHistory.Length] = pickRequest.Copy();
 					WritableModelHelper.SetPickHistory(currentRound, ref pickHistory2);
 				}
 
