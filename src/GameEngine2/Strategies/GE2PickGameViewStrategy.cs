@@ -255,7 +255,7 @@ namespace GameEngine2.Strategies
 		{
 			// An evaluator must already be set and initialised from the game model, because the
 			// round, pick order and display positions come from its helper.
-			IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper() as IGE2PickGameHelperGameModel;
+			IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper();
 			int currentRound = gameModelhelper.GetCurrentRound();
 			int[] pickOrder = gameModelhelper.GetPickOrder(currentRound);
 			int[] displayOrder = gameModelhelper.GetDisplayPositions(currentRound);
@@ -282,8 +282,8 @@ namespace GameEngine2.Strategies
 		{
 			if(PickSymbolManager != null)
 			{
-				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper() as IGE2PickGameHelperGameModel;
-				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper();
+				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 
 				float waitBeforeReveal;
 				float waitAfterReveal;
@@ -300,8 +300,8 @@ namespace GameEngine2.Strategies
 		{
 			if(PickSymbolManager != null)
 			{
-				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper() as IGE2PickGameHelperGameModel;
-				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper();
+				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 
 				float waitBeforeReveal;
 				float waitAfterReveal;
@@ -316,8 +316,8 @@ namespace GameEngine2.Strategies
 		{
 			if(PickSymbolManager != null)
 			{
-				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper() as IGE2PickGameHelperGameModel;
-				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper();
+				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 
 				float waitBeforeReveal;
 				float waitAfterReveal;
@@ -332,8 +332,8 @@ namespace GameEngine2.Strategies
 		{
 			if(PickSymbolManager != null)
 			{
-				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper() as IGE2PickGameHelperGameModel;
-				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper();
+				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 
 				float waitBeforeReveal;
 				float waitAfterReveal;
@@ -540,8 +540,8 @@ namespace GameEngine2.Strategies
 				float waitAfterReveal;
 				GetWaitParameters(stringParams, out waitBeforeReveal, out waitAfterReveal);
 				
-				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper() as IGE2PickGameHelperGameModel;
-				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+				IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper();
+				IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 				PickIndexPair lastPick = writableModelHelper.GetLastPick();
 				// With no recorded last pick, the coroutine ends without revealing anything or
 				// sending a transition.
@@ -567,7 +567,7 @@ namespace GameEngine2.Strategies
 		
 		public override IEnumerator EnableByState()
 		{
-			IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+			IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 
 			int currentRound = writableModelHelper.GetCurrentRound();
 			// Symbols are enabled from this round's pick history, so symbols already picked, for
@@ -577,8 +577,8 @@ namespace GameEngine2.Strategies
 
 		public override IEnumerator ShowValueByState()
 		{
-			IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper() as IGE2PickGameHelperGameModel;
-			IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+			IGE2PickGameHelperGameModel gameModelhelper = this.currentEvaluator.GetGameModelHelper();
+			IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 
 			int currentRound = writableModelHelper.GetCurrentRound();
 			// Values are shown from both the round's pick definitions and its history, so revealed
@@ -686,7 +686,7 @@ namespace GameEngine2.Strategies
 				yield return null;
 			}
 
-			IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper() as IGE2PickGameHelperWritableModel;
+			IGE2PickGameHelperWritableModel writableModelHelper = this.currentEvaluator.GetWritableModelHelper();
 			// The request name and position must be on the writable model before
 			// ProcessPickSymbolSelected runs, because the evaluator reads the pick from there.
 			writableModelHelper.SetPickRequestSymbolName(queuedPick.Name);
