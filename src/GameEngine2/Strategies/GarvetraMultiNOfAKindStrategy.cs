@@ -65,8 +65,8 @@ namespace GameEngine2.Strategies
 		public override IEnumerator Play()
 		{
 			GameModel model = GE2GameManager.GetInstance().GameModel;
-			PaylineModelStrategy paylineModel = (PaylineModelStrategy)model.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
-			GarvetraWaysModelStrategy waysModel = (GarvetraWaysModelStrategy)GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<GarvetraWaysModelStrategy>(this.WaysModelName);
+			PaylineModelStrategy paylineModel = model.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
+			GarvetraWaysModelStrategy waysModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<GarvetraWaysModelStrategy>(this.WaysModelName);
 
 			if( paylineModel == null && waysModelName == null)
 			{
@@ -77,7 +77,7 @@ namespace GameEngine2.Strategies
 				yield break;
 			}
 
-			GarvetraWinMultipleModelStrategy winMultipleModel = (GarvetraWinMultipleModelStrategy)GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<GarvetraWinMultipleModelStrategy>(this.WinMultipleModelName);
+			GarvetraWinMultipleModelStrategy winMultipleModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<GarvetraWinMultipleModelStrategy>(this.WinMultipleModelName);
 
 			List<string> winningReelRowStrings = new List<string>();
 
