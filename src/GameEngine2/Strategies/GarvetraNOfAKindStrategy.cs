@@ -567,8 +567,8 @@ namespace GameEngine2.Strategies
 		public override IEnumerator Play()
 		{
 			GameModel model = GE2GameManager.GetInstance().GameModel;
-			PaylineModelStrategy paylineModel = (PaylineModelStrategy)model.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
-			GarvetraWaysModelStrategy waysModel = (GarvetraWaysModelStrategy)GE2GameManager.GetInstance().GameModel.ComponentModel.
+			PaylineModelStrategy paylineModel = model.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
+			GarvetraWaysModelStrategy waysModel = GE2GameManager.GetInstance().GameModel.ComponentModel.
 													getModel<GarvetraWaysModelStrategy>(this.WaysModelName);
 
 			// Either model on its own is enough to go on; with both missing there is nothing to
@@ -583,7 +583,7 @@ namespace GameEngine2.Strategies
 			}
 
 			// Required win type is a total win and the win is below the win multiplier threshold, end
-			GarvetraWinMultipleModelStrategy winMultipleModel = (GarvetraWinMultipleModelStrategy)GE2GameManager.GetInstance().GameModel.
+			GarvetraWinMultipleModelStrategy winMultipleModel = GE2GameManager.GetInstance().GameModel.
 																	ComponentModel.getModel<GarvetraWinMultipleModelStrategy>(this.WinMultipleModelName);
 			// A total-win check runs only when the win multiple model is present; without it the
 			// total-win threshold is skipped.
@@ -671,7 +671,7 @@ namespace GameEngine2.Strategies
 						// A failed load adds nothing to the list, and the sounds and symbol
 						// effects still go ahead.
 						if (returnValue != null) {
-							UnityEngine.GameObject celebrationEffect = (UnityEngine.GameObject)returnValue;
+							UnityEngine.GameObject celebrationEffect = returnValue;
 							this.effectsList.Add(celebrationEffect);
 						}
 					},
