@@ -54,7 +54,7 @@ namespace GameEngine2.Strategies
 			// Cells are kept as (reel, row) pairs without duplicates; an empty result means there
 			// are no payline wins.
 			List<List<int>> reelRowWins = new List<List<int>>();
-			PaylineModelStrategy paylineModel = (PaylineModelStrategy)GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
+			PaylineModelStrategy paylineModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
 
 			if (paylineModel != null && paylineModel.PLW != null) {
 				if (GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines != null) {
