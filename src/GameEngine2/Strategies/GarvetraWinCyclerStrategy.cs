@@ -137,9 +137,9 @@ namespace GameEngine2.Strategies
 
 			// Any of these lookups may come back null; every later reader null-checks the scatter
 			// and ways results before use.
-			PaylineModelStrategy paylineModel = (PaylineModelStrategy)model.ComponentModel.getModel<PaylineModelStrategy>(PaylineModelName);
-			ScatterPayModelStrategy scatterPayModel = (ScatterPayModelStrategy)model.ComponentModel.getModel<ScatterPayModelStrategy>(this.ScatterModelName);
-			WaysModelStrategy waysPayModel = (WaysModelStrategy)model.ComponentModel.getModel<WaysModelStrategy>(this.WaysModelName);
+			PaylineModelStrategy paylineModel = model.ComponentModel.getModel<PaylineModelStrategy>(PaylineModelName);
+			ScatterPayModelStrategy scatterPayModel = model.ComponentModel.getModel<ScatterPayModelStrategy>(this.ScatterModelName);
+			WaysModelStrategy waysPayModel = model.ComponentModel.getModel<WaysModelStrategy>(this.WaysModelName);
 
 			if( paylineModel != null )
 			{
@@ -289,7 +289,7 @@ namespace GameEngine2.Strategies
 		{
 			this.isCyclingOutcomes = true;
 
-			PaylineModelStrategy paylineModel = (PaylineModelStrategy)GameEngine2.GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
+			PaylineModelStrategy paylineModel = GameEngine2.GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<PaylineModelStrategy>(this.PaylineModelName);
 			// Payline wins are refreshed here but scatter and ways wins are whatever the last
 			// FetchData stored.
 			if( paylineModel != null && paylineModel.PLW != null )
