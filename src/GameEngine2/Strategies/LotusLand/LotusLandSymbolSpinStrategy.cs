@@ -32,22 +32,22 @@ namespace GameEngine2.Strategies.LotusLand
 			yield return AssetBundleManager.GetAssetFromBundle<Texture>(
 				bundleName,
 				"Textures/WildSymbol/1x0x.png",
-				(prefab) => { wildTexture1x0x = (Texture)prefab; }, false, false, false, true);
+				(prefab) => { wildTexture1x0x = prefab; }, false, false, false, true);
 
 			yield return AssetBundleManager.GetAssetFromBundle<Texture>(
 				bundleName,
 				"Textures/WildSymbol/2x3x.png",
-				(prefab) => { wildTexture2x3x = (Texture)prefab; }, false, false, false, true);
+				(prefab) => { wildTexture2x3x = prefab; }, false, false, false, true);
 
 			yield return AssetBundleManager.GetAssetFromBundle<Texture>(
 				bundleName,
 				"Textures/WildSymbol/2x4x.png",
-				(prefab) => { wildTexture2x4x = (Texture)prefab; }, false, false, false, true);
+				(prefab) => { wildTexture2x4x = prefab; }, false, false, false, true);
 
 			yield return AssetBundleManager.GetAssetFromBundle<Texture>(
 				bundleName,
 				"Textures/WildSymbol/2x5x.png",
-				(prefab) => { wildTexture2x5x = (Texture)prefab; }, false, false, false, true);
+				(prefab) => { wildTexture2x5x = prefab; }, false, false, false, true);
 	    }
 
 		public void SnapToSymbol(GameObject symbol, string symbolName)
