@@ -198,7 +198,7 @@ namespace GameEngine2.Strategies
 			// A skip from an earlier run blocks this one until Reset is called.
 			if (skipPressed == true) { yield break; }
 			GameModel gameModel = GE2GameManager.GetInstance().GameModel;
-			PaylineModelStrategy paylineModel = (PaylineModelStrategy) gameModel.ComponentModel.getModel<PaylineModelStrategy>(string.Empty, string.Empty, true);
+			PaylineModelStrategy paylineModel = gameModel.ComponentModel.getModel<PaylineModelStrategy>(string.Empty, string.Empty, true);
 
 			if (paylineModel == null) {
 				yield break;
