@@ -55,7 +55,7 @@ namespace GameEngine2.Strategies
 			{										
 				// Each symbol picks on its own, so repeated symbols are possible.
 				int index = UnityEngine.Random.Range (0, reelStrip[0].Count);
-				SwapSymbolStrategy.SwapSymbolName = reelStrip[0][index] as string;
+				SwapSymbolStrategy.SwapSymbolName = reelStrip[0][index];
 				
 				// Swaps are started without waiting, so they run alongside each other.
 				StartCoroutine(SwapSymbolStrategy.SwapSymbolAsset (symbol));
