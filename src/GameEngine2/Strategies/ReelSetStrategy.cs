@@ -150,7 +150,7 @@ namespace GameEngine2.Strategies
         public override IEnumerator DisplayOutcome()
         {
             GameModel model = GE2GameManager.GetInstance().GameModel;
-            SpinModelStrategy spinModel = model.ComponentModel.getModel<SpinModelStrategy>(SpinModelName, string.Empty, true) as SpinModelStrategy;
+            SpinModelStrategy spinModel = model.ComponentModel.getModel<SpinModelStrategy>(SpinModelName, string.Empty, true);
             if (spinModel != null)
             {
                 if (spinModel.ReelsBySymbolIndex != null)
@@ -186,8 +186,8 @@ namespace GameEngine2.Strategies
         override public IEnumerator Init()
         {
             GameModel gameModel = GE2GameManager.GetInstance().GameModel;
-            SpinMetaDataModelStrategy spinMetaDataModel = gameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty) as SpinMetaDataModelStrategy;
-            SpinModelStrategy spinModel = gameModel.ComponentModel.getModel<SpinModelStrategy>(SpinModelName) as SpinModelStrategy;
+            SpinMetaDataModelStrategy spinMetaDataModel = gameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty);
+            SpinModelStrategy spinModel = gameModel.ComponentModel.getModel<SpinModelStrategy>(SpinModelName);
             string[] transformSymbolNames = GE2GameManager.GetInstance().getCurrentStage().MetaData.TransformSymbolName;
             if (transformSymbolNames != null)
             {
@@ -369,7 +369,7 @@ namespace GameEngine2.Strategies
             SlamStopPlayReelStopOnce = true;
             GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_SPIN);
             GameModel model = GE2GameManager.GetInstance().GameModel;
-            SpinModelStrategy spinModel = model.ComponentModel.getModel<SpinModelStrategy>(SpinModelName, string.Empty, true) as SpinModelStrategy;
+            SpinModelStrategy spinModel = model.ComponentModel.getModel<SpinModelStrategy>(SpinModelName, string.Empty, true);
             if (spinModel != null)
             {
                 if (spinModel.ReelsBySymbolIndex != null)
@@ -650,7 +650,7 @@ namespace GameEngine2.Strategies
         override public void ChangeActiveReelStrip(string[] newActiveStrip)
         {
             activeReelStrip = newActiveStrip[0];
-            SpinMetaDataModelStrategy spinMetaDataModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty, string.Empty, true) as SpinMetaDataModelStrategy;
+            SpinMetaDataModelStrategy spinMetaDataModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty, string.Empty, true);
             IList<string> symbolNames = null;
             if(spinMetaDataModel != null && spinMetaDataModel.SymbolsAtIndexPosition != null){
                 symbolNames = spinMetaDataModel.SymbolsAtIndexPosition;
@@ -683,8 +683,8 @@ namespace GameEngine2.Strategies
         /// </summary>
         public int[][] GetSpinResultPaddingBefore(string activeReelStrip)
         {
-            SpinModelStrategy spinModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(SpinModelName) as SpinModelStrategy;
-            SpinMetaDataModelStrategy spinMetaDataModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty) as SpinMetaDataModelStrategy;
+            SpinModelStrategy spinModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(SpinModelName);
+            SpinMetaDataModelStrategy spinMetaDataModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty);
             int[][] spinResultPaddingBefore = spinModel.SpinResultPaddingBefore;
             if (spinResultPaddingBefore == null)
             {
@@ -723,8 +723,8 @@ namespace GameEngine2.Strategies
         /// </summary>
         public int[][] GetSpinResultPaddingAfter(string activeReelStrip)
         {
-            SpinModelStrategy spinModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(SpinModelName) as SpinModelStrategy;
-            SpinMetaDataModelStrategy spinMetaDataModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty) as SpinMetaDataModelStrategy;
+            SpinModelStrategy spinModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(SpinModelName);
+            SpinMetaDataModelStrategy spinMetaDataModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinMetaDataModelStrategy>(string.Empty);
             int[][] spinResultPaddingAfter = spinModel.SpinResultPaddingAfter;
             if (spinResultPaddingAfter == null)
             {
