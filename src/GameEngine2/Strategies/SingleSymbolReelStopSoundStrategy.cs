@@ -78,7 +78,7 @@ namespace GameEngine2.Strategies
 
                 GameEngine2.GameObjectUtilities.BuildGameObject(bundleName, EffectPathName, (returnValue) =>
                 {
-                    Effect = (GameObject)returnValue;
+                    Effect = returnValue;
                     Effect.transform.position = slotReel.CenterPosition;
                     // The sound plays inside the build callback, so it is tied to the effect
                     // actually being built.
