@@ -83,7 +83,7 @@ namespace GameEngine2.Strategies
 			ReelSpinStrategy.Init(this, reelStrip);
 
 			ASlotSymbolStrategy out0 = SlotSymbolStrategies[BeforeOutcomeSymbolsCount];
-			GameObject so = (GameObject)out0.SlotSymbolObject;
+			GameObject so = out0.SlotSymbolObject;
 			centerPosition = so.transform.position;
 			
 			// Moves from the first outcome symbol to the middle of the outcome rows. For example,
