@@ -35,10 +35,10 @@ namespace GameEngine2.Strategies
             // first two arguments, 2 alone is the key used to stop it, and 3 equal to "cache"
             // preloads it here.
             Dictionary<string, List<string>> SoundData = GE2GameManager.GetInstance().getCurrentStage().MetaData.SoundList;
-            for(int ns = 0; ns < ((Dictionary<string, List<string>>)SoundData).Count; ns++)
+            for(int ns = 0; ns < SoundData.Count; ns++)
             {
                 KeyValuePair<string, List<string>> dt = SoundData.ElementAt(ns);
-                List<string> DataList = ((KeyValuePair<string, List<string>>)(dt)).Value;
+                List<string> DataList = dt.Value;
 
                 // An entry with fewer than four items throws here, so every entry in the stage
                 // list needs index 3 even when not cached.
