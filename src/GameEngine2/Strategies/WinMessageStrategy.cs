@@ -107,7 +107,7 @@ namespace GameEngine2.Strategies
 		{
 			// The scatter message is shown only when a spin model exists. The model itself is not
 			// read.
-			SpinModelStrategy spinModel = (SpinModelStrategy) GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(string.Empty, string.Empty, true);
+			SpinModelStrategy spinModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(string.Empty, string.Empty, true);
 			if(spinModel != null)
 			{
 				long totalPayout = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("TotalPayout", 0);
@@ -121,7 +121,7 @@ namespace GameEngine2.Strategies
 			
 		public override IEnumerator CycleWaysWinOutcome(SingleWaysModelStrategy dto)
 		{
-			SpinModelStrategy spinModel = (SpinModelStrategy) GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(string.Empty, string.Empty, true);
+			SpinModelStrategy spinModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>(string.Empty, string.Empty, true);
 			if(spinModel != null)
 			{
 				long totalPayout = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("TotalPayout", 0);
