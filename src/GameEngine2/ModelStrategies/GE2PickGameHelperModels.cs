@@ -28,8 +28,7 @@ namespace GameEngine2.ModelStrategies
         /// </summary>
         public override PickRoundInfo Copy()
         {
-            var pickRoundInfo = (MatchRoundInfo)this.MemberwiseClone();
-            return pickRoundInfo;
+            return (MatchRoundInfo)this.MemberwiseClone();
         }
     }
 
@@ -221,8 +220,7 @@ namespace GameEngine2.ModelStrategies
         /// </summary>
         public virtual PickRoundInfo Copy()
         {
-            var pickRoundInfo = (PickRoundInfo)this.MemberwiseClone();
-            return pickRoundInfo;
+            return (PickRoundInfo)this.MemberwiseClone();
         }
     }
 
