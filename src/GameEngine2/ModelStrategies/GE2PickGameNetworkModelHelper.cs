@@ -27,15 +27,13 @@ namespace GameEngine2.ModelStrategies
 
         public override Object CreatePickRequest()
         {
-            var pickRequest = new GE2PickAcceptRejectGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickRequest());
-            return pickRequest;
+            return new GE2PickAcceptRejectGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickRequest());
         }
 
         public override Object CreateGameCompleteRequest()
         {
             var currentRound = GameModelHelper.GetCurrentRound();
-            var completeRequest = new GE2PickAcceptRejectGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickHistory(currentRound));
-            return completeRequest;
+            return new GE2PickAcceptRejectGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickHistory(currentRound));
         }
     }
 
@@ -61,8 +59,7 @@ namespace GameEngine2.ModelStrategies
             // The concentration game uses the match request types directly. The `as` casts give
             // null and then a NullReferenceException if the writable model does not hold
             // MatchGameInfo.
-            var pickRequest = new GE2PickMatchGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickRequest());
-            return pickRequest;
+            return new GE2PickMatchGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickRequest());
         }
 
         public override Object CreateGameCompleteRequest()
@@ -72,8 +69,7 @@ namespace GameEngine2.ModelStrategies
             var currentRound = GameModelHelper.GetCurrentRound();
             // The cast to GE2PickMatchGameHelperWritableModel only works if the concentration
             // writable model derives from it. Otherwise GetMatchHistory is called on null.
-            var completeRequest = new GE2PickMatchGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickHistory(currentRound), (WritableModelHelper as GE2PickMatchGameHelperWritableModel).GetMatchHistory(currentRound));
-            return completeRequest;
+            return new GE2PickMatchGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickHistory(currentRound), (WritableModelHelper as GE2PickMatchGameHelperWritableModel).GetMatchHistory(currentRound));
         }
     }
 
@@ -130,15 +126,13 @@ namespace GameEngine2.ModelStrategies
 
         public virtual Object CreatePickRequest()
         {
-            var pickRequest = new GE2PickGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickRequest());
-            return pickRequest;
+            return new GE2PickGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickRequest());
         }
 
         public virtual Object CreateGameCompleteRequest()
         {
             var currentRound = GameModelHelper.GetCurrentRound();
-            var completeRequest = new GE2PickGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickHistory(currentRound));
-            return completeRequest;
+            return new GE2PickGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, WritableModelHelper.GetPickHistory(currentRound));
         }
     }
 
@@ -164,15 +158,13 @@ namespace GameEngine2.ModelStrategies
 
         public override Object CreatePickRequest()
         {
-            var pickRequest = new GE2PickMatchGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickRequest());
-            return pickRequest;
+            return new GE2PickMatchGamePickRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickRequest());
         }
 
         public override Object CreateGameCompleteRequest()
         {
             var currentRound = GameModelHelper.GetCurrentRound();
-            var completeRequest = new GE2PickMatchGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickHistory(currentRound), (WritableModelHelper as GE2PickMatchGameHelperWritableModel).GetMatchHistory(currentRound));
-            return completeRequest;
+            return new GE2PickMatchGameCompleteRequestModelStrategy(WritableModelHelper.GetPickGameInfo().PickCounters, (WritableModelHelper.GetPickGameInfo() as MatchGameInfo).MatchSetCounters, WritableModelHelper.GetPickHistory(currentRound), (WritableModelHelper as GE2PickMatchGameHelperWritableModel).GetMatchHistory(currentRound));
         }
     }
 }
