@@ -88,18 +88,18 @@ namespace GameEngine2.Strategies
         GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<int>("FreeSpinsProcessed");
       FreeSpinStateModelStrategy currentModel = 
         GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<FreeSpinStateModelStrategy>(currentModelName);
-      int num1;
+      int returnedSpins;
       if (currentModel == null)
       {
-        num1 = 0;
+        returnedSpins = 0;
       }
       else
       {
         int? returnedFreeSpins = currentModel.returnedFreeSpins;
-        num1 = returnedFreeSpins.HasValue ? returnedFreeSpins.GetValueOrDefault() : 0;
+        returnedSpins = returnedFreeSpins.HasValue ? returnedFreeSpins.GetValueOrDefault() : 0;
       }
-      int num2 = num1;
-      int num3 = unprocessedModelNames.Select(x =>
+      int currentAward = returnedSpins;
+      int laterAwards = unprocessedModelNames.Select(x =>
       {
         FreeSpinStateModelStrategy model = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<FreeSpinStateModelStrategy>(x);
         int num;
@@ -116,8 +116,8 @@ namespace GameEngine2.Strategies
       }).Sum();
       // Example: total 20, processed 5, current award 5, later unprocessed awards 3 gives start =
       // 20 - 5 - 8 = 7 and end = 12. The later awards are left for their own calls.
-      start = freeSpinsTotal - freeSpinsProcessed - (num2 + num3);
-      end = start + num2;
+      start = freeSpinsTotal - freeSpinsProcessed - (currentAward + laterAwards);
+      end = start + currentAward;
     }
     #endregion
 
