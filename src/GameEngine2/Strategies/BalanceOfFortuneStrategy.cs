@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 namespace GameEngine2.Strategies {
     /// <summary>
     /// Pick round with two options: button "0" is free games, any other name is the credit prize.
-    /// The round ends when GameActive goes false, not the base class's eso flag.
+    /// The round ends when GameActive goes false, not the base class's roundActive flag.
     /// </summary>
     public class BalanceOfFortuneStrategy : SimpleSinglePickGameStrategy {
 
@@ -171,7 +171,7 @@ namespace GameEngine2.Strategies {
         }
 
         /// <summary>
-        /// Sets GameActive rather than eso, because WaitForPick here watches GameActive.
+        /// Sets GameActive rather than roundActive, because WaitForPick here watches GameActive.
         /// </summary>
         public override void Show() {
 

@@ -106,12 +106,12 @@ namespace GameEngine2.Strategies {
         }
 
         /// <summary>
-        /// Clears eso so WaitForPick returns, and drops the landing references so the next round
+        /// Clears roundActive so WaitForPick returns, and drops the landing references so the next round
         /// starts empty.
         /// </summary>
         public override void Hide() {
 
-            eso = false;
+            roundActive = false;
             foreach(GameObject obj in PickObjects) {
                 obj.transform.parent.gameObject.SetActive(false);
                 obj.SetActive(false);

@@ -7,12 +7,12 @@ using Newtonsoft.Json;
 
 namespace GameEngine2.Strategies {
     /// <summary>
-    /// Base single-pick round. Show raises eso, a pick sends the choice to the server, and Hide
-    /// lowers eso to end WaitForPick.
+    /// Base single-pick round. Show raises roundActive, a pick sends the choice to the server, and Hide
+    /// lowers roundActive to end WaitForPick.
     /// </summary>
     public class SimpleSinglePickGameStrategy : ASinglePickGameStrategy {
 
-        protected bool eso;
+        protected bool roundActive;
 
         public override void Init() {
             for(int i = 0; i < PickObjects.Count; ++i) {
@@ -22,7 +22,7 @@ namespace GameEngine2.Strategies {
 
         public override void Show() {
             // Set before the buttons appear, so a caller in WaitForPick blocks until Hide.
-            eso = true;
+            roundActive = true;
 
             foreach(GameObject button in PickObjects) {
                 button.SetActive(true);
@@ -36,7 +36,7 @@ namespace GameEngine2.Strategies {
         }
 
         public override void Hide() {
-            eso = false;
+            roundActive = false;
 
             foreach(GameObject button in PickObjects) {
                 button.transform.parent.gameObject.SetActive(false);
@@ -45,7 +45,7 @@ namespace GameEngine2.Strategies {
         }
 
         public override IEnumerator WaitForPick() {
-            while(eso) {
+            while(roundActive) {
                 yield return null;
             }
         }
