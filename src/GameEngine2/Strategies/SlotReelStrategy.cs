@@ -82,9 +82,9 @@ namespace GameEngine2.Strategies
 			// read from the first outcome symbol.
 			ReelSpinStrategy.Init(this, reelStrip);
 
-			ASlotSymbolStrategy out0 = SlotSymbolStrategies[BeforeOutcomeSymbolsCount];
-			GameObject so = out0.SlotSymbolObject;
-			centerPosition = so.transform.position;
+			ASlotSymbolStrategy firstOutcomeSymbol = SlotSymbolStrategies[BeforeOutcomeSymbolsCount];
+			GameObject symbolObject = firstOutcomeSymbol.SlotSymbolObject;
+			centerPosition = symbolObject.transform.position;
 			
 			// Moves from the first outcome symbol to the middle of the outcome rows. For example,
 			// with a delta of 2 and 3 outcome rows, y drops by 3*2/2 - 2/2 = 2, which is one row
