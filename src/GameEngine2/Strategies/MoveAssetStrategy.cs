@@ -74,11 +74,11 @@ namespace GameEngine2.Strategies
 				MoveToIndex = Int32.Parse(stringParams[0]);
 			}
 			
-			foreach(var gba in MoveAssets)
+			foreach(var moveAsset in MoveAssets)
 			{
 				if(moveToLocations.Count > MoveToIndex)
 				{
-					gba.transform.position = moveToLocations[MoveToIndex].transform.position;
+					moveAsset.transform.position = moveToLocations[MoveToIndex].transform.position;
 				}
 			}
 			
@@ -112,16 +112,16 @@ namespace GameEngine2.Strategies
 				easingType = stringParams[3];
 			}
 			
-			foreach(var gba in MoveAssets)
+			foreach(var moveAsset in MoveAssets)
 			{
 				// A negative from-index, the default, tweens from the current position.
 				if(MoveFromIndex >= 0 && moveToLocations.Count > MoveFromIndex )
 				{
-					gba.transform.position = moveToLocations[MoveFromIndex].transform.position;
+					moveAsset.transform.position = moveToLocations[MoveFromIndex].transform.position;
 				}
 
 				// Unlike Set, the target index is not range-checked and throws when out of range.
-				GoTween goAnim = gba.transform.positionTo(TweenTime, moveToLocations[MoveToIndex].transform.position);
+				GoTween goAnim = moveAsset.transform.positionTo(TweenTime, moveToLocations[MoveToIndex].transform.position);
 				
 				try
 				{
