@@ -64,10 +64,10 @@ namespace GameEngine2.Strategies
 						
 					case eFreeSpinDynamicText.eWinAmount:
 					{
-						long value1 = GameEngine2.GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("FreeSpinTotalWinAmount", 0); 
+						long totalWinAmount = GameEngine2.GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long>("FreeSpinTotalWinAmount", 0); 
 						// The total is read as a long and passed through the shared number
 						// formatter rather than printed raw.
-						retString = Util.formatNumber(value1);
+						retString = Util.formatNumber(totalWinAmount);
 					}
 					break;
 				}
