@@ -15,10 +15,10 @@ namespace GameEngine2.Strategies
     public class K3MultiplierStrategy : AWinCyclerSubStrategy
     {
         /// <summary>
-        /// Despite the name, this ends up holding the largest ReelBySymbolIndex length across all
+        /// Ends up holding the largest ReelBySymbolIndex length across all
         /// reels. It starts at 0, so an empty reel list leaves it at 0.
         /// </summary>
-        protected int maximumNumReels = 0;
+        protected int maximumNumSymbols = 0;
         protected List<List<int>> parsedPaylines;
         protected List<K3MultiplierStrategy.SinglePayline> processedPaylines = new List<SinglePayline>();
         protected List<ASlotSymbolStrategy> MultiplierSymbols = new List<ASlotSymbolStrategy>();
@@ -50,9 +50,9 @@ namespace GameEngine2.Strategies
 
             foreach (ASlotReelStrategy reel in slotReelStrategies)
             {
-                if (reel.ReelBySymbolIndex.Length > maximumNumReels)
+                if (reel.ReelBySymbolIndex.Length > maximumNumSymbols)
                 {
-                    maximumNumReels = reel.ReelBySymbolIndex.Length;
+                    maximumNumSymbols = reel.ReelBySymbolIndex.Length;
                 }
             }
             // Produces one SinglePayline per parsed payline. processedPaylines[i] lines up with

@@ -22,7 +22,7 @@ namespace GameEngine2.Strategies
 		}
 
 		protected GameObject paylinePattern;
-		protected int maximumNumReels;
+		protected int maximumNumSymbols;
 
 		/// <summary>
 		/// Each inner list gives one row index per reel, in reel order, and the payline id is its
@@ -135,9 +135,9 @@ namespace GameEngine2.Strategies
 			foreach (ASlotReelStrategy strategy in slotReelStrategies)
 			{
 				// Keeps the largest reel count over all reel sets.
-				if (strategy.ReelBySymbolIndex.Length > maximumNumReels)
+				if (strategy.ReelBySymbolIndex.Length > maximumNumSymbols)
 				{
-					maximumNumReels = strategy.ReelBySymbolIndex.Length;
+					maximumNumSymbols = strategy.ReelBySymbolIndex.Length;
 				}
 			}
 

@@ -90,9 +90,9 @@ namespace GameEngine2.Strategies
 
       foreach (ASlotReelStrategy strategy in slotReelStrategies)
       {
-        if (strategy.ReelBySymbolIndex.Length > maximumNumReels)
+        if (strategy.ReelBySymbolIndex.Length > maximumNumSymbols)
         {
-          maximumNumReels = strategy.ReelBySymbolIndex.Length;
+          maximumNumSymbols = strategy.ReelBySymbolIndex.Length;
         }
       }
 
@@ -152,7 +152,7 @@ namespace GameEngine2.Strategies
 
       int numPaylines = paylineList.Count;
       // Modified this equation to eliminate the "2" height paylines.
-      int paylinesPerRow = Mathf.Max(1, numPaylines / maximumNumReels);
+      int paylinesPerRow = Mathf.Max(1, numPaylines / maximumNumSymbols);
       float yOffsetPerPayline = (paylineId % paylinesPerRow) *
         (PaylineSpreadFactor * 100.0f / paylinesPerRow) - (PaylineSpreadFactor * 50.0f);
 

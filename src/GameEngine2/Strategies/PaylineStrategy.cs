@@ -16,7 +16,7 @@ namespace GameEngine2.Strategies
         protected GameObject paylineMask;
         protected GameObject paylinePattern;
 
-        protected int maximumNumReels;
+        protected int maximumNumSymbols;
         protected List<List<int>> paylineList;
 
         // ReSharper disable once InconsistentNaming
@@ -71,13 +71,13 @@ namespace GameEngine2.Strategies
             },
             PaylineObject, new Vector3(), GameObjectUtilities.LAYER.UI);
             
-            // maximumNumReels is the largest symbol count over all reels and is used as the group
+            // maximumNumSymbols is the largest symbol count over all reels and is used as the group
             // size in the spread formula.
             foreach (ASlotReelStrategy strategy in slotReelStrategies)
             {
-                if (strategy.ReelBySymbolIndex.Length > maximumNumReels)
+                if (strategy.ReelBySymbolIndex.Length > maximumNumSymbols)
                 {
-                    maximumNumReels = strategy.ReelBySymbolIndex.Length;
+                    maximumNumSymbols = strategy.ReelBySymbolIndex.Length;
                 }                                   
             }                        
 
@@ -129,7 +129,7 @@ namespace GameEngine2.Strategies
             // Offsets each line vertically so parallel lines don't overlap. The divisor is integer
             // division: with 20 lines, 5 reels and factor 1, the group size is 4, so ids 0..3 get
             // -50, -25, 0 and 25. Fewer lines than reels uses a group size of 1.
-            int paylineGroupSize = Mathf.Max(1, numberOfParallelPaylines / maximumNumReels);
+            int paylineGroupSize = Mathf.Max(1, numberOfParallelPaylines / maximumNumSymbols);
             float paylineSpread = paylineId % paylineGroupSize *(paylineSpreadFactor * 100.0f / paylineGroupSize) - paylineSpreadFactor * 50.0f;
 
             payline.payLineControlPoints = new List<Vector3>();
