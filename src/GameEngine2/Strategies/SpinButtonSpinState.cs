@@ -37,8 +37,8 @@ namespace GameEngine2.Strategies
       // is used.
       int lastBetPlayerPref = PlayerPrefs.GetInt("LastBet", 0);
       long betAtIndex = GE2GameManager.GetInstance().getBetAtIndex(lastBetPlayerPref);
-      int defaultLinesID = WagerController.GetCostToPlay();
-      long betAmnt = betAtIndex * defaultLinesID;
+      int costToPlay = WagerController.GetCostToPlay();
+      long betAmnt = betAtIndex * costToPlay;
       SpinButtonStrategy.SpinButtonComponent.SetAmount(betAmnt);
     }
 

@@ -33,8 +33,8 @@ namespace GameEngine2.Strategies
     {
       int lastBetPlayerPref = PlayerPrefs.GetInt("LastBet", 0);
       long betAtIndex = GE2GameManager.GetInstance().getBetAtIndex(lastBetPlayerPref);
-      int defaultLinesID = WagerController.GetCostToPlay();
-      long num = betAtIndex * defaultLinesID;
+      int costToPlay = WagerController.GetCostToPlay();
+      long num = betAtIndex * costToPlay;
       SpinButtonStrategy.SpinButtonComponent.SetAmount(num);
     }
 
