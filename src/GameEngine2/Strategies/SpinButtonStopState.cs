@@ -34,8 +34,8 @@ namespace GameEngine2.Strategies
       int lastBetPlayerPref = PlayerPrefs.GetInt("LastBet", 0);
       long betAtIndex = GE2GameManager.GetInstance().getBetAtIndex(lastBetPlayerPref);
       int costToPlay = WagerController.GetCostToPlay();
-      long num = betAtIndex * costToPlay;
-      SpinButtonStrategy.SpinButtonComponent.SetAmount(num);
+      long betAmnt = betAtIndex * costToPlay;
+      SpinButtonStrategy.SpinButtonComponent.SetAmount(betAmnt);
     }
 
     public override void HandleButtonPress()
