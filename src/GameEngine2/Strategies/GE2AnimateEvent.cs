@@ -281,9 +281,9 @@ namespace GameEngine2.Strategies
         {
             if (data is List<int>)
             {
-                List<int> temp = (List<int>)data;
+                List<int> gridLocation = (List<int>)data;
                 // The list is read as {reel, row}.
-                if (symbol != null && symbol.ReelIndex == temp[0] && symbol.RowIndex == temp[1])
+                if (symbol != null && symbol.ReelIndex == gridLocation[0] && symbol.RowIndex == gridLocation[1])
                 {
                     HandleEvent(data);
                 }
