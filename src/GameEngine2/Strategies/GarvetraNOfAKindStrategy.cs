@@ -604,18 +604,18 @@ namespace GameEngine2.Strategies
 
 				// The step of 3 assumes the array length is a multiple of 3; any trailing extra
 				// values make GetRange throw.
-				for (int paylineIndex = 0; paylineIndex < payLineWins.Length; paylineIndex += 3) {
-					long[] winParameters = new List<long>(payLineWins).GetRange(paylineIndex, 3).ToArray();
+				for (int i = 0; i < payLineWins.Length; i += 3) {
+					long[] winParameters = new List<long>(payLineWins).GetRange(i, 3).ToArray();
 					int paylineMask = (int)winParameters[2];
 					long paylineWin = winParameters[1];
-					int paylineIndecies = (int)winParameters[0];
+					int paylineIndex = (int)winParameters[0];
 
 					// Calculate the line win and make sure its above the threshold
 					if (RequiredWinType == "LineWin" && ((double)paylineWin / (double)GetCurrentTotalBet()) < WinMultiplierThreshold) {
 						continue;
 					}
 
-					List<int> symbolIndecies = parsedPaylines[paylineIndecies];
+					List<int> symbolIndecies = parsedPaylines[paylineIndex];
 					// The mask must equal the template exactly, so with 31 only lines covering all
 					// five reels qualify, not partial wins.
 					if (paylineMask == this.PaylineMaskTemplate && PaylineContainsRequiredSymbol(symbolIndecies)) {
