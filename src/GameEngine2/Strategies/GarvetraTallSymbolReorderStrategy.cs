@@ -63,12 +63,12 @@ namespace GameEngine2.Strategies
 
 					// PLW is read as (payline index, win, mask) triples; only the index and mask
 					// are used here.
-					for (int paylineIndex = 0; paylineIndex < payLineWins.Length; paylineIndex += 3) {
-						long[] winParameters = new List<long>(payLineWins).GetRange(paylineIndex, 3).ToArray();
-						int paylineIndex2 = (int)winParameters[0];
+					for (int i = 0; i < payLineWins.Length; i += 3) {
+						long[] winParameters = new List<long>(payLineWins).GetRange(i, 3).ToArray();
+						int paylineIndex = (int)winParameters[0];
 						int paylineMask = (int)winParameters[2];
 
-						List<int> symbolIndecies = parsedPaylines[paylineIndex2];
+						List<int> symbolIndecies = parsedPaylines[paylineIndex];
 						for (int reelIndex = 0; reelIndex < symbolIndecies.Count; reelIndex++) {
 							if ((paylineMask & (1 << reelIndex)) >> reelIndex == 1) {
 								int row = symbolIndecies[reelIndex];
