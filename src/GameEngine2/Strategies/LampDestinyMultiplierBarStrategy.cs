@@ -112,9 +112,9 @@ namespace GameEngine2.Strategies
 					duration *= UnityEngine.Random.Range(1.5f, 2.5f);
 					foreach (GameObject m2 in this.multiplierObjects)
 					{
-						string a = m2.GetComponent<TagComponent>().Tag;
+						string objectTag = m2.GetComponent<TagComponent>().Tag;
 						// The tag comparison ignores case.
-						if (string.Compare(a, this.multiplierObjectPrefix + target, true) == 0)
+						if (string.Compare(objectTag, this.multiplierObjectPrefix + target, true) == 0)
 						{
 							m2.GetComponent<Animator>().Play("Active");
 							this.PlaySoundEffect("MultiWinStereo", 0.35f);
