@@ -65,15 +65,15 @@ namespace GameEngine2.Strategies
 					// Contains matches any symbol whose name includes LAMP.
 					if (slotSymbol.CurrentSymbolName.Contains("LAMP"))
 					{
-						GameObject gameObject = this.fireObjects.Where((GameObject x) => x.name == string.Concat(new object[]
+						GameObject fireObject = this.fireObjects.Where((GameObject x) => x.name == string.Concat(new object[]
 						{
 							slotSymbol.ReelIndex,
 							"_",
 							slotSymbol.RowIndex
 						})).FirstOrDefault<GameObject>();
-						if (gameObject != null)
+						if (fireObject != null)
 						{
-							fires.Add(gameObject);
+							fires.Add(fireObject);
 						}
 					}
 				}
