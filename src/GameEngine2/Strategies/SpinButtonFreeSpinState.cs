@@ -42,15 +42,15 @@ namespace GameEngine2.Strategies
 
     protected void SetAmountText()
     {
-      int num = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<int>("FreeSpinsRemaining");
+      int freeSpinsRemaining = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<int>("FreeSpinsRemaining");
       
       // At zero remaining, and also if the value is negative, the two-line final-spin text is
       // shown with no number.
-      if (num > 0)
+      if (freeSpinsRemaining > 0)
       {
         SpinButtonStrategy.SpinButtonComponent.SetTypeText(TypeText);
         SpinButtonStrategy.SpinButtonComponent.SetSpinText(SpinText);
-        SpinButtonStrategy.SpinButtonComponent.SetAmount(num);
+        SpinButtonStrategy.SpinButtonComponent.SetAmount(freeSpinsRemaining);
         SpinButtonStrategy.SpinButtonComponent.spinText.gameObject.transform.localPosition = SpinTextPosition;
         SpinButtonStrategy.SpinButtonComponent.typeText.gameObject.transform.localPosition = TypeTextPosition;
       }
