@@ -222,13 +222,13 @@ namespace GameEngine2.Strategies
       if (stringParams.Length == 0)
         return;
       string currentModelName = stringParams[0];
-      List<string> list = stringParams.Skip(1).ToList();
+      List<string> unprocessedModelNames = stringParams.Skip(1).ToList();
       int start = 0;
       int end = 0;
       // Cleared before the early returns, so a call that yields nothing to count leaves no stale
       // target for a button press to apply.
       targetAmount = new int?();
-      GetIncrementValues(currentModelName, list, out start, out end);
+      GetIncrementValues(currentModelName, unprocessedModelNames, out start, out end);
       // Nothing to animate when no spins were awarded, or when the range is invalid.
       if (end - start <= 0)
         return;
