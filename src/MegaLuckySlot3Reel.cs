@@ -86,7 +86,7 @@ public class MegaLuckySlot3Reel : MonoBehaviour
 				reelStrip.SetPointerLast(OffsetReelResultIndex);
 				for(int i=0; i < totalVisibleSymbols + 2; i++)
 				{
-					symbolQueue.Enqueue((int)reelStrip.FetchNext());
+					symbolQueue.Enqueue(reelStrip.FetchNext());
 				}
 			}
 			else
@@ -451,7 +451,7 @@ public class MegaLuckySlot3Reel : MonoBehaviour
 					
 					if(reelStrip != null)
 					{
-						int symbol = (int)reelStrip.FetchNext();
+						int symbol = reelStrip.FetchNext();
 						// A position of -1 marks symbols that came from the strip during the spin,
 						// as opposed to final result slots.
 						sc.SetSymbol(symbol, -1, -1, false); 
