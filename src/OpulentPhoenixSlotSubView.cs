@@ -753,7 +753,7 @@ public class OpulentPhoenixSlotSubView : SlotsSubView
             }
 
             int paylineIndex = (int)spinResult.PLW[plwIndex + 0];
-            long paylinePayout = (long)spinResult.PLW[plwIndex + 1];
+            long paylinePayout = spinResult.PLW[plwIndex + 1];
             int mask = (int)spinResult.PLW[plwIndex + 2];
             int paylineMask = mask;
 
