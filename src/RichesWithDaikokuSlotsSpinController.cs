@@ -420,7 +420,7 @@ public class RichesWithDaikokuSlotsSpinController : SlotsSpinController
 				long[] SPLWs = daikokuResult.SparklePLW;
 				// The shown total starts from TotalPayout and adds the second entry of each
 				// triplet in SparklePLW.
-				long normalPaylines = (long)spinResult.TotalPayout;
+				long normalPaylines = spinResult.TotalPayout;
 				for (int i = 0; i < SPLWs.Length; i += 3)
 				{
 					normalPaylines += SPLWs[i + 1];
