@@ -117,7 +117,7 @@ public class NetworkEventHandler : MonoBehaviour {
         Dialog dialog = DialogManager.GetInstance().ShowDialog(false, "ASSET ERROR", string.Format(ASSET_ERROR_STR, bundle,
                                                                                                    assetPath, PlayerProgressManagerBase.GetInstance().accountSupportCode), null, -1, false, 1, null, "Try Again", null, null, true, true);
   
-        // issues/1553 We are overflowing the dialog with a long asset path, so detect and scale back.
+        // We are overflowing the dialog with a long asset path, so detect and scale back.
         Transform copyTransform = dialog.transform.Find("Body/NP-messageText");
         if(copyTransform != null) {
           tk2dTextMesh copyTextMesh = copyTransform.GetComponent<tk2dTextMesh>();
