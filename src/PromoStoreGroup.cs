@@ -311,7 +311,7 @@ public class PromoStoreGroup : ScriptableObject
 
 		// Searches start at root.root, so a root passed in that lives in a larger scene is
 		// searched across that whole hierarchy.
-		Transform dorm = findObjectOrSelf(root.root, "StoreDialog");
+		Transform storeDialog = findObjectOrSelf(root.root, "StoreDialog");
 		Transform basic1 = findObjectOrSelf(root.root, "BasicContainer");
 		Transform popular = findObjectOrSelf(root.root, "MostPopularContainer");
 		Transform best = findObjectOrSelf(root.root, "BestValueContainer");
@@ -324,10 +324,10 @@ public class PromoStoreGroup : ScriptableObject
 			countdown.gameObject.SetActive(false);
 		}
 		// To deal with different placements in the editor.
-		if (effectPlacement == null && dorm != null) {
+		if (effectPlacement == null && storeDialog != null) {
 			// This fallback path is the third variant. It differs from the ones in build and
 			// apply.
-			effectPlacement = findObjectOrSelf(dorm, "ContentRoot/StoreEffectPlacement");
+			effectPlacement = findObjectOrSelf(storeDialog, "ContentRoot/StoreEffectPlacement");
 		}
 
 		applyBasicContainer(basic1);
@@ -335,16 +335,16 @@ public class PromoStoreGroup : ScriptableObject
 		applyMostPopularContainer(popular);
 		applyStoreItem(item1);
 		
-		if (dorm != null) {
-			Transform topBG = dorm.Find("Body/NP-backgroundTop");
-			Transform basePlate = dorm.Find("Body/Base");
-			Transform frontBG = dorm.Find("Body/NP-frame");
+		if (storeDialog != null) {
+			Transform topBG = storeDialog.Find("Body/NP-backgroundTop");
+			Transform basePlate = storeDialog.Find("Body/Base");
+			Transform frontBG = storeDialog.Find("Body/NP-frame");
 			if (topBG == null) {
 				// Some dialogs have this weird hash.
-				topBG = dorm.Find("NP-backgroundTop");
+				topBG = storeDialog.Find("NP-backgroundTop");
 			}
 			if (basePlate == null) {
-				basePlate = dorm.Find("Base");
+				basePlate = storeDialog.Find("Base");
 			}
 			
 			topBG.GetComponent<tk2dSlicedSprite>().color = BackgroundColor.startColor;
