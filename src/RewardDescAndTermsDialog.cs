@@ -475,10 +475,10 @@ public class RewardDescAndTermsDialog : Dialog
 		
 		// Access My Vegas doc link object bounds and set its position to be below the terms & condition object.
 		Bounds myVegasTermsBounds = GameObjectUtils.GetGameObjectBounds(m_fullMyVegasTermsLink.gameObject);	
-		Vector3 myVegatFormerPosition = m_fullMyVegasTermsLink.gameObject.transform.position;
+		Vector3 myVegasFormerPosition = m_fullMyVegasTermsLink.gameObject.transform.position;
 		// The full-terms link is placed with no added spacing below the terms.
 		Vector3 myVegasPosition = m_rewardTermsText.gameObject.transform.TransformPoint(0.0f, termsBounds.center.y - termsBounds.extents.y, 0.0f);
-		m_fullMyVegasTermsLink.gameObject.transform.position = new Vector3(myVegatFormerPosition.x, myVegasPosition.y, myVegatFormerPosition.z);
+		m_fullMyVegasTermsLink.gameObject.transform.position = new Vector3(myVegasFormerPosition.x, myVegasPosition.y, myVegasFormerPosition.z);
 				
 		// Find the limit on how much you can scroll based on the top edge of the description bounding box
 		// and the bottom edge of the terms link.
