@@ -83,7 +83,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 	System.Action skipCoreographyWrapUp;
 	Coroutine bonusChoreographyRoutine;
 
-	bool bgBusicAlreadyOn;
+	bool bgMusicAlreadyOn;
 
 	public IEnumerator PlayOpeningAnimation()
 	{
@@ -378,11 +378,11 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 		SubView.sidebarController.ShowSideBarItem(false, "LoyaltyAccumulator");
 		// Keeps a retrigger from starting a second copy of the looping free-spin music.
 		// EndFreeSpins clears the flag.
-		if(!bgBusicAlreadyOn)
+		if(!bgMusicAlreadyOn)
 		{
 			SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("RichesDaikokuProgressive"),
 			                                           SoundList.Daikoku_BgmFg, 0.5f, 0f, true);
-			bgBusicAlreadyOn = true;
+			bgMusicAlreadyOn = true;
 		}
 			// On the first entry this sets up free-spin mode and sends the first request. When
 			// free-spin mode is already on, this is a retrigger, and the new spins are only
@@ -433,7 +433,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 
 		spinButton.messageName = "SpinButtonPressed";
 		SubView.DisableSkip();
-		bgBusicAlreadyOn = false;
+		bgMusicAlreadyOn = false;
 		yield return StartCoroutine(SoundManager.GetInstance().FadeSoundEffect(SoundList.Daikoku_BgmFg,0f,2f));
 		SoundManager.GetInstance().StopSoundEffect(SoundList.Daikoku_BgmFg);
 
