@@ -565,7 +565,7 @@ public class MagnifyingMagicFreeSpinController : MonoBehaviour, ISpinController
     {
         spinButton.SetTypeText("FREE");
         spinButton.SetSpinText("SPINS");
-        spinButton.SetAmount((long)remaining);
+        spinButton.SetAmount(remaining);
         // The label positions are set again on every call because the last-spin layout moves them.
         spinButton.spinText.transform.localPosition = new Vector3(-8f, 20f, -2f);
         spinButton.typeText.transform.localPosition = new Vector3(-8f, 86f, -2f);
