@@ -256,7 +256,7 @@ public class MagnifyingMagicSlotSubView : SlotsSubView
             CurrentSpinController = free_mode_ctrlr;
             spinButton.SetTypeText("FREE");
             spinButton.SetSpinText("SPINS");
-            spinButton.SetAmount((long)slotsState.FreeSpinState[0].NumRemainingFreeSpins);
+            spinButton.SetAmount(slotsState.FreeSpinState[0].NumRemainingFreeSpins);
         }
 
         MagnifyingMagicSpinCompleteHandler handler = gameObject.AddComponent<MagnifyingMagicSpinCompleteHandler>();
