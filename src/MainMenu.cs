@@ -91,7 +91,7 @@ public class MainMenu : PopSlideItem
 
 		// Adds the inspector xOffset once, at Awake, so later changes to xOffset do not move the
 		// visible position.
-		visibleOffset += new Vector3((float)xOffset, 0f, 0f);
+		visibleOffset += new Vector3(xOffset, 0f, 0f);
 
 		// Position and open offset settings.
 		Vector3 buttonOffset = BUTTON_START_OFFSET;
