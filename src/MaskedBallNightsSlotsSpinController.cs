@@ -228,7 +228,7 @@ public class MaskedBallNightsSlotsSpinController : SlotsSpinController
 			spinButton.SetTypeText("AUTO");
 			spinButton.SetSpinText("SPIN");
 			// In free-spin mode the button shows the remaining spin count instead of a wager.
-			spinButton.SetAmount((long)remainingAutoSpinCount);
+			spinButton.SetAmount(remainingAutoSpinCount);
             spinButton.spinText.transform.localPosition = new Vector3(-8f, 20f, -2f);
 			yield return new WaitForSeconds(0.5f);
 			if (IsAutoSpinMode())
