@@ -191,7 +191,7 @@ public class MaskedBallNightsSlotsSubView : SlotsSubView
 		// covers the minimum bet on all paylines.
 		bool atMinReducableBet = popsicle.AtMinBet() == false && PlayerProgressManager.GetInstance().creditsBalance >= popsicle.GetMinimumBet() * NUMBER_OF_PAYLINES;
 
-		return PlayerProgressManager.GetInstance().SpendCredits(ref popsicle.OnCloseCallback, (decimal)cost, atMinReducableBet, delegate
+		return PlayerProgressManager.GetInstance().SpendCredits(ref popsicle.OnCloseCallback, cost, atMinReducableBet, delegate
 		{
 			popsicle.ReduceBet(NUMBER_OF_PAYLINES + SideWager);
 		}, waitOnPopsicle, true, true, true);
@@ -431,7 +431,7 @@ public class MaskedBallNightsSlotsSubView : SlotsSubView
 		{
 			GameObject swGo = new GameObject("SlotReel-" + reelIndex);
 			swGo.transform.parent = viewAnchors.middleCenter.transform;
-			swGo.transform.localPosition = new Vector3(xOffset + ((float) (reelIndex * reelSpacing)), (float) yOffset, 0f);
+			swGo.transform.localPosition = new Vector3(xOffset + (reelIndex * reelSpacing), yOffset, 0f);
 
 			SlotReel sr = swGo.AddComponent<SlotReel>();
 			// Every reel is built from its own "Reel{n}" strip and gets a copy of the symbol name
