@@ -458,7 +458,7 @@ public class MayanChiefFreeSpinController : MonoBehaviour, ISpinController
 		float timeElapsed = 0f;
 		// The roll-up lasts 0.12 seconds per awarded spin, so 10 spins take 1.2 seconds; with 0
 		// spins the loop never runs and only the final sound and update happen.
-		float duration = 0.12f * (float)freespins;
+		float duration = 0.12f * freespins;
 		int startingSpins = remainingFreeSpinCount;
 		float spins = startingSpins;
 		// The real total is updated before the animation, so the value is correct even if the
@@ -572,7 +572,7 @@ public class MayanChiefFreeSpinController : MonoBehaviour, ISpinController
 						{
 							animators = new List<Animator>();
 						}
-						if ((bool)door.GetComponent<Animator>())
+						if (door.GetComponent<Animator>())
 						{
 							animators.Add(door.GetComponent<Animator>());
 							door.GetComponent<Animator>().Play("Animation");
