@@ -455,7 +455,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 				UnityEngine.Debug.Log(symbolObj.name);
 				// When a MAN or RELIEF is shown through a symbol controller, the inner sprite is
 				// faded instead of the outer object.
-				if ((bool)symbolObj.GetComponent<MayanChiefSlotSymbolController>() && (symbolObj.GetComponent<MayanChiefSlotSymbolController>().GetActiveSymbol().name == "MAN" || symbolObj.GetComponent<MayanChiefSlotSymbolController>().GetActiveSymbol().name == "RELIEF"))
+				if (symbolObj.GetComponent<MayanChiefSlotSymbolController>() && (symbolObj.GetComponent<MayanChiefSlotSymbolController>().GetActiveSymbol().name == "MAN" || symbolObj.GetComponent<MayanChiefSlotSymbolController>().GetActiveSymbol().name == "RELIEF"))
 				{
 					UnityEngine.GameObject hiddenSymbol = symbolObj.GetComponent<MayanChiefSlotSymbolController>().GetActiveSymbol();
 					UnityEngine.Debug.Log(hiddenSymbol.name);
@@ -544,7 +544,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 					if (mask % 2 == 1 && slotReels[i].getSymbolByLocation(yValues[i]) != null)
 					{
 						GameObject symbolObj = SlotReels[i].getSymbolByLocation(yValues[i]).GetComponent<SlotSymbolController>().GetActiveSymbol();
-						if ((bool)symbolObj.GetComponent<MayanChiefSlotSymbolController>())
+						if (symbolObj.GetComponent<MayanChiefSlotSymbolController>())
 						{
 							GameObject hiddenSymbol = symbolObj.GetComponent<MayanChiefSlotSymbolController>().GetActiveSymbol();
 							symbolsFading.Add(hiddenSymbol);
@@ -599,7 +599,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 						if (mask % 2 == 1)
 						{
 							GameObject symbolObj = SlotReels[i].getSymbolByLocation(payLineYValues[i]).GetComponent<SlotSymbolController>().GetActiveSymbol();
-							if ((bool)symbolObj.GetComponent<MayanChiefSlotSymbolController>())
+							if (symbolObj.GetComponent<MayanChiefSlotSymbolController>())
 							{
 								GameObject hiddenSymbol = symbolObj.GetComponent<MayanChiefSlotSymbolController>().GetActiveSymbol();
 								symbolsFading.Add(hiddenSymbol);
@@ -704,7 +704,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 		// Open means a full-scale target, and the state is recorded only after the 1s wait.
 		m_barOpen = scale == Vector3.one;
 		m_barIsMoving = false;
-		if ((bool)gongFX)
+		if (gongFX)
 		{
 			UnityEngine.Object.Destroy(gongFX);
 		}
@@ -764,7 +764,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 			UnityEngine.Object.Destroy(doober);
 			doober = null;
 		}
-		if ((bool)flyScript)
+		if (flyScript)
 		{
 			flyScript.CleanUp();
 			flyScript = null;
@@ -799,12 +799,12 @@ public class MayanChiefSlotsSubView : SlotsSubView
 	public override IEnumerator KillPaylineCycle()
 	{
 		coroutainer.StopAllCoroutines();
-		if ((bool)doober)
+		if (doober)
 		{
 			UnityEngine.Object.Destroy(doober);
 			doober = null;
 		}
-		if ((bool)flyScript)
+		if (flyScript)
 		{
 			flyScript.CleanUp();
 			flyScript = null;
