@@ -130,7 +130,7 @@ public class MegaLuckySlot2Reel : MonoBehaviour
                 if (this.symbolControllers[i] != null)
                 {
                     // Initialize          
-                    this.symbolControllers[i].Initialize(indexedSymbols, (int)(this.totalVisibleSymbols), 256, 300);
+                    this.symbolControllers[i].Initialize(indexedSymbols, this.totalVisibleSymbols, 256, 300);
                     int symbolIndex = symbolQueue.Dequeue();
                     if (symbolIndex > -1)
                         this.symbolControllers[i].SetSymbol(symbolIndex, symbolQueue.Count - 1 , this.reelIndex);
