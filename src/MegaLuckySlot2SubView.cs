@@ -259,7 +259,7 @@ public class MegaLuckySlot2SubView : SubViewController
 		DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Paytable/MlmHelpDialog", delegate (Dialog d)
 		{
 			MegaLuckyHelpDialog game = d as MegaLuckyHelpDialog;
-			if ((bool)game)
+			if (game)
 			{
 				// The help dialog always shows 100, not the current ticketSpinRequirement.
 				game.SetTicketCost(100);
