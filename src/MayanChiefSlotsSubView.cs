@@ -397,7 +397,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 			swGo.transform.parent = viewAnchors.middleCenter.transform;
 			// Reel x is xOffset - 57 + reelIndex * (reelSpacing + 29). With -613 and 310 this
 			// gives -670 for reel 0 and steps of 339, so reel 4 sits at 686.
-			swGo.transform.localPosition = new Vector3(xOffset - 57f + (float)reelIndex * (reelSpacing + 29f), yOffset, 0f);
+			swGo.transform.localPosition = new Vector3(xOffset - 57f + reelIndex * (reelSpacing + 29f), yOffset, 0f);
 			SlotReel item = (slotReels[reelIndex] = swGo.AddComponent<SlotReel>());
 			item.SetReelStripReadIndexStart(Offset_ReelResultIndex);
 			List<string> list = new List<string>(symbolsAtIndexPosition);
@@ -717,7 +717,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 		{
 			// Alternates the scale, damping toward 1: 1.06, 0.95, 1.04, 0.97, 1.02, 0.99. The last
 			// line then resets it to exactly 1.
-			target.transform.scaleTo(0.05f, (i % 2 == 0) ? (1.06f - 0.01f * (float)i) : (0.94f + 0.01f * (float)i));
+			target.transform.scaleTo(0.05f, (i % 2 == 0) ? (1.06f - 0.01f * i) : (0.94f + 0.01f * i));
 			yield return new WaitForSeconds(0.05f);
 		}
 		target.transform.localScale = Vector3.one;
