@@ -569,7 +569,7 @@ public abstract class ProgressCard : MenuCardV2 {
     protected void ConfigureProgressMeter(int progress, bool showStatusText = true) {
         // Progress runs from 0 to 100; for example 45 gives 0.45 for the bar and "45%" as the
         // text.
-        float percent = (float)progress / 100f;
+        float percent = progress / 100f;
         // Any failure while updating the meter is logged here rather than thrown back into the
         // download callback.
         try
