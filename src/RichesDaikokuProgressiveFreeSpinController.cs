@@ -508,7 +508,7 @@ public class RichesDaikokuProgressiveFreeSpinController : MonoBehaviour, ISpinCo
 		{
 			spins++;
 			SoundManager.GetInstance().PlaySoundEffect("main", SoundList.garvetra_FreeGameCountUp, 0.13f,0f, false, true);
-			UpdateRemainingFreeSpins((int)spins);
+			UpdateRemainingFreeSpins(spins);
 
 			yield return new WaitForSeconds(0.13f);
 		}	
