@@ -104,7 +104,7 @@ public class RichesWithDaikokuFreeSpinController : MonoBehaviour, ISpinControlle
 		// left is not resumed.
 		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
 		{
-			remainingFreeSpinCount = (int)slotsState.FreeSpinState[0].NumRemainingFreeSpins;
+			remainingFreeSpinCount = slotsState.FreeSpinState[0].NumRemainingFreeSpins;
 			requiredFreeSpinWager = slotsState.FreeSpinState[0].RequiredWager;
 			freeSpinsGiven.AddRange(slotsState.FreeSpinState[0].OriginalTotalFreeSpins);
 			freeSpinWinTotal = slotsState.FreeSpinState[0].AmountWonInBatchSoFar;
