@@ -47,8 +47,7 @@ public class MayanChiefBalanceSubView : SubViewController
 	public override bool IsMainViewHUDItemVisible(MainViewHUDItem.Type type)
 	{
 		// Returns false, so no main HUD item is shown over the bonus scene.
-		bool visible = default(bool);
-		return visible;
+		return false;
 	}
 	
 	public override IEnumerator PrepareView()
