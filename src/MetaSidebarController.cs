@@ -308,8 +308,7 @@ public class MetaSidebarController : MonoBehaviour {
                        where it.gameObject.GetComponent<T>() != null
                        select it.gameObject.GetComponent<T>());
     
-        T val =  matches.FirstOrDefault();
-        return val;
+        return matches.FirstOrDefault();
     }
 
     public void ShowSideBarItem(bool show, string itemName)
