@@ -54,8 +54,7 @@ public string bundle_id;
 	        return new OtherLevelsPreferences();
 	    }
 	    XmlSerializer serializer = new XmlSerializer(typeof(OtherLevelsPreferences));
-	    OtherLevelsPreferences settings = (OtherLevelsPreferences)serializer.Deserialize(new StringReader(textAsset.text));
-	    return settings;
+	    return (OtherLevelsPreferences)serializer.Deserialize(new StringReader(textAsset.text));
 	}
 
 	private static OtherLevelsPreferences FileLoad()
