@@ -26,8 +26,7 @@ public class PinchZoom
     {
         Vector2 fingerOnePos = Input.GetTouch(0).position;
         Vector2 fingerTwoPos = Input.GetTouch(1).position;
-        float pinchDistance = Vector2.Distance(fingerTwoPos, fingerOnePos);
-        return pinchDistance;
+        return Vector2.Distance(fingerTwoPos, fingerOnePos);
 
     }
     /// <summary>
