@@ -153,8 +153,7 @@ public class ReelStrip
         else
             StripDataPointer = StripDataPointer.Next;
 
-        int symbol = StripDataPointer.Value;
-        return symbol;
+        return StripDataPointer.Value;
     }
 	
     public int PeekNext()
