@@ -83,7 +83,7 @@ public class MagnifyingMagicSlotSubView : SlotsSubView
 
     protected override int NumReels()
     {
-        return 5;
+        return NUMBER_OF_REELS;
     }
 
     public override float SymbolHeight()
