@@ -104,12 +104,12 @@ public class MayanChiefSlotsSubView : SlotsSubView
 
 	protected override int NumReels()
 	{
-		return 5;
+		return NUMBER_OF_REELS;
 	}
 
 	public override float SymbolHeight()
 	{
-		return 268f;
+		return SYMBOL_HEIGHT;
 	}
 
 	/// <summary>
