@@ -53,9 +53,9 @@ public class MagnifyingMagicFreeSpinController : MonoBehaviour, ISpinController
     protected long requiredFreeSpinWager;
     protected long freeSpinWinTotal;
     protected Material paylineMaterial;
-    protected float reelSpacing = 330f;
-    protected float reelsXOffset = -657f;
-    protected float reelsYOffset = 626f;
+    protected float reelSpacing = REEL_SPACING;
+    protected float reelsXOffset = REELS_X_OFFSET;
+    protected float reelsYOffset = REELS_Y_OFFSET;
     protected int resultIndex;
     protected List<int> VanishingSymbolIndicesOriginal = new List<int>();
     protected List<int> VanishingSymbolIndicesTmp = new List<int>();
