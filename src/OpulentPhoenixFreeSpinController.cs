@@ -101,11 +101,11 @@ public class OpulentPhoenixFreeSpinController : MonoBehaviour, ISpinController
 
 	protected List<int> freeSpinsGiven = new List<int>();
 
-	protected float reelSpacing = 328f;
+	protected float reelSpacing = REEL_SPACING;
 
-	protected float reelsXOffset = -657f;
+	protected float reelsXOffset = REELS_X_OFFSET;
 
-	protected float reelsYOffset = 626f;
+	protected float reelsYOffset = REELS_Y_OFFSET;
 
 	private IEnumerator RollUpSpinsIE;
 
