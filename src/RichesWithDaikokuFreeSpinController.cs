@@ -26,8 +26,8 @@ public class RichesWithDaikokuFreeSpinController : MonoBehaviour, ISpinControlle
 	protected const float REELS_Y_OFFSET = 626.0f;
 	
 	protected float reelSpacing = REEL_SPACING;
-	protected float reelsXOffset = -657.0f;
-	protected float reelsYOffset = 626.0f;
+	protected float reelsXOffset = REELS_X_OFFSET;
+	protected float reelsYOffset = REELS_Y_OFFSET;
 
 	protected RichesWithDaikokuSlotSubView SubView;
 	protected Popsicle popsicle;
