@@ -58,10 +58,10 @@ public class RioDreamsFreeSpinController : MonoBehaviour, ISpinController
 	protected long requiredFreeSpinWager = 0;
 	protected long freeSpinWinTotal = 0L;
 	
-	protected float reelSpacing = 330.0f;
+	protected float reelSpacing = REEL_SPACING;
 	
-	protected float reelsXOffset = -657.0f;
-	protected float reelsYOffset = 626.0f;
+	protected float reelsXOffset = REELS_X_OFFSET;
+	protected float reelsYOffset = REELS_Y_OFFSET;
 	
 	protected Material paylineMaterial;
 	
