@@ -848,8 +848,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 		// depends on reel 0 landing first.
 		for (int i = 0; i < slotReels.Length; i++)
 		{
-			SlotReel reel2 = slotReels[i];
-			StartCoroutine(reel2.StopSpin(reelsBySymbolIndex[i], OnSpinStopped));
+			StartCoroutine(slotReels[i].StopSpin(reelsBySymbolIndex[i], OnSpinStopped));
 			SendStopAlert(i, reelsBySymbolIndex);
 			yield return new WaitForSeconds(CurrentSpinController.VariableReelStopTime);
 		}
