@@ -260,8 +260,7 @@ public class RewardDescAndTermsDialog : Dialog
 		}			
 		else
 		{
-			string displayText = text;			
-			tk2dTextMeshUtils.SetText(m_rewardTermsText, displayText);
+			tk2dTextMeshUtils.SetText(m_rewardTermsText, text);
 			m_storedRewardTermsText = null;													// There is no string being stored.
 			
 			// Update slide area layout for new text that was added.
