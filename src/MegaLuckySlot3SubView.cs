@@ -134,7 +134,7 @@ public class MegaLuckySlot3SubView : SubViewController
 		// Next(0, 4) gives 0 to 3, picking one of four sound entries that must sit consecutively
 		// in SoundList from Garvetra_MLM_Award_Large01.
 		int rand2 = rnd2.Next(0, 4);
-		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), (SoundList)(int)(SoundList.Garvetra_MLM_Award_Large01 + rand2), 0.5f);
+		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Large01 + rand2, 0.5f);
 		Debug.Log(rand2);
 	}
 
@@ -144,7 +144,7 @@ public class MegaLuckySlot3SubView : SubViewController
 		this.SymbolsHighlight.Play("Active");
 		System.Random rnd2 = new System.Random();
 		int rand2 = rnd2.Next(0, 4);
-		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), (SoundList)(int)(SoundList.Garvetra_MLM_Award_Small01 + rand2), 0.5f);
+		SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(GameID), SoundList.Garvetra_MLM_Award_Small01 + rand2, 0.5f);
 		Debug.Log(rand2);
 	}
 
