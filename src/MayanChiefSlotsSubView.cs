@@ -305,7 +305,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 	protected override IEnumerator BuildGameView(Transform subViewRenderPlaneParent, float xOffset, float yOffset, float reelXSpacing = -657f, List<float> specificReelYOffsets = null)
 	{
 		yield return StartCoroutine(Base_SlotsSubView_BuildGameView(subViewRenderPlaneParent, xOffset, yOffset, reelSpacing));
-		State slotsState = (State)(object)metaData.GetState("SlotsState");
+		State slotsState = (State)metaData.GetState("SlotsState");
 		// Free spins are only resumed when at least one spin remains. An empty or used-up state
 		// keeps the normal view.
 		if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0)
@@ -340,7 +340,7 @@ public class MayanChiefSlotsSubView : SlotsSubView
 			component.hidingPosition += Vector3.forward;
 			component.showingPosition += Vector3.forward;
 			component.visiblePosition += Vector3.forward;
-			DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels.State state = ((MetaData)(object)metaData).SlotsState;
+			DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels.State state = ((MetaData)metaData).SlotsState;
 			// The balance button stays hidden unless the first free-spin state has at least 20
 			// spins remaining.
 			if (state.FreeSpinState == null || state.FreeSpinState.Length < 1 || state.FreeSpinState[0].NumRemainingFreeSpins < 20)
@@ -833,9 +833,9 @@ public class MayanChiefSlotsSubView : SlotsSubView
 		RepackReelSymbols(ref spinResult);
 		// When the result carries transform remaps, every DOOR on every reel is set to the symbol
 		// TSIR[1] before the reels stop.
-		if (((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels.SpinResult)(object)spinResult).TransformSymbolIndexRemaps.Count() > 0)
+		if (((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels.SpinResult)spinResult).TransformSymbolIndexRemaps.Count() > 0)
 		{
-			int[] TSIR = ((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels.SpinResult)(object)spinResult).TransformSymbolIndexRemaps;
+			int[] TSIR = ((DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefSlotsModels.SpinResult)spinResult).TransformSymbolIndexRemaps;
 			foreach (SlotReel reel in slotReels)
 			{
 				foreach (SlotSymbolController symbols in reel.symbolControllers)
