@@ -232,7 +232,7 @@ public class Popsicle : PopSlideItem
     /// </summary>
     public int getMinBetIndex()
     {
-        DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State betState = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)(object)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
+        DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State betState = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
         long[] min = betState.ValidPaylineWagers;
         return LineBets.Values.IndexOf(min[0]);
     }
