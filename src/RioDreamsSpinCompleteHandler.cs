@@ -66,7 +66,7 @@ public class RioDreamsSpinCompleteHandler : SpinCompleteHandler
 		foreach (ISlotsModelComponent component in spinResult.BonusComponents)
 		{
 			// Each triggered free spin component moves to FREESPIN and locks the message bar.
-			if (component is InstantFreeSpinsSpinResult && ((InstantFreeSpinsSpinResult)(object)component).HasTriggered())
+			if (component is InstantFreeSpinsSpinResult && ((InstantFreeSpinsSpinResult)component).HasTriggered())
 			{
 				base.willEnterBonusGame = true;
 				((RioDreamsSlotsSubView)(object)base.SubView).Retriggering = true;
