@@ -183,43 +183,43 @@ public class MegaLuckySlot3Reel : MonoBehaviour
 	
 	public GameObject getSymbolByLocation(int yVal)
 	{
-		GameObject tmp = null;
+		GameObject symbol = null;
 		// If several controllers share yVal, the last one wins. The result is null if none match.
 		foreach(MegaLuckySlotSymbolController sc in symbolControllers)
 		{
 			if(sc.yPosition == yVal)
 			{
-				tmp = sc.gameObject;
+				symbol = sc.gameObject;
 			}
 		}
-		return tmp;
+		return symbol;
 	}
 	
 	public GameObject getSymbolByIndex(int index)
 	{
-		GameObject tmp = null;
+		GameObject symbol = null;
 		foreach(MegaLuckySlotSymbolController sc in symbolControllers)
 		{
 			// Fake symbols can share an index, so only real-index controllers count.
 			if(sc.currentSymbolIndex == index && sc.usingRealIndex == true)
 			{
-				tmp = sc.gameObject;
+				symbol = sc.gameObject;
 			}
 		}
-		return tmp;
+		return symbol;
 	}
 	
 	public List<GameObject> getVisibleSymbols()
 	{
-		List<GameObject> tmp = new List<GameObject>();
+		List<GameObject> result = new List<GameObject>();
 		foreach(MegaLuckySlotSymbolController sc in symbolControllers)
 		{
 			if(sc.yPosition != -1)
 			{
-				tmp.Add(sc.gameObject);
+				result.Add(sc.gameObject);
 			}
 		}
-		return tmp;
+		return result;
 	}
 	
 	public void PrimeReel()
