@@ -692,20 +692,20 @@ public class DragonPhoenixSlotSubView : SlotsSubView
 	/// </summary>
 	public void CycleBonusSymbols()
 	{
-		foreach (GameObject gameObject in this.slotReels[0].getVisibleSymbols())
+		foreach (GameObject symbolObject in this.slotReels[0].getVisibleSymbols())
 		{
-			if (gameObject.GetComponent<SlotSymbolController>().GetActiveSymbol().name == "PHOENIX")
+			if (symbolObject.GetComponent<SlotSymbolController>().GetActiveSymbol().name == "PHOENIX")
 			{
-				gameObject.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>().Play("Animation");
-				this.CyclingBonusSymbols.Add(gameObject.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>());
+				symbolObject.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>().Play("Animation");
+				this.CyclingBonusSymbols.Add(symbolObject.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>());
 			}
 		}
-		foreach (GameObject gameObject2 in this.slotReels[4].getVisibleSymbols())
+		foreach (GameObject symbolObject in this.slotReels[4].getVisibleSymbols())
 		{
-			if (gameObject2.GetComponent<SlotSymbolController>().GetActiveSymbol().name == "DRAGON")
+			if (symbolObject.GetComponent<SlotSymbolController>().GetActiveSymbol().name == "DRAGON")
 			{
-				gameObject2.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>().Play("Animation");
-				this.CyclingBonusSymbols.Add(gameObject2.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>());
+				symbolObject.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>().Play("Animation");
+				this.CyclingBonusSymbols.Add(symbolObject.GetComponent<SlotSymbolController>().GetActiveSymbol().GetComponent<Animator>());
 			}
 		}
 	}

@@ -38,8 +38,8 @@ public class GuiWidgetManager : Manager
 	/// </summary>
 	private bool IsDeviceGettingInput()
 	{
-		bool flag = Input.multiTouchEnabled;
-		if (flag)
+		bool multiTouch = Input.multiTouchEnabled;
+		if (multiTouch)
 		{
 			if (Input.touchCount > 0)
 			{
@@ -89,8 +89,8 @@ public class GuiWidgetManager : Manager
 			return;
 		}
 		m_isInUpdateLoop = true;
-		bool flag = false;
-		bool flag2 = false;
+		bool needsSort = false;
+		bool inputTaken = false;
 		// Widgets destroyed since the last frame compare equal to null under Unity's overloaded
 		// equality and are dropped here before use.
 		m_widgetList = m_widgetList.Where((GuiWidgetBase x) => x != null).ToList();
@@ -103,17 +103,17 @@ public class GuiWidgetManager : Manager
 				// so depth order stays correct.
 				if (current.TrackedZPos != current.transform.position.z)
 				{
-					flag = true;
+					needsSort = true;
 				}
 				// Once one widget reports that it took the input, every widget after it in the
 				// list is told it is not pressed, so only one widget acts per frame.
-				if (flag2)
+				if (inputTaken)
 				{
 					current.NotBeingPressed();
 				}
 				else
 				{
-					flag2 = current.UpdateWidget();
+					inputTaken = current.UpdateWidget();
 				}
 			}
 		}
@@ -126,7 +126,7 @@ public class GuiWidgetManager : Manager
 			{
 				GuiWidgetBase current2 = enumerator2.Current;
 				AddGuiWidget(current2);
-				flag = true;
+				needsSort = true;
 			}
 		}
 		m_widgetsToAdd.Clear();
@@ -140,7 +140,7 @@ public class GuiWidgetManager : Manager
 		}
 		m_widgetsToRemove.Clear();
 		// Sorting happens after the queued adds, so new widgets also land in z order.
-		if (flag)
+		if (needsSort)
 		{
 			m_widgetList.Sort(ZSortWidgets);
 		}

@@ -519,15 +519,15 @@ public abstract class ProgressCard : MenuCardV2 {
     /// shown as 99 on the VIP plaque.
     /// </summary>
     protected virtual bool CheckLocked() {
-        bool flag = !PlayerProgressManagerBase.GetInstance().Unlocks.IsUnlocked(gameName);
-        if (flag) {
+        bool isLocked = !PlayerProgressManagerBase.GetInstance().Unlocks.IsUnlocked(gameName);
+        if (isLocked) {
             status = Status.LOCKED;
             ConfigureLocked(true, ((unlockLevel >= 0) ? unlockLevel : 99));
         } else {
             ConfigureLocked(false);
         }
 
-        return flag;
+        return isLocked;
     }
 
     /// <summary>

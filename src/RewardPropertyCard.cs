@@ -217,12 +217,12 @@ public class RewardPropertyCard : MenuCardDynamic
 					// The smaller of the width and height ratios is used, keeping the aspect ratio
 					// inside 428x136. A 214x136 logo gives 2 by width and 1 by height, so 1 is
 					// used.
-					float num = this.fullLogoWidth / tk2dSprite.GetBounds().size.x;
-					if (num > this.fullLogoHeight / tk2dSprite.GetBounds().size.y)
+					float logoScale = this.fullLogoWidth / tk2dSprite.GetBounds().size.x;
+					if (logoScale > this.fullLogoHeight / tk2dSprite.GetBounds().size.y)
 					{
-						num = this.fullLogoHeight / tk2dSprite.GetBounds().size.y;
+						logoScale = this.fullLogoHeight / tk2dSprite.GetBounds().size.y;
 					}
-					tk2dSprite.scale = new Vector3(num, num, 1f);
+					tk2dSprite.scale = new Vector3(logoScale, logoScale, 1f);
 					tk2dSprite.gameObject.SetActive(false);
 				}
 				this.logoLoaded = true;
