@@ -17,30 +17,30 @@ public class ToggleButton : GameObjectButton
     #region Protected Functions
     protected override void SetupDerivedButton()
     {
-        // Containers assigned in the Inspector are kept, but then their visual states are never
-        // looked up, so the struct stays all null.
+        // Containers assigned in the Inspector are kept; the visual states are looked up in
+        // whichever container is used.
         if (null == m_inactiveContainer)
         {
             m_inactiveContainer = GameObjectUtils.GetChildGameObjectByName(gameObject, "inactive");
-            m_inactiveVisualStates = new GameObjectButtonVisualStatesStruct(GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "up"), GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "down"), GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "disabled"));
-            if ((null == m_inactiveVisualStates.UpVisual) && (null == m_inactiveVisualStates.DownVisual))
-            {
-                PSLog.LogError(this, "Button \"" + name + "\" is lacking both a down and up state for inactive state and isn't going to function correctly!");
-                // Returning here skips base.SetupDerivedButton, so the button is left without any
-                // visuals.
-                return;
-            }
+        }
+        m_inactiveVisualStates = new GameObjectButtonVisualStatesStruct(GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "up"), GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "down"), GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "disabled"));
+        if ((null == m_inactiveVisualStates.UpVisual) && (null == m_inactiveVisualStates.DownVisual))
+        {
+            PSLog.LogError(this, "Button \"" + name + "\" is lacking both a down and up state for inactive state and isn't going to function correctly!");
+            // Returning here skips base.SetupDerivedButton, so the button is left without any
+            // visuals.
+            return;
         }
 
         if (null == m_activeContainer)
         {
             m_activeContainer = GameObjectUtils.GetChildGameObjectByName(gameObject, "active");
-            m_activeVisualStates = new GameObjectButtonVisualStatesStruct(GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "up"), GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "down"), GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "disabled"));
-            if ((null == m_activeVisualStates.UpVisual) && (null == m_activeVisualStates.DownVisual))
-            {
-                PSLog.LogError(this, "Button named \"" + name + "\" is lacking both a down and up state for active state and isn't going to function correctly!");
-                return;
-            }
+        }
+        m_activeVisualStates = new GameObjectButtonVisualStatesStruct(GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "up"), GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "down"), GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "disabled"));
+        if ((null == m_activeVisualStates.UpVisual) && (null == m_activeVisualStates.DownVisual))
+        {
+            PSLog.LogError(this, "Button named \"" + name + "\" is lacking both a down and up state for active state and isn't going to function correctly!");
+            return;
         }
 
         if ((null == m_inactiveContainer) || (null == m_activeContainer))
