@@ -139,13 +139,13 @@ public class GradientController : MonoBehaviour
                 {
                     // Fraction runs 0 at the left edge to 1 at the right; with width 100 a vertex
                     // at left+25 gets 0.25.
-                    colors[i] = Color.Lerp(_endColor, _startColor, Mathf.Abs(verts[i].x-left)/width);
+                    colors[i] = Color.Lerp(_startColor, _endColor, Mathf.Abs(verts[i].x-left)/width);
                 }
                 break;
             case Direction.RightToLeft:
                 for (int i = 0; i < verts.Length; i++)
                 {
-                    colors[i] = Color.Lerp(_startColor, _endColor, Mathf.Abs(verts[i].x-left)/width);
+                    colors[i] = Color.Lerp(_endColor, _startColor, Mathf.Abs(verts[i].x-left)/width);
                 }
                 break;
         }
