@@ -17,7 +17,7 @@ namespace GameEngine2
         protected static int sideWager;
         /// <summary>
         /// Index into the line-bet unlock list. It is kept in step with PlayerPrefs "LastBet" by
-        /// every branch except eBetValue.
+        /// every branch.
         /// </summary>
         protected static int wagerPerLineIndex;
         /// <summary>
@@ -82,10 +82,8 @@ namespace GameEngine2
                         int index = GetIndexForValue(newWager);
                         if (index != -1)
                         {
-                            // Only the stored "LastBet" changes here, not wagerPerLineIndex. A
-                            // later eBetRefresh or MODEL_READY is what loads it. An unmatched
-                            // value leaves both untouched.
-                            PlayerPrefs.SetInt("LastBet", index);
+                            // An unmatched value leaves both untouched.
+                            PlayerPrefs.SetInt("LastBet", wagerPerLineIndex = index);
                         }
                         // Returns rather than breaks, with the same effect, because nothing
                         // follows the switch.
@@ -146,8 +144,7 @@ namespace GameEngine2
             ChangeWagerLogic(eventData);
             int postWager = PlayerPrefs.GetInt("LastBet");
             
-            // Compares stored indices, so eBetValue, which only writes PlayerPrefs, can still
-            // trigger the event.
+            // Compares stored indices.
             if (preWager != postWager) GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, wagerPerLineIndex);
 
         } // Handle_CHANGE_WAGER_ATOMIC(object eventData)

@@ -176,5 +176,20 @@ namespace DorveRo.Tests.Engine2
             Assert.Null(loaded.Stages["A"].InheritStages);
             Assert.True(loaded.HasStage("B"));
         }
+
+        // Wager changes by an absolute value (WagerController)
+
+        [Fact]
+        public void Wager_AbsoluteTotalWager_SelectsItsIndexAtOnce_CompleteReportsIt()
+        {
+            OpenGame();
+            int lastComplete = -1;
+            events.RegisterEvent(GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, d => lastComplete = (int)d);
+
+            // 20 per line on the game's 25 lines is index 4 of the unlock list.
+            events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, 25 * 20);
+            Assert.Equal(4, lastComplete);
+            Assert.Equal(20, WagerController.GetCurrentWagerPerLine());
+        }
     }
 }
