@@ -10,9 +10,10 @@ namespace GameEngine2.ModelStrategies
 
         override public void processData()
         {
+            // The value is reset first so a missing TotalWin adds nothing rather than the previous win.
+            ProcessedTotalWin = 0;
             if (TotalWin.HasValue)
             {
-                // When TotalWin is absent, the value from the previous call is kept.
                 ProcessedTotalWin = TotalWin.Value;
             }
             // Each call adds to the stored TotalPayout, so calling again adds the win again.
