@@ -69,13 +69,6 @@ namespace GameEngine2.Strategies
                         nudgeCoroutines.Add(StartCoroutine(SlotReel.ReelSpinStrategy.Nudge(NudgeModelName)));
                     }
 
-                    // The state change is sent while the nudges are still running, not after they
-                    // finish.
-                    if (!string.IsNullOrEmpty(TransitionAfterNudge))
-                    {
-                        GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_STATE, TransitionAfterNudge);
-                    }
-
                     // Waiting on each coroutine in turn means the total wait equals the slowest
                     // reel.
                     foreach (Coroutine coroutine in nudgeCoroutines)
@@ -87,6 +80,11 @@ namespace GameEngine2.Strategies
                     if (DelayAfterNudge > 0f)
                     {
                         yield return new WaitForSeconds(DelayAfterNudge);
+                    }
+
+                    if (!string.IsNullOrEmpty(TransitionAfterNudge))
+                    {
+                        GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.CHANGE_STATE, TransitionAfterNudge);
                     }
                 }
             }
