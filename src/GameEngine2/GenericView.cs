@@ -125,7 +125,7 @@ public class GenericView : SubViewController, IGenericView, IView
     {
         // Once loading finishes, LOAD_VIEW_ASSETS_READY is dispatched whether or not a prefab was
         // found, so BeginSequenceProcessing is never left waiting on a missing bundle.
-        while(GE2GameManager.GetInstance().getCurrentStage() == null && GE2GameManager.GetInstance().getCurrentStage().parsingStage == StageConfig.ParsingStage.eUnparsed)
+        while(GE2GameManager.GetInstance().getCurrentStage() == null || GE2GameManager.GetInstance().getCurrentStage().parsingStage == StageConfig.ParsingStage.eUnparsed)
             yield return null;
 
         if(GE2GameManager.GetInstance().getCurrentStage().MetaData != null){
