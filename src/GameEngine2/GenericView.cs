@@ -247,6 +247,7 @@ public class GenericView : SubViewController, IGenericView, IView
         {
             GE2GameManager.GetInstance().Events.UnRegisterAll(this);
         }
+        EventManager.TopNavBackButtonPressed -= BackButtonPressed;
         EventManager.OnGameExit(GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.EndpointKey);
 
         // Clears all registrations, not only this view's own.

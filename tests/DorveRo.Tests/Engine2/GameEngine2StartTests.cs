@@ -63,6 +63,27 @@ namespace DorveRo.Tests.Engine2
         }
 
         [Fact]
+        public void GoldenLanterns_left_by_the_back_button_no_longer_answers_the_back_button()
+        {
+            game.ToHome();
+            game.OpenGame("GoldenLanterns");
+            StateMachine states = null;
+            Assert.True(game.RunUntil(() => (states = UnityEngine.Object.FindObjectOfType<StateMachine>()) != null && states.CurrentState != null
+                && states.CurrentState.StateName == "Idle"), "the game's view never came to its idle state");
+            BaseButton back = TopNavController.instance.transform.Find("BackButton/Button").GetComponent<BaseButton>();
+            Home.Press(back);
+            Assert.True(game.RunUntil(() => Home.Screen is GamesView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the back button left the player in the game");
+
+            // The games view's back press, to Home, is not the left game's: it asks no game to be left.
+            bool leaveGame = false;
+            GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.LEAVE_GAME, d => leaveGame = true);
+            Home.Press(back);
+            Assert.True(game.RunUntil(() => Home.Screen is HomeView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the back button did not go Home");
+            Assert.False(leaveGame);
+            Assert.Empty(thrown);
+        }
+
+        [Fact]
         public void GoldenLanterns_whose_init_waits_half_a_second_comes_to_its_idle_state_with_nothing_thrown_on_a_comma_decimal_device()
         {
             // The shipped definition with a "wait Base Wait 0.5" before its init reports itself complete, on a device
