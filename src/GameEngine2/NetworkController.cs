@@ -109,6 +109,7 @@ namespace GameEngine2 {
 				}
 				
 				Coroutine co = null;
+				networkStrategy.clearCachedSuccess(requestName);
 				
 				if (delegateToUse.cachedDelegateInstance != null && delegateToUse.hasParams) {
 					co = networkStrategy.StartCoroutine(delegateToUse.cachedDelegateInstance.DynamicInvoke(new object[]{stringParams}) as IEnumerator);

@@ -53,6 +53,11 @@ namespace GameEngine2.NetworkStrategies {
 				}
 				return false;
 			}
+
+			//called before each request so a success from an earlier call is not read as this one's
+			public void clearCachedSuccess(string NetworkRequest) {
+				successCache.Remove(NetworkRequest);
+			}
 			#endregion
 			
 			#region Protected Methods
@@ -71,8 +76,6 @@ namespace GameEngine2.NetworkStrategies {
 					dataCache.Remove(NetworkRequest);
 				}
 					
-				// A success flag is never cleared except by OnFailure, so a later request with the
-				// same name sees true immediately, before it has finished.
 				successCache[NetworkRequest] = true;
 			}
 			

@@ -159,6 +159,23 @@ namespace DorveRo.Tests.Engine2
         }
 
         [Fact]
+        public void Spin_PlayedElsewhere_AfterASpin_CallsFailure_NotSuccessWithTheEarlierSpin()
+        {
+            OpenGame();
+            GE2Transaction first = null;
+            NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => first = t, null));
+            Assert.True(PlayerLoop.RunUntil(() => first != null, 1200));
+
+            server.FailNext("games/goldenlanterns/spin", 409, new { Message = "Session acquired elsewhere", SessionAcquiredElsewhere = true });
+            bool failed = false, succeeded = false;
+            NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => succeeded = true, () => failed = true));
+            Assert.True(PlayerLoop.RunUntil(() => failed || succeeded, 1800));
+
+            Assert.True(failed);
+            Assert.False(succeeded);
+        }
+
+        [Fact]
         public void ExternalConfiguration_AppendsModels_RootStageWinsOverExternal()
         {
             PlayerLoop.AddResource("Bundles/definitions/root", new TextAsset(
