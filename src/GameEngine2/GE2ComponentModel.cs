@@ -429,11 +429,6 @@ namespace GameEngine2
                                 if (token.Type != JTokenType.Array)
                                 {
                                     UnityEngine.Debug.Log(token.ToString());
-                                    // This overwrites the trigger's value with the token text.
-                                    // Later replies therefore run the exact-match branch against
-                                    // that text instead of storing new values.
-                                    trigger.triggerValue = token.ToString();
-                                    UnityEngine.Debug.Log(trigger.triggerValue);
                                     GE2GameManager.GetInstance().GameModel.writableModel.SetElement(trigger.triggerKey, token);
                                 }
                                 else

@@ -176,6 +176,30 @@ namespace DorveRo.Tests.Engine2
         }
 
         [Fact]
+        public void SavedTriggerData_WithoutValue_KeepsEachReplysValue()
+        {
+            // The same game saving each spin answer's TotalPayout as LastPayout.
+            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
+            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition.Replace(
+                "\"ModelStrategies\": [", "\"SavedTriggerData\": [\"LastPayout TotalPayout\"], \"ModelStrategies\": [")));
+            OpenGame();
+            var results = new List<object>();
+            events.RegisterEvent(GameEvents.CoreEvents.SPIN_RESULT_RECEIVED, d => results.Add(d));
+            server.State.Random = new System.Random(2);   // a line win on each of the two spins
+
+            foreach (bool raise in new[] { false, true })
+            {
+                if (raise) events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetMax);
+                int count = results.Count;
+                NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest"));
+                Assert.True(PlayerLoop.RunUntil(() => results.Count > count, 1200));
+                Assert.Equal(((Newtonsoft.Json.Linq.JObject)results[count])["TotalPayout"].ToString(),
+                    GE2GameManager.GetInstance().GameModel.writableModel.GetElement("LastPayout").ToString());
+            }
+            Assert.NotEqual(((Newtonsoft.Json.Linq.JObject)results[0])["TotalPayout"].ToString(), ((Newtonsoft.Json.Linq.JObject)results[1])["TotalPayout"].ToString());
+        }
+
+        [Fact]
         public void ExternalConfiguration_AppendsModels_RootStageWinsOverExternal()
         {
             PlayerLoop.AddResource("Bundles/definitions/root", new TextAsset(
