@@ -22,7 +22,10 @@ public class GameLoader : ViewLoader
       {
         if (launchReady)
         {
-          readyToLoadCallback(validatedGameName, validatedGameState);
+          if (readyToLoadCallback != null)
+          {
+            readyToLoadCallback(validatedGameName, validatedGameState);
+          }
         }
         else
         {
@@ -48,9 +51,10 @@ public class GameLoader : ViewLoader
     {
       if (launchReady)
       {
-        // readyToLoadCallback has no null check here, so it must be given whenever this path can
-        // run.
-        readyToLoadCallback(launchGameName, launchGameState);
+        if (readyToLoadCallback != null)
+        {
+          readyToLoadCallback(launchGameName, launchGameState);
+        }
       }
       else
       {

@@ -34,5 +34,20 @@ namespace DorveRo.Tests.SlotJobs
             Assert.IsType<DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryGameModels.MetaData>(metaData);
             Assert.Equal("Chinamystery_Slots", metaData.GameToLaunch);
         }
+
+        [Fact]
+        public void A_game_loader_started_with_only_the_game_name_takes_the_metadata_without_a_fault()
+        {
+            lobby.ToHome();
+            // A game loader as the view manager makes it (its GameDataGrabber), with no transition.
+            GameLoader loader = new GameObject("GameLoader").AddComponent<GameLoader>();
+            loader.SetViewDataGrabber(ViewDataGrabber.Type.GAME);
+            using (var thrown = new Thrown())
+            {
+                loader.StartLoader("ChinaMystery");
+                Assert.True(lobby.RunUntil(() => GameManager.GetInstance().GetMetaData() != null), "no metadata");
+                Assert.Empty(thrown);
+            }
+        }
     }
 }
