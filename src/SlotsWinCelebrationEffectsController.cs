@@ -632,9 +632,9 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 			});
 		
 		explosion = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
-		// Quest win objects are not added to the clear list, so ClearEffects does not remove them
-		// and the destroys at the end of this coroutine are what remove them.
+		AddObjToClearList(explosion);
 		text = ViewManager.GetInstance().GetViewController().GetSubview().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -90f));
+		AddObjToClearList(text);
 		tk2dTextMesh tm = text.GetComponent<tk2dTextMesh>();
 		// Quest wins show the amount in the configured default chip colour instead of the colour
 		// set in the prefab.
@@ -650,9 +650,11 @@ public class SlotsWinCelebrationEffectsController : WinCelebrationEffectsControl
 		if (spawnSource == ScreenUtils.GetSubview())
 		{
 			colliderObject =  GameObject.Instantiate(colliderObject) as GameObject;
+			AddObjToClearList(colliderObject);
 			colliderObject.transform.position = new Vector3(ScreenUtils.ScreenCenterPosition.x, ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * .5f) - 80f, 75f);
 			
 			shower = GameObject.Instantiate(shower) as GameObject;
+			AddObjToClearList(shower);
 			ParticleEmitControllerScript coinsScript = shower.AddComponent<ParticleEmitControllerScript>();		
 			shower.transform.position = new Vector3(ScreenUtils.ScreenCenterPosition.x, ScreenUtils.ScreenCenterPosition.y, 320f);
 			coinsScript.SetEmissionRate(75f);
