@@ -81,13 +81,13 @@ namespace DorveRo.LiteConfig
 		/// </param>
 		public static int PromoSlotFromSegment (this GarvetraDataModel data, String segmentName) 
 		{
-			// Same first-match lookup as PromolevelFromSegment, and it returns the same field.
+			// Same first-match lookup as PromolevelFromSegment.
 			for (var i = 0; i < data.GameCardSegmentsLength; i++) 
 			{
 				if (data.GetGameCardSegments (i).GroupId == segmentName)
 				{
 					var segment = data.GetGameCardSegments (i);
-					return segment.PromoLevel;
+					return segment.PromoSlot;
 				}
 			}
 			//  if segment not in list, default to 2

@@ -28,7 +28,7 @@ namespace DorveRo.Tests.MetaJobs
         /// <summary>
         /// The backend's assets with a lite config that names an event blocker (its call to action the rewards, shown
         /// once a day), a timed promotion and a bottom banner for promo SALE, and the art of the banner and the blocker
-        /// in its content folder.
+        /// in its content folder; and game card group B (its promo card at level 3 in slot 1) for a GameCardConfig promo.
         /// </summary>
         static string AssetsWithPromos()
         {
@@ -51,6 +51,10 @@ namespace DorveRo.Tests.MetaJobs
             var eventGroup = EventGroup.CreateEventGroup(builder, builder.CreateString("B"), builder.CreateString("event_sale"), builder.CreateString("Big sale"),
                 builder.CreateString("Today only"), builder.CreateString("See rewards"), CallToActionId.Rewards, default(StringOffset), 24, builder.CreateString("event_sale_art"));
             var blocker = EventBlocker.CreateEventBlocker(builder, builder.CreateString("SALE"), 1, EventBlocker.CreateGroupsVector(builder, new[] { eventGroup }));
+            var cards = new[] { "ChinaMystery", "ChinaShores", "LionFestival", "AdornedPeacock" }
+                .Select((id, i) => GameCardConfig.CreateGameCardConfig(builder, builder.CreateString(id), DisplayOrder: i, ReleaseDate: builder.CreateString(""))).ToArray();
+            var segment = GameCardSegment.CreateGameCardSegment(builder, builder.CreateString("B"), GameCardSegment.CreateGameCardListVector(builder, cards), 3, 1, 1);
+            VectorOffset segmentVector = GarvetraDataModel.CreateGameCardSegmentsVector(builder, new[] { segment });
             VectorOffset blockerVector = GarvetraDataModel.CreateEventBlockersVector(builder, new[] { blocker });
             VectorOffset timedVector = GarvetraDataModel.CreateTimedPromotionsVector(builder, new[] { timed });
             VectorOffset bannerVector = GarvetraDataModel.CreateBottomBannersVector(builder, new[] { banner });
@@ -59,6 +63,7 @@ namespace DorveRo.Tests.MetaJobs
             GarvetraDataModel.AddEventBlockers(builder, blockerVector);
             GarvetraDataModel.AddTimedPromotions(builder, timedVector);
             GarvetraDataModel.AddBottomBanners(builder, bannerVector);
+            GarvetraDataModel.AddGameCardSegments(builder, segmentVector);
             GarvetraDataModel.FinishGarvetraDataModelBuffer(builder, GarvetraDataModel.EndGarvetraDataModel(builder));
             string config = Directory.GetFiles(folder, "config.bin", SearchOption.AllDirectories).Single();
             File.WriteAllBytes(config, builder.SizedByteArray());
@@ -126,6 +131,15 @@ namespace DorveRo.Tests.MetaJobs
             Home.Press(visitStore.GetComponent<BaseButton>());
             Assert.True(game.RunUntil(() => funds == null), "the store button did not close the dialog for the store");
             Assert.Equal(1, game.Player.Credits);
+        }
+
+        [Fact]
+        public void A_game_card_promo_puts_the_groups_last_card_in_its_promo_slot_at_its_promo_level()
+        {
+            game.Server.State.Promos.Add(new { Id = "GameCardConfig", Group = "B" });
+            game.Restart();
+            Assert.Equal(new[] { "ChinaMystery", "AdornedPeacock", "ChinaShores", "LionFestival" }, GameManager.GetInstance().GameCardConfigs.Select(c => c.GameId));
+            Assert.Equal(3, GameManager.GetInstance().GetGameCard("AdornedPeacock").UnlockLevel);
         }
     }
 }
