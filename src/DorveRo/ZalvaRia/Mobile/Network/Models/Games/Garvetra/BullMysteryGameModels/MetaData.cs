@@ -131,6 +131,7 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameM
             Common = common;
             SlotsState = slotsState;
             GameToLaunch = ConfigManager.Config.GetGameName("BullMystery", CommonConfig.CommonGameTypes.Slots);
+            BalanceState = new BullMysteryBonusModels.State("BullMystery_BalanceOfFortunes", new Dictionary<string, object>());
             // Registered before the bonus check, because ActivateAndInitBonus reads the metadata
             // back from GameManager.
             GameManager.GetInstance().SetMetaData(this);
