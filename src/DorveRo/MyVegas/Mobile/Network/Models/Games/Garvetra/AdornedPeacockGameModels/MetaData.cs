@@ -133,10 +133,9 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.AdornedPeacockGam
 
     public override void SetState(IGameModelsState newState)
     {
-      if(newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+      if(newState is Garvetra.AdornedPeacockSlotsModels.State)
       {
-        // The check accepts any slots State, but the cast needs this game's State. Any other
-        // subtype throws here.
+        // Only this game's State is kept; any other state is ignored.
         this.SlotsState = (Garvetra.AdornedPeacockSlotsModels.State)newState;
       }
     }

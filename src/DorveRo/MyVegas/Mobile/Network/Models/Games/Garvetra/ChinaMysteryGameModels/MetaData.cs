@@ -114,8 +114,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaMysteryGameM
 
     public override void SetState(IGameModelsState newState)
     {
-      // Any base slots state passes the check, but the cast needs this game's State, or it throws.
-      if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+      // Only this game's State is kept; any other state is ignored.
+      if (newState is State)
       {
         this.SlotsState = (State) newState;
       }

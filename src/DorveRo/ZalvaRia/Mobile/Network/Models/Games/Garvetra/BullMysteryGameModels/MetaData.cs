@@ -164,9 +164,8 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysteryGameM
 
         public override void SetState(IGameModelsState newState)
         {
-            // Any slots state is cast to this game's type; a slots state of another game type
-            // would throw here.
-            if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+            // Only this game's slots state is kept; any other state is ignored.
+            if (newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State)
             {
                 SlotsState = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.BullMysterySlotsModels.State)newState;
             }
