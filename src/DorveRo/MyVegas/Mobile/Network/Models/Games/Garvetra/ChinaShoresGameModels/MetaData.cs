@@ -154,7 +154,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.ChinaShoresGameMo
 		public override void SetState(IGameModelsState newState)
 		{
 			// Other state types are ignored silently.
-			if (newState is SlotsModels.State)
+			if (newState is State)
 			{
 				SlotsState = (State)newState;
 			}

@@ -56,12 +56,11 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.DragonPhoenixGame
 		
 		public override void SetState( global::IGameModelsState newState )
 		{
-			// Only slots states are kept; a base slots state that is not the DragonPhoenix type
-			// makes the cast throw.
+			// Only this game's State is kept; any other state is ignored.
 			switch(newState)
 			{
 
-				case DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State newSlotsState:
+				case DragonPhoenixSlotsModels.State newSlotsState:
 					this.SlotsState = (DragonPhoenixSlotsModels.State)newSlotsState;
 
 				break;

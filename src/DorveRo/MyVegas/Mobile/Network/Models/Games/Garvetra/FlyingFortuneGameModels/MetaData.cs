@@ -101,7 +101,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.FlyingFortuneGame
 		public override void SetState(IGameModelsState newState)
 		{
 			// A state of any other type is ignored and the current one is kept.
-			if(newState is SlotsModels.State){
+			if(newState is State){
 				SlotsState = (State)newState;
 			}
 		}

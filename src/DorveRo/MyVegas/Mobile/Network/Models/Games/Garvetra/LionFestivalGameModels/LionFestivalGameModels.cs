@@ -172,9 +172,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.LionFestivalGameM
 
         public override void SetState(IGameModelsState newState)
         {
-            // The check is against the base slots state type, but the cast is to this game's
-            // state, so a base-only state would throw here.
-            if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+            // Only this game's state is kept; any other state is ignored.
+            if (newState is LionFestivalSlotsModels.State)
             {
                 SlotsState = (LionFestivalSlotsModels.State)newState;
             }

@@ -152,9 +152,8 @@ new List<int> {1,2,1,0,1},
 
         public override void SetState(IGameModelsState newState)
         {
-            // Any slots state is accepted but cast to this game's type, so a state of another
-            // game's type throws here.
-            if (newState is Games.SlotsModels.State)
+            // Only this game's State is kept; any other state is ignored.
+            if (newState is State)
             {
                 SlotsState = (State)newState;
             }

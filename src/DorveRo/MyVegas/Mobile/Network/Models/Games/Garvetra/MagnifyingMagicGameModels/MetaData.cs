@@ -101,7 +101,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MagnifyingMagicGa
         public override void SetState(IGameModelsState newState)
         {
             // Any other state type is ignored and the current one is kept.
-            if (newState is SlotsModels.State)
+            if (newState is State)
                 SlotsState = (State)newState;
         }
 

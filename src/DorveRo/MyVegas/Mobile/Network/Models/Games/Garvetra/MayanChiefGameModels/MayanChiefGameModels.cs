@@ -145,9 +145,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.MayanChiefGameMod
         /// <param name="newState">The new state.</param>
         public override void SetState(IGameModelsState newState)
         {
-            // Any slots state is cast to this game's State, so a base-class slots state from
-            // elsewhere would fail the cast.
-            if (newState is SlotsModels.State)
+            // Only this game's State is kept; any other state is ignored.
+            if (newState is MayanChiefSlotsModels.State)
             {
                 SlotsState = (MayanChiefSlotsModels.State)newState;
             }

@@ -90,9 +90,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RichesWithDaikoku
 
         public override void SetState(IGameModelsState newState)
         {
-            // Guards on the base slots State type but casts to this game's State, so a base-only
-            // State passed here throws an invalid cast.
-            if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+            // Only this game's State is kept; any other state is ignored.
+            if (newState is State)
             {
                 this.SlotsState = (State)newState;
             }

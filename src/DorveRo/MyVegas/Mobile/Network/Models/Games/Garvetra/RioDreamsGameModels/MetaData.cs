@@ -111,8 +111,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.RioDreamsGameMode
 
 		public override void SetState(IGameModelsState newState)
 		{
-			// Only slot states are accepted; any other state leaves SlotsState untouched.
-			if (newState is SlotsModels.State)
+			// Only this game's State is accepted; any other state leaves SlotsState untouched.
+			if (newState is State)
 			{
 				SlotsState = (State)newState;
 			}

@@ -98,10 +98,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SolsticeCelebrati
 
         public override void SetState(IGameModelsState newState)
         {
-            // The check is against the base slots State, but the cast is to this game's State, so
-            // a base State that is not this subtype throws InvalidCastException. Any other state
-            // type is silently ignored.
-            if (newState is SlotsModels.State)
+            // Only this game's State is kept; any other state is silently ignored.
+            if (newState is State)
             {
                 SlotsState = (State)newState;
             } 

@@ -150,9 +150,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.Garvetra.SparklingNightlif
 
 		public override void SetState(IGameModelsState newState)
 		{
-			// The cast assumes any slots State passed in is this game's State. Other state types
-			// are ignored.
-			if (newState is Models.Games.SlotsModels.State)
+			// Only this game's State is kept; other state types are ignored.
+			if (newState is State)
 				SlotsState = (State)newState;
 		}
 		

@@ -98,8 +98,8 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.MaskedBallNights
         
         public override void SetState(IGameModelsState newState)
         {
-            // Only slots states are accepted; any other state type is ignored silently.
-            if(newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+            // Only this game's State is accepted; any other state type is ignored silently.
+            if(newState is State)
                 SlotsState = (State) newState;
         }
         

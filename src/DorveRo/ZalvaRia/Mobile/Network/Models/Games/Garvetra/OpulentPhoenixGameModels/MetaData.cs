@@ -106,9 +106,8 @@ using State = DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.OpulentPhoen
 
         public override void SetState(IGameModelsState newState)
         {
-            // A base slots state that is not this game's State makes the cast throw
-            // InvalidCastException.
-            if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+            // Only this game's State is kept; any other state is ignored.
+            if (newState is State)
             {
                 this.SlotsState = (State)newState;
             }

@@ -96,11 +96,11 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuPro
 
 
 		/// <summary>
-		/// Only slots states replace SlotsState; any other state kind leaves it unchanged.
+		/// Only this game's slots State replaces SlotsState; any other state kind leaves it unchanged.
 		/// </summary>
 		public override void SetState(IGameModelsState newState)
 		{
-			if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State) {
+			if (newState is DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.State) {
 				SlotsState = ((DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.RichesDaikokuProgressiveSlotsModels.State)newState);
 			}
 		}

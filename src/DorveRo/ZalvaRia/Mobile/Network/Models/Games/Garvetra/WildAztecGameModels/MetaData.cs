@@ -98,9 +98,8 @@ namespace DorveRo.ZalvaRia.Mobile.Network.Models.Games.Garvetra.WildAztecGameMod
 
 		public override void SetState(IGameModelsState newState)
 		{
-			// Any slots-model state passes this check, but the cast needs the WildAztec State, so
-			// other subtypes throw.
-			if(newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+			// Only this game's State is kept; any other state is ignored.
+			if(newState is State)
 			{
 				SlotsState = (State)newState;
 			}
