@@ -25,15 +25,24 @@ namespace DorveRo.Tests.Engine2
             game.Dispose();
         }
 
-        [Fact]
-        public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
+        /// <summary>
+        /// Opens GoldenLanterns from the lobby's Home view, whose games view holds the card, and waits until the base-game
+        /// stage's art is loaded, its strategies made from the definition and its state machine idle.
+        /// </summary>
+        StateMachine OpenToIdle()
         {
-            game.ToHome();   // the lobby's Home view, whose games view holds the card
+            game.ToHome();
             game.OpenGame("GoldenLanterns");
-            // The base-game stage's art loaded, its strategies made from the definition, its state machine idle.
             StateMachine states = null;
             Assert.True(game.RunUntil(() => (states = UnityEngine.Object.FindObjectOfType<StateMachine>()) != null && states.CurrentState != null
                 && states.CurrentState.StateName == "Idle"), "the game's view never came to its idle state");
+            return states;
+        }
+
+        [Fact]
+        public void GoldenLanterns_opened_from_the_lobby_spins_at_two_bets_through_its_buttons_and_totals_each_win()
+        {
+            StateMachine states = OpenToIdle();
             GameObject spin = TagComponent.GetObjectByTag("SpinButton"), betMax = TagComponent.GetObjectByTag("BetMaxButton");
             var results = new List<object>();
             GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.SPIN_RESULT_RECEIVED, d => results.Add(d));
@@ -65,11 +74,7 @@ namespace DorveRo.Tests.Engine2
         [Fact]
         public void GoldenLanterns_left_by_the_back_button_no_longer_answers_the_back_button()
         {
-            game.ToHome();
-            game.OpenGame("GoldenLanterns");
-            StateMachine states = null;
-            Assert.True(game.RunUntil(() => (states = UnityEngine.Object.FindObjectOfType<StateMachine>()) != null && states.CurrentState != null
-                && states.CurrentState.StateName == "Idle"), "the game's view never came to its idle state");
+            OpenToIdle();
             BaseButton back = TopNavController.instance.transform.Find("BackButton/Button").GetComponent<BaseButton>();
             Home.Press(back);
             Assert.True(game.RunUntil(() => Home.Screen is GamesView && !ViewManager.GetInstance().GetViewController().isTransitioning), "the back button left the player in the game");
@@ -95,11 +100,7 @@ namespace DorveRo.Tests.Engine2
             CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
             try
             {
-                game.ToHome();
-                game.OpenGame("GoldenLanterns");
-                StateMachine states = null;
-                Assert.True(game.RunUntil(() => (states = UnityEngine.Object.FindObjectOfType<StateMachine>()) != null && states.CurrentState != null
-                    && states.CurrentState.StateName == "Idle"), "the game's view never came to its idle state");
+                OpenToIdle();
             }
             finally
             {
