@@ -570,9 +570,8 @@ namespace GameEngine2
         }
 
         /// <summary>
-        /// "any" (case-insensitive) matches any non-empty array or string. For numbers it matches
-        /// only if triggerValue itself parses as a number, so "any" never matches an integer or
-        /// float token. Floats are compared exactly after narrowing to float.
+        /// "any" (case-insensitive) matches any non-empty array, string or number. Floats are
+        /// compared exactly after narrowing to float.
         /// </summary>
         public bool evaluateTriggerValue(JToken token, String triggerValue)
         {
@@ -604,11 +603,11 @@ namespace GameEngine2
                     JValue jValue = (JValue)token;
                     if (((int)jValue) == intValue)
                         return true;
-                    else
-                    {
-                        if (triggerValue.ToLower() == "any")
-                            return true;
-                    }
+                }
+                else
+                {
+                    if (triggerValue.ToLower() == "any")
+                        return true;
                 }
             }
             else if(token.Type == JTokenType.Float)
@@ -619,11 +618,11 @@ namespace GameEngine2
                     JValue jValue = (JValue)token;
                     if (((float)jValue) == floatValue)
                         return true;
-                    else
-                    {
-                        if (triggerValue.ToLower() == "any")
-                            return true;
-                    }
+                }
+                else
+                {
+                    if (triggerValue.ToLower() == "any")
+                        return true;
                 }
             }
 

@@ -200,6 +200,21 @@ namespace DorveRo.Tests.Engine2
         }
 
         [Fact]
+        public void Trigger_WithAnyValue_FiresOnANumber()
+        {
+            // The same game with a trigger on any TotalPayout, which the spin answer sends as a number.
+            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
+            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition.Replace(
+                "\"ModelStrategies\": [", "\"Triggers\": [\"Paid TotalPayout any\"], \"ModelStrategies\": [")));
+            OpenGame();
+            bool done = false;
+            NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => done = true, () => done = true));
+            Assert.True(PlayerLoop.RunUntil(() => done, 1200));
+
+            Assert.True(GE2GameManager.GetInstance().GameModel.ComponentModel.getTriggered("Paid"));
+        }
+
+        [Fact]
         public void ExternalConfiguration_AppendsModels_RootStageWinsOverExternal()
         {
             PlayerLoop.AddResource("Bundles/definitions/root", new TextAsset(
