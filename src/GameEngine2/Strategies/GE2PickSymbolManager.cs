@@ -244,8 +244,8 @@ namespace GameEngine2.Strategies
 		}
 		
 		/// <summary>
-		/// Symbols are visited in PickSymbols list order, not pick order, while pickIndex walks
-		/// pickHistory in order; the two match only when the list order follows the picks.
+		/// Symbols are visited in PickSymbols list order, not pick order; each takes the definition
+		/// of the history entry at its own display position.
 		/// </summary>
 		protected virtual IEnumerator RevealAllSelected(bool isRecovery, PickDefinition[] pickDefinitions, PickIndexPair[] pickHistory, float waitBeforeReveal, float waitAfterReveal)
 		{
@@ -258,16 +258,15 @@ namespace GameEngine2.Strategies
 				// Every history entry needs DisplayPosition set, since Value is read on each one.
 				List<int> historyList = pickHistory.Select(h => h.DisplayPosition.Value).ToList();
 				List<AGE2PickSymbol> symbolList = PickSymbols.Where(s => historyList.Contains(s.DisplayPosition)).ToList();
-				int pickIndex = 0;
 				foreach (AGE2PickSymbol pickSymbol in symbolList) {
 					if (DebugOutput) {
 						Trace.TraceInformation("GE2PickSymbolManager.RevealAllSelected (" + pickSymbol.DisplayPosition + ")");
 					}
+					int pickIndex = pickHistory[historyList.IndexOf(pickSymbol.DisplayPosition)].PickIndex.Value;
 					if (pickIndex < pickDefinitions.Length) {
-						(pickSymbol as IGE2PickSymbol).SetValue(pickDefinitions[pickHistory[pickIndex].PickIndex.Value].PickValues);
+						(pickSymbol as IGE2PickSymbol).SetValue(pickDefinitions[pickIndex].PickValues);
 						(pickSymbol as IGE2PickSymbol).ShowValue(true);
 					}
-					++pickIndex;
 					
 					// The reveal runs even when no definition was applied to this symbol.
 					yield return new WaitForSeconds(waitBeforeReveal);
