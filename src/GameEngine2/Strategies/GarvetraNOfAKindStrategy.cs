@@ -743,6 +743,8 @@ namespace GameEngine2.Strategies
 
 			effectsList = new List<UnityEngine.GameObject>();
 			StopLastSoundEffect();
+			// Music fades back to the stored setting from the minimum Play faded it to.
+			FadeMusic(GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<float>("MusicVolume", 0));
 			// Stopping all coroutines also ends a Play still in progress when CleanUp is called
 			// from outside.
 			this.StopAllCoroutines();
