@@ -239,8 +239,8 @@ namespace GameEngine2
         {
             // Marking the stage eParsingRunCommands before expanding stops a run command that
             // points back into this stage, directly or through other stages, from re-entering the
-            // expansion.
-            if (stage != null && stage.parsingStage != StageConfig.ParsingStage.eParsingRunCommands) {
+            // expansion; a stage already expanded is not expanded again.
+            if (stage != null && stage.parsingStage < StageConfig.ParsingStage.eParsingRunCommands) {
                 stage.parsingStage = StageConfig.ParsingStage.eParsingRunCommands;
                 //Parse States and Resolve Cutscenes
                 if (stage.States != null) {

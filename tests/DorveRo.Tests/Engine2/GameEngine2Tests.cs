@@ -215,6 +215,23 @@ namespace DorveRo.Tests.Engine2
         }
 
         [Fact]
+        public void RunWithoutSequence_InAStageAnEarlierStageInherits_IsExpandedOnce()
+        {
+            // The same game with a free spins stage, listed before the base game, inheriting it; the base game's
+            // Spin state runs another stage's Spin, so its run line is expanded when FreeSpins resolves it.
+            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
+            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition
+                .Replace("\"Stages\": {", "\"Stages\": { \"Spinning\": { \"States\": { \"Spin\": { \"EnterSequence\": [\"wait Network Spin\"] } } },")
+                .Replace("\"BaseGame\": {", "\"FreeSpins\": { \"InheritStages\": [\"BaseGame\"] }, \"BaseGame\": {")
+                .Replace("\"wait Network Spin\",", "\"run Spinning\",")));
+            OpenGame();
+
+            Assert.True(PlayerLoop.RunUntil(() => GE2GameManager.GetInstance().GameModel.isInitilized, 600), "the game's model never finished loading");
+            Assert.Equal(new[] { "run Spinning 1", "wait Network Spin", "wait MainView TriggerInformOfBalancesEvent", "wait WinCelebration Play", "call Base SendStateTransition SpinComplete" },
+                GE2GameManager.GetInstance().GameModel.GameConfiguration.Stages["BaseGame"].States["Spin"].EnterSequence);
+        }
+
+        [Fact]
         public void ExternalConfiguration_AppendsModels_RootStageWinsOverExternal()
         {
             PlayerLoop.AddResource("Bundles/definitions/root", new TextAsset(
