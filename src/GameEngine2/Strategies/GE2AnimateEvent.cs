@@ -328,6 +328,8 @@ namespace GameEngine2.Strategies
             // With RequireActive off, the handler also runs while the object is inactive.
             if (!RequireActive || gameObject.activeInHierarchy)
             {
+                // An inactive object cannot start coroutines, so its waits run on the game manager.
+                MonoBehaviour coroutineHost = gameObject.activeInHierarchy ? (MonoBehaviour)this : GE2GameManager.GetInstance();
                 if (usingDevUtils)
                 {
                     // An empty condition name skips the check. Unset model values read as 0.
@@ -387,7 +389,7 @@ namespace GameEngine2.Strategies
                         {
                             // The clip is checked again when the delay ends, since it may have
                             // been cleared in the meantime.
-                            StartCoroutine(WaitForDuration(soundDelay, () =>
+                            coroutineHost.StartCoroutine(WaitForDuration(soundDelay, () =>
                             {
                                 if (soundEffect != null)
                                 {
@@ -423,7 +425,7 @@ namespace GameEngine2.Strategies
                                 // DURATION turns the object on and then off after goDuration
                                 // seconds. The null check covers objects destroyed during the
                                 // wait.
-                                StartCoroutine(WaitForDuration(go.goDuration, () =>
+                                coroutineHost.StartCoroutine(WaitForDuration(go.goDuration, () =>
                                 {
                                     if (go.go != null)
                                     {
