@@ -324,7 +324,7 @@ namespace GameEngine2
                             List<string> getInternalSequence = null;
                             // A named external sequence takes priority. Otherwise the same-named
                             // state's EnterSequence in the target stage is used.
-                            if (getStageConfig.ExternalSequences.TryGetValue(sequenceName, out getInternalSequence)) {
+                            if (getStageConfig.ExternalSequences != null && getStageConfig.ExternalSequences.TryGetValue(sequenceName, out getInternalSequence)) {
                                 // The inserted lines are the referenced list's current contents,
                                 // copied element by element, so later changes to that list do not
                                 // affect this one.

@@ -232,6 +232,21 @@ namespace DorveRo.Tests.Engine2
         }
 
         [Fact]
+        public void RunWithSequence_IntoAStageWithoutExternalSequences_UsesItsStatesSequence()
+        {
+            // The same game whose Spin state runs the Spin sequence of a stage that has states only.
+            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
+            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition
+                .Replace("\"Stages\": {", "\"Stages\": { \"Spinning\": { \"States\": { \"Spin\": { \"EnterSequence\": [\"wait Network Spin\"] } } },")
+                .Replace("\"wait Network Spin\",", "\"run Spinning Spin\",")));
+            OpenGame();
+
+            Assert.True(PlayerLoop.RunUntil(() => GE2GameManager.GetInstance().GameModel.isInitilized, 600), "the game's model never finished loading");
+            Assert.Equal(new[] { "run Spinning Spin 1", "wait Network Spin", "wait MainView TriggerInformOfBalancesEvent" },
+                GE2GameManager.GetInstance().GameModel.GameConfiguration.Stages["BaseGame"].States["Spin"].EnterSequence.Take(3));
+        }
+
+        [Fact]
         public void ExternalConfiguration_AppendsModels_RootStageWinsOverExternal()
         {
             PlayerLoop.AddResource("Bundles/definitions/root", new TextAsset(
