@@ -126,7 +126,12 @@ namespace GameEngine2 {
 				}
 				string deviceKey = string.Empty;
 				
-				sequenceViewModel.sequenceList.Add(new SingleSequenceViewModel(evalType,strategy,method,methodParams,sequenceElementString,deviceKey));
+				SingleSequenceViewModel step = new SingleSequenceViewModel(evalType,strategy,method,methodParams,sequenceElementString,deviceKey);
+				// A method that could not be bound has been logged and is left out, as a missing one is.
+				if(step.cachedMethodInstance == null) {
+					continue;
+				}
+				sequenceViewModel.sequenceList.Add(step);
 			}
 			
 			return sequenceViewModel;

@@ -86,7 +86,7 @@ namespace GameEngine2
 			// create the delegate
 			try
 			{
-				// On a failed bind the delegate stays null and callMethod will throw later.
+				// On a failed bind the delegate stays null and SequenceController leaves the step out.
 				cachedMethodInstance =  Delegate.CreateDelegate(delegateType, Strategy, Method, true);
 			}
 			catch (Exception e)
