@@ -423,6 +423,8 @@ namespace GameEngine2.Strategies {
             ClaimChipsIfAny();
             ClearEffects();
 			ClearEpicWinEffects();
+			// Music fades back to the stored setting from the minimum Play faded it to.
+			FadeMusic(GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<float>("MusicVolume", 0));
 			// Stops the count-up coroutines too, which leaves the dialog's text at whatever scale
 			// and value it had reached.
 			StopAllCoroutines();
