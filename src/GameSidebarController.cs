@@ -141,7 +141,7 @@ public class GameSidebarController : MonoBehaviour {
         HUDItem hudItem = sideItemToRemove.GetComponent<HUDItem>();
         subView.RemoveSubViewHUDItem(hudItem);
         
-         GameObject.Destroy(hudItem);
+         GameObject.Destroy(hudItem.gameObject);
     }
 
 
