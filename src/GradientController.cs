@@ -24,7 +24,7 @@ public class GradientController : MonoBehaviour
 
     /// <summary>
     /// Lerps from the colours last applied to the targets; the first step runs a frame after the
-    /// call, and with time 0 the loop never applies the target.
+    /// call, and with time 0 the targets are applied at once.
     /// </summary>
     IEnumerator SwitchToGradientCoroutine(Color targetStartColor, Color targetEndColor, float time)
     {
@@ -33,9 +33,8 @@ public class GradientController : MonoBehaviour
 
         float timeAccum = 0;
 
-        // Uses <= so a frame can land near time, but the last applied fraction is usually just
-        // under 1.
-        while (timeAccum <= time)
+        // Every fraction the loop applies is under 1, so the targets are applied after it.
+        while (timeAccum < time)
         {
             yield return null;
 
@@ -43,6 +42,8 @@ public class GradientController : MonoBehaviour
 
             timeAccum += Time.deltaTime;
         }
+
+        SetGradient(direction, targetStartColor, targetEndColor);
     }
 
     void Awake()
