@@ -115,13 +115,12 @@ public class PromoStoreGroup : ScriptableObject
 
 			if (effectPlacement != null) {
 				// Entry i takes its prefab from the old Effects[i] and its position and scale from
-				// child i. Effects must hold at least as many entries as there are placement
-				// children, or this throws. Extra old entries are dropped.
+				// child i. A child past the old entries gets no prefab. Extra old entries are dropped.
 				EffectsGroup[] groups = new EffectsGroup[effectPlacement.childCount];
 				for (int i = 0; i < effectPlacement.childCount; i++) {
 					Transform effect = effectPlacement.GetChild(i);
 					EffectsGroup group = new EffectsGroup();
-					group.Effect = Effects[i].Effect;
+					group.Effect = (Effects != null && i < Effects.Length) ? Effects[i].Effect : null;
 					group.Position = effect.transform.localPosition;
 					group.Scale = effect.transform.localScale;
 
