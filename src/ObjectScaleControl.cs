@@ -87,10 +87,12 @@ public class ObjectScaleControl : MonoBehaviour {
 			yield return null;
 		}
 		
-		// With loop on, each pass restarts from the scale that step five reached.
+		// With loop on, each pass restarts from the scale that step five reached; startScale1
+		// keeps the scale that a disable restores.
+		Vector3 passStartScale = startScale1;
 		do
 		{
-			yield return StartCoroutine(scaleObj(scalingDuration1, obj, startScale1, targetScale1));
+			yield return StartCoroutine(scaleObj(scalingDuration1, obj, passStartScale, targetScale1));
 			startScale2 = obj.transform.localScale;
 			// These pauses follow real time when ignorePause is set, otherwise scaled game time.
 			yield return waitFor(timeBetweenScaling1);
@@ -104,7 +106,7 @@ public class ObjectScaleControl : MonoBehaviour {
 			startScale5 = obj.transform.localScale;
 			yield return waitFor(timeBetweenScaling4);
 			yield return StartCoroutine(scaleObj(scalingDuration5, obj, startScale5, targetScale5));
-			startScale1 = obj.transform.localScale;
+			passStartScale = obj.transform.localScale;
 			yield return waitFor(timeBetweenLoops);
 		}
 		while(loop);
