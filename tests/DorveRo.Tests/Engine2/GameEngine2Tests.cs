@@ -85,6 +85,14 @@ namespace DorveRo.Tests.Engine2
             public bool GetPromoGroupActive(string promoId, string promoGroup) { return false; }
         }
 
+        /// <summary>Opens the game with the shipped definition changed by patch in its place.</summary>
+        void OpenGame(Func<string, string> patch)
+        {
+            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
+            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(patch(definition)));
+            OpenGame();
+        }
+
         void OpenGame()
         {
             GE2GameManager.GetInstance().TransitionToGame(Game, null, new Level1Meta(), new GE2ReflectionHandler(), DownloadHandler.Instance);
@@ -124,9 +132,7 @@ namespace DorveRo.Tests.Engine2
         public void Spin_WithSideWagerGame_StakesSideWagerPerLineBet()
         {
             // The same game defined with a side wager of 2 line bets.
-            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
-            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition.Replace("\"SideWager\": 0", "\"SideWager\": 2")));
-            OpenGame();
+            OpenGame(definition => definition.Replace("\"SideWager\": 0", "\"SideWager\": 2"));
             events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetIncrease);
             Player player = server.State.Players.Single();
             long xpBefore = player.Experience;
@@ -179,10 +185,8 @@ namespace DorveRo.Tests.Engine2
         public void SavedTriggerData_WithoutValue_KeepsEachReplysValue()
         {
             // The same game saving each spin answer's TotalPayout as LastPayout.
-            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
-            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition.Replace(
-                "\"ModelStrategies\": [", "\"SavedTriggerData\": [\"LastPayout TotalPayout\"], \"ModelStrategies\": [")));
-            OpenGame();
+            OpenGame(definition => definition.Replace(
+                "\"ModelStrategies\": [", "\"SavedTriggerData\": [\"LastPayout TotalPayout\"], \"ModelStrategies\": ["));
             var results = new List<object>();
             events.RegisterEvent(GameEvents.CoreEvents.SPIN_RESULT_RECEIVED, d => results.Add(d));
             server.State.Random = new System.Random(2);   // a line win on each of the two spins
@@ -203,10 +207,8 @@ namespace DorveRo.Tests.Engine2
         public void Trigger_WithAnyValue_FiresOnANumber()
         {
             // The same game with a trigger on any TotalPayout, which the spin answer sends as a number.
-            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
-            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition.Replace(
-                "\"ModelStrategies\": [", "\"Triggers\": [\"Paid TotalPayout any\"], \"ModelStrategies\": [")));
-            OpenGame();
+            OpenGame(definition => definition.Replace(
+                "\"ModelStrategies\": [", "\"Triggers\": [\"Paid TotalPayout any\"], \"ModelStrategies\": ["));
             bool done = false;
             NetworkController.GetInstance().StartCoroutine(NetworkController.GetInstance().processRequest("SpinNetworkStrategy", "SendSpinRequest", null, t => done = true, () => done = true));
             Assert.True(PlayerLoop.RunUntil(() => done, 1200));
@@ -219,12 +221,10 @@ namespace DorveRo.Tests.Engine2
         {
             // The same game with a free spins stage, listed before the base game, inheriting it; the base game's
             // Spin state runs another stage's Spin, so its run line is expanded when FreeSpins resolves it.
-            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
-            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition
+            OpenGame(definition => definition
                 .Replace("\"Stages\": {", "\"Stages\": { \"Spinning\": { \"States\": { \"Spin\": { \"EnterSequence\": [\"wait Network Spin\"] } } },")
                 .Replace("\"BaseGame\": {", "\"FreeSpins\": { \"InheritStages\": [\"BaseGame\"] }, \"BaseGame\": {")
-                .Replace("\"wait Network Spin\",", "\"run Spinning\",")));
-            OpenGame();
+                .Replace("\"wait Network Spin\",", "\"run Spinning\","));
 
             Assert.True(PlayerLoop.RunUntil(() => GE2GameManager.GetInstance().GameModel.isInitilized, 600), "the game's model never finished loading");
             Assert.Equal(new[] { "run Spinning 1", "wait Network Spin", "wait MainView TriggerInformOfBalancesEvent", "wait WinCelebration Play", "call Base SendStateTransition SpinComplete" },
@@ -235,11 +235,9 @@ namespace DorveRo.Tests.Engine2
         public void RunWithSequence_IntoAStageWithoutExternalSequences_UsesItsStatesSequence()
         {
             // The same game whose Spin state runs the Spin sequence of a stage that has states only.
-            string definition = File.ReadAllText(Path.Combine(PlayerLoop.ResourcesPath, "Bundles", "definitions", "goldenlanterns.json"));
-            PlayerLoop.AddResource("Bundles/definitions/goldenlanterns", new TextAsset(definition
+            OpenGame(definition => definition
                 .Replace("\"Stages\": {", "\"Stages\": { \"Spinning\": { \"States\": { \"Spin\": { \"EnterSequence\": [\"wait Network Spin\"] } } },")
-                .Replace("\"wait Network Spin\",", "\"run Spinning Spin\",")));
-            OpenGame();
+                .Replace("\"wait Network Spin\",", "\"run Spinning Spin\","));
 
             Assert.True(PlayerLoop.RunUntil(() => GE2GameManager.GetInstance().GameModel.isInitilized, 600), "the game's model never finished loading");
             Assert.Equal(new[] { "run Spinning Spin 1", "wait Network Spin", "wait MainView TriggerInformOfBalancesEvent" },
